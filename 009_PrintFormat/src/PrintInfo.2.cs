@@ -1,0 +1,14 @@
+namespace PrintFormat
+{
+   /// <summary>
+   /// Has no members.
+   /// </summary>
+   internal class PrintInfo
+    {
+        public   PrintInfo()
+	    {
+		   
+	    }
+
+    }
+}

@@ -1,0 +1,21 @@
+using PelvaVia.Catering.Models.Common;
+using PelvaVia.Catering.Models.QRPay;
+
+namespace MobilePayAndMember
+{
+    /// <summary>
+    /// Reply to the auth-code lookup, holding the payer IDs as direct fields.
+    /// </summary>
+    public class WXClassModel : ApiModel
+    {
+        public string openid
+        {
+            get; set;
+        }
+
+        public string sub_openid
+        {
+            get; set;
+        }
+    }
+}

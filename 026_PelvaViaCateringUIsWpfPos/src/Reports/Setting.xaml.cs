@@ -1,0 +1,225 @@
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+using PelvaVia.Catering.Models.Common;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.Returns;
+using PelvaVia.Catering.Service.ABAccount;
+using PelvaVia.Catering.WpfControls;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media;
+
+namespace PelvaVia.Catering.UIs.WpfPos.Reports
+{
+    /// <summary>
+    /// Setting.xaml 的交互逻辑
+    /// </summary>
+    public partial class Setting : Window
+    {
+        ABAccountService aBAccountService = new ABAccountService();
+        private List<getPaymentPercentReturns> paymentList;//支付方式显示
+        private TextBox txt_input;
+
+        /// <summary>
+        /// The width fills the primary screen. The height comes from SizeToContent in the XAML.
+        /// Ratios are loaded once, here.
+        /// </summary>
+        public Setting()
+        {
+            InitializeComponent();
+            this.ResizeMode = ResizeMode.NoResize;
+            this.Width = SystemParameters.PrimaryScreenWidth;
+            this.getPaymentPercent();
+        }
+
+        /// <summary>
+        /// Only code "0" counts as success. A null response leaves code empty, so no rows are built
+        /// and paymentList is not set.
+        /// </summary>
+        private void getPaymentPercent()
+        {
+            string code = "";
+            GetPaymentPercentReturnsModel list = aBAccountService.GetPaymenttypePercent(true);
+            if (list != null)
+            {
+                string msg = list.msg;
+                code = list.code;
+            }
+            if (code == "0")
+            {
+                this.paymentList = list.list;
+                Loadpayment(paymentList);
+            }
+        }
+
+        /// <summary>
+        /// Builds one row per payment method: its name, an editable ratio box and a "%" label. This
+        /// is called only from the constructor.
+        /// </summary>
+        private void Loadpayment(List<getPaymentPercentReturns> paymentList)
+        {
+            this.wPayment.Children.Clear();
+            foreach (getPaymentPercentReturns apm in paymentList)
+            {
+                Grid grid = new Grid();
+                grid.Width = 275;
+                grid.Height = 40;
+                TextBlock text1 = new TextBlock();
+                text1.Text = apm.pmtypename;
+                text1.FontSize = 18;
+                text1.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#666666"));
+                text1.VerticalAlignment = VerticalAlignment.Center;
+                text1.Margin = new Thickness(20,0,0,0);
+                TextBox text2 = new TextBox();
+                // btn_ok_Click finds the box again by this exact "txt" + pmtypeid name, so the two
+                // must stay in step.
+                text2.Name = "txt" + apm.pmtypeid;
+                text2.Text = apm.pmtypepercent.ToString();
+                text2.FontSize = 18;
+                text2.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#666666"));
+                text2.VerticalAlignment = VerticalAlignment.Center;
+                text2.HorizontalAlignment = HorizontalAlignment.Right;
+                text2.Width = 70;
+                text2.TextAlignment = TextAlignment.Center;
+                text2.Margin = new Thickness(0, 0, 50, 0);
+                // Remembers which box the on-screen calculator types into.
+                text2.GotFocus += Txt_GotFocus;
+                TextBlock text3 = new TextBlock();
+                text3.Text = "%";
+                text3.FontSize = 18;
+                text3.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#666666"));
+                text3.VerticalAlignment = VerticalAlignment.Center;
+                text3.HorizontalAlignment = HorizontalAlignment.Right;
+                text3.Margin = new Thickness(0,0,20,0);
+                grid.Children.Add(text1);
+                grid.Children.Add(text2);
+                grid.Children.Add(text3);
+                // Registering in wPayment's name scope is what lets wPayment.FindName resolve the
+                // box later.
+                this.wPayment.RegisterName(text2.Name, text2);
+                this.wPayment.Children.Add(grid);
+            }
+        }
+
+        private void btn_cancel_Click(object sender, RoutedEventArgs e)
+        {
+            // The handler is wired to both Click and TouchDown. Marking it handled keeps one tap
+            // from being promoted into a second, mouse-driven call.
+            if (e != null)
+            {
+                e.Handled = true;
+            }
+            Close();
+        }
+
+        /// <summary>
+        /// Saves one entry per loaded method, in load order. A single empty box aborts the whole
+        /// save and leaves the window open. Otherwise the window closes whether the save succeeded
+        /// or failed.
+        /// </summary>
+        private void btn_ok_Click(object sender, RoutedEventArgs e)
+        {
+            if (e != null)
+            {
+                e.Handled = true;
+            }
+            addPaymentPercentRequest request = new addPaymentPercentRequest();
+            List<addPaymentPercent> payList = new List<addPaymentPercent>();
+            foreach (getPaymentPercentReturns apm in paymentList)
+            {
+                addPaymentPercent payr = new addPaymentPercent();
+                payr.pmtypeid = apm.pmtypeid;
+                TextBox txt = this.wPayment.FindName("txt" + apm.pmtypeid) as TextBox;
+                if(txt.Text == "")
+                {
+                    Toast.makeText(gdSetting, Application.Current.TryFindResource("str_Theratiocannotbeempty").ToString()).show();
+                    return;
+                }
+                payr.pmtypepercent = double.Parse(txt.Text);
+                payList.Add(payr);
+            }
+            request.list = payList;
+            string code = "";
+            ApiModel model = aBAccountService.GetAddPaymenttypePercent(request, true);
+            if (model != null)
+            {
+                string msg = model.msg;
+                code = model.code;
+            }
+            if (code == "0")
+            {
+                Toast.makeText(gdSetting, Application.Current.TryFindResource("str_Setupsuccessfully").ToString()).show();
+            }
+            else {
+                Toast.makeText(gdSetting, Application.Current.TryFindResource("str_Setupfailed").ToString()).show();
+            }
+            Close();
+        }
+
+        private void Txt_GotFocus(object sender, RoutedEventArgs e)
+        {
+            this.txt_input = sender as TextBox;
+        }
+
+        //静态计算机
+        private void calreport_NumClick(object sender, CalculatorArgs e)
+        {
+            if (this.txt_input != null)
+            {
+                var keyNum = e.Num;
+                if (string.IsNullOrEmpty(keyNum)) return;
+                switch (e.KeyType)
+                {
+                    case CalculatorKeyType.Num://数字
+                    case CalculatorKeyType.Dot://小数点
+                        {
+                            int index = this.txt_input.SelectionStart;
+                            // Replaces the selection, or inserts at the caret. For example, "12"
+                            // with the caret at 1 and key "5" gives "152".
+                            this.txt_input.Text = this.txt_input.Text.Substring(0, index) + keyNum + this.txt_input.Text.Substring(index + this.txt_input.SelectedText.Length);
+                            // The "00" key inserts two characters, so the caret moves two places.
+                            // Every other key moves it one.
+                            if (keyNum == "00")
+                            {
+                                index = index + 2;
+                            }
+                            else
+                            {
+                                index = index + 1;
+                            }
+                            // Focus comes back to the box because pressing a calculator key can
+                            // take it away; Select then puts the caret after the inserted text.
+                            this.txt_input.Focus();
+                            this.txt_input.Select(index, 0);
+                        }
+                        break;
+                    case CalculatorKeyType.Back://退格
+                        {
+                            int index = this.txt_input.SelectionStart;
+                            // With a selection, only the selection is removed and the caret stays
+                            // at its start. Without one, the character before the caret is
+                            // removed: "152" with the caret at 2 gives "12" with the caret at 1.
+                            int index1 = this.txt_input.SelectedText.Length > 0 ? index : index - 1;
+                            // With the caret at 0 and nothing selected there is nothing to delete.
+                            if (index != 0 || this.txt_input.SelectedText.Length > 0)
+                            {
+                                this.txt_input.Text = this.txt_input.Text.Substring(0, index1) + this.txt_input.Text.Substring(index + this.txt_input.SelectedText.Length);
+                                this.txt_input.Focus();
+                                this.txt_input.Select(index1, 0);
+                            }
+                        }
+                        break;
+                    // These keys have no effect on a ratio box.
+                    case CalculatorKeyType.Clear:
+                    case CalculatorKeyType.Submit:
+                    case CalculatorKeyType.Percent:
+                        return;
+                }
+            }
+        }
+    }
+
+}

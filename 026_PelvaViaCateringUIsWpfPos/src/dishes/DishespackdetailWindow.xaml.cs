@@ -1,0 +1,933 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.FastFood.FastFoodControl;
+using PelvaVia.Catering.Models;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.Returns;
+using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
+using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+using PelvaVia.Catering.WpfControls;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Threading;
+
+namespace PelvaVia.Catering.UIs.WpfPos.dishes
+{
+  public partial class DishespackdetailWindow : Window
+  {
+    private WebUtils webUtils = new WebUtils();
+    private DishesWindow DishesWindowF;
+    private DishesClass dishesClass;
+    private Grid gdOrder = new Grid();
+    private Grid gdAlreadyOrder = new Grid();
+    public List<getDishesPackReturnsClass> PackDetailList = new List<getDishesPackReturnsClass>();
+    private TextBox se;
+    private IDictionary<string, string> paramsMap;
+    private string tableno;
+    private int currentPage = 1;
+    private PackDetailControl PackDetailCtl;
+    private int gdOrderFlag;
+
+    /// <summary>
+    /// flag comes back 1 when the package detail loaded. It comes back 0 when the request failed,
+    /// and then the window has already been closed. isAdd 1 uses empty grids, so no existing order
+    /// or sent rows are matched.
+    /// </summary>
+    public DishespackdetailWindow(
+      DishesClass dishesClass,
+      string tableNo,
+      int BzFlag,
+      Grid gdAlreadyOrder,
+      Grid gdOrders,
+      int gdOrderFlag,
+      out int flag,
+      double tcCount,
+      int isAdd,
+      int sellflag,
+      bool RemarkBool)
+    {
+      this.InitializeComponent();
+      this.ResizeMode = ResizeMode.NoResize;
+      this.Width = SystemParameters.PrimaryScreenWidth;
+      // New grids leave gdOrder and gdAlreadyOrder empty, which skips every count restore in
+      // packDetailLoad.
+      if (isAdd == 1)
+      {
+        this.gdOrder = new Grid();
+        this.gdAlreadyOrder = new Grid();
+      }
+      else
+      {
+        this.gdOrder = gdOrders;
+        this.gdAlreadyOrder = gdAlreadyOrder;
+      }
+      this.gdOrderFlag = gdOrderFlag;
+      this.dishesClass = dishesClass;
+      if (RemarkBool)
+        this.txtbBz.Visibility = Visibility.Visible;
+      else
+        this.txtbBz.Visibility = Visibility.Hidden;
+      // These are static fields, so each package opened overwrites the remark and status values
+      // held there.
+      dishesEditorFromcls.remark = dishesClass.remark;
+      dishesEditorFromcls.dishesstatus = dishesClass.detailStatus;
+      BatchRemarkFromcls.TaoCanRemark = dishesClass.TaoCanRemark;
+      BatchRemarkFromcls.TaoCanRemarkTemp = dishesClass.TaoCanRemarkTemp;
+      this.tableno = tableNo;
+      // This is reset on every open so that a delete from an earlier dialog is not seen again.
+      dishespackdetailfromcls.statusflag = 0;
+      this.lblDishesName.Content = (object) dishesClass.dishesName;
+      // This needs at least one entry in dishesdns. When the price is fixed, the focus and change
+      // handlers are removed, so the calculator never opens and no format toast appears. The price
+      // is still shown with two decimals.
+      if (dishesClass.dishesChangpriceFlag == 1)
+      {
+        this.txtbTckCou.IsReadOnly = false;
+        this.txtbTckCou.Text = dishesClass.dishesdns[0].pricea.ToString("F2");
+      }
+      else
+      {
+        this.txtbTckCou.IsReadOnly = true;
+        this.txtbTckCou.BorderThickness = new Thickness(0.0, 0.0, 0.0, 0.0);
+        this.txtbTckCou.LostFocus -= new RoutedEventHandler(this.txtbTckCou_LostFocus);
+        this.txtbTckCou.GotFocus -= new RoutedEventHandler(this.txtbTckCou_GotFocus);
+        this.txtbTckCou.TextChanged -= new TextChangedEventHandler(this.txtbTckCou_TextChanged);
+        this.txtbTckCou.Text = dishesClass.dishesdns[0].pricea.ToString("F2");
+      }
+      this.txtbEcou.Text = dishesClass.packageCount.ToString();
+      dishesPackRequestsClass requestsClass = new dishesPackRequestsClass();
+      requestsClass.pdid = dishesClass.dishesId;
+      requestsClass.tableno = this.tableno;
+      requestsClass.sellflag = sellflag;
+      int flag1;
+      // The request fills PackDetailList, and packDetailLoad reads it, so it must run first.
+      this.Webpost((object) requestsClass, "getPackageDetail", out flag1);
+      if (flag1 == 1)
+      {
+        this.packDetailLoad(dishesClass.packageitemid, dishesClass.packagedetailedid, dishesClass.sendtime, tcCount);
+        flag = 1;
+      }
+      else
+      {
+        flag = 0;
+        this.WPPackDetailZhuDishes.Children.Clear();
+        this.SPanelDetail.Items.Clear();
+        this.Close();
+      }
+    }
+
+    /// <summary>
+    /// A non-empty sendtimes marks a meal that has already been sent. The quantity stepper and
+    /// remark link are then hidden, and tcCount, when non-zero, is shown as the count being
+    /// returned.
+    /// </summary>
+    private void packDetailLoad(
+      int itemid,
+      int detailitemid,
+      string sendtimes,
+      double tcCount)
+    {
+      if (sendtimes != "")
+      {
+        this.dcNum.Visibility = Visibility.Hidden;
+        this.txtbBz.Visibility = Visibility.Hidden;
+        if (tcCount != 0.0)
+        {
+          this.tcNum.Visibility = Visibility.Visible;
+          this.txtTcNum.Text = tcCount.ToString();
+        }
+      }
+      int num1 = 0;
+      for (int index1 = 0; index1 < this.PackDetailList.Count; ++index1)
+      {
+        MenuClass menuClass = new MenuClass();
+        menuClass.dishesname = this.PackDetailList[index1].dishesname;
+        menuClass.count = this.PackDetailList[index1].count;
+        menuClass.changDishesName = "";
+        menuClass.dishesId = this.PackDetailList[index1].dishesid;
+        menuClass.dishesNo = this.PackDetailList[index1].dishesno;
+        menuClass.dnId = this.PackDetailList[index1].dnid;
+        menuClass.dnname = this.PackDetailList[index1].dnname;
+        Dishes dishes = setRequestsClass.dihsesListKd.Where<Dishes>(o => o.dishesid == menuClass.dishesId).FirstOrDefault<Dishes>();
+        // The item is multi-unit only when its dish is found in the local dish list and has more
+        // than one price.
+        menuClass.isduodanwei = dishes == null || dishes.dishesPrices.Count <= 1 ? false : true;
+        menuClass.practiceId = this.PackDetailList[index1].practiceid;
+        menuClass.practiceAmount = this.PackDetailList[index1].practiceprice;
+        menuClass.practicetype = this.PackDetailList[index1].practicetype;
+        menuClass.practicename = this.PackDetailList[index1].practicename;
+        menuClass.packageZfFlag = 1;
+        menuClass.rpjiajiaAmount = this.PackDetailList[index1].rpjiajiaamount;
+        menuClass.chefEpId = -1;
+        menuClass.cdId = -1;
+        menuClass.packageFlag = 0;
+        menuClass.changnameFlag = this.PackDetailList[index1].changnameFlag;
+        menuClass.changpriceflag = this.PackDetailList[index1].changpriceflag;
+        menuClass.chefPrice = this.PackDetailList[index1].chefPrice;
+        menuClass.takeawayPrice = this.PackDetailList[index1].takeawayPrice;
+        menuClass.deliveryPrice = this.PackDetailList[index1].deliveryPrice;
+        menuClass.orderPrice = this.PackDetailList[index1].orderPrice;
+        menuClass.price = this.PackDetailList[index1].price;
+        menuClass.pricea = this.PackDetailList[index1].price;
+        menuClass.isnotakeaway = this.PackDetailList[index1].isnotakeaway;
+        menuClass.lengthtime = this.PackDetailList[index1].lengthtime;
+        menuClass.lowestFlag = this.PackDetailList[index1].lowestFlag;
+        menuClass.packing = this.PackDetailList[index1].packing;
+        menuClass.serviceFlag = this.PackDetailList[index1].serviceFlag;
+        menuClass.practicename = this.PackDetailList[index1].practicename;
+        menuClass.ratedcost = this.PackDetailList[index1].ratedcost;
+        menuClass.rcId = this.PackDetailList[index1].rcId;
+        menuClass.fatherrcid = this.PackDetailList[index1].fatherid;
+        menuClass.isNoWeighing = this.PackDetailList[index1].isNoWeighing;
+        // This needs at least one entry in tableInfoList.
+        menuClass.menuid = setRequestsClass.tableInfoList[0].menuid;
+        menuClass.rpdid = this.PackDetailList[index1].rpdid;
+        menuClass.packageitemid = itemid;
+        menuClass.packagedetailedid = detailitemid;
+        if (this.gdAlreadyOrder.Children.Count > 0)
+        {
+          for (int index2 = 0; index2 < this.gdAlreadyOrder.Children.Count; ++index2)
+          {
+            AlreadyOrderControl child = this.gdAlreadyOrder.Children[index2] as AlreadyOrderControl;
+            // A fixed item takes the bill row id of the first already-ordered fixed row with the
+            // same dish, unit, practice and package item. Without a match it keeps no
+            // billdetailedid.
+            if (child.menuclass.packageZfFlag == 1 && menuClass.dishesId == child.menuclass.dishesId && menuClass.dnId == child.menuclass.dnId && (menuClass.practiceId == child.menuclass.practiceId && menuClass.packageitemid == child.menuclass.packageitemid))
+            {
+              menuClass.billdetailedid = child.menuclass.billdetailedid;
+              break;
+            }
+          }
+        }
+        this.PackDetailCtl = new PackDetailControl(menuClass);
+        // Only pdtype 1 rows are fixed items, and they are shown without a count panel. All other
+        // rows form the side groups below.
+        if (this.PackDetailList[index1].pdtype == 1)
+        {
+          ++num1;
+          if (this.PackDetailCtl.FindName("SPcount") is StackPanel name)
+            name.Visibility = Visibility.Collapsed;
+          this.WPPackDetailZhuDishes.Children.Add((UIElement) this.PackDetailCtl);
+        }
+      }
+      // With no fixed items the main-dish tab is removed, so the side-dish tabs start at index 0,
+      // in step with the header Tags.
+      if (num1 == 0)
+        this.SPanelDetail.Items.Clear();
+      int num2 = 0;
+      int num3 = 0;
+      int num4 = 0;
+      double num5 = 0.0;
+      for (int index3 = 0; index3 < this.PackDetailList.Count; ++index3)
+      {
+        if (this.PackDetailList[index3].pdtype != 1)
+        {
+          bool flag = true;
+          for (int index4 = 0; index4 < index3; ++index4)
+          {
+            if (this.PackDetailList[index3].rpdid == this.PackDetailList[index4].rpdid)
+            {
+              flag = false;
+              break;
+            }
+          }
+          if (flag)
+          {
+            // num3 holds the group being built. The first new group sets it while num4 is still 0,
+            // and each later new group is copied in through num4. Either way a tab is built for
+            // every first occurrence.
+            if (num2 == 0)
+            {
+              num3 = this.PackDetailList[index3].rpdid;
+              ++num2;
+            }
+            else
+              num4 = this.PackDetailList[index3].rpdid;
+            if (num3 != num4)
+            {
+              if (num3 != num4 && num4 != 0)
+              {
+                ++num2;
+                num3 = num4;
+              }
+              TabItem TabItemF = new TabItem();
+              // Each group control gets the whole list plus its rpdid, along with the current
+              // package count used for its required totals.
+              DishespackdetailFuControl fuControl = new DishespackdetailFuControl(this.PackDetailList, num3, this.PackDetailList[index3].rpdname, itemid, detailitemid, double.Parse(this.txtbEcou.Text), (Window) this);
+              StackPanel fuPanel = fuControl.FindName("txtBkFu") as StackPanel;
+              TabItemF.Header = fuPanel.Tag;
+              TabItemF.FontSize = 20.0;
+              if (sendtimes == "")
+              {
+                if (this.gdOrder.Children.Count > 0)
+                {
+                  MenuClass MenuClsTmp = (MenuClass) null;
+                  for (int orderIndex = 0; orderIndex < this.gdOrder.Children.Count; ++orderIndex)
+                  {
+                    if (this.gdOrderFlag == 0)
+                    {
+                      OrderEdit orderEdit = this.gdOrder.Children[orderIndex] as OrderEdit;
+                      if (orderEdit != null)
+                        MenuClsTmp = orderEdit.menuclass;
+                    }
+                    else
+                    {
+                      OrderControl orderControl = this.gdOrder.Children[orderIndex] as OrderControl;
+                      if (orderControl != null)
+                        MenuClsTmp = orderControl.MenuCls;
+                    }
+                    // Before the meal is sent, side items that are already on the order show again
+                    // with their counts. This uses only rows for this group and this package
+                    // detail. The rows are OrderEdit when gdOrderFlag is 0 and OrderControl
+                    // otherwise.
+                    if (MenuClsTmp != null && MenuClsTmp.packageZfFlag == 2 && (MenuClsTmp.rpdid == num3 && MenuClsTmp.packagedetailedid == detailitemid))
+                    {
+                      double num6 = 0.0;
+                      if (fuControl.FindName("txtBkFu") is StackPanel name1)
+                      {
+                        if (name1.FindName("WPPackDetailFuDishes") is WrapPanel name2)
+                        {
+                          for (int index5 = 0; index5 < name2.Children.Count; ++index5)
+                          {
+                            if (name2.Children[index5] is PackDetailControl child)
+                            {
+                              if (MenuClsTmp.dishesId == child.menuclass.dishesId && MenuClsTmp.dnId == child.menuclass.dnId)
+                              {
+                                if (child.menuclass.isNoWeighing == 0)
+                                {
+                                  child.menuclass.count = MenuClsTmp.count;
+                                  // The surcharge is the count times rpjiajiaAmount. For example,
+                                  // 2 at 3.00 adds 6.00. The count panel is shown only for counts
+                                  // of 1 or more.
+                                  num6 += child.menuclass.count * child.menuclass.rpjiajiaAmount;
+                                }
+                                else
+                                {
+                                  child.menuclass.count = MenuClsTmp.count;
+                                  child.menuclass.czCount = MenuClsTmp.czCount;
+                                  num6 += child.menuclass.count * child.menuclass.rpjiajiaAmount;
+                                }
+                                if (child.FindName("SPcount") is StackPanel name3 && name3.FindName("txtbEcou") is TextBlock name4)
+                                {
+                                  name4.Text = child.menuclass.count.ToString();
+                                  if (double.Parse(name4.Text) >= 1.0)
+                                    name3.Visibility = Visibility.Visible;
+                                }
+                                fuControl.txtFuAmount += num6;
+                              }
+                            }
+                          }
+                        }
+                        this.addPrice.Text = fuControl.txtFuAmount.ToString("F2");
+                      }
+                    }
+                  }
+                }
+                TabItemF.Content = (object) fuControl;
+                this.SPanelDetail.Items.Add((object) TabItemF);
+              }
+              else
+              {
+                this.txtbBz.Visibility = Visibility.Hidden;
+                double num6 = 0.0;
+                for (int dt = 0; dt < this.gdAlreadyOrder.Children.Count; ++dt)
+                {
+                  AlreadyOrderControl AlreadyOrderCtlEdit = this.gdAlreadyOrder.Children[dt] as AlreadyOrderControl;
+                  if (AlreadyOrderCtlEdit.menuclass.packageZfFlag == 2)
+                  {
+                    int num7 = 0;
+                    for (int es = 0; es < dt; ++es)
+                    {
+                      AlreadyOrderControl child = this.gdAlreadyOrder.Children[es] as AlreadyOrderControl;
+                      // Only the first of several already-ordered rows with the same dish number,
+                      // unit, practice, flag, group and package item is processed, so the same key
+                      // is not summed twice.
+                      if (AlreadyOrderCtlEdit.menuclass.dishesNo == child.menuclass.dishesNo && AlreadyOrderCtlEdit.menuclass.dnId == child.menuclass.dnId && (AlreadyOrderCtlEdit.menuclass.practiceId == child.menuclass.practiceId && AlreadyOrderCtlEdit.menuclass.packageZfFlag == child.menuclass.packageZfFlag) && (AlreadyOrderCtlEdit.menuclass.rpdid == child.menuclass.rpdid && AlreadyOrderCtlEdit.menuclass.packageitemid == child.menuclass.packageitemid))
+                      {
+                        num7 = 1;
+                        break;
+                      }
+                    }
+                    if (num7 != 1)
+                    {
+                      // The net count of a sent side item adds the positive order rows (d1), the
+                      // negative return rows for the same dish, unit, practice, group and package
+                      // item (d2), and the negative rows booked against bill rows that returned
+                      // this package item (num8). For example, 2 ordered, 1 returned directly and
+                      // 0 returned through the package gives 2 + (-1) + 0 = 1.
+                      double d1 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId && o.count > 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
+                      double d2 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId && o.count < 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
+                      List<getMenuByTableMenuListItem> orderDishesListTuiTmp = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.backbilldetailedid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.count < 0.0).ToList<getMenuByTableMenuListItem>();
+                      double num8 = 0.0;
+                      for (int Itui = 0; Itui < orderDishesListTuiTmp.Count; ++Itui)
+                      {
+                        double num9 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == orderDishesListTuiTmp[Itui].billdetailedid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId && o.count < 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
+                        num8 += num9;
+                      }
+                      double num10 = d1 + d2 + num8;
+                      if (AlreadyOrderCtlEdit != null && AlreadyOrderCtlEdit.menuclass.packageZfFlag == 2 && AlreadyOrderCtlEdit.menuclass.rpdid == num3)
+                      {
+                        // Only in return mode, the mandatory-rule text (Tag "2") is rewritten with
+                        // the number of matched items and rpdcount times tcCount.
+                        if (tcCount != 0.0)
+                        {
+                          ++num6;
+                          if (fuControl.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
+                            name.Text = string.Format(Application.Current.TryFindResource((object) "str_Withdrawrulesmandatory0kindschoose1").ToString(), (object) num6, (object) (fuControl.rpdcount * tcCount));
+                        }
+                        double num11 = 0.0;
+                        if (fuControl.FindName("txtBkFu") is StackPanel name5 && name5.FindName("WPPackDetailFuDishes") is WrapPanel name6)
+                        {
+                          for (int index5 = 0; index5 < name6.Children.Count; ++index5)
+                          {
+                            if (name6.Children[index5] is PackDetailControl child)
+                            {
+                              if (AlreadyOrderCtlEdit.menuclass.dishesId == child.menuclass.dishesId && AlreadyOrderCtlEdit.menuclass.dnId == child.menuclass.dnId && (AlreadyOrderCtlEdit.menuclass.practiceId == child.menuclass.practiceId && AlreadyOrderCtlEdit.menuclass.packageitemid == child.menuclass.packageitemid))
+                              {
+                                if (child.menuclass.isNoWeighing == 0)
+                                {
+                                  child.menuclass.count = num10;
+                                  num11 += child.menuclass.count * child.menuclass.rpjiajiaAmount;
+                                }
+                                else
+                                {
+                                  child.menuclass.count = num10;
+                                  num11 += child.menuclass.count * child.menuclass.rpjiajiaAmount;
+                                }
+                                if (child.FindName("SPcount") is StackPanel name7 && name7.FindName("txtbEcou") is TextBlock name8)
+                                {
+                                  name8.Text = child.menuclass.count.ToString();
+                                  if (double.Parse(name8.Text) >= 1.0)
+                                    name7.Visibility = Visibility.Visible;
+                                }
+                                fuControl.txtFuAmount += num11;
+                              }
+                              // With a returned count this check runs for every item in the group
+                              // panel, not only the matched one.
+                              if (tcCount != 0.0 && AlreadyOrderCtlEdit.menuclass.count == 0.0)
+                                child.Visibility = Visibility.Collapsed;
+                            }
+                          }
+                        }
+                      }
+                    }
+                  }
+                }
+                // In return mode each side item keeps its net sent count in Uid, and its shown and
+                // model count drop to 0, so staff enter only the quantity to return. Items with
+                // nothing left are hidden, and index1 counts the ones that can still be returned.
+                if (tcCount != 0.0)
+                {
+                  if (fuPanel.FindName("WPPackDetailFuDishes") is WrapPanel name9)
+                  {
+                    int index1 = 0;
+                    for (int index2 = 0; index2 < name9.Children.Count; ++index2)
+                    {
+                      if (name9.Children[index2] is PackDetailControl child)
+                      {
+                        StackPanel name10 = child.FindName("SPcount") as StackPanel;
+                        TextBlock name11 = name10.FindName("txtbEcou") as TextBlock;
+                        child.Uid = child.menuclass.count.ToString();
+                        name11.Text = "0";
+                        name10.Visibility = Visibility.Collapsed;
+                        if (child.menuclass.count == 0.0)
+                        {
+                          child.Visibility = Visibility.Collapsed;
+                        }
+                        else
+                        {
+                          child.menuclass.count = 0.0;
+                          ++index1;
+                        }
+                      }
+                    }
+                    if (fuControl.FindName("txtBkFuType") is TextBlock name12 && !string.IsNullOrEmpty(name12.Tag.ToString()) && name12.Tag.ToString() == "2")
+                      name12.Text = string.Format(Application.Current.TryFindResource((object) "str_Withdrawrulesmandatory0kindschoose1").ToString(), (object) index1, (object) (fuControl.rpdcount * tcCount));
+                  }
+                }
+                TabItemF.Content = (object) fuControl;
+                this.SPanelDetail.Items.Add((object) TabItemF);
+              }
+              // num5 totals the surcharges of all groups. In return mode the total shown is forced
+              // to 0.00.
+              num5 += fuControl.txtFuAmount;
+            }
+          }
+        }
+      }
+      if (tcCount != 0.0)
+        this.addPrice.Text = "0.00";
+      else
+        this.addPrice.Text = num5.ToString("F2");
+      // Both this handler and the txt_MouseDown handler from the XAML run when the page arrow is
+      // clicked. The XAML one was attached first, so it runs first.
+      this.border6.MouseLeftButtonUp += new MouseButtonEventHandler(this.txtNextPage_MouseDown);
+      BrushConverter brushConverter = new BrushConverter();
+      this.txt01.Foreground = (Brush) brushConverter.ConvertFromString("#20ae92");
+      Border parent3 = this.txt01.Parent as Border;
+      if (parent3 != null)
+        parent3.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
+      parent3.BorderThickness = new Thickness(1.0, 1.0, 1.0, 0.0);
+      // This selects the first tab, because its header's Tag is 0 and currentPage is still 1.
+      this.txt_MouseDown((object) parent3, (MouseButtonEventArgs) null);
+      // The number of header pages is the tab count divided by 5 and rounded up. For example, 7
+      // tabs give 2 pages, with 2 headers on the last.
+      int num12 = this.SPanelDetail.Items.Count % 5 == 0 ? this.SPanelDetail.Items.Count / 5 : this.SPanelDetail.Items.Count / 5 + 1;
+      if (num12 > 1)
+        this.border6.Visibility = Visibility.Visible;
+      else
+        this.border6.Visibility = Visibility.Hidden;
+      int num13 = this.SPanelDetail.Items.Count % 5;
+      // currentPage is only changed by the page arrow, so at load this branch fills up to five
+      // headers and returns after the fifth. With no tabs, the page count is 0, the else branch
+      // runs, and it shows nothing.
+      if (this.currentPage <= num12)
+      {
+        for (int index = 1; index <= this.SPanelDetail.Items.Count; ++index)
+        {
+          // FindName searches the window's name scope, so border1 can look up any of the five
+          // header borders by name.
+          Border name = this.border1.FindName("border" + index.ToString()) as Border;
+          TabItem tabItem1 = (TabItem) this.SPanelDetail.Items[index - 1];
+          if (name.Child is TextBlock child1)
+            child1.Text = tabItem1.Header.ToString();
+          name.Visibility = Visibility.Visible;
+          if (index == 5)
+            return;
+        }
+      }
+      else
+      {
+        for (int index = 1; index <= num13; ++index)
+        {
+          Border name = this.border1.FindName("border" + index.ToString()) as Border;
+          TabItem tabItem2 = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
+          if (name.Child is TextBlock child2)
+            child2.Text = tabItem2.Header.ToString();
+          name.Visibility = Visibility.Visible;
+        }
+      }
+    }
+
+    private void quxiao_Click(object sender, RoutedEventArgs e)
+    {
+      this.DialogResult = new bool?(false);
+      this.WPPackDetailZhuDishes.Children.Clear();
+      this.SPanelDetail.Items.Clear();
+      this.Close();
+    }
+
+    /// <summary>
+    /// This rebuilds the static result list on every attempt, with fixed items first and then every
+    /// side item, including zero counts. DialogResult becomes true only when all checks pass.
+    /// </summary>
+    private void queding_Click(object sender, RoutedEventArgs e)
+    {
+      bool flag1 = false;
+      bool flag2 = false;
+      bool flag3 = false;
+      double num1 = 0.0;
+      double num2 = 0.0;
+      getDishesPackReturnsList.getDishesPackReturnList = new List<MenuClass>();
+      MenuClass menuClass1 = new MenuClass();
+      // A fixed price comes from dishesdns[0].price. Otherwise the typed price is parsed.
+      if (this.dishesClass.dishesChangpriceFlag == 0)
+        dishesEditorFromcls.DisheschangPrice = this.dishesClass.dishesdns[0].price;
+      else
+        dishesEditorFromcls.DisheschangPrice = double.Parse(this.txtbTckCou.Text);
+      getDishesPackReturnsList.packageCount = double.Parse(this.txtbEcou.Text);
+      for (int index1 = 0; index1 < this.WPPackDetailZhuDishes.Children.Count; ++index1)
+      {
+        if (this.WPPackDetailZhuDishes.Children[index1] is PackDetailControl child)
+        {
+          MenuClass menuClass2 = child.menuclass;
+          // In return mode, fixed counts go into num1 and flag2 marks that fixed items exist.
+          if (this.dishesClass.sendtime != "")
+          {
+            flag2 = true;
+            num1 += child.menuclass.count;
+          }
+          getDishesPackReturnsList.getDishesPackReturnList.Add(menuClass2);
+          if (!flag1)
+            flag1 = true;
+        }
+      }
+      for (int index1 = 0; index1 < this.SPanelDetail.Items.Count; ++index1)
+      {
+        if (this.SPanelDetail.Items[index1] is TabItem tabItem && tabItem.Content is DishespackdetailFuControl content && content.FindName("WPPackDetailFuDishes") is WrapPanel name)
+        {
+          double num3 = 0.0;
+          double num4 = 0.0;
+          int num5 = 0;
+          for (int index2 = 0; index2 < name.Children.Count; ++index2)
+          {
+            if (name.Children[index2] is PackDetailControl child)
+            {
+              // The required count is the item's Tag times the package count, and the last item's
+              // Tag sets it. For example, Tag 2 with 3 packages requires 6. Items whose TabIndex
+              // is 1 are left out of the counted total.
+              num4 = double.Parse(child.Tag.ToString()) * double.Parse(this.txtbEcou.Text);
+              num5 = child.TabIndex;
+              if (num5 != 1)
+              {
+                flag3 = true;
+                num3 += child.menuclass.count;
+              }
+              if (this.dishesClass.sendtime != "")
+              {
+                // In return mode num1 adds each side item's stashed sent count from Uid, or -1
+                // when Uid was never set. It is then compared with num2, the counts of the
+                // TabIndex 1 items.
+                if (child.Uid.ToString() == "")
+                  num1 += -1.0;
+                else
+                  num1 += double.Parse(child.Uid.ToString());
+              }
+            }
+          }
+          // A group with no items gives 0 == 0 and passes. Any other mismatch stops confirmation
+          // before the result list is complete.
+          if (num4 != num3)
+          {
+            Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleasechoosethesidedishesthatmustbeselected").ToString()).show();
+            return;
+          }
+          if (num4 == num3 && num4 > 0.0 && !flag1)
+            flag1 = true;
+          for (int index2 = 0; index2 < name.Children.Count; ++index2)
+          {
+            if (name.Children[index2] is PackDetailControl child)
+            {
+              MenuClass menuClass2 = child.menuclass;
+              // In return mode num2 totals the counts of TabIndex 1 items.
+              if (this.dishesClass.sendtime != "" && child.TabIndex == 1)
+                num2 += child.menuclass.count;
+              getDishesPackReturnsList.getDishesPackReturnList.Add(menuClass2);
+              if (!flag1 && menuClass2.count > 0.0)
+                flag1 = true;
+            }
+          }
+        }
+      }
+      if (!flag1)
+        Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleasechooseadish").ToString()).show();
+      else if (this.dishesClass.sendtime != "" && !flag2 && (!flag3 && num1 == num2))
+        Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Youcantreturnwholedisheswhenyouwithdrawpartofsetmenu").ToString()).show();
+      else
+      {
+        this.DialogResult = new bool?(true);
+        // Child controls are cleared before closing on both the confirm and cancel paths.
+        this.WPPackDetailZhuDishes.Children.Clear();
+        this.SPanelDetail.Items.Clear();
+        this.Close();
+      }
+    }
+
+    private void txtbBz_MouseDown(object sender, MouseButtonEventArgs e) => new PackRemark(this.dishesClass, true)
+    {
+      Owner = ((Window) this),
+      Background = {
+        Opacity = 0.7
+      }
+    }.ShowDialog();
+
+    /// <summary>
+    /// statusflag 1 goes through the cancel path, so the caller sees a false result together with
+    /// the delete flag.
+    /// </summary>
+    private void deleteBtn_Click(object sender, RoutedEventArgs e)
+    {
+      dishespackdetailfromcls.statusflag = 1;
+      this.quxiao_Click((object) null, (RoutedEventArgs) null);
+    }
+
+    private void txtbJian_MouseDown(object sender, MouseButtonEventArgs e)
+    {
+      // The package count never goes below 1. The plus button has no upper bound.
+      if (double.Parse(this.txtbEcou.Text) - 1.0 < 1.0)
+        this.txtbEcou.Text = "1";
+      else
+        this.txtbEcou.Text = (double.Parse(this.txtbEcou.Text) - 1.0).ToString();
+      // Mandatory-rule texts are refreshed with rpdcount times the new package count.
+      foreach (TabItem spanelDetailItem in (IEnumerable) this.SPanelDetail.Items)
+      {
+        if (spanelDetailItem.Content is DishespackdetailFuControl content && content.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
+          name.Text = string.Format(Application.Current.TryFindResource((object) "str_Clickrulemandatory0kindofselection1").ToString(), (object) content.rpdtypecount.ToString(), (object) (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
+      }
+    }
+
+    private void txtbJia_MouseDown(object sender, MouseButtonEventArgs e)
+    {
+      string str = this.txtbEcou.Text.ToString();
+      this.txtbEcou.Text = (double.Parse(str) + 1.0).ToString();
+      foreach (TabItem spanelDetailItem in (IEnumerable) this.SPanelDetail.Items)
+      {
+        if (spanelDetailItem.Content is DishespackdetailFuControl content && content.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
+          name.Text = string.Format(Application.Current.TryFindResource((object) "str_Clickrulemandatory0kindofselection1").ToString(), (object) content.rpdtypecount.ToString(), (object) (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
+      }
+    }
+
+    private void Webpost(object objecttype, string methodtype, out int flag)
+    {
+      this.paramsMap = (IDictionary<string, string>) new Dictionary<string, string>();
+      this.paramsMap = APICommons.CreateParamsMap(methodtype, JsonConvert.SerializeObject(objecttype, new JsonSerializerSettings()));
+      string response = this.webUtils.DoPost(APICommons.GetApiUrl(), this.paramsMap, "UTF-8");
+      this.paramsMap = (IDictionary<string, string>) null;
+      JObject jobject = (JObject) JsonConvert.DeserializeObject(response);
+      string str1 = ((object) jobject["msg"]).ToString();
+      string str2 = ((object) jobject["code"]).ToString();
+      // Only code "0" counts as success. Any other code shows the server message and returns flag
+      // 0 with PackDetailList unchanged.
+      if (str2 == "0")
+      {
+        string v = ((object) jobject["list"]).ToString();
+        this.PackDetailList = Classloc.DeserializeJsonToList<getDishesPackReturnsClass>(v);
+        if (this.PackDetailList != null)
+        {
+          foreach (getDishesPackReturnsClass getDishesPackReturnsClsTmp in this.PackDetailList)
+          {
+            getDishesPackReturnsClass p = getDishesPackReturnsClsTmp;
+            List<reportcategory> reportcategoryErJiLists = BasicsStaticInformationClass.reportcategoryErJiLists;
+            // Each row's rcId must be present in the second-level report category list, and that
+            // entry's fatherid is copied onto the row.
+            p.fatherid = reportcategoryErJiLists.FirstOrDefault<reportcategory>(w => w.rcid.Equals(getDishesPackReturnsClsTmp.rcId)).fatherid;
+          }
+        }
+        flag = 1;
+        Api.WriteLog("dishespackdetailwindowCount:", this.PackDetailList.Count.ToString());
+      }
+      else
+      {
+        new MsgBox(Application.Current.TryFindResource((object) "str_Systemnote").ToString(), str1, MsgBoxButton.OK)
+        {
+          Owner = ((Window) this),
+          ShowInTaskbar = false
+        }.ShowDialog();
+        flag = 0;
+      }
+    }
+
+    private void txtbTckCou_GotFocus(object sender, RoutedEventArgs e)
+    {
+      // se is the box that the calculator keys edit.
+      this.se = sender as TextBox;
+      // The select-all is deferred so it runs after the mouse click has finished placing the
+      // caret, which would otherwise clear the selection.
+      this.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Delegate) new Action(() =>
+      {
+        Keyboard.Focus((IInputElement) this.se);
+        this.se.SelectAll();
+      }));
+      if (Public.isFullKeyboard)
+        this.calculator11.Visibility = Visibility.Hidden;
+      else
+        this.calculator11.Visibility = Visibility.Visible;
+      // While focused, clicks go to the box normally. LostFocus re-attaches the preview handler,
+      // so the next click only focuses the box and selects all.
+      this.se.PreviewMouseDown -= new MouseButtonEventHandler(this.txtbTckCou_PreviewMouseDown);
+    }
+
+    private void txtbTckCou_TextChanged(object sender, TextChangedEventArgs e)
+    {
+      // Empty text is allowed while typing. Any other non-number text only shows a toast and is
+      // kept.
+      if (string.IsNullOrEmpty(this.txtbTckCou.Text.ToString().Trim()) || Patterns.IsNumber(this.txtbTckCou.Text.ToString().Trim()))
+        return;
+      Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleaseenterthecorrectunitprice").ToString()).show();
+    }
+
+    private void txtbTckCou_LostFocus(object sender, RoutedEventArgs e)
+    {
+      this.se = sender as TextBox;
+      this.calculator11.Visibility = Visibility.Hidden;
+      this.se.PreviewMouseDown += new MouseButtonEventHandler(this.txtbTckCou_PreviewMouseDown);
+    }
+
+    private void txtbTckCou_MouseDown(object sender, MouseButtonEventArgs e) => this.calculator11.Visibility = Visibility.Visible;
+
+    private void calculator1_NumClick(object sender, CalculatorArgs e)
+    {
+      if (this.se == null)
+        return;
+      int selectionStart;
+      string num = e.Num;
+      if (string.IsNullOrEmpty(num))
+        return;
+      switch (e.KeyType)
+      {
+        case CalculatorKeyType.Num:
+        case CalculatorKeyType.Zero:
+          selectionStart = this.se.SelectionStart;
+          // Typed digits replace the selection. The caret moves on by 2 for "00" and by 1
+          // otherwise.
+          this.se.Text = this.se.Text.Substring(0, selectionStart) + num + this.se.Text.Substring(selectionStart + this.se.SelectedText.Length);
+          int num1 = !num.Equals("00") ? selectionStart + 1 : selectionStart + 2;
+          this.se.Focus();
+          this.se.Select(num1, 0);
+          break;
+        case CalculatorKeyType.Backspace:
+          selectionStart = this.se.SelectionStart;
+          // Backspace deletes the selection if there is one, otherwise the character before the
+          // caret. At position 0 with no selection it does nothing.
+          int num2 = this.se.SelectedText.Length > 0 ? selectionStart : selectionStart - 1;
+          if (selectionStart == 0 && this.se.SelectedText.Length <= 0)
+            break;
+          this.se.Text = this.se.Text.Substring(0, num2) + this.se.Text.Substring(selectionStart + this.se.SelectedText.Length);
+          this.se.Focus();
+          this.se.Select(num2, 0);
+          break;
+        case CalculatorKeyType.AllClear:
+          this.se.Text = "";
+          break;
+        case CalculatorKeyType.Enter:
+          // Focus moves to the confirm button only when the text parses as a number.
+          if (!this.CheckNum(this.se.Text))
+            break;
+          this.queding.Focus();
+          break;
+      }
+    }
+
+    private void calculator11_SubmitClick(object sender, EventArgs e)
+    {
+      if (!this.CheckNum(this.se.Text))
+        return;
+      this.queding.Focus();
+      if (!(sender is Calculator1 calculator1))
+        return;
+      calculator1.Visibility = Visibility.Collapsed;
+    }
+
+    private void calculator11_CloseClick(object sender, EventArgs e)
+    {
+      if (!this.CheckNum(this.se.Text))
+        return;
+      this.calculator11.Visibility = Visibility.Hidden;
+      this.queding.Focus();
+    }
+
+    /// <summary>
+    /// The check is made on se.Text.
+    /// </summary>
+    private bool CheckNum(string strNum)
+    {
+      if (Patterns.IsFloat(this.se.Text))
+        return true;
+      Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleaseenterthenumber").ToString()).show();
+      return false;
+    }
+
+    private void txtbTckCou_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+    {
+      if (!(sender is TextBox))
+        return;
+      (sender as TextBox).Focus();
+      e.Handled = true;
+    }
+
+    private void txtbTckCou_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) => this.calculator11.Visibility = Visibility.Visible;
+
+    /// <summary>
+    /// Each typed chunk must be numeric on its own, otherwise it is rejected before it reaches the
+    /// box.
+    /// </summary>
+    private void txtbTckCou_PreviewTextInput(object sender, TextCompositionEventArgs e)
+    {
+      if (Patterns.IsNumber(e.Text))
+        return;
+      Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleaseenterthecorrectformat").ToString()).show();
+      e.Handled = true;
+    }
+
+    private void txt_MouseDown(object sender, MouseButtonEventArgs e)
+    {
+      BrushConverter brushConverter = new BrushConverter();
+      // Every header is reset to the inactive look first, and only the clicked one is highlighted
+      // again.
+      for (int index = 1; index < 6; ++index)
+      {
+        if (this.txt01.FindName("txt0" + index.ToString()) is TextBlock name)
+        {
+          name.Foreground = (Brush) brushConverter.ConvertFromString("#999999");
+          if (name.Parent is Border parent6)
+          {
+            parent6.Background = (Brush) brushConverter.ConvertFromString("#f7f7f7");
+            parent6.BorderThickness = new Thickness(1.0, 1.0, 1.0, 1.0);
+          }
+        }
+      }
+      if (!(sender is Border border))
+        return;
+      TextBlock child1 = border.Child as TextBlock;
+      if (child1 != null)
+        child1.Foreground = (Brush) brushConverter.ConvertFromString("#20ae92");
+      if (child1.Parent is Border parent7)
+      {
+        parent7.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
+        parent7.BorderThickness = new Thickness(1.0, 1.0, 1.0, 0.0);
+      }
+      // The tab index is the header's Tag plus five per earlier page. For example, Tag 3 on page 2
+      // selects tab 8.
+      this.SPanelDetail.SelectedIndex = int.Parse(child1.Tag.ToString()) + (this.currentPage - 1) * 5;
+    }
+
+    private void txtNextPage_MouseDown(object sender, MouseButtonEventArgs e)
+    {
+      int num = this.SPanelDetail.Items.Count % 5 == 0 ? this.SPanelDetail.Items.Count / 5 : this.SPanelDetail.Items.Count / 5 + 1;
+      if (this.currentPage < num)
+        ++this.currentPage;
+      else
+        this.currentPage = 1;
+      for (int index = 1; index <= 5; ++index)
+      {
+        Border name = this.border1.FindName("border" + index.ToString()) as Border;
+        name.Visibility = Visibility.Hidden;
+      }
+      this.SPanelDetail.SelectedIndex = (this.currentPage - 1) * 5;
+      // The last page shows the remainder of tabs over 5, or all five when the count divides
+      // exactly. For example, 12 tabs give 3 pages and 2 headers on the last.
+      int itemCount = this.SPanelDetail.Items.Count % 5;
+      if (this.currentPage == num)
+      {
+        if (itemCount == 0)
+          itemCount = 5;
+        for (int index = 1; index <= itemCount; ++index)
+        {
+          Border name = this.border1.FindName("border" + index.ToString()) as Border;
+          TabItem tabItem = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
+          TextBlock child = name.Child as TextBlock;
+          child.Text = tabItem.Header.ToString();
+          name.Visibility = Visibility.Visible;
+        }
+      }
+      else
+      {
+        for (int index = 1; index <= 5; ++index)
+        {
+          Border name = this.border1.FindName("border" + index.ToString()) as Border;
+          TabItem tabItem = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
+          TextBlock child2 = name.Child as TextBlock;
+          child2.Text = tabItem.Header.ToString();
+          name.Visibility = Visibility.Visible;
+        }
+      }
+      BrushConverter brushConverter = new BrushConverter();
+      for (int index = 1; index < 6; ++index)
+      {
+        if (this.txt01.FindName("txt0" + index.ToString()) is TextBlock name)
+          name.Foreground = (Brush) brushConverter.ConvertFromString("#999999");
+      }
+      this.txt01.Foreground = (Brush) brushConverter.ConvertFromString("#20ae92");
+      if (!(this.txt01.Parent is Border parent10))
+        return;
+      parent10.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
+    }
+  }
+}

@@ -1,0 +1,102 @@
+using PelvaVia.Catering.Api;
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.Models;
+using PelvaVia.Catering.Models.Common;
+using System;
+using System.Collections.Generic;
+
+namespace Pelvavia.Catering.Api.Common
+{
+    /// <summary>
+    /// 通用
+    /// </summary>
+    public class CommonApi:BaseApi
+    {
+
+        /// <summary>
+        /// 上传日志
+        /// </summary>
+        public ApiModel UploadSystemConfig(List<string> list,bool isBlock)
+        {
+            try
+            {
+                // The list needs at least 11 entries in this fixed order; a shorter list throws
+                // inside the try, and the method returns null.
+                var obj = new {
+                    strDocument=list[0],
+                    strFile=list[1],
+                    strVersion=list[2],
+                    strSystemModel=list[3],
+                    strSystemVersion=list[4],
+                    strSystemFramework=list[5],
+                    strHardware=list[6],
+                    strLog = list[7],
+                    strExt = list[8],
+                    strRemark = list[9],
+                    username = list[10]
+                };
+
+                // Uses the cloud server address and a full path appended to the base URL, with an
+                // empty method name, unlike the on-premise calls.
+                return Get<ApiModel>(GetApiUrl (WebApiUrl, Public.YunServerIP) + "/ixletix-web/uploadUserLoginInfo/PCPOSInfo.do", "", obj, "post",isBlock);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 验证服务器IP是否合法
+        /// </summary>
+        public OnLineModel OnLine(bool isBlock)
+        {
+            try
+            {
+                // Swaps ixletix.do for online.do in the base URL; if the base URL does not
+                // contain that segment, Replace leaves it unchanged.
+                return Get<OnLineModel>(GetApiUrl(ApiURL, Public.ServerIP).Replace("ixletix.do", "online.do"), "online.do", new { }, "post", isBlock);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 调用服务端发送推送
+        /// </summary>
+        public ApiModel RequestSocketBroadcast(string msg, bool isBlock)
+        {
+            try
+            {
+                // Asks the server to broadcast msg to connected clients; the text is sent exactly
+                // as given.
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "getSendMsgFromPOS", new {
+                    msg = msg
+                }, "post", isBlock);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 请求API
+        /// </summary>
+        public T RequestAPI<T>(object model,string methodName, bool isBlock) where T :ApiModel,new()
+        {
+            try
+            {
+                // Generic passthrough: methodName is the server endpoint, and T must match the
+                // shape of the response.
+                return Get<T>(GetApiUrl(ApiURL, Public.ServerIP), methodName , model, "post", isBlock);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+    }
+}
