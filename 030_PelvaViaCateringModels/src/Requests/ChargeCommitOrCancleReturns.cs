@@ -1,6 +1,5 @@
 using PelvaVia.Catering.Models.Common;
 using System.Windows;
-using PelvaVia.Catering.Tools;
 
 namespace PelvaVia.Catering.Models.Requests
 {

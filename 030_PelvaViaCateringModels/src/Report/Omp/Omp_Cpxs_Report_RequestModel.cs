@@ -1,5 +1,4 @@
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Tools;
 
 namespace PelvaVia.Catering.Models.Report.Omp
 {

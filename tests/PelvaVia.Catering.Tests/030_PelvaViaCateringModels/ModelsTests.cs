@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using PelvaVia.Catering.Models;
+using PelvaVia.Catering.Models.Config;
+using PelvaVia.Catering.UpdateHelper;
+using Xunit;
+
+namespace PelvaVia.Catering.Tests.Models
+{
+    public class ModelsTests
+    {
+        [Theory]
+        [InlineData(0, 1, EumState.Free, false, false)]
+        [InlineData(1, 1, EumState.Occupy, true, false)]
+        [InlineData(2, 1, EumState.Recoverlist, true, true)]
+        [InlineData(3, 0, EumState.Booking, false, false)]
+        [InlineData(4, 1, EumState.Unmade, false, false)]
+        public void ConvertToDeskClass_MapsStatusAndMessage(int status, int message, EumState state, bool hasMessage, bool yujie)
+        {
+            var desk = new Tables().ConvertToDeskClass(new Tables { tablestatus = status, message = message });
+
+            Assert.Equal(state, desk.eumState);
+            Assert.Equal(hasMessage, desk.bMessage);
+            Assert.Equal(yujie, desk.bYujie);
+            Assert.NotNull(desk.jointables);
+        }
+
+        [Fact]
+        public void QuickkeysClone_CopiesEachButton()
+        {
+            var source = new FunctionQuickkeysConfigViewModel
+            {
+                page = 2,
+                data = new List<FunctionControlConfigQuickkeysClass> { new FunctionControlConfigQuickkeysClass { quickkey = "F2", pvno = "01" } }
+            };
+
+            var copy = source.Clone();
+            copy.data[0].quickkey = "F3";
+
+            Assert.Equal(2, copy.page);
+            Assert.Equal("01", copy.data[0].pvno);
+            Assert.Equal("F2", source.data[0].quickkey);
+        }
+
+        [Fact]
+        public void StartUpdate_WithoutUpdateInfo_Throws()
+        {
+            var ex = Assert.Throws<Exception>(() => ExcuteUpdate.StartUpdate(null, new OgnInfo(), "{}"));
+            Assert.Equal("无升级信息", ex.Message);
+        }
+    }
+}
