@@ -9,13 +9,13 @@ using System.Windows.Media.Imaging;
 using System.Diagnostics;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ICCEmbedded.SharpZipLib.Zip;
+using ICSharpCode.SharpZipLib.Zip;
 using System.Threading;
 using System.Threading.Tasks;
 using System.ServiceProcess;
 using System.Net;
 using System.Management;
-
+using PelvaVia.Catering.UpdateHelper;
 using System.Windows.Input;
 using System.Windows.Media;
 
