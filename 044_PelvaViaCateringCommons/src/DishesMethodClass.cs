@@ -1,6 +1,7 @@
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
+using DishesModel = PelvaVia.Catering.Models.DishesModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

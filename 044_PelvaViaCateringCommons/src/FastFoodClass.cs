@@ -1,4 +1,3 @@
-using PelvaVia.Catering.Models.Entitys;
 namespace PelvaVia.Catering.Commons
 {
     /// <summary>

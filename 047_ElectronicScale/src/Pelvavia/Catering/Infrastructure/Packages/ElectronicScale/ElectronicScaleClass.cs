@@ -62,7 +62,7 @@ namespace Pelvavia.Catering.Infrastructure.Packages.ElectronicScale
                     if (DoGetWeightWorkEvent != null)
                     {
                         eText = "";
-                        string rkg = ElectronicScaleCls.GetWeight(Public.gElectronicScaleCls[0], ref eText, ref bBandStatus);
+                        string rkg = ElectronicScaleCls.GetWeight(Public.gElectronicScaleCls[0], out eText, out bBandStatus);
 
                         if (!String.IsNullOrEmpty(eText))
                         {
@@ -72,7 +72,7 @@ namespace Pelvavia.Catering.Infrastructure.Packages.ElectronicScale
                             {
                                 // A failure while closing is ignored so the read error in eText
                                 // still reaches subscribers.
-                                ElectronicScaleCls.destoryComm(Public.gElectronicScaleCls[0], ref eText);
+                                ElectronicScaleCls.destoryComm(Public.gElectronicScaleCls[0], out eText);
                             }
                             catch (Exception)
                             {
