@@ -1,5 +1,4 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Data;
 using PelvaVia.Catering.Models;
 using System;
 using System.Collections.Generic;
@@ -538,7 +537,7 @@ namespace PelvaVia.Catering.WpfControls
                                 string strrr = "";
 
                                 //this.txtbEcou.Text 是修改的数量
-                                if (!DishesMethodClass.checkMealmarkDetail(Mctempp, menuclass, double.Parse(this.txtbEcou.Text) - menuclass.count, ref strrr))
+                                if (!DishesMethodClass.checkMealmarkDetail(Mctempp, menuclass, double.Parse(this.txtbEcou.Text) - menuclass.count, out strrr))
                                 {
                                     ToastControlsClass.makeText(txtbEcou, strrr).show();
                                     this.txtbEcou.Text = menuclass.count.ToString();

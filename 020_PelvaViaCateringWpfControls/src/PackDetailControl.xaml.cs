@@ -3,16 +3,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using PelvaVia.Catering.Data;
 using PelvaVia.Catering.Models;
 using System.Windows.Threading;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.Models.Phone;
-using IAWinFX.Controls;
-using PelvaVia.Catering.Windows;
-using PelvaVia.Catering.Networkclass;
-using PelvaVia.Catering.WpfControls.DishesButton;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

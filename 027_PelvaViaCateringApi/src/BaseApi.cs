@@ -24,7 +24,7 @@ namespace PelvaVia.Catering.Api
         public static readonly string WlApiURL = ConfigurationManager.AppSettings["wl_url"];
         public static readonly string TakeOutFoodApiURL = ConfigurationManager.AppSettings["takeoutfood_url"];
         public static readonly string WXApiURL = ConfigurationManager.AppSettings["WX_url"];//微信跳转接口url
-        public static readonly string ALApiURL = ConfigurationManager.AppSettings["AL_url"];//支付宝跳转接口url
+        public static readonly string ALApiURL = ConfigurationManager.AppSettings["WX_urlAL"];//支付宝跳转接口url
 
 
 

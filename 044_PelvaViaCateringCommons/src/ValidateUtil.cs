@@ -15,5 +15,24 @@ namespace PelvaVia.Catering.Commons
             if (string.IsNullOrEmpty(str)) return false;
             return Regex.IsMatch(str, "^[0-9]+$");
         }
+
+        /// <summary>
+        /// 金额(两位小数): digits, then at most one point and two decimals; a trailing point passes,
+        /// so a box checked on every keystroke can take "12." on the way to "12.5".
+        /// </summary>
+        public static bool IsMoney2(string str)
+        {
+            if (string.IsNullOrEmpty(str)) return false;
+            return Regex.IsMatch(str, "^[0-9]+([.][0-9]{0,2})?$");
+        }
+
+        /// <summary>
+        /// 重量(三位小数): as IsMoney2 with up to three decimals.
+        /// </summary>
+        public static bool IsMoney3(string str)
+        {
+            if (string.IsNullOrEmpty(str)) return false;
+            return Regex.IsMatch(str, "^[0-9]+([.][0-9]{0,3})?$");
+        }
     }
 }

@@ -113,7 +113,7 @@ namespace PelvaVia.Catering.Commons
 
             paramsMap.Add("omsid", omsid);
             paramsMap.Add("localIP", computerip);
-            paramsMap.Add("appVersion", Assembly.GetEntryAssembly().GetName().Version.ToString());
+            paramsMap.Add("appVersion", (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version.ToString());
             return paramsMap;
         }
 

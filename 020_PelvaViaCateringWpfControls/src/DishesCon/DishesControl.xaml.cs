@@ -19,7 +19,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
         /// <summary>
         /// 菜品关联数据源
         /// </summary>
-        public DishesModel.Spellfood spellfood
+        public Models.DishesModel.Spellfood spellfood
         {
             get;
             set;

@@ -11,17 +11,17 @@ namespace PelvaVia.Catering.WpfControls.TakeOutFoodCtl
     public partial class itemsControl : UserControl
     {
         /// <summary>
-        /// check shows the pack line, formatting the "str_PackID" resource with packid as argument
+        /// IssShow shows the pack line, formatting the "str_PackID" resource with packid as argument
         /// {0}.
         /// </summary>
-        public itemsControl(setwaimaiorderitemsReturnsClass waimaiorderitemsReturnsCls, bool check,string packid)
+        public itemsControl(setwaimaiorderitemsReturnsClass waimaiorderitemsReturnsCls, bool IssShow,string packid)
         {
             // Any exception, including a missing resource or a null nature, is swallowed and
             // leaves the row partly filled.
             try
             {
                 InitializeComponent();
-                if (check)
+                if (IssShow)
                 {
                     txtBPocket.Visibility = Visibility.Visible;
                     txtBPocket.Text = string.Format(Application.Current.TryFindResource("str_PackID").ToString(), packid);

@@ -1,8 +1,5 @@
-using Kingdee.Pos.ApiManage;
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
-using PelvaVia.Catering.Commons.Tools;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;

@@ -1,12 +1,10 @@
-using Kingdee.Pos.ApiManage;
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
-using PelvaVia.Catering.Commons.Tools;
 using PelvaVia.Catering.Models;
 using System.Windows;
 using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Models.Common;
+using Commons = PelvaVia.Catering.Commons;
 
 namespace Pelvavia.Catering.Api.Dishes
 {

@@ -1,14 +1,12 @@
-using Kingdee.Pos.ApiManage;
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
-using PelvaVia.Catering.Commons.Tools;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using System.Windows;
 using PelvaVia.Catering.Api;
+using Commons = PelvaVia.Catering.Commons;
 namespace Pelvavia.Catering.Api.FastFood
 {
     /// <summary>

@@ -1,15 +1,13 @@
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.Payment.Dyj;
 using PelvaVia.Catering.Models.Requests;
 using System.Collections.Generic;
 using System.Windows;
 using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Common;
-using Kingdee.Pos.ApiManage;
+using Commons = PelvaVia.Catering.Commons;
 
 namespace Pelvavia.Catering.Api.Member
 {

@@ -1,10 +1,10 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
 using System.Windows;
 using PelvaVia.Catering.Api;
+using Commons = PelvaVia.Catering.Commons;
 namespace Pelvavia.Catering.Api.Payment
 {
     /// <summary>

@@ -1,6 +1,4 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
-using PelvaVia.Catering.Commons.Tools;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
@@ -8,6 +6,7 @@ using PelvaVia.Catering.Models.Payment.ShanHui;
 using System.Windows;
 using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
+using Commons = PelvaVia.Catering.Commons;
 
 namespace Pelvavia.Catering.Api.Payment
 {

@@ -1,9 +1,9 @@
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
 using System.Windows;
 using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Models.Common;
+using Commons = PelvaVia.Catering.Commons;
 namespace Pelvavia.Catering.Api.Payment
 {
     /// <summary>

@@ -1,9 +1,9 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Payment.ShanHui;
 using System.Windows;
 using PelvaVia.Catering.Api;
+using Commons = PelvaVia.Catering.Commons;
 
 namespace Pelvavia.Catering.Api.Payment
 {

@@ -1,12 +1,11 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
-using PelvaVia.Catering.Commons.Tools;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
 using System;
 using System.Windows;
 using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
+using Commons = PelvaVia.Catering.Commons;
 
 namespace Pelvavia.Catering.Api.Payment
 {

@@ -1,8 +1,5 @@
-using Kingdee.Pos.ApiManage;
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Storage;
-using PelvaVia.Catering.Commons.Tools;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
@@ -10,6 +7,7 @@ using PelvaVia.Catering.Models.Returns;
 using System.Collections.Generic;
 using System.Windows;
 using PelvaVia.Catering.Api;
+using Commons = PelvaVia.Catering.Commons;
 namespace Pelvavia.Catering.Api.Print
 {
     /// <summary>
@@ -103,7 +101,7 @@ namespace Pelvavia.Catering.Api.Print
         /// </summary>
         /// <param name="pcpr">会员充值打印请求</param>
         /// <returns></returns>
-        public ApiModel PrintCityPayment(Models.Member.PrintCityPaymentRequest pcpr,bool isBlock)
+        public ApiModel PrintCityPayment(PelvaVia.Catering.Models.Member.PrintCityPaymentRequest pcpr,bool isBlock)
         {
             try
             {

@@ -4,7 +4,6 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.Stores;
 
 namespace Pelvavia.Catering.Api.WeiXin
 {

@@ -2,7 +2,6 @@ using Pelvavia.Catering.Api.Common;
 using Pelvavia.Catering.Api.Operate;
 using Pelvavia.Catering.Api.Print;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.ResourceHelper;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Operate;

@@ -1,5 +1,4 @@
 using Pelvavia.Catering.Api.Payment;
-using Pelvavia.Catering.Api.SettleAccounts;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Payment;

@@ -1,4 +1,5 @@
 using Pelvavia.Catering.Api.WeiXin;
+using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models;

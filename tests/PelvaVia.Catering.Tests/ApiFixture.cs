@@ -1,0 +1,44 @@
+using System;
+using System.Configuration;
+using PelvaVia.Catering.Stubs;
+using Xunit;
+
+namespace PelvaVia.Catering.Tests
+{
+    /// <summary>
+    /// Starts the API stand-in once, on the port of the api_url setting (BaseApi reads it once,
+    /// in a static field), and points the POS's server address at it. Share it with
+    /// [Collection("Api")].
+    /// </summary>
+    public class ApiFixture : IDisposable
+    {
+        public ApiServer Server { get; }
+
+        public ApiFixture()
+        {
+            WpfStandIn.Install();
+            Uri api = new Uri(ConfigurationManager.AppSettings["api_url"]);
+            Server = new ApiServer(api.Port).Start();
+            Connect(api.Host);
+        }
+
+        private static void Connect(string host)
+        {
+            // The POS sets these once its server answers (026 Global); the stand-in Application
+            // holds the message BaseApi and WebUtils read for an unanswered call.
+            new System.Windows.Application().AddResource("str_TheAPIinterfaceisnotrespondingTryingtoreconnect", "The API interface is not responding. Trying to reconnect");
+            Commons.Public.ServerIP = host;
+            Commons.Public.IsConnectedApi = true;
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+        }
+    }
+
+    [CollectionDefinition("Api")]
+    public class ApiCollection : ICollectionFixture<ApiFixture>
+    {
+    }
+}
