@@ -27,8 +27,8 @@ namespace PelvaVia.Catering.Tests
             // The POS sets these once its server answers (026 Global); the stand-in Application
             // holds the message BaseApi and WebUtils read for an unanswered call.
             new System.Windows.Application().AddResource("str_TheAPIinterfaceisnotrespondingTryingtoreconnect", "The API interface is not responding. Trying to reconnect");
-            Commons.Public.ServerIP = host;
-            Commons.Public.IsConnectedApi = true;
+            PelvaVia.Catering.Commons.Public.ServerIP = host;
+            PelvaVia.Catering.Commons.Public.IsConnectedApi = true;
         }
 
         public void Dispose()
