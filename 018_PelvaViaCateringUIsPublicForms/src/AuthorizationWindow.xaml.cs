@@ -1,7 +1,5 @@
 using ElectronicEquipment.Fingerprint;
-using ElectronicEquipment.Wiegand;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Display;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Fingerprint;
@@ -343,7 +341,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                         }
                     }
                     break;
-                case CalculatorKeyType.Del:
+                case CalculatorKeyType.Delete:
                     if (authorizationNo.IsFocused)
                     {
                         location = tbname.SelectionStart;
@@ -364,7 +362,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                         keybd_event(System.Windows.Forms.Keys.Back, 0, 1, 0);
                     }
                     break;
-                case CalculatorKeyType.Ac:
+                case CalculatorKeyType.DeleteAll:
                     if (authorizationNo.IsFocused)
                     {
                         authorizationNo.Clear();

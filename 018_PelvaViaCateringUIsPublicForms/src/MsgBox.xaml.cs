@@ -1,4 +1,5 @@
 using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.WpfControls;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -14,8 +14,9 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.DishesModel;
 using PelvaVia.Catering.Models.Fingerprint;
 using Pelvavia.Catering.Infrastructure.Packages.ElectronicScale;
+using ElectronicScaleClass = Pelvavia.Catering.Infrastructure.Packages.ElectronicScale.ElectronicScaleClass;
 using Pelvavia.Catering.Infrastructure.Packages.IntelligenceTypeLibrary;
-using PelvaVia.Catering.Models.reportcategory;
+using static PelvaVia.Catering.Models.reportcategory;
 
 namespace PelvaVia.Catering.UIs.PublicForms
 {
@@ -1401,9 +1402,9 @@ namespace PelvaVia.Catering.UIs.PublicForms
             // Shows a modal, topmost authorisation dialog and blocks until it closes. The caller
             // gets the dialog's request object whatever the outcome.
             AuthorizationWindow doWin = new PublicForms.AuthorizationWindow(
-                 iAccreditType: iAccreditType, tablenos: tablenos
-                    , privilegeno: privilegeno, iAccreditbillType: iAccreditbillType
-                    , ibillbackdetailed: ibillbackdetailed, Opername: Application.Current.TryFindResource("str_Authorizedoperation").ToString(), para: para
+                 accreditTypeFlag: iAccreditType, vtableno: tablenos
+                    , privilegeno: privilegeno, accreditbillType: iAccreditbillType
+                    , ibillbackdetailed: ibillbackdetailed, FormTitleString: Application.Current.TryFindResource("str_Authorizedoperation").ToString(), para: para
                     );
             doWin.Topmost = true;
             doWin.ShowInTaskbar = false;

@@ -6,10 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using PelvaVia.Catering.Commons.Logging;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.getMenu;
-using PelvaVia.Catering.UIs.WpfTerminal.Controls;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.getMenu;
 
 namespace PelvaVia.Catering.UIs.WpfTerminal
 {

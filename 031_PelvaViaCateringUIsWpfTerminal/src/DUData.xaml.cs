@@ -3,11 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 
-using PelvaVia.Catering.Commons.Logging;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.Drink;
 using System.Runtime.Caching;
-using PelvaVia.Catering.Models.Boss.Response;
 
 namespace PelvaVia.Catering.UIs.WpfTerminal
 {

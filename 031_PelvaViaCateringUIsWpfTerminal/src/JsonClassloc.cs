@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using PelvaVia.Catering.Licenses.Membership;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

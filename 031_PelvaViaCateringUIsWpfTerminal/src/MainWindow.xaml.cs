@@ -12,7 +12,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Interop;
 
-using PelvaVia.Catering.UIs.WpfTerminal.Core;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
 using PelvaVia.Catering.UIs.WpfTerminal.Biz;
 
@@ -614,7 +613,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
 
         private bool CreateDishes()
         {
-            var fileContent = new getMenu().CreateDishesFileContent();
+            var fileContent = new getMenu().CreateDishesFileContent(out _, out _, out _, out _);
             return CreateTxtFile("菜品表", fileContent);
         }
 
@@ -628,7 +627,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
         private bool CreateTables()
         {
             string error;
-            var fileContent = new getTableByBlid().CreateTablesFileContent(out error);
+            var fileContent = new getTableByBlid().CreateTablesFileContent(out error, out _);
             return CreateTxtFile("包房名称表", fileContent);
         }
 

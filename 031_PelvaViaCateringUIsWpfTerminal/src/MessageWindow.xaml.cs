@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using PelvaVia.Catering.Commons.Logging;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
 
 namespace PelvaVia.Catering.UIs.WpfTerminal

@@ -15,6 +15,7 @@ using System.Diagnostics;
 using PelvaVia.Catering.UIs.WpfTerminal.Biz;
 using System.Data;
 using PelvaVia.Catering.UIs.WpfTerminal.Utils;
+using WebUtils = PelvaVia.Catering.UIs.WpfTerminal.Utils.WebUtils;
 using PelvaVia.Catering.Licenses;
 using PelvaVia.Catering.Models;
 using System.Timers;

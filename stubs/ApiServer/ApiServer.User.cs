@@ -1,5 +1,5 @@
 // Stand-in for the cloud server's operator accounts (the maker's server): "login" checks the
-// operator it holds by number and password (useType "0") or by card number (any other useType)
+// operator it holds by number and password (useType "0", or "2" from a terminal) or by card number (any other useType)
 // and answers the operator and store session the POS reads (getLoginModel.list[0]).
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -28,7 +28,10 @@ namespace PelvaVia.Catering.Stubs
             Handle("login", biz =>
             {
                 StubUser user = null;
-                if ((string)biz["useType"] == "0")
+                // "0": the POS's number and password; "2": the terminal's pad login, number and
+                // password, from the device named in cardNo.
+                string useType = (string)biz["useType"];
+                if (useType == "0" || useType == "2")
                 {
                     users.TryGetValue((string)biz["loginNo"] ?? "", out user);
                     if (user == null || user.Password != (string)biz["password"])
@@ -41,13 +44,15 @@ namespace PelvaVia.Catering.Stubs
                     if (user == null)
                         return new { code = "1002", msg = "unknown card" };
                 }
+                if (useType == "2" && !string.IsNullOrEmpty((string)biz["cardNo"]))
+                    DeviceSessions[(string)biz["cardNo"]] = user.No;
                 return new
                 {
                     code = "0",
                     msg = "",
                     list = new[]
                     {
-                        new { epid = user.Epid, epno = user.No, username = user.Name, languageid = 1, language = "zh-CN", contury = "CN" }
+                        new { epid = user.Epid, epno = user.No, username = user.Name, languageid = 1, language = "zh-CN", contury = "CN", privilegeList = Privileges(user.No) }
                     }
                 };
             });

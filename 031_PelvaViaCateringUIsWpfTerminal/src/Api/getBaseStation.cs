@@ -72,19 +72,19 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         switch (basestations[0].basestationtype)
                         {
                             case 1:
-                                PelvaVia.Catering.Commons.Common.DCJ_VERSION = "BL09";
+                                Common.DCJ_VERSION = "BL09";
                                 break;
                             case 2:
-                                PelvaVia.Catering.Commons.Common.DCJ_VERSION = "BL11";
+                                Common.DCJ_VERSION = "BL11";
                                 break;
                             case 3:
-                                PelvaVia.Catering.Commons.Common.DCJ_VERSION = "BL09J";
+                                Common.DCJ_VERSION = "BL09J";
                                 break;
                             case 4:
-                                PelvaVia.Catering.Commons.Common.DCJ_VERSION = "BL09_MeiShiKouDai_1_3";
+                                Common.DCJ_VERSION = "BL09_MeiShiKouDai_1_3";
                                 break;
                         }
-                        PelvaVia.Catering.Commons.Common.DCJ_PrePrintOrCustomerFlag = basestations[0].printcustomerorrecoverflag.ToString().Trim();
+                        Common.DCJ_PrePrintOrCustomerFlag = basestations[0].printcustomerorrecoverflag.ToString().Trim();
                         string str_jz = "";
                         string str_dcj = "";
                         // Each station gives one line "number port"; each handset gives one line

@@ -121,7 +121,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
 
             // Only this exact version string gets the extended row layout; all other versions use
             // the short layout in the else branch.
-            if (Commons.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
             {
                 if (dntype == 3)       //客户要求
                 {
@@ -130,7 +130,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     {
                         // With auto-correction on, no duplicate or length messages are produced
                         // and codes are silently trimmed or padded below.
-                        if (!Commons.Common.CREATE_FILE_IS_AUTO_CORRECTION)
+                        if (!Common.CREATE_FILE_IS_AUTO_CORRECTION)
                         {
                             // Each duplicate pair is reported once from each side, so two items
                             // sharing a code yield four messages.
@@ -158,20 +158,20 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         }
                         else
                         {
-                            txtContent.Append(Commons.Common.StringPadLeftChar(item.dnno, maxnolength, '0'));
+                            txtContent.Append(Common.StringPadLeftChar(item.dnno, maxnolength, '0'));
                         }
 
-                        txtContent.Append(Commons.Common.DC_FIELDS_SP);
+                        txtContent.Append(Common.DC_FIELDS_SP);
                         // Width is measured in bytes of the system default encoding, so a name of
                         // 10 CJK characters counts as 20 bytes under a double-byte code page and
                         // is cut to fit 16.
                         if (System.Text.Encoding.Default.GetBytes(item.dnname).Length > maxlength)
                         {
-                            txtContent.Append(Commons.Common.StringPadRightChar(Commons.Common.SubstringByte(item.dnname, 0, maxlength), maxlength));
+                            txtContent.Append(Common.StringPadRightChar(Common.SubstringByte(item.dnname, 0, maxlength), maxlength));
                         }
                         else
                         {
-                            txtContent.Append(Commons.Common.StringPadRightChar(item.dnname, maxlength));
+                            txtContent.Append(Common.StringPadRightChar(item.dnname, maxlength));
                         }
 
                         txtContent.Append("    ");
@@ -181,15 +181,15 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         // character.
                         if (item.dnno.Substring(0, 1) == "9")
                         {
-                            txtContent.Append(Commons.Common.StringPadRightChar("2", 2));
+                            txtContent.Append(Common.StringPadRightChar("2", 2));
                         }
                         else
                         {
-                            txtContent.Append(Commons.Common.StringPadRightChar("0", 2));
+                            txtContent.Append(Common.StringPadRightChar("0", 2));
                         }
-                        txtContent.Append(Commons.Common.StringPadRightChar("0", 2));
+                        txtContent.Append(Common.StringPadRightChar("0", 2));
                         txtContent.Append("         ");
-                        txtContent.Append(Commons.Common.StringPadRightChar("0", 2));
+                        txtContent.Append(Common.StringPadRightChar("0", 2));
 
                         txtContent.Append("\r\n");
                     }
@@ -202,7 +202,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     listgive = listgive.OrderBy(o => o.order).ToList();
                     foreach (var item in list)
                     {
-                        if (!Commons.Common.CREATE_FILE_IS_AUTO_CORRECTION)
+                        if (!Common.CREATE_FILE_IS_AUTO_CORRECTION)
                         {
                             var chklist = list.Where(a => a.dnno == item.dnno).ToList();
                             if (chklist.Count() > 1)
@@ -225,19 +225,19 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         }
                         else
                         {
-                            txtContent.Append(Commons.Common.StringPadLeftChar(item.dnno, maxnolength, '0'));
+                            txtContent.Append(Common.StringPadLeftChar(item.dnno, maxnolength, '0'));
                         }
-                        txtContent.Append(Commons.Common.DC_FIELDS_SP);
+                        txtContent.Append(Common.DC_FIELDS_SP);
                         // Unlike the customer-request rows, names here are padded but not
                         // truncated, so a name longer than 20 bytes widens the row.
-                        txtContent.Append(Commons.Common.StringPadRightChar(item.dnname, maxlength));
+                        txtContent.Append(Common.StringPadRightChar(item.dnname, maxlength));
                         txtContent.Append("01");
                         txtContent.Append("\r\n");
                     }
                     //退菜和赠菜分开编号
                     foreach (var item in listgive)
                     {
-                        if (!Commons.Common.CREATE_FILE_IS_AUTO_CORRECTION)
+                        if (!Common.CREATE_FILE_IS_AUTO_CORRECTION)
                         {
                             // Duplicates are checked only within listgive, because return and gift
                             // codes are numbered separately.
@@ -262,10 +262,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         }
                         else
                         {
-                            txtContent.Append(Commons.Common.StringPadLeftChar(item.dnno, maxnolength, '0'));
+                            txtContent.Append(Common.StringPadLeftChar(item.dnno, maxnolength, '0'));
                         }
-                        txtContent.Append(Commons.Common.DC_FIELDS_SP);
-                        txtContent.Append(Commons.Common.StringPadRightChar(item.dnname, maxlength));
+                        txtContent.Append(Common.DC_FIELDS_SP);
+                        txtContent.Append(Common.StringPadRightChar(item.dnname, maxlength));
                         txtContent.Append("02");
                         txtContent.Append("\r\n");
                     }
@@ -276,11 +276,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 list = list.OrderBy(o => o.order).ToList();
                 foreach (var item in list)
                 {
-                    if (!Commons.Common.CREATE_FILE_IS_AUTO_CORRECTION)
+                    if (!Common.CREATE_FILE_IS_AUTO_CORRECTION)
                     {
                         // Codes are compared after left-padding to 4 with zeros, so "5" and "05"
                         // count as the same code.
-                        var chklist = list.Where(a => Commons.Common.StringPadLeftChar(a.dnno, 4, '0') == Commons.Common.StringPadLeftChar(item.dnno, 4, '0')).ToList();
+                        var chklist = list.Where(a => Common.StringPadLeftChar(a.dnno, 4, '0') == Common.StringPadLeftChar(item.dnno, 4, '0')).ToList();
                         if (chklist.Count() > 1)
                         {
                             foreach (var check in chklist)
@@ -294,7 +294,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             // Customer-request codes are also checked against practice codes,
                             // since both are written into one file by
                             // GetCustomersRequirementFileContent.
-                            var chklist2 = plist.Where(o => Commons.Common.StringPadLeftChar(o.practiceno, 4, '0') == Commons.Common.StringPadLeftChar(item.dnno, 4, '0')).ToList();
+                            var chklist2 = plist.Where(o => Common.StringPadLeftChar(o.practiceno, 4, '0') == Common.StringPadLeftChar(item.dnno, 4, '0')).ToList();
                             if (chklist2.Count() > 1)
                             {
                                 foreach (var check in chklist2)
@@ -315,7 +315,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         }
                         // When the check returns true, the row is left out of the file. This only
                         // happens with auto-correction off.
-                        if (maxnolength == 3 && Commons.Common.CheckPracticeNo(item.dnno))
+                        if (maxnolength == 3 && Common.CheckPracticeNo(item.dnno))
                         {
                             continue;
                         }
@@ -327,10 +327,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     }
                     else
                     {
-                        txtContent.Append(Commons.Common.StringPadLeftChar(item.dnno, maxnolength, '0'));
+                        txtContent.Append(Common.StringPadLeftChar(item.dnno, maxnolength, '0'));
                     }
-                    txtContent.Append(Commons.Common.DC_FIELDS_SP);
-                    txtContent.Append(Commons.Common.StringPadRightChar(PelvaVia.Catering.Commons.bSubstringClass.bSubstring(item.dnname, 0, maxlength), maxlength));
+                    txtContent.Append(Common.DC_FIELDS_SP);
+                    txtContent.Append(Common.StringPadRightChar(PelvaVia.Catering.Commons.bSubstringClass.bSubstring(item.dnname, 0, maxlength), maxlength));
                     txtContent.Append("    ");
                     txtContent.Append("\r\n");
                 }
@@ -353,10 +353,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             errmsg = "";
             StringBuilder txtContent = new StringBuilder();
             txtContent.Append("0");
-            txtContent.Append(Commons.Common.StringPadRightChar("即起", 10));
+            txtContent.Append(Common.StringPadRightChar("即起", 10));
             txtContent.Append("\r\n");
             txtContent.Append("1");
-            txtContent.Append(Commons.Common.StringPadRightChar("叫起", 10));
+            txtContent.Append(Common.StringPadRightChar("叫起", 10));
             txtContent.Append("\r\n");
             return txtContent.ToString().TrimEnd(new[] { '\r', '\n' });
         }
@@ -395,8 +395,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             StringBuilder txtContent = new StringBuilder();
 
             txtContent.Append("01");
-            txtContent.Append(Commons.Common.DC_FIELDS_SP);
-            txtContent.Append(Commons.Common.StringPadRightChar("全部", 10));
+            txtContent.Append(Common.DC_FIELDS_SP);
+            txtContent.Append(Common.StringPadRightChar("全部", 10));
             txtContent.Append("\r\n");
             errmsg = "";
             return txtContent.ToString().TrimEnd(new[] { '\r', '\n' });

@@ -41,8 +41,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             {
                 // Number and name are byte-cut and then padded, so each row's width stays fixed as
                 // long as usertype is a single digit.
-                txtContent.Append(Commons.Common.StringPadRightChar(PelvaVia.Catering.Commons.bSubstringClass.bSubstring(item.epno, 0, 4).ToString(), 4, ' '));
-                txtContent.Append(Commons.Common.StringPadRightChar(PelvaVia.Catering.Commons.bSubstringClass.bSubstring(item.epname, 0, 8), 8));
+                txtContent.Append(Common.StringPadRightChar(PelvaVia.Catering.Commons.bSubstringClass.bSubstring(item.epno, 0, 4).ToString(), 4, ' '));
+                txtContent.Append(Common.StringPadRightChar(PelvaVia.Catering.Commons.bSubstringClass.bSubstring(item.epname, 0, 8), 8));
                 // usertype is appended unpadded, so a value of 10 or more lengthens the row.
                 txtContent.Append(item.usertype);
                 txtContent.Append("\r\n");

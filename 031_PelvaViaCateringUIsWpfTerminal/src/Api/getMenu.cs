@@ -41,7 +41,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                                         {
                                             ptid = 2,
                                             time = DateTime.Now.ToString("yyyy-MM-dd"),
-                                            menuid = PelvaVia.Catering.UIs.WpfTerminal.Common.CURRENT_MENU_ID
+                                            menuid = PelvaVia.Catering.UIs.WpfTerminal.Api.Common.CURRENT_MENU_ID
                                         }, out msgm, out codem);
 
             StringBuilder sbContent = new StringBuilder();//菜谱内容
@@ -68,7 +68,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             {
                                 // A set meal with no detail rows in the package cache is left out
                                 // of every file, since the terminal could not expand it.
-                                if (PelvaVia.Catering.UIs.WpfTerminal.Common.GetAllPackageInfoList().Where(a => a.Package.dishesid == item2.dishesid).Count() > 0) // 该套餐有设置明细
+                                if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.GetAllPackageInfoList().Where(a => a.Package.dishesid == item2.dishesid).Count() > 0) // 该套餐有设置明细
                                 {
                                     dishesListModel.Add(item2);
                                 }
@@ -90,7 +90,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         // only reach the price file in the BL09 layout.
                         pricesModel = item.prices[0];
 
-                        if (PelvaVia.Catering.UIs.WpfTerminal.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
                         {
                             foreach (var item22 in item.prices)
                             {
@@ -153,7 +153,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                                 }
                                 sbPractices.Append(sPracticeNo);
 
-                                if (PelvaVia.Catering.UIs.WpfTerminal.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                                if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
                                 {
                                     sbContent4.Append(Common.StringPadLeftChar(item.mealorderno, 5, '0'));
                                     sbContent4.Append(sPracticeNo);
@@ -165,7 +165,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         }
                     }
 
-                    if (PelvaVia.Catering.UIs.WpfTerminal.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                    if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
                     {
                         // In the BL09 layout a dish whose name may be changed goes only to the
                         // category-name file, not to the dish file.
@@ -330,7 +330,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             }
                         }
 
-                        List<getPackageDetail_v2.PackageDetailItem> listPackageDetail = new getPackageDetail_v2().get(new getPackageDetail_v2.getPackageDetailBizContent { pdid = item.dishesid, menuid = PelvaVia.Catering.UIs.WpfTerminal.Common.CURRENT_MENU_ID, sellflag = 0 }, out msg, out code);
+                        List<getPackageDetail_v2.PackageDetailItem> listPackageDetail = new getPackageDetail_v2().get(new getPackageDetail_v2.getPackageDetailBizContent { pdid = item.dishesid, menuid = PelvaVia.Catering.UIs.WpfTerminal.Api.Common.CURRENT_MENU_ID, sellflag = 0 }, out msg, out code);
                         if (listPackageDetail.Count() > 0)
                         {
                             // Set meals with any detail of pdtype 2 are not exported.
@@ -400,7 +400,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             StringBuilder sbContent = new StringBuilder();//套餐数据
             if (dicPackageList.Count() > 0)
             {
-                if (PelvaVia.Catering.UIs.WpfTerminal.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
                 {
                     foreach (var item in dicPackageList)
                     {

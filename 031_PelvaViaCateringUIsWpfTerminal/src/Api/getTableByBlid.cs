@@ -80,7 +80,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 // the table number.
                 if(Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
                 {
-                    sb1.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadLeftChar(item.blid.ToString(), 2, '0'));
+                    sb1.Append(Common.StringPadLeftChar(item.blid.ToString(), 2, '0'));
                     // Numbers longer than 4 keep their last 4 characters, e.g. "A10023" becomes
                     // "0023". A null tableno throws here.
                     if (item.tableno.Length > 4)
@@ -92,14 +92,14 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     }
                     else
                     {
-                        sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar(item.tableno, 4, ' '));
+                        sb.Append(Common.StringPadRightChar(item.tableno, 4, ' '));
 
-                        sb1.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar(item.tableno, 4, ' '));
+                        sb1.Append(Common.StringPadRightChar(item.tableno, 4, ' '));
                         sb1.Append("\r\n");
                     }
 
-                    sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.DC_FIELDS_SP);
-                    sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar(item.tablename, 10));
+                    sb.Append(Common.DC_FIELDS_SP);
+                    sb.Append(Common.StringPadRightChar(item.tablename, 10));
 
                 }
                 else
@@ -112,15 +112,15 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     }
                     else
                     {
-                        sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadLeftChar(item.tableno, 4, '0'));
+                        sb.Append(Common.StringPadLeftChar(item.tableno, 4, '0'));
                     }
-                    sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.DC_FIELDS_SP);
+                    sb.Append(Common.DC_FIELDS_SP);
                     // An empty name falls back to the table number so the 10-wide field is never
                     // blank.
                     if (string.IsNullOrEmpty(item.tablename))
-                        sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar(item.tableno, 10));
+                        sb.Append(Common.StringPadRightChar(item.tableno, 10));
                     else
-                        sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar(item.tablename, 10));
+                        sb.Append(Common.StringPadRightChar(item.tablename, 10));
                 }
 
 
@@ -141,22 +141,22 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             errmsg = string.Empty;
             StringBuilder sb = new StringBuilder();
 
-            sb.Append("-1"); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.DC_FIELDS_SP); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar("全部", 10));
+            sb.Append("-1"); sb.Append(Common.DC_FIELDS_SP); sb.Append(Common.StringPadRightChar("全部", 10));
             sb.Append("FF11FF11");
             sb.Append("\r\n");
-            sb.Append("10"); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.DC_FIELDS_SP); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar("使用桌台", 10));
+            sb.Append("10"); sb.Append(Common.DC_FIELDS_SP); sb.Append(Common.StringPadRightChar("使用桌台", 10));
             sb.Append("FFD54C3D");
             sb.Append("\r\n");
-            sb.Append("00"); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.DC_FIELDS_SP); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar("空闲桌台", 10));
+            sb.Append("00"); sb.Append(Common.DC_FIELDS_SP); sb.Append(Common.StringPadRightChar("空闲桌台", 10));
             sb.Append("FF20AE92");
             sb.Append("\r\n");
-            sb.Append("20"); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.DC_FIELDS_SP); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar("预结桌台", 10));
+            sb.Append("20"); sb.Append(Common.DC_FIELDS_SP); sb.Append(Common.StringPadRightChar("预结桌台", 10));
             sb.Append("FF8D61D7");
             sb.Append("\r\n");
-            sb.Append("30"); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.DC_FIELDS_SP); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar("预订桌台", 10));
+            sb.Append("30"); sb.Append(Common.DC_FIELDS_SP); sb.Append(Common.StringPadRightChar("预订桌台", 10));
             sb.Append("FFF09C2A");
             sb.Append("\r\n");
-            sb.Append("40"); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.DC_FIELDS_SP); sb.Append(PelvaVia.Catering.UIs.WpfTerminal.Utils.Common.StringPadRightChar("脏台", 10));
+            sb.Append("40"); sb.Append(Common.DC_FIELDS_SP); sb.Append(Common.StringPadRightChar("脏台", 10));
             sb.Append("FF888888");
             sb.Append("\r\n");
 

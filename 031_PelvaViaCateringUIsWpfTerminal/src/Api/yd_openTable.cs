@@ -1,4 +1,3 @@
-using PelvaVia.Catering.UIs.WpfTerminal.DBHelp;
 
 namespace PelvaVia.Catering.UIs.WpfTerminal.Api
 {

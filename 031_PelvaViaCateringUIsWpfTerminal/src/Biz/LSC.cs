@@ -367,7 +367,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
         /// <summary>
         /// 点菜备注转换
         /// </summary>
-        private string CreateDishesRemark(string str, List<ByDntypeListItem> noteList, List<practicesItem> practiceList, bool isPracticeInNotes)
+        internal string CreateDishesRemark(string str, List<ByDntypeListItem> noteList, List<practicesItem> practiceList, bool isPracticeInNotes)
         {
             // The field is read in 3-character chunks. A non-numeric chunk is copied as free text
             // without a separator. A numeric chunk is looked up as a note number, with both sides
@@ -410,7 +410,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
         /// <summary>
         /// 获取菜品的做法
         /// </summary>
-        private practicesItem GetDishesPractice(string dishesno, string str, List<practicesItem> practiceList)
+        internal practicesItem GetDishesPractice(string dishesno, string str, List<practicesItem> practiceList)
         {
             // This returns the first chunk that resolves for this dish, or null when none does.
             practicesItem practice = null;

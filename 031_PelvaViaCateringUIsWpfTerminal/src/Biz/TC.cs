@@ -1,10 +1,9 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Bizs;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.dishback;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.getByDntype;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.getMenu;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.getSessionbl;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.dishback;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.getByDntype;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.getMenu;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.getSessionbl;
 using System;
 using System.Collections.Generic;
 using System.Linq;

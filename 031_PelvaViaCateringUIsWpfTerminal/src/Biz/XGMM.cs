@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.changePwd;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.getSessionbl;
-using PelvaVia.Catering.Models.Bizs;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.changePwd;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.getSessionbl;
 
 namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
 {

@@ -1,10 +1,9 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.getSessionbl;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.updateTableBill;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.getSessionbl;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.updateTableBill;
 using System;
 using System.Collections.Generic;
-using PelvaVia.Catering.Models.Bizs;
 
 namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
 {

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.downTable;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.getSessionbl;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.openTable;
-using PelvaVia.Catering.UIs.WpfTerminal.Api.yd_openTable;
-using PelvaVia.Catering.Models.Bizs;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.getSessionbl;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.openTable;
+using static PelvaVia.Catering.UIs.WpfTerminal.Api.yd_openTable;
 
 namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
 {

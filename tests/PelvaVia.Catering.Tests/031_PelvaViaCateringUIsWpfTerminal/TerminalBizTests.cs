@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using System.Linq;
+using PelvaVia.Catering.UIs.WpfTerminal.Api;
+using PelvaVia.Catering.UIs.WpfTerminal.Biz;
+using Xunit;
+
+namespace PelvaVia.Catering.Tests.Terminal
+{
+    /// <summary>
+    /// The handsets' commands through the Biz classes StartWindow's dispatch calls (the dispatch, the
+    /// reading of TXT\T{n}.txt and writing of R{n}.txt are WPF code): requests as the device writes
+    /// them, against the API stand-in. Tables 31x, operators 31x and devices 3xx are this file's.
+    /// </summary>
+    [Collection("Api")]
+    public class TerminalBizTests
+    {
+        private readonly ApiFixture api;
+
+        public TerminalBizTests(ApiFixture api)
+        {
+            this.api = api;
+            api.Server.AddUser("311", "123", "Zhang");
+            api.Server.SetRights("311", "Original", "ChangeTables", "SpotDishes", "ReturnDishesing");
+            // May open tables and order, not return dishes.
+            api.Server.AddUser("312", "456", "Li");
+            api.Server.SetRights("312", "Original", "SpotDishes");
+            foreach (string t in new[] { "311", "312", "313", "314" })
+                api.Server.AddTable(t, "T" + t);
+            // As App.OnStartup (api_url) and StartWindow's start (the caches) do.
+            Common.ApiURL = api.Server.Url + "?";
+            if (!Common.GetAllDishesList().Any(d => d.dishesno == "931"))
+            {
+                api.Server.AddTemporaryDish("931", "Market dish", "Terminal");
+                Common.AllDishesList = null;
+            }
+            Common.AllEpUserList = null;
+            Common.AllTables = null;
+            Common.GetAllEpUserList();
+            Common.GetAllDishesList();
+        }
+
+        /// <summary>DL as StartWindow.ExecLogin runs it: the card's hash and the password, from the device.</summary>
+        private static void Login(string device, string epno, string pwd)
+        {
+            var biz = Common.GetLoginBizContent(new[] { "DL   " + device, "1 " + Common.HashEpNo(epno) + " " + pwd });
+            string msg, code;
+            Assert.True(new login().get(biz, out msg, out code), msg);
+            Common.AllEpUserList.First(o => o.EpNo == epno).UserPwd = pwd;
+        }
+
+        private static bool KT(string device, string table, out List<string> r)
+        {
+            return new KT().Exec(new[] { "KT   " + device, table + " 04 311  " }, out r);
+        }
+
+        private static List<string> ZDCX(string device, string table)
+        {
+            List<string> r;
+            new ZDCX().Exec(new[] { "ZDCX " + device, table + "    " }, out r);
+            return r;
+        }
+
+        /// <summary>TC line: table 0-6, dish 8-17, count 19-26, reason 33 (01 of getByDntype 7).</summary>
+        private static string ReturnLine(string table, string dish, string count)
+        {
+            return Common.StringPadRightChar(table, 8) + Common.StringPadRightChar(dish, 11) + Common.StringPadRightChar(count, 14) + "01";
+        }
+
+        [Fact]
+        public void OpenOrderTemporaryDishQueryAndReturnIt()
+        {
+            Login("301", "311", "123");
+            List<string> r;
+            Assert.True(KT("301", "0311", out r), string.Join("|", r));
+
+            // LSC line: table 0-6, dish 8-12, name 19-32, count 34-37, price 39-42, wait flag 44, serial 67.
+            string line = Common.StringPadRightChar("0311", 8) + Common.StringPadRightChar("00931", 11) + Common.StringPadRightChar("时蔬", 15)
+                + Common.StringPadRightChar("2", 5) + Common.StringPadRightChar("18", 5) + Common.StringPadRightChar("0", 23) + "0000000001";
+            orderDishes.orderDishesBizContent order;
+            Assert.True(new LSC().Exec(new[] { "LSC  301", line }, out r, out order), string.Join("|", r));
+            var meal = order.dishesList.Single();
+            Assert.Equal(new object[] { "311", "931", "时蔬", 2.0, 18.0 }, new object[] { order.tableNo, meal.dishesNo, meal.changDishesName, meal.count, meal.price });
+
+            var bill = ZDCX("301", "0311");
+            Assert.Equal("ZDCX 301", bill[0]);
+            Assert.StartsWith("311-T311", bill[1]);
+            Assert.Contains(bill, l => l.StartsWith("Market dis  2"));
+
+            Assert.True(new TC().Exec(new[] { "TC   301", ReturnLine("0311", "00931", "1") }, out r), string.Join("|", r));
+            Assert.Equal(new[] { "TC   301", "退菜成功", "Market dish 1盘" }, r);
+            Assert.Contains(ZDCX("301", "0311"), l => l.StartsWith("Market dis  1"));
+            // More than is left on the bill is refused by the server.
+            Assert.False(new TC().Exec(new[] { "TC   301", ReturnLine("0311", "00931", "5") }, out r));
+        }
+
+        [Fact]
+        public void OpenedTableIsNotOpenedTwiceAndChangesTable()
+        {
+            Login("302", "311", "123");
+            List<string> r;
+            Assert.True(KT("302", "0312", out r), string.Join("|", r));
+            Assert.False(KT("302", "0312", out r));
+            Assert.Contains("already open", r[0]);
+
+            Assert.True(new HT().Exec(new[] { "HT   302", "0312    0313   " }, out r), string.Join("|", r));
+            Assert.Equal("暂无账单数据", ZDCX("302", "0312")[1]);
+            Assert.StartsWith("313-T313", ZDCX("302", "0313")[1]);
+            Assert.True(KT("302", "0312", out r), string.Join("|", r));
+        }
+
+        [Fact]
+        public void CommandWithoutTheRightIsRefused()
+        {
+            Login("303", "312", "456");
+            List<string> r;
+            Assert.True(KT("303", "0314", out r), string.Join("|", r));
+            Assert.False(new TC().Exec(new[] { "TC   303", ReturnLine("0314", "00931", "1") }, out r));
+            Assert.Equal(new[] { "TC   303", "无此权限" }, r);
+        }
+
+        [Fact]
+        public void DeviceNotLoggedInIsRefused()
+        {
+            List<string> r;
+            Assert.False(KT("399", "0314", out r));
+            Assert.Equal("该工号已在其他设备登录，请重新登录", r[0]);
+        }
+    }
+}
