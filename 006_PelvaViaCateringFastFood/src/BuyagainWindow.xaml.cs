@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ToastControlsClass = PelvaVia.Catering.WpfControls.ToastControlsClass;
+using Returns = PelvaVia.Catering.Models.Returns;
 #endregion
 namespace PelvaVia.Catering.FastFood
 {

@@ -126,7 +126,7 @@ namespace PelvaVia.Catering.FastFood
                 switch (e.KeyType)
                 {
                     case CalculatorKeyType.Num:
-                    case CalculatorKeyType.Dot:
+                    case CalculatorKeyType.Point:
                         // The typed character replaces any selected text and the caret moves just
                         // past it. For example, "12.5" with "2" selected and "3" typed becomes
                         // "13.5" with the caret at 2.
@@ -136,7 +136,7 @@ namespace PelvaVia.Catering.FastFood
                         txt_input.Focus();
                         txt_input.Select(index, 0);
                         break;
-                    case CalculatorKeyType.BackSpace:
+                    case CalculatorKeyType.Delete:
                         index = txt_input.SelectionStart;
                         // With a selection, backspace deletes the selection. Without one, it
                         // deletes the character before the caret and does nothing at position 0.

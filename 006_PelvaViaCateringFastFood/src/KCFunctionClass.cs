@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.KCModelsClass;
+using static PelvaVia.Catering.Models.KCModelsClass;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.Common;

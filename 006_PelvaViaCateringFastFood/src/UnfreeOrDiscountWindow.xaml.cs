@@ -2,12 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Plugger.LocalSetting;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Common.RequestObject;
 using Newtonsoft.Json;
-using PelvaVia.Catering.Models.RestaurantBooking;
 using PelvaVia.Catering.UIs.PublicForms;
 
 namespace PelvaVia.Catering.FastFood

@@ -248,8 +248,8 @@ namespace PelvaVia.Catering.FastFood
             }
             switch (e.KeyType)
             {
-                case CalculatorKeyType.NUM:
-                case CalculatorKeyType.DOT:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Point:
                     int startIndex = this.txt_input.SelectionStart;
                     // The key replaces the current selection and the caret is placed right after
                     // the inserted character.
@@ -258,7 +258,7 @@ namespace PelvaVia.Catering.FastFood
                     this.txt_input.Focus();
                     this.txt_input.Select(startIndex, 0);
                     break;
-                case CalculatorKeyType.BACK:
+                case CalculatorKeyType.Delete:
                     int pos = this.txt_input.SelectionStart;
                     // With a selection, backspace deletes the selection. Otherwise it deletes the
                     // character before the caret, and does nothing at position 0.

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using PelvaVia.Catering.Models.CustomUi;
 using PelvaVia.Catering.WpfControls;
 
 namespace PelvaVia.Catering.FastFood

@@ -75,15 +75,15 @@ namespace PelvaVia.Catering.FastFood.FastFood
                 }
                 else if (tag == "del")
                 {
-                    keyType = CalculatorKeyType.Del;
+                    keyType = CalculatorKeyType.Delete;
                 }
                 else if (tag == ".")
                 {
-                    keyType = CalculatorKeyType.Dec;
+                    keyType = CalculatorKeyType.Point;
                 }
                 else if (tag == "delall")
                 {
-                    keyType = CalculatorKeyType.Clear;
+                    keyType = CalculatorKeyType.DeleteAll;
                 }
 
                 CalculatorArgs param = new CalculatorArgs(tag,keyType);

@@ -4,7 +4,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using PelvaVia.Catering.Services;
 
 namespace PelvaVia.Catering.FastFood.FastFoodControl
 {

@@ -2,7 +2,6 @@ using PelvaVia.Catering.Models;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using PelvaVia.Catering.Services;
 
 namespace PelvaVia.Catering.FastFood.FastFoodControl
 {

@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.WpfControls.KCAnimationPublic;
 using PelvaVia.Catering.Commons;
 using System.Windows.Threading;
 using System.Collections.Generic;

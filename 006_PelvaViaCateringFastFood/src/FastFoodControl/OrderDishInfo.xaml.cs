@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.WpfControls.KCAnimationPublic;
 using System.Windows.Threading;
 
 namespace PelvaVia.Catering.FastFood.FastFoodControl

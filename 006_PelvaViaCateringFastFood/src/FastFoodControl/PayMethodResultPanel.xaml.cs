@@ -1,15 +1,7 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.FastFood.Forms;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Responses;
-using PelvaVia.Catering.Models.Responses.OtherResponses;
-using PelvaVia.Catering.Models.Responses.PlatFormResponses;
-using PelvaVia.Catering.Service.DBServices;
-using PelvaVia.Catering.Service.PlatFormOper;
-using PelvaVia.Catering.Service.PlatFromService;
-using PelvaVia.Catering.Service.Switch;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.WpfControls;
 using System;

@@ -2,14 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Responses;
-using PelvaVia.Catering.Models.Responses.OtherResponses;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.Service.PlatFormOper;
-using PelvaVia.Catering.Service.Switch;
-using PelvaVia.Catering.Service.PlatFromService;
-using PelvaVia.Catering.Models.Responses.PlatFormResponses;
-using PelvaVia.Catering.Service.DBServices;
 using PelvaVia.Catering.WpfControls;
 
 

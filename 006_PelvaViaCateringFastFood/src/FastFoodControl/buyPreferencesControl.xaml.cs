@@ -3,7 +3,6 @@ using PelvaVia.Catering.Models;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using PelvaVia.Catering.Services;
 using PelvaVia.Catering.Models.BuyAgainModel;
 
 namespace PelvaVia.Catering.FastFood.FastFoodControl
