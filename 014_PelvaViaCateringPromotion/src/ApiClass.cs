@@ -3,7 +3,6 @@ using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Sys;
 using PelvaVia.Catering.Promotion;
 
 namespace PelvaVia.Catering.Promotion

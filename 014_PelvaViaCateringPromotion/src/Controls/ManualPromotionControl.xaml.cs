@@ -14,9 +14,7 @@ using PelvaVia.Catering.UIs.PublicForms;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using System.Reflection;
-using PelvaVia.Catering.Plugger.Common;
 using PelvaVia.Catering.Api;
-using PelvaVia.Catering.Api.Tables;
 
 namespace PelvaVia.Catering.Promotion.Controls
 {
