@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Threading;
-using PelvaVia.Catering.Commons.Device.Win32;
 using PelvaVia.Catering.Commons;
 
 namespace CustomizeKeys

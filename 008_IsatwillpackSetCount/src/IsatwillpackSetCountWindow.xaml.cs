@@ -112,8 +112,8 @@ namespace IsatwillpackSetCount
             if (string.IsNullOrEmpty(s)) return;
             switch (e.KeyType)
             {
-                case CalculatorKeyType.Number:
-                case CalculatorKeyType.Dot:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Point:
                     num1 = txtValue.SelectionStart;
                     // The key text replaces the current selection, or is inserted at the caret
                     // when nothing is selected; the validation in TxtValue_TextChanged then runs
@@ -127,7 +127,7 @@ namespace IsatwillpackSetCount
                     txtValue.Focus();
                     txtValue.Select(num1, 0);
                     break;
-                case CalculatorKeyType.DEL:
+                case CalculatorKeyType.Delete:
                     num1 = txtValue.SelectionStart;
                     // With a selection, only the selection is removed; otherwise the character
                     // before the caret is, and nothing happens at position 0.
@@ -139,7 +139,7 @@ namespace IsatwillpackSetCount
                         txtValue.Select(num2, 0);
                     }
                     break;
-                case CalculatorKeyType.CLR:
+                case CalculatorKeyType.DeleteAll:
                     txtValue.Clear();
                     break;
             }

@@ -1,7 +1,6 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.PublicForms.Messages;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;

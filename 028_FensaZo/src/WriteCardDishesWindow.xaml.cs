@@ -1,6 +1,7 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
+using Requests = PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.WpfControls.DishesCon;
 using System;

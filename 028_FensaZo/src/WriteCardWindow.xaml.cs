@@ -136,7 +136,7 @@ namespace FensaZo
             switch (e.KeyType)
             {
                 case CalculatorKeyType.Num:  //数字及小数点
-                case CalculatorKeyType.Zero:
+                case CalculatorKeyType.Point:
                     index = txtCount.SelectionStart;
                     // The key replaces the current selection at the caret, and the caret then
                     // moves past the inserted text: two places for "00", one otherwise.
@@ -152,7 +152,7 @@ namespace FensaZo
                     txtCount.Focus();
                     txtCount.Select(index, 0);
                     break;
-                case CalculatorKeyType.Back://退格
+                case CalculatorKeyType.Delete://退格
                     index = txtCount.SelectionStart;
                     // With a selection, backspace deletes only the selected text. Without one, it
                     // deletes the character before the caret, and at position 0 it does nothing.
@@ -164,10 +164,10 @@ namespace FensaZo
                         txtCount.Select(tmpIndex, 0);
                     }
                     break;
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     txtCount.Text = "";
                     break;
-                case CalculatorKeyType.Submit:
+                case CalculatorKeyType.OK:
                     // A failed check keeps focus in the text box so the quantity can be corrected.
                     if (!CheckNum())
                     {

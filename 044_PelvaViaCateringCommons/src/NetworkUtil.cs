@@ -31,5 +31,29 @@ namespace PelvaVia.Catering.Commons
             }
             return list;
         }
+
+        /// <summary>
+        /// 验证IP: the IPv4 address of "a.b.c.d" or "a.b.c.d:port" (a network printer's port
+        /// field), or "-1" when the text is no such address. The text is not trimmed.
+        /// </summary>
+        public static string GetValidIP(string ip)
+        {
+            if (string.IsNullOrEmpty(ip)) return "-1";
+            string[] hostPort = ip.Split(':');
+            if (hostPort.Length > 2) return "-1";
+            if (hostPort.Length == 2)
+            {
+                int port;
+                if (!int.TryParse(hostPort[1], out port) || port < 1 || port > 65535) return "-1";
+            }
+            string[] parts = hostPort[0].Split('.');
+            if (parts.Length != 4) return "-1";
+            foreach (string part in parts)
+            {
+                int n;
+                if (part.Length == 0 || part.Length > 3 || !int.TryParse(part, System.Globalization.NumberStyles.None, null, out n) || n > 255) return "-1";
+            }
+            return hostPort[0];
+        }
     }
 }

@@ -34,5 +34,14 @@ namespace PelvaVia.Catering.Commons
             if (string.IsNullOrEmpty(str)) return false;
             return Regex.IsMatch(str, "^[0-9]+([.][0-9]{0,3})?$");
         }
+
+        /// <summary>
+        /// 是否含有中文: at least one CJK character (a dish name rather than a code).
+        /// </summary>
+        public static bool IsHasCHZN(string str)
+        {
+            if (string.IsNullOrEmpty(str)) return false;
+            return Regex.IsMatch(str, "[\u4e00-\u9fa5]");
+        }
     }
 }

@@ -1,9 +1,5 @@
 using System;
-using PelvaVia.POS.Models;
-using PelvaVia.Catering.DataAccess;
-using PelvaVia.SyraVex.Service;
 using PelvaVia.Catering.Models;
-using PelvaVia.SyraVex.Models;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
