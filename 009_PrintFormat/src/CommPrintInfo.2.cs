@@ -6,7 +6,7 @@ using System.Drawing;
 using System.IO;
 namespace PrintFormat
 {
-    public class CommPrintInfo : IPrintFormat
+    public partial class CommPrintInfo : IPrintFormat
     {
         public List<PrintRow> mPrintRow;
         private bool isZhongQi;
@@ -193,8 +193,9 @@ namespace PrintFormat
                     //凡是与变量有关，都必须把前缀和后缀的控制符写上去
                     switch (aPrintCol.ColType)
                     {
-                        case EnumColType.colVariant:
-                            // Command columns were turned into variants when filled. A COMMAND_CON
+                        case EnumColType.colConst:
+                            // FillTemInfo turned the variant and command columns into constants
+                            // (SetColValue), so constants are what is printed. A COMMAND_CON
                             // value is sent as a control sequence; any other value is sent as raw
                             // text with no width handling.
                             if (aPrintCol.OriginalColType == EnumColType.colCommand)

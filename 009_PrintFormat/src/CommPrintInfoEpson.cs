@@ -597,7 +597,7 @@ namespace PrintFormat
             return byteLen;
         }
         //获取控制码
-        public byte[] GetControlWord(PrintCol pc)
+        public byte[] GetControlWord(PrintCol pc, string pcThisText = "", int pdType = 0)
         {
             List<byte> Byte_T = new List<byte>();
             List<byte> Byte_C = new List<byte>();

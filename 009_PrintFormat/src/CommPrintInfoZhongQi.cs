@@ -642,7 +642,7 @@ namespace PrintFormat
         /// </summary>
         /// <param name="pc">PrintCol type cLASS</param>
         /// <returns></returns>
-        public byte[] GetControlWord(PrintCol pc)
+        public byte[] GetControlWord(PrintCol pc, string pcThisText = "", int pdType = 0)
         {
             //===Add config by Print Settings PrintFont
             List<byte> lstTmpFontType = new List<byte>();
@@ -925,77 +925,5 @@ namespace PrintFormat
             return Encoding.Default.GetBytes(printMessage);
         }
         #endregion
-    }
-    public enum EnumAlignType
-    {
-        alignLeft = 0,
-        alignMIDDLE = 1,
-        alignRight = 2
-    }
-    public enum EnumColType
-    {
-        colCommand = -1,
-        colConst = 0,
-        colVariant = 1,
-        colNone = -2
-
-    }
-    public enum EnumRowType
-    {
-        rowValue = 0,
-        rowConst = 1,
-        rowRecordSet = -1,
-        rowSingle = 2,
-        rowHead = 3,
-        rowBody = 4,
-        rowTail = 5,
-    }
-    /// <summary>
-    /// In output, a column set to DISCARD loses any text left after printing; the other two may
-    /// keep it in ThisText.
-    /// </summary>
-    public enum EnumSizeOverType
-    {
-        /// <summary>
-        /// when over size ,the row will be a new row and print all the string (row style)
-        /// </summary>
-        FULLROW = 0,
-        /// <summary>
-        /// Print string to Max length,discard others(string or col style)
-        /// </summary>
-        CUTSTRING = 1,
-        /// <summary>
-        /// Print string to Max length,discard others(string or col style)
-        /// </summary>
-        DISCARD = 2,
-    }
-
-    /// <summary>
-    /// Contract for one printer command set; CommPrintInfoZhongQi is the implementation in this
-    /// library.
-    /// </summary>
-    public interface IPrintFormat
-    {
-
-        byte[] GetCommand(string Name);
-        byte[] GetCustomerDefineCommand(string Name);
-        byte[] GetLFCR();
-        byte[] GetKickoutDrawer();
-        byte[] GetDefaultControlWord();
-        IPrintFormat GetPrintSettings();
-
-        int GetPrintableStringLength(int Percent, PrintCol aPrintCol);
-        int GetColLength(int Percent);
-
-
-        byte[] GetHalfCutControlWord();
-        byte[] GetCutControlWord();
-        byte[] GetAutoCutControlWord();
-        int GetRowLength();
-        int GetWordLength(PrintCol aPrintCol);
-        int GetByteLength(PrintCol aPrintCol);
-        byte[] GetControlWord(PrintCol pc);
-        byte[] GetPrintedString(string SourceStr, PrintCol aPrintCol, int TotalMaxSize, int RemainMaxSize);
-        byte[] GetFilledWord();
     }
 }

@@ -68,7 +68,7 @@ namespace WinPrintSrv
             dictionary.Add("language", language);
             dictionary.Add("contury", contury);
             dictionary.Add("localIP", computerip);
-            dictionary.Add("appVersion", Assembly.GetEntryAssembly().GetName().Version.ToString());
+            dictionary.Add("appVersion", (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version.ToString());
             return dictionary;
         }
         /// <summary>

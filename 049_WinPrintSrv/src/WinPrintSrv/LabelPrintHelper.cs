@@ -394,14 +394,14 @@ namespace WinPrintSrv
                         PrintFormat.EnumAlignType alignType = itm1.Align;
                         switch (alignType)
                         {
-                            case EnumAlignType.LEFT:
+                            case EnumAlignType.alignLeft:
                                 //控制打印输出的列中的字符的左右对齐
                                 pText = itm1.ThisText + addString(' ', (itm1.MaxSize * 2 - ExString.LengthByte(itm1.ThisText)));
                                 break;
-                            case EnumAlignType.RIGHT:
+                            case EnumAlignType.alignRight:
                                 pText = addString(' ', (itm1.MaxSize * 2 - ExString.LengthByte(itm1.ThisText))) + itm1.ThisText;
                                 break;
-                            case EnumAlignType.CENTER:
+                            case EnumAlignType.alignMIDDLE:
                                 //现实中心对齐，这种效果已经够，方法中没有处理居中的函数
                                 pText = itm1.ThisText + addString(' ', (itm1.MaxSize * 2 - ExString.LengthByte(itm1.ThisText)));
                                 break;

@@ -782,7 +782,7 @@ namespace WinPrintSrv
                             taskCount = TaskList.Count;
                             for (int arun = 0; arun < taskCount; arun++)
                             {
-								if ((TaskList[arun].isFinished == PrintStatus.默认 ||
+								if ((TaskList[arun].isFinished == PrintStatus.等待 ||
 									TaskList[arun].isFinished == PrintStatus.重试) || TaskList[arun].isFinished == PrintStatus.转发中)
 									TaskList[arun].isFinished = PrintStatus.本次打印失败;
                             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using PelvaVia.Catering.Commons;
 
 namespace WinPrintSrv
 {

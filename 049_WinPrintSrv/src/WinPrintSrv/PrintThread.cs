@@ -903,7 +903,7 @@ namespace WinPrintSrv
                     plrnew.Clear();
                     for (int rowindex = 0; rowindex < aCpi.mPrintRow.Count; rowindex++)
                     {
-                        if (aCpi.mPrintRow[rowindex].RowType == PrintRowType.Table)
+                        if (aCpi.mPrintRow[rowindex].RowType == EnumRowType.rowRecordSet)
                         {
                             PrintRow pt = aCpi.mPrintRow[rowindex].Clone();
                             plrnew.Add(pt);
@@ -959,7 +959,7 @@ namespace WinPrintSrv
                 plr.Clear();
                 for (int rowindex = 0; rowindex < aCpi.mPrintRow.Count; rowindex++)
                 {
-                    if (aCpi.mPrintRow[rowindex].RowType == PrintRowType.Table)
+                    if (aCpi.mPrintRow[rowindex].RowType == EnumRowType.rowRecordSet)
                     {
                         PrintRow pt = aCpi.mPrintRow[rowindex].Clone();
                         plr.Add(pt);
@@ -1044,12 +1044,12 @@ namespace WinPrintSrv
             {
                 if (!b)
                 {
-                    if (aCpi.mPrintRow[rowindex].RowType == PrintRowType.Table)
+                    if (aCpi.mPrintRow[rowindex].RowType == EnumRowType.rowRecordSet)
                         b = true;
                 }
                 else
                 {
-                    if (aCpi.mPrintRow[rowindex].RowType != PrintRowType.Table)
+                    if (aCpi.mPrintRow[rowindex].RowType != EnumRowType.rowRecordSet)
                     {
                         ipos = rowindex;
                         break;
