@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
 using PelvaVia.Catering.UIs.WpfTerminal.Biz;
+using Common = PelvaVia.Catering.UIs.WpfTerminal.Api.Common;
 using Xunit;
 
 namespace PelvaVia.Catering.Tests.Terminal
