@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
 using PelvaVia.Catering.UIs.WpfTerminal.Biz;
-using Common = PelvaVia.Catering.UIs.WpfTerminal.Api.Common;
+using TerminalCommon = PelvaVia.Catering.UIs.WpfTerminal.Api.Common;
 using Xunit;
 
 namespace PelvaVia.Catering.Tests.Terminal
@@ -28,25 +28,25 @@ namespace PelvaVia.Catering.Tests.Terminal
             foreach (string t in new[] { "311", "312", "313", "314" })
                 api.Server.AddTable(t, "T" + t);
             // As App.OnStartup (api_url) and StartWindow's start (the caches) do.
-            Common.ApiURL = api.Server.Url + "?";
-            if (!Common.GetAllDishesList().Any(d => d.dishesno == "931"))
+            TerminalCommon.ApiURL = api.Server.Url + "?";
+            if (!TerminalCommon.GetAllDishesList().Any(d => d.dishesno == "931"))
             {
                 api.Server.AddTemporaryDish("931", "Market dish", "Terminal");
-                Common.AllDishesList = null;
+                TerminalCommon.AllDishesList = null;
             }
-            Common.AllEpUserList = null;
-            Common.AllTables = null;
-            Common.GetAllEpUserList();
-            Common.GetAllDishesList();
+            TerminalCommon.AllEpUserList = null;
+            TerminalCommon.AllTables = null;
+            TerminalCommon.GetAllEpUserList();
+            TerminalCommon.GetAllDishesList();
         }
 
         /// <summary>DL as StartWindow.ExecLogin runs it: the card's hash and the password, from the device.</summary>
         private static void Login(string device, string epno, string pwd)
         {
-            var biz = Common.GetLoginBizContent(new[] { "DL   " + device, "1 " + Common.HashEpNo(epno) + " " + pwd });
+            var biz = TerminalCommon.GetLoginBizContent(new[] { "DL   " + device, "1 " + TerminalCommon.HashEpNo(epno) + " " + pwd });
             string msg, code;
             Assert.True(new login().get(biz, out msg, out code), msg);
-            Common.AllEpUserList.First(o => o.EpNo == epno).UserPwd = pwd;
+            TerminalCommon.AllEpUserList.First(o => o.EpNo == epno).UserPwd = pwd;
         }
 
         private static bool KT(string device, string table, out List<string> r)
@@ -64,7 +64,7 @@ namespace PelvaVia.Catering.Tests.Terminal
         /// <summary>TC line: table 0-6, dish 8-17, count 19-26, reason 33 (01 of getByDntype 7).</summary>
         private static string ReturnLine(string table, string dish, string count)
         {
-            return Common.StringPadRightChar(table, 8) + Common.StringPadRightChar(dish, 11) + Common.StringPadRightChar(count, 14) + "01";
+            return TerminalCommon.StringPadRightChar(table, 8) + TerminalCommon.StringPadRightChar(dish, 11) + TerminalCommon.StringPadRightChar(count, 14) + "01";
         }
 
         [Fact]
@@ -75,8 +75,8 @@ namespace PelvaVia.Catering.Tests.Terminal
             Assert.True(KT("301", "0311", out r), string.Join("|", r));
 
             // LSC line: table 0-6, dish 8-12, name 19-32, count 34-37, price 39-42, wait flag 44, serial 67.
-            string line = Common.StringPadRightChar("0311", 8) + Common.StringPadRightChar("00931", 11) + Common.StringPadRightChar("时蔬", 15)
-                + Common.StringPadRightChar("2", 5) + Common.StringPadRightChar("18", 5) + Common.StringPadRightChar("0", 23) + "0000000001";
+            string line = TerminalCommon.StringPadRightChar("0311", 8) + TerminalCommon.StringPadRightChar("00931", 11) + TerminalCommon.StringPadRightChar("时蔬", 15)
+                + TerminalCommon.StringPadRightChar("2", 5) + TerminalCommon.StringPadRightChar("18", 5) + TerminalCommon.StringPadRightChar("0", 23) + "0000000001";
             orderDishes.orderDishesBizContent order;
             Assert.True(new LSC().Exec(new[] { "LSC  301", line }, out r, out order), string.Join("|", r));
             var meal = order.dishesList.Single();
