@@ -1,6 +1,5 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.ConsumSetting;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
@@ -165,7 +164,7 @@ namespace MobilePayAndMember
                         model.CouponType = item.type;
                         model.MaxUse = item.max_use;
                         model.LimitMixCoupons = item.limit_mix_coupon;
-                        model.MixUse = item.mix_use;
+                        model.mixUseValue = item.mix_use_value;
                         model.TemplateId = item.template_id;
                         model.LimitType = item.limit_type;
                         model.discountRate = item.discountRate;
@@ -210,7 +209,7 @@ namespace MobilePayAndMember
                             CouponType = item.type,
                             MaxCount = t,
                             MaxUse = item.max_use,
-                            MixUse = item.mix_use,
+                            mixUseValue = item.mix_use_value,
                             LimitMixCoupons = item.limit_mix_coupon,
                             TemplateId = item.template_id,
                             LimitType = item.limit_type,
@@ -302,7 +301,7 @@ namespace MobilePayAndMember
                         CouponType = item.type,
                         MaxCount = t,
                         MaxUse = item.max_use,
-                        MixUse = item.mix_use,
+                        mixUseValue = item.mix_use_value,
                         LimitMixCoupons = item.limit_mix_coupon,
                         LimitType = item.limit_type,
                         TemplateId = item.template_id

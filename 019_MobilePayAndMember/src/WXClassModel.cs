@@ -1,5 +1,4 @@
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.QRPay;
 
 namespace MobilePayAndMember
 {

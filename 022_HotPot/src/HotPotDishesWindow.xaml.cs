@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Returns.Details;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.WpfControls;
 using System.ComponentModel.Composition;
@@ -16,7 +15,6 @@ using PelvaVia.Catering.Models.DishesModel;
 using System.Windows.Documents;
 using PelvaVia.Catering.WpfControls.DishesCon;
 using PelvaVia.Catering.WpfControls.PackageDishes;
-using PelvaVia.Catering.Plugger.MefResource;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.UIs.PublicForms;
 using System.Windows.Media.Effects;
@@ -713,8 +711,7 @@ namespace HotPot
             var keyType = e.KeyType;
             switch (keyType)
             {
-                case CalculatorKeyType.Input:
-                case CalculatorKeyType.Percent:
+                case CalculatorKeyType.Num:
                     {
                         numMouseCurs = se.SelectionStart;
                         // The typed key replaces the current selection, or is inserted at the
@@ -730,7 +727,7 @@ namespace HotPot
                         se.Select(numMouseCurs, 0);
                         break;
                     }
-                case CalculatorKeyType.Backspace:
+                case CalculatorKeyType.Delete:
                     {
                         numMouseCurs = se.SelectionStart;
                         // With a selection, Backspace deletes only the selection. Without one, it
@@ -746,14 +743,14 @@ namespace HotPot
                         }
                         break;
                     }
-                case CalculatorKeyType.AC:
+                case CalculatorKeyType.DeleteAll:
                     {
                         se.Text = "";
                         break;
                     }
-                case CalculatorKeyType.Equal:
+                case CalculatorKeyType.OK:
                     {
-                        // Equal only moves focus to the confirm button once the text is a valid
+                        // OK only moves focus to the confirm button once the text is a valid
                         // number.
                         if (CheckNum(se.Text))
                         {
@@ -761,8 +758,6 @@ namespace HotPot
                         }
                         break;
                     }
-                case CalculatorKeyType.SumOfBackspace:
-                    break;
                 default:
                     break;
             }

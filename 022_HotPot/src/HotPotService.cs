@@ -98,7 +98,7 @@ namespace HotPot
         {
             try
             {
-                ApiModel<reportcategory> apimodel = new DishesCategoryService().getMenuCategory_v2(isAsync: true);
+                ApiModel<reportcategory> apimodel = new DishesCategoryService().getMenuCategory_v2(isBlock: true);
                 // A successful call with an empty list is treated like a failure and logged.
                 if (apimodel == null || apimodel.code != "0" || apimodel.list == null || apimodel.list.Count == 0)
                 {
@@ -271,7 +271,7 @@ namespace HotPot
             {
                 RemarkRequestsClass get = new RemarkRequestsClass();
                 get.dntype = dntype;
-                DictionaryModel apimodel = new BasicDataService().GetDictionaryData(get, isAsync: true);
+                DictionaryModel apimodel = new BasicDataService().GetDictionaryData(get, isBlock: true);
                 if (apimodel != null && apimodel.code == "0")
                     return new Tuple<List<dictionary>, List<dictionaryTypeClass>>(apimodel.list, apimodel.remarkTypeList);
                 // The cast to object keeps the concatenation working when msg is null, which
@@ -317,7 +317,7 @@ namespace HotPot
         {
             try
             {
-                ApiModel<reportcategory> apimodel = new DishesCategoryService().GetMenuCategory(isAsync: true);
+                ApiModel<reportcategory> apimodel = new DishesCategoryService().GetMenuCategory(isBlock: true);
                 if (apimodel == null || apimodel.code != "0" || apimodel.list == null || apimodel.list.Count == 0)
                 {
                     this.WriteLog("hotpotservice,", "reportcategory_Load出错:" + apimodel.msg);

@@ -597,7 +597,7 @@ namespace Tiktok
             switch (e.KeyType)
             {
                 case CalculatorKeyType.Num:
-                case CalculatorKeyType.Dot:
+                case CalculatorKeyType.Point:
                     var curStart2 = this.txt_coupon.SelectionStart;
                     // Inserts the key text at the caret, replacing any selection; the "00" key
                     // adds two characters, so the caret moves by two.
@@ -626,9 +626,8 @@ namespace Tiktok
                         this.txt_coupon.Select(curEnd, 0);
                     }
                     break;
-                case CalculatorKeyType.Ok:
-                case CalculatorKeyType.Cancel:
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.OK:
+                case CalculatorKeyType.DeleteAll:
                     break;
                 default:
                     break;
@@ -895,7 +894,7 @@ namespace Tiktok
                 switch (e.KeyType)
                 {
                     case CalculatorKeyType.Num:
-                    case CalculatorKeyType.Dot:
+                    case CalculatorKeyType.Point:
                         var curStart2 = this.txt_input.SelectionStart;
                         this.txt_input.Text = this.txt_input.Text.Substring(0, curStart2) + numStr + this.txt_input.Text.Substring(curStart2 + this.txt_input.SelectedText.Length);
                         if (numStr == "00")
@@ -920,9 +919,8 @@ namespace Tiktok
                             this.txt_input.Select(curEnd, 0);
                         }
                         break;
-                    case CalculatorKeyType.Ok:
-                    case CalculatorKeyType.Cancel:
-                    case CalculatorKeyType.Clear:
+                    case CalculatorKeyType.OK:
+                    case CalculatorKeyType.DeleteAll:
                         break;
                     default:
                         break;

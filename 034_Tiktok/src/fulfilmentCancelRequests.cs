@@ -2,7 +2,6 @@ using System.Security.Cryptography;
 using System.Web;
 using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Tiktok;
 
 namespace Tiktok
 {

@@ -1,6 +1,5 @@
 using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Tiktok;
 
 namespace Tiktok
 {

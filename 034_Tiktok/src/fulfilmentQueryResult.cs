@@ -2,7 +2,6 @@ using System;
 using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.Tiktok;
 
 namespace Tiktok
 {

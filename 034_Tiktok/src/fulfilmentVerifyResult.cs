@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Tiktok;
 
 namespace Tiktok
 {

@@ -134,7 +134,7 @@ namespace DayEnd
                 logisticsdayendClass paraModel = new logisticsdayendClass();
                 paraModel.epno = "";
                 paraModel.isend = 0;
-                paraModel.id = Public.id;
+                paraModel.id = Public.id.ToString();
                 LogisticsdayendModel model = operateService.GetLogisticsdayendService(paraModel, true);
 
                 // A null reply leaves code empty, which falls to the last branch and shows an

@@ -200,7 +200,7 @@ namespace DayEnd
                 // epno carries the authorisation number and isend = 1 runs the real closing.
                 paraModel.epno = accreditNo;
                 paraModel.isend = 1;
-                paraModel.id = Public.id;
+                paraModel.id = Public.id.ToString();
                 paraModel.specialeventsNos = tempWeather.TrimEnd(',');
                 LogisticsdayendModel model = operateService.GetLogisticsdayendService(paraModel, true);
                 // The request is replaced with an empty object before it is given to DayEndMsg,

@@ -13,6 +13,7 @@ using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.WpfControls;
 using TableStatusReturnClass = PelvaVia.Catering.Models.TableStatusReturnClass;
 using Commons = PelvaVia.Catering.Commons;
+using MsgBox = PelvaVia.Catering.UIs.PublicForms.MsgBox;
 
 namespace ScanCodeToConfirmPayment
 {

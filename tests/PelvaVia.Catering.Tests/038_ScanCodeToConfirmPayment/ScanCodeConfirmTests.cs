@@ -1,0 +1,47 @@
+using System.Linq;
+using PelvaVia.Catering.Models;
+using ScanCodeToConfirmPayment;
+using Xunit;
+
+namespace PelvaVia.Catering.Tests.ScanCodeToConfirmPayment
+{
+    /// <summary>
+    /// 038's InterfaceApi, which ConfirmScanPaymentControl and ScanCodeToConfirmPaymentWindow reach
+    /// through InterfaceService (isBlock false here: the blocking path shows a WPF wait window).
+    /// </summary>
+    [Collection("Api")]
+    public class ScanCodeConfirmTests
+    {
+        private readonly ApiFixture api;
+
+        public ScanCodeConfirmTests(ApiFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void ConfirmsAScanCodePaymentOnce()
+        {
+            api.Server.AddScanPayment("S38", "B38");
+            var api38 = new InterfaceApi();
+
+            var first = api38.payConfirm(new payConfirmClass { tableNo = "S38", billNo = "B38" }, false);
+            var again = api38.payConfirm(new payConfirmClass { tableNo = "S38", billNo = "B38" }, false);
+            var confirmed = api38.payConfirmTableList<TableStatusReturnClass>(new payConfirmTableClass { isConfirmed = true }, false).list;
+            var waiting = api38.payConfirmTableList<TableStatusReturnClass>(new payConfirmTableClass { isConfirmed = false }, false).list;
+
+            Assert.Equal("0", first.code);
+            Assert.NotEqual("0", again.code);
+            Assert.Contains(confirmed, t => t.tableno == "S38");
+            Assert.DoesNotContain(waiting, t => t.tableno == "S38");
+        }
+
+        [Fact]
+        public void RefusesABillWithoutScanCodePayment()
+        {
+            var result = new InterfaceApi().payConfirm(new payConfirmClass { tableNo = "S39", billNo = "B39" }, false);
+
+            Assert.NotEqual("0", result.code);
+        }
+    }
+}
