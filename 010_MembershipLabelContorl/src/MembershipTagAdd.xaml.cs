@@ -2,8 +2,6 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Service.Member;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Windows;

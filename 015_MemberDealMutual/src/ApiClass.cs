@@ -1,7 +1,7 @@
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
-using Pelvavia.Catering.Api;
+using PelvaVia.Catering.Api;
 using PelvaVia.Catering.Commons;
 
 namespace MemberDealMutual

@@ -3,7 +3,6 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -11,7 +10,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using PelvaVia.Catering.Models.Extends.CommonExtend;
 using PelvaVia.Catering.Commons;
 
 namespace MemberDealMutual
@@ -88,7 +86,7 @@ namespace MemberDealMutual
         {
             // Asks the server for the stored-value card variant (isstorecard 1) only when the host
             // is a MemberStoreCardControl.
-            bool iswallet = _host.GetType() == typeof(MemberStoreCardControl);//储值卡
+            bool iswallet = _host.GetType().FullName == "PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberStoreCardControl";//储值卡 (the POS's control, named: plug-ins don't reference the POS)
             var results = ServiceCls.GetDealMutual(iswallet ? 1 : 0);
             if (results != null && results.list != null)
             {

@@ -690,7 +690,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
         /// Each call appends its prompt to the queue. It starts a player thread only if none is
         /// running, and a running thread picks up prompts added during playback.
         /// </summary>
-        public static void SoundPlayer(int SPType, List<string> PlayListTmp)
+        public static void SoundPlayer(int SPType, List<string> PlayListTmp = null)
         {
             try
             {

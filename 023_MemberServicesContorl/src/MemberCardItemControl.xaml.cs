@@ -10,8 +10,6 @@ using System.Windows.Media.Imaging;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.UIs.WpfPos;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 
 namespace MemberServicesContorl
 {

@@ -10,9 +10,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.UIs.WpfPos;
 
 namespace MemberServicesContorl
 {

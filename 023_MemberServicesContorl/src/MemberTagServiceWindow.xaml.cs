@@ -7,18 +7,13 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.UIs.WpfPos;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Service.Member;
 using System.Windows.Media.Imaging;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.Commons.Extend;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.UIs.WpfPos.member;
 
 namespace MemberServicesContorl
 {

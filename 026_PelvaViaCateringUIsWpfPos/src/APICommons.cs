@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using System.Collections.Generic;
 using System.Configuration;
 using PelvaVia.Catering.Commons;

@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.UpdateHelper;
 using System;
@@ -13,6 +14,7 @@ using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// App.xaml 的交互逻辑
     /// </summary>

@@ -7,7 +7,6 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Shifts;
 using PelvaVia.Catering.UIs.WpfPos._AppCode;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.MemberChange;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using System;

@@ -1,4 +1,3 @@
-using ElectronicEquipment.Config;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -22,7 +21,6 @@ using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
-using PelvaVia.Catering.Models.Enum;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.Dishes;

@@ -20,6 +20,7 @@ using System.Windows.Threading;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// CustomSettings.xaml 的交互逻辑
     /// </summary>
@@ -728,7 +729,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             if (e != null) { e.Handled = true; }
             // The counts take effect in the preview only; they are written out by Save.
             FunctionControlDemo.SetPanel(int.Parse(this.page.Text), int.Parse(this.row.Text), int.Parse(this.col.Text));
-            new MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
+            new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
         }
 
         private void Label_MouseLeftButtonUp(object sender, RoutedEventArgs e)
@@ -829,16 +830,16 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 return;
             if (keyName.Text.Trim() == "")
             {
-                new MessageReminder.SimpleReminder(Application.Current.FindResource("m_48").ToString(), 2).ShowDialog();
+                new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_48").ToString(), 2).ShowDialog();
                 return;
             }
             if (string.IsNullOrEmpty(selectFunctionData.data))
             {
-                new MessageReminder.SimpleReminder(Application.Current.FindResource("m_49").ToString(), 2).ShowDialog();
+                new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_49").ToString(), 2).ShowDialog();
                 return;
             }
             FunctionControlDemo.SetViewName(keyName.Text.Trim());
-            new MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
+            new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
         }
 
         private void otherNameBtn_MouseLeftButtonUp(object sender, RoutedEventArgs e)
@@ -1011,7 +1012,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 ClearM2();
             else if (FunctionControlDemo.State == 2)
                 ClearM3();
-            new MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
+            new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
         }
 
         private void BtnSave_Click(object sender, RoutedEventArgs e)
@@ -1020,7 +1021,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             // The window closes after saving, even though FunctionControlDemo.Save returns nothing
             // to check.
             FunctionControlDemo.Save();
-            new MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
+            new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
             Close();
         }
 
@@ -1030,11 +1031,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
             // 1 means the template was loaded; any other value shows m_200.
             if (FunctionControlDemo.GetTemplate() == 1)
             {
-                new MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
+                new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
             }
             else
             {
-                new MessageReminder.SimpleReminder(Application.Current.FindResource("m_200").ToString(), 2).ShowDialog();
+                new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_200").ToString(), 2).ShowDialog();
             }
         }
 
@@ -1048,15 +1049,15 @@ namespace PelvaVia.Catering.UIs.WpfPos
             var result = FunctionControlDemo.SavaTemplate();
             if (result == 1)
             {
-                new MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
+                new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Setupsuccessfully").ToString(), 2).ShowDialog();
             }
             else if (result == 2)
             {
-                new MessageReminder.SimpleReminder(Application.Current.FindResource("m_202").ToString(), 2).ShowDialog();
+                new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_202").ToString(), 2).ShowDialog();
             }
             else if (result == 0)
             {
-                new MessageReminder.SimpleReminder(Application.Current.FindResource("m_201").ToString(), 2).ShowDialog();
+                new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_201").ToString(), 2).ShowDialog();
             }
         }
 

@@ -4,6 +4,7 @@ using System.Windows;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// ErrMsgWindow.xaml 的交互逻辑
     /// </summary>

@@ -1,5 +1,3 @@
-using PelvaVia.Catering.UIs.WpfPos.Notice.Views;
-using PelvaVia.Catering.UIs.WpfPos.Notices.Models;
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -8,27 +6,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
  using System.Windows.Controls.Primitives; 
-using PelvaVia.Catering.UIs.PublicForms.CommonClass;
 using System.Windows.Threading;
-using PelvaVia.Catering.WpfControls.BasicControls;
-using PelvaVia.Catering.Models.Huansuan;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PelvaVia.Catering.UIs.PublicForms.PublicInterface;
-using PelvaVia.Catering.Models.SaveModels;
-using PelvaVia.Catering.UIs.PublicForms.Centralize;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.WpfControls.BusinessControls;
-using PelvaVia.Catering.UIs.PublicForms.QiCaiZhuShou.ViewModels;
-using PelvaVia.Catering.UIs.PublicForms.QiCaiZhuShou.Services;
-using PelvaVia.Catering.UIs.PublicForms.QiCaiZhuShou.Views;
-using PelvaVia.Catering.Models.QiCaiKeModel;
-using PelvaVia.Catering.UIs.PublicForms.Records;
-using PelvaVia.Catering.Commons.Common.Services;
-using PelvaVia.Catering.Models.Login;
-using PelvaVia.Catering.UIs.PublicForms.QiCaiZhuShou.UserControls;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.Models.InfoModels;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {

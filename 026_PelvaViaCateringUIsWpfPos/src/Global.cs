@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Config;
 using PelvaVia.Catering.Models.Returns;

@@ -1,3 +1,5 @@
+using Returns = PelvaVia.Catering.Models.Returns;
+using Requests = PelvaVia.Catering.Models.Requests;
 using System;
 using System.Collections.Generic;
 using PelvaVia.Catering.Models;

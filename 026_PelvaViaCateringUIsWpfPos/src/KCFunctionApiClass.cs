@@ -2,19 +2,13 @@ using System.Collections.Generic;
 using System.Windows;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.PayDesk;
-using PelvaVia.Catering.Models.PosInfo;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Common;
 using PelvaVia.Catering.Service.FastFood;
-using PelvaVia.Catering.Service.SettleAccounts;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.FastFood;
-using PelvaVia.Catering.UIs.WpfPos.FastFoodExpansion;
-using PelvaVia.Catering.UIs.WpfPos.PayDesks;
-using PelvaVia.Catering.UIs.WpfPos.Weigh;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {

@@ -1,3 +1,5 @@
+using PelvaVia.Catering.WpfControls;
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
@@ -10,7 +12,6 @@ using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos._AppCode;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using PelvaVia.Catering.UIs.WpfPos.Permissions;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -1,3 +1,5 @@
+using PelvaVia.Catering.WpfControls;
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
@@ -10,7 +12,6 @@ using PelvaVia.Catering.UIs.WpfPos._AppCode;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.WpfControls.Infrastructure;
-using PelvaVia.Catering.WpfControls.Infrastructure.Entity;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -18,10 +19,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Imaging;
-using PelvaVia.Catering.UIs.PromptForms;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// MainControlWindow.xaml 的交互逻辑
     /// </summary>

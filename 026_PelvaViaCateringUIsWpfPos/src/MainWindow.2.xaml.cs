@@ -1,27 +1,14 @@
-using FastFood.Server.WinRTProxy;
 using Newtonsoft.Json.Linq;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Common.Returns;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Returns.CashiersClassReturn;
-using PelvaVia.Catering.Models.Returns.Dishes;
-using PelvaVia.Catering.Models.Returns.MenuQuery;
-using PelvaVia.Catering.Models.Returns.PaymentModes;
-using PelvaVia.Catering.Models.Returns.Waiters;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service.BasicData;
-using PelvaVia.Catering.Service.moreKouWeiPrinter;
 using PelvaVia.Catering.Service.WeiXin;
 using PelvaVia.Catering.UpdateHelper;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.PublicForms.SettlementForms;
-using PelvaVia.Catering.UIs.WpfPos.BasicInfos;
-using PelvaVia.Catering.UIs.WpfPos.BasicInfos.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.HandledMeal;
-using PelvaVia.Catering.UIs.WpfPos.HandledMeal.UserControls;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
@@ -32,7 +19,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using cn.cie;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {

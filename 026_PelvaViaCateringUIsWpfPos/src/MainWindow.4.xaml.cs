@@ -2,10 +2,7 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Service.Requests;
-using PelvaVia.Catering.Service.Returns.Dissolve;
 using PelvaVia.Catering.Service.Table;
-using PelvaVia.Catering.Service.Weixin;
 using PelvaVia.Catering.UIs.WpfPos.FastFood;
 using PelvaVia.Catering.UIs.WpfPos.OpenTable;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
@@ -21,6 +18,7 @@ using System.Windows.Media.Effects;
 using System.Windows.Threading;
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// 主界面
     /// </summary>

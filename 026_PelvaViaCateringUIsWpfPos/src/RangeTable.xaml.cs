@@ -21,6 +21,7 @@ using System.Windows.Media.Imaging;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 	//
 	// 摘要:
 	//     RangeTable.xaml 的交互逻辑

@@ -1,4 +1,5 @@
 using mq.MQ;
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PelvaVia.Catering.Commons;
@@ -40,13 +41,12 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using ElectronicEquipment.Config;
 using ElectronicEquipment.Fingerprint;
-using ElectronicEquipment.GuestDisplay;
 using System.Linq;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// ServiceWindow.xaml 的交互逻辑
     /// </summary>
@@ -1919,7 +1919,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 }
                 if (code != "0")
                 {
-                    new PelvaVia.Catering.UIs.WpfPos.MessageReminder.SimpleReminder(msg).ShowDialog();
+                    new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(msg).ShowDialog();
                 }
             }
             catch (Exception ex)

@@ -1,4 +1,3 @@
-using IA;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Returns;
@@ -21,6 +20,7 @@ using System.Xml.Linq;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// InputWindow.xaml 的交互逻辑
     /// </summary>

@@ -7,10 +7,8 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Service.Print;
-using PelvaVia.Catering.UIs.WpfPos.com;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
-using PelvaVia.Catering.UIs.WpfPos.comm;
 using System.Reflection;
 using PelvaVia.Catering.UIs.PublicForms;
 

@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -8,7 +9,6 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.UIs.WpfPos.CustomizeKeys;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.Models.Relations;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
@@ -502,7 +502,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         // dialog has fully returned.
                         this.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            PelvaVia.Catering.UIs.WpfPos.MessageReminder.SimpleReminder winsimpleremider = new PelvaVia.Catering.UIs.WpfPos.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Successfullymodified").ToString(), 1);
+                            PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder winsimpleremider = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Successfullymodified").ToString(), 1);
                             winsimpleremider.Show();
                         }));
                         placeOrderSetWin = null;

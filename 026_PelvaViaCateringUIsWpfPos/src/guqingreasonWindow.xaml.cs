@@ -18,6 +18,7 @@ using System.Windows.Media;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// 孤清原因
     /// </summary>

@@ -15,6 +15,7 @@ using System.Windows.Controls;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// invoiceMsg.xaml 的交互逻辑
     /// </summary>

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -19,6 +20,7 @@ using PelvaVia.Catering.WpfControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// kitchenPrintErrWindow.xaml 的交互逻辑
     /// </summary>

@@ -23,6 +23,7 @@ using MsgBox = PelvaVia.Catering.UIs.WpfPos.MsgBox;
 
 namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class ModeSetting : Window
     {
         /// <summary>

@@ -225,5 +225,14 @@ namespace PelvaVia.Catering.Api
         {
             return WindowCommon.CreateParamsMap(Public.LanguageId, Public.Language, Public.Contury, Public.omsid.ToString(), Public.LocalIpV4HostIP, method, Public.OgnNo, Public.License, bizContentJson);
         }
+
+        /// <summary>
+        /// Posts data as method, like Get with "post", and gives back the reply text as it came,
+        /// for replies that do not have the ApiModel shape.
+        /// </summary>
+        protected string PostText(string url, string method, object data, string charset = "utf-8")
+        {
+            return new WebUtils().DoPost(url, CreateParamsMap(method, JsonConvert.SerializeObject(data ?? new { })), charset);
+        }
     }
 }

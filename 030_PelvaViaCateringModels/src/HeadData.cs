@@ -1292,6 +1292,22 @@ namespace PelvaVia.Catering.Models
         /// </summary>
         public List<disheprice> orderPractices { get; set; }
         /// <summary>
+        /// 做法ID（套餐明细的单个做法）
+        /// </summary>
+        public int practiceId { get; set; }
+        /// <summary>
+        /// 做法加价
+        /// </summary>
+        public double practiceAmount { get; set; }
+        /// <summary>
+        /// 做法加价类型
+        /// </summary>
+        public int practicetype { get; set; }
+        /// <summary>
+        /// 做法名称
+        /// </summary>
+        public string practicename { get; set; }
+        /// <summary>
         /// 菜品备注
         /// </summary>
         public string remark { get; set; }

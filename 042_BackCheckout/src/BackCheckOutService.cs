@@ -18,8 +18,6 @@ using PelvaVia.Catering.Service.FastFood;
 using PelvaVia.Catering.Service.Payment;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ namespace BackCheckout
     using PelvaVia.Catering.Service.Trade;
     using PelvaVia.Catering.UIs.PublicForms;
     using PelvaVia.Catering.UIs.PublicForms.MessageReminder;
-    using PelvaVia.Catering.UIs.WpfPos._AppCode.Control;
     using PelvaVia.Catering.WpfControls;
     using Newtonsoft.Json;
     using System;

@@ -43,5 +43,25 @@ namespace PelvaVia.Catering.Commons
             if (string.IsNullOrEmpty(str)) return false;
             return Regex.IsMatch(str, "[\u4e00-\u9fa5]");
         }
+
+        /// <summary>
+        /// 会员号: only the digits 0-9, at least one; a member-number box drops any other
+        /// character as it is typed (判断如果是数字不动 不是数字就删除输入的那个数值).
+        /// </summary>
+        public static bool IsVipNO(string str)
+        {
+            if (string.IsNullOrEmpty(str)) return false;
+            return Regex.IsMatch(str, "^[0-9]+$");
+        }
+
+        /// <summary>
+        /// 是否为小数: digits, one point, then at least one digit ("12.5"); a whole number is
+        /// checked with IsNumber.
+        /// </summary>
+        public static bool IsDecimal(string str)
+        {
+            if (string.IsNullOrEmpty(str)) return false;
+            return Regex.IsMatch(str, "^[0-9]+[.][0-9]+$");
+        }
     }
 }

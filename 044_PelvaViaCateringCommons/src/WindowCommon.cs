@@ -284,6 +284,32 @@ namespace PelvaVia.Catering.Commons
                 return 0;
             }
         }
+
+        /// <summary>
+        /// 赠送标识（freeflag）：1赠送
+        /// </summary>
+        public enum FreeFlagSwitch
+        {
+            Yes = 1
+        }
+
+        /// <summary>
+        /// 套餐标识（packageFlag）：1套餐
+        /// </summary>
+        public enum PackageFlagSwitch
+        {
+            Yes = 1
+        }
+
+        /// <summary>
+        /// 未下单提醒（NoOrderReminder.OnSuccessed）的选择：1已下单重新开单；2商品作废；3暂存
+        /// </summary>
+        public enum NoOrder
+        {
+            PlaceOrder = 1,
+            Clear = 2,
+            Save = 3
+        }
     }
 
 

@@ -9,6 +9,7 @@ using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.CustomizeKeys
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// CKMainWindow.xaml 的交互逻辑
     /// </summary>

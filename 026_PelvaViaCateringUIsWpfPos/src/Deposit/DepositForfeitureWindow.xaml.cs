@@ -142,7 +142,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit {
             if (e != null) e.Handled = true;
             try {
                 if (string.IsNullOrEmpty(this.txt_Input.Text.Trim()) || this.txt_Input.Text.Trim().IndexOf("-") > -1 || !Commons.Patterns.IsFloat(this.txt_Input.Text.Trim())) {
-                    MessageReminder.SimpleReminder simpleReminder = new MessageReminder.SimpleReminder(System.Windows.Application.Current.FindResource("str_Enterintegersgreaterthan0").ToString(), 2);
+                    PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder simpleReminder = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(System.Windows.Application.Current.FindResource("str_Enterintegersgreaterthan0").ToString(), 2);
                     simpleReminder.ShowDialog();
                     this.txt_Input.Focus();
                     this.txt_Input.Select(this.txt_Input.Text.Trim().Length, 0);

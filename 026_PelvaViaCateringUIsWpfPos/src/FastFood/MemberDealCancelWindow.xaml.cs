@@ -13,6 +13,7 @@ using PelvaVia.Catering.WpfControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.FastFood
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class MemberDealCancelWindow : Window
     {
         /// <summary>

@@ -7,12 +7,8 @@ using System.Windows.Media;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Responses;
-using PelvaVia.Catering.UIs.WpfPos.busdbservice;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
-using PelvaVia.Catering.UIs.WpfPos.Helpers;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Models;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Windows;
 using PelvaVia.Catering.WpfControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.FastFood
@@ -123,7 +119,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
             if (!APICommons.ValidatePrivilege("SingleDishesDiscount"))
             {
                 if (Authorizations(1,
-                dishesApiClass.KCtableNo,
+                FastFoodClass.KCtableNo,
                 0,
                 "SingleDishesDiscount", 1))
                 {
@@ -173,7 +169,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
             // own limit. The supervisor's limit then applies, with the same comparison as the
             // no-right path.
             if (Authorizations(1,
-                dishesApiClass.KCtableNo,
+                FastFoodClass.KCtableNo,
                 0,
                 "SingleDishesDiscount", 1))
             {
@@ -235,7 +231,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
                 {
                     // On refusal the radio is unchecked and OperateTypes is left untouched.
                     if (Authorizations(1,
-                        dishesApiClass.KCtableNo,
+                        FastFoodClass.KCtableNo,
                         0,
                         "Give", 1))
                     {
@@ -504,7 +500,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
                 int index;
                 switch (e.KeyType)
                 {
-                    case CalculatorKeyType.Number:
+                    case CalculatorKeyType.Num:
                     case CalculatorKeyType.Point:
                         #region
                         //记录输入位置
@@ -527,7 +523,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
                         #endregion
                         break;
 
-                    case CalculatorKeyType.Backspace:
+                    case CalculatorKeyType.Delete:
                         #region
                         index = tbname.SelectionStart;
                         // Deletes the selection, or else the character before the caret. For
@@ -543,10 +539,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
                         #endregion
                         break;
 
-                    // Empty and Clear keys change nothing here.
-                    case CalculatorKeyType.Empty:
-                        break;
-                    case CalculatorKeyType.Clear:
+                    // The clear key changes nothing here.
+                    case CalculatorKeyType.DeleteAll:
                         break;
                 }
             }

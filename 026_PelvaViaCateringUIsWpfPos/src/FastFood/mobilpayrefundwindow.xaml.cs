@@ -17,6 +17,7 @@ using System.Windows.Threading;
 
 namespace PelvaVia.Catering.UIs.WpfPos.FastFood
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class MobilPayRefundWindow : Window
     {
         #region 委托
@@ -713,8 +714,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
                 int selected;
                 switch (e.KeyType)
                 {
-                    case CalculatorKeyType.Number:
-                    case CalculatorKeyType.DoubleZero:
+                    case CalculatorKeyType.Num:
                         selected = this.txt_input.SelectionStart;
                         if (txt_input.Name == "TxtJeRebook")
                         {

@@ -1,29 +1,23 @@
 using PelvaVia.Catering.UIs.WpfPos.OpenTable;
-using PelvaVia.Catering.UIsLogic.LogProvider;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Timers;
 using Timer = System.Timers.Timer;
-using PelvaVia.Catering.UIsLogic.PosLogic;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 
 using System.Windows.Media.Animation;
 
-using PelvaVia.Catering.UIs.WpfPos.BalanceAccount;
 using System.Threading.Tasks;
-using PelvaVia.Catering.UIs.WpfPos.GifImg;
 using Common = PelvaVia.Catering.Service.Common.CommonService;
 using System.Threading;
 using System.Windows.Threading;
-using PelvaVia.Catering.BusinessLogic.UIBusinessLogic;
-using PelvaVia.Catering.OrmService.ServiceGateway;
-using PelvaVia.Catering.EntityModel.CommEntity;
 using System.Diagnostics;
 
 namespace PelvaVia.Catering.UIs.WpfPos.Menu
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// MenuMore.xaml 的交互逻辑
     /// </summary>

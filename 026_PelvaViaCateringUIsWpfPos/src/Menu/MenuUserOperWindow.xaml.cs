@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
@@ -18,6 +19,7 @@ using System.Windows.Controls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.Menu
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class MenuUserOperWindow : Window, IPluginHost
     {
         /// <summary>

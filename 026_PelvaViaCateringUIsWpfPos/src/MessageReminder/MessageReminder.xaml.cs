@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

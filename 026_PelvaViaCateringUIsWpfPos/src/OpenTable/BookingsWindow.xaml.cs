@@ -16,6 +16,7 @@ using PelvaVia.Catering.Models;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// 预约单
     /// </summary>
@@ -264,7 +265,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 // A null reply shows a reminder with no text, because of the ?. operator.
                 if (retInfo == null || retInfo.code != "0")
                 {
-                    new MessageReminder.SimpleReminder(retInfo?.msg, 2).ShowDialog();
+                    new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(retInfo?.msg, 2).ShowDialog();
                     return;
                 }
 

@@ -11,10 +11,10 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Printer;
 using PelvaVia.Catering.UIs.WpfPos.OpenTable;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using System.Windows.Input;
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
     /// <summary>

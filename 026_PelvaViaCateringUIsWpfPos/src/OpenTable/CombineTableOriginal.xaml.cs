@@ -10,14 +10,13 @@ using System.Windows.Media.Imaging;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Table;
-using PelvaVia.Catering.Service.Opentable;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Service.Service;
 using System.Diagnostics;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.UIs.WpfPos.Menu;
 using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.WpfControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
@@ -743,7 +742,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             // other code, or a null result, the window stays open.
             if (mtm != null && mtm.code == "0")
             {
-                msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), mtm.msg, MsgBoxButton.OK, enum_imgSourse.INFORMATION);
+                msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), mtm.msg, MsgBoxButton.OK, MsgBoxImage.Information);
                 msgBox.Owner = this;
                 msgBox.ShowInTaskbar = false;
                 msgBox.ShowDialog();
@@ -762,7 +761,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             }
             else
             {
-                msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), mtm?.msg, MsgBoxButton.OK, enum_imgSourse.INFORMATION);
+                msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), mtm?.msg, MsgBoxButton.OK, MsgBoxImage.Information);
                 msgBox.Owner = this;
                 msgBox.ShowInTaskbar = false;
                 msgBox.ShowDialog();

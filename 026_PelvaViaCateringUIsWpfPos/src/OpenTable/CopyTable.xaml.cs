@@ -8,8 +8,6 @@ using System.Windows.Media.Imaging;
 using System.Net.NetworkInformation;
 using PelvaVia.Catering.Plugger;
 using Microsoft.Win32;
-using PelvaVia.Catering.UIs.WpfPos.Public.Updates;
-using PelvaVia.Catering.UIs.WpfPos.Public;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.UIs.PublicForms;

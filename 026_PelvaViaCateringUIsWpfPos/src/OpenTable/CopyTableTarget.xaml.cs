@@ -21,6 +21,7 @@ using System.Windows.Threading;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// CopyTableTarget.xaml 的交互逻辑
     /// </summary>

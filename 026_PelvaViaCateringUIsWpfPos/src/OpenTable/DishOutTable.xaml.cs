@@ -2,7 +2,6 @@
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.Api;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
@@ -22,6 +21,7 @@ using System.Windows.Media.Imaging;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// Interaction logic for DishOutTable.xaml
     /// </summary>

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +29,7 @@ using System.Windows.Threading;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 	/// <summary>
 	/// OpenTableWindow.xaml 的交互逻辑
 	/// </summary>
@@ -640,7 +642,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 						}
 						else
 						{
-							ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], ref errMsg);
+							ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], out errMsg);
 							if (!string.IsNullOrEmpty(errMsg))
 							{
 								Dispatcher.BeginInvoke(new System.Action(() =>
@@ -1218,8 +1220,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 			}
 			switch (e.KeyType)
 			{
-				case CalculatorKeyType.Zero:
-				case CalculatorKeyType.One:
+				case CalculatorKeyType.Num:
+				case CalculatorKeyType.Point:
 					index = txtMember.SelectionStart;
 					txtMember.Text = txtMember.Text.Substring(0, index) + num + txtMember.Text.Substring(index + txtMember.SelectedText.Length);
 					// The "00" key inserts two characters, so the caret moves forward by 2.
@@ -1233,7 +1235,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 					}
 					txtMember.Select(index, 0);
 					break;
-				case CalculatorKeyType.Remove:
+				case CalculatorKeyType.Delete:
 					index = txtMember.SelectionStart;
 					// With a selection, Remove deletes the selection. Without one, it deletes the
 					// character before the caret, and does nothing when the caret is at position
@@ -1247,7 +1249,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 					txtMember.Focus();
 					txtMember.Select(cutDex, 0);
 					break;
-				case CalculatorKeyType.Reset:
+				case CalculatorKeyType.DeleteAll:
 					txtMember.Text = "";
 					break;
 			}
@@ -1868,8 +1870,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 				switch (e.KeyType)
 				{
 					case CalculatorKeyType.Point:
-					case CalculatorKeyType.Zero:
-					case CalculatorKeyType.One:
+					case CalculatorKeyType.Num:
 						index = txtInput.SelectionStart;
 						// Unlike key_memnum_NumClick, this inserts at the caret without replacing
 						// any selected text.
@@ -1877,7 +1878,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 						index += num.Length;
 						txtInput.Select(index, 0);
 						break;
-					case CalculatorKeyType.Remove:
+					case CalculatorKeyType.Delete:
 						index = txtInput.SelectionStart;
 						if (index == 0)
 						{
@@ -1887,7 +1888,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 						index -= 1;
 						txtInput.Select(index, 0);
 						break;
-					case CalculatorKeyType.Reset:
+					case CalculatorKeyType.DeleteAll:
 						txtInput.Clear();
 						break;
 				}

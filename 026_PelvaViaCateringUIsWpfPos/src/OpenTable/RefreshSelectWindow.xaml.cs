@@ -1,15 +1,11 @@
-using AnimeUI;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.TableDishOrder.Requests;
-using PelvaVia.Catering.Models.TableDishOrder.Response;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.Table;
-using PelvaVia.Catering.Service.TableDishOrder;
 using PelvaVia.Catering.Service.WeiXin;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
@@ -26,6 +22,7 @@ using System.Windows.Media.Imaging;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// RefreshSelectWindow.xaml 的交互逻辑
     /// </summary>

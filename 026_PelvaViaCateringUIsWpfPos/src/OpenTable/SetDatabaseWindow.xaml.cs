@@ -14,14 +14,13 @@ using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using PelvaVia.Catering.WpfControls.PosInput.WpfPosInput;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Service.Accredit;
-using PelvaVia.Catering.WpfControls.Common;
 using TextBox = System.Windows.Controls.TextBox;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// SetDatabaseWindow.xaml 的交互逻辑
     /// </summary>
@@ -349,8 +348,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 
             switch (PosInputer_KeyType)
             {
-                case CalculatorKeyType.Number://小键盘输入
-                case CalculatorKeyType.PosNumber:
+                case CalculatorKeyType.Num://小键盘输入
+                case CalculatorKeyType.Point:
 
                     //员工号获得焦点//笔记本触摸屏光标不会在最后位置
                     if (this.authorizationNo.IsFocused == true)
@@ -434,7 +433,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 
                     break;
 
-                case CalculatorKeyType.BackSpace://退格
+                case CalculatorKeyType.Delete://退格
 
                 //员工号获得焦点
                 if (this.authorizationNo.IsFocused == true)

@@ -1,12 +1,9 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Model;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.UserControls.Tablesharing;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.POS.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +17,7 @@ using System.Windows.Media.Imaging;
 using System.Threading;
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// SwitchTable.xaml 的交互逻辑
     /// </summary>

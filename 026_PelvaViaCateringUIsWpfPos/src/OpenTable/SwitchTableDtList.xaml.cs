@@ -1,11 +1,7 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Model;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.Results;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.POS.Models;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.UserControls.Tablesharing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +17,7 @@ using PelvaVia.Catering.UIs.WpfPos._AppCode.Dishes;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// SwitchTableDtList.xaml 的交互逻辑
     /// </summary>

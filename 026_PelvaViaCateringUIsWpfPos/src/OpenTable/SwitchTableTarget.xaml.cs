@@ -23,6 +23,7 @@ using PelvaVia.Catering.Service.Common;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// 换台转台
     /// </summary>

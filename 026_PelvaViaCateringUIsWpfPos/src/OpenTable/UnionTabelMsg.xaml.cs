@@ -10,7 +10,6 @@ using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Commons;
-using PromptForms;
 
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable

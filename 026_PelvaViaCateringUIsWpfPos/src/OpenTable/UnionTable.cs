@@ -13,9 +13,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using PelvaVia.Catering.WpfControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// UnionTable.xaml 的交互逻辑
     /// </summary>

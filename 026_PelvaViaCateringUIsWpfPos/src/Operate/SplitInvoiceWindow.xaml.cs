@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
 using System.Windows;

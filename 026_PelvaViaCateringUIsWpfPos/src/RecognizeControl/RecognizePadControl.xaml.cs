@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Service.Sets;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Requests;
 

@@ -15,6 +15,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using PelvaVia.Catering.PosInfos.PublicCommons;
 using MessageBox = System.Windows.MessageBox;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {

@@ -1,7 +1,6 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.PosInfos.PublicCommons;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,15 +1,11 @@
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Infrastructure.Interface;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Service.Place;
 using PelvaVia.Catering.Service.Report;
-using PelvaVia.Catering.UIs.PublicForms.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.Manage;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using System;
 using System.Collections.Generic;
@@ -19,6 +15,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Pelvavia.Catering.Infrastructure.PromptForms.PageWait;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>

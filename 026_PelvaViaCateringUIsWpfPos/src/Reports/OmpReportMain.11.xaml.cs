@@ -1,14 +1,10 @@
 using Newtonsoft.Json;
 using Pelvavia.Catering.Infrastructure.PromptForms.PageWait;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Api;
-using PelvaVia.Catering.Infrastructure.PromptForms;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Report.Omp;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.UIs.Common;
-using PelvaVia.Catering.UIs.WpfPos.PelvaViaMenuPrint;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;

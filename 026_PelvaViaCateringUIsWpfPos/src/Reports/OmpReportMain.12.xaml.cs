@@ -1,18 +1,7 @@
-using PhotoFactory;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.UIs.PrintTest;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.PublicForms.UserInput;
-using PelvaVia.Catering.UIs.PublicForms.UserInput.KeyPads;
-using PelvaVia.Catering.UIs.PublicForms.YubaoWindows;
-using PelvaVia.Catering.UIs.SystemMaintenance;
-using PelvaVia.Catering.UIs.WpfPos.AssistKit;
-using PelvaVia.Catering.UIs.WpfPos.MainStaff;
-using PelvaVia.Catering.UIs.WpfPos.QueryHistory;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.TableOperate;
-using PelvaVia.Catering.Utility.Time;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Linq;
@@ -26,6 +15,7 @@ using ppp = PelvaVia.Catering.Commons.Public;
 
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class OmpReportMain
     {
         private void Rb_todayZcmx_Checked(object sender, System.Windows.RoutedEventArgs e)
@@ -528,7 +518,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         }
         private bool Authorize(string privilegeno)
         {
-            AuthorizationWindow authorizationWindow = new AuthorizationWindow(1, "", "", privilegeno, 0, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null);
+            PublicForms.AuthorizationWindow authorizationWindow = new PublicForms.AuthorizationWindow(1, "", "", privilegeno, 0, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null);
             authorizationWindow.Owner = this;
             authorizationWindow.ShowInTaskbar = false;
             authorizationWindow.Background.Opacity = 0.7;

@@ -14,16 +14,9 @@ using PelvaVia.Catering.Models.Report;
 using PelvaVia.Catering.Models.Report.Omp;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.CommonMethod;
-using PelvaVia.Catering.UIs.WpfPos.Common;
 using PelvaVia.Catering.Models;
 using System.Windows.Threading;
-using PelvaVia.Catering.Models.Returns.Report;
-using PelvaVia.Catering.UIs.WpfPos.Warehous;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.WpfControls.Controls;
-using PelvaVia.Catering.Models.MenuReturns;
-using PelvaVia.Catering.Models.OMP.Returns.Report;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     public partial class OmpReportMain : Window

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.UIs.WpfPos.Pay;
 using PelvaVia.Catering.Models.Report;
 using PelvaVia.Catering.Models.Report.Omp;
 using PelvaVia.Catering.Models;
@@ -17,12 +16,11 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using System.Windows.Controls.Primitives;
-using PelvaVia.Catering.UIs.WpfPos.Dishes.ControlClasses;
 using System.Windows.Media.Effects;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
-using PelvaVia.Catering.UIs.WpfPos.Plugins;
 using PelvaVia.Catering.UpdateHelper;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>

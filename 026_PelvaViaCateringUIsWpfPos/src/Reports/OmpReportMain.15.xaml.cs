@@ -1,22 +1,13 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Http;
 using Pelvavia.Catering.Infrastructure.PromptForms.PageWait;
 using PelvaVia.Catering.Licenses;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Fastfood;
-using PelvaVia.Catering.Models.KOT;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Requests.KOT;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Plugger.Service;
 using PelvaVia.Catering.Service.BasicData;
-using PelvaVia.Catering.Service.Fastfood;
-using PelvaVia.Catering.Service.KOT;
-using PelvaVia.Catering.UIs.KDS.Helpers;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.Commons;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using System;
 using System.Collections.Generic;
@@ -25,15 +16,10 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Threading.Tasks;
-using PelvaVia.Catering.UIs.Commons;
-using PelvaVia.Catering.Models.Transactions;
-using PelvaVia.Catering.UIs.WpfPos.Owner.KitchenDisp;
 using System.Windows.Threading;
-using PelvaVia.Catering.UIs.WpfPos.Takeout;
-using PelvaVia.Catering.Models.Transactions.Fastfood;
-using PelvaVia.Catering.Models.Transactions.KOT;
 using PelvaVia.Catering.Models.Member;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
 	/// <summary>

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,52 +15,25 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.PosInfos;
 using PelvaVia.Catering.Models.Print;
-using PelvaVia.Catering.Models.KitchenVideo;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Requests;
 using Newtonsoft.Json;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.Models.RequestsService;
-using PelvaVia.Catering.Models.ReturnsService;
 using PelvaVia.Catering.Service;
 using System.Windows.Threading;
 using PelvaVia.Catering.Licenses;
-using PelvaVia.Catering.UIs.WpfControlsExtend.Resport;
-using IAIAInterface;
 using System.Drawing.Printing;
-using PelvaVia.Catering.ThirdPartyLogin;
-using intelligenceType;
 using PelvaVia.Catering.BusinessMethodService;
-using PelvaVia.Catering.Utility;
-using Pelvavia.Catering.Plugin.Interface;
 using System.Data;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using Pelvavia.Catering.Infrastructure.Log;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using System.Timers;
-using Pelvavia.Catering.Infrastructure.HardwareAcceleratorHelper;
-using CalcScore;
-using PelvaVia.Catering.Models.Distrbution;
-using PelvaVia.Catering.Models.Single;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.PosInfos.Member;
-using PelvaVia.Catering.UIs.WpfPos.Member;
-using PelvaVia.Catering.Commons.Extensions;
-using System.Printing;
-using PelvaVia.Catering.PosInfos.Enum;
 using PelvaVia.Catering.Models.Report;
-using PelvaVia.Catering.Models.MeiTuan;
 using PelvaVia.Catering.Service.Report;
 using Pelvavia.Catering.Infrastructure.PromptForms.PageWait;
-using PelvaVia.Catering.Models.Coupons;
-using PelvaVia.Catering.UIs.WpfPos.Reports.OmpReportWindow;
-using PelvaVia.Catering.UIs.WpfPos.Reports.AreaSalesSummary;
-using PelvaVia.Catering.UIs.WpfPos.Reports.AreaSalesAnalysis;
-using PelvaVia.Catering.UIs.WpfPos.Reports.ChannelSalesAnalysis;
-using PelvaVia.Catering.Service.CouponBigMeal;
-using PelvaVia.Catering.Models.CouponBigMeal;
 
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
@@ -78,7 +52,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 // stays 0.
                 if (Public.checkprinttype == 2)
                 {
-                    LanguageChoice lc = new LanguageChoice(Public.checkprintlanguage)
+                    PublicForms.LanguageChoice lc = new PublicForms.LanguageChoice(Public.checkprintlanguage)
                     {
                         Owner = this,
                         Background = { Opacity = 0.7 },
@@ -120,7 +94,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             try
             {
                 string sTag = (sender as Label).Tag.ToString();
-                invoiceMsg invoice = new invoiceMsg(0, 1, sTag)
+                invoiceMsg invoice = new invoiceMsg(0, 1, sTag, 0)
                 {
                     Owner = this,
                     Background = { Opacity = 0.7 },
@@ -823,7 +797,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 // message shown is then empty.
                 if (dataList?.code != "0")
                 {
-                    MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Msg, MsgBoxButton.OK, MsgType.Success)
+                    MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Msg, MsgBoxButton.OK, MsgBoxImage.Success)
                     {
                         Owner = this,
                         ShowInTaskbar = false

@@ -9,11 +9,8 @@ using PelvaVia.Catering.Models.Report;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.ElectronicScales;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.WpfControls.FuncControl.CustomerControl;
 using static PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
-using AuxiliaryFun = PelvaVia.Catering.Commons.AuxiliaryFun;
 using MessageBoxButton = System.Windows.MessageBoxButton;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 
@@ -451,11 +448,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         {
             // This logs the request before the dialog opens. The bill type 1 appears in the log
             // twice, matching the two 1 arguments passed to the window.
-            WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(),
+            SettleAccounts.Api.WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(),
                    string.Format("Authorizations-开始 iAccreditbillType:{0},tablenos:{1},ibillbackdetailed:{2},privilegeno:{3},iAccreditbillType:{4}", 1, tablenos, ibillbackdetailed, privilegeno, 1));
             // Owner is set so the dialog stays on top of this screen and is centred relative to
             // it. ShowInTaskbar is turned off so the dialog gets no separate taskbar entry.
-            var ii = new AuthorizationWindow(1, tablenos, ibillbackdetailed,
+            var ii = new PublicForms.AuthorizationWindow(1, tablenos, ibillbackdetailed,
                 privilegeno, 1, Application.Current.TryFindResource("str_Authorizedoperation").ToString()) //授权操作  授权操作
             {
                 Owner = this,

@@ -1,26 +1,16 @@
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.Cashier;
-using PelvaVia.Catering.Models.Components;
-using PelvaVia.Catering.Models.Request.Callings;
-using PelvaVia.Catering.Models.Request.ServiceWindows;
 using PelvaVia.Catering.Models.Report;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Summary;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Print;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos._AppCode;
-using PelvaVia.Catering.UIs.WpfPos.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.Tables.Commons;
-using PelvaVia.Catering.UIs.WpfPos.Tables.Commons.Callings;
-using PelvaVia.Catering.UIs.WpfPos.Tables.Commons.Dishes;
-using PelvaVia.Catering.UIs.WpfPos.Tables.Commons.Tables;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -459,7 +449,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             // This tells the shortcut menu which window is active. Both constructors set the same
             // value, 9, for reports.
             ShortcutMenu.CurrentShortcutMenuWindow = 9;    //快捷菜单的展示窗口_报表
+            ComboboxInit();
             InitializeComponent();
+            AttachEvents();
             ResizeMode = ResizeMode.NoResize;
             Width = SystemParameters.PrimaryScreenWidth;
             InitDateTimeToday();
@@ -536,7 +528,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         public OmpReportMain(AuthorizationRequestsClass authorizationRequestsClass)
         {
             ShortcutMenu.CurrentShortcutMenuWindow = 9;    //快捷菜单的展示窗口_报表
+            ComboboxInit();
             InitializeComponent();
+            AttachEvents();
             ResizeMode = ResizeMode.NoResize;
             Width = SystemParameters.PrimaryScreenWidth;
             // is_sq marks that the window was opened through the authorisation path. Here Init

@@ -13,6 +13,7 @@ using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports;
 
 /// <summary>

@@ -6,14 +6,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.JsonHelpers;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.PosInfos;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.Service.Reports;
 using PelvaVia.Catering.Service.User;
 
 

@@ -1,14 +1,7 @@
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.LoginReturns;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Sends;
-using PelvaVia.Catering.Services;
-using PelvaVia.Catering.Services.Impl;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.Common;
-using PelvaVia.Catering.UIs.WpfPos.SeatDevices;
-using PelvaVia.Catering.UIs.WpfPos.SetUpPages;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using System;
@@ -20,7 +13,6 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using XFReport;
 
 /// <summary>
 /// OmpReportMain.xaml 的交互逻辑
@@ -505,7 +497,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             }
             else
             {
-                MsgBox box = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), message, MsgBoxButton.OK, AudioType.Default);
+                MsgBox box = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), message, MsgBoxButton.OK, MsgBoxImage.None);
                 box.Owner = this;
                 box.ShowInTaskbar = false;
                 box.ShowDialog();

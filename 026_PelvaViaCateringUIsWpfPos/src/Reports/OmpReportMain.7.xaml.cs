@@ -1,11 +1,7 @@
-using PelvaVia.Catering.FastFood.Bases;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.ApiResults;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.Service.RestApies;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos;
-using PelvaVia.Catering.UIs.WpfPos.Tables;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -219,7 +215,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 if (string.IsNullOrEmpty(num)) return;
                 switch (e.KeyType)
                 {
-                    case CalculatorKeyType.Number:
+                    case CalculatorKeyType.Num:
                     case CalculatorKeyType.Point:
                         index = txt_input.SelectionStart;
                         // The typed text replaces the current selection, or is inserted at the
@@ -241,7 +237,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         txt_input.Focus();
                         txt_input.Select(index, 0);
                         break;
-                    case CalculatorKeyType.Del:
+                    case CalculatorKeyType.Delete:
                         index = txt_input.SelectionStart;
                         // With a selection, Del removes the selected text and leaves the caret at
                         // its start. Without one, Del removes the single character before the

@@ -4,11 +4,11 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using PelvaVia.Catering.Service.Interfaces;
 using PelvaVia.Catering.Models.Report.Omp;
 using PelvaVia.Catering.Models.Common;
 using Newtonsoft.Json;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     public partial class OmpReportMain : System.Windows.Window
@@ -662,7 +662,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 // parsable date.
                 if (DateTime.Parse(cpsdxs_timeStart.Content.ToString()) > DateTime.Parse(cpsdxs_timeEnd.Content.ToString()))
                 {
-                    MessageReminder.SimpleReminder reminder = new MessageReminder.SimpleReminder(
+                    PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder reminder = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(
                         Application.Current.FindResource("str_lbl_qureyDate").ToString() +
                         Application.Current.FindResource("str_Starttimecannotbelaterthanendtime").ToString(), 2);
                     reminder.ShowDialog();
@@ -678,7 +678,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     // passes. Any other end hour must not be earlier than the start hour.
                     if (startTime > endTime && endTime != 0)
                     {
-                        MessageReminder.SimpleReminder reminder = new MessageReminder.SimpleReminder(
+                        PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder reminder = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(
                         Application.Current.FindResource("reportMain_2").ToString() +
                         Application.Current.FindResource("str_Starttimecannotbelaterthanendtime").ToString(), 2);
                         reminder.ShowDialog();

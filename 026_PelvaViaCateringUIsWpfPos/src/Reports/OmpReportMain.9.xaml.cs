@@ -16,6 +16,7 @@ using System.Linq;
 using PelvaVia.Catering.Models.Requests;
 using System.Threading.Tasks;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>

@@ -10,19 +10,12 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.PublicModule.PosInfos;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Service.Inters;
-using PelvaVia.Catering.Service.OmpRepImpls;
-using PelvaVia.Catering.UIs.PublicForms.Classes;
-using PelvaVia.Catering.Service.WebServices;
-using PelvaVia.Catering.Service.Impls;
 using PelvaVia.Catering.UpdateHelper;
 using System.Threading;
 using System.Windows.Documents;
 using PelvaVia.Catering.Models.Report;
-using PelvaVia.Catering.Models.Interface;
 
 
 namespace PelvaVia.Catering.UIs.WpfPos.Reports

@@ -4,39 +4,26 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
-using PelvaVia.Catering.IServices;
 using System.Runtime.InteropServices;
-using PelvaVia.Catering.Entitys;
 using PelvaVia.Catering.Commons;
 using Newtonsoft.Json;
-using PelvaVia.Catering.UIs.WpfPos.ReportViewer;
-using PelvaVia.Catering.UIs.WpfPos.Reports.ReportsMessageBox;
 using System.Windows.Threading;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Services;
-using PelvaVia.Catering.UIs.WpfPos.MessageBoxHelper;
-using PelvaVia.Catering.WpfCommons;
-using Cash;
-using PrintDocumentHelper;
-using ReportPrintMain;
 using System.Windows.Media.Animation;
-using IAWinFX;
 using PelvaVia.Catering.Plugger;
 using ElectronicScale;
 using PelvaVia.Catering.PosInfos;
 using System.IO.Ports;
 using System.Windows.Documents;
 using System.Drawing.Printing;
-using PelvaVia.Catering.WpfCommons.CommonService;
-using PelvaVia.Catering.Config;
 using intelligenceTypeLibrary;
-using PromptForms;
 using System.Net.NetworkInformation;
-using PelvaVia.Catering.WpfControls.ReportPrint;
 using System.Net.Sockets;
 using PelvaVia.Catering.UpdateHelper;
 using ElectronicEquipment;
 
+using PelvaVia.Catering.Service.Common;
+using SystemSetService = PelvaVia.Catering.Service.Setting.SettingService;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>
@@ -632,16 +619,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
         #region 控件选中状态
 
-        public OmpReportMain()
-        {
-            // The static hour and minute lists are filled before InitializeComponent. Any XAML
-            // item source that points at them then finds them already populated.
-            ComboboxInit();
-            InitializeComponent();
-            // Handlers are attached only after InitializeComponent, because the named elements are
-            // still null before it runs.
-            AttachEvents();
-        }
 
         #endregion
 
@@ -700,7 +677,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         // This recursive call runs the whole method again, including the time
                         // check, clearing the panel, and building a new request from the current
                         // fields.
-                        backDish();
+                        this.backDish();
                     }
                     return;
                 }
@@ -872,7 +849,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     if (postPath != "VipLogs2")
                     {
                         postPath = "VipLogs2";
-                        logsDish();
+                        this.logsDish();
                     }
                     // After a retry, or a repeated "500", the method stops here without prompting.
                     return;

@@ -91,7 +91,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 if (apimodel != null)
                 {
                     msg = apimodel.msg;
-                    int codeNo = apimodel.code;
+                    string codeNo = apimodel.code;
                 }
                  // The toast is attached to gdVegetables, inside this window.
                  Toast.makeText(gdVegetables, msg).show();

@@ -5,22 +5,17 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Effects;
-using PelvaVia.Catering.UIs.WpfPos.BasicData.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.BasicData;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.Commons.File;
-using PelvaVia.Catering.WpfControls.SettlementDatePicker;
-using PelvaVia.Catering.Commons.Pos.Printers;
 using Pelvavia.Catering.Infrastructure.PromptForms.PageWait;
-using PelvaVia.Catering.Models.Parameters;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.UIs.WpfPos.Promotion;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -10,24 +9,13 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using PelvaVia.Catering.PosInfos;
-using PelvaVia.Catering.UIs.WpfPos.SaaSLogIn;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.WpfControls.BillsLists;
-using PromptForms;
-using PelvaVia.Catering.UIs.WpfPos.BaseInformationSet;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     public partial class ReportMain : Window
     {
         List<GetPeriodTimeReturn> list = new List<GetPeriodTimeReturn>();
-        dictionary d;
-        int zcmx_billtype, tcmx_billtype, zdcx_type, zdcx_commottype, cpxs_billtype, yyrb_type, tcmx_type, zcmx_type, billtype;
-        getBillReportDetails details;
         List<BillReportsDetailsListItem> listItems=new List<BillReportsDetailsListItem>();
-        string yyrb_ctnames;
-        string billInvoiceflag="0";
-        BillList billlst;
-        DateTime dt_start, dt_end;
         #region 账单详细
 
         private void LoadBillInfoReport(getBillReportDetails billinfo, string billno)

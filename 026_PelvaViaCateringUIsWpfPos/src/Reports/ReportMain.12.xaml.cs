@@ -7,6 +7,7 @@ using System.Windows.Media.Imaging;
 
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// ReportMain.xaml 的交互逻辑
     /// </summary>
@@ -305,7 +306,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             // Runs a modal authorization dialog owned by this window and returns its result.
             // ShowDialog yields false when the dialog closes without setting DialogResult, and
             // .Value reads that bool.
-            return new AuthorizationWindow(1, "", "", privilegeno, 0, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null) { Owner = this, ShowInTaskbar = false, Background = { Opacity = 0.7 } }.ShowDialog().Value;
+            return new PublicForms.AuthorizationWindow(1, "", "", privilegeno, 0, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null) { Owner = this, ShowInTaskbar = false, Background = { Opacity = 0.7 } }.ShowDialog().Value;
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Others;
 using PelvaVia.Catering.Models.Report;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
@@ -9,11 +8,7 @@ using PelvaVia.Catering.Models.User;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.UIs.PublicForms.Controls;
-using PelvaVia.Catering.UIs.WpfPos.BackSet;
-using PelvaVia.Catering.UIs.WpfPos.Controls;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
-using PelvaVia.Catering.UIs.WpfPos.PublicForms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +16,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>

@@ -8,28 +8,18 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Dishes;
+using static PelvaVia.Catering.Models.Dishes;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Preference;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Service.Impl.Member;
-using PelvaVia.Catering.Service.Impl.Report;
-using PelvaVia.Catering.Service.Impl.Sys;
-using PelvaVia.Catering.UIs.WpfPos.Dialogs;
-using PelvaVia.Catering.UIs.WpfPos.DishesManage.General;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Views;
-using WpfControls;
-using Service;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Pelvavia.Catering.Infrastructure.PromptForms.PageWait;
-using Pelvavia.Catering.Infrastructure.PromptForms.PageLoading;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using PelvaVia.Catering.UIs.WpfPos.MyUserControls;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,14 +14,11 @@ using PelvaVia.Catering.Models.Print;
 using PelvaVia.Catering.Models.Report;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Service.IntelligentlyRecognize;
 using PelvaVia.Catering.Service.Print;
 using PelvaVia.Catering.Service.Report;
-using PelvaVia.Catering.UIs.WpfPos.Customer.MealTickets;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.Controller;
 using Application = System.Windows.Application;
 using Button = System.Windows.Controls.Button;
 using CheckBox = System.Windows.Controls.CheckBox;
@@ -32,10 +30,11 @@ using RadioButton = System.Windows.Controls.RadioButton;
 using TextBlock = System.Windows.Controls.TextBlock;
 using DataGridRowEventArgs = System.Windows.Controls.DataGridRowEventArgs;
 using Task = System.Threading.Tasks.Task;
-using PelvaVia.Catering.UIs.WpfPos.Print;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// ReportMain.xaml 的交互逻辑
     /// </summary>

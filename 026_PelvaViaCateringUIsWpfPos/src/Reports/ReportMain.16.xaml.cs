@@ -8,27 +8,14 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.Service.ServiceInterfaces;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Service.RemoteServices;
 using PelvaVia.Catering.UIs.WpfPos;
-using PelvaVia.Catering.UIs.WpfPos.BillReservation;
 using PelvaVia.Catering.UIs.WpfPos.member;
-using PelvaVia.Catering.UIs.WpfPos.OrderManager;
-using PelvaVia.Catering.UIs.WpfPos.com_norsavan.printer;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.condiment;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.Service.ServiceInterfaces.report;
-using PelvaVia.Catering.UIs.WpfPos.HttpServer.http;
-using PelvaVia.Catering.Service.RemoteServices.report;
 using PelvaVia.Catering.WpfControls;
 using System.Windows.Interop;
-using PelvaVia.Catering.UIs.PublicForms.business;
 using PelvaVia.Catering.Models.Report;
-using PelvaVia.Catering.Service.RemoteServices.print.format.type;
-using PelvaVia.Catering.UIs.WpfPos.com_norsavan.print.printproject;
-using PelvaVia.Catering.Service.RemoteServices.print.format;
 using PelvaVia.Catering.UIs.WpfPos.Reports;
 
 namespace PelvaVia.Catering.UIs.WpfPos.Reports {
@@ -323,7 +310,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports {
                 1, tablenos, ibillbackdetailed, privilegeno, 1));
             // Owner keeps the dialog above and centered on the report window. The 0.7 background
             // opacity lets the report stay visible behind it.
-            AuthorizationWindow aw = new AuthorizationWindow(1, tablenos, ibillbackdetailed, privilegeno, 1, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null) {
+            PublicForms.AuthorizationWindow aw = new PublicForms.AuthorizationWindow(1, tablenos, ibillbackdetailed, privilegeno, 1, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null) {
                 Owner = this,
                 ShowInTaskbar = false,
                 Background = { Opacity = 0.7 }

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Printers;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.BasicData;
 using PelvaVia.Catering.Commons;
@@ -20,10 +19,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
     /// </summary>
     public partial class ReportMain : Window
     {
-        /// <summary>
-        /// 营业日报、营业班次日报时间段数据
-        /// </summary>
-        List<GetPeriodTimeReturn> list;
 
         /// <summary>
         /// 菜品销售统计、菜品销售班次统计时间段数据
@@ -46,60 +41,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
 
         #region 指定菜品
-        /// <summary>
-        /// 指定菜品
-        /// </summary>
-        List<int> zdcx_blids;
-
-        /// <summary>
-        /// 营业日报班次打印参数输出
-        /// </summary>
-        string yyrb_blidname;
-
-        /// <summary>
-        /// 营业日报班次
-        /// </summary>  
-        List<int> yyrb_blids;
-
-        /// <summary>
-        /// 营业班次日报班次类型
-        /// </summary>
-        List<int> yyrbct_stid;
-
-        /// <summary>
-        /// 菜品销售班次统计班次类型
-        /// </summary>                             
-        List<int> cpxsct_stid ;
-
-        /// <summary>
-        /// 菜品销售统计，决定按照哪种期间content/tag查询
-        /// </summary>
-        List<int> cpxs_blids;
-
-        /// <summary>
-        /// 指定出品content
-        /// </summary>
-        private string zdcx_blnames;
-
-        /// <summary>
-        /// 营业日报content
-        /// </summary>
-        private string yyrb_blnames;
-        
-        /// <summary>
-        /// 营业班次日报班次类型content
-        /// </summary>
-        private string yyrb_ctnames;
-
-        /// <summary>
-        /// 菜品销售统计班次类型content
-        /// </summary>
-        private string cpxs_ctnames;
-
-        /// <summary>
-        /// 菜品销售统计content
-        /// </summary>
-        private string cpxs_blnames;
 
         /// <summary>
         /// 营业日报班次

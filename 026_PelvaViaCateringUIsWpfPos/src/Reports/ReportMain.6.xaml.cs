@@ -8,21 +8,14 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models;
 
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.UIs.WpfPos.Classes;
-using PelvaVia.Catering.Service.Basics;
-using PelvaVia.Catering.Service.Persistent;
-using PelvaVia.Catering.Service.Reports;
-using PelvaVia.Catering.Service.Job;
-using PelvaVia.Catering.Service.Memory;
 using System.Windows.Controls.Primitives;
-using PelvaVia.Catering.Models.Enums;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.Models.Reponse;
 
 
 
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>

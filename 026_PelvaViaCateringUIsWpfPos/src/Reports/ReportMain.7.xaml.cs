@@ -10,15 +10,8 @@ using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.BusinessMethodService;
 using ElectronicEquipment;
-using PromptForms;
 using PelvaVia.Catering.FastFood;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.PosInfos.GlobalVariables;
-using PelvaVia.Catering.Models.QueryModels;
-using PelvaVia.Catering.Plugger.Command;
-using IntelligenceTypeLibrary;
-using PelvaVia.Catering.FastFood.Forms;
-using PelvaVia.Catering.Plugger.InfraredConfig;
 
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
@@ -220,8 +213,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 }
                 switch (e.KeyType)
                 {
-                    case CalculatorKeyType.IsNumber:
-                    case CalculatorKeyType.IsDot:
+                    case CalculatorKeyType.Num:
+                    case CalculatorKeyType.Point:
                         index = txt_input.SelectionStart;
                         // The typed text replaces the current selection, or is inserted at the
                         // caret when nothing is selected. Example: text "123", caret at 1, key
@@ -244,7 +237,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         break;
                     // Works like backspace. It deletes the selection if there is one, otherwise
                     // the one character before the caret.
-                    case CalculatorKeyType.IsClear:
+                    case CalculatorKeyType.DeleteAll:
                         index = txt_input.SelectionStart;
                         // Example: text "123", caret at 2, nothing selected, gives selectIndex 1,
                         // the text becomes "13" and the caret goes to 1.

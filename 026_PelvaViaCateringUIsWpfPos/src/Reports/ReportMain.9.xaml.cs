@@ -7,7 +7,6 @@ using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PromptForms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +16,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Pelvavia.Catering.Infrastructure.PromptForms.PageWait;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
 	public partial class ReportMain : Window

@@ -6,16 +6,12 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.UIs.WpfPos.Operate;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.Public;
 using PelvaVia.Catering.Service;
 using System.Windows.Threading;
-using PelvaVia.Catering.Services;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.UIs.WpfPos.Models;
 using System.Text;
 using PelvaVia.Catering.UIs.WpfPos.Invoice;
 using PelvaVia.Catering.Service.Member;
-using POS.Helper;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Commons;
 using System.Diagnostics;
@@ -23,18 +19,14 @@ using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.BusinessMethodService;
 using Pelvavia.Catering.Infrastructure.PromptForms.PageWait;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
-using PelvaVia.Catering.Service.Temp;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Services.Settle;
 using PelvaVia.Catering.Service.BasicData;
-using PelvaVia.Catering.UIs.WpfPos.Reports.PrintEntity;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.Report;
-using PelvaVia.Catering.Models.Enum;
-using PelvaVia.Catering.UIs.WpfPos.MessageBoxs;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>

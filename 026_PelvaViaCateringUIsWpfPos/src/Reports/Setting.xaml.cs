@@ -174,7 +174,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 switch (e.KeyType)
                 {
                     case CalculatorKeyType.Num://数字
-                    case CalculatorKeyType.Dot://小数点
+                    case CalculatorKeyType.Point://小数点
                         {
                             int index = this.txt_input.SelectionStart;
                             // Replaces the selection, or inserts at the caret. For example, "12"
@@ -196,7 +196,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                             this.txt_input.Select(index, 0);
                         }
                         break;
-                    case CalculatorKeyType.Back://退格
+                    case CalculatorKeyType.Delete://退格
                         {
                             int index = this.txt_input.SelectionStart;
                             // With a selection, only the selection is removed and the caret stays
@@ -213,9 +213,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         }
                         break;
                     // These keys have no effect on a ratio box.
-                    case CalculatorKeyType.Clear:
-                    case CalculatorKeyType.Submit:
-                    case CalculatorKeyType.Percent:
+                    case CalculatorKeyType.DeleteAll:
+                    case CalculatorKeyType.OK:
                         return;
                 }
             }

@@ -424,7 +424,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             try
             { 
                 //判断是否设置了交易预览时需要校验的会员券
-                if ((Public.backgroundType == 1 || Public.backgroundType == 2) && Models.Returns.getfromWindowFlagClass.staticDictionaryCnoCoupon != null && Models.Returns.getfromWindowFlagClass.staticDictionaryCnoCoupon.Count >0)
+                if ((Public.backgroundType == 1 || Public.backgroundType == 2) && PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.staticDictionaryCnoCoupon != null && PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.staticDictionaryCnoCoupon.Count >0)
                 {
                     // cnoSource, when set, is the key used in place of cno.
                     string cnoOrSno = bizContent.cno;
@@ -433,10 +433,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         cnoOrSno = bizContent.cnoSource;
                     } 
                     //cno对应账单上的卡
-                    if (Models.Returns.getfromWindowFlagClass.staticDictionaryCnoCoupon.ContainsKey(cnoOrSno))
+                    if (PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.staticDictionaryCnoCoupon.ContainsKey(cnoOrSno))
                     {
                         List<HighGradeCouponBean> hlcList = null;
-                        Models.Returns.getfromWindowFlagClass.staticDictionaryCnoCoupon.TryGetValue(cnoOrSno, out hlcList);
+                        PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.staticDictionaryCnoCoupon.TryGetValue(cnoOrSno, out hlcList);
                         if (hlcList != null) 
                         {
                             List<string> tmpGiftList;

@@ -97,7 +97,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     PayCenterPrePayReturn activity = jo as PayCenterPrePayReturn;
                     // An empty promotionDetail is read as "{}", so it adds nothing and does not
                     // fail.
-                    list = Commons.Classloc.DeserializeJsonToObject<promotionDetail>(String.IsNullOrEmpty(activity.promotionDetail)?"{}": activity.promotionDetail);
+                    list = Classloc.DeserializeJsonToObject<promotionDetail>(String.IsNullOrEmpty(activity.promotionDetail)?"{}": activity.promotionDetail);
                 }
                 if (list != null)
                 {
@@ -603,7 +603,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             receipt_amount = 0;
             // The shared PayChannel is reset first, so a failed call does not leave the previous
             // payment's channel behind.
-            Models.Returns.getfromWindowFlagClass.PayChannel = 0;
+            PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.PayChannel = 0;
             try
             {
                 var res = tradeService.GetPayCenterPrePay(bizContent, false);
@@ -652,7 +652,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             msg = code = trade_state = "";
             receipt_amount = 0;
             outPaytotal = 0;
-            Models.Returns.getfromWindowFlagClass.PayChannel = 0;
+            PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.PayChannel = 0;
             try
             {
                 PayCenterPrePayRequest request = new PayCenterPrePayRequest();

@@ -25,7 +25,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         private WebUtils webutils = new WebUtils();
         private string billno = "";
         private string billid = "";
-        Models.bill bill = new Models.bill();
+        PelvaVia.Catering.Models.bill bill = new PelvaVia.Catering.Models.bill();
 
 
         private List<PelvaVia.Catering.Models.bill> listBill;
@@ -151,7 +151,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 string list = jsonObject["list"].ToString();
                 List<PelvaVia.Catering.Models.ZtBill> backSettleAccountMainList = Classloc
-                    .DeserializeJsonToList<Models.ZtBill>(list);
+                    .DeserializeJsonToList<PelvaVia.Catering.Models.ZtBill>(list);
                 if (backSettleAccountMainList != null && backSettleAccountMainList.Count > 0)
                 {
                     // Only the first ZtBill's billlist is used. If it is empty, listBill keeps
@@ -218,7 +218,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     // then checks the first bill.
                     this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
                     {
-                        Keyboard.Focus(spBillList.Children[0] as RadioButton);
+                        System.Windows.Input.Keyboard.Focus(spBillList.Children[0] as RadioButton);
                     }));
                 }
                 else

@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using Newtonsoft.Json;
 using PelvaVia.Catering.BusinessMethodService;
 using PelvaVia.Catering.Commons;
@@ -6,10 +7,7 @@ using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.User;
-using PelvaVia.Catering.UIs.WpfPos.MemberPages;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using PelvaVia.Catering.UIs.WpfPos.ViewModels.Pagers;
-using PelvaVia.Catering.UIs.WpfPos.ViewModels.SettleAccounts;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Diagnostics;
@@ -197,7 +195,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
             switch (e.KeyType)
             {
-                case CalculatorKeyType.Number:
+                case CalculatorKeyType.Num:
                     switch (e.Num)
                     {
                         case "1":
@@ -242,17 +240,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             break;
                     }
                     break;
-                case CalculatorKeyType.Backspace:
+                case CalculatorKeyType.Delete:
                     keybd_event(System.Windows.Forms.Keys.Back, 0, 0, 0);
                     break;
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     // Clear sets the password directly instead of sending key events, so it works
                     // regardless of focus.
                     this.txtTip.Password = "";
                     break;
-                case CalculatorKeyType.JianPan:
-                case CalculatorKeyType.Qing:
-                case CalculatorKeyType.QingChu:
+                case CalculatorKeyType.Letter:
+                case CalculatorKeyType.OK:
+                case CalculatorKeyType.Key:
                     break;
                 default:
                     break;

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Windows;
 using System.Collections.Generic;
@@ -8,13 +9,10 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.DaZhong;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.StoredValues;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.StoredValues;
-using PelvaVia.Catering.Service.SwipeService;
 using PelvaVia.Catering.Service.WeiLiveSearch;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
@@ -24,8 +22,6 @@ using System.Reflection;
 using PelvaVia.Catering.Plugger;
 using System.Windows.Input;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.UIs.WpfPos.ShiFts.Manage;
-using PelvaVia.Catering.Models.ShiFts;
 using Newtonsoft.Json;
 using System.Windows.Controls;
 using System.Diagnostics;
@@ -134,7 +130,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 isFocusClickOkButton = true;
 
                 TraversalRequest request = new TraversalRequest(FocusNavigationDirection.Next);
-                UIElement elementWithFocus = Keyboard.FocusedElement as UIElement;
+                UIElement elementWithFocus = System.Windows.Input.Keyboard.FocusedElement as UIElement;
                 if (elementWithFocus != null)
                 {
                     elementWithFocus.MoveFocus(request);//由回车而引起的每次焦点切换,都会触发btnOk的GotFocus事件,而处理完成后再次切回前一个焦点,以便连续处理下一个只需要回车的控件
@@ -641,7 +637,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 Selection selection = GetSelection(this.focusedPasswordBox);
                 string pwd = this.focusedPasswordBox.Password;
-                if (e.KeyType == CalculatorKeyType.Numeric)
+                if (e.KeyType == CalculatorKeyType.Num)
                 {
                     if (selection.length > 0)
                     {
@@ -659,7 +655,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         pwd += e.Num;
                     }
                 }
-                else if (e.KeyType == CalculatorKeyType.Back && pwd.Length > 0)
+                else if (e.KeyType == CalculatorKeyType.Delete && pwd.Length > 0)
                 {
                     if (selection.length > 0)
                     {
@@ -670,7 +666,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         pwd = pwd.Remove(selection.start - 1, 1);
                     }
                 }
-                else if (e.KeyType == CalculatorKeyType.Clear)
+                else if (e.KeyType == CalculatorKeyType.DeleteAll)
                 {
                     pwd = string.Empty;
                 }
@@ -680,11 +676,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 {
                     // After a replaced selection the caret moves one place past start for a digit
                     // and stays at start after Back. This assumes each key adds one character.
-                    SetSelection(focusedPasswordBox, selection.start + (e.KeyType == CalculatorKeyType.Back ? 0 : 1), 0);
+                    SetSelection(focusedPasswordBox, selection.start + (e.KeyType == CalculatorKeyType.Delete ? 0 : 1), 0);
                 }
                 else if (selection.start >= 0)
                 {
-                    SetSelection(focusedPasswordBox, selection.start + (e.KeyType == CalculatorKeyType.Back ? (selection.start > 0 ? -1 : 0) : 1), 0);
+                    SetSelection(focusedPasswordBox, selection.start + (e.KeyType == CalculatorKeyType.Delete ? (selection.start > 0 ? -1 : 0) : 1), 0);
                 }
                 else
                 {
@@ -695,7 +691,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 Selection selection = new Selection() { start = this.focusedTextBox.SelectionStart, length = this.focusedTextBox.SelectionLength };
                 string text = this.focusedTextBox.Text;
-                if (e.KeyType == CalculatorKeyType.Numeric)
+                if (e.KeyType == CalculatorKeyType.Num)
                 {
                     if (selection.length > 0)
                     {
@@ -711,7 +707,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         text += e.Num;
                     }
                 }
-                else if (e.KeyType == CalculatorKeyType.Back && text.Length > 0)
+                else if (e.KeyType == CalculatorKeyType.Delete && text.Length > 0)
                 {
                     if (selection.length > 0)
                     {
@@ -722,7 +718,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         text = text.Remove(selection.start - 1, 1);
                     }
                 }
-                else if (e.KeyType == CalculatorKeyType.Clear)
+                else if (e.KeyType == CalculatorKeyType.DeleteAll)
                 {
                     text = string.Empty;
                 }
@@ -730,11 +726,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 this.focusedTextBox.Text = text;
                 if (selection.length > 0)
                 {
-                    focusedTextBox.Select(selection.start + (e.KeyType == CalculatorKeyType.Back ? 0 : 1), 0);
+                    focusedTextBox.Select(selection.start + (e.KeyType == CalculatorKeyType.Delete ? 0 : 1), 0);
                 }
                 else if (selection.start >= 0)
                 {
-                    focusedTextBox.Select(selection.start + (e.KeyType == CalculatorKeyType.Back ? (selection.start > 0 ? -1 : 0) : 1), 0);
+                    focusedTextBox.Select(selection.start + (e.KeyType == CalculatorKeyType.Delete ? (selection.start > 0 ? -1 : 0) : 1), 0);
                 }
             }
 
@@ -1305,14 +1301,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             {
                                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Action(() =>
                                 {
-                                    Keyboard.Focus(txt);
+                                    System.Windows.Input.Keyboard.Focus(txt);
                                 }));
                             }
                             if (pwd != null && pwd.Visibility == System.Windows.Visibility.Visible)
                             {
                                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Action(() =>
                                 {
-                                    Keyboard.Focus(pwd);
+                                    System.Windows.Input.Keyboard.Focus(pwd);
                                 }));
                                 break;
                             }
@@ -1692,7 +1688,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         btnOk.IsEnabled = true;
                         SetBtnOkBoolFalse();
 
-                        UIElement elementWithFocus = Keyboard.FocusedElement as UIElement;
+                        UIElement elementWithFocus = System.Windows.Input.Keyboard.FocusedElement as UIElement;
                         TraversalRequest request = new TraversalRequest(FocusNavigationDirection.Previous);
                         if (elementWithFocus != null)
                         {

@@ -1,6 +1,5 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Services;
 using System;
 using System.Windows;
 using System.Windows.Controls;

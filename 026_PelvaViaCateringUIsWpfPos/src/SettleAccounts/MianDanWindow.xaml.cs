@@ -10,7 +10,6 @@ using System.Windows.Media;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Services;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.UIs.WpfPos._AppCode.Control;
 
@@ -163,7 +162,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             if (e.Key == System.Windows.Input.Key.Return)
             {
                 this.isFocusClickButton = true;
-                UIElement uIElement = Keyboard.FocusedElement as UIElement;
+                UIElement uIElement = System.Windows.Input.Keyboard.FocusedElement as UIElement;
                 if (uIElement is System.Windows.Controls.RadioButton)
                 {
                     System.Windows.Controls.RadioButton rb = uIElement as System.Windows.Controls.RadioButton;
@@ -195,7 +194,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             //第二个点击不切换问题
             if(e.Key == System.Windows.Input.Key.Down)
             {
-                UIElement uIElement = Keyboard.FocusedElement as UIElement;
+                UIElement uIElement = System.Windows.Input.Keyboard.FocusedElement as UIElement;
                 if (uIElement is System.Windows.Controls.RadioButton)
                 {
                     

@@ -6,7 +6,6 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.Services;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 {

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Text.RegularExpressions;
 using System.Windows;

@@ -1,7 +1,7 @@
 using PelvaVia.Catering.Models;
 using System.Windows;
 using System.Windows.Controls;
-using PelvaVia.Catering.Models.KCModelsClass;
+using static PelvaVia.Catering.Models.KCModelsClass;
 using PelvaVia.Catering.FastFood;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
-using PromptForms;
 using System;
 using System.Windows;
 using System.Windows.Controls;

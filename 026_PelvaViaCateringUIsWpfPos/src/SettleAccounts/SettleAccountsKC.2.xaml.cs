@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.FastFood.FastFood.VoucherGather;
 using PelvaVia.Catering.Licenses;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
@@ -9,11 +8,10 @@ using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.PosInfos;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.ReverseSettle;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.WpfControls.Event;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -30,63 +28,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     public partial class SettleAccountsKCMain : Window, IPluginHost
     {
         #region 布局
-        internal SettleAccountsKCMain SettleAccountsKC;
-        internal Grid grid;
-        internal PelvaVia.Catering.WpfControls.Infrastructure.ShortcutMenuControl menuControl;
-        internal Grid mainGrid;
-        internal StackPanel KCType;
-        internal TextBlock txtbKCTypeName;
-        internal Image imgXiaLa;
-        internal StackPanel riqi;
-        internal TextBlock riqiValue;
-        internal Image DishesNoSearch;
-        internal StackPanel bg;
-        internal TextBox txtQuantitynoAmountOrderno;
-        internal Image imgQuantityNoCha;
-        internal Grid batchRemark;
-        internal StackPanel spTablecardno;
-        internal TextBlock txtbTablecardnumber;
-        internal Image imgTableCardnoCha;
-        internal ScrollViewer gdOrderSV;
-        internal StackPanel gdsp;
-        internal Grid gdOrder;
-        internal Grid gdCanHe;
-        internal TextBlock TxtbpackingAmount;
-        internal ScrollViewer payMethodWrapScrollViewer;
-        internal TextBlock kinds;
-        internal TextBlock copies;
-        internal TextBlock Txtbconsume;
-        internal Grid gdYouHui;
-        internal TextBlock Txtbtotalconsume;
-        internal TextBlock txbEnableCouponInfo;
-        internal StackPanel payMethodWrap;
-        internal StackPanel spZHAOLING;
-        internal Label lbZHAOLING;
-        internal StackPanel spSurplus;
-        internal Label lblOutstandinContent;
-        internal Label SetInvoice;
-        internal Label lbSurplus;
-        internal Label ImgDown;
-        internal Grid grdreportcategory;
-        internal Label CategoryUp;
-        internal Label CategoryNext;
-        internal Grid kdDishesGrid;
-        internal Grid grdDishes;
-        internal Label lblDishesNext;
-        internal Grid grdRemarkList;
-        internal Image imgClose;
-        internal RadioButton lblRemarkListNext;
-        internal Grid grdremark;
-        internal RadioButton RemarkType;
-        internal Grid twoLevelDishesCategoryGrid;
-        internal Grid gdFunctionType;
-        internal FastFood.FastFood.KeyboardControl keyboard1;
-        internal FastFood.FastFood.FunctionControl FunctionCtl;
-        internal FastFood.FastFood.PayMethodControl payMethod1;
-        internal WindowTitleControl windowTitleControl1;
-        internal Canvas morePayWrapCanvas;
-        internal Border morePayWrap;
-        internal Border zhezhao;
 
         /// <summary>
         /// 构建界面元素并挂接事件
@@ -271,9 +212,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             rightPanel.Children.Add(twoLevelDishesCategoryGrid);
 
             gdFunctionType = new Grid();
-            keyboard1 = new FastFood.FastFood.KeyboardControl();
-            FunctionCtl = new FastFood.FastFood.FunctionControl();
-            payMethod1 = new FastFood.FastFood.PayMethodControl();
+            keyboard1 = new PelvaVia.Catering.FastFood.FastFood.KeyboardControl();
+            FunctionCtl = new PelvaVia.Catering.FastFood.FastFood.FunctionControl();
+            payMethod1 = new PelvaVia.Catering.FastFood.FastFood.PayMethodControl();
             gdFunctionType.Children.Add(keyboard1);
             gdFunctionType.Children.Add(FunctionCtl);
             gdFunctionType.Children.Add(payMethod1);
@@ -668,7 +609,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     {
                         // The sender is the result panel of the coupon being removed. Its coupon
                         // id, serial id and order id identify the refund.
-                        FastFood.FastFoodControl.PayMethodResultPanel resultPanel = sender as FastFood.FastFoodControl.PayMethodResultPanel;
+                        PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel resultPanel = sender as PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
                         //5 代金券 7 优惠券 21 现金 26 抖音代金券  21
                         ApiModel returnkeyapi = PublicClass.LoadTiktokRefundpayFunctionPanel(resultPanel.CouponId, resultPanel.Serialid, resultPanel.dporderid);
                         // Only code "0" counts as success. Any other result leaves the payment in
@@ -713,9 +654,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 int count = 0;
                 foreach (var item in payMethodWrap.Children)
                 {
-                    if (item is FastFood.FastFoodControl.PayMethodResultPanel)
+                    if (item is PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel)
                     {
-                        FastFood.FastFoodControl.PayMethodResultPanel resultPanel = item as FastFood.FastFoodControl.PayMethodResultPanel;
+                        PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel resultPanel = item as PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
                         if (resultPanel != null && resultPanel.MobilePayTradeNo != null && resultPanel.PayMethodModel.pmid == pmid)
                         {
                             count += resultPanel.voucherCount;
@@ -739,9 +680,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         {
             foreach (var item in payMethodWrap.Children)
             {
-                if (item is FastFood.FastFoodControl.PayMethodResultPanel)
+                if (item is PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel)
                 {
-                    FastFood.FastFoodControl.PayMethodResultPanel resultPanel = item as FastFood.FastFoodControl.PayMethodResultPanel;
+                    PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel resultPanel = item as PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
                     if (resultPanel.PayMethodModel.pmtype == (int)PaymentType.CustomerAccount || resultPanel.PayMethodModel.pmtype == (int)PaymentType.Prepay ||
                        resultPanel.PayMethodModel.pmtype == (int)PaymentType.FaceOrder || resultPanel.PayMethodModel.pmtype == (int)PaymentType.OptionalPayment)
                     {

@@ -2,15 +2,13 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.FastFood;
 using PelvaVia.Catering.FastFood.FastFoodControl;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.reportcategory;
+using static PelvaVia.Catering.Models.reportcategory;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Service.BusinessMethodFacade;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.WriteLogFile;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -723,7 +721,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             if (orderEdit != null)
             { 
                 // The button caption is the remark text applied to the dish.
-                this.orderEditRemarkVoid(orderEdit.MenuCls, rad.Content.ToString(), BatchRemarkFromcls.batchremarkZheng);
+                orderEditRemarkVoid(orderEdit.MenuCls, rad.Content.ToString(), BatchRemarkFromcls.batchremarkZheng);
                 orderEdit.LocalCtl();
             }
             txtQuantitynoAmountOrdernoFocus();

@@ -11,18 +11,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     using PelvaVia.Catering.Models.Requests;
     using PelvaVia.Catering.Models.Returns;
     using PelvaVia.Catering.Models.SettleAccounts;
-    using PelvaVia.Catering.Models.System;
     using PelvaVia.Catering.Plugger;
     using PelvaVia.Catering.Service.Member;
     using PelvaVia.Catering.Service.Payment;
-    using PelvaVia.Catering.Service.System;
     using PelvaVia.Catering.Service.Trade;
     using PelvaVia.Catering.UIs.PublicForms;
     using PelvaVia.Catering.UIs.WpfPos;
     using PelvaVia.Catering.UIs.WpfPos.FastFood;
-    using PelvaVia.Catering.UIs.WpfPos.Log;
-    using PelvaVia.Catering.UIs.WpfPos.News;
     using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+    using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+    using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
     using PelvaVia.Catering.WpfControls;
     using System;
     using System.Collections.Generic;
@@ -83,11 +81,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             return true;
                         }
                         Toast.makeText(this.mainGrid, info.message).show();
-                        this.WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailed").ToString() + pamp.MobilePayTradeNo + info.message);
+                        WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailed").ToString() + pamp.MobilePayTradeNo + info.message);
                         return false;
                     }
                     Toast.makeText(this.mainGrid, msg).show();
-                    this.WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailed").ToString() + pamp.MobilePayTradeNo + msg);
+                    WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailed").ToString() + pamp.MobilePayTradeNo + msg);
                     return false;
                 }
                 // Only code "1006" is a hard failure. Any other code, including an empty one from
@@ -95,16 +93,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 if (code == "1006")
                 {
                     Toast.makeText(this.mainGrid, msg).show();
-                    this.WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailed").ToString() + pamp.MobilePayTradeNo + msg);
+                    WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailed").ToString() + pamp.MobilePayTradeNo + msg);
                     return false;
                 }
-                this.WriteLog(Application.Current.TryFindResource("str_Cardrevoked").ToString() + pamp.MobilePayTradeNo + msg);
+                WriteLog(Application.Current.TryFindResource("str_Cardrevoked").ToString() + pamp.MobilePayTradeNo + msg);
                 flag = true;
             }
             catch (Exception exception)
             {
                 Toast.makeText(this.mainGrid, Application.Current.TryFindResource("str_TheAPIinterfaceisnotrespondingTryingtoreconnect").ToString()).show();
-                this.WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailedex").ToString() + exception.Message + exception.StackTrace);
+                WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailedex").ToString() + exception.Message + exception.StackTrace);
                 flag = false;
             }
             return flag;
@@ -114,7 +112,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         {
             try
             {
-                this.WriteLog("打开退款窗口");
+                WriteLog("打开退款窗口");
                 MobilPayCancel win = new MobilPayCancel();
                 win.Owner = this;
                 win.ShowInTaskbar = false;
@@ -157,7 +155,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception exception)
             {
-                this.WriteLog("Pmrpm_CloseButtonClick出错" + exception.Message + exception.StackTrace + exception.InnerException);
+                WriteLog("Pmrpm_CloseButtonClick出错" + exception.Message + exception.StackTrace + exception.InnerException);
             }
         }
 
@@ -167,7 +165,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 payment payMethod = pmrp.PayMethodModel;
                 PaymentType paymentType = PaymentHelper.GetPmidPaymentType(payMethod);
-                this.WriteLog("打开移动支付退款窗口");
+                WriteLog("打开移动支付退款窗口");
                 double RefundReceipt_amount = 0.0;
                 double originalamount = pmrp.originalamount;
                 // The deposit is added so the refund window checks against the full amount
@@ -228,7 +226,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         if (pmrp.PayAmount == 0.0)
                         {
                             this.payMethodWrapChildrenRemoveVoid(pmrp, true);
-                            this.WriteLog(string.Format(Application.Current.TryFindResource("str_0removed12").ToString(), Public.LoginNo, mobilePayName, pmrp.MobilePayTradeNo));
+                            WriteLog(string.Format(Application.Current.TryFindResource("str_0removed12").ToString(), Public.LoginNo, mobilePayName, pmrp.MobilePayTradeNo));
                         }
                     }
                     else
@@ -244,7 +242,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             }
                         }, this.SAM_MenuModel.billno, 2, "", "", "", "", "", "", "", pmrp.MobilePayTradeNo, "");
                         this.payMethodWrapChildrenRemoveVoid(pmrp, true);
-                        this.WriteLog(string.Format(Application.Current.TryFindResource("str_0removed12").ToString(), Public.LoginNo, mobilePayName, pmrp.MobilePayTradeNo));
+                        WriteLog(string.Format(Application.Current.TryFindResource("str_0removed12").ToString(), Public.LoginNo, mobilePayName, pmrp.MobilePayTradeNo));
                     }
                     this.Change();
                     return 1;
@@ -263,7 +261,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         {
             try
             {
-                this.WriteLog("打开挂账消费支付窗口");
+                WriteLog("打开挂账消费支付窗口");
                 MobilPayCancel win = new MobilPayCancel();
                 win.Owner = this;
                 win.ShowInTaskbar = false;
@@ -291,7 +289,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 }
                             }, SAM_MenuModel.billno, 2, pamp.GzCompany, pamp.GzCustom, pamp.GzPhone, "", "", "", "", pamp.MobilePayTradeNo, "");
                             this.payMethodWrapChildrenRemoveVoid(pamp, false);
-                            this.WriteLog(string.Format(Application.Current.TryFindResource("str_0removedcreditaccountconsumption1").ToString(), Public.LoginNo, this.KCBillno));
+                            WriteLog(string.Format(Application.Current.TryFindResource("str_0removedcreditaccountconsumption1").ToString(), Public.LoginNo, this.KCBillno));
                             Change();
                         }
                     }
@@ -300,7 +298,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception exception)
             {
-                this.WriteLog("PmrpGz_CloseButtonClick出错" + exception.Message + exception.StackTrace + exception.InnerException);
+                WriteLog("PmrpGz_CloseButtonClick出错" + exception.Message + exception.StackTrace + exception.InnerException);
             }
         }
 
@@ -515,7 +513,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 if (e.IsSuccess)
                 {
-                    this.WriteLog(string.Format(Application.Current.TryFindResource("str_ThemembertransactionwassuccessfulNextPayFlag0").ToString(), 1));
+                    WriteLog(string.Format(Application.Current.TryFindResource("str_ThemembertransactionwassuccessfulNextPayFlag0").ToString(), 1));
                     IsMemberPayDealCommitSuccess = e.IsDealCommitSuccess;
                     // The member list is rebuilt only when results exist. Otherwise the list from
                     // an earlier run is kept.
@@ -579,7 +577,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 else
                 {
-                    this.WriteLog(Application.Current.TryFindResource("str_Membertransactionpreviewwindowclickedthecancelbutton").ToString());
+                    WriteLog(Application.Current.TryFindResource("str_Membertransactionpreviewwindowclickedthecancelbutton").ToString());
                     MemberPayValidResult = -1;
                     // The loop walks backwards because PmrpCRM_CloseButtonClick may remove the
                     // panel, which would shift later indexes.

@@ -1,32 +1,20 @@
+using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.HardwareInterface;
 using PelvaVia.Catering.FastFood;
-using PelvaVia.Catering.FastFood.Printer;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.BuyAgainModel;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.PhysicalCard;
-using PelvaVia.Catering.Models.reportcategory;
+using static PelvaVia.Catering.Models.reportcategory;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.ThirdMember;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.Service.BusinessMethod.Pay.WeiXin;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.BuyAgain;
-using PelvaVia.Catering.UIs.WpfPos.deposit;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.ZkCheckOut;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.TemporaryDelivery;
-using PelvaVia.Catering.UIs.WpfPos.TemporaryDelivery.ShowMessage;
-using PelvaVia.Catering.UIs.WpfPos.ThirdMemberForms;
-using PelvaVia.Catering.UIs.WpfPos.ViceClientShow;
 using PelvaVia.Catering.WpfControls.DishesCategory;
-using PelvaVia.Catering.WpfControls.PayMethod;
-using PelvaVia.Catering.WpfControls.Receipt;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,14 +24,13 @@ using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
-using WpfPos;
 using intelligenceTypeLibrary;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
 using System.Windows.Media.Animation;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 {
-	public partial class SettleAccountsKCMain : Window, IPluginHost, IComponentConnector
+	public partial class SettleAccountsKCMain : Window, IPluginHost
 	{
 		private bool Authorizations(string tablenos, string ibillbackdetailed, string privilegeno)
 		{
@@ -104,7 +91,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 							}
 						}
 					}
-					if (num > 0.0 && !SettleAccountsKCMain.IsMemberPayDealCommitSuccess)
+					if (num > 0.0 && !this.IsMemberPayDealCommitSuccess)
 					{
 						Toast.makeText(mainGrid, Application.Current.TryFindResource("str_ThememberamountwasusedbutwasnotdeductedfromtheCRMinterfaceandthecheckoutwasterminated").ToString()).show();
 						SettleAccountsKCMain.WriteLog(Application.Current.TryFindResource("str_ThememberamountwasusedbutwasnotdeductedfromtheCRMinterfaceandthecheckoutwasterminated").ToString());
@@ -223,7 +210,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				this.selectPromotionList = new List<string>();
 				this.imgTableCardnoCha_MouseLeftButtonUp(null, null);
 				this.setModulationInterface(false);
-				SettleAccountsKCMain.EXISTS_XINJIN = false;
+				this.EXISTS_XINJIN = false;
 				this.txtCASH = null;
 				this.IsUsedCredit = false;
 				this.imgTableCardnoCha_MouseLeftButtonUp(null, null);
@@ -288,7 +275,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				this.gzBillId = "";
 				WindowCommon.FlushMemory();
 				SettleAccountsKCMain.WriteLog("OK");
-				if (SettleAccountsKCMain.isZuoJiaZhang == 1 && isBack == 1)
+				if (this.isZuoJiaZhang == 1 && isBack == 1)
 				{
 					MainWindow mainWindow = new MainWindow();
 					// Topmost is set and then cleared, which brings the new window to the front
@@ -359,12 +346,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
 		private void IS_SETTLE_INGTrue()
 		{
-			SettleAccountsKCMain.IS_SETTLE_ING = true;
+			this.IS_SETTLE_ING = true;
 		}
 
 		private void IS_SETTLE_INGfalse()
 		{
-			SettleAccountsKCMain.IS_SETTLE_ING = false;
+			this.IS_SETTLE_ING = false;
 		}
 
 		/// <summary>

@@ -7,8 +7,6 @@ using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Printer;
-using PrintDriverLibrary;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

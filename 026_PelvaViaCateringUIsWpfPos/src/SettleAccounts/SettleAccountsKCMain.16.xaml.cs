@@ -12,6 +12,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     using PelvaVia.Catering.UIs.PublicForms;
     using PelvaVia.Catering.UIs.WpfPos.dishes;
     using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+    using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+    using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
     using PelvaVia.Catering.Plugger;
     using PelvaVia.Catering.WpfControls;
     using System;
@@ -96,7 +98,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("gdOrderAddVoid出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                WriteLog("gdOrderAddVoid出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
             }
         }
 
@@ -248,7 +250,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("ImgQianBi_MouseLeftButtonUp出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                WriteLog("ImgQianBi_MouseLeftButtonUp出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
             }
         }
 
@@ -551,7 +553,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("OpenUnfreeOrDiscountWin2Or3出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                WriteLog("OpenUnfreeOrDiscountWin2Or3出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
             }
         }
 
@@ -611,7 +613,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("payMethodWrapCount出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                WriteLog("payMethodWrapCount出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
                 // On failure the wrap is reported as not empty, so callers behave as if a payment
                 // exists.
                 return true;
@@ -646,7 +648,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("OpenUnfreeOrDiscountWin出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                WriteLog("OpenUnfreeOrDiscountWin出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
                 return false;
             }
         }
@@ -664,7 +666,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("gdYouHuiAddVoid出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                WriteLog("gdYouHuiAddVoid出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
             }
         }
 
@@ -689,7 +691,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("CheckMaiDeDishes出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                WriteLog("CheckMaiDeDishes出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
                 return true;
             }
         }
@@ -751,7 +753,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("DeleteZaiMaiDishes出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                WriteLog("DeleteZaiMaiDishes出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
             }
         }
 
@@ -809,7 +811,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("returngdOrderList出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                WriteLog("returngdOrderList出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
                 return new List<MenuClass>();
             }
         }

@@ -1,11 +1,10 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.FastFood;
 using PelvaVia.Catering.FastFood.FastFoodControl;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Responses;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Service.Managers;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
@@ -356,7 +355,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 // All errors are logged and swallowed, so a failure leaves the screen as it was
                 // without a message to the cashier.
-                PelvaVia.Catering.Commons.Api.WriteLog("中快赠送[Give]报错：", ex.Message + "," + ex.StackTrace);
+                Api.WriteLog("中快赠送[Give]报错：", ex.Message + "," + ex.StackTrace);
             }
         }
 
@@ -660,7 +659,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                PelvaVia.Catering.Commons.Api.WriteLog("中快赠送配料[GiveToppings]报错：", ex.Message + "," + ex.StackTrace);
+                Api.WriteLog("中快赠送配料[GiveToppings]报错：", ex.Message + "," + ex.StackTrace);
             }
         }
 
@@ -859,7 +858,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                PelvaVia.Catering.Commons.Api.WriteLog("中快折扣[Discount]报错：", ex.Message + "," + ex.StackTrace);
+                Api.WriteLog("中快折扣[Discount]报错：", ex.Message + "," + ex.StackTrace);
             }
         }
 

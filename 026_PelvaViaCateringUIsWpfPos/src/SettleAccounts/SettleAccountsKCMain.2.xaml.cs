@@ -16,7 +16,7 @@ using PelvaVia.Catering.FastFood.FastFoodControl;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.BuyAgainModel;
 using PelvaVia.Catering.Models.Config;
-using PelvaVia.Catering.Models.KCModelsClass;
+using static PelvaVia.Catering.Models.KCModelsClass;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 {
     using PelvaVia.Catering.Commons;
@@ -8,7 +9,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     using PelvaVia.Catering.Models.SettleAccounts;
     using PelvaVia.Catering.Plugger;
     using PelvaVia.Catering.Service.Dishes;
-    using PelvaVia.Catering.Service.Tables;
     using PelvaVia.Catering.UIs.PublicForms;
     using PelvaVia.Catering.UIs.WpfPos.Deposit;
     using PelvaVia.Catering.UIs.WpfPos.MessageReminder;

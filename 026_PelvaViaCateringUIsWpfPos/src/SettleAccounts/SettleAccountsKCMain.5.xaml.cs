@@ -12,14 +12,16 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.BuyAgainModel;
-using PelvaVia.Catering.Models.KCModelsClass;
+using static PelvaVia.Catering.Models.KCModelsClass;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.FastFood.FastFoodControl;
+using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
 using PelvaVia.Catering.FastFood;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
@@ -29,31 +31,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     /// </summary>
     public partial class SettleAccountsKCMain : Window, IPluginHost
     {
-        //权限验证中返回状态
-        private bool NOT_VALID_SSJE0;//收银金额为0
-        private List<CheckOutMemberListItem> checkOutBizContentMemberList;
-        private string FirstCardNo;
-        private CouponExpandInfo FirstCardCouponExp;
-        private int FirstCardMemberpricetype;
-        AuthorizationRequestsClass AuthorizationReturnsCls;
-        TextBlock txtCASH;
-        #region 属性
-        public string MemberGrade;
-        FastFood.FastFoodControl.DishesKCControl DishesCtl;
-        MenuClass menuc = new MenuClass();
-        RadioButton rad;
-        OrderControl orderEdit;
-        object PayMethodSelection;
-        int huixianflag;
-        PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.DepositControl depositControl;
-        int memberpricetype;
-        double dShiShouJE;
-
-        double dShangQianJE;
-
-        double userBalance = 0;
-
-        #endregion
         /// <summary>
         /// Gate run before an order-line action. Returning false blocks it. Quantity and delete are
         /// refused once the line is already ordered. Price change and switching are refused once
@@ -234,7 +211,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             // Group header rows share gdOrder with order lines and are skipped.
                             if (item.GetType() == typeof(Catering.UIs.WpfPos.SettleAccounts.UserControls.GroupControl))
                                 continue;
-                            var m = item as FastFood.FastFoodControl.OrderControl;
+                            var m = item as PelvaVia.Catering.FastFood.FastFoodControl.OrderControl;
                             if (m.MenuCls.specialOffer == (int)YesOrNoEnum.No && m.MenuCls.dishesId == orderEdit.MenuCls.dishesId && m.MenuCls.dnId == orderEdit.MenuCls.dnId && dishesApiClass.CheckEntity(m.MenuCls.orderPractices, orderEdit.MenuCls.orderPractices) && dishesApiClass.CheckEntityToppingsNew(m.MenuCls.toppingsList, orderEdit.MenuCls.toppingsList, true))
                             {
                                 double PreCountTmp = m.MenuCls.count;
@@ -406,7 +383,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         {
             // Lines from a different menu version cannot be restored, so the held order is
             // discarded instead.
-            if (KCGuaDanIndex.menuid != Models.Returns.getmenuid.getMenuid)
+            if (KCGuaDanIndex.menuid != PelvaVia.Catering.Models.Returns.getmenuid.getMenuid)
             {
                 RemoveGuaDan(KCGuaDanIndex);
                 UserControls.Toast.makeText(mainGrid, Application.Current.TryFindResource("str_Themenuinformationhaschangedandthehanginglisthasbeencleared").ToString()).show();
@@ -564,7 +541,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 IsWeiXinGain = string.IsNullOrEmpty(PreBillCardNumber) ? (int)YesOrNoEnum.No : (int)YesOrNoEnum.Yes,
                 Params = MPayModel,
                 Money = dShangQianJE,
-                PmType = Models.PaymentType.Membercards,
+                PmType = PelvaVia.Catering.Models.PaymentType.Membercards,
                 CanEditMoney = true,
                 MemberCouponsPrice = membercouponsprice,
                 PayTypeInfo = (int)PayMethodTypeEnum.PayTypOne,
@@ -736,11 +713,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         SAM_MenuModel.memberno = FirstCardNo;
                     }
                     // Coupons add up across member payments and are not replaced.
-                    foreach (Models.Requests.couponsusedClass item in e.PaySuccessfulResult.cpqList)
+                    foreach (PelvaVia.Catering.Models.Requests.couponsusedClass item in e.PaySuccessfulResult.cpqList)
                     {
                         UsedCqpList.Add(item);
                     }
-                    e.PaySuccessfulResult.IsWeiXinGain = (sender as Models.PayWindowSource).IsWeiXinGain;
+                    e.PaySuccessfulResult.IsWeiXinGain = (sender as PelvaVia.Catering.Models.PayWindowSource).IsWeiXinGain;
                     AddPayMethodResultPanelCRM(e.PaySuccessfulResult);
 
                     // Sees whether the member payment cleared the bill, and if so confirms

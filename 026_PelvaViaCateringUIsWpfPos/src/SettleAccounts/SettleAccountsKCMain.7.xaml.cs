@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Linq;
 using System.Text;
@@ -8,38 +9,24 @@ using System.Windows.Threading;
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.FastFood;
-using PelvaVia.Catering.Interfaces;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.BasicInfo;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Commons;
 using PelvaVia.Catering.Models.Config;
-using PelvaVia.Catering.Models.Inventory;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Printer;
-using PelvaVia.Catering.Models.Printer.EntityOfPrint;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.SaleOrders;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.SettleAccounts.CateringTwoWeeks;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Service.Config;
 using PelvaVia.Catering.Service.Operate;
-using PelvaVia.Catering.Service.SettleAccounts;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UpdateHelper;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.UIs.WpfPos.VoucherPayments;
 using System.Linq.Expressions;
-using PelvaVia.Catering.Models.Printer.LanPrinter;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Models;
 using System.Diagnostics;
-using PelvaVia.Catering.Models.Social.TikTok;
-using PosCommand = PelvaVia.Catering.UIs.PublicForms.PosCommand;
-using Serialization = PelvaVia.Catering.Commons.Serialization;
 using Timer = System.Timers.Timer;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
@@ -745,7 +732,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 return;
                             }
                             if ( SelectionActivityInfo == null ) {
-                                new PelvaVia.Catering.UIs.WpfPos.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Theoperationfailedpleasetryagain").ToString(), 2).ShowDialog();
+                                new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Theoperationfailedpleasetryagain").ToString(), 2).ShowDialog();
                                 return;
                             }
 
@@ -1058,7 +1045,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         // privilege, a one-time authorization is requested for this table.
                         PelvaVia.Catering.Models.Common.ApiModel validateResult = new OperateService().ValidateFreeCharge(dShiShouJE, true);
                         if ( validateResult != null && validateResult.code != "0" ) {
-                            new PelvaVia.Catering.UIs.WpfPos.MessageReminder.SimpleReminder(validateResult?.msg, 2).ShowDialog();
+                            new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(validateResult?.msg, 2).ShowDialog();
                             return;
                         }
                         if ( !APICommons.ValidatePrivilege("FreeSingle") ) {

@@ -5,17 +5,11 @@ using System.Windows.Controls;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Payment.Fuiou;
-using PelvaVia.Catering.Models.Payment.JmMemberCard;
 using PelvaVia.Catering.Models.Payment.ShanHui;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
-using PelvaVia.Catering.Models.Payment.ZhiFu;
-using PelvaVia.Catering.Models.Payment.Zhijiabao;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.ToChangTu;
-using PelvaVia.Catering.Models.ToFile;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Payment;
@@ -24,9 +18,8 @@ using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.FastFood;
 using PelvaVia.Catering.FastFood.FastFoodControl;
+using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
 using System.Windows.Threading;
-using PelvaVia.Catering.Models.Payment.Carousel;
-using PelvaVia.Catering.Models.Payment.SmagNew;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 {

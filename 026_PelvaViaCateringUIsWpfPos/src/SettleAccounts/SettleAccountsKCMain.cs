@@ -12,6 +12,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     using PelvaVia.Catering.Service.BasicData;
     using PelvaVia.Catering.UIs.WpfPos.dishes;
     using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+    using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+    using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
     using PelvaVia.Catering.WpfControls;
     using System;
     using System.Collections.Generic;
@@ -193,7 +195,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             {
                                 MemberCardPayResultPanel mcprTmp = payMethodWrap.Children[i] as MemberCardPayResultPanel;
                                 //移除优惠券
-                                Models.Returns.getfromWindowFlagClass.RemovestaticDictionaryCnoCoupon(Commons.Public.backgroundType, mcprTmp.PaySuccessfulResultInfo.CardNumber);
+                                PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.RemovestaticDictionaryCnoCoupon(Commons.Public.backgroundType, mcprTmp.PaySuccessfulResultInfo.CardNumber);
 
                                 payMethodWrap.Children.Remove(mcprTmp);
                             }
@@ -236,7 +238,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     paymentTmp.passages = PaymentListItemTmp.passages;
                                     paymentTmp.pmname = PaymentListItemTmp.pmname;
                                     paymentTmp.pmtype = PaymentListItemTmp.pmtype;
-                                    this.WriteLog(PaymentListItemTmp.pmid + "-GetPaymentByPmid方法没有取到付款方式");
+                                    WriteLog(PaymentListItemTmp.pmid + "-GetPaymentByPmid方法没有取到付款方式");
                                 }
                             }
                             else
@@ -421,7 +423,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("SAM_MenuModelEqualcheckOutPreview出错" + ex.Message + ex.StackTrace + ex.InnerException);
+                WriteLog("SAM_MenuModelEqualcheckOutPreview出错" + ex.Message + ex.StackTrace + ex.InnerException);
                 return false;
             }
         }
@@ -534,7 +536,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             model.memberpricetype = memberpricetype;
             model.reservebalance = userBalance;
 
-            model.orderdishesreq = new Models.Requests.disheslistClass();
+            model.orderdishesreq = new PelvaVia.Catering.Models.Requests.disheslistClass();
             model.orderdishesreq.wholenote = string.IsNullOrEmpty(BatchRemarkFromcls.batchremarkZheng) ? "" : BatchRemarkFromcls.batchremarkZheng;
             model.orderdishesreq.dishesList = new List<MenuClass>();
             foreach (MenuClass MenuClsTmp in this.returngdOrderList(0))
@@ -811,7 +813,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                this.WriteLog("GetMember出错" + ex.Message + ex.StackTrace + ex.InnerException);
+                WriteLog("GetMember出错" + ex.Message + ex.StackTrace + ex.InnerException);
                 return 1;
             }
         }

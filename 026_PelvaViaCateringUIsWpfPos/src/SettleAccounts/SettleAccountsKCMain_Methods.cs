@@ -8,20 +8,16 @@ using PelvaVia.Catering.FastFood;
 using PelvaVia.Catering.FastFood.FastFoodControl;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Printings;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Responses;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.DatabaseInfos;
 using PelvaVia.Catering.Service.FastFood;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
-using PelvaVia.Catering.Commons.FastFoodBLL;
 using PelvaVia.Catering.UpdateHelper;
 using System.Windows.Threading;
-using PelvaVia.Catering.Models.Enums;
 using PelvaVia.Catering.WpfControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts

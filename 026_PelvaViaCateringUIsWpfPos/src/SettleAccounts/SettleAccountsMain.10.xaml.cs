@@ -2,15 +2,11 @@ using Newtonsoft.Json;
 using PelvaVia.Catering.Licenses;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Responses;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.PosInfos.PosHelper;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.PopupForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.WpfControls.PromptForms;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -18,12 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Windows.Input;
-using PelvaVia.Catering.WpfControls.NumericalKeypad;
-using PelvaVia.Catering.UIs.WpfPos.SetMeal;
-using PelvaVia.Catering.Models.Responses.TestCreateOrder;
 using ElectronicScale;
-using static PelvaVia.Catering.WpfControls.JhmKeyboard;
-using PelvaVia.Catering.UIs.WpfPos.TakeOutOrder;
 using System.Windows.Input;
 using PelvaVia.Catering.Commons;
 
@@ -558,7 +549,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         {
             // Only a control whose exact type is TextBox counts, so subclasses of TextBox set
             // currentTxt to null as well.
-            IInputElement focusedControl = Keyboard.FocusedElement;
+            IInputElement focusedControl = System.Windows.Input.Keyboard.FocusedElement;
             if(focusedControl != null && focusedControl.GetType() == typeof(TextBox))
             {
                 currentTxt = focusedControl as TextBox;

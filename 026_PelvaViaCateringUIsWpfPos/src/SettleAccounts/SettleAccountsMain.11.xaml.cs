@@ -1,12 +1,8 @@
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Query;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Responses.Printings;
-using PelvaVia.Catering.Models.Responses.Sham;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.SuPos;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.PosInfos;
 using PelvaVia.Catering.Service;
@@ -15,7 +11,6 @@ using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.ZCheckOut;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.UserControls;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -27,11 +22,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Responses;
 using Newtonsoft.Json;
-using PelvaVia.Catering.Service.Printings;
 using System.Windows.Threading;
-using PelvaVia.Catering.UIs.WpfPos.Receptions;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 {

@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using System;
 using System.Linq;
 using System.Windows;
@@ -519,14 +520,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 						// A missing response or list stops the undo before anything is removed for
 						// this card, leaving the remaining panels untouched.
 						if (gatewayModel == null || gatewayModel.list == null) {
-							new MessageReminder.SimpleReminder(Application.Current.FindResource("m_202205161150").ToString(), 2).ShowDialog();
+							new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_202205161150").ToString(), 2).ShowDialog();
 							return false;
 						}
 						// Error code 90029 is accepted like 0, so an unlock that returns it still
 						// lets the card panel be removed; any other nonzero code stops the undo
 						// with the gateway message.
 						if (gatewayModel.list.errcode != 0 && gatewayModel.list.errcode != 90029) {
-							new MessageReminder.SimpleReminder(gatewayModel.msg, 2).ShowDialog();
+							new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(gatewayModel.msg, 2).ShowDialog();
 							return false;
 						}
 						flag = true;

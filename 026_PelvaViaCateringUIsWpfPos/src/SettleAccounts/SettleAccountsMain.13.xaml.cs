@@ -1,24 +1,18 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Operate;
-using PelvaVia.Catering.Models.Printer;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Returns.Member;
-using PelvaVia.Catering.Models.Returns.Operates;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.PosInfos;
-using PelvaVia.Catering.PosInfos.BaseFunc;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Operate;
-using PelvaVia.Catering.Service.SettleAccounts;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.Handover;
-using PelvaVia.Catering.UIs.WpfPos.HangUps;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using PelvaVia.Catering.UIs.WpfPos.QueryMenu;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using System;
@@ -873,7 +867,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-               PelvaVia.Catering.UIs.PublicForms.Api.WriteLog("SettleAccountsMain, TiktokCouponsPayContorl[错误]:", ex.Message + ex.StackTrace);
+               Api.WriteLog("SettleAccountsMain, TiktokCouponsPayContorl[错误]:", ex.Message + ex.StackTrace);
             }
 
 

@@ -1,35 +1,21 @@
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.UI;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Payment;
-using PelvaVia.Catering.Models.Payment.Ali;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
-using PelvaVia.Catering.Models.Payment.Wx;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.Tables;
+using static PelvaVia.Catering.Models.Tables;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Service.Billing;
-using PelvaVia.Catering.Service.Cashier;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Operate;
-using PelvaVia.Catering.Service.Product;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.Common;
-using PelvaVia.Catering.UIs.WpfPos.ConfirmReminder;
-using PelvaVia.Catering.UIs.WpfPos.Dishes;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.ZCheckOut;
-using PelvaVia.Catering.UIs.WpfPos.Operates.CouponVerification;
-using PelvaVia.Catering.UIs.WpfPos.PelvaviaLicense;
-using PelvaVia.Catering.UIs.WpfPos.PrintLogic;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.Subtotal;
-using PelvaVia.Catering.UIs.WpfPos.Tables.WpfUserControls;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -37,7 +23,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using IApplication = PelvaVia.Catering.UIs.PublicForms.IApplication;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 {
@@ -379,7 +364,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     if (item is MemberCardPayResultPanel)
                     {
                         //有悦卡付存在
-                        new PelvaVia.Catering.UIs.WpfPos.MessageReminder.SimpleReminder(Application.Current.FindResource("m_202205161150").ToString(), 2).ShowDialog();
+                        new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_202205161150").ToString(), 2).ShowDialog();
                         return false;
                     }
                 }

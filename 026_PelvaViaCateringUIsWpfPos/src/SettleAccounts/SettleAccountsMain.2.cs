@@ -1,22 +1,14 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Response;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Payment;
-using PelvaVia.Catering.Service.Printer;
-using PelvaVia.Catering.Service.Salve;
-using PelvaVia.Catering.Service.Sign;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.Tiktok;
-using PelvaVia.Catering.UIs.WpfPos.PosMessageWindows;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.grid;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControlChildControls;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.Table;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -391,7 +383,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 			try
 			{
 				//不可退超付支付方式
-				FastFood.FastFoodTuiKuanMsgWindow tuikuanConfirmWin = new FastFood.FastFoodTuiKuanMsgWindow(
+				PelvaVia.Catering.FastFood.FastFoodTuiKuanMsgWindow tuikuanConfirmWin = new PelvaVia.Catering.FastFood.FastFoodTuiKuanMsgWindow(
 						string.Format(Application.Current.TryFindResource("str_refundAmount").ToString(), paymentTmp.pmname, PayAmount),
 						string.Format(Application.Current.TryFindResource("str_Overpaymentofthisorder").ToString(), dChaoE),
 						string.Format(Application.Current.TryFindResource("str_Partialrefundisnotsupported").ToString(), paymentTmp.pmname))

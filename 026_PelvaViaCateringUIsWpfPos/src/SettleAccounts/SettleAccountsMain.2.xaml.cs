@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
@@ -6,11 +7,8 @@ using PelvaVia.Catering.Models.Operate;
 using PelvaVia.Catering.Models.Print;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Returns.Business;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.SettlementOfAccoun;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Service.Accoun;
 using PelvaVia.Catering.Service.Buffet;
 using PelvaVia.Catering.Service.Common;
 using PelvaVia.Catering.Service.Operate;
@@ -25,8 +23,6 @@ using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.Deposit;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.PreCheckOut;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.Setting.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.Setting.UserControls.KeyBoard;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -65,6 +61,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 		private string BizID;
 		private AuthorizationRequestsClass AuthorizationRequestsCls;
 		private AuthorizationRequestsClass AuthorizationReturnsCls;
+		public delegate void StatementLoadedCallback();
 		public static StatementLoadedCallback OnStatementLoadedCallback;
 		private int OpenIDCheckInt;
 		private bool checkResult;
@@ -391,7 +388,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 		/// <para>1. 连接预结云盒: 由本地服务器先处理,此处判断[服务打印机配置](打印预结单节点) 和 [本地打印配置](打印预结单)如何设置.如果均未设置,则由本地打印</para>
 		/// <para>2. 本地打印: 由本地打印预结单</para>
 		/// </summary>
-		private bool PreCheckOut(Models.Requests.billRequestClass requestModel)
+		private bool PreCheckOut(PelvaVia.Catering.Models.Requests.billRequestClass requestModel)
 		{
 			TableService tableService = new TableService();
 			PelvaVia.Catering.Models.Common.ApiModel apiModel = tableService.PrePayment(requestModel, true);
@@ -400,7 +397,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 			// Any other code, or a null result, returns false with no message.
 			if (apiModel != null && apiModel.code == "0")
 			{
-				new PelvaVia.Catering.UIs.WpfPos.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Printsuccessfully").ToString(), 2).ShowDialog();
+				new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("str_Printsuccessfully").ToString(), 2).ShowDialog();
 				return true;
 			}
 			else if (apiModel != null && apiModel.code == "4021")

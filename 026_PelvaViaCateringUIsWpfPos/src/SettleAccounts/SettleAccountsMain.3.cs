@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
@@ -653,7 +654,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     EXISTS_XINJIN = true;
                     base.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)delegate
                     {
-                        Keyboard.Focus(nxtPmrp.txtCASH);
+                        System.Windows.Input.Keyboard.Focus(nxtPmrp.txtCASH);
                     });
                 }
                 else
@@ -662,7 +663,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     TextBox txtNewInput = nxtPmrp.FindName("txtCASH") as TextBox;
                     base.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)delegate
                     {
-                        Keyboard.Focus(txtNewInput);
+                        System.Windows.Input.Keyboard.Focus(txtNewInput);
                     });
                 }
             }
@@ -679,7 +680,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 {
                     base.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)delegate
                     {
-                        Keyboard.Focus(txtReceipts);
+                        System.Windows.Input.Keyboard.Focus(txtReceipts);
                         txtReceipts.Select(txtReceipts.Text.Length, 0);
                     });
                     payAlert.Visibility = Visibility.Visible;

@@ -1,16 +1,12 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
+using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.Activity;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Meber;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Member.CoupDetail;
-using PelvaVia.Catering.Models.PMInfo;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.PosInfos.Public;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.Member;
-using PelvaVia.Catering.Service.Umit.BusinessMethodService.Public;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.FastFood;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;

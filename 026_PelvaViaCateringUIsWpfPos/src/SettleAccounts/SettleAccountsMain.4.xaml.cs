@@ -18,36 +18,20 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Service.Buffet;
-using PelvaVia.Catering.Service.Member.New;
 using PelvaVia.Catering.Service.Member;
-using PelvaVia.Catering.Service.PayMethod;
-using PelvaVia.Catering.Service.PreferenceRule;
-using PelvaVia.Catering.Service.SettleAccounts;
 using PelvaVia.Catering.Service.Table;
-using PelvaVia.Catering.Service.WeiShengHuo;
-using PelvaVia.Catering.Service.PrePlan;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.Member;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using PelvaVia.Catering.UIs.WpfPos.Print.Table;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Reports;
-using PelvaVia.Catering.Models.Preference;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.PrePlan;
-using PelvaVia.Catering.Operate.Service.Service.Operate;
 using PelvaVia.Catering.Models.Operate;
-using PelvaVia.Catering.Models.MidStage;
-using PelvaVia.Catering.Models.FuPing;
-using PelvaVia.Catering.Models.Operate.ImportFromWechat;
 using Newtonsoft.Json;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.OrderPad;
 using PelvaVia.Catering.PosInfos;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
@@ -750,7 +734,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     {
                         if (this.txtPaymethodPinyin != null)
                         {
-                            Keyboard.Focus(txtPaymethodPinyin);
+                            System.Windows.Input.Keyboard.Focus(txtPaymethodPinyin);
                             txtPaymethodPinyin.SelectAll();
                         }
                     }));

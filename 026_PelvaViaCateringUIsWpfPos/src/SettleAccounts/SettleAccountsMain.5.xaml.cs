@@ -6,22 +6,11 @@ using PelvaVia.Catering.Service;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.SendPrints;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Enums;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Models;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Returns;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.WpfControls.Functions;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Plugins;
 using PelvaVia.Catering.PosInfos;
-using Plugin.Common.PlugInVoid;
-using Plugin.Service;
-using Plugin.Service.Model;
-using Plugin.Common.PlugInVoid.Enum;
-using PluginImpl;
-using PelvaVia.Catering.UIs.PublicForms.ShouGongChuLi;
 using PelvaVia.Catering.Licenses;
 using System;
 using System.Collections.Generic;
@@ -30,9 +19,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using PelvaVia.Catering.UpdateHelper;
-using PelvaVia.Catering.Plugger.PluginHost;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using P_Order = PelvaVia.Catering.Models.Requests.P_Order;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Design;
 
@@ -57,7 +44,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 // memberlist is kept as ",a,b," so a match on ",no," finds only whole member
                 // numbers. Example: looking for 12 matches ",12," but not inside ",123,".
                 string memberlist = ",";
-                var paylist = PelvaVia.Catering.Commons.Classloc.DeserializeJsonToList<PaymentListItem>(statement1.MenuModel.payinfo ?? "");
+                var paylist = Classloc.DeserializeJsonToList<PaymentListItem>(statement1.MenuModel.payinfo ?? "");
                 if (paylist?.Count > 0)
                 {
                     // Only pmtype 2 payments from payinfo are used. They are cloned, then cut down
@@ -284,7 +271,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         {
             // When couponsused is null, UsedCqpList becomes an empty list rather than null.
             UsedCqpList = getMenuByTableModelTmp.couponsused ?? new List<couponsusedClass>();
-            var paylist = PelvaVia.Catering.Commons.Classloc.DeserializeJsonToList<PaymentListItem>(getMenuByTableModelTmp.payinfo ?? "");
+            var paylist = Classloc.DeserializeJsonToList<PaymentListItem>(getMenuByTableModelTmp.payinfo ?? "");
             //支付生成   
             if (paylist != null && paylist.Count > 0)
             {

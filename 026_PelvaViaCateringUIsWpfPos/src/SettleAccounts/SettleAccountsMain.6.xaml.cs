@@ -8,38 +8,21 @@ using ElectronicScale;
 using Newtonsoft.Json;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Dishes;
-using PelvaVia.Catering.Models.Members;
+using static PelvaVia.Catering.Models.Dishes;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Navigations;
 using PelvaVia.Catering.Models.Payment;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Basic;
 using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Service.SettleAccounts;
-using PelvaVia.Catering.Service.Tables;
-using PelvaVia.Catering.Service.TryRun;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.PmrpCoupon;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.Utils;
 using PelvaVia.Catering.WpfControls;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.AudioPopUp;
 using System.Windows.Threading;
-using PelvaVia.Catering.Common;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Common.EndCart;
-using WestPayOne.CatUtils.Winform;
-using WestPayOne.CatPayment.Winform;
-using WestPayOne.CatPayment.Services;
-using PelvaVia.Catering.Service.Weixin;
-using Loyal.MessageBox;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.PmrpCrmSupplement;
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 {
     public partial class SettleAccountsMain : System.Windows.Window, PelvaVia.Catering.Plugger.IPluginHost
@@ -96,7 +79,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             pmrcModelTmp.BuluFlag = memberPay[0].buluflag;
                             pmrcModelTmp.fanjieflag = memberPay[0].fanjieflag;
                             pmrcModelTmp.passages = memberPay[0].passages;
-                            pmrcModelTmp.PaymentType = Models.PaymentType.BIZ;
+                            pmrcModelTmp.PaymentType = PelvaVia.Catering.Models.PaymentType.BIZ;
                             pmrcModelTmp.MemberPriceType = getMenuByTableModelTmp.memberpricetype;
                             pmrcModelTmp.order_no = memberPay[0].order_no;
                             pmrcModelTmp.CardNumber = jsonBigInterger.CardNumber;
@@ -291,7 +274,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         pmrcModelTmp.BuluFlag = memberPay[0].buluflag;
                         pmrcModelTmp.fanjieflag = memberPay[0].fanjieflag;
                         pmrcModelTmp.passages = memberPay[0].passages;
-                        pmrcModelTmp.PaymentType = Models.PaymentType.BIZ;
+                        pmrcModelTmp.PaymentType = PelvaVia.Catering.Models.PaymentType.BIZ;
                         pmrcModelTmp.MemberPriceType = getMenuByTableModelTmp.memberpricetype;
                         pmrcModelTmp.order_no = memberPay[0].order_no;
                         if (PayForOnlineOrfanjieBool == 0)

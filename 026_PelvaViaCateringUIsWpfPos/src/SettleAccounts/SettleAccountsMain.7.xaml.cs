@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -5,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Linq;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Model;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -16,7 +16,6 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.Common;
-using PelvaVia.Catering.Service.SettleAccounts;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Returns;
@@ -24,37 +23,12 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.UIs.PublicForms;
-using PrintMsgClass = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Model.PrintMsgClass;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.UIs.WpfPos.OperateFunction.DiscountAuthForm;
-using PelvaVia.Catering.WpfControls.PromptWindow;
 using PelvaVia.Catering.Service.Buffet;
-using PelvaVia.Catering.UIs.WpfPos.Buffet;
-using PelvaVia.Catering.UIs.WpfPos.AncestralPortraitWatermark;
-using PelvaVia.Catering.UIs.WpfPos.EatinfoFamily;
-using PelvaVia.Catering.UIs.WpfPos.eInvoice.Models;
-using PelvaVia.Catering.UIs.WpfPos.WholeStatus;
 using PelvaVia.Catering.Licenses;
-using ECRReceipt;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.ZCheckOut;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.SettleAccountsFunction;
-using PelvaVia.Catering.WpfControls.PromptForm;
-using PelvaVia.Catering.UIs.WpfPos.MessageReminder.CheckMutualPmidWindow;
-using PelvaVia.Catering.Service.SettleAccounts.OrderDingding;
-using SmartScreenPad;
 using System.ComponentModel.Composition;
-using PelvaVia.Catering.Service.Tiktok;
-using PelvaVia.Catering.UIs.WpfPos.BeginHere;
-using PelvaVia.Catering.UIs.WpfPos.MessageBox;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using PelvaVia.Catering.UIs.WpfPos.PaymentMethodSet;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.AddedServicesToAccount;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Components.Head;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.SettleAccountsFunction.DishInformationRefresh;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.SmartAssistant;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.WindowState.DepositPrintState;
-using PelvaVia.Catering.UIs.WpfPos.WholeStatus.SmartAssistant;
-using Message = PelvaVia.Catering.Models.Message;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 {
@@ -1561,7 +1535,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch (Exception ex)
             {
-                PelvaVia.Catering.Service.Api.WriteLog("出错", ex.Message + ex.StackTrace);
+                Api.WriteLog("出错", ex.Message + ex.StackTrace);
             }
         }
     }

@@ -8,34 +8,20 @@ using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Service.Payment;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.VipSearch;
-using PelvaVia.Catering.UIs.WpfPos.PrepayManage;
-using PelvaVia.Catering.UIs.WpfPos.ReserveManage;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Bean;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.Weixin.Common;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using WpfServices.Weixin;
 using PelvaVia.Catering.Service.Member;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.QuickChargePay;
-using PelvaVia.Catering.UIs.WpfPos.Resources.Menu;
 using PelvaVia.Catering.UIs.WpfPos.FastFood;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Payment.RoyalTec;
 using PelvaVia.Catering.Models.Payment.ShanHui;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
 using System.Net.Sockets;
 using System.Windows.Threading;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.Models.Payment.wechatMerchant;
-using PelvaVia.Catering.Models.Payment.Face;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.DalberexPay;
-using PelvaVia.Catering.Models.Payment.Dalberex;
-using PelvaVia.Catering.Models.Payment.WeiJin;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 {

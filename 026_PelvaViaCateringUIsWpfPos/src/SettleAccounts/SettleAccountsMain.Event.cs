@@ -15,10 +15,8 @@ using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.UIs.WpfPos;
-using PelvaVia.Catering.Models.ElectronicMember;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
-using PelvaVia.Catering.Plugger.Models;
 using PelvaVia.Catering.Models.Common;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
@@ -59,7 +57,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 {
                     // A non-empty dish list resets the shared menu id to -1 before the list is
                     // handed back.
-                    Models.Returns.getmenuid.getMenuid = -1;
+                    PelvaVia.Catering.Models.Returns.getmenuid.getMenuid = -1;
                     tableInfo = drm.list;
                 }
                 else

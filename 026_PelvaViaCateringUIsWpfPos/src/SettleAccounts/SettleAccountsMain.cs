@@ -137,7 +137,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 							this.payMethodChildrenInsertVoid(pmrpDalberexPay);
 							this.payOk = true;
 							(pmrpDalberexPay.FindName("lbPayMethodName") as System.Windows.Controls.Label).Content = pmModel.pmname;
-							this.SetPayMethodlbZHAOLINGVoid(pmrpDalberexPay);
+							SetPayMethodlbZHAOLINGVoid(pmrpDalberexPay);
 							System.Windows.Controls.TextBox txtNewInput = pmrpDalberexPay.FindName("txtCASH") as System.Windows.Controls.TextBox;
 							txtNewInput.BorderThickness = new System.Windows.Thickness(0.0);
 							if (result.gratuity > 0.0)

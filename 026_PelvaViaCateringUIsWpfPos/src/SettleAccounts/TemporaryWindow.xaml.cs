@@ -155,9 +155,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                     // The result is written to shared static state as well as passed through the
                     // event. The caller may read either one, so update both together.
-                    Models.Returns.dishesChangNameEditFromcls.DisheschangName = temporaryName;
-                    Models.Returns.dishesChangNameEditFromcls.DisheschangPrice = double.Parse(temporaryPrice);
-                    Models.Returns.dishesChangNameEditFromcls.count = double.Parse(temporaryCount);
+                    PelvaVia.Catering.Models.Returns.dishesChangNameEditFromcls.DisheschangName = temporaryName;
+                    PelvaVia.Catering.Models.Returns.dishesChangNameEditFromcls.DisheschangPrice = double.Parse(temporaryPrice);
+                    PelvaVia.Catering.Models.Returns.dishesChangNameEditFromcls.count = double.Parse(temporaryCount);
                     // OnSuccessed has no null check, so the caller must subscribe before the
                     // window is shown. Only the name and the price text are passed; the quantity
                     // travels only through the static state.
@@ -327,8 +327,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             CalculatorKeyType keyType = (CalculatorKeyType)e.KeyType;
             switch (keyType)
             {
-                case CalculatorKeyType.Number://数字
-                case CalculatorKeyType.XiaoShu://小数点
+                case CalculatorKeyType.Num://数字
+                case CalculatorKeyType.Point://小数点
                     curCursorPosition = this.se.SelectionStart;
                     // The key text replaces the current selection at the caret. "00" adds two
                     // characters, so the caret moves by 2 instead of 1. Example: text "12", caret
@@ -345,7 +345,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     this.se.Focus();
                     this.se.Select(curCursorPosition, 0);
                     break;
-                case CalculatorKeyType.tuige://退格
+                case CalculatorKeyType.Delete://退格
                     curCursorPosition = this.se.SelectionStart;
                     // With a selection, Backspace deletes only the selection and the caret stays
                     // at its start. Without one, it deletes the character before the caret.
@@ -359,10 +359,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     this.se.Focus();
                     this.se.Select(nextCursorPosition, 0);
                     break;
-                case CalculatorKeyType.Delete://清空
+                case CalculatorKeyType.DeleteAll://清空
                     this.se.Text = "";
                     break;
-                case CalculatorKeyType.send:
+                case CalculatorKeyType.OK:
                     // CheckNum tests se.Text and ignores its argument.
                     if (!CheckNum(this.se.Text))
                     {

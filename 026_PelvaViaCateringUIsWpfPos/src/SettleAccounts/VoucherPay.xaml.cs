@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Linq;
 using System.Windows;
@@ -440,8 +441,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             CalculatorKeyType keyType = e.KeyType;
             switch (keyType)
             {
-                case CalculatorKeyType.CalculatorKeyTypeNumber:
-                case CalculatorKeyType.CalculatorKeyTypePoint:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Point:
                     // The digit replaces any selected text at the caret. The "00" key inserts two
                     // characters, so the caret moves on by 2.
                     int selectPosition = this.txtbEcou.SelectionStart;
@@ -456,7 +457,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     }
                     this.txtbEcou.Select(selectPosition, 0);
                     break;
-                case CalculatorKeyType.CalculatorKeyTypeDelete:
+                case CalculatorKeyType.Delete:
                     {
                         int index = this.txtbEcou.SelectionStart;
                         // With a selection, Delete removes the selection. Otherwise it removes the
@@ -470,7 +471,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         }
                     }
                     break;
-                case CalculatorKeyType.CalculatorKeyTypeClear:
+                case CalculatorKeyType.DeleteAll:
                     // Clearing raises TextChanged, which shows the "enter a count" toast.
                     this.txtbEcou.Text = "";
                     break;

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +39,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// youhuiMoney is the amount still to pay after discounts, maxCount the most vouchers
         /// allowed (-1 for none) and depositMoney a deposit kept back from what vouchers may cover.
         /// </summary>
-        public VoucherPayKC(Models.payment paymentCls, double youhuiMoney, int maxCount, double depositMoney = 0)
+        public VoucherPayKC(PelvaVia.Catering.Models.payment paymentCls, double youhuiMoney, int maxCount, double depositMoney = 0)
         {
             // If anything here throws, the error is only logged and the dialog still opens with
             // whatever fields were already set.
@@ -391,8 +392,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                 switch (e.KeyType)
                 {
-                    case CalculatorKeyType.Insert:
-                    case CalculatorKeyType.Number:
+                    case CalculatorKeyType.Point:
+                    case CalculatorKeyType.Num:
                         selection = txtbEcou.SelectionStart;
                         // Replaces the selected text, or inserts at the caret if nothing is
                         // selected.
@@ -421,7 +422,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             txtbEcou.Select(oriIndex, 0);
                         }
                         break;
-                    case CalculatorKeyType.AllDel:
+                    case CalculatorKeyType.DeleteAll:
                         // An empty box makes TextChanged show the "enter a number" message.
                         txtbEcou.Text = "";
                         break;

@@ -1,8 +1,6 @@
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.UIs.WpfPos.PopupForms;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Main;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
@@ -13,6 +11,7 @@ using System.Windows.Media;
 
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class DeliveryWindow : Window
     {
         private string orderid;

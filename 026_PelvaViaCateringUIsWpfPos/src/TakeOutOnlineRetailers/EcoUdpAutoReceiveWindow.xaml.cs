@@ -11,6 +11,7 @@ using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.UIs.PublicForms;
 
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class EcoUdpAutoReceiveWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector {
         /// <summary>
         /// Both ids are cleared after any action so a late broadcast no longer matches this window.

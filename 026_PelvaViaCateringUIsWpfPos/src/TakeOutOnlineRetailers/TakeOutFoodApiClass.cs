@@ -10,12 +10,14 @@ using PelvaVia.Catering.UIs.WpfPos._AppCode.Control;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers;
+using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// Static holder for the online delivery order calls the POS screens make. All state here is
     /// static, so every screen shares the last fetched list, the auto-receive flag and the last
@@ -84,7 +86,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
                 {
                     // An error code shows a blocking message box on every call. Polling callers
                     // will show it again on each tick while the server keeps failing.
-                    BasicsStaticInformationClass.MsgBoxErrLoadingvoid(Application.Current.TryFindResource("str_Systemnote").ToString(), msg);
+                    BasicsStaticInformationClass.MsgBoxErrLoadingvoid(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, 1);
                     return null;
                 }
                 setwaimaiorderReturnslist = takeOutBillModel.list;
@@ -129,7 +131,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
                     // call run off the UI thread (isBlock false) without blocking.
                     Application.Current.Dispatcher.BeginInvoke(new Action(delegate
                     {
-                        BasicsStaticInformationClass.MsgBoxErrLoadingvoid(Application.Current.TryFindResource("str_Systemnote").ToString(), msgstr);
+                        BasicsStaticInformationClass.MsgBoxErrLoadingvoid(Application.Current.TryFindResource("str_Systemnote").ToString(), msgstr, MsgBoxButton.OK, 1);
 
 
                     }));

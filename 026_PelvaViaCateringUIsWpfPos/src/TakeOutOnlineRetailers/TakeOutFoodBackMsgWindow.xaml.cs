@@ -6,6 +6,7 @@ using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// TakeOutFoodBackMsgWindow.xaml 的交互逻辑
     /// </summary>

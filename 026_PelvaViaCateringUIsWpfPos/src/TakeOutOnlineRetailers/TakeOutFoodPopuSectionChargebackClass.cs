@@ -1,10 +1,8 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Get;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Service.TakeOutFood;
 using PelvaVia.Catering.WpfControls.TakeOutFoodCtl;
-using PelvaVia.ToolTipsAndMessages;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -14,6 +12,7 @@ using System.Windows.Threading;
 
 
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 {
     /// <summary>

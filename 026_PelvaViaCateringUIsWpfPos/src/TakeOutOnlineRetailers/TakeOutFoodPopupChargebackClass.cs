@@ -10,6 +10,7 @@ using PelvaVia.Catering.Commons;
 
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// 外卖电商退单类
     /// </summary>

@@ -7,8 +7,10 @@ using System.Windows.Controls.Primitives;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public class TakeOutFoodPopupClass
     {
         /// <summary>
@@ -89,7 +91,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
             }
             else
             {
-                MsgBox Msg = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.TryFindResource("str_Youdonothaveauthoritytooperate").ToString(), MsgBoxButton.OK, MsgBoxType.info);
+                MsgBox Msg = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.TryFindResource("str_Youdonothaveauthoritytooperate").ToString(), MsgBoxButton.OK, MsgBoxImage.Info);
                 Msg.Topmost = true;
                 Msg.ShowInTaskbar = false;
                 Msg.ShowDialog();

@@ -1,8 +1,6 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Get;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.WpfControls.TakeOutFoodCtl;
-using PelvaVia.ToolTipsAndMessages;
 using System;
 using System.Windows;
 using System.Windows.Controls;

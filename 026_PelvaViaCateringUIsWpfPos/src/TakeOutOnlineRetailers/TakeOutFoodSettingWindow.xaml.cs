@@ -2,19 +2,13 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Service.TakeOutFood;
-using PelvaVia.Catering.Service.TakeOutFoodApi;
-using PelvaVia.Catering.UIs.Common;
 using PelvaVia.Catering.UIs.WpfPos;
 using PelvaVia.Catering.Commons;
 using System.Windows;
 using System.Windows.Controls;
-using WelroDor.Utils;
-using PelvaVia.Catering.Models.IdModels;
-using PelvaVia.Catering.Models.Responses;
-using PelvaVia.Catering.UIs.WpfPos.PagedModels;
-using PelvaVia.Catering.UIs.WpfPos.OtherWindows;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 {
     /// <summary>

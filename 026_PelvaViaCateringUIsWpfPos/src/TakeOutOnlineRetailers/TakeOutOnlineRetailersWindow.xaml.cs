@@ -23,8 +23,10 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 	/// <summary>
 	/// TakeOutOnlineRetailersWindow.xaml 的交互逻辑
 	/// </summary>

@@ -7,6 +7,7 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Requests;
 
+using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 {
     /// <summary>

@@ -1,10 +1,8 @@
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Offspring;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Service.Offspring;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.PopupForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.TimeoutReminderPopup;
 using System;
@@ -15,6 +13,7 @@ using System.Windows.Controls.Primitives;
 
 namespace PelvaVia.Catering.UIs.WpfPos.TimeoutReminderPopup
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public class TimeoutReminderPopupClass
     {
         public static TimeoutReminderClass timeoutReminderClass;

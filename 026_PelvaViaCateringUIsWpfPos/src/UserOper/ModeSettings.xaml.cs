@@ -4,7 +4,6 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.UIs.PublicForms.public_header;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
@@ -26,6 +25,7 @@ using System.Windows.Threading;
 
 namespace PelvaVia.Catering.UIs.WpfPos.UserOper
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// ModeSettings.xaml 的交互逻辑
     /// </summary>
@@ -1627,7 +1627,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
             config.AppSettings.Settings["getSelectLoc"].Value = key.Trim();
             config.Save();
             ConfigurationManager.RefreshSection("appSettings");
-            var simpleReminder = new PelvaVia.Catering.UIs.WpfPos.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_SuccessfullyOperated").ToString(), 2);
+            var simpleReminder = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_SuccessfullyOperated").ToString(), 2);
             simpleReminder.ShowDialog();
             // Saving always returns to MainWindow, whatever the default mode is, and RefreshBool
             // asks it to reload.

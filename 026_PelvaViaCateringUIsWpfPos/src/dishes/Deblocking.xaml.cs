@@ -146,8 +146,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
             switch (e.KeyType)
             {
-                case CalculatorKeyType.None:
-                case CalculatorKeyType.Character:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Letter:
                     // keybd_event goes to whatever has keyboard focus, so digits are sent only
                     // while the password box is focused. Otherwise the key press is dropped.
                     if (this.pb_pwd.IsFocused)
@@ -197,14 +197,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     }
 
                     break;
-                case CalculatorKeyType.Backspace:
+                case CalculatorKeyType.Delete:
                     if (this.pb_pwd.IsFocused)
                     {
                         keybd_event(System.Windows.Forms.Keys.Back, 0, 0, 0);
                     }
 
                     break;
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     // Clear sets the password directly, so unlike digits it works even when the
                     // box is not focused.
                     this.pb_pwd.Password = "";

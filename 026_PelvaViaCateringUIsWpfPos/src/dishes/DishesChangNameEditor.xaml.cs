@@ -1,19 +1,10 @@
 using PelvaVia.Catering.Commons;
 
-using PelvaVia.Catering.Infrastructure.Packages.ElectronicScale.Models;
-using PelvaVia.Catering.Infrastructure.Plugger;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.Printers;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Serialization;
-using PelvaVia.Catering.Service.DeskTops;
 using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Service.Logs;
 using PelvaVia.Catering.Service.Payment;
-using PelvaVia.Catering.Service.Places;
-using PelvaVia.Catering.Service.Printers;
-using PelvaVia.Catering.Services.SynchroPosPrintService;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
@@ -224,7 +215,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         txtbCzCoukg.Text = "1";
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(delegate
                         {
-                            Keyboard.Focus(txtbCzCoukg);
+                            System.Windows.Input.Keyboard.Focus(txtbCzCoukg);
                             txtbCzCoukg.SelectAll();
                         }));
                     }
@@ -232,7 +223,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     {
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(delegate
                         {
-                            Keyboard.Focus(txtbCzCou);
+                            System.Windows.Input.Keyboard.Focus(txtbCzCou);
                             txtbCzCou.SelectAll();
                         }));
                     }
@@ -489,7 +480,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
             catch (Exception ex)
             {
-                MsgBox mbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.TryFindResource("str_Thesettingitemformatisincorrect").ToString(), MsgBoxButton.OK, MsgBoxIcon.Error);
+                MsgBox mbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.TryFindResource("str_Thesettingitemformatisincorrect").ToString(), MsgBoxButton.OK, MsgBoxImage.Error);
                 mbox.Owner = this;
                 mbox.ShowInTaskbar = false;
                 mbox.ShowDialog();
@@ -538,7 +529,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             int cursorIndex;
             switch (e.KeyType)
             {
-                case CalculatorKeyType.Number:
+                case CalculatorKeyType.Num:
                 case CalculatorKeyType.Point:
                     cursorIndex = se.SelectionStart;
                     // The key text replaces any selected text at the cursor. The cursor then moves
@@ -556,7 +547,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     se.Focus();
                     se.Select(cursorIndex, 0);
                     break;
-                case CalculatorKeyType.Back:
+                case CalculatorKeyType.Delete:
                     cursorIndex = se.SelectionStart;
                     // With a selection, Back deletes only the selection. Without one, it deletes
                     // the character before the cursor, and at position 0 it does nothing.
@@ -569,17 +560,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         se.Select(cursorIndexTemp, 0);
                     }
                     break;
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     se.Text = "";
                     break;
-                case CalculatorKeyType.Submit:
+                case CalculatorKeyType.OK:
                     if (CheckNum(se.Text))
                     {
                         //确认
                         queding.Focus();
                     }
-                    break;
-                case CalculatorKeyType.Close:
                     break;
                 default:
                     break;
@@ -743,7 +732,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // thread.
                 this.Dispatcher.Invoke(new Action(delegate
                 {
-                    MsgBox mbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Msg, MsgBoxButton.OK, MsgBoxIcon.Error);
+                    MsgBox mbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Msg, MsgBoxButton.OK, MsgBoxImage.Error);
                     mbox.Owner = this;
                     mbox.ShowInTaskbar = false;
                     mbox.ShowDialog();
@@ -979,12 +968,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         }
         void alo()
         {
-            Keyboard.Focus(txtbCzCoukg);
+            System.Windows.Input.Keyboard.Focus(txtbCzCoukg);
             txtbCzCoukg.SelectAll();
         }
         void alp()
         {
-            Keyboard.Focus(txtbCzCou);
+            System.Windows.Input.Keyboard.Focus(txtbCzCou);
             txtbCzCou.SelectAll();
         }
         private void TxtbTckCou_TouchDown(object sender, TouchEventArgs e)

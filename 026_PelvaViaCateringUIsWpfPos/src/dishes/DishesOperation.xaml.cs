@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,9 +8,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.UIs.Pos;
-using PelvaVia.Catering.Infrastructure.Services;
-using PelvaVia.Catering.Infrastructure.Components.Common;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.WpfControls;
@@ -17,13 +15,10 @@ using PelvaVia.Catering.Commons;
 using System.Data;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos._AppCode.Control;
-using PelvaVia.Catering.Models.Vips;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.Infrastructure.Packages;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using PelvaVia.Catering.UIs.WpfPos._AppCode.LocalData;
 using Button = System.Windows.Controls.Button;
 using Color = System.Windows.Media.Color;
 using ColorConverter = System.Windows.Media.ColorConverter;
@@ -2163,8 +2158,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
             switch (e.KeyType)
             {
-                case CalculatorKeyType.Numeric:
-                case CalculatorKeyType.Symbols:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Point:
 
                     index = se.SelectionStart;
                     se.Text = se.Text.Substring(0, index) + s + se.Text.Substring(index + se.SelectedText.Length);
@@ -2190,12 +2185,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         se.Select(start, 0);
                     }
                     break;
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     se.Text = "";
                     break;
-                case CalculatorKeyType.Skip:
-                    break;
-                case CalculatorKeyType.Enter:
+                case CalculatorKeyType.OK:
                     if (this.CheckNum(se.Text))
                     {
                         queding.Focus();

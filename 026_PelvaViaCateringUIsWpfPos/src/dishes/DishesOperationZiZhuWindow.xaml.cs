@@ -7,7 +7,6 @@ using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos._AppCode.Control;
-using PelvaVia.Catering.UIs.WpfPos.LocalPrinted;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
@@ -870,8 +869,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             var keyType = e.KeyType;
             switch (keyType)
             {
-                case CalculatorKeyType.NUM_KEY:
-                case CalculatorKeyType.POINT_KEY:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Point:
                     int start1 = this.se.SelectionStart;
                     // The typed key replaces any selected text and is inserted at the caret. The
                     // caret then moves past it: 2 places for "00", 1 otherwise.
@@ -887,7 +886,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     this.se.Focus();
                     this.se.Select(start1, 0);
                     break;
-                case CalculatorKeyType.DEL_KEY:
+                case CalculatorKeyType.Delete:
                     int ii = this.se.SelectionStart;
                     // With a selection, Delete removes the selection. Without one, it removes the
                     // character before the caret. At position 0 with nothing selected it does
@@ -901,14 +900,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     this.se.Focus();
                     this.se.Select(start, 0);
                     break;
-                case CalculatorKeyType.CLEAR_KEY:
+                case CalculatorKeyType.DeleteAll:
                     this.se.Text = "";
-                    break;
-                case CalculatorKeyType.MINUS_KEY:
                     break;
                 // The keypad's add key acts as Enter: it validates the number and moves focus to
                 // the OK button.
-                case CalculatorKeyType.ADD_KEY:
+                case CalculatorKeyType.OK:
                     if (!this.CheckNum(this.se.Text))
                     {
                         return;

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
@@ -727,7 +728,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             // selected.
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(delegate ()
             {
-                Keyboard.Focus(se);
+                System.Windows.Input.Keyboard.Focus(se);
                 se.SelectAll();
             }));
             if (Public.isFullKeyboard)
@@ -780,7 +781,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             switch (e.KeyType)
             {//判断小键盘数字是点击了哪个键
                 case CalculatorKeyType.Num://数字键
-                case CalculatorKeyType.DianKey:
+                case CalculatorKeyType.Point:
                     int start = se.SelectionStart;
                     // Typed keys replace any selected text. "00" adds two characters, so the caret
                     // moves on by 2.
@@ -796,7 +797,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     se.Focus();
                     se.Select(start, 0);
                     break;
-                case CalculatorKeyType.DelKey://点击了退格键
+                case CalculatorKeyType.Delete://点击了退格键
                     int start1 = se.SelectionStart;
                     // With text selected, backspace removes the selection. Otherwise it removes
                     // the character before the caret. At position 0 with nothing selected it does
@@ -809,14 +810,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         se.Select(index, 0);
                     }
                     break;
-                case CalculatorKeyType.ClearKey: se.Text = ""; break;//点击了c键
-                case CalculatorKeyType.YesKey:
+                case CalculatorKeyType.DeleteAll: se.Text = ""; break;//点击了c键
+                case CalculatorKeyType.OK:
                     break;//点击确认键
-                case CalculatorKeyType.NoKey:
-                    break;//点击关闭按键
                 default: break;
             }
-            if (e.KeyType == CalculatorKeyType.NoKey)
+            if (e.KeyType == CalculatorKeyType.OK)
             {
                 // The keypad only hands focus to the confirm button when CheckNum accepts the
                 // text.

@@ -47,7 +47,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
             try
             {
-                this.PreviewMouseDownVoid(sender, e);
+                PreviewMouseDownVoid(sender, e);
             }
             catch (Exception)
             {

@@ -15,6 +15,7 @@ using System.Windows.Input;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// DishesPackDetailsWindow.xaml 的交互逻辑
     /// </summary>
@@ -389,7 +390,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     //3.0.0单独弹出键盘
                     this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
                     {
-                        Keyboard.Focus(se);
+                        System.Windows.Input.Keyboard.Focus(se);
                         se.SelectAll();
                     }));
                     // With the full keyboard in use, the on-screen calculator is hidden. Otherwise

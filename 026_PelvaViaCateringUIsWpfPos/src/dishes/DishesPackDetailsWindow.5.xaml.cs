@@ -20,6 +20,7 @@ using PelvaVia.Catering.WpfControls.PackageDishes;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class DishesPackDetailsWindow : Window
     {
         /// <summary>
@@ -501,7 +502,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         WaiMenuClassEdit.Add(packMClass);
                     }
                 }
-                PublicClass.getDishesOriginalAmount(WaiMenuClassEdit, ref totalCount, ref totalAmount);
+                PublicClass.getDishesOriginalAmount(WaiMenuClassEdit, out totalCount, out totalAmount);
                 txtTotalOriginal.Text = totalAmount.ToString("F2");
             }
             catch (Exception ex)

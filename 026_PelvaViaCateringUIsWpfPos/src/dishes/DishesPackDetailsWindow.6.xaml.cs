@@ -1,10 +1,8 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.ResultApis;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.UIs.WpfPos.PosIntegralCenter.PosIntegralCenterCommon;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
@@ -18,10 +16,10 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using PelvaVia.Catering.WpfControls.OnSalesControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// DishesPackDetailsWindow.xaml 的交互逻辑
     /// </summary>
@@ -412,7 +410,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     se = txtbEcouTmp;
                     this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
                     {
-                        Keyboard.Focus(se);
+                        System.Windows.Input.Keyboard.Focus(se);
                         se.SelectAll();
                     }));
                     return;
@@ -428,7 +426,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         se = txtbEcouTmp;
                         this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
                         {
-                            Keyboard.Focus(se);
+                            System.Windows.Input.Keyboard.Focus(se);
                             se.SelectAll();
                         }));
                         return;
@@ -443,7 +441,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         se = txtbEcouTmp;
                         this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
                         {
-                            Keyboard.Focus(se);
+                            System.Windows.Input.Keyboard.Focus(se);
                             se.SelectAll();
                         }));
                     }
@@ -593,7 +591,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // after this call returns. A collapsed or hidden box cannot take focus.
                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
-                    Keyboard.Focus(se);
+                    System.Windows.Input.Keyboard.Focus(se);
                     se.SelectAll();
                 }));//值输入进去后，变成获取焦点状态
                 txtbEcouTmp = null;

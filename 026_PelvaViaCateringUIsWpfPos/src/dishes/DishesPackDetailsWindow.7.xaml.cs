@@ -18,7 +18,6 @@ using System.Linq.Expressions;
 using ElectronicScale;
 using PelvaVia.Catering.BusinessMethodService;
 using System.Windows.Forms;
-using Coldairarrow.Util;
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
     /// <summary>

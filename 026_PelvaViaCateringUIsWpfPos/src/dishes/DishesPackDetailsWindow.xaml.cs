@@ -13,20 +13,16 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Service.Basics;
-using PelvaVia.Catering.Service.Customer;
 using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Service.Rtn;
 using PelvaVia.Catering.Service.User;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.GlobalPublic;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.WpfControls;
-using MessageBox = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.MessageBox;
 using OrderEdit = PelvaVia.Catering.WpfControls.OrderEdit;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// 套餐详情界面逻辑
     /// </summary>

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Input;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Models.Responses;
 using PelvaVia.Catering.Service;
 using Newtonsoft.Json;
 using PelvaVia.Catering.Models.Requests;
@@ -17,11 +16,8 @@ using System.IO.Ports;
 using System.Windows.Documents;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Service.Comet;
-using PelvaVia.Catering.UIs.WpfPos.PlaceMenu;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.Intelligence;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
@@ -140,7 +136,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             LoadGridReportDishesControl(jsonModellistDishes, 2);//催菜单品
             // Without the Reminder privilege the window opens on the release tab instead of the
             // hurry tab. The hurry grids are still built.
-            if (!PelvaVia.Catering.Commons.APICommons.ValidatePrivilege("Reminder"))
+            if (!APICommons.ValidatePrivilege("Reminder"))
             {
                 // A null event is passed; every handler here skips marking the event handled when
                 // it is null.

@@ -2,13 +2,11 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.FastFood;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.ControlClass;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.PosInfos;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.UIs.WpfPos.MainWindows;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
@@ -103,7 +101,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             // nothing, so the box still shows.
                             if (getDishesPackReturnsApiMode == null || getDishesPackReturnsApiMode.code != "0")
                             {
-                                MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), getDishesPackReturnsApiMode?.msg, MsgBoxButton.OK, MsgType.Normal);
+                                MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), getDishesPackReturnsApiMode?.msg, MsgBoxButton.OK, MsgBoxImage.None);
                                 msgBox.Owner = this;
                                 msgBox.ShowInTaskbar = false;
                                 msgBox.ShowDialog();

@@ -617,7 +617,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                         // explains why and the handler returns before totals are
                                         // refreshed. The toppings set just above have already been
                                         // changed at that point.
-                                        if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuclass, StartnumOrSumnumClassaddText, ref returnStr))
+                                        if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuclass, StartnumOrSumnumClassaddText, out returnStr))
                                         {
                                             PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(grdDishes, returnStr).show();
                                             return;

@@ -6,11 +6,9 @@ using PelvaVia.Catering.Models;
 using System.Windows.Controls;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.ReturnsConverter;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.WpfControls.DishesCon;
-using PelvaVia.Catering.UIs.WpfPos.takeouts;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {

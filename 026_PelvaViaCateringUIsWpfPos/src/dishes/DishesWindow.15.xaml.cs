@@ -1,9 +1,7 @@
-using newWPF;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.FastFood;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Loginf;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Table;
@@ -16,7 +14,6 @@ using PelvaVia.Catering.UIs.WpfPos.OpenTable;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.WpfControls.ControlTemplate;
 using System;
 using System.Collections.Generic;
 using System.Windows;

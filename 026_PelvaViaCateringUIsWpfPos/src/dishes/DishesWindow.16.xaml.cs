@@ -806,7 +806,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             {
                                 //搜索结果隐藏起来
                                 this.gdDishesSV.Visibility = Visibility.Hidden;
-                                this.LoadGridDishes(searchDishesInfoList, setRequestsClass.colnumber, setRequestsClass.dishesPageSize, 1);
+                                this.LoadGridDishes(searchDishesInfoList, setRequestsClass.colnumber, setRequestsClass.dishesPageSize, 1, 0, 0);
                             }
                         }
                     }

@@ -7,26 +7,17 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Service;
 using System.Windows.Media.Imaging;
 using PelvaVia.Catering.Models.DishesModel;
-using PelvaVia.Catering.Models.OrderDishes;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.OrderDishes;
-using PelvaVia.Catering.Models.Comm;
 using System.Windows.Controls;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.ExamReticle;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.Models.Muster;
 using System.Windows.Input;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.WpfControls.DishesCon;
 using PelvaVia.Catering.Commons;
 using System.Windows.Controls.Primitives;
-using PelvaVia.Catering.Models.MenuPackage.MenuPackageParameterModel;
-using PelvaVia.Catering.Models.MenuPackage;
-using PelvaVia.Catering.UIs.PublicForms.MenuPackageForms;
-using PelvaVia.Catering.Models.PPr;
 
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes

@@ -12,8 +12,6 @@ using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.WpfControls.Dialogs;
-using PelvaVia.Catering.WpfControls.MessageReminder;
 using PelvaVia.Catering.WpfControls.DishesCon;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service;
@@ -22,22 +20,14 @@ using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using Newtonsoft.Json;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.FastFood.Ents;
 using PelvaVia.Catering.Models.Payment;
-using PelvaVia.Catering.UIs.WpfPos.OrderMgt.pageOrder;
-using PelvaVia.Catering.UIs.WpfPos.TableMgt.TableListShow;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.Commons.PosLog;
-using PelvaVia.Catering.WpfControls.ScalesResult;
-using PelvaVia.Catering.WpfControls.ScalesRealName;
-using PelvaVia.Catering.Plugger.MSg;
 using System.Windows.Automation;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.DishesWindow;
-using Pelvavia.Catering.Infrastructure.Packages.PermissionManagement.ui;
-using electronicScale;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// DishesWindow.xaml 的交互逻辑
     /// </summary>
@@ -210,7 +200,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
             // The dish number is the 6 characters from offset 16 of a tray record, trimmed and
             // lower-cased to match dishesno in the kitchen dish list.
-            var dishesNoTmp = item.bSubstring(16, 6).Trim().ToLower();
+            var dishesNoTmp = bSubstringClass.bSubstring(item, 16, 6).Trim().ToLower();
             Dishes dishClass = null;
             // Only the first matching dish is used when several entries share a number.
             if (setRequestsClass.dihsesListKd.Where(o => o.dishesno == dishesNoTmp).Count() > 0)
@@ -222,7 +212,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // If the full 6-character number has no match, the first character is dropped and
                 // the remaining 5 are tried, so "a12345" falls back to "12345"; no match on either
                 // gives null.
-                dishesNoTmp = dishesNoTmp.bSubstring(1, 5);
+                dishesNoTmp = bSubstringClass.bSubstring(dishesNoTmp, 1, 5);
                 if (setRequestsClass.dihsesListKd.Where(o => o.dishesno == dishesNoTmp).Count() > 0)
                 {
                     dishClass = setRequestsClass.dihsesListKd.Where(o => o.dishesno == dishesNoTmp).FirstOrDefault();
@@ -244,10 +234,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // after trimming keeps the default count of 1.
                 if (!string.IsNullOrEmpty(item) && item.Trim().Length > 22)
                 {
-                    string str = item.bSubstring(22, 2).Trim();
+                    string str = bSubstringClass.bSubstring(item, 22, 2).Trim();
                     // A blank or non-numeric count field also leaves the count at 1; parse
                     // failures are swallowed for the same result.
-                    if (!string.IsNullOrEmpty(str) && str.IsNumber())
+                    if (!string.IsNullOrEmpty(str) && ValidateUtil.IsNumber(str))
                     {
                         count = double.Parse(str);
                     }
@@ -546,7 +536,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             if (string.IsNullOrEmpty(result)) return;
             switch (e.KeyType)
             {
-                case CalculatorKeyType.Confirm:
+                case CalculatorKeyType.Point:
                 case CalculatorKeyType.Num:
                     pos = this.txt_Input.SelectionStart;
                     // Typed digits replace the current selection and insert at the caret; "00"
@@ -575,7 +565,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         this.txt_Input.Select(this.txt_Input.Text.Length, 0);
                     }
                     break;
-                case CalculatorKeyType.BackSpace:
+                case CalculatorKeyType.Delete:
                     pos = this.txt_Input.SelectionStart;
                     // With a selection, backspace deletes the selection; without one, it deletes
                     // the character before the caret and does nothing at the start of the text.

@@ -21,6 +21,7 @@ using XmlNode = System.Xml.XmlNode;
 using XmlDocument = System.Xml.XmlDocument;
 using System.Xml;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
+using DishesModel = PelvaVia.Catering.Models.DishesModel;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {

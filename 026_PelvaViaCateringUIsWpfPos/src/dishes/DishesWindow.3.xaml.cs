@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using System.Windows.Media;
-using Autofac;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Plugger;
@@ -11,8 +10,6 @@ using PelvaVia.Catering.WpfControls.DishesCon;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using PelvaVia.Catering.UIs.WpfPos.GuQing;
-using UserCtlWork;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
@@ -22,17 +19,10 @@ using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.Service;
 using System.Windows.Threading;
 using System.Windows.Resources;
-using PelvaVia.Catering.Service.Cache;
 using System.Security.Cryptography;
-using PelvaVia.Catering.Service.Services;
-using GoodsOrderCode;
 using PelvaVia.Catering.Models.DishesModel;
-using CodeFly.BarCodeLibrary;
-using CodeFly;
-using IDCodeAndICCode;
 using System.IO.Ports;
 using System.Windows.Automation.Peers;
-using VideoSurveillanceRecord;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
@@ -124,7 +114,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         }
 
         #region 多线程加载菜品
-        private delegate void LoadGridDishesHandler(List<Dishes> JsonModellist, int colnumber, int number, int currentPage, int twoLevelCategoryId, int classType, int oneLevelCategoryId = 0);
 
         /// <summary>
         /// 开始加载菜品信息
@@ -495,7 +484,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     // Only the first price entry is used, so every dish here needs at least one
                     // entry in dishesPrices.
                     dishesClass = dishesApiClass.MenuClassToDishesClass(new MenuClass { dishesNo = JsonModellist[i].dishesno, price = JsonModellist[i].dishesPrices[0].price, pricea = JsonModellist[i].dishesPrices[0].pricea });
-                    dishesClass.dishesName = JsonModellist[i].dishesname.bSubstring(0, 28);
+                    dishesClass.dishesName = bSubstringClass.bSubstring(JsonModellist[i].dishesname, 0, 28);
                     dishesClass.packageCount = 1;
                     dishesClass.sendtime = "";
                     dishesClass.remark = "";
@@ -598,7 +587,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 MnemonicDishesControl dishes = gdCount.Parent as MnemonicDishesControl;
                 // Any input that is not numeric, or a lone ".", is replaced by 1 and fully
                 // selected so the next keystroke overwrites it.
-                if (!txtValue.Text.ToString().Trim().IsNumber() || txtValue.Text == ".")
+                if (!ValidateUtil.IsNumber(txtValue.Text.ToString().Trim()) || txtValue.Text == ".")
                 {
                     Toast.makeText(grdDishes, Application.Current.TryFindResource("str_PleaseenterthecorrectNum").ToString()).show();
                     txtValue.Text = "1";

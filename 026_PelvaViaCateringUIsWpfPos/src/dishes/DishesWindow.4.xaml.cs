@@ -15,19 +15,15 @@ using System.Windows.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.IServices.Common;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service.Common;
 using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Service.FanFeffect;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.WpfControls;
 using System.Windows.Controls.Primitives;
-using static PelvaVia.Catering.Models.Common.EnumPosFileName;
-using PelvaVia.Catering.Models.Db;
 using PelvaVia.Catering.Service;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes

@@ -8,7 +8,6 @@ using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.WpfControls.DishesCon;
-using PromptForms;
 using System;
 using System.Collections.Generic;
 using System.Linq;

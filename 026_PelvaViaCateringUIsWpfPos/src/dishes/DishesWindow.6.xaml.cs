@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using IAWinFX;
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Licenses;
@@ -18,11 +18,9 @@ using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.HotPots;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccountsSuccessful;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.WpfControls.DishesCon;
 
@@ -31,6 +29,7 @@ using MessageBox=System.Windows.MessageBox;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     ///     餐台菜品点餐界面
     /// </summary>
@@ -74,7 +73,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                
                 #endregion
                 //检验点菜权限
-                if (!APICommons.ValidatePrivilege(tbname: "SpotDishes"))
+                if (!APICommons.ValidatePrivilege("SpotDishes"))
                 {
                     // A missing permission stops everything before any dish control or plugin
                     // state is touched.
@@ -132,7 +131,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         var startnumInfo = new StartnumOrSumnumClass();
                         startnumInfo.count = DishesCounti;
                         IPstartnumOrSumnumControl.Register(0, startnumInfo, new MenuClass { dishesId = diShesControl.dishesclass.dishesId, dishesNo = diShesControl.dishesclass.dishesNo, startnum = diShesControl.dishesclass.startnum, sumnum = diShesControl.dishesclass.sumnum }, gdOrder);
-                        IPstartnumOrSumnumControl.Execute();
+                        IPstartnumOrSumnumControl.Execute("Keyboard");
                         // The plugin may rewrite the count through the shared
                         // StartnumOrSumnumClass instance, so the adjusted value is read back after
                         // Execute.
@@ -498,7 +497,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     }
                     if (spcialPackFlag)
                     {
-                        PackDishesAddDetail(dishesEditorFromcls.DisheschangPrice, 0);
+                        PackDishesAddDetail(dishesEditorFromcls.DisheschangPrice, 0, false, null);
                     }
 
                     #region 赠菜

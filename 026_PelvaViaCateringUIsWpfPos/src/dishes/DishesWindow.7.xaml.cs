@@ -1,18 +1,12 @@
 namespace PelvaVia.Catering.UIs.WpfPos.dishes {
     #region using
     using PelvaVia.Catering.Commons;
-    using PelvaVia.Catering.CommonsForm;
     using PelvaVia.Catering.Models;
     using PelvaVia.Catering.Models.Requests;
     using PelvaVia.Catering.Models.Returns;
     using PelvaVia.Catering.Plugger;
     using PelvaVia.Catering.UIs.PublicForms;
-    using PelvaVia.Catering.UIs.WpfPos.Balance;
-    using PelvaVia.Catering.UIs.WpfPos.Member;
-    using PelvaVia.Catering.UIs.WpfPos.Member.MemberConsumption;
-    using PelvaVia.Catering.UIs.WpfPos.Seat;
     using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-    using PelvaVia.Catering.UIs.WpfPos.SettleAccountsManagement;
     using PelvaVia.Catering.WpfControls;
     using System;
     using System.Collections.Generic;
@@ -124,7 +118,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                         if ((Public.choosedishesflag == 1 || Public.choosedishesflag == 2)
                             && menuc.mealmarkflag == 1 && menuc.mkGroups != null) {
                             string ttt = "";
-                            if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuc, DishesCounti, ref ttt)) {
+                            if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuc, DishesCounti, out ttt)) {
                                 Toast.makeText(this.grdDishes, ttt).show();
                                 return;
                             }
@@ -310,7 +304,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                                 } else if (Public.choosedishesflag == 1 || Public.choosedishesflag == 2) {
                                     if (menuc.mealmarkflag == 1 && menuc.mkGroups != null) {
                                         string ttt = "";
-                                        if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuc, DishesCounti, ref ttt)) {
+                                        if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuc, DishesCounti, out ttt)) {
                                             Toast.makeText(this.grdDishes, ttt).show();
                                             return;
                                         }
@@ -678,7 +672,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                         getgdorderMenuList.Add(oIt.menuclass.Clone() as MenuClass);
                     }
                 }
-                PublicClass.getDishesOriginalAmount(getgdorderMenuList, ref dishesCount, ref cl_jie_jiage);
+                PublicClass.getDishesOriginalAmount(getgdorderMenuList, out dishesCount, out cl_jie_jiage);
 
                 // Shows the item count and the original amount, for example "3 / 45.00". The same
                 // amount string also feeds the customer display.

@@ -1,16 +1,11 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Utils;
-using PelvaVia.Catering.Interface;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.PosInfos.UserControls;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.Service.Desk;
 using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Service.Kitchen;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
@@ -33,6 +28,7 @@ using Timer = System.Timers.Timer;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// DishesWindow.xaml 的交互逻辑
     /// </summary>

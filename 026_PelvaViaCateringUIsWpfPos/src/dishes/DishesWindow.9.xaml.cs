@@ -1,28 +1,19 @@
 using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Interface;
-using PelvaVia.Catering.Logs;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Returns.ShoucashMethodRe;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.dishes.dishesAdd;
-using PelvaVia.Catering.UIs.WpfPos.dishes.dishesMethod;
-using PelvaVia.Catering.UIs.WpfPos.public_clas;
-using PelvaVia.Catering.UIs.WpfPos.scale;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
-using PromptForms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using UIs.WpfPos.dishes.dishesEdit;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
@@ -48,7 +39,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 				// Counts portions of this special that were already sent for this table, leaving
 				// out discounted, set-meal and package rows.
 				List<getMenuByTableMenuListItem> menuLists = setRequestsClass.tableInfoList[0].orderDishesList.Where(o => o.dishesid == mc.dishesId && o.discountflag == 0 && o.discount == 100 && o.specialOffer == 1 && o.dnid == mc.dnId && o.ismealmark == 0
-									 && o.packageitemid.GetCheckEqualSignZeroStringValueVoid(o.spellfooddetailedid) && o.sourcetableno == deskClass.strTableNo).ToList();//有料理集合
+									 && WindowCommon.GetCheckEqualSignZeroStringValueVoid(o.packageitemid, o.spellfooddetailedid) && o.sourcetableno == deskClass.strTableNo).ToList();//有料理集合
 				if (menuLists != null)
 				{
 					foreach (getMenuByTableMenuListItem ml in menuLists)
@@ -82,7 +73,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 			if (mc.specialOffer == 1 && mc.isNoWeighing == 1)
 			{
 				List<getMenuByTableMenuListItem> menuLists = setRequestsClass.tableInfoList[0].orderDishesList.Where(o => o.dishesid == mc.dishesId && o.discountflag == 0 && o.discount == 100 && o.specialOffer == 1 && o.dnid == mc.dnId && o.ismealmark == 0
-									 && o.packageitemid.GetCheckEqualSignZeroStringValueVoid(o.spellfooddetailedid) && o.sourcetableno == deskClass.strTableNo).ToList();//有料理集合
+									 && WindowCommon.GetCheckEqualSignZeroStringValueVoid(o.packageitemid, o.spellfooddetailedid) && o.sourcetableno == deskClass.strTableNo).ToList();//有料理集合
 				if (menuLists != null)
 				{
 					foreach (getMenuByTableMenuListItem ml in menuLists)
@@ -160,7 +151,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 									// If the set-meal check fails, the method returns here, so the
 									// weight, hold flag, cooking methods and toppings are left
 									// unchanged.
-									if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuc, dishesEditorFromcls.count, ref strShuaZheng))
+									if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuc, dishesEditorFromcls.count, out strShuaZheng))
 									{
 										Toast.makeText(grdDishes, strShuaZheng).show();
 										return;
@@ -324,7 +315,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 										 && o.discount == 100
 										 && o.specialOffer == 0
 										 && o.ismealmark == 0
-										 && o.packageitemid.GetCheckEqualSignZeroStringValueVoid(o.spellfooddetailedid)
+										 && WindowCommon.GetCheckEqualSignZeroStringValueVoid(o.packageitemid, o.spellfooddetailedid)
 										 && o.sourcetableno == deskClass.strTableNo).ToList();//有料理集合
 
 					List<getMenuByTableMenuListItem> menuListMZs = setRequestsClass.tableInfoList[0].orderDishesList.Where(o => o.dishesid == benefitListTmp.benefitdishesid
@@ -334,7 +325,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 									 && o.discount == 100
 									 && o.specialOffer == 0
 									 && o.ismealmark == 0
-									 && o.packageitemid.GetCheckEqualSignZeroStringValueVoid(o.spellfooddetailedid)
+									 && WindowCommon.GetCheckEqualSignZeroStringValueVoid(o.packageitemid, o.spellfooddetailedid)
 									 && o.sourcetableno == deskClass.strTableNo).ToList();//赠菜集合
 
 
@@ -360,7 +351,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 						if (o.menuclass.dishesId == mc.dishesId
 							&& o.menuclass.freeflag == 0
 							&& o.menuclass.specialOffer == 0
-							&& o.menuclass.packageitemid.GetCheckEqualSignZeroStringValueVoid(o.menuclass.spellfooddetailedid)
+							&& WindowCommon.GetCheckEqualSignZeroStringValueVoid(o.menuclass.packageitemid, o.menuclass.spellfooddetailedid)
 							&& o.menuclass.packageZfFlag == 0
 							&& o.menuclass.mealmarkflag == 0
 							)

@@ -13,59 +13,25 @@ using PelvaVia.Catering.WpfControls;
 using System.Windows.Threading;
 using System.Diagnostics;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Service.Dish;
-using PelvaVia.Catering.UIs.WpfPos.sysset;
-using PelvaVia.Catering.Models.PrintingModel;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Plugger;
-using System.ServiceModel;
 using System.Windows.Media.Effects;
-using PelvaVia.Catering.WpfControls.OrderDetailEdit.Langu;
 using System.Windows.Media.Animation;
-using PelvaVia.Catering.UIs.WpfPos.Class;
-using PelvaVia.Catering.Commons.Linq;
-using WpfSingleton.SourceCode;
 using System.Threading.Tasks;
 using System.Windows.Controls.Primitives;
 using System.Runtime.InteropServices;
-using Hardware.Printer;
-using Hardware.Printer.Driver;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Target.Utility;
-using PelvaVia.Catering.Models.Requests.RequestPara;
 using PelvaVia.Catering.Service.Member;
-using PelvaVia.Catering.Models.Members;
-using System.Net.Json;
-using System.Windows.Controls.DataVisualization.Charting;
-using PelvaVia.Catering.Models.Returns.ReturnsModel;
-using PelvaVia.Catering.Service.DeskQulity;
-using PelvaVia.Catering.UIs.PublicForms.OrderedItem;
-using PelvaVia.Catering.WpfControls.CodeSlip;
-using PelvaVia.Catering.Models.CloudService;
 using ElectronicScale;
 using System.Windows.Input.StylusPlugIns;
 using System.Threading;
 using System.Collections.Concurrent;
-using PromptForms;
-using PelvaVia.Catering.UIs.WpfPos.sysset.PerformanceMgmt;
-using PelvaVia.Catering.Models.TimeRecord;
-using PelvaVia.Catering.UIs.WpfPos.contendiv;
-using IAWinFX;
-using PelvaVia.Catering.Service.CrossModule;
-using PelvaVia.Catering.Service.PrintService;
-using PelvaVia.Catering.Service.GongFuChaJiaoHu;
 using PelvaVia.Catering.Licenses;
-using PelvaVia.Catering.Service.QueueNoRule;
-using PelvaVia.Catering.Service.CloudService;
-using PelvaVia.Catering.Service.Concurrency;
 using Newtonsoft.Json;
-using PelvaVia.Catering.Service.Table.Impl; 
-using AppMVVM.Global.ViewModel;
-using PelvaVia.Catering.Models.Requests.Return;
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
     /// <summary>
@@ -403,7 +369,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                             }
                                         }
                                     }
-                                    dishesTurnDishesClassGrdOrderAdd(isPackage, listBf, dc, canpanOrder.dishescount);
+                                    dishesTurnDishesClassGrdOrderAdd(isPackage, listBf, dc, canpanOrder.dishescount, 0);
 
                                     dc = null;
                                 }
@@ -620,7 +586,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // The full dish grid is rebuilt from page 1 using the shared column count and page
                 // size. It is then followed by a synchronous reload of the ordered dishes, unlike
                 // the background load used on first render.
-                LoadGridDishes(PelvaVia.Catering.Models.Requests.setRequestsClass.dihsesListKd, PelvaVia.Catering.Models.Requests.setRequestsClass.colnumber, PelvaVia.Catering.Models.Requests.setRequestsClass.dishesPageSize, 1, 0);
+                LoadGridDishes(PelvaVia.Catering.Models.Requests.setRequestsClass.dihsesListKd, PelvaVia.Catering.Models.Requests.setRequestsClass.colnumber, PelvaVia.Catering.Models.Requests.setRequestsClass.dishesPageSize, 1, 0, 0);
                 LoadgdAlreadyOrdersInit();
             }
             catch (Exception ex)

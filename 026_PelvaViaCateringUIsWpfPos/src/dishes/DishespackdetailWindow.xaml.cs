@@ -20,6 +20,7 @@ using System.Windows.Threading;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
   public partial class DishespackdetailWindow : Window
   {
     private WebUtils webUtils = new WebUtils();
@@ -129,8 +130,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
     /// returned.
     /// </summary>
     private void packDetailLoad(
-      int itemid,
-      int detailitemid,
+      string itemid,
+      string detailitemid,
       string sendtimes,
       double tcCount)
     {
@@ -362,13 +363,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                       // item (d2), and the negative rows booked against bill rows that returned
                       // this package item (num8). For example, 2 ordered, 1 returned directly and
                       // 0 returned through the package gives 2 + (-1) + 0 = 1.
-                      double d1 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId && o.count > 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
-                      double d2 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId && o.count < 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
+                      double d1 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId.ToString() && o.count > 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
+                      double d2 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId.ToString() && o.count < 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
                       List<getMenuByTableMenuListItem> orderDishesListTuiTmp = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.backbilldetailedid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.count < 0.0).ToList<getMenuByTableMenuListItem>();
                       double num8 = 0.0;
                       for (int Itui = 0; Itui < orderDishesListTuiTmp.Count; ++Itui)
                       {
-                        double num9 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == orderDishesListTuiTmp[Itui].billdetailedid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId && o.count < 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
+                        double num9 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == orderDishesListTuiTmp[Itui].billdetailedid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId.ToString() && o.count < 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
                         num8 += num9;
                       }
                       double num10 = d1 + d2 + num8;
@@ -722,7 +723,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       // caret, which would otherwise clear the selection.
       this.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Delegate) new Action(() =>
       {
-        Keyboard.Focus((IInputElement) this.se);
+        System.Windows.Input.Keyboard.Focus((IInputElement) this.se);
         this.se.SelectAll();
       }));
       if (Public.isFullKeyboard)
@@ -763,7 +764,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       switch (e.KeyType)
       {
         case CalculatorKeyType.Num:
-        case CalculatorKeyType.Zero:
+        case CalculatorKeyType.Point:
           selectionStart = this.se.SelectionStart;
           // Typed digits replace the selection. The caret moves on by 2 for "00" and by 1
           // otherwise.
@@ -772,7 +773,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           this.se.Focus();
           this.se.Select(num1, 0);
           break;
-        case CalculatorKeyType.Backspace:
+        case CalculatorKeyType.Delete:
           selectionStart = this.se.SelectionStart;
           // Backspace deletes the selection if there is one, otherwise the character before the
           // caret. At position 0 with no selection it does nothing.
@@ -783,10 +784,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           this.se.Focus();
           this.se.Select(num2, 0);
           break;
-        case CalculatorKeyType.AllClear:
+        case CalculatorKeyType.DeleteAll:
           this.se.Text = "";
           break;
-        case CalculatorKeyType.Enter:
+        case CalculatorKeyType.OK:
           // Focus moves to the confirm button only when the text parses as a number.
           if (!this.CheckNum(this.se.Text))
             break;

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,23 +8,17 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Input;
 using PelvaVia.Catering.Models;
-using PelvaVia.Catering.Plugger.JsonHelper;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Common;
-using PelvaVia.Catering.Service.TablesAndPeople;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos._AppCode.Services;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Dialogs;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Helper;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos._AppCode.Control;
-using PelvaVia.Catering.UIs.WpfPos._AppCode.WindowUrl;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
@@ -792,8 +787,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             CalculatorKeyType keyType = e.KeyType;
             switch (keyType)
             {
-                case CalculatorKeyType.Num0:
-                case CalculatorKeyType.Dot:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Point:
                     {
                         index = se.SelectionStart;
                         se.Text = se.Text.Substring(0, index) + strNum + se.Text.Substring(index + se.SelectedText.Length);
@@ -805,7 +800,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         se.Select(index, 0);
                         break;
                     }
-                case CalculatorKeyType.Backspace:
+                case CalculatorKeyType.Delete:
                     {
                         index = se.SelectionStart;
                         // With no selection, Backspace removes the character before the caret. A
@@ -820,12 +815,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         }
                         break;
                     }
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     {
                         se.Text = "";
                         break;
                     }
-                case CalculatorKeyType.ChangeStatus:
+                case CalculatorKeyType.OK:
                     {
                         if (!CheckNum(se.Text)) return;
                         queding.Focus(); 

@@ -49,7 +49,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             {
                 //数字
                 case 0:
-                case CalculatorKeyType.PointKey:
+                case CalculatorKeyType.Point:
                     {
                         //记录文本框光标位置
                         curIndex = tbname.SelectionStart;
@@ -71,7 +71,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     }
                     break;
                 //删除
-                case CalculatorKeyType.BackKey:
+                case CalculatorKeyType.Delete:
                     {
                         curIndex = tbname.SelectionStart;
                         // With a selection, the whole selection is removed and the caret stays at

@@ -51,8 +51,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
             switch (e.KeyType)
             {
-                case CalculatorKeyType.单键:
-                case CalculatorKeyType.大键:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Point:
                     start = tbname.SelectionStart;
                     tbname.Text = tbname.Text.Substring(0, start) + num + tbname.Text.Substring(start + tbname.SelectedText.Length);
                     // The "00" key inserts two characters, so the caret moves by two; e.g. "12|"
@@ -68,7 +68,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     tbname.Focus();
                     tbname.Select(start, 0);
                     return;
-                case CalculatorKeyType.清除:
+                case CalculatorKeyType.Delete:
                     start = tbname.SelectionStart;
                     // Backspace deletes the selection if there is one, else the character before
                     // the caret; at position 0 with nothing selected nothing happens.

@@ -1,4 +1,3 @@
-using PelvaVia.Catering.ApiClasss.Dishes;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Returns;

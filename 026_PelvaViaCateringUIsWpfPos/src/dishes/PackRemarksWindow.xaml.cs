@@ -1,7 +1,6 @@
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using PelvaVia.Catering.UIs.WpfPos.Tools.HuaHuo;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;

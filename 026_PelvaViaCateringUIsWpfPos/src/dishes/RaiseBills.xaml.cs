@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
@@ -26,6 +27,7 @@ using Keys = System.Windows.Forms.Keys;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// RaiseBills.xaml 的交互逻辑
     /// </summary>
@@ -273,7 +275,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             if (string.IsNullOrEmpty(e.Num)) return;
             switch (e.KeyType)
             {
-                case CalculatorKeyType.Number:
+                case CalculatorKeyType.Num:
                 case CalculatorKeyType.Point:
                     //键盘数字
                     if (Pwd.IsFocused)
@@ -319,11 +321,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         }
                     }
                     break;
-                case CalculatorKeyType.Backspace:
+                case CalculatorKeyType.Delete:
                     if (Pwd.IsFocused)
                         keybd_event(Keys.Back, 0, 0, 0);
                     break;
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     if (Pwd.IsFocused)
                     {
                         if (Pwd is TextBox)
@@ -651,7 +653,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         else
                         {
 
-                            MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxIcon.Info);
+                            MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.Info);
                             msgbox.Owner = this;
                             msgbox.ShowInTaskbar = false;
                             msgbox.ShowDialog();
@@ -682,7 +684,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     else
                     {
 
-                        MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg1, MsgBoxButton.OK, MsgBoxIcon.Info);
+                        MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg1, MsgBoxButton.OK, MsgBoxImage.Info);
                         msgbox.Owner = this;
                         msgbox.ShowInTaskbar = false;
                         msgbox.ShowDialog();
@@ -747,7 +749,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 if (code.Equals("0"))
                 {
-                    MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), result, MsgBoxButton.OK, MsgBoxIcon.Info);
+                    MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), result, MsgBoxButton.OK, MsgBoxImage.Info);
                     msgbox.Owner = this;
                     msgbox.ShowInTaskbar = false;
                     msgbox.ShowDialog();
@@ -755,7 +757,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else
                 {
-                    MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), result, MsgBoxButton.OK, MsgBoxIcon.Info);
+                    MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), result, MsgBoxButton.OK, MsgBoxImage.Info);
                     msgbox.Owner = this;
                     msgbox.ShowInTaskbar = false;
                     msgbox.ShowDialog();
@@ -1070,7 +1072,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             {
                 TraversalRequest tRequest = new TraversalRequest(FocusNavigationDirection.Next);
 
-                UIElement keyboardFocus = Keyboard.FocusedElement as UIElement;
+                UIElement keyboardFocus = System.Windows.Input.Keyboard.FocusedElement as UIElement;
                 if (keyboardFocus != null)
                 {
                     keyboardFocus.MoveFocus(tRequest);

@@ -3,7 +3,6 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Service.Operate;
-using PelvaVia.Catering.Service.Order;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.WpfControls;
@@ -18,6 +17,7 @@ using System.Windows.Media;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class RangedTableAllOperat : Window
     {
         /// <summary>

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,26 +11,20 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.DishesModel;
-using PelvaVia.Catering.Models.MemberRequestsClass;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Service.Basics;
 using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Service.Login;
-using PelvaVia.Catering.Service.Printer;
-using PelvaVia.Catering.Service.Timing;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.Order;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.WpfControls.Payment;
-using UMPS2008;
 using PelvaVia.Catering.Service.Payment;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// RetreatDish.xaml 的交互逻辑
     /// </summary>

@@ -1,9 +1,8 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.sunmi;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Buffet;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Drawers;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Service.Buffet;
@@ -15,7 +14,6 @@ using PelvaVia.Catering.UIs.WpfPos.OpenTable;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.WpfControls.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +34,7 @@ using Window = System.Windows.Window;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// TableOperation.xaml 的交互逻辑
     /// </summary>
@@ -599,7 +598,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             this.Dispatcher.BeginInvoke(DispatcherPriority.Background,
                    (Action)(() =>
                    {
-                       Keyboard.Focus(txtInput);
+                       System.Windows.Input.Keyboard.Focus(txtInput);
                        txtInput.SelectAll();
                    }));
         }
@@ -658,7 +657,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     return;
                 }
 
-                if ((e.KeyType == CalculatorKeyType.Num) || (e.KeyType == CalculatorKeyType.Input) || (e.KeyType == CalculatorKeyType.Point))
+                if ((e.KeyType == CalculatorKeyType.Num) || (e.KeyType == CalculatorKeyType.Letter) || (e.KeyType == CalculatorKeyType.Point))
                 {
                     index = txtInput.SelectionStart;
                     // Typed text replaces the current selection at the caret, and the caret then
@@ -668,7 +667,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
                     txtInput.Select(index, 0);
                 }
-                else if (e.KeyType == CalculatorKeyType.BackSpace)
+                else if (e.KeyType == CalculatorKeyType.Delete)
                 {
                     index = txtInput.SelectionStart;
                     if (index == 0)
@@ -680,7 +679,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
                     txtInput.Select(index, 0);
                 }
-                else if (e.KeyType == CalculatorKeyType.Empty)
+                else if (e.KeyType == CalculatorKeyType.DeleteAll)
                 {
                     txtInput.Clear();
                 }
@@ -1651,9 +1650,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
                 switch (e.KeyType)
                 {
-                    case CalculatorKeyType.Empty:
+                    case CalculatorKeyType.DeleteAll:
                         break;
-                    case CalculatorKeyType.BackSpace:
+                    case CalculatorKeyType.Delete:
                         index = txt_Input.SelectionStart;
                         // With a selection, backspace removes the selection; without one, it
                         // removes the character before the caret. At position 0 with no selection,

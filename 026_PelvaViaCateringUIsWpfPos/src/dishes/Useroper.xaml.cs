@@ -9,8 +9,6 @@ using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.FastFood.Models.RequestModels.AppInterface;
-using PelvaVia.Catering.FastFood.Models;
 using Newtonsoft.Json;
 using System.Windows.Media;
 using Newtonsoft.Json.Linq;
@@ -20,6 +18,8 @@ using PelvaVia.Catering.Commons;
 using System.Diagnostics;
 using System.Windows.Input;
 using PelvaVia.Catering.UIs.WpfPos.OpenTable;
+using PelvaVia.Catering.WpfControls;
+using PelvaVia.Catering.Models.SettleAccounts;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
@@ -227,7 +227,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 if (msgBox.ShowDialog().Value)
                 {
                     //弹出交班窗口
-                    HandoverWindow handoverWindow = new HandoverWindow(Handover.HandoverWindow.HandOverType.OldHandOver);
+                    HandoverWindow handoverWindow = new HandoverWindow(HandOverType.OldHandOver);
                     handoverWindow.IsEnabled = true;
                     handoverWindow.Owner = this.Owner;
                     handoverWindow.Loaded += autoTableStatusStarOrStop_Loaded;
@@ -352,7 +352,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 if (msgBox.ShowDialog().Value)
                 {
                     //弹出交班窗口
-                    HandoverWindow handoverWindow = new HandoverWindow(Handover.HandoverWindow.HandOverType.OldHandOver);
+                    HandoverWindow handoverWindow = new HandoverWindow(HandOverType.OldHandOver);
                     handoverWindow.IsEnabled = true;
                     handoverWindow.Owner = this.Owner;
                     handoverWindow.Loaded += autoTableStatusStarOrStop_Loaded;
@@ -405,7 +405,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             // fallback. The user only sees a toast message.
             if (APICommons.ValidatePrivilege("CheckingOutShift"))
             {
-                HandoverWindow handoverWindow = new HandoverWindow(Handover.HandoverWindow.HandOverType.NewHandOver);
+                HandoverWindow handoverWindow = new HandoverWindow(HandOverType.NewHandOver);
                 handoverWindow.Owner = this.Owner;
                 handoverWindow.ShowInTaskbar = false;
                 this.Close();
@@ -495,7 +495,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 if (msgBox.ShowDialog().Value)
                 {
                     //弹出交班窗口
-                    HandoverWindow handoverWindow = new HandoverWindow(Handover.HandoverWindow.HandOverType.OldHandOver);
+                    HandoverWindow handoverWindow = new HandoverWindow(HandOverType.OldHandOver);
                     handoverWindow.IsEnabled = true;
                     handoverWindow.Owner = this.Owner;
                     handoverWindow.Loaded += autoTableStatusStarOrStop_Loaded;
@@ -617,7 +617,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // The menu key is looked up per user by page number "1001" and the header text.
                 // Spaces are stripped from the header first, so the lookup uses the text without
                 // spaces.
-                Key valuekey = APICommons.GetUserQuickKeyByPvno("1001", menuItemMenu.Header.ToString());//页面编号
+                Key valuekey = APICommons.GetUserQuickKeyByPvno("1001", menuItemMenu.Header.ToString(), out _);//页面编号
                 PelvaViaAppCommands MenuCmd = new PelvaViaAppCommands(valuekey, ModifierKeys.None, menuItemMenu.Header.ToString());
                 menuItemMenu.Command = MenuCmd.MyCommand;
                 CommandBinding cbMenuCommand = new CommandBinding();
@@ -794,7 +794,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 if (msgBox.ShowDialog().Value)
                 {
                     //弹出交班窗口
-                    HandoverWindow handoverWindow = new HandoverWindow(Handover.HandoverWindow.HandOverType.OldHandOver);
+                    HandoverWindow handoverWindow = new HandoverWindow(HandOverType.OldHandOver);
                     handoverWindow.IsEnabled = true;
                     handoverWindow.Owner = this.Owner;
                     handoverWindow.Loaded += autoTableStatusStarOrStop_Loaded;
@@ -855,7 +855,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 if (msgBox.ShowDialog().Value)
                 {
                     //弹出交班窗口
-                    HandoverWindow handoverWindow = new HandoverWindow(Handover.HandoverWindow.HandOverType.OldHandOver);
+                    HandoverWindow handoverWindow = new HandoverWindow(HandOverType.OldHandOver);
                     handoverWindow.IsEnabled = true;
                     handoverWindow.Owner = this.Owner;
                     handoverWindow.Loaded += autoTableStatusStarOrStop_Loaded;

@@ -21,6 +21,7 @@ using System.Diagnostics;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// WeiXinEditWindow.xaml 的交互逻辑
     /// </summary>
@@ -987,8 +988,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             int currentIndex;
             switch (e.KeyType)
             {
-                case CalculatorKeyType.Number:
-                case CalculatorKeyType.Decimal:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Point:
                     currentIndex = txtMember.SelectionStart;
                     // Replaces the current selection (or inserts at the caret when nothing is
                     // selected) with the pressed key text. Example: text "12", caret at 1, key "5"
@@ -1007,7 +1008,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     txtMember.Focus();
                     txtMember.Select(currentIndex, 0);
                     break;
-                case CalculatorKeyType.Backspace:
+                case CalculatorKeyType.Delete:
                     currentIndex = txtMember.SelectionStart;
                     // With a selection, Backspace deletes the selection starting at its own start;
                     // without one, it deletes the single character before the caret.
@@ -1021,7 +1022,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         txtMember.Select(delIndex, 0);
                     }
                     break;
-                case CalculatorKeyType.ClearText:
+                case CalculatorKeyType.DeleteAll:
                     txtMember.Clear();
                     break;
                 default:

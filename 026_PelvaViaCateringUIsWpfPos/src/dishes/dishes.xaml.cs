@@ -8,22 +8,18 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using System.Diagnostics;
 using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Responses;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.QuestionnaireSurvey;
 using PelvaVia.Catering.UIs.WpfPos;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Plugger;
 using System.ComponentModel.Composition;
-using PelvaVia.Catering.UIs.WpfPos.handover;
 using PelvaVia.Catering.UpdateHelper;
 using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Models.Requests.AdvertisingRequetsCls;
-using PelvaVia.Catering.Commons.Log;
 using PelvaVia.Catering.Service.Table;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes

@@ -1,7 +1,6 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Dishes;
 using PelvaVia.Catering.Models.DishesModel;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
@@ -19,6 +18,7 @@ using System.Windows;
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 
     /// <summary>
     /// 菜品的一些 API 请求处理的方法在这写
@@ -766,7 +766,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             DishesClsTemp.dishesName = MenuCls.isatwillpack == 0 ? DishesListKd.dishesname : MenuCls.dishesname;
 
             //菜品多单位
-            List<dishesdn> dns = DishesListKd.dishesPrices;
+            List<MenuDishesPrice> dns = DishesListKd.dishesPrices;
 
             {
                 // For changeable-price or pick-as-you-like dishes, the first unit price is taken

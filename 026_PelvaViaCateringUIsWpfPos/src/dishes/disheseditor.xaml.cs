@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 namespace PelvaVia.Catering.UIs.WpfPos.dishes {
     using System;
     using System.Collections.Generic;
@@ -454,7 +455,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                     // earlier would lose the SelectAll.
                     this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => {
                         //重量文本框聚焦
-                        Keyboard.Focus(txtbCzCoukg);
+                        System.Windows.Input.Keyboard.Focus(txtbCzCoukg);
                         //全选中
                         txtbCzCoukg.SelectAll();
                     }));
@@ -463,7 +464,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                     if (menuclass.changnameFlag == 0) {
                         this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => {
                             //焦点放到  
-                            Keyboard.Focus(txtbCzCou);
+                            System.Windows.Input.Keyboard.Focus(txtbCzCou);
                             //全选中
                             txtbCzCou.SelectAll();
                         }));
@@ -670,7 +671,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                                 var strError = "";
                                 // Only the change in quantity is checked against the bundle rules.
                                 // Going from 2 to 5 passes 3, and going from 5 to 2 passes -3.
-                                if (!DishesMethodClass.checkMealmarkDetail(getgdOrderlist, menuclass, double.Parse(txtbCous.Text) - menuclass.count, ref strError)) {
+                                if (!DishesMethodClass.checkMealmarkDetail(getgdOrderlist, menuclass, double.Parse(txtbCous.Text) - menuclass.count, out strError)) {
                                     Toast.makeText(gdDishesEditor, strError).show();
                                     return;
                                 }
@@ -1015,7 +1016,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
             } catch (Exception) {
                 // Any exception during confirm, such as a parse failure, ends up as a single
                 // "format incorrect" message and leaves the dialog open.
-                MsgBox msgBox = new MsgBox((string)Application.Current.TryFindResource("str_Systemnote"), (string)Application.Current.TryFindResource("str_Thesettingitemformatisincorrect"), MsgBoxButton.OK, MsgBoxImage.Question) {
+                WpfPos.MsgBox msgBox = new WpfPos.MsgBox((string)Application.Current.TryFindResource("str_Systemnote"), (string)Application.Current.TryFindResource("str_Thesettingitemformatisincorrect"), MsgBoxButton.OK, MsgBoxImage.Question) {
                     Owner = this,
                     ShowInTaskbar = false,
                 };
@@ -1123,7 +1124,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                 if (se != null) {
                     this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => {
                         if (se != null) {
-                            Keyboard.Focus(se);
+                            System.Windows.Input.Keyboard.Focus(se);
                             se.SelectAll();
                         }
                     }));
@@ -1156,8 +1157,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
 
                 CalculatorKeyType keyType = e.KeyType;
                 switch (keyType) {
-                    case CalculatorKeyType.Num_Const:
-                    case CalculatorKeyType.Num_Option:
+                    case CalculatorKeyType.Num:
+                    case CalculatorKeyType.Point:
                         s = se.SelectionStart;
                         if (se.SelectedText.Length > 0) {
                             // With text selected, the key replaces the selection and the caret is
@@ -1165,7 +1166,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                             se.Text = se.Text.Substring(0, s) + strNum + se.Text.Substring(s + se.SelectedText.Length);
 
                             this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => {
-                                Keyboard.Focus(se);
+                                System.Windows.Input.Keyboard.Focus(se);
                                 //光标覆盖到最后
                                 se.Select(se.Text.Length, 0);
                             }));
@@ -1183,7 +1184,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                         se.Focus();
                         se.Select(s, 0);
                         break;
-                    case CalculatorKeyType.Back:
+                    case CalculatorKeyType.Delete:
                         s = se.SelectionStart;
                         // With a selection, backspace removes the selection. Otherwise it removes
                         // the one character before the caret. At caret 0 with nothing selected it
@@ -1197,10 +1198,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                             se.Select(selectedTextLength, 0);
                         }
                         break;
-                    case CalculatorKeyType.Clear:
+                    case CalculatorKeyType.DeleteAll:
                         se.Text = "";
                         break;
-                    case CalculatorKeyType.Submit: {
+                    case CalculatorKeyType.OK: {
                             if (!CheckNum(se.Text)) {
                                 return;
                             }
@@ -1349,7 +1350,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                 se = sender as TextBox;
                 //同步调用
                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => {
-                    Keyboard.Focus(se);
+                    System.Windows.Input.Keyboard.Focus(se);
                     se.SelectAll();
                 }));
             } catch (Exception) {

@@ -7,17 +7,17 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Configurations;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Results;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
+using PelvaVia.Catering.WpfControls;
 
 
 namespace PelvaVia.Catering.UIs.WpfPos.dishes
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class StandbyGold : Window
     {
         #region 变量

@@ -23,6 +23,8 @@ using System.Windows.Threading;
 
 namespace PelvaVia.Catering.UIs.WpfPos.member
 {
+    using FastFood = PelvaVia.Catering.FastFood;
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 	/// <summary>
 	/// 核销优惠券窗口
 	/// </summary>
@@ -213,7 +215,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 						{
 							return;
 						}
-						List<string> st = model.list.res.shop_list;
+						List<string> st = model.list.res.shop_list?.ToList();
 						// A shop_list whose first entry is "ALL" (in any case) allows every store;
 						// otherwise the current shop_id must be listed. An empty, non-null list
 						// throws here on st[0].
@@ -246,7 +248,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 							}
 						}
 
-                        List<string> strUsewk = model.list.res.use_week_day;//使用周
+                        List<string> strUsewk = model.list.res.use_week_day?.ToList();//使用周
                         if (strUsewk != null)
                         {
                             // use_week_day holds weekday numbers as strings, matched against the

@@ -3,7 +3,6 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Response.Member;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
@@ -16,6 +15,7 @@ using System.Windows.Media;
 
 namespace PelvaVia.Catering.UIs.WpfPos.member
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// GradeChange.xaml 的交互逻辑
     /// </summary>

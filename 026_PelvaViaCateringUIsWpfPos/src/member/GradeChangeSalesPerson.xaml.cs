@@ -1,6 +1,5 @@
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Response.Member;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
@@ -12,6 +11,7 @@ using System.Windows.Media;
 
 namespace PelvaVia.Catering.UIs.WpfPos.member
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// GradeChangeSalesPerson.xaml 的交互逻辑
     /// </summary>

@@ -19,7 +19,6 @@ using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Models.Common;
 using System.Windows.Controls.Primitives;
-using PelvaVia.Catering.Models.Product;
 using PelvaVia.Catering.Models.Member;
 
 namespace PelvaVia.Catering.UIs.WpfPos.member
@@ -110,7 +109,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                             break;
                         }
                         string errMsg = "";
-                        string ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], ref  errMsg);
+                        string ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], out  errMsg);
                         // A read error is shown as a toast and polling continues. An empty id with
                         // no error means no card yet, and the loop polls again.
                         if (!string.IsNullOrEmpty(errMsg))
@@ -893,7 +892,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             CalculatorKeyType t = e.KeyType;
             switch (t)
             {
-                case CalculatorKeyType.Number:
+                case CalculatorKeyType.Num:
                 case CalculatorKeyType.Point:
                     {
                         int position = txtMemberNo.SelectionStart;
@@ -928,7 +927,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                         }
                         break;
                     }
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     // Clearing the text runs txtMemberNo_TextChanged.
                     txtMemberNo.Text = "";
                     break;
@@ -1030,7 +1029,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             CalculatorKeyType t = e.KeyType;
             switch (t)
             {
-                case CalculatorKeyType.Number:
+                case CalculatorKeyType.Num:
                 case CalculatorKeyType.Point:
                     {
                         int position = tbname.SelectionStart;
@@ -1060,14 +1059,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                         }
                         break;
                     }
-                // Clear, Down and Up do nothing on this keypad.
-                case CalculatorKeyType.Clear:
-
-                    break;
-                case CalculatorKeyType.Down:
-
-                    break;
-                case CalculatorKeyType.Up:
+                // Clear does nothing on this keypad.
+                case CalculatorKeyType.DeleteAll:
 
                     break;
 

@@ -681,7 +681,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
         }
         private bool Authorizations(int iAccreditType, string tablenos, string ibillbackdetailed, string privilegeno, int iAccreditbillType)
         {
-            return new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null)
+            return new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null)
             {
                 Owner = this,
                 ShowInTaskbar = false,
@@ -1371,8 +1371,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 }
                 switch (e.KeyType)
                 {
-                    case CalculatorKeyType.Num0:
-                    case CalculatorKeyType.NumDot:
+                    case CalculatorKeyType.Num:
+                    case CalculatorKeyType.Point:
                         {
                             int startPos = txt_input.SelectionStart;
                             // Inserts the key text over the selection at the caret. "00" moves the
@@ -1390,7 +1390,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                             txt_input.Select(startPos, 0);
                         }
                         break;
-                    case CalculatorKeyType.Backspace:
+                    case CalculatorKeyType.Delete:
                         {
                             int startPos = txt_input.SelectionStart;
                             // With a selection it deletes the selection. Otherwise it deletes the

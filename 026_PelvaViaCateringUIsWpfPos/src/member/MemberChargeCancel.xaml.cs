@@ -3,7 +3,6 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Responses;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Print;
 using PelvaVia.Catering.Service.User;
@@ -19,6 +18,7 @@ using System.Windows.Media;
 
 namespace PelvaVia.Catering.UIs.WpfPos.member
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// MemberChargeCancel.xaml 的交互逻辑
     /// </summary>
@@ -268,7 +268,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
         private bool Authorize()
         {
             //授权操作
-            AuthorizationWindow anth = new AuthorizationWindow(1, "", "", "MemberRechargeRevocation", 0,Application.Current.TryFindResource("str_Authorizedoperation").ToString());
+            PublicForms.AuthorizationWindow anth = new PublicForms.AuthorizationWindow(1, "", "", "MemberRechargeRevocation", 0,Application.Current.TryFindResource("str_Authorizedoperation").ToString());
             anth.Owner = this;
             anth.ShowInTaskbar = false;
             anth.Background.Opacity = 0.7;

@@ -1,6 +1,5 @@
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Responses;
 using PelvaVia.Catering.Service.Member;
 using System;
 using PelvaVia.Catering.Service.User;
@@ -12,6 +11,7 @@ using System.Windows;
 
 namespace PelvaVia.Catering.UIs.WpfPos.member
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     ///MemberCommon 的摘要说明
     /// </summary>

@@ -21,6 +21,7 @@ using System.Windows.Input;
 
 namespace PelvaVia.Catering.UIs.WpfPos.member
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// MemberOperWindow.xaml 的交互逻辑
     /// </summary>
@@ -680,7 +681,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                         continue;
                     }
                     string errMsg = null;
-                    string ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], ref errMsg);
+                    string ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], out errMsg);
                     if (!string.IsNullOrEmpty(errMsg))
                     {
                         this.Dispatcher.BeginInvoke(new Action(() =>
@@ -1289,14 +1290,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 switch (e.KeyType)
                 {
                     case CalculatorKeyType.Num:
-                    case CalculatorKeyType.Option:
+                    case CalculatorKeyType.Letter:
                     case CalculatorKeyType.Point:
                         index = txtInput.SelectionStart;
                         txtInput.Text = txtInput.Text.Substring(0, index) + str + txtInput.Text.Substring(index);
                         index = index + str.Length;
                         txtInput.Select(index, 0);
                         break;
-                    case CalculatorKeyType.Clear:
+                    case CalculatorKeyType.DeleteAll:
                         txtInput.Clear();
                         break;
                     case CalculatorKeyType.Delete:

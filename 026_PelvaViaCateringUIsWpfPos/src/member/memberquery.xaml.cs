@@ -249,7 +249,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                     }
                     string errMsg = null;
                     // Only the first configured reader is ever used.
-                    string ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], ref errMsg);
+                    string ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], out errMsg);
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         //做对应处理
@@ -1131,7 +1131,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
         /// <param name="iAccreditbillType">操作类型 0其他操作 1账单操作</param>
         bool Authorize(int iAccreditType, string tablenos, String ibillbackdetailed, String privilegeno, int iAccreditbillType)
         {
-            AuthorizationWindow authorizationWindow = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType,
+            PublicForms.AuthorizationWindow authorizationWindow = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType,
                 Application.Current.TryFindResource("str_Authorizedoperation").ToString());
             authorizationWindow.Owner = this;
             authorizationWindow.ShowInTaskbar = false;
@@ -1175,7 +1175,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             switch (e.KeyType)
             {
                 case CalculatorKeyType.Num:
-                case CalculatorKeyType.Zero:
                     selstart = txtMemberNo.SelectionStart;
                     // The key text replaces the current selection. The caret moves forward 2 for
                     // "00" and 1 for any other key.
@@ -1200,7 +1199,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                         txtMemberNo.Select(index, 0);
                     }
                     break;
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     txtMemberNo.Text = "";
                     break;
                 default: break;

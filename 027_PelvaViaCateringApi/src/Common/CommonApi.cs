@@ -83,6 +83,14 @@ namespace Pelvavia.Catering.Api.Common
         }
 
         /// <summary>
+        /// 请求接口: posts model as methodName and returns the reply text unparsed.
+        /// </summary>
+        public string RequestInterface(string methodName, object model)
+        {
+            return PostText(GetApiUrl(ApiURL, Public.ServerIP), methodName, model);
+        }
+
+        /// <summary>
         /// 请求API
         /// </summary>
         public T RequestAPI<T>(object model,string methodName, bool isBlock) where T :ApiModel,new()

@@ -79,6 +79,26 @@ namespace PelvaVia.Catering.Models.Returns
         public static double raddnpacking { get; set; }
 
         /// <summary>
+        /// 点击做法行号（-1 未选）
+        /// </summary>
+        public static int raddpTabIndex { get; set; }
+
+        /// <summary>
+        /// 做法加价类型
+        /// </summary>
+        public static int raddptype { get; set; }
+
+        /// <summary>
+        /// 做法价格
+        /// </summary>
+        public static double raddpprice { get; set; }
+
+        /// <summary>
+        /// 做法名称
+        /// </summary>
+        public static string raddpname { get; set; }
+
+        /// <summary>
         /// 开台参数设置菜单通知模式
         /// </summary>
         public static int gathermode { get; set; }

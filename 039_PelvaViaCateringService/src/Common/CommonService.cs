@@ -202,6 +202,22 @@ namespace PelvaVia.Catering.Service.Common
         }
 
         /// <summary>
+        /// 请求接口: sends request as the API method methodName and returns the reply JSON as
+        /// text; a failed call (no reply, network error) returns "500".
+        /// </summary>
+        public string RequestInterface(string methodName, object request)
+        {
+            try
+            {
+                return commonApi.RequestInterface(methodName, request) ?? "500";
+            }
+            catch
+            {
+                return "500";
+            }
+        }
+
+        /// <summary>
         /// 请求连接TCP端发送socket指令
         /// </summary>
         /// <param name="msg">要传输的指令、信息</param>

@@ -11,6 +11,7 @@ using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.CustomizeKeys.CKUserControls
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// CKSetShortcuts.xaml 的交互逻辑
     /// </summary>

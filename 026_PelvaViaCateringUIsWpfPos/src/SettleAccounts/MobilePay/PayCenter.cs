@@ -1,7 +1,6 @@
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.PayCenter;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.BusinessMethodService.SettleAccountService;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;

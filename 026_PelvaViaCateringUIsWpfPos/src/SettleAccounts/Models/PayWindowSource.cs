@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Windows;
 using PelvaVia.Catering.WpfControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Models

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.WpfControls;
 using System;
@@ -116,7 +117,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.RefundWindow
                 CalculatorKeyType type = e.KeyType;
                 switch (type)
                 {
-                    case CalculatorKeyType.Number:
+                    case CalculatorKeyType.Num:
                     case CalculatorKeyType.Point:
                         selectedIndex = t2.SelectionStart;
                         // Replaces any selected text with the key's text, or inserts it at the
@@ -146,9 +147,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.RefundWindow
                         }
 
                         break;
-                    case CalculatorKeyType.Escape:
+                    case CalculatorKeyType.DeleteAll:
                         break;
-                    case CalculatorKeyType.Enter:
+                    case CalculatorKeyType.OK:
                         break;
                 }
 

@@ -1,4 +1,4 @@
-using PelvaVia.Catering.Commons.Public;
+using static PelvaVia.Catering.Commons.Public;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Service;
 using System;

@@ -1,14 +1,12 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using CSWPFAnimatedGIF;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.WindowsApis;
 using PelvaVia.Catering.FastFood;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.CreditAccount;
-using PelvaVia.Catering.Models.RestUIModels;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using PelvaVia.Catering.UIs.WpfPos.Models;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -613,9 +611,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         /// </summary>
         private void Calclt_NumClick(object sender, CalculatorArgs e)
         {
-            if (Keyboard.FocusedElement.GetType() == typeof(TextBox))
+            if (System.Windows.Input.Keyboard.FocusedElement.GetType() == typeof(TextBox))
             {
-                this.TxtCreditAmount = (Keyboard.FocusedElement as TextBox);
+                this.TxtCreditAmount = (System.Windows.Input.Keyboard.FocusedElement as TextBox);
             }
             else
             {
@@ -642,7 +640,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     }
                 }
                 //点击BACK
-                else if (e.KeyType == CalculatorKeyType.Back)
+                else if (e.KeyType == CalculatorKeyType.Delete)
                 {
                     if (s.Length > 0)
                     {
@@ -657,7 +655,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         }
                     }
                 }
-                else if (e.KeyType == CalculatorKeyType.Dec)
+                else if (e.KeyType == CalculatorKeyType.Point)
                 {
                     // The decimal point is always appended at the end, whatever the caret
                     // position.
@@ -667,7 +665,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
                 // Restores the caret after the edit. It goes to the selection start, one left
                 // after a backspace, the end after a point, or past the inserted digits.
-                if (e.KeyType == CalculatorKeyType.Back && s.Length > 0)
+                if (e.KeyType == CalculatorKeyType.Delete && s.Length > 0)
                 {
 
                     if (str.Length > 0)
@@ -679,7 +677,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         TxtCreditAmount.SelectionStart = index == 0 ? 0 : index - 1;
                     }
                 }
-                else if (e.KeyType == CalculatorKeyType.Dec)
+                else if (e.KeyType == CalculatorKeyType.Point)
                 {
                     TxtCreditAmount.SelectionStart = s.Length;
                 }

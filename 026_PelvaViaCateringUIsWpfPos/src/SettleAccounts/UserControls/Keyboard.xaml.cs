@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using PelvaVia.Catering.WpfControls;
-using PromptForms;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 {
@@ -71,7 +70,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         }
                         else if (tag == "del")
                         {
-                            keyType = CalculatorKeyType.Del;
+                            keyType = CalculatorKeyType.Delete;
                         }
                         else if (tag == ".")
                         {
@@ -79,7 +78,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         }
                         else if (tag == "delall")
                         {
-                            keyType = CalculatorKeyType.DelAll;
+                            keyType = CalculatorKeyType.DeleteAll;
                         }
                         // Listeners receive the tag string itself, so a digit key reports its
                         // digit, "del" a delete and "." the decimal point.

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Linq;
 using System.Windows;
@@ -287,7 +288,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             switch (e.KeyType)
             {
                 case CalculatorKeyType.Num:
-                case CalculatorKeyType.ZeroCancle:
+                case CalculatorKeyType.Point:
                     index = txt_coupon.SelectionStart;
                     // Replaces the selection, or inserts at the caret when nothing is selected.
                     // The caret then moves past the inserted text, and the "00" key counts as two

@@ -8,7 +8,6 @@ using PelvaVia.Catering.Plugger;
 using System.Threading;
 using PelvaVia.Catering.Commons;
 using System.Windows.Input;
-using PelvaVia.Catering.UIs.WpfPos.Print;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.Models.Returns;
 using System.Linq;
@@ -1271,10 +1270,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 				}
 				switch (e.KeyType)
 				{
-					case CalculatorKeyType.清零:
+					case CalculatorKeyType.DeleteAll:
 						this.txt_input.Clear();
 						break;
-					case CalculatorKeyType.退格:
+					case CalculatorKeyType.Delete:
 						// 光标位置
 						int selectionStart = this.txt_input.SelectionStart;
 						if (selectionStart == 0)
@@ -1285,9 +1284,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 						selectionStart--;
 						this.txt_input.Select(selectionStart, 0);
 						break;
-					case CalculatorKeyType.数字键: // 数字
-					case CalculatorKeyType.符号键: // 符号       
-					case CalculatorKeyType.小数点: // 符号 
+					case CalculatorKeyType.Num: // 数字
+					case CalculatorKeyType.Letter: // 符号       
+					case CalculatorKeyType.Point: // 符号 
 						// 获取光标位置
 						int selectionStartTmp = this.txt_input.SelectionStart;
 						// 在光标位置点插入输入的内容

@@ -1,5 +1,4 @@
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Helpers;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
@@ -163,7 +162,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             else if (e.Key == Key.Return)
             {
-                UIElement nxt = Keyboard.FocusedElement as UIElement;
+                UIElement nxt = System.Windows.Input.Keyboard.FocusedElement as UIElement;
 
                 // Enter on a discount button has to pass authorisation first; if it fails, focus
                 // stays on the button and the keypress is not marked handled.
@@ -215,7 +214,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         private void NextFocusElement(UIElement cur, out UIElement nxt)
         {
             isHandChecked = false;
-            UIElement focused = Keyboard.FocusedElement as UIElement;
+            UIElement focused = System.Windows.Input.Keyboard.FocusedElement as UIElement;
             nxt = focused;
             // A focused element that is not a radio button is returned unchanged. Otherwise focus
             // moves forward and the method calls itself again until it lands on a non-radio
@@ -429,7 +428,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
 
             RadioButton rb = sender as RadioButton;
-            Models.Returns.ActivityInfo item = rb.Tag as Models.Returns.ActivityInfo;
+            PelvaVia.Catering.Models.Returns.ActivityInfo item = rb.Tag as PelvaVia.Catering.Models.Returns.ActivityInfo;
             // A scheme whose grade is above the logged-in user's grade needs authorisation. If
             // authorisation is refused, the selection falls back to the first option, which is "no
             // offer".
@@ -474,11 +473,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 return null;
             }
 
-            Models.Member.UserAccountInfo accountInfo = UserAccount;
-            List<Models.Returns.ActivityInfo> discountList = new List<Models.Returns.ActivityInfo>();
+            PelvaVia.Catering.Models.Member.UserAccountInfo accountInfo = UserAccount;
+            List<PelvaVia.Catering.Models.Returns.ActivityInfo> discountList = new List<PelvaVia.Catering.Models.Returns.ActivityInfo>();
             // "No offer" always goes first with activityId -1. Other code relies on index 0 being
             // this fallback.
-            discountList.Add(new Models.Returns.ActivityInfo()
+            discountList.Add(new PelvaVia.Catering.Models.Returns.ActivityInfo()
             {
                 activityName = System.Windows.Application.Current.TryFindResource("str_Nospecialoffer").ToString(),
                 activityType = 0,
@@ -486,7 +485,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 mutualpmid = "",
             });
             string errmsg, errcode;
-            Models.Requests.DiscountSchemeRequest req = new Models.Requests.DiscountSchemeRequest();
+            PelvaVia.Catering.Models.Requests.DiscountSchemeRequest req = new PelvaVia.Catering.Models.Requests.DiscountSchemeRequest();
             req.epno = Catering.Commons.Public.LoginNo;
             // guestflag 3 asks for schemes for a member guest, and guestno carries the member
             // grade.
@@ -626,7 +625,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     result = result.Substring(0, result.Length - 1);
                 }
             }
-            else if (e.KeyType == CalculatorKeyType.Dot)
+            else if (e.KeyType == CalculatorKeyType.Point)
             {
                 // The dot is added with no check, so "1..2" can reach the box; TextChanged then
                 // drops the last character because it fails to parse.
@@ -671,22 +670,22 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         /// <param name="activity"></param>
         /// <param name="olist"></param>
         /// <returns></returns>
-        private double RefreshMenu(Models.Returns.ActivityInfo activity, int memberpricetype, out List<Models.Returns.getMenuByTableModel> olist, bool isBlock = true)
+        private double RefreshMenu(PelvaVia.Catering.Models.Returns.ActivityInfo activity, int memberpricetype, out List<PelvaVia.Catering.Models.Returns.getMenuByTableModel> olist, bool isBlock = true)
         {
             olist = null;
-            List<Models.Requests.couponsusedClass> cpqlistnew = new List<Models.Requests.couponsusedClass>();
+            List<PelvaVia.Catering.Models.Requests.couponsusedClass> cpqlistnew = new List<PelvaVia.Catering.Models.Requests.couponsusedClass>();
             // Vouchers sent are the base coupon list plus the ones picked in this panel.
             cpqlistnew.AddRange(cpqLit);
 
             cpqlistnew.AddRange(UsedCpqLsit);
             activitys = activity;
             string errmsg, errcode = "";
-            List<Models.Returns.getMenuByTableModel> olistnew = new List<Models.Returns.getMenuByTableModel>();
+            List<PelvaVia.Catering.Models.Returns.getMenuByTableModel> olistnew = new List<PelvaVia.Catering.Models.Returns.getMenuByTableModel>();
             // A normal table bills through GetMenuByTable; the fast-food pseudo-table works on the
             // shared checkout preview instead.
             if (TableNo != FastFoodClass.KCtableNo)
             {
-                olistnew = Api.GetMenuByTable(new Models.Requests.AlreadyOrderRequestClass()
+                olistnew = Api.GetMenuByTable(new PelvaVia.Catering.Models.Requests.AlreadyOrderRequestClass()
                 {
                     reservebalance = userBalance,
                     tableno = TableNo,
@@ -790,8 +789,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 #endregion
 
 
-                List<Models.Returns.getMenuByTableModel> items3 = null;
-                List<Models.Returns.getGqlist> gqlist = null;
+                List<PelvaVia.Catering.Models.Returns.getMenuByTableModel> items3 = null;
+                List<PelvaVia.Catering.Models.Returns.getGqlist> gqlist = null;
 
                 if (KCFunctionApiClass.ApicheckOutPreview(checkoutreq, out errmsg, out errcode, out items3, out gqlist, isBlock)
                     && errcode == "0")

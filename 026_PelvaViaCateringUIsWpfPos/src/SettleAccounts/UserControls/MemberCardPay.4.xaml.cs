@@ -20,9 +20,7 @@ using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.PosInfos;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.WeiLiveSearch;
-using PelvaVia.Catering.ServiceMethods;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.Members;
 using PelvaVia.Catering.WpfControls;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls

@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -8,10 +9,7 @@ using System.Windows.Media;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Order;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Service.Service;
-using PelvaVia.Catering.UIs.PromptForms;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 

@@ -7,10 +7,8 @@ using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Member;
-using PelvaVia.Catering.Service.Returns;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.WpfControls;
-using LicensesSoftware;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,9 +16,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using OperateLog.Models;
 using PelvaVia.Catering.Plugger;
-using CateringTipsPlatform;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 {

@@ -1,10 +1,7 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Shops;
-using PelvaVia.Catering.UIs.WpfPos.Global;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Views;
-using PelvaVia.Catering.UIs.WpfPos.Unit;
+using static PelvaVia.Catering.UIs.WpfPos.Global;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,15 +9,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using PelvaVia.Catering.Models.Customers;
 using PelvaVia.Catering.Plugger;
 using System.Windows.Threading;
-using PelvaVia.Catering.UIs.WpfPos.Settings.UserControls;
 using PelvaVia.Catering.Models.Member;
 using System.ComponentModel;
-using PelvaVia.Catering.UIs.WpfPos.Business;
 using System.Windows.Interop;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Windows;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.UIs.PublicForms;
 
@@ -267,7 +260,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     // first order's totalconsume.
                     if (this.Source.IsCollectDeposit == 1 && (coupon.AcDenomination * selectedNumber + SumCouponsCashMoneyTmp(coupon)) > _olist[0].totalconsume)
                     {
-                        new MessageReminder.SimpleReminder(Application.Current.FindResource("m_202206061426").ToString(), 2).ShowDialog();
+                        new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_202206061426").ToString(), 2).ShowDialog();
                         mcp.txt_count.Text = mcp.txt_count.Tag.ToString();
                         return;
                     }

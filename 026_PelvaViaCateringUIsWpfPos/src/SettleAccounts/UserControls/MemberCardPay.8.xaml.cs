@@ -1,3 +1,4 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,40 +12,22 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.PopupPanel.UserControls;
 using Newtonsoft.Json.Linq;
-using t = PelvaVia.Catering.Models.table;
 using m = PelvaVia.Catering.Models.Member;
-using c = PelvaVia.Catering.Models.cuisine;
 using PelvaVia.Catering.Commons;
 using p = PelvaVia.Catering.Models.payment;
-using t2 = PelvaVia.Catering.WpfControls.UserAndMember;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.WpfControls;
 using Newtonsoft.Json;
 using System.Diagnostics;
-using j = PelvaVia.Catering.Models.job;
-using d = PelvaVia.Catering.Models.department; 
 using r = PelvaVia.Catering.Models.Requests;
 using pr = PelvaVia.Catering.Models.Print;
-using o = PelvaVia.Catering.Models.orderinfo;
-using order = PelvaVia.Catering.Models.Orders;
-using orj = PelvaVia.Catering.Models.Json.orderJson;
-using cp = PelvaVia.Catering.Models.CellPhone;
-using eventMenu = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.PopupMenuControl;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder; 
-using PelvaVia.Catering.WpfControls.UserAndMember;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Enums;
 using PelvaVia.Catering.Models.Payment;
-using PelvaVia.Catering.Service.Method;
-using PelvaVia.Catering.Models.Scavenge;
-using PelvaVia.Catering.Models.Printer;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
-using PelvaVia.Catering.Models.Payment.Transition.Response;
 using PelvaVia.Catering.FastFood;
-using PreviewPage = PelvaVia.Catering.Models.Print.PreviewPage;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 {
@@ -442,9 +425,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                 haveCouponPayment = true;
                             }
                         }
-                        else if (item is FastFoodControl.MemberCardPayResultPanel)
+                        else if (item is PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel)
                         {
-                            FastFoodControl.MemberCardPayResultPanel panel = item as FastFoodControl.MemberCardPayResultPanel;
+                            PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel panel = item as PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
                             if (!haveCreditPayment && panel.PaySuccessfulResultInfo.CashForCredit > 0)
                             {//该优惠券集合已经内置了 会员存储的支付方式
                                 haveCreditPayment = true;
@@ -896,9 +879,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             break;
                         }
                     }
-                    else if (item is FastFoodControl.PayMethodResultPanel)
+                    else if (item is PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel)
                     {
-                        var paymethodResult = item as FastFoodControl.PayMethodResultPanel;
+                        var paymethodResult = item as PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
                         if (paymethodResult.PayMethodModel.pmid != PublicClass.Pmid1002 && paymethodResult.PayMethodModel.pmid != PublicClass.Pmid802)
                         {
                             //不是会员优惠券支付方式

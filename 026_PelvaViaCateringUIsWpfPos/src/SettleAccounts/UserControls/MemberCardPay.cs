@@ -2,22 +2,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 {
     using PelvaVia.Catering.BusinessMethodService;
     using PelvaVia.Catering.Commons;
-    using PelvaVia.Catering.CommonUIs;
     using PelvaVia.Catering.FastFood;
-    using PelvaVia.Catering.FastFood.Ledger;
-    using PelvaVia.Catering.FastFood.Printers;
-    using PelvaVia.Catering.FastFoodWindow;
-    using PelvaVia.Catering.LocalServices;
     using PelvaVia.Catering.Models;
     using PelvaVia.Catering.Plugger;
-    using PelvaVia.Catering.PublicModels;
     using PelvaVia.Catering.Service;
-    using PelvaVia.Catering.Service.Method;
-    using PelvaVia.Catering.Service.Models;
-    using PelvaVia.Catering.UIs.CommonForm;
     using PelvaVia.Catering.UIs.PublicForms;
-    using PelvaVia.Catering.UIs.WpfControls;
-    using PelvaVia.Catering.UIs.WpfPos.PublicForms;
     using PelvaVia.Catering.WpfControls;
     using System.ComponentModel;
     using System.Runtime.CompilerServices;

@@ -11,17 +11,12 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Commons;
-using PelvaviaIAWCFText;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.BusinessMethod.Net;
-using PelvaVia.Catering.Refector;
 using PelvaVia.Catering.UIs.PublicForms;
 using System.Windows.Threading;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using Newtonsoft.Json;
-using PelvaVia.Catering.Models._CloudApi.Request;
-using PelvaVia.Catering.Models._CloudApi.Result;
 using PelvaVia.Catering.Service;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls {

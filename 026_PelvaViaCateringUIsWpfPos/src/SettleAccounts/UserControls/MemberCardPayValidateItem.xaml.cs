@@ -1,26 +1,14 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
-using PelvaVia.Catering.Models.Group;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Printer;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Shops;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Plugger.EPayments;
-using PelvaVia.Catering.Plugger.WePayService;
 using PelvaVia.Catering.Service;
-using PelvaVia.Catering.Service.Foundation;
 using PelvaVia.Catering.Service.Setting;
-using PelvaVia.Catering.Service.Setting.PrintSetting;
-using PelvaVia.Catering.Service.Statistics;
 using PelvaVia.Catering.Service.User;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.VipForms;
-using PelvaVia.Catering.UIs.Windows;
-using PelvaVia.Catering.UIs.WpfPos.Members;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using PelvaVia.Catering.UIs.WpfPos.Vouchers;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -369,7 +357,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     oldValue += e.Num;
                 }
                 //退位
-                else if (e.KeyType == CalculatorKeyType.Back)
+                else if (e.KeyType == CalculatorKeyType.Delete)
                 {
                     if (oldValue.Length > 0)
                     {
@@ -377,7 +365,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     }
                 }
                 //清屏
-                else if (e.KeyType == CalculatorKeyType.Clear)
+                else if (e.KeyType == CalculatorKeyType.DeleteAll)
                 {
                     oldValue = string.Empty;
                 }
@@ -511,13 +499,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             {
                 if (UserResetTransSecret(out msg, out code))
                 {
-                    var mpbr = new WpfPos.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Memberpasswordresetsuccessfully").ToString(), 2);
+                    var mpbr = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Memberpasswordresetsuccessfully").ToString(), 2);
                     mpbr.ShowDialog();
                 }
                 else
                 {
                     Api.WriteLog("MemberCardPayValidateItem,", string.Format(Application.Current.TryFindResource("str_Memberresetpasswordfailed0").ToString(), msg));
-                    var mpbr = new WpfPos.MessageReminder.SimpleReminder(msg, 2);
+                    var mpbr = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(msg, 2);
                     mpbr.ShowDialog();
                 }
                 // Return so a privileged user is not also shown the authorisation window.
@@ -527,13 +515,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             {
                 if (UserResetTransSecret(out msg, out code))
                 {
-                    var mpbr = new WpfPos.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Memberpasswordresetsuccessfully").ToString(), 2);
+                    var mpbr = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Memberpasswordresetsuccessfully").ToString(), 2);
                     mpbr.ShowDialog();
                 }
                 else
                 {
                     Api.WriteLog("MemberCardPayValidateItem,", string.Format(Application.Current.TryFindResource("str_Memberresetpasswordfailed0").ToString(), msg));
-                    var mpbr = new WpfPos.MessageReminder.SimpleReminder(msg, 2);
+                    var mpbr = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(msg, 2);
                     mpbr.ShowDialog();
                 }
             }

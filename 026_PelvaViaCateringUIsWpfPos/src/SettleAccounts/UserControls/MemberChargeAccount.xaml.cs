@@ -18,9 +18,9 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
-using BusinessMethodService;
 using intelligenceTypeLibrary;
 using MessageBox = System.Windows.MessageBox;
+using LanguageChoice = PelvaVia.Catering.UIs.PublicForms.LanguageChoice;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 {

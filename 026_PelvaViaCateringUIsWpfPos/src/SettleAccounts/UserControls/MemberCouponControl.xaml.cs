@@ -7,15 +7,10 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
 using PelvaVia.Catering.Plugger;
-using PelvaVia.Catering.Plugger.Printer;
-using PelvaVia.Catering.Plugger.DAO;
-using PelvaVia.Catering.Plugger.BLL;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Windows;
-using PelvaVia.Catering.Service.Impl;
 using Newtonsoft.Json;
 using PelvaVia.Catering.WpfControls;
 using System.Windows.Controls.Primitives;
@@ -315,7 +310,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         {
             // The keypad edits whichever element has keyboard focus, not only txt_count. The
             // exact-type check means TextBox subclasses are not edited.
-            IInputElement aElement = Keyboard.FocusedElement;
+            IInputElement aElement = System.Windows.Input.Keyboard.FocusedElement;
 
             if (aElement != null)
             {
@@ -369,7 +364,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         }
                     }
                 }
-                else if (e.KeyType == CalculatorKeyType.Dot)
+                else if (e.KeyType == CalculatorKeyType.Point)
                 {
                     text += ".";
                 }
@@ -392,7 +387,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         this.textbox.SelectionStart = (selectionStart == 0 ? 0 : selectionStart - 1);
                     }
                 }
-                else if (e.KeyType == CalculatorKeyType.Dot)
+                else if (e.KeyType == CalculatorKeyType.Point)
                 {
                     this.textbox.SelectionStart = text.Length;
                 }

@@ -298,9 +298,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                 isUseCoupon = true;
                             }
                         }
-                        else if (myChild is FastFood.FastFoodControl.MemberCardPayResultPanel)
+                        else if (myChild is PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel)
                         {
-                            FastFood.FastFoodControl.MemberCardPayResultPanel mcprp = myChild as FastFood.FastFoodControl.MemberCardPayResultPanel;
+                            PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel mcprp = myChild as PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
                             if (!isUseCredit && mcprp.PaySuccessfulResultInfo.CashForCredit > 0)
                             {
                                 isUseCredit = true;
@@ -449,8 +449,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             switch (e.KeyType)
             {
-                case CalculatorKeyType.键盘项:
-                case CalculatorKeyType.小数点:
+                case CalculatorKeyType.Num:
+                case CalculatorKeyType.Point:
                     i = this.txtMoney.SelectionStart;
                     // The key text replaces any selection, and the caret moves to just after the
                     // inserted character.
@@ -459,7 +459,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     this.txtMoney.Focus();
                     this.txtMoney.Select(i, 0);
                     break;
-                case CalculatorKeyType.退格:
+                case CalculatorKeyType.Delete:
                     i = this.txtMoney.SelectionStart;
                     // With a selection, backspace deletes the selection. Otherwise it deletes the
                     // one character before the caret. At position 0 with no selection, nothing
@@ -473,11 +473,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         this.txtMoney.Select(j, 0);
                     }
                     break;
-                case CalculatorKeyType.清除:
+                case CalculatorKeyType.DeleteAll:
                     break;
-                case CalculatorKeyType.上下:
+                case CalculatorKeyType.Letter:
                     break;
-                case CalculatorKeyType.回车:
+                case CalculatorKeyType.OK:
                     break;
                 default:
                     break;
@@ -539,13 +539,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 double.TryParse(txtMoney.Text.Trim(), out m1Value);
                 if (m1Value <= 0)
                 {
-                    new MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Thepaymentamountmustbegreaterthan0").ToString(), 2).ShowDialog();
+                    new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Thepaymentamountmustbegreaterthan0").ToString(), 2).ShowDialog();
                     return;
                 }
                 // Payment may not exceed the owed amount set by Calc.
                 if (m1Value > 0 && m1Value > shangqian)
                 {
-                    new MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Thepaymentamountcannotbegreaterthantheoutstandingamount").ToString(), 2).ShowDialog();
+                    new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.TryFindResource("str_Thepaymentamountcannotbegreaterthantheoutstandingamount").ToString(), 2).ShowDialog();
                     return;
                 }
 

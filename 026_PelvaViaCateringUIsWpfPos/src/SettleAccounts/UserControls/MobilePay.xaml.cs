@@ -1,24 +1,16 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 {
     using CSWPFAnimatedGIF;
     using Newtonsoft.Json;
-    using PelvaVia.Catering.CalculateHelper.HuoXinHao;
     using PelvaVia.Catering.Commons;
-    using PelvaVia.Catering.Downloads;
-    using PelvaVia.Catering.Global;
-    using PelvaVia.Catering.IniFileHelper;
     using PelvaVia.Catering.Models;
     using PelvaVia.Catering.Models.Common;
     using PelvaVia.Catering.Models.Member;
-    using PelvaVia.Catering.Models.Message;
     using PelvaVia.Catering.Models.Returns;
-    using PelvaVia.Catering.Models.Settle;
     using PelvaVia.Catering.Models.SettleAccounts;
     using PelvaVia.Catering.Plugger;
     using PelvaVia.Catering.Service;
-    using PelvaVia.Catering.Service.Beans;
-    using PelvaVia.Catering.Service.Models;
-    using PelvaVia.Catering.Service.Models.Settle;
     using PelvaVia.Catering.Service.Payment;
     using PelvaVia.Catering.UIs.PublicForms;
     using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
@@ -1723,7 +1715,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
                 switch (cseType)
                 {
-                    case CalculatorKeyType.Backspace:
+                    case CalculatorKeyType.Delete:
                         {
                             txtSelectionStart = txt_input.SelectionStart;
                             int position = txt_input.SelectedText.Length > 0 ? txtSelectionStart : txtSelectionStart - 1;
@@ -1736,7 +1728,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         }
                         break;
                     case CalculatorKeyType.Num:
-                    case CalculatorKeyType.Dot:
+                    case CalculatorKeyType.Point:
                         {
                             txtSelectionStart = txt_input.SelectionStart;
                             if (txt_input.Name == "TxtJeRebook")

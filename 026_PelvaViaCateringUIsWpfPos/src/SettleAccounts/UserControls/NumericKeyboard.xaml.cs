@@ -60,7 +60,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
         void NumericKeyboard_Loaded(object sender, RoutedEventArgs e)
         {
-            var ctl = Keyboard.FocusedElement;
+            var ctl = System.Windows.Input.Keyboard.FocusedElement;
             // The exact type must be TextBox, so subclasses are not hooked. Only the box focused
             // at load time is validated from here.
             if (ctl != null && ctl.GetType() == typeof(TextBox))
@@ -88,7 +88,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         /// <param name="e"></param>
         private void NumericKeyboard_NumClick(object sender, CalculatorArgs e)
         {
-            var ctl = Keyboard.FocusedElement;
+            var ctl = System.Windows.Input.Keyboard.FocusedElement;
             if (ctl == null) return;
             // The target is re-read from keyboard focus on every click. Clicks while something
             // other than a TextBox has focus are ignored.
@@ -165,7 +165,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 else if (key == "del")
                 {
-                    keyType = CalculatorKeyType.Del;
+                    keyType = CalculatorKeyType.Delete;
                 }
                 else if (key == ".")
                 {
@@ -220,7 +220,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     str = str.Insert(FocusedTextBox.SelectionStart, e.Num);
                 }
             }
-            else if (e.KeyType == CalculatorKeyType.Del)
+            else if (e.KeyType == CalculatorKeyType.Delete)
             {
                 if (str.Length > 0)
                 {
@@ -244,7 +244,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             // Setting Text raises TextChanged, which validates the box before the caret is placed.
             FocusedTextBox.Text = str;
-            if (e.KeyType == CalculatorKeyType.Del && str.Length > 0)
+            if (e.KeyType == CalculatorKeyType.Delete && str.Length > 0)
             {
                 if (selectionText.Length > 0)
                 {

@@ -56,7 +56,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 // eleventh an ellipsis label is added and the loop stops.
                 if (wpOrderDishesList.Children.Count <= 9)
                 {
-                    FastFood.FastFoodControl.OrderDishInfo orderIngo = new FastFood.FastFoodControl.OrderDishInfo(menu);
+                    PelvaVia.Catering.FastFood.FastFoodControl.OrderDishInfo orderIngo = new PelvaVia.Catering.FastFood.FastFoodControl.OrderDishInfo(menu);
                     wpOrderDishesList.Children.Add(orderIngo);
                 }
                 else

@@ -1,16 +1,13 @@
 using CSWPFAnimatedGIF;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Commons.Public;
+using static PelvaVia.Catering.Commons.Public;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.SettleAccounts;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos.GBModule;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Method.Statement;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -89,7 +86,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 {
                     txtMoney.Focus();
                     txtMoney.SelectAll();
-                    MessageReminder.SimpleReminder dialog1 = new MessageReminder.SimpleReminder(Application.Current.FindResource("m_202206061426").ToString(), 2);
+                    PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder dialog1 = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_202206061426").ToString(), 2);
                     dialog1.ShowDialog();
                     return;
                 }
@@ -154,7 +151,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             // Clears the shared flag first so the read loop stops even if aborting the thread
             // fails.
-            Models.Returns.getfromWindowFlagClass.setthreaddLogin = false;
+            PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.setthreaddLogin = false;
             try
             {
                 threaddLogin.Suspend();
@@ -174,10 +171,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             {
                 // The loop polls the reader about once per second while this shared flag stays
                 // true. ImgClose_MouseDown clears it to end the loop.
-                Models.Returns.getfromWindowFlagClass.setthreaddLogin = true;
+                PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.setthreaddLogin = true;
                 while (true)
                 {
-                    if (Models.Returns.getfromWindowFlagClass.setthreaddLogin)
+                    if (PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.setthreaddLogin)
                     {
                         Thread.Sleep(1000);
                         if (Public.ReadCardDeviceCls.Count == 0)
@@ -695,7 +692,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             txtMoney.Select(index, 0);
                         }
                         break;
-                    case CalculatorKeyType.Back:
+                    case CalculatorKeyType.Delete:
                         index = txtMoney.SelectionStart;
                         // With a selection, Back deletes the selection. Otherwise it deletes the
                         // character before the caret, and does nothing at position 0.
@@ -707,9 +704,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             txtMoney.Select(outIndex, 0);
                         }
                         break;
-                    case CalculatorKeyType.Empty:
-                    case CalculatorKeyType.Back2:
-                    case CalculatorKeyType.Confirm:
+                    case CalculatorKeyType.DeleteAll:
+                    case CalculatorKeyType.Key:
+                    case CalculatorKeyType.OK:
                         break;
                     default:
                         break;

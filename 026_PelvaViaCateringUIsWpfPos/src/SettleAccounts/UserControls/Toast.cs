@@ -24,7 +24,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
         public static void WriteLog(string content)
         {
-            PelvaVia.Catering.UIs.WpfPos.Api.WriteLog("toast", content);
+            SettleAccounts.Api.WriteLog("toast", content);
         }
 
         private Toast(FrameworkElement placementTarget, string text, int length, ToastClosedHandler toastClosedCallback)

@@ -155,7 +155,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls {
             if (Source.depositMoney > 0d && payMoney < Source.depositMoney) {
                 txtMoney.Focus();
                 txtMoney.SelectAll();
-                new MessageReminder.SimpleReminder(string.Format(Application.Current.FindResource("m_202206061425").ToString(), Source.depositMoney), 2).ShowDialog();
+                new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(string.Format(Application.Current.FindResource("m_202206061425").ToString(), Source.depositMoney), 2).ShowDialog();
                 return;
             }
             string payCode = txtPayCode.Text.Trim();

@@ -14,8 +14,6 @@ using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.UIs.PublicForms.MessageReminder;
 using PelvaVia.Catering.WpfControls;
-using PelvaVia.Catering.Models.General;
-using PelvaVia.Catering.WpfControls.ToastLabel;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Service.Payment;
 using PelvaVia.Catering.Models.Returns;
@@ -614,7 +612,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             switch (Type)
             {
                 case CalculatorKeyType.Num:  //数据按键
-                case CalculatorKeyType.Dot:
+                case CalculatorKeyType.Point:
                     int index = txt_coupon.SelectionStart;
                     txt_coupon.Text =
                         txt_coupon.Text.Substring(0, index) + num + txt_coupon.Text.Substring(index + txt_coupon.SelectedText.Length);
@@ -630,7 +628,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     txt_coupon.Focus();
                     txt_coupon.Select(index, 0);
                     break;
-                case CalculatorKeyType.Del: //删除
+                case CalculatorKeyType.Delete: //删除
                     index = txt_coupon.SelectionStart;
                     int inde = (txt_coupon.SelectedText.Length > 0) ? index : index - 1;
                     if (index != 0 || txt_coupon.SelectedText.Length > 0)
@@ -905,7 +903,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             switch (Type)
             {
                 case CalculatorKeyType.Num:  //数据按键
-                case CalculatorKeyType.Dot:
+                case CalculatorKeyType.Point:
                     int index = txt_input.SelectionStart;
                     txt_input.Text =
                         txt_input.Text.Substring(0, index) + num + txt_input.Text.Substring(index + txt_input.SelectedText.Length);
@@ -921,7 +919,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     txt_input.Focus();
                     txt_input.Select(index, 0);
                     break;
-                case CalculatorKeyType.Del: //删除
+                case CalculatorKeyType.Delete: //删除
                     index = txt_input.SelectionStart;
                     int inde = (txt_input.SelectedText.Length > 0) ? index : index - 1;
                     if (index != 0 || txt_input.SelectedText.Length > 0)
@@ -1100,7 +1098,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 else
                 {
-                    MessageReminder.SimpleReminder window = new MessageReminder.SimpleReminder(Application.Current.FindResource("m_202104251102").ToString(), 2);//系统暂时无法补录付款，请返回重新操作！
+                    PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder window = new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(Application.Current.FindResource("m_202104251102").ToString(), 2);//系统暂时无法补录付款，请返回重新操作！
                     window.ShowDialog();
                     return;
                 }

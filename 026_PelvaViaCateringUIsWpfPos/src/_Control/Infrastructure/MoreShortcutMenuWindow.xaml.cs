@@ -1,3 +1,4 @@
+using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
@@ -17,6 +18,7 @@ using System.Windows.Media.Imaging;
 
 namespace PelvaVia.Catering.UIs.WpfPos._Control.Infrastructure
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// MoreShortcutMenuWindow.xaml 的交互逻辑
     /// </summary>

@@ -1,5 +1,5 @@
+using SimpleReminder = PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Globals;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
@@ -12,10 +12,8 @@ using PelvaVia.Catering.UIs.WpfPos.Menu;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.Reports;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.KC;
 using PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers;
 using PelvaVia.Catering.UIs.WpfPos.UserOper;
-using PelvaVia.Catering.UIs.WpfPos.UserOper.LowerComputerConfiguration;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,12 +21,11 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows;
-using PelvaVia.Catering.UIs.WpfPos._AppCode.SettleAccounts.Event;
-using PelvaVia.Catering.UIs.WpfPos._AppCode.SettleAccounts.EqumentEvents;
 using ShortcutMenu = PelvaVia.Catering.UIs.WpfPos._AppCode.ShortcutMenu;
 
 namespace PelvaVia.Catering.WpfControls.Infrastructure
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     /// <summary>
     /// ShortcutMenuControl.xaml 的交互逻辑
     /// </summary>

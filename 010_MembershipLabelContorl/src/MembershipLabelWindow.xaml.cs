@@ -1,13 +1,10 @@
 using PelvaVia.Catering.UIs.PublicForms;
-using PelvaVia.Catering.UIs.WpfPos;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service.Member;
-using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using System.Collections.Generic;
 using System;
 using System.ComponentModel.Composition;
