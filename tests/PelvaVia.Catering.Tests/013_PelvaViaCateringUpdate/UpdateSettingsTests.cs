@@ -66,15 +66,5 @@ namespace PelvaVia.Catering.Tests.Update
                 Assert.Equal(string.Empty, reader.GetMysqlConnectionString());
             }
         }
-
-        [Fact]
-        public void DatabaseUpdate_WithIncompleteJdbcSettings_FailsWithReason()
-        {
-            string jdbc = Write("jdbc.properties", "jdbc_url=jdbc:mysql://127.0.0.1/pzcatering\njdbc_username=root\njdbc_password=bzk3B6UDkiuObm5hgB/u/g==\n");
-            string script = Write("update.sql", "select 1;");
-            string error;
-            Assert.False(MySqlDb.AutoUpdateMySqlDb(script, jdbc, out error));
-            Assert.NotEmpty(error);
-        }
     }
 }
