@@ -17,6 +17,7 @@ using System.Windows.Media;
 using Button = System.Windows.Controls.Button;
 using Grid = System.Windows.Controls.Grid;
 using TextBlock = System.Windows.Controls.TextBlock;
+using Toast = PelvaVia.Catering.WpfControls.ToastControlsClass;
 
 namespace MembershipLabelContorl
 {

@@ -5,6 +5,7 @@ using PelvaVia.Catering.Service.Member;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using Toast = PelvaVia.Catering.WpfControls.ToastControlsClass;
 
 namespace MembershipLabelContorl
 {

@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using Toast = PelvaVia.Catering.WpfControls.ToastControlsClass;
 
 namespace MembershipLabelContorl
 {

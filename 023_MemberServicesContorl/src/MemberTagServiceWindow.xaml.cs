@@ -14,6 +14,7 @@ using PelvaVia.Catering.Service.Member;
 using System.Windows.Media.Imaging;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Member;
+using Toast = PelvaVia.Catering.WpfControls.ToastControlsClass;
 
 namespace MemberServicesContorl
 {

@@ -18,6 +18,7 @@ using PelvaVia.Catering.Service.FastFood;
 using PelvaVia.Catering.Service.Payment;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.UIs.PublicForms;
+using MsgBox = PelvaVia.Catering.UIs.PublicForms.MsgBox;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -171,7 +172,7 @@ namespace BackCheckout
                             // Phone and amount are collected across all rows that carry this
                             // serialno, so the cancel covers the whole member deal and not a
                             // single row.
-                            WindowCommon.GetMemberphoneAndamount(list, item.serialno, ref gatewayPhone, ref gatewayAmount);
+                            WindowCommon.GetMemberphoneAndamount(list, item.serialno, out gatewayPhone, out gatewayAmount);
                             DealCancel(new DealCancelRequest
                             {
                                 isstorecard = ((item.pmid == 27) ? 1 : 0),
@@ -1150,7 +1151,7 @@ namespace BackCheckout
         private bool PayRefund(string outTradeNo, double refundAmount, string Refundrequestno, double refundfee, string outBillNo, int payTypeInfo, PaymentType currentPaymentType, out string msg, out string code, out string resultCode, out string recall, out double receipt_amount)
         {
             string productName = "";
-            var centerBaId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code, true), currentPaymentType, payTypeInfo, ref productName);
+            var centerBaId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code, true), currentPaymentType, payTypeInfo, out productName);
 
             return 
                 CenterPayRefund(new PayCenterRefundPay
@@ -1334,7 +1335,7 @@ namespace BackCheckout
                 payCenterPrePayRequest.bizRefundOrderNo = bizRefundOrderNo;
                 payCenterPrePayRequest.scene = PaymentHelper.GettradeNoPayType(bizOrderNo);
                 payCenterPrePayRequest.pay_type_info = payTypeInfo;
-                payCenterPrePayRequest.baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code, true), currentPaymentType, payTypeInfo, ref productName);
+                payCenterPrePayRequest.baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code, true), currentPaymentType, payTypeInfo, out productName);
                 payCenterPrePayRequest.productName = productName;
                 PayCenterRefundPayReturnModel payCenterQueryRefund = new TradeService().GetPayCenterQueryRefund(payCenterPrePayRequest, true);
                 if (payCenterQueryRefund != null)

@@ -7,6 +7,7 @@ namespace BackCheckout
     using PelvaVia.Catering.Models.SettleAccounts;
     using PelvaVia.Catering.Service.Trade;
     using PelvaVia.Catering.UIs.PublicForms;
+    using MsgBox = PelvaVia.Catering.UIs.PublicForms.MsgBox;
     using PelvaVia.Catering.UIs.PublicForms.MessageReminder;
     using PelvaVia.Catering.WpfControls;
     using Newtonsoft.Json;

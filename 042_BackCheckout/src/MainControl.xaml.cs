@@ -6,6 +6,7 @@ using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.upgrade;
 using PelvaVia.Catering.UIs.PublicForms;
+using MsgBox = PelvaVia.Catering.UIs.PublicForms.MsgBox;
 using PelvaVia.Catering.UIs.PublicForms.MessageReminder;
 using PelvaVia.Catering.WpfControls;
 using System;

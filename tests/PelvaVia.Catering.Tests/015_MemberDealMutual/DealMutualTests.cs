@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using MemberDealMutual;
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.Models.Member;
+using Xunit;
+
+namespace PelvaVia.Catering.Tests.MemberDealMutual
+{
+    /// <summary>
+    /// The member payment combination rule of the plug-in 015, registered and run as the POS's
+    /// member payment screens do: Register(result, pmid, points mix, stored-value mix, coupon mix),
+    /// then Execute("checkDealMutual"). In the "Api" collection for the fixture's Application,
+    /// which holds the rule's messages.
+    /// </summary>
+    [Collection("Api")]
+    public class DealMutualTests
+    {
+        public DealMutualTests(ApiFixture api)
+        {
+            foreach (var key in new[] { "str_CouponsCannotBeUsedWithPointsOrPreDeposit", "str_PointsCanNotBeUsedTogetherWithDiscountOrDeposit",
+                "str_PreDepositCannotBeUsedTogetherWithDiscountOrBonus", "str_PointsPreDepositAndCouponsCannotBeUsedAtTheSameTime" })
+                System.Windows.Application.Current.AddResource(key, key.Substring(4));
+        }
+
+        private static setDealMutual Check(int yzorwsh, int rule, int pmid, bool points, bool preDeposit, bool coupons)
+        {
+            int saved = Public.yzorwsh;
+            try
+            {
+                Public.yzorwsh = yzorwsh;
+                var plugin = new DealMutualMain();
+                var result = new setDealMutual { DealMutualType = rule, passBool = false };
+                plugin.Register(result, pmid, points, preDeposit, coupons);
+                plugin.Execute("checkDealMutual");
+                return result;
+            }
+            finally
+            {
+                Public.yzorwsh = saved;
+            }
+        }
+
+        [Theory]
+        [InlineData(1, 1002, true, true, false, true)]    // rule 1: any mix
+        [InlineData(2, 1002, true, false, false, false)]  // rule 2: coupon with points
+        [InlineData(2, 1001, false, false, false, true)]  // rule 2: points alone
+        [InlineData(3, 1001, false, false, true, false)]  // rule 3: points with a coupon
+        [InlineData(4, 1003, true, false, false, false)]  // rule 4: stored value with points
+        [InlineData(5, 1003, false, false, false, true)]  // rule 5: one kind only
+        [InlineData(5, 1003, false, false, true, false)]
+        public void RuleDecidesWhichPaymentsMix(int rule, int pmid, bool points, bool preDeposit, bool coupons, bool pass)
+        {
+            setDealMutual result = Check(1, rule, pmid, points, preDeposit, coupons);
+
+            Assert.Equal(pass, result.passBool);
+            Assert.Equal(pass, result.DealMutualMsg == "");
+        }
+
+        [Fact]
+        public void RefusalNamesTheRule()
+        {
+            Assert.Equal("CouponsCannotBeUsedWithPointsOrPreDeposit", Check(4, 2, 802, false, true, false).DealMutualMsg);
+        }
+
+        [Fact]
+        public void OnlyMemberSystems145AreChecked()
+        {
+            Assert.True(Check(7, 5, 1003, true, false, false).passBool);
+        }
+    }
+}
