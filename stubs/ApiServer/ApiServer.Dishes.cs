@@ -1,6 +1,6 @@
 // Stand-in for the cloud server's menu (the maker's server): the categories and dishes it holds
 // ("getMenuCategory", "getMenuCategory_v2", "shareTable_v2"), and ordering onto an open table
-// ("orderDishes"), priced from the menu it holds.
+// ("orderDishes"), priced from the menu it holds, keeping each line's remark and practices.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -71,7 +71,7 @@ namespace PelvaVia.Catering.Stubs
                         return new { code = "2002", msg = "dish " + line["dishesNo"] + " is not on the menu" };
                     if (count <= 0)
                         return new { code = "2003", msg = "count of " + dish.No + " must be above 0" };
-                    items.Add(new StubItem { Dish = dish, Count = count, DetailId = bill.BillId + "-" + (bill.Items.Count + items.Count + 1) });
+                    items.Add(new StubItem { Dish = dish, Count = count, DetailId = bill.BillId + "-" + (bill.Items.Count + items.Count + 1), Remark = (string)line["remark"], Practices = line["orderPracticeReqs"] as JArray });
                 }
                 if (items.Count == 0)
                     return new { code = "2004", msg = "no dishes ordered" };

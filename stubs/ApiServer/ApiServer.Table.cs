@@ -1,5 +1,6 @@
 // Stand-in for the cloud server's tables and bills (the maker's server): opening a table it holds
-// ("openTable"), the bill of an open table with its ordered dishes ("getMenuByTable_v2"), and the
+// ("openTable"), the bill of an open table with its ordered dishes, their remarks and practices
+// ("getMenuByTable_v2"), and the
 // checkout, which totals what was ordered and closes the table ("checkOut").
 using System;
 using System.Collections.Generic;
@@ -15,6 +16,8 @@ namespace PelvaVia.Catering.Stubs
             public StubDish Dish;
             public double Count;
             public string DetailId;
+            public string Remark;
+            public JArray Practices;
         }
 
         private class StubBill
@@ -94,7 +97,9 @@ namespace PelvaVia.Catering.Stubs
                                 count = i.Count,
                                 price = i.Dish.Price,
                                 pricea = i.Dish.Price,
-                                rcid = i.Dish.Rcid
+                                rcid = i.Dish.Rcid,
+                                remark = i.Remark,
+                                orderPractices = i.Practices
                             })
                         }
                     }
