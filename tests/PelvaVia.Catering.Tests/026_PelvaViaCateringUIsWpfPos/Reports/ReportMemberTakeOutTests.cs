@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PelvaVia.Catering.Models.Member;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Models.TakeOutFood;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Member;
+using PelvaVia.Catering.Service.Report;
+using PelvaVia.Catering.Service.StoredValues;
+using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.Service.TakeOutFood;
+using PelvaVia.Catering.Service.User;
+using Xunit;
+
+namespace PelvaVia.Catering.Tests.Pos.Reports
+{
+    /// <summary>
+    /// The calls of the POS's Reports/, member/ and TakeOutOnlineRetailers/ windows through 039's
+    /// services against the API stand-in, with the requests those windows build (isBlock false).
+    /// </summary>
+    [Collection("Api")]
+    public class ReportMemberTakeOutTests
+    {
+        private readonly ApiFixture api;
+
+        public ReportMemberTakeOutTests(ApiFixture api)
+        {
+            this.api = api;
+        }
+
+        // ReportMain's bill query: history bills (committype 1, type 3) over a date range, open bills (2, 0).
+        [Fact]
+        public void BillReportListsSettledBillsInTheDateRangeAndOpenBills()
+        {
+            api.Server.AddTable("R1", "Report 1");
+            api.Server.AddTable("R2", "Report 2");
+            api.Server.AddDish("R01", "Soup", 15, "Report");
+            var tables = new TableService();
+            string paidId = tables.OpenTable(new OpenTableRequestsClass { tableno = "R1", member = 1, epno = "1001" }, false).billid;
+            string openId = tables.OpenTable(new OpenTableRequestsClass { tableno = "R2", member = 1, epno = "1001" }, false).billid;
+            foreach (string table in new[] { "R1", "R2" })
+                new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
+                {
+                    tableNo = table,
+                    dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "R01", count = 2 } }
+                }, false);
+            Assert.Equal("0", tables.SettleAccounts(new CheckOutRequest
+            {
+                tableno = "R1",
+                amount = 30,
+                paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = 1, pmname = "cash", price = 30 } }
+            }, false).code);
+            var reports = new ReportService();
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+
+            var history = reports.GetBillReport(History(today, today), false);
+            var earlier = reports.GetBillReport(History(DateTime.Today.AddDays(-9).ToString("yyyy-MM-dd"), DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd")), false);
+            var open = reports.GetBillReport(new billReportsRequests { committype = 2, type = 0, tableno = "" }, false);
+
+            Assert.Equal("0", history.code);
+            var bill = history.list.Single(b => b.billid == paidId);
+            Assert.Equal("R1", bill.tableno);
+            Assert.Equal(30, bill.price);
+            Assert.Equal("cash:30", string.Join(",", bill.paymentList.Select(p => p.pmname + ":" + p.price)));
+            Assert.DoesNotContain(history.list, b => b.billid == openId);
+            Assert.DoesNotContain(earlier.list, b => b.billid == paidId);
+            Assert.Contains(open.list, b => b.billid == openId && b.price == 30);
+            Assert.DoesNotContain(open.list, b => b.billid == paidId);
+        }
+
+        private static billReportsRequests History(string start, string end)
+        {
+            return new billReportsRequests { committype = 1, type = 3, starttime = start, endtime = end, tableno = "", billno = "", pmids = new List<int>() };
+        }
+
+        // MemberAdd opens the card, MemberCharge previews and commits, MemberCommon reads the balance,
+        // MemberChargeCancel revokes (type 2).
+        [Fact]
+        public void MemberOpenedChargedQueriedAndChargeCancelled()
+        {
+            var employees = new EmployeeService();
+            var opened = employees.GetUserOpenCard(new OpenCardRequest { acno = "C100", phone = "13800000001", username = "Wu", code = "1234" }, false);
+            var twice = employees.GetUserOpenCard(new OpenCardRequest { acno = "C101", phone = "13800000001", username = "Wu" }, false);
+            Assert.Equal("SUCCESS", opened.list.res.result);
+            Assert.NotEqual("0", twice.code);
+
+            var preview = new StoredValueService().GetChargePreview(new ChargePreviewRequest { cno = "C100", money = 10000, reward_money = 1000, biz_id = "Z1" }, false);
+            Assert.Equal("11000", preview.list.res.charge_total);
+            Assert.Equal(0, Balance("13800000001"));
+
+            var members = new MemberService();
+            var commit = members.GetChargeCommitOrCancle(new ChargeCommitOrCancleRequest { type = 1, biz_id = preview.list.res.biz_id, memberno = "C100", amount = 100 }, false);
+            Assert.Equal("0", commit.code);
+            Assert.Equal(11000, Balance("C100"));
+
+            var revoke = new ChargeCommitOrCancleRequest { type = 2, biz_id = "Z1", serialno = "Z1", businessno = commit.citypatment.businessno, memberno = "C100" };
+            Assert.Equal("0", members.GetChargeCommitOrCancle(revoke, false).code);
+            Assert.NotEqual("0", members.GetChargeCommitOrCancle(revoke, false).code);
+            Assert.Equal(0, Balance("C100"));
+        }
+
+        [Fact]
+        public void CancelledPreviewCannotBeCommittedAndUnknownCardIsRefused()
+        {
+            new EmployeeService().GetUserOpenCard(new OpenCardRequest { acno = "C200", phone = "13800000002", username = "Ma" }, false);
+            new StoredValueService().GetChargePreview(new ChargePreviewRequest { cno = "C200", money = 5000, biz_id = "Z2" }, false);
+            var members = new MemberService();
+
+            Assert.Equal("0", members.GetChargeCommitOrCancle(new ChargeCommitOrCancleRequest { type = 0, biz_id = "Z2" }, false).code);
+            Assert.NotEqual("0", members.GetChargeCommitOrCancle(new ChargeCommitOrCancleRequest { type = 1, biz_id = "Z2" }, false).code);
+            Assert.Equal(0, Balance("C200"));
+            Assert.NotEqual("0", new EmployeeService().GetUserAccount(new UserAccountReq { cno = "C999" }, false).code);
+            Assert.NotEqual("0", new StoredValueService().GetChargePreview(new ChargePreviewRequest { cno = "C999", money = 100, biz_id = "Z3" }, false).code);
+        }
+
+        private static int Balance(string cno)
+        {
+            var account = new EmployeeService().GetUserAccount(new UserAccountReq { cno = cno }, false);
+            Assert.Equal("0", account.code);
+            return account.list.res[0].balance;
+        }
+
+        // TakeOutFoodApiClass: accept by outorderid (operation 19), refuse/cancel by orderid (TakeOutbillCounterCheckout).
+        [Fact]
+        public void TakeOutOrderReceivedThenRefused()
+        {
+            api.Server.AddEcoOrder("E1", "MT-1");
+            var service = new TakeOutFoodService();
+
+            var received = service.ReceiveEcoOrder(new ReceiveEcoOrderRequestModel { outorderid = "MT-1", pushdelivery = 1 }, false);
+            var again = service.ReceiveEcoOrder(new ReceiveEcoOrderRequestModel { outorderid = "MT-1" }, false);
+            var noReason = service.GetBackEcoOrder(new backEcoOrderClass { orderid = "E1", atype = 18 }, false);
+            var back = service.GetBackEcoOrder(new backEcoOrderClass { id = "", orderid = "E1", atype = 18, reason = "sold out" }, false);
+            var backAgain = service.GetBackEcoOrder(new backEcoOrderClass { orderid = "E1", atype = 18, reason = "sold out" }, false);
+
+            Assert.Equal("0", received.code);
+            Assert.NotEqual("0", again.code);
+            Assert.NotEqual("0", noReason.code);
+            Assert.Equal("0", back.code);
+            Assert.NotEqual("0", backAgain.code);
+        }
+
+        // Code 999: an abnormal order is accepted only when the cashier confirms (guqingflag "1"); a refused one not at all.
+        [Fact]
+        public void AbnormalTakeOutOrderNeedsConfirmationAndRefusedOrderIsNotReceived()
+        {
+            api.Server.AddEcoOrder("E2", "MT-2", soldOut: true);
+            api.Server.AddEcoOrder("E3", "MT-3");
+            var service = new TakeOutFoodService();
+
+            Assert.Equal("999", service.ReceiveEcoOrder(new ReceiveEcoOrderRequestModel { outorderid = "MT-2" }, false).code);
+            Assert.Equal("0", service.ReceiveEcoOrder(new ReceiveEcoOrderRequestModel { outorderid = "MT-2", guqingflag = "1" }, false).code);
+            Assert.Equal("0", service.GetBackEcoOrder(new backEcoOrderClass { orderid = "E3", atype = 18, reason = "closed" }, false).code);
+            Assert.NotEqual("0", service.ReceiveEcoOrder(new ReceiveEcoOrderRequestModel { outorderid = "MT-3" }, false).code);
+        }
+    }
+}
