@@ -18,6 +18,9 @@ using Button = System.Windows.Controls.Button;
 using Grid = System.Windows.Controls.Grid;
 using TextBlock = System.Windows.Controls.TextBlock;
 using Toast = PelvaVia.Catering.WpfControls.ToastControlsClass;
+using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
+using APICommons = PelvaVia.Catering.UIs.WpfPos.APICommons;
+using BasicsStaticInformationClass = PelvaVia.Catering.UIs.WpfPos.BasicsStaticInformationClass;
 
 namespace MembershipLabelContorl
 {

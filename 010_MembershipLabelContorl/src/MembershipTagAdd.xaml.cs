@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Toast = PelvaVia.Catering.WpfControls.ToastControlsClass;
+using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 
 namespace MembershipLabelContorl
 {

@@ -10,6 +10,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Toast = PelvaVia.Catering.WpfControls.ToastControlsClass;
+using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 
 namespace MembershipLabelContorl
 {

@@ -33,6 +33,26 @@ namespace PelvaVia.Catering.WpfControls
         /// <summary>
         /// 按键
         /// </summary>
-        Key = 6
+        Key = 6,
+        /// <summary>
+        /// 运算符 (typed into the text like a digit)
+        /// </summary>
+        Operator = 7,
+        /// <summary>
+        /// 账单号 (typed into the text like a digit)
+        /// </summary>
+        BillNum = 8,
+        /// <summary>
+        /// 功能键
+        /// </summary>
+        FunctionButton = 9,
+        /// <summary>
+        /// 空白键
+        /// </summary>
+        Blank = 10,
+        /// <summary>
+        /// 隐藏键盘
+        /// </summary>
+        Hide = 11
     }
 }

@@ -11,6 +11,8 @@ using System.Windows.Media.Imaging;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
+using BasicsStaticInformationClass = PelvaVia.Catering.UIs.WpfPos.BasicsStaticInformationClass;
+using PublicClass = PelvaVia.Catering.UIs.PublicForms.PublicClass;
 
 namespace MemberServicesContorl
 {
@@ -122,8 +124,8 @@ namespace MemberServicesContorl
 
         private void LoadUser(List<UserAccountInfo> listUser, int pageIndex, int rov)
         {
-            List<payment> pmCredit = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Where(t => t.pmid == Api.Pmid1001).ToList();
-            List<payment> pmBalance = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Where(t => t.pmid == Api.Pmid1003).ToList();
+            List<payment> pmCredit = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Where(t => t.pmid == PublicClass.Pmid1001).ToList();
+            List<payment> pmBalance = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Where(t => t.pmid == PublicClass.Pmid1003).ToList();
 
             int ct = listUser.Count;
             // Rounds up to whole pages: 7 members give 3 pages, 6 give 2, and 0 give 0, so the

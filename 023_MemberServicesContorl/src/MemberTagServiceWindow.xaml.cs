@@ -15,6 +15,8 @@ using System.Windows.Media.Imaging;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Member;
 using Toast = PelvaVia.Catering.WpfControls.ToastControlsClass;
+using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
+using MemberCommon = PelvaVia.Catering.UIs.WpfPos.member.MemberCommon;
 
 namespace MemberServicesContorl
 {
@@ -341,9 +343,9 @@ namespace MemberServicesContorl
 
             try
             {
-                // The lookup fills the recharge and consumption amounts by ref. Here only the
-                // returned account list is used.
-                List<UserAccountInfo> myMemInfo = MemberCommon.UserAccount(cardNo, ref rechargeAmount, ref consumptionAmount);
+                // The lookup's msg and code come out into rechargeAmount and consumptionAmount.
+                // Here only the returned account list is used.
+                List<UserAccountInfo> myMemInfo = MemberCommon.UserAccount(cardNo, out rechargeAmount, out consumptionAmount);
                 if (myMemInfo == null || myMemInfo.Count == 0)
                 {
                     Toast.makeText(gdMemberTagService, Application.Current.TryFindResource("str_MemberDoesNotExist").ToString()).show();

@@ -223,8 +223,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             int selectPos;
             switch (e.KeyType)
             {
-                case CalculatorKeyType.Anniu:
-                case CalculatorKeyType.Shuzi:
+                case CalculatorKeyType.Num:
                     selectPos = txt_input.SelectionStart;
                     // Replaces any selection with the key's text, or inserts it at the caret when
                     // nothing is selected.
@@ -244,7 +243,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     txt_input.Focus();
                     txt_input.Select(selectPos, 0);
                     break;
-                case CalculatorKeyType.Shanchu:
+                case CalculatorKeyType.Delete:
                     selectPos = txt_input.SelectionStart;
                     // With a selection, the selection itself is removed; otherwise the character
                     // before the caret is removed.

@@ -202,7 +202,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         }
                     }
                     break;
-                case CalculatorKeyType.Back:
+                case CalculatorKeyType.Delete:
                     {
                         if (authorizationNo.IsFocused)
                         {
@@ -225,7 +225,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         }
                     }
                     break;
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     {
                         if (authorizationNo.IsFocused)
                         {

@@ -21,6 +21,7 @@ using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
+using ElectronicEquipment;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.Dishes;
@@ -81,6 +82,31 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// 门店列表
         /// </summary>
         public static List<StoreDisplayClass> sdclist = new List<StoreDisplayClass>();
+
+        private static List<string> systemConfigs;
+        /// <summary>
+        /// 系统配置: this till's hardware as CommonService.GetSystemConfig reads it (CPU id, CPU model, memory, disk,
+        /// OS, board serial, MAC), read once; null when it can't be read.
+        /// </summary>
+        public static List<string> systemConfigList
+        {
+            get
+            {
+                if (systemConfigs == null)
+                {
+                    systemConfigs = new CommonService().GetSystemConfig();
+                }
+                return systemConfigs;
+            }
+        }
+
+        /// <summary>
+        /// The store and till sent with the hardware to PCPOSInfo.do: store id, store no, store name, POS no.
+        /// </summary>
+        public static List<string> posInfoList
+        {
+            get { return new List<string> { Public.OgnGuid, Public.OgnNo, Public.OgnName, Public.OgnPosNo }; }
+        }
 
         /// <summary>
         /// 支付方式
@@ -2918,8 +2944,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
                             //先不考虑捆绑菜中的物料
                             switch (Public.backgroundType)
                             {
-                                case (int)BackgroundTypeEnum.FastDish: //快餐2
-                                case (int)BackgroundTypeEnum.Small: //小程序
+                                case (int)Public.BackgroundType.FastDish: //快餐2
+                                case (int)Public.BackgroundType.Small: //小程序
                                     if (setRequestsClass.toppingslist[j].ismaterial == 1)//快餐2的菜中传多个物料id及数量，只需要把物料ID的详情查出来
                                     {
                                         setRequestsClass.toppingslist[j].toppingflag = menuclass.tpids[i].toppingflag;

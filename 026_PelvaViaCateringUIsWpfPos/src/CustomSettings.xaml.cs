@@ -526,8 +526,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             CalculatorKeyType keyType = e.KeyType;
             switch (keyType)
             {
-                case CalculatorKeyType.CommonNum://数字键盘完整键
-                case CalculatorKeyType.Calculator976:
+                case CalculatorKeyType.Num://数字键盘完整键
                     // The key replaces the selected text at the caret. For "12" with the caret at
                     // 1 and nothing selected, "3" gives "132" and the caret moves to 2; "00" moves
                     // it two places, because two characters were inserted.

@@ -74,7 +74,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 logisticsdayendClass loginoutstype = new logisticsdayendClass();
                 loginoutstype.epno = accreditNo;
                 loginoutstype.isend = 1;
-                loginoutstype.id = Public.id;
+                loginoutstype.id = Public.id.ToString();
                 string ts = string.Empty;
                 WebPostOut(loginoutstype, "logisticsdayend", 0, out ts);
                 loginoutstype = new logisticsdayendClass();

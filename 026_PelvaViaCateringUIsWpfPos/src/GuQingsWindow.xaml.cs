@@ -1,5 +1,8 @@
 using Returns = PelvaVia.Catering.Models.Returns;
 using Requests = PelvaVia.Catering.Models.Requests;
+using DishesModel = PelvaVia.Catering.Models.DishesModel;
+using PublicFormDll = PelvaVia.Catering.UIs.PublicForms;
+using IAComponents = PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
 using PelvaVia.Catering.Models;

@@ -15,6 +15,7 @@ using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts; namespace PelvaVia.Catering.UIs.WpfPos
 {
+    using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
     public partial class HandoverMsg : Window
     {
         public delegate void OnSuccessHandler(bool sucess);

@@ -1773,7 +1773,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             {
                 return;
             }
-            if (e.KeyType == WpfControls.CalculatorKeyType.Number ||
+            if (e.KeyType == WpfControls.CalculatorKeyType.Num ||
                 e.KeyType == WpfControls.CalculatorKeyType.Point)
             {
                 position = txt_ip.SelectionStart;
@@ -1782,7 +1782,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 txt_ip.Focus();
                 txt_ip.Select(position, 0);
             }
-            else if (e.KeyType == WpfControls.CalculatorKeyType.Back)
+            else if (e.KeyType == WpfControls.CalculatorKeyType.Delete)
             {
                 position = txt_ip.SelectionStart;
                 int start = txt_ip.SelectedText.Length > 0 ? position : position - 1;
@@ -1793,7 +1793,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     txt_ip.Select(start, 0);
                 }
             }
-            else if (e.KeyType == WpfControls.CalculatorKeyType.Clear)//清除所有
+            else if (e.KeyType == WpfControls.CalculatorKeyType.DeleteAll)//清除所有
             {
                 txt_ip.Clear();
             }            
@@ -1836,7 +1836,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             {
                 return;
             }
-            if (e.KeyType == WpfControls.CalculatorKeyType.Number ||
+            if (e.KeyType == WpfControls.CalculatorKeyType.Num ||
                 e.KeyType == WpfControls.CalculatorKeyType.Point)
             {
                 position = txt_no.SelectionStart;
@@ -1853,7 +1853,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 txt_no.Focus();
                 txt_no.Select(position, 0);
             }
-            else if (e.KeyType == WpfControls.CalculatorKeyType.Back)
+            else if (e.KeyType == WpfControls.CalculatorKeyType.Delete)
             {
                 position = txt_no.SelectionStart;
                 int start = txt_no.SelectedText.Length > 0 ? position : position - 1;
@@ -1864,7 +1864,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     txt_no.Select(start, 0);
                 }
             }
-            else if (e.KeyType == WpfControls.CalculatorKeyType.Clear)//清除所有
+            else if (e.KeyType == WpfControls.CalculatorKeyType.DeleteAll)//清除所有
             {
                 txt_no.Text = "";
             }
@@ -2491,7 +2491,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             switch (e.KeyType)
             {
                 case WpfControls.CalculatorKeyType.Point:
-                case WpfControls.CalculatorKeyType.Number:
+                case WpfControls.CalculatorKeyType.Num:
                     if (pb_pwd.IsFocused)
                     {
                         switch (e.Num)
@@ -2535,13 +2535,13 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         }
                     }
                     break;
-                case WpfControls.CalculatorKeyType.Back:
+                case WpfControls.CalculatorKeyType.Delete:
                     if (pb_pwd.IsFocused)
                     {
                         keybd_event(System.Windows.Forms.Keys.Back, 0, 0, 0);
                     }
                     break;
-                case WpfControls.CalculatorKeyType.Clear:
+                case WpfControls.CalculatorKeyType.DeleteAll:
                     pb_pwd.Password = "";
                     break;
             }

@@ -236,8 +236,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
 				{
 					switch (e.KeyType)
 					{
-					case CalculatorKeyType.NumKey:
-					case CalculatorKeyType.PointKey:
+					case CalculatorKeyType.Num:
+					case CalculatorKeyType.Point:
 					{
 						int neFood2SetCount = this.TableNoToSearch.SelectionStart;
 						// Typed text replaces the current selection, or is inserted at the caret.
@@ -257,7 +257,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 						this.TableNoToSearch.Select(neFood2SetCount, 0);
 						break;
 					}
-					case CalculatorKeyType.DelKey:
+					case CalculatorKeyType.Delete:
 					{
 						int neFood2SetCount = this.TableNoToSearch.SelectionStart;
 						// With a selection, delete removes it and the caret stays at its start.
@@ -273,7 +273,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 						}
 						break;
 					}
-					case CalculatorKeyType.ClsKey:
+					case CalculatorKeyType.DeleteAll:
 						this.focus.Text = "";
 						this.TableNoToSearch.Text = "";
 						break;

@@ -449,7 +449,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 if (Public.preprinttype == 2)
                 {
                     int languageID = 0;
-                    LanguageChoice gdLanguageChoice = new LanguageChoice(Public.preprintlanguage);
+                    PublicForms.LanguageChoice gdLanguageChoice = new PublicForms.LanguageChoice(Public.preprintlanguage);
                     gdLanguageChoice.Owner = this;
                     gdLanguageChoice.OnSuccessed += (languageid) =>
                     {

@@ -785,6 +785,12 @@ namespace PelvaVia.Catering.UIs.WpfPos
         #endregion
 
         #region 更新
+        public delegate void Asyncdelegate(object udpMsgStr);
+        public delegate void AsyncdelegateGetNewData(object udpMsgStr);
+        public delegate void DelegateCheckOutOk();
+        public delegate void DelegateLoadGridButtonCtl(bool loadAll);
+        public delegate void DelegateTableLoadCtl(int number, int currentPage, int tablestatus, int BusinessLoc);
+
         private void CallbackMethod(IAsyncResult ar)
         {
             Asyncdelegate d1 = (Asyncdelegate)ar.AsyncState;

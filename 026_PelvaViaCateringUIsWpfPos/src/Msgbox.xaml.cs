@@ -36,6 +36,18 @@ namespace PelvaVia.Catering.UIs.WpfPos
             }
         }
         /// <summary>
+        /// The same box with an image: Warning, Exclamation and Error show the warning icon (imgTanhao);
+        /// the others show none.
+        /// </summary>
+        public MsgBox(string title, string content, MsgBoxButton mbb, MsgBoxImage icon)
+            : this(title, content, mbb)
+        {
+            if (icon == MsgBoxImage.Warning || icon == MsgBoxImage.Exclamation || icon == MsgBoxImage.Error)
+            {
+                imgTanhao.Visibility = System.Windows.Visibility.Visible;
+            }
+        }
+        /// <summary>
         /// tanhaoFlag 1 shows the warning icon; any other value hides it.
         /// </summary>
         public MsgBox(string title, string content, int tanhaoFlag, MsgBoxButton msgboxButton)

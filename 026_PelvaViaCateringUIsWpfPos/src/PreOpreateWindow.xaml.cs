@@ -276,7 +276,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 }
                 switch (e.KeyType)
                 {
-                    case PelvaVia.Catering.WpfControls.CalculatorKeyType.NumKey:
+                    case PelvaVia.Catering.WpfControls.CalculatorKeyType.Num:
                     case PelvaVia.Catering.WpfControls.CalculatorKeyType.BillNum://账单号
                         #region num
                         {
@@ -297,7 +297,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         }
                         #endregion
                         break;
-                    case PelvaVia.Catering.WpfControls.CalculatorKeyType.BsKey:
+                    case PelvaVia.Catering.WpfControls.CalculatorKeyType.Delete:
                         #region bs
                         {
                             int i = TxtMemberNum.SelectionStart;//获取光标开始位置
@@ -316,7 +316,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         }
                         #endregion
                         break;
-                    case PelvaVia.Catering.WpfControls.CalculatorKeyType.DelKey:
+                    case PelvaVia.Catering.WpfControls.CalculatorKeyType.DeleteAll:
                         TxtMemberNum.Text = "";
                         break;
                 }

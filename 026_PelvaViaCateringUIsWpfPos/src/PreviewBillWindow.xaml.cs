@@ -1898,7 +1898,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 if(billPreReq.preprint == 0 && Public.preprinttype == 2)
                 {
                     int languageID = 0;
-                    LanguageChoice languageChoice = new LanguageChoice(Public.preprintlanguage)
+                    PublicForms.LanguageChoice languageChoice = new PublicForms.LanguageChoice(Public.preprintlanguage)
                     {
                         Owner = this,
                         Background = { Opacity = 0.7 },
@@ -3165,7 +3165,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     }
                     tb_omp_discount.Select((int)SelectionStart, 0);
                     break;
-                case CalculatorKeyType.Back:
+                case CalculatorKeyType.Delete:
                     SelectionStart = tb_omp_discount.SelectionStart;
                     // Backspace removes the selection if there is one, otherwise the character
                     // before the caret. Nothing happens at position 0 with no selection.
@@ -3177,7 +3177,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         tb_omp_discount.Select(leftTmp, 0);
                     }
                     break;
-                case CalculatorKeyType.Clean:
+                case CalculatorKeyType.DeleteAll:
                     tb_omp_discount.Text = "";
                     break;
                 default:
@@ -3310,7 +3310,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 // completes.
                 Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(delegate
                 {
-                    Keyboard.Focus(tb_omp_discount);
+                    System.Windows.Input.Keyboard.Focus(tb_omp_discount);
                     tb_omp_discount.SelectAll();
                 }));
             }

@@ -41,7 +41,9 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
+using ElectronicEquipment;
 using ElectronicEquipment.Fingerprint;
+using ElectronicEquipment.GuestDisplay;
 using System.Linq;
 
 namespace PelvaVia.Catering.UIs.WpfPos
@@ -97,7 +99,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             {
                 BasicsStaticInformationClass.GetFingerprintConfig();
             }
-            new LoginWindow(isNeedLogin: true).Show();
+            new LoginWindow(isShowWelcome: true).Show();
             if (Public.IsConnectedApi)
             {
                 Init();
@@ -875,7 +877,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         Imsg = msgContents;
                         if (!Public.IsListener)
                         {
-                            MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Imsg, MsgBoxButton.OK, AlertType.INFO);
+                            MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Imsg, MsgBoxButton.OK, MsgBoxImage.Info);
                             mb.Topmost = true;
                             mb.ShowInTaskbar = false;
                             Public.IsListener = true;
@@ -947,7 +949,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     {
                         if (!Public.IsListener)
                         {
-                            MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msgContents, MsgBoxButton.OK, AlertType.INFO);
+                            MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msgContents, MsgBoxButton.OK, MsgBoxImage.Info);
                             mb.Topmost = true;
                             mb.ShowInTaskbar = false;
                             Public.IsListener = true;
@@ -999,7 +1001,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 String Imsg = msgContents;
                 if (!Public.IsListener)
                 {
-                    MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Imsg, MsgBoxButton.OK, AlertType.INFO);
+                    MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Imsg, MsgBoxButton.OK, MsgBoxImage.Info);
                     mb.Topmost = true;
                     mb.ShowInTaskbar = false;
                     Public.IsListener = true;
@@ -1089,7 +1091,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 String Imsg = msgContents;
                 if (Public.LoginNo == loginNos)
                 {
-                    MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Imsg, MsgBoxButton.OK, AlertType.ASTERISK);
+                    MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Imsg, MsgBoxButton.OK, MsgBoxImage.Information);
                     mb.Topmost = true;
                     mb.ShowInTaskbar = false;
                     Public.IsListener = false;
@@ -1494,7 +1496,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
 
             BasicsStaticInformationClass.GetCallingDeviceVoid();
-            if (BasicsStaticInformationClass.getCallingDeviceClsTest != null && BasicsStaticInformationClass.getCallingDeviceClsTest.Count > 0)
+            if (BasicsStaticInformationClass.getCallingDeviceCls != null && BasicsStaticInformationClass.getCallingDeviceCls.Count > 0)
             {
                 Public.CallingDeviceStart = true;
             }
@@ -1512,7 +1514,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     {
                     }
 
-                    ComPortClass.ComPort("COM" + BasicsStaticInformationClass.getCallingDeviceCls[0].beeperporttype.ToString().Trim(), BasicsStaticInformationClass.getCallingDeviceCls[0].portbaudrate, ref strErrMsg);
+                    ComPortClass.ComPort("COM" + BasicsStaticInformationClass.getCallingDeviceCls[0].beeperporttype.ToString().Trim(), BasicsStaticInformationClass.getCallingDeviceCls[0].portbaudrate, out strErrMsg);
                 }
 
 
@@ -1937,7 +1939,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 if (Public.ElectronicScaleDev == 1)
                 {
                     string strErrMsg = "";
-                    PublicClass.ElectronicScaleCls.ElectronicScaleCls.destoryComm(Public.gElectronicScaleCls[0], ref strErrMsg);
+                    PublicClass.ElectronicScaleCls.ElectronicScaleCls.destoryComm(Public.gElectronicScaleCls[0], out strErrMsg);
                 }
 
                 //销毁客显

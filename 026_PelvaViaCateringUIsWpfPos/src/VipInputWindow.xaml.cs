@@ -151,7 +151,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                             continue;
                         }
                         string errMsg = null;
-                        string readCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], ref errMsg);
+                        string readCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], out errMsg);
                         // The box is updated only for a non-blank ID; a blank read leaves the
                         // typed text unchanged.
                         Dispatcher.BeginInvoke(new Action(() => {
@@ -702,7 +702,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
                         }
                         break;
-                    case CalculatorKeyType.RemarkDelete:
+                    case CalculatorKeyType.Delete:
                         {
                             int cursorLocation = txt_input.SelectionStart;
                             // Delete at position 0 has nothing to its left and returns.
@@ -716,7 +716,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
                         }
                         break;
-                    case CalculatorKeyType.ResetePrice:
+                    case CalculatorKeyType.DeleteAll:
                         {
                             txt_input.Clear();
                         }

@@ -635,7 +635,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             switch (keyType)
             {
                 case CalculatorKeyType.Num:
-                case CalculatorKeyType.Dot://输入小数点
+                case CalculatorKeyType.Point://输入小数点
                     numnow = textbox.SelectionStart;
                     // Inserts the key text at the caret, replacing any selection. For example,
                     // "12" with the caret at 1 and key "5" gives "152" with the caret at 2. The
@@ -652,7 +652,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     textbox.Focus();
                     textbox.Select(numnow, 0);//光标返回到选择位置并按所输入字符的长度向后移动          
                     break;
-                case CalculatorKeyType.Del://删除
+                case CalculatorKeyType.Delete://删除
                     numnow = textbox.SelectionStart;
                     // With a selection, that selection is deleted and the caret stays put.
                     // Otherwise the character before the caret is deleted. For example, "152" with
@@ -666,7 +666,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         textbox.Select(cursor, 0);//光标不动
                     }
                     break;
-                case CalculatorKeyType.Clear://清空
+                case CalculatorKeyType.DeleteAll://清空
                     textbox.Text = "";
                     break;
                 default:

@@ -478,7 +478,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         return;
                     }
                     break;
-                case CalculatorKeyType.Backspace:
+                case CalculatorKeyType.Delete:
                     if (txtTableNo.IsFocused)
                     {
                         index = tbname.SelectionStart;
@@ -501,7 +501,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 case CalculatorKeyType.Hide:
                     break;
                 
-                case CalculatorKeyType.Clear:
+                case CalculatorKeyType.DeleteAll:
                     if (txtTableNo.IsFocused)
                     {
                        
@@ -767,10 +767,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     gdLanguage.Visibility = Visibility.Collapsed;
                     Task<string> t2 = new Task<string>(() =>
                     {
-                        string errMsg = dishesApiClass.SendLanguage(Public.LoginNo, Public.usermode, int.Parse(Public.LanguageId));
-                        JObject jo = (JObject)JsonConvert.DeserializeObject(errMsg);
-                        msg = jo["msg"].ToString();
-                        code = jo["code"].ToString();
+                        var result = dishesApiClass.SendLanguage(Public.LoginNo, Public.usermode, int.Parse(Public.LanguageId));
+                        msg = result.msg;
+                        code = result.code;
                         if (code == "0")
                         {
 

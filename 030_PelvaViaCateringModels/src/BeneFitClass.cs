@@ -27,5 +27,17 @@ namespace PelvaVia.Catering.Models
         /// 是否原料赠送
         /// </summary>
         public int isingredientsgive { get; set; }
+        /// <summary>
+        /// 优惠类型 (3 买赠, which SettleAccountsKCMain checks when a gift dish is returned)
+        /// </summary>
+        public int type { get; set; }
+        /// <summary>
+        /// 是否启用 (1 启用)
+        /// </summary>
+        public int Enable { get; set; }
+        /// <summary>
+        /// 菜品id the benefit belongs to
+        /// </summary>
+        public int productid { get; set; }
     }
 }

@@ -7,7 +7,9 @@ namespace BackCheckout
     using PelvaVia.Catering.Models.SettleAccounts;
     using PelvaVia.Catering.Service.Trade;
     using PelvaVia.Catering.UIs.PublicForms;
-    using MsgBox = PelvaVia.Catering.UIs.PublicForms.MsgBox;
+    // Its message boxes take an MsgBoxImage, the form of the POS's own MsgBox.
+    using MsgBox = PelvaVia.Catering.UIs.WpfPos.MsgBox;
+    using ContentViewControlService = PelvaVia.Catering.UIs.WpfPos._AppCode.Control.ContentViewControlService;
     using PelvaVia.Catering.UIs.PublicForms.MessageReminder;
     using PelvaVia.Catering.WpfControls;
     using Newtonsoft.Json;

@@ -8,6 +8,9 @@ using PelvaVia.Catering.Service.upgrade;
 using PelvaVia.Catering.UIs.PublicForms;
 using MsgBox = PelvaVia.Catering.UIs.PublicForms.MsgBox;
 using PelvaVia.Catering.UIs.PublicForms.MessageReminder;
+using SplitInvoiceReminder = PelvaVia.Catering.UIs.WpfPos.MessageReminder.Report.SplitInvoiceReminder;
+using SplitInvoiceWindow = PelvaVia.Catering.UIs.WpfPos.Operate.SplitInvoiceWindow;
+using InvoiceReminderWindow = PelvaVia.Catering.UIs.WpfPos.Invoice.InvoiceReminderWindow;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -995,7 +998,7 @@ namespace BackCheckout
                 {
                     // Any cash rounding saved locally for this bill is removed before it is
                     // reopened. A failure there does not stop the reverse checkout.
-                    FileUtil.DeletePayment(viewModel.BillNumber);
+                    new BackCheckOutService().DeletePayments(viewModel.BillNumber);
                 }
                 catch (Exception)
                 { }
@@ -1525,7 +1528,7 @@ namespace BackCheckout
                         }
                         else if (splitInvoiceReminder.returnState == 1)//用户选择拆分
                         {
-                            SplitInvoiceWindow splitInvoiceWindow = new SplitInvoiceWindow(viewModel.InvoicePrice);
+                            SplitInvoiceWindow splitInvoiceWindow = new SplitInvoiceWindow(viewModel.InvoicePrice, MsgBoxButton.OkAndCancel);
                             splitInvoiceWindow.ShowInTaskbar = false;
                             splitInvoiceWindow.Topmost = true;
                             if (!splitInvoiceWindow.ShowDialog().Value)
@@ -1565,7 +1568,7 @@ namespace BackCheckout
                             }
                             else if (splitInvoiceReminder.returnState == 1)//用户选择拆分
                             {
-                                SplitInvoiceWindow splitInvoiceWindow = new SplitInvoiceWindow(viewModel.InvoicePrice);
+                                SplitInvoiceWindow splitInvoiceWindow = new SplitInvoiceWindow(viewModel.InvoicePrice, MsgBoxButton.OkAndCancel);
                                 splitInvoiceWindow.ShowInTaskbar = false;
                                 splitInvoiceWindow.Topmost = true;
                                 if (!splitInvoiceWindow.ShowDialog().Value)

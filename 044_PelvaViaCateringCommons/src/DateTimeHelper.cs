@@ -52,6 +52,14 @@ namespace PelvaVia.Catering.Commons
             {
                 return false;
             }
+            return SetLocalTime(dt);
+        }
+
+        /// <summary>
+        /// 按服务器时间设置本机时间 (the login answer's datetime)
+        /// </summary>
+        public static bool SetLocalTime(DateTime dt)
+        {
             SYSTEMTIME st = new SYSTEMTIME
             {
                 wYear = (ushort)dt.Year,

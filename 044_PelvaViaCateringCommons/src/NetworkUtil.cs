@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 
 namespace PelvaVia.Catering.Commons
@@ -54,6 +55,50 @@ namespace PelvaVia.Catering.Commons
                 if (part.Length == 0 || part.Length > 3 || !int.TryParse(part, System.Globalization.NumberStyles.None, null, out n) || n > 255) return "-1";
             }
             return hostPort[0];
+        }
+
+        /// <summary>
+        /// 获取本机IP地址: the first IPv4 address of the first physical network card (PCI or USB, as the
+        /// registry's network class lists it) that is up; else the first of GetLocalIpV4HostIPList; else "".
+        /// </summary>
+        public static string GetPhysicsNetworkCardIP()
+        {
+            try
+            {
+                foreach (NetworkInterface net in NetworkInterface.GetAllNetworkInterfaces())
+                {
+                    Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}\" + net.Id + @"\Connection", false);
+                    if (key == null)
+                    {
+                        continue;
+                    }
+                    string pnpInstanceID = key.GetValue("PnpInstanceID", "").ToString();
+                    if (pnpInstanceID.Length > 3 && (pnpInstanceID.Substring(0, 3) == "PCI" || pnpInstanceID.Substring(0, 3) == "USB")
+                        && net.OperationalStatus == OperationalStatus.Up)
+                    {
+                        foreach (UnicastIPAddressInformation ip in net.GetIPProperties().UnicastAddresses)
+                        {
+                            if (ip.Address.AddressFamily == AddressFamily.InterNetwork)
+                            {
+                                return ip.Address.ToString();
+                            }
+                        }
+                    }
+                }
+            }
+            catch
+            {
+            }
+            List<string> list = GetLocalIpV4HostIPList();
+            return list.Count > 0 ? list[0] : "";
+        }
+
+        /// <summary>
+        /// Whether this computer has a working network connection.
+        /// </summary>
+        public static bool IsConnectedInternet()
+        {
+            return NetworkInterface.GetIsNetworkAvailable();
         }
     }
 }

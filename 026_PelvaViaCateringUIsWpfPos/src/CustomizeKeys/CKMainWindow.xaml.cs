@@ -92,7 +92,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.CustomizeKeys
         {
             // Clears the static ISOPENEDCKW flag whenever this window closes, however it was
             // closed.
-            WindowTitleControl.ISOPENEDCKW = false;
+            PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.ISOPENEDCKW = false;
         }
 
         void btnRecoverDefaultKeys_Click(object sender, RoutedEventArgs e)

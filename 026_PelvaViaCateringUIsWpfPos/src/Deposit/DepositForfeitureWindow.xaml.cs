@@ -90,7 +90,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit {
             int startnum = 0;
             switch (e.KeyType)
             {
-                case WpfControls.CalculatorKeyType.Number:
+                case WpfControls.CalculatorKeyType.Num:
                     if (this.txt_Input.Text.Trim().Length >= 8) { return; }
                     startnum = this.txt_Input.SelectionStart;
                     this.txt_Input.Text = this.txt_Input.Text.Substring(0, startnum) + num + this.txt_Input.Text.Substring(startnum + this.txt_Input.SelectedText.Length);
@@ -98,7 +98,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit {
                     this.txt_Input.Focus();
                     this.txt_Input.Select(startnum, 0);
                     break;
-                case WpfControls.CalculatorKeyType.Del:
+                case WpfControls.CalculatorKeyType.Delete:
                     startnum = this.txt_Input.SelectionStart;
                     int selectnum = this.txt_Input.SelectedText.Length > 0 ? startnum : startnum - 1;
                     if (startnum == 0 && this.txt_Input.SelectedText.Length <= 0) { return; }
@@ -106,10 +106,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit {
                     this.txt_Input.Focus();
                     this.txt_Input.Select(selectnum, 0);
                     break;
-                case WpfControls.CalculatorKeyType.Back:
-                case WpfControls.CalculatorKeyType.Clear:
-                case WpfControls.CalculatorKeyType.CleanTextBox:
-                case WpfControls.CalculatorKeyType.Ok:
+                case WpfControls.CalculatorKeyType.DeleteAll:
+                case WpfControls.CalculatorKeyType.OK:
                     break;
                 case WpfControls.CalculatorKeyType.Point:
                     if (this.txt_Input.Text.Trim().Length == 0) { return; }

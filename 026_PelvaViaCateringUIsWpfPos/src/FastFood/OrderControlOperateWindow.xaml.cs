@@ -201,7 +201,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
         /// </summary>
         private bool Authorizations(int iAccreditType, string tablenos, int ibillbackdetailed, string privilegeno, int iAccreditbillType)
         {
-            AuthorizationWindow w = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_EnterEmployeeNOorswipecardauthorization").ToString());
+            PublicForms.AuthorizationWindow w = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed.ToString(), privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_EnterEmployeeNOorswipecardauthorization").ToString());
             w.Owner = this;
             w.ShowInTaskbar = false;
             w.Background.Opacity = 0.7;

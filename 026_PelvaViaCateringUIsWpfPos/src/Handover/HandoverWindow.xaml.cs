@@ -15,6 +15,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 	using PelvaVia.Catering.UIs.WpfPos._AppCode.Print;
 	using PelvaVia.Catering.UIs.WpfPos.dishes;
 	using PelvaVia.Catering.WpfControls;
+	using MsgBox = PelvaVia.Catering.UIs.WpfPos.MsgBox;
 	using System;
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
@@ -588,7 +589,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 						text = text.Insert(this.textbox.SelectionStart, e.Num);
 					}
 				}
-				else if (e.KeyType == CalculatorKeyType.Back && text.Length > 0)
+				else if (e.KeyType == CalculatorKeyType.Delete && text.Length > 0)
 				{
 					if (selectedText.Length > 0)
 					{
@@ -606,7 +607,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 					text += ".";
 				}
 				this.textbox.Text = text;
-				if (e.KeyType == CalculatorKeyType.Back && text.Length > 0)
+				if (e.KeyType == CalculatorKeyType.Delete && text.Length > 0)
 				{
 					if (selectedText.Length > 0)
 					{

@@ -109,7 +109,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.MessageReminder
 
             // The two button columns are star-sized. 50/50 splits the row evenly, and 0/100 gives
             // the whole row to the one button left.
-            if (msgboxButton == MsgBoxButton.OKCancel)
+            if (msgboxButton == MsgBoxButton.OkAndCancel)
             {
                 btnCancelCol.Width = new GridLength(50, GridUnitType.Star);
                 btnOkCol.Width = new GridLength(50, GridUnitType.Star);

@@ -1442,7 +1442,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 		{
 			try
 			{
-				AuthorizationWindow authorize = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());//繁體：授权操作//授权操作
+				PublicForms.AuthorizationWindow authorize = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());//繁體：授权操作//授权操作
 				authorize.Owner = this;
 				authorize.ShowInTaskbar = false;
 				authorize.Background.Opacity = 0.7;

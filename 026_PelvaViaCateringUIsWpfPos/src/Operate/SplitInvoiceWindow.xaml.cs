@@ -43,7 +43,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Operate
             this.WindowState = System.Windows.WindowState.Maximized;
             this.ShowInTaskbar = false;
             // Any other button mode keeps the 50/50 column widths from the XAML.
-            if (msgboxButton == MsgBoxButton.OKCancle)
+            if (msgboxButton == MsgBoxButton.OkAndCancel)
             {
                 this.btnCancelCol.Width = new GridLength(50, GridUnitType.Star);
                 this.btnOkCol.Width = new GridLength(50, GridUnitType.Star);
@@ -129,11 +129,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Operate
                     }
                     switch (e.KeyType)
                     {
-                        case WpfControls.CalculatorKeyType.Clear://CE
-                        case WpfControls.CalculatorKeyType.Clearall://C
+                        case WpfControls.CalculatorKeyType.DeleteAll://CE
                             break;
                         case WpfControls.CalculatorKeyType.Num:
-                        case WpfControls.CalculatorKeyType.Dotdot:
+                        case WpfControls.CalculatorKeyType.Point:
                             if (this.kpje.Text.Length > 0)
                             {
                                 // While the box still shows the whole remaining amount, the first
@@ -152,11 +151,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Operate
                             // character.
                             if (this.kpje.Text.Length == 0 || this.kpje.Text.IndexOf('.') > -1)
                             {
-                                if (this.kpje.Text.Length == 0 && e.KeyType == WpfControls.CalculatorKeyType.Dotdot)
+                                if (this.kpje.Text.Length == 0 && e.KeyType == WpfControls.CalculatorKeyType.Point)
                                 {
                                     break;
                                 }
-                                else if (this.kpje.Text.IndexOf('.') > -1 && e.KeyType == WpfControls.CalculatorKeyType.Dotdot)
+                                else if (this.kpje.Text.IndexOf('.') > -1 && e.KeyType == WpfControls.CalculatorKeyType.Point)
                                 {
                                     break;
                                 }

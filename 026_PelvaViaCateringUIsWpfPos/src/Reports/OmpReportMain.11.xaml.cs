@@ -432,7 +432,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 // method again recursively. The retry's own result is discarded and 0 is returned.
                 if (code == "-100")//服务端连接失败
                 {
-                    MsgBox box1 = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.FindResource("m_202105061806").ToString(), MsgBoxImage.Question, MsgBoxButton.OkAndCancel);
+                    MsgBox box1 = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.FindResource("m_202105061806").ToString(), MsgBoxButton.OkAndCancel, MsgBoxImage.Question);
                     box1.Owner = this;
                     box1.ShowInTaskbar = false;
                     box1.SetCancelContent(Application.Current.FindResource("str_Giveup").ToString());

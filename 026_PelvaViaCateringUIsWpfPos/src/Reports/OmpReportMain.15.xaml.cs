@@ -94,7 +94,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			}
 			else
 			{
-				MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.success)
+				MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.Success)
 				{
 					Owner = this
 				};
@@ -257,7 +257,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 				else
 				{
-					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.success)
+					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.Success)
 					{
 						Owner = this
 					};
@@ -302,7 +302,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			}
 			else
 			{
-				MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.success)
+				MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.Success)
 				{
 					Owner = this
 				};
@@ -368,7 +368,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			}
 			else
 			{
-				MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.success)
+				MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.Success)
 				{
 					Owner = this
 				};
@@ -454,7 +454,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 				else
 				{
-					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.success)
+					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.Success)
 					{
 						Owner = this
 					};
@@ -525,7 +525,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 				else
 				{
-					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), model?.msg, MsgBoxButton.OK, MsgBoxImage.success)
+					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), model?.msg, MsgBoxButton.OK, MsgBoxImage.Success)
 					{
 						Owner = this
 					};
@@ -536,7 +536,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			}
 			else
 			{
-				MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), model?.msg, MsgBoxButton.OK, MsgBoxImage.success)
+				MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), model?.msg, MsgBoxButton.OK, MsgBoxImage.Success)
 				{
 					Owner = this
 				};

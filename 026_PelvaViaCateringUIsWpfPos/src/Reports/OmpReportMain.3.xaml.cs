@@ -644,7 +644,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports {
                     this.LoadDept(dept);
                 }
                 else {
-                    MsgBox msgBox = new MsgBox(System.Windows.Application.Current.TryFindResource("str_Systemnote").ToString(), msg, PelvaVia.Catering.WpfControls.MsgBoxButton.OK, MsgBoxImage.Information);
+                    MsgBox msgBox = new MsgBox(System.Windows.Application.Current.TryFindResource("str_Systemnote").ToString(), msg, PelvaVia.Catering.WpfControls.MsgBoxButton.OK, PelvaVia.Catering.WpfControls.MsgBoxImage.Information);
                     msgBox.Owner = this;
                     msgBox.ShowDialog();
                     // ShowDialog blocks until the box closes, so this taskbar setting applies only

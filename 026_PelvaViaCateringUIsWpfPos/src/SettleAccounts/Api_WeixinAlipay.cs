@@ -662,7 +662,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 string productName = "";
                 // GetPaymentList overwrites msg and code. They are only reset when the response is
                 // not null.
-                request.baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code), currentPaymentType, payTypeInfo, ref productName);
+                request.baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code), currentPaymentType, payTypeInfo, out productName);
                 request.productName = productName;
                 var res = tradeService.GetPayCenterQueryOrder(request, false);
                 if (res != null)
@@ -771,7 +771,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 request.scene = PaymentHelper.GettradeNoPayType(bizOrderNo);
                 request.pay_type_info = payTypeInfo;
                 string productName = "";
-                request.baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code), currentPaymentType, payTypeInfo, ref productName);
+                request.baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code), currentPaymentType, payTypeInfo, out productName);
                 request.productName = productName;
                 var res = tradeService.GetPayCenterQueryRefund(request, isBlock);
                 if (res != null)

@@ -263,7 +263,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 // Returns the dialog's result and stores the dialog's AuthorizationRequestsCls
                 // even when declined. CounterCheckout prefers it to the login number whenever it
                 // is not null.
-                AuthorizationWindow winAccreditCard = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_EnterEmployeeNOorswipecardauthorization").ToString());
+                PublicForms.AuthorizationWindow winAccreditCard = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed.ToString(), privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_EnterEmployeeNOorswipecardauthorization").ToString());
 
                 winAccreditCard.Owner = this;
                 winAccreditCard.ShowInTaskbar = false;

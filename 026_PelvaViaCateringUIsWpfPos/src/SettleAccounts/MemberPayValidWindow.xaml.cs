@@ -1754,7 +1754,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         string memberphone = "";
                         int amount = 0;
 
-                        WindowCommon.GetMemberphoneAndamount(Parms.PaymentList, bizid, ref memberphone, ref amount);
+                        WindowCommon.GetMemberphoneAndamount(Parms.PaymentList, bizid, out memberphone, out amount);
                         // The indexer throws if a biz_id is missing from SuccessedCardList. Every
                         // biz_id added to SuccessedCards is added there at the same moment.
                         Api.ResultInfoResNotList<dealCancelResult> resultlist = Api.DealCancel(new DealCancelRequest() { isstorecard = SuccessedCardList[bizid], biz_id = bizid, memberphone = memberphone, amount = amount }, out omsg, out code,false);

@@ -143,7 +143,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// </summary>
         private UserControl setUserControl(string TitleStr) 
         {
-            MobilePay mb = new MobilePay(Source, PayWindowSuccessful);
+            UserControls.MobilePay mb = new UserControls.MobilePay(Source, PayWindowSuccessful);
             Title = TitleStr;
             return mb;
         }

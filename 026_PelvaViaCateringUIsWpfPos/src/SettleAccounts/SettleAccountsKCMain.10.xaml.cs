@@ -19,7 +19,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     using PelvaVia.Catering.UIs.WpfPos;
     using PelvaVia.Catering.UIs.WpfPos.FastFood;
     using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-    using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+    using MemberCardPayResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
     using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
     using PelvaVia.Catering.WpfControls;
     using System;
@@ -44,7 +44,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 if ((pamp.passages == 3) && ((Public.backgroundType == 0) || (Public.backgroundType == 2)))
                 {
                     AppletService service = new AppletService();
-                    OmpOnlinePayCancelRequest<int, int, string, string, string> request = new OmpOnlinePayCancelRequest<int, int, string, string, string>(Public.LoginId, 0, SAM_MenuModel.billid, "mtCoupon", pamp.MobilePayTradeNo);
+                    var request = new { loginid = Public.LoginId, notifyflag = 0, orderid = SAM_MenuModel.billid, method = "mtCoupon", couponcode = pamp.MobilePayTradeNo };
                     ApiModel model = service.OmpRefund(request, false);
                     if ((model != null) && (model.code == "0"))
                     {

@@ -225,7 +225,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         if (paySuccessfulResult != null)
                         {
                             #region 会员支付的状况
-                            PelvaVia.Catering.UIs.PublicForms.BasicsStaticInformationClass.MemberPaymentListItemAddVoid(listPaymentListItem, paySuccessfulResult.PaySuccessfulResultInfo, PublicClass.MEMBERE_TYPE_ID);
+                            BasicsStaticInformationClass.MemberPaymentListItemAddVoid(listPaymentListItem, paySuccessfulResult.PaySuccessfulResultInfo, PublicClass.MEMBERE_TYPE_ID);
                             if (paySuccessfulResult.PaySuccessfulResultInfo.cpqList != null && paySuccessfulResult.PaySuccessfulResultInfo.cpqList.Count > 0)
                             {
                                 foreach (couponsusedClass item in paySuccessfulResult.PaySuccessfulResultInfo.cpqList)

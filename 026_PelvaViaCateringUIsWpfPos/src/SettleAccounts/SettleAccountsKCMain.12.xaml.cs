@@ -42,7 +42,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				privilegeno,
 				1
 			}));
-			AuthorizationWindow authorizationWindow = new AuthorizationWindow(1, tablenos, ibillbackdetailed, privilegeno, 1, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null);
+			PelvaVia.Catering.UIs.PublicForms.AuthorizationWindow authorizationWindow = new PelvaVia.Catering.UIs.PublicForms.AuthorizationWindow(1, tablenos, ibillbackdetailed, privilegeno, 1, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null);
 			authorizationWindow.Owner = this;
 			authorizationWindow.ShowInTaskbar = false;
 			authorizationWindow.Background.Opacity = 0.7;
@@ -367,7 +367,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				{
 					flag = false;
 					SettleAccountsKCMain.WriteLog("打开验证结转时间窗口");
-					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.TryFindResource("str_Thecarrieddowntimehaspassedpleaseclosetheshiftandstartagain").ToString(), MsgBoxButton.OK, MessageBoxImage.None);
+					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.TryFindResource("str_Thecarrieddowntimehaspassedpleaseclosetheshiftandstartagain").ToString(), MsgBoxButton.OK, MsgBoxImage.None);
 					msgBox.Owner = this;
 					msgBox.ShowInTaskbar = false;
 					if (msgBox.ShowDialog().Value)

@@ -15,7 +15,7 @@ using Newtonsoft.Json;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+using MemberCardPayResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
 using PelvaVia.Catering.FastFood.FastFoodControl;
 using PelvaVia.Catering.Plugger;
 using System.Windows.Data;
@@ -26,6 +26,7 @@ using PelvaVia.Catering.Models.Requests;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 using PelvaVia.Catering.FastFood;
+using ElectronicEquipment.GuestDisplay;
 #endregion
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts

@@ -791,7 +791,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 // the dish of the cart line with matching buyAgainID. If no such cart line exists,
                 // FirstOrDefault yields null, the access throws, and the catch returns the
                 // defaults.
-                BuyAgainModel.BuyAgainClass BuyAgainClasspT = setRequestsClass.buyagainList.Where(o => o.benefitdishesid == MenuClasstmp.dishesId && o.dishesId == returngdOrderList(0).Where(oo => oo.buyAgainID == MenuClasstmp.buyAgainA).FirstOrDefault().dishesId).FirstOrDefault();
+                PelvaVia.Catering.Models.BuyAgainModel.BuyAgainClass BuyAgainClasspT = setRequestsClass.buyagainList.Where(o => o.benefitdishesid == MenuClasstmp.dishesId && o.dishesId == returngdOrderList(0).Where(oo => oo.buyAgainID == MenuClasstmp.buyAgainA).FirstOrDefault().dishesId).FirstOrDefault();
                 if (BuyAgainClasspT != null)
                 {
                     // programid 0 is treated as no active rule; the defaults stay at 0 and 100.

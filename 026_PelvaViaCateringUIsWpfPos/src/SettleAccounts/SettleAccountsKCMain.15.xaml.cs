@@ -415,7 +415,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     // toppings, price and flags, the new entry may reuse the
                                     // existing line's packagedetailedid. That lets the later merge
                                     // check fold it into the same line.
-                                    if (menuc.packageFlag == 1 && !PackageOnlyZhuCai && menuc.dishesNo == og.MenuCls.dishesNo && og.MenuCls.pricea == menuc.pricea && dishesApiClass.CheckEntityRemark(og.MenuCls.remark, dishesEditorFromcls.remark + BatchRemarkFromcls.batchremarkZheng) && og.MenuCls.freeflag == menuc.freeflag && og.MenuCls.discount == menuc.discount && og.MenuCls.byDishesId == menuc.byDishesId && og.MenuCls.specialOffer == menuc.specialOffer && og.MenuCls.mealmarkflag == menuc.mealmarkflag && dishesApiClass.CheckEntityToppingsNew(og.MenuCls.toppingsList, menuc.toppingsList))
+                                    if (menuc.packageFlag == 1 && !PackageOnlyZhuCai && menuc.dishesNo == og.MenuCls.dishesNo && og.MenuCls.pricea == menuc.pricea && dishesApiClass.CheckEntityRemark(og.MenuCls.remark, dishesEditorFromcls.remark + BatchRemarkFromcls.batchremarkZheng) && og.MenuCls.freeflag == menuc.freeflag && og.MenuCls.discount == menuc.discount && og.MenuCls.byDishesId == menuc.byDishesId && og.MenuCls.specialOffer == menuc.specialOffer && og.MenuCls.mealmarkflag == menuc.mealmarkflag && dishesApiClass.CheckEntityToppingsNew(og.MenuCls.toppingsList, menuc.toppingsList, false))
                                     {
                                         if (og.MenuCls.packageFlag == 0 || !og.MenuCls.dishesPackageDetailToppingbool)
                                         {
@@ -462,7 +462,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     // A merge needs every attribute to match, including practices,
                                     // remarks, toppings, buy-again id and group (packid). If any
                                     // differs, a separate line is created.
-                                    if (menuc.dishesNo == og.MenuCls.dishesNo && og.MenuCls.dnId == mdnId && dishesApiClass.CheckEntity(og.MenuCls.orderPractices, menuc.orderPractices) && og.MenuCls.packagedetailedid == menuc.packagedetailedid && og.MenuCls.pricea == menuc.pricea && dishesApiClass.CheckEntityRemark(og.MenuCls.remark, dishesEditorFromcls.remark + BatchRemarkFromcls.batchremarkZheng) && og.MenuCls.discount == menuc.discount && og.MenuCls.freeflag == menuc.freeflag && og.MenuCls.byDishesId == menuc.byDishesId && og.MenuCls.specialOffer == menuc.specialOffer && og.MenuCls.mealmarkflag == menuc.mealmarkflag && og.MenuCls.buyAgainID == menuc.buyAgainID && dishesApiClass.CheckEntityToppingsNew(og.MenuCls.toppingsList, menuc.toppingsList))
+                                    if (menuc.dishesNo == og.MenuCls.dishesNo && og.MenuCls.dnId == mdnId && dishesApiClass.CheckEntity(og.MenuCls.orderPractices, menuc.orderPractices) && og.MenuCls.packagedetailedid == menuc.packagedetailedid && og.MenuCls.pricea == menuc.pricea && dishesApiClass.CheckEntityRemark(og.MenuCls.remark, dishesEditorFromcls.remark + BatchRemarkFromcls.batchremarkZheng) && og.MenuCls.discount == menuc.discount && og.MenuCls.freeflag == menuc.freeflag && og.MenuCls.byDishesId == menuc.byDishesId && og.MenuCls.specialOffer == menuc.specialOffer && og.MenuCls.mealmarkflag == menuc.mealmarkflag && og.MenuCls.buyAgainID == menuc.buyAgainID && dishesApiClass.CheckEntityToppingsNew(og.MenuCls.toppingsList, menuc.toppingsList, false))
                                     {
                                         if (og.MenuCls.packageFlag == 0 || !og.MenuCls.dishesPackageDetailToppingbool)
                                         {
@@ -659,7 +659,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     KeyBoards_Close();
                     OpenBuyagainWindowVoid(BuyAgainBeanTmp, BuyAgainShowClsTmp);
                     List<MenuClass> AllgdOrderList = returngdOrderList(0);
-                    BuyAgainBLL.addBuyAgainTap(ref AllgdOrderList, Indexpackagedetailed, ref packagedetailed, BuyAgainBeanTmp, BuyAgainShowCls, ref temp);
+                    BuyAgainBLL.addBuyAgainTap(ref AllgdOrderList, Indexpackagedetailed, ref packagedetailed, BuyAgainBeanTmp, BuyAgainShowCls, out temp);
 
                     gdOrderChildrenClear();
                     var groupedOrders = new Dictionary<string, List<MenuClass>>();

@@ -12,7 +12,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     using PelvaVia.Catering.UIs.PublicForms;
     using PelvaVia.Catering.UIs.WpfPos.dishes;
     using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-    using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+    using MemberCardPayResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
     using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
     using PelvaVia.Catering.Plugger;
     using PelvaVia.Catering.WpfControls;
@@ -704,7 +704,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 List<MenuClass> MenuClassList = new List<MenuClass>();
                 // backDishes fills MenuClassList with the offer rows to drop and getMenuListTmp
                 // with the rows to restore.
-                BuyAgainBLL.backDishes(returngdOrderList(0), new List<MenuClass>(), MenuClsTmp, ref getMenuListTmp, ref MenuClassList);
+                BuyAgainBLL.backDishes(returngdOrderList(0), new List<MenuClass>(), MenuClsTmp, out getMenuListTmp, out MenuClassList);
                 foreach (MenuClass MenuClassTmp in MenuClassList)
                 {
                     foreach (object obj in gdOrder.Children)

@@ -176,7 +176,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 }
                             }
                             // Rebuilds the checkout preview so the totals match the changed rows.
-                            SAM_MenuModelEqualcheckOutPreview(2);
+                            SAM_MenuModelEqualcheckOutPreview(2, true);
                         }
                         // Selections are cleared only after a completed change. An early return
                         // keeps them for another try.
@@ -344,7 +344,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     }
                                 }
                             }
-                            SAM_MenuModelEqualcheckOutPreview(2);
+                            SAM_MenuModelEqualcheckOutPreview(2, true);
                         }
                         toppingsList.Clear();
                         beizhuList.Clear();
@@ -475,7 +475,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                         // count after each topping changes.
                                         RefreshorderEdit(ParentOrder, ParentOrder.MenuCls.count);
                                     }
-                                    SAM_MenuModelEqualcheckOutPreview(2);
+                                    SAM_MenuModelEqualcheckOutPreview(2, true);
                                 }
                                 toppingsList.Clear();
                                 beizhuList.Clear();
@@ -648,7 +648,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                         topping.ToppingModel.dandiscountflag = 0;
                                     }
                                     RefreshorderEdit(ParentOrder, ParentOrder.MenuCls.count);
-                                    SAM_MenuModelEqualcheckOutPreview(2);
+                                    SAM_MenuModelEqualcheckOutPreview(2, true);
                                 }
                                 toppingsList.Clear();
                                 beizhuList.Clear();
@@ -850,7 +850,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 }
                             }
                         }
-                        SAM_MenuModelEqualcheckOutPreview(2);
+                        SAM_MenuModelEqualcheckOutPreview(2, true);
                     }
                     toppingsList.Clear();
                     beizhuList.Clear();

@@ -27,7 +27,7 @@ using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+using MemberCardPayResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
 using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.FastFood;

@@ -9,7 +9,7 @@ using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+using MemberCardPayResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
 using PelvaVia.Catering.FastFood.FastFoodControl;
 using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
 

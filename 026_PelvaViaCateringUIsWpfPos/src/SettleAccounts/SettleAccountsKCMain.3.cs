@@ -554,7 +554,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         private bool OpenBatchRemark(List<PelvaVia.Catering.Models.Returns.OrderReportcategoryClassList> JsonModellist, bool allRemarkFlag = false)
         {
             WriteLog("打开BatchRemark窗口");
-            PelvaVia.Catering.UIs.WpfPos.dishes.BatchRemark batchRemarkW = new PelvaVia.Catering.UIs.WpfPos.dishes.BatchRemark(JsonModellist, allRemarkFlag);
+            PelvaVia.Catering.UIs.WpfPos.dishes.BatchRemark batchRemarkW = new PelvaVia.Catering.UIs.WpfPos.dishes.BatchRemark(JsonModellist, allRemarkFlag, true);
             batchRemarkW.Owner = this;
             batchRemarkW.ShowInTaskbar = false;
             batchRemarkW.Background.Opacity = 0.7;
@@ -797,14 +797,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             List<Dishes> dishestmplist = searchDishesInfoSeleckList(DishesNoToSearch);
                             if (dishestmplist != null)
                             {
-                                LoadGridDishesVoid(dishestmplist, 1);
+                                LoadGridDishesVoid(dishestmplist, 1, 0);
                             }
                         }
                     }
                     else
                     {
                         // An empty search shows the whole dish list again, starting from page 1.
-                        LoadGridDishesVoid(PelvaVia.Catering.Models.Requests.setRequestsClass.dihsesListKd, 1);
+                        LoadGridDishesVoid(PelvaVia.Catering.Models.Requests.setRequestsClass.dihsesListKd, 1, 0);
                     }
                 }), null);
             }
@@ -992,7 +992,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             List<Dishes> dishestmplist = searchDishesInfoSeleckList(getStringQuantitynoAmountOrderno());
                             if (dishestmplist != null)
                             {
-                                LoadGridDishesVoid(dishestmplist, 1);
+                                LoadGridDishesVoid(dishestmplist, 1, 0);
                                 if (dishestmplist.Count > 0)
                                 {
                                     // A match needs one of two things. Either the first hit's
@@ -1003,7 +1003,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     if ((dishestmplist[0].dishesno.PadLeft(PublicClass.dishesNoStrLength(dishestmplist[0].dishesno), '0') == getDishesNoToSearchStr(getStringQuantitynoAmountOrderno().Trim().PadLeft(PublicClass.dishesNoStrLength(dishestmplist[0].dishesno), '0'))) || (dishestmplist[0].dishesPrices != null && dishestmplist[0].dishesPrices.Where(t => t.barcode.ToUpper() == getDishesNoToSearchStr(getStringQuantitynoAmountOrderno().Trim().ToUpper())).Count() > 0))
                                     {
                                         DishesKCControl dishesControlFO = new DishesKCControl();
-                                        dishesControlFO.dishesclass = DishesMethodClass.DishesToDishesClass(dishestmplist[0]);
+                                        dishesControlFO.dishesclass = DishesMethodClass.DishesToDishesClass(dishestmplist[0], null, 1, 0);
                                         // A barcode lookup in searchDishesInfoSeleckList fills
                                         // these values. When they are still -1 the entry was a
                                         // plain dish number, so the count and unit default to 1

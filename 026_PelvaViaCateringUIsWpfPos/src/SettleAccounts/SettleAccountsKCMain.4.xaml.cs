@@ -23,7 +23,7 @@ using PelvaVia.Catering.UIs.WpfPos.FastFood;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+using MemberCardPayResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
 using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
 using System;
 using System.Collections.Generic;

@@ -12,7 +12,7 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+using MemberCardPayResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Models;

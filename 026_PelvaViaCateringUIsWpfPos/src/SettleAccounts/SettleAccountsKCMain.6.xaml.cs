@@ -8,7 +8,7 @@ using System.Windows.Documents;
 using System.Threading;
 using Newtonsoft.Json;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+using MemberCardPayResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Models.Requests;

@@ -61,7 +61,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 // it.
                                 BasicsStaticInformationClass.PostinsertRefundRecord(new List<insertRefundRecorditem> { 
                                                 new insertRefundRecorditem{ amount=pmrpTmp.PayAmount, pmid=pmrpTmp.PayMethodModel.pmid, pmtype=pmrpTmp.PayMethodModel.pmtype } }, this.SAM_MenuModel.billno, 2, "", "", "", "", "",
-                                                "", "", pmrpTmp.MobilePayTradeNo);
+                                                "", "", pmrpTmp.MobilePayTradeNo, "");
 
                                 payMethodWrapChildrenRemoveVoid(pmrpTmp, false);
 
@@ -130,7 +130,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 AddPayMethodResultPanel_WeiShengHuoCoupon(PmModel, e.PaySuccessfulResult.TradeNo, e.PaySuccessfulResult.MemberPhone, e.PaySuccessfulResult.Serialid, e.PaySuccessfulResult.PayMoney, e.PaySuccessfulResult.StoredPay, cpqList_, uselist, 0);
 
                 //自动完成支付
-                CheckdShangQianJE0(Application.Current.TryFindResource("shanhui_msg_8").ToString(), Application.Current.TryFindResource("shanhui_msg_9").ToString());
+                CheckdShangQianJE0(Application.Current.TryFindResource("shanhui_msg_8").ToString(), Application.Current.TryFindResource("shanhui_msg_9").ToString(), true);
             }
             catch (Exception ex)
             {
@@ -177,7 +177,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             pmrp.TouchDown += Pmrp_MouseLeftButtonUp;
             gdpayMethodWrapChildrenAddVoid(pmrp);
             // The balance and change shown are recalculated after every added entry.
-            spZHAOLINGOrspSurplus();
+            spZHAOLINGOrspSurplus(true);
         }
 
         /// <summary>
@@ -241,7 +241,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 //插入作废记录
                 BasicsStaticInformationClass.PostinsertRefundRecord(new List<insertRefundRecorditem> { 
                     new insertRefundRecorditem{ amount=pmrpTmp.PayAmount, pmid=pmrpTmp.PayMethodModel.pmid, pmtype=pmrpTmp.PayMethodModel.pmtype } }, this.SAM_MenuModel.billno, 2, "", "", "", "", "",
-                    "", "", pmrpTmp.MobilePayTradeNo);
+                    "", "", pmrpTmp.MobilePayTradeNo, "");
                 //删除该支付方式
                 payMethodWrapChildrenRemoveVoid(pmrpTmp, false);
 
@@ -308,7 +308,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                 {
                     //自动完成支付
-                    CheckdShangQianJE0(Application.Current.TryFindResource("str_Thepaymentissuccessfullycreditedandtheoutstandingamountis0Clicktheconfirmationbuttonautomatically").ToString(), Application.Current.TryFindResource("str_Paymentcannotbedirectlysettledandtheamountowedis").ToString());
+                    CheckdShangQianJE0(Application.Current.TryFindResource("str_Thepaymentissuccessfullycreditedandtheoutstandingamountis0Clicktheconfirmationbuttonautomatically").ToString(), Application.Current.TryFindResource("str_Paymentcannotbedirectlysettledandtheamountowedis").ToString(), true);
                 }));
                 // This flag is set before the queued auto-checkout runs.
                 this.IsUsedCredit = true;//使用成功
@@ -370,7 +370,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             pmrp.MouseLeftButtonDown += Pmrp_MouseLeftButtonUp;
             pmrp.TouchDown += Pmrp_MouseLeftButtonUp;
             gdpayMethodWrapChildrenAddVoid(pmrp);
-            spZHAOLINGOrspSurplus();
+            spZHAOLINGOrspSurplus(true);
         }
         #endregion
 
@@ -487,7 +487,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
                     {
                         //自动完成支付
-                        CheckdShangQianJE0(string.Format(Application.Current.TryFindResource("str_0Paymentsuccesspaymentamount12sufficientcheckoutautomaticclickconfirmationcheckoutbutton").ToString(), pmModel.pmname, e.PaySuccessfulResult.PayMoney.ToString(), e.PaySuccessfulResult.TradeNo), Application.Current.TryFindResource("str_Paymentcannotbedirectlysettledformobilepaymentandtheoutstandingamountis").ToString());
+                        CheckdShangQianJE0(string.Format(Application.Current.TryFindResource("str_0Paymentsuccesspaymentamount12sufficientcheckoutautomaticclickconfirmationcheckoutbutton").ToString(), pmModel.pmname, e.PaySuccessfulResult.PayMoney.ToString(), e.PaySuccessfulResult.TradeNo), Application.Current.TryFindResource("str_Paymentcannotbedirectlysettledformobilepaymentandtheoutstandingamountis").ToString(), true);
                         UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(mainGrid, Application.Current.TryFindResource("str_Paymentsuccessful").ToString()).show();
 
                         WriteLog(string.Format(Application.Current.TryFindResource("str_0Paymentsuccesspaymentamount12").ToString(), pmModel.pmname, e.PaySuccessfulResult.PayMoney.ToString(), e.PaySuccessfulResult.TradeNo));
@@ -544,7 +544,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             pmrp.MouseLeftButtonDown += Pmrp_MouseLeftButtonUp;
             pmrp.TouchDown += Pmrp_MouseLeftButtonUp;
             gdpayMethodWrapChildrenAddVoid(pmrp);
-            spZHAOLINGOrspSurplus();
+            spZHAOLINGOrspSurplus(true);
         }
 
         #region 新美大支付方式
@@ -573,7 +573,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         {
                             BasicsStaticInformationClass.PostinsertRefundRecord(new List<insertRefundRecorditem> { 
                                                 new insertRefundRecorditem{ amount=pmrpTmp.PayAmount, pmid=pmrpTmp.PayMethodModel.pmid, pmtype=pmrpTmp.PayMethodModel.pmtype } }, this.SAM_MenuModel.billno, 2, "", "", "", "", "",
-                                                "", "", pmrpTmp.MobilePayTradeNo);
+                                                "", "", pmrpTmp.MobilePayTradeNo, "");
                             payMethodWrapChildrenRemoveVoid(pmrpTmp, false);
 
                             WriteLog(string.Format(Application.Current.TryFindResource("str_0RemovedtheNewMEITUANpayment1").ToString(), Public.LoginNo, pmrpTmp.MobilePayTradeNo));

@@ -12,7 +12,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     using PelvaVia.Catering.Service.BasicData;
     using PelvaVia.Catering.UIs.WpfPos.dishes;
     using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
-    using MemberCardPayResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel;
+    using MemberCardPayResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.MemberCardPayResultPanel;
     using PayMethodResultPanel = PelvaVia.Catering.FastFood.FastFoodControl.PayMethodResultPanel;
     using PelvaVia.Catering.WpfControls;
     using System;

@@ -503,7 +503,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 #region 找出订单中本菜品重复的菜
                 List<MenuClass> gdOrderListTmp = new List<MenuClass>();
                 List<MenuClass> gdOrderListTmp2 = new List<MenuClass>();
-                BuyAgainBLL.backDishes(returngdOrderList(0), new List<MenuClass>(), MenuCls, ref gdOrderListTmp, ref gdOrderListTmp2);
+                BuyAgainBLL.backDishes(returngdOrderList(0), new List<MenuClass>(), MenuCls, out gdOrderListTmp, out gdOrderListTmp2);
                 #endregion
                 // An already placed repurchase line goes through the repurchase window, whose
                 // result type sets BuyAgainEditTypeFlag. An unplaced one is just taken off the

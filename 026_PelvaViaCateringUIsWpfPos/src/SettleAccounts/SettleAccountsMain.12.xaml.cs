@@ -199,7 +199,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 		private bool Authorizations(string tablenos, string ibillbackdetailed, string privilegeno) {
 			Api.WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(),
 			string.Format("Authorizations-开始 iAccreditbillType:{0},tablenos:{1},ibillbackdetailed:{2},privilegeno:{3},iAccreditbillType:{4}", 1, tablenos, ibillbackdetailed, privilegeno, 1));
-			var authorizationWindow = new AuthorizationWindow(1, tablenos, ibillbackdetailed, privilegeno, 1, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null);
+			var authorizationWindow = new PelvaVia.Catering.UIs.PublicForms.AuthorizationWindow(1, tablenos, ibillbackdetailed, privilegeno, 1, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null);
 			authorizationWindow.Owner = this;
 			authorizationWindow.ShowInTaskbar = false;
 			authorizationWindow.Background.Opacity = 0.7;

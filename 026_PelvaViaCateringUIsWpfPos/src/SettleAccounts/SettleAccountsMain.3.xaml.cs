@@ -266,10 +266,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     // The preview runs right after payment so the server-side table detail shows
                     // this member deal. It uses the bill id from before the recalculation below.
                     new MemberService().DealPreviewParameter(
-                            new System.Tuple<string, string, string>(
-                            SAM_MenuModel.billid,
-                            e.PaySuccessfulResult.FirstCardNo,
-                            Newtonsoft.Json.JsonConvert.SerializeObject(
+                            new {
+                            bill_id = SAM_MenuModel.billid,
+                            cno = e.PaySuccessfulResult.FirstCardNo,
+                            bizContentString = Newtonsoft.Json.JsonConvert.SerializeObject(
                             new PelvaVia.Catering.Models.Member.MemberModel()
                             {
                                 AcCashForDishesCoupons = e.PaySuccessfulResult.AcCashForDishesCoupons,
@@ -291,7 +291,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 MemQcNo = e.PaySuccessfulResult.MemQcNo,
                                 set_charge = e.PaySuccessfulResult.set_charge,
                                 UseCouponList = e.PaySuccessfulResult.memberUseCouponList
-                            })), isAutoSave: true);
+                            })});
                     #endregion
 
                     #region   强制调用改价方法修改桌台 实付  和折扣 

@@ -496,7 +496,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 {
                     BasicsStaticInformationClass.PostinsertRefundRecord(items, SAM_MenuModel.billno, 2,"" ,"", "",
                         pamp.PaySuccessfulResultInfo.MemberName, pamp.PaySuccessfulResultInfo.CardNumber,
-                        pamp.PaySuccessfulResultInfo.MemberPhone, pamp.PaySuccessfulResultInfo.MemberGradeName, pamp.PaySuccessfulResultInfo.DealPreviewBizContent.biz_id);
+                        pamp.PaySuccessfulResultInfo.MemberPhone, pamp.PaySuccessfulResultInfo.MemberGradeName, pamp.PaySuccessfulResultInfo.DealPreviewBizContent.biz_id, "");
                 }
             }
 

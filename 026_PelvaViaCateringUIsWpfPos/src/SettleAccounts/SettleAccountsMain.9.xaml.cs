@@ -725,7 +725,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 mpp.MemberConsumeCouponOutFlag = SAM_MenuModel.memberconsumecouponoutflag;//出券
                 mpp.pay_info = pay_info;
 
-                MemberPayValidWindow mpvw = new MemberPayValidWindow(mpp, chk_invoice.IsChecked.Value);//1019
+                MemberPayValidWindow mpvw = new MemberPayValidWindow(mpp, chk_invoice.IsChecked.Value, 0);//1019
                 mpvw.MemberPayValidResultHandler += Mpvw_MemberPayValidResultHandler;
                 mpvw.Owner = this;
                 // The preview window opens disabled, so nothing in it can be clicked until it

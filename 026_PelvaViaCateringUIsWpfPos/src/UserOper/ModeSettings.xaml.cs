@@ -1169,7 +1169,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                     }
                     else
                     {
-                        MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgType.Error) { Owner = this, ShowInTaskbar = false };
+                        MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.Error) { Owner = this, ShowInTaskbar = false };
                         msgbox.ShowDialog();
                     }
                     task.Dispose();
@@ -1678,7 +1678,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
             int index;
             switch (e.KeyType)
             {
-                case CalculatorKeyType.Number:
+                case CalculatorKeyType.Num:
                 case CalculatorKeyType.Point:
                     if (txtTableNo.IsFocused)
                     {
@@ -1696,7 +1696,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                         tbname.Select(index, 0);
                     }
                     break;
-                case CalculatorKeyType.Backspace:
+                case CalculatorKeyType.Delete:
                     if (txtTableNo.IsFocused)
                     {
                         index = tbname.SelectionStart;
@@ -1720,7 +1720,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                         txtTableNo.Clear();
                     }
                     break;
-                case CalculatorKeyType.Enter:
+                case CalculatorKeyType.OK:
                     break;
                 default:
                     break;

@@ -1099,8 +1099,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// <returns></returns>
         private bool Authorizations(int iAccreditType, string tablenos, string ibillbackdetailed, string privilegeno, int iAccreditbillType)
         {
-            AuthorizationWindow AuthorizationWindowfrm =
-              new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
+            PublicForms.AuthorizationWindow AuthorizationWindowfrm =
+              new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
             AuthorizationWindowfrm.Owner = this;
             AuthorizationWindowfrm.ShowInTaskbar = false;
             AuthorizationWindowfrm.Background.Opacity = 0.7;

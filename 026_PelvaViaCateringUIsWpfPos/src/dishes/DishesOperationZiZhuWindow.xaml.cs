@@ -528,7 +528,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// </summary>
         private bool Authorizations(int iAccreditType, string tablenos, string ibillbackdetailed, string privilegeno, int iAccreditbillType)
         {
-            AuthorizationWindow window1 = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
+            PublicForms.AuthorizationWindow window1 = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
             window1.Owner = this;
             window1.ShowInTaskbar = false;
             window1.Background.Opacity = 0.7;

@@ -77,7 +77,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
             try
             {
-                AuthorizationWindow AuthorizationWindow = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
+                PublicForms.AuthorizationWindow AuthorizationWindow = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
                 AuthorizationWindow.Owner = this;
                 AuthorizationWindow.ShowInTaskbar = false;
                 AuthorizationWindow.Background.Opacity = 0.7;

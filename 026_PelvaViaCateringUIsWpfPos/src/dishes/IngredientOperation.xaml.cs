@@ -460,7 +460,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         private bool Authorizations(int iAccreditType, string tablenos, string ibillbackdetailed, string privilegeno, int iAccreditbillType)
         {
             string authTitle = Application.Current.TryFindResource("str_Authorizedoperation").ToString();
-            AuthorizationWindow authorization = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, authTitle);
+            PublicForms.AuthorizationWindow authorization = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, authTitle);
             authorization.Owner = this;
             authorization.ShowInTaskbar = false;
             authorization.Background.Opacity = 0.7;

@@ -1041,7 +1041,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// <returns></returns>
         private bool Authorizations(int iAccreditType, string tablenos, string ibillbackdetailed, string privilegeno, int iAccreditbillType)
         {
-            AuthorizationWindow authorizationWin = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null);
+            PublicForms.AuthorizationWindow authorizationWin = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null);
             authorizationWin.Owner = this;
             authorizationWin.ShowInTaskbar = false;
             authorizationWin.Background.Opacity = 0.7;

@@ -1880,7 +1880,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// <param name="privilegeno">权限编号</param>
         private bool Authorize(int accreditTypeFlag, string privilegeno)
         {
-            AuthorizationWindow aw = new AuthorizationWindow(accreditTypeFlag, "", "", privilegeno, 0, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
+            PublicForms.AuthorizationWindow aw = new PublicForms.AuthorizationWindow(accreditTypeFlag, "", "", privilegeno, 0, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
             aw.Owner = this;
             aw.ShowInTaskbar = false;
             aw.Background.Opacity = 0.7;

@@ -553,7 +553,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// <returns></returns>
         private bool AuthorizationsAuthorizations(int iAccreditType, string tablenos, int ibillbackdetailed, string privilegeno, out AuthorizationRequestsClass OutModel, int accreditbillType = 0)
         {
-            AuthorizationWindow authorizationWindow = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, accreditbillType, App.Current.TryFindResource("str_EnterEmployeeNOorswipecardauthorization").ToString());
+            PublicForms.AuthorizationWindow authorizationWindow = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed.ToString(), privilegeno, accreditbillType, App.Current.TryFindResource("str_EnterEmployeeNOorswipecardauthorization").ToString());
             authorizationWindow.Owner = this;
             authorizationWindow.ShowInTaskbar = false;
             authorizationWindow.Background.Opacity = 0.7;
@@ -571,7 +571,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// <returns></returns>
         private bool AuthorizationsAuthorizations_kqx(int iAccreditType, string tablenos, int ibillbackdetailed, string privilegeno, out AuthorizationRequestsClass OutModel, int accreditbillType = 0)
         {
-            AuthorizationWindow authorizationWindow = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, accreditbillType, App.Current.TryFindResource("str_Opencashboxauthoritycheck").ToString());
+            PublicForms.AuthorizationWindow authorizationWindow = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed.ToString(), privilegeno, accreditbillType, App.Current.TryFindResource("str_Opencashboxauthoritycheck").ToString());
             authorizationWindow.Owner = this;
             authorizationWindow.Loaded += autoTableStatusStarOrStop_Loaded;
             authorizationWindow.Unloaded += autoTableStatusStarOrStop_Unloaded;

@@ -1279,6 +1279,33 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         }
 
         /// <summary>
+        /// 请求接口，返回原始响应：UrlType 0 主接口，1 外卖接口；objecttype 为 null 时发送 {}；出错时 bodyString 为 ""
+        /// </summary>
+        public static void WebPostOut(object objecttype, string methodtype, int UrlType, out string bodyString)
+        {
+            try
+            {
+                string postresult = string.Empty;
+                string json = objecttype == null ? "{}" : Newtonsoft.Json.JsonConvert.SerializeObject(objecttype);
+                IDictionary<string, string> paramsMap = APICommons.CreateParamsMap(methodtype, json);
+                if (UrlType == 0)
+                {
+                    postresult = new WebUtils().DoPost(APICommons.GetApiUrl(), paramsMap, "UTF-8");
+                }
+                else if (UrlType == 1)
+                {
+                    postresult = new WebUtils().DoPost(APICommons.GetTakeOutFoodApiUrl(), paramsMap, "UTF-8");
+                }
+                bodyString = postresult;
+            }
+            catch (Exception er)
+            {
+                WriteLog("WebPostOut出错:" + er.Source + er.InnerException + er.Message + er.StackTrace);
+                bodyString = "";
+            }
+        }
+
+        /// <summary>
         /// 写入文件中
         /// </summary>
         /// <param name="content"></param>
@@ -1746,5 +1773,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         private static TradeService tradeService = new TradeService();
         // 点餐的时候需要的数据
         public static checkOutPreviewClass StaticcheckOutPreviewCls = new checkOutPreviewClass();
+
+        /// <summary>
+        /// Reads the counterCheckout (reverse checkout) response in body and undoes each payment on bill orderNo, through
+        /// BackCheckout.BackCheckOutService.CancellationpaymentVoid. printerNameList gets the back offices still to refund by
+        /// hand, isInBackend whether the invoice was already reversed. type is unused (the caller passes 0).
+        /// </summary>
+        public static bool CancellationpaymentVoid(int type, string orderNo, string body, out List<string> printerNameList, out bool isInBackend, out string msg)
+        {
+            return new BackCheckout.BackCheckOutService().CancellationpaymentVoid(orderNo, body, out printerNameList, out isInBackend, out msg);
+        }
     }
 }

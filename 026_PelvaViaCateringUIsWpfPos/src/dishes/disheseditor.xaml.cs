@@ -1849,7 +1849,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
         }
 
         private bool Authorizations(int iAccreditType, string tablenos, string ibillbackdetailed, string privilegeno, int iAccreditbillType) {
-            AuthorizationWindow au = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, (string)Application.Current.TryFindResource("str_Authorizedoperation"), null);
+            PublicForms.AuthorizationWindow au = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, (string)Application.Current.TryFindResource("str_Authorizedoperation"), null);
             au.Owner = this;
             au.ShowInTaskbar = false;
             //1桌面  遮罩透明度

@@ -600,6 +600,10 @@ namespace PelvaVia.Catering.Models.Requests
         public string billdetailedid { get; set; }
         public string templateid { get; set; }
         /// <summary>
+        /// serialno of the member trade that used the coupon
+        /// </summary>
+        public string useid { get; set; }
+        /// <summary>
         /// Shallow copy made with MemberwiseClone. All fields here are strings, ints or a double,
         /// and strings are immutable, so the copy and the original can be changed separately. The
         /// result is typed object, so callers have to cast it back to couponsusedClass.

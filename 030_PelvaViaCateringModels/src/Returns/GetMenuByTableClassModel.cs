@@ -46,6 +46,10 @@ namespace PelvaVia.Catering.Models.Returns
         public string billid { get; set; }
         public string memberno { get; set; }
         public string previewjson { get; set; }
+        /// <summary>
+        /// serialno of the member trade the preview belongs to
+        /// </summary>
+        public string serialno { get; set; }
     }
 
     /// <summary>

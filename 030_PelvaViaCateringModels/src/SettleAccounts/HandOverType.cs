@@ -18,6 +18,7 @@ namespace PelvaVia.Catering.Models.SettleAccounts
         OldHandOver,
         ReceptionShifts,
         TC_JB,
-        ZDPD
+        ZDPD,
+        下班交班
     }
 }

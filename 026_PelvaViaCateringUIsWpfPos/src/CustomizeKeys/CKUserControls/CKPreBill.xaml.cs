@@ -69,7 +69,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.CustomizeKeys.CKUserControls
         /// </summary>
         void bind()
         {
-            userkeys = Commons.APICommons.UserQuickkeys;
+            userkeys = APICommons.UserQuickkeys;
             if (userkeys == null)
             {
                 return;

@@ -156,7 +156,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.CustomizeKeys.CKUserControls
             {
                 Close(sender, e);
             }
-            APICommons._UserQuickkeys = null;
+            getfromWindowFlagClass._UserQuickkeys = null;
         }
 
         void btnCancel_Click(object sender, RoutedEventArgs e)

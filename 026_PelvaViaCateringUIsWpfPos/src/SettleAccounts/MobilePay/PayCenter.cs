@@ -123,7 +123,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.MobilePay
             string productName = "";
             // Fetching the payment list writes msg and code. CenterPay then overwrites both, so a
             // list-fetch failure does not show in the outputs.
-            prePay.baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code, true), currentPaymentType, payTypeInfo, ref productName);
+            prePay.baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code, true), currentPaymentType, payTypeInfo, out productName);
             prePay.productName = productName;
             return Api.CenterPay(prePay, out msg, out code, out receipt_amount);
         }
@@ -168,7 +168,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.MobilePay
             string productName = "", baId = "";
             // The account is resolved from the caller's currentPaymentType, not re-derived from
             // the trade number as in Pay. It should match the type used when paying.
-            baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code, true), currentPaymentType, payTypeInfo, ref productName);
+            baId = PaymentHelper.GetConsumeOrChargeAccount(Api.GetPaymentList(out msg, out code, true), currentPaymentType, payTypeInfo, out productName);
             PayCenterRefundPay reqitem = new PayCenterRefundPay()
             {
                 bizOrderNo = outTradeNo,

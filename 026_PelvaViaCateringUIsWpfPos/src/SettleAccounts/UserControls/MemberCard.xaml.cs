@@ -121,7 +121,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 						continue;
 					}
 					string errMsg = "";
-					ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], ref errMsg);
+					ReadCardID = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], out errMsg);
 					this.Dispatcher.BeginInvoke(new Action(() =>
 					{
 						if (ReadCardID.Trim() != "")

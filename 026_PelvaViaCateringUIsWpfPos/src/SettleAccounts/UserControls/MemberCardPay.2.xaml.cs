@@ -441,9 +441,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     paySuccessfulResultInfo.MemberPhone = this.MemberPhone;
                     paySuccessfulResultInfo.CashForBalance = num3;
                     paySuccessfulResultInfo.CashForCoupons = this.CouponsCashMoney;
-                    paySuccessfulResultInfo.CashForCouponsStoredPay = (double)this.CouponsCashMoneySale_money;
+                    paySuccessfulResultInfo.CashForCouponsStoredPay = this.CouponsCashMoneySale_money;
                     paySuccessfulResultInfo.CashForDishesCoupons = this.CouponsDishesMoney;
-                    paySuccessfulResultInfo.CashForDishesCouponsStoredPay = (double)this.CouponsDishesMoneySale_money;
+                    paySuccessfulResultInfo.CashForDishesCouponsStoredPay = this.CouponsDishesMoneySale_money;
                     paySuccessfulResultInfo.AcCashForDishesCoupons = this.CouponsDishesMoneyForCrm;
                     paySuccessfulResultInfo.CashForDishesCouponsEnable = this.CouponsDisheeEnableMoney;
                     paySuccessfulResultInfo.CashForCredit = num4;

@@ -510,10 +510,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             else
             {
-                memberCardInfo.MaxShopBalance = Math.Round(accountInfo.balance / 100, 2, MidpointRounding.AwayFromZero); ;
+                memberCardInfo.MaxShopBalance = Math.Round(accountInfo.balance / 100.0, 2, MidpointRounding.AwayFromZero); ;
             }
 
-            memberCardInfo.BalanceMoney = Math.Round(accountInfo.balance / 100, 2, MidpointRounding.AwayFromZero);
+            memberCardInfo.BalanceMoney = Math.Round(accountInfo.balance / 100.0, 2, MidpointRounding.AwayFromZero);
             memberCardInfo.CreditMoney = accountInfo.credit;
             memberCardInfo.use_max_credit_money = accountInfo.use_max_credit_money;//比如0 表示使用多少余额或积分
             memberCardInfo.credit_deduct = accountInfo.credit_deduct;//比如三元 积分折现

@@ -143,7 +143,7 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
             string text = "";
             // The class field list is overwritten as an out argument. An empty non-null list would
             // throw on list[0] and fall into the catch, giving null.
-            if (KCFunctionApiClass.ApicheckOutPreview(checkOutPreviewClass, out text, out var wceresult, out list, out GqListOut, isCrmMemberCard: false) && wceresult == "0" && list != null)
+            if (KCFunctionApiClass.ApicheckOutPreview(checkOutPreviewClass, out text, out var wceresult, out list, out GqListOut) && wceresult == "0" && list != null)
             {
                 return new ActivityInfo
                 {
@@ -545,7 +545,7 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                 pmidList.RemoveAll((int s) => s == pmidList[0]);
                 if (flag == 0)
                 {
-                    RefreshMenuNewActivityInfo(isCrmMemberCard: false);
+                    RefreshMenuNewActivityInfo(isCancelActivity: false);
                 }
 
                 if (this.OnDiscountChanged != null)

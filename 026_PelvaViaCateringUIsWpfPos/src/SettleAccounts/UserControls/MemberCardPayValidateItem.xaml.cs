@@ -569,7 +569,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         /// <returns></returns>
         private bool Authorize(int iAccreditType, string tablenos, string ibillbackdetailed, string privilegeno, int iAccreditbillType)
         {
-            AuthorizationWindow authorizationWindow = new AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null)
+            PelvaVia.Catering.UIs.PublicForms.AuthorizationWindow authorizationWindow = new PelvaVia.Catering.UIs.PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString(), null)
             { Topmost = true, ShowInTaskbar = false, Background = { Opacity = 0.7 } };
             // A cancelled or closed authorisation window counts as not authorised.
             return (bool)authorizationWindow.ShowDialog();

@@ -151,10 +151,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 else
                 {
-                    m1Pay = Math.Round(userAccount.balance / 100, 2, MidpointRounding.AwayFromZero);
+                    m1Pay = Math.Round(userAccount.balance / 100.0, 2, MidpointRounding.AwayFromZero);
                 }
                 m1.Content = m1Pay;
-                m2.Content = string.Format(Application.Current.FindResource("str_Balance0").ToString(), Math.Round(userAccount.balance / 100, 2, MidpointRounding.AwayFromZero));
+                m2.Content = string.Format(Application.Current.FindResource("str_Balance0").ToString(), Math.Round(userAccount.balance / 100.0, 2, MidpointRounding.AwayFromZero));
                 //界面初始化
 
                 samModel = Calc();//计算金额
@@ -371,7 +371,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 else
                 {
-                    m1Pay = Math.Round(userAccount.balance / 100, 2, MidpointRounding.AwayFromZero);
+                    m1Pay = Math.Round(userAccount.balance / 100.0, 2, MidpointRounding.AwayFromZero);
                 }
                 //设置上墙
                 shangqian = myTable.owedamount;
@@ -618,7 +618,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 myPsu.MemQcNo = userAccount.qcno;
                 myPsu.WshShopId = wshShopId;
                 myPsu.set_charge = false;
-                myPsu.UserBalance = Math.Round(userAccount.balance / 100, 2, MidpointRounding.AwayFromZero);
+                myPsu.UserBalance = Math.Round(userAccount.balance / 100.0, 2, MidpointRounding.AwayFromZero);
                 myPsu.FirstCardNo = memberCardNumber;
                 myPsu.FirstCardMemberpricetype = mcsp.BillInfo.memberpricetype;
                 myPsu.FirstCardGrade = userAccount.grade;
@@ -638,7 +638,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         // another OK. Declining goes on to pay the entered amount.
                         if (msg.ShowDialog().Value)
                         {
-                            txtMoney.Text = Math.Round(userAccount.max_use_saving / 100, 2, MidpointRounding.AwayFromZero).ToString();
+                            txtMoney.Text = Math.Round(userAccount.max_use_saving / 100.0, 2, MidpointRounding.AwayFromZero).ToString();
                             return;
                         }
                     }
@@ -650,7 +650,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         msg.ShowDialog();
                         // With type 2, the amount is always reset to the limit after the notice,
                         // and the cashier must press OK again.
-                        txtMoney.Text = Math.Round(userAccount.max_use_saving / 100, 2, MidpointRounding.AwayFromZero).ToString();
+                        txtMoney.Text = Math.Round(userAccount.max_use_saving / 100.0, 2, MidpointRounding.AwayFromZero).ToString();
                         return;
                     }
 

@@ -190,7 +190,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         else
                         {
                             string errorMsg = "";
-                            string serialid = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], ref errorMsg);
+                            string serialid = ICCardReader.ReadCardID(Public.ReadCardDeviceCls[0], out errorMsg);
 
                             if (!string.IsNullOrEmpty(errorMsg))
                             {

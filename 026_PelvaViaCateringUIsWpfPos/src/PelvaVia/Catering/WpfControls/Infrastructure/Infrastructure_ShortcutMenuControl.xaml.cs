@@ -26,6 +26,7 @@ using ShortcutMenu = PelvaVia.Catering.UIs.WpfPos._AppCode.ShortcutMenu;
 namespace PelvaVia.Catering.WpfControls.Infrastructure
 {
     using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
+    using MsgBox = PelvaVia.Catering.UIs.WpfPos.MsgBox;
     /// <summary>
     /// ShortcutMenuControl.xaml 的交互逻辑
     /// </summary>
@@ -947,7 +948,7 @@ namespace PelvaVia.Catering.WpfControls.Infrastructure
                             if (Api.CarryoversFlag() == 1)
                             {
                                 var msg = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(),
-                                Application.Current.TryFindResource("str_Thecarrieddowntimehaspassedpleaseclosetheshiftandstartthenewone").ToString(), MsgBoxButton.OKCancel);
+                                Application.Current.TryFindResource("str_Thecarrieddowntimehaspassedpleaseclosetheshiftandstartthenewone").ToString(), MsgBoxButton.OkAndCancel);
                                 msg.Owner = Window.GetWindow(this);
                                 msg.ShowInTaskbar = false;
                                 // ShowDialog returns a nullable bool, and .Value reads it. OK

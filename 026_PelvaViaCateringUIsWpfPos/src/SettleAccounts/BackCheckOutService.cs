@@ -19,6 +19,9 @@ using PelvaVia.Catering.Service.Payment;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.UIs.PublicForms;
 using MsgBox = PelvaVia.Catering.UIs.PublicForms.MsgBox;
+using Api = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
+using BackSettleAccountMsg = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.BackSettleAccountMsg;
+using PayMethodResultPanel = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.PayMethodResultPanel;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -1044,7 +1047,7 @@ namespace BackCheckout
         /// Removes the cached local bill file, log\bill\{orderNo}.bill. A missing file or a delete
         /// error is ignored.
         /// </summary>
-        private void DeletePayments(string orderNo)
+        public void DeletePayments(string orderNo)
         {
             try
             {
