@@ -12,6 +12,7 @@ namespace PelvaVia.Catering.Tests.Commons
         public CountingPlugin() { Created++; }
     }
 
+    [Collection("Pluggers")]
     public class PublicPluginTests
     {
         public PublicPluginTests()
