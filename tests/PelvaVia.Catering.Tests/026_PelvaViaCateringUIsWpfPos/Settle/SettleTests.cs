@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PelvaVia.Catering.Models;
+using PelvaVia.Catering.Models.Member;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.Returns;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.UIs.WpfPos;
+using Xunit;
+using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
+
+namespace PelvaVia.Catering.Tests.Pos.Settle
+{
+    /// <summary>
+    /// Issue 17: settling bills through the POS's own SettleAccounts.Api and KCFunctionApiClass, with
+    /// the requests the settle windows build, against the API stand-in (isBlock false: the blocking
+    /// path shows a WPF wait window). Api.PostCheckOut and Api.billPreVoid block always, so the
+    /// table's checkout goes through the TableService call PostCheckOut makes.
+    /// </summary>
+    [Collection("Api")]
+    public class SettleTests
+    {
+        private readonly ApiFixture api;
+        private static bool menuAdded;
+
+        public SettleTests(ApiFixture api)
+        {
+            this.api = api;
+            if (menuAdded) return;
+            menuAdded = true;
+            api.Server.AddDish("SD1", "Noodles", 12.5, "Settle");
+            api.Server.AddDish("SD2", "Dumplings", 20, "Settle");
+        }
+
+        private static List<getMenuByTableModel> Bill(string tableNo, out string code)
+        {
+            string msg;
+            return PosApi.GetMenuByTable(new AlreadyOrderRequestClass { tableno = tableNo, type = 0 }, out msg, out code, false);
+        }
+
+        private static PaymentListItem Cash(double price, double change)
+        {
+            return new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = price, changeamount = change, originalamount = price };
+        }
+
+        [Fact]
+        public void TableBillReadThenSettledInCashWithChange()
+        {
+            api.Server.AddTable("ST1", "Table ST1");
+            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = "ST1", member = 2, epno = "1001" }, false).billid;
+            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
+            {
+                tableNo = "ST1",
+                dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SD1", count = 2 }, new placeOrderClassList { dishesNo = "SD2", count = 1 } }
+            }, false);
+            string code;
+
+            var bill = Bill("ST1", out code);
+
+            Assert.Equal("0", code);
+            Assert.Equal(billId, bill.Single().billid);
+            Assert.Equal(45, bill[0].consume);
+
+            // As SettleAccountsMain.DoSettleAccounts posts it: 50 tendered in cash, 5 change.
+            var paid = new TableService().SettleAccounts(new CheckOutRequest { tableno = "ST1", epno = "1001", amount = 45, paymentlist = new List<PaymentListItem> { Cash(50, 5) } }, false);
+            var after = Bill("ST1", out code);
+
+            Assert.Equal("0", paid.code);
+            Assert.Contains(new KeyValuePair<string, double>(billId, 45), api.Server.PaidBills);
+            // A settled table gives the window an empty bill under "4444", never null.
+            Assert.Equal("4444", code);
+            Assert.Empty(after);
+        }
+
+        [Fact]
+        public void MemberCardPaysPartOfTheBill()
+        {
+            api.Server.AddMemberCard("SM1", "13900000017", "Wu", 5000);
+            string msg, code;
+
+            // MemberPayValidWindow: 30.00 of a 45.00 bill from the card's stored value, the rest in cash.
+            var preview = PosApi.DealPreview(new DealPreviewRequest { cno = "SM1", isstorecard = 1, biz_id = "SETTLE170001", consume_amount = 4500, sub_balance = 3000, payment_amount = 4500, payment_mode = 1 }, out msg, out code, false);
+            Assert.Equal("0", code);
+            Assert.Equal(0, preview.errcode);
+            Assert.Equal(5000, preview.res.balance);
+
+            var commit = PosApi.DealCommit(new DealCommitRequest { isstorecard = 1, biz_id = "SETTLE170001" }, out msg, out code, false);
+            Assert.Equal("0", code);
+            Assert.Equal(0, commit.errcode);
+            Assert.Equal("3000", commit.res.stored_pay);
+            Assert.Equal("2000", commit.res.balance);
+            Assert.Equal(2000, api.Server.MemberBalanceFen("SM1"));
+
+            // The same deal committed again, and a deal above the balance left, take nothing more.
+            var again = PosApi.DealCommit(new DealCommitRequest { isstorecard = 1, biz_id = "SETTLE170001" }, out msg, out code, false);
+            var tooMuch = PosApi.DealPreview(new DealPreviewRequest { cno = "SM1", isstorecard = 1, biz_id = "SETTLE170002", consume_amount = 4500, sub_balance = 2500 }, out msg, out code, false);
+            Assert.NotEqual(0, again.errcode);
+            Assert.NotEqual("0", code);
+            Assert.NotEqual(0, tooMuch.errcode);
+            Assert.Equal(2000, api.Server.MemberBalanceFen("SM1"));
+        }
+
+        // As SettleAccountsKCMain.SetcheckOutPreviewCls builds it.
+        private static checkOutPreviewClass FastFood(int previewOrCheckout, string billId, double amount, params PaymentListItem[] payments)
+        {
+            return new checkOutPreviewClass
+            {
+                previewOrCheckout = previewOrCheckout, billid = billId, notype = 1, dningtype = "1", epno = "1001", tableno = "KC",
+                opentablereq = new fastfoodnoCls { fastfoodno = "", member = 1 },
+                couponsused = new List<couponsusedClass>(), expanddishs = new List<string>(),
+                orderdishesreq = new disheslistClass
+                {
+                    member = 1, wholenote = "",
+                    dishesList = new List<MenuClass>
+                    {
+                        new MenuClass { dishesNo = "SD1", count = 2, price = 12.5 },
+                        new MenuClass { dishesNo = "SD2", count = 1, price = 20 },
+                        new MenuClass { id = -10086, dishesNo = "SD2", count = 9, price = 20 }
+                    }
+                },
+                checkoutreq = new CheckOutRequest { tableno = "KC", epno = "1001", amount = amount, paymentlist = payments.ToList() }
+            };
+        }
+
+        private static bool Send(checkOutPreviewClass request, out string code, out List<getMenuByTableModel> list)
+        {
+            string msg;
+            List<getGqlist> soldOut;
+            return KCFunctionApiClass.ApicheckOutPreview(request, out msg, out code, out list, out soldOut, false);
+        }
+
+        [Fact]
+        public void FastFoodOrderPreviewedThenCheckedOut()
+        {
+            string billId = Guid.NewGuid().ToString().ToLower();
+            string code;
+            List<getMenuByTableModel> list;
+            var preview = FastFood(1, billId, 0);
+
+            Assert.True(Send(preview, out code, out list));
+            Assert.Equal("0", code);
+            // The -10086 line is left out of the request, and out of the caller's own list.
+            Assert.Equal(45, list.Single().consume);
+            Assert.Equal(2, preview.orderdishesreq.dishesList.Count);
+            Assert.DoesNotContain(api.Server.FastFoodPaidBills, b => b.Key == billId);
+
+            Assert.True(Send(FastFood(2, billId, 45, Cash(50, 5)), out code, out list));
+            Assert.Contains(new KeyValuePair<string, double>(billId, 45), api.Server.FastFoodPaidBills);
+        }
+
+        [Fact]
+        public void CheckoutOfASettledBillAnswers0010()
+        {
+            string billId = Guid.NewGuid().ToString().ToLower();
+            string code;
+            List<getMenuByTableModel> list;
+            Send(FastFood(2, billId, 45, Cash(45, 0)), out code, out list);
+
+            // SettleAccountsKCMain.DoSettleAccounts takes "0010" as checked out on another device.
+            Assert.False(Send(FastFood(2, billId, 45, Cash(45, 0)), out code, out list));
+            Assert.Equal("0010", code);
+            Assert.Single(api.Server.FastFoodPaidBills, b => b.Key == billId);
+        }
+    }
+}
