@@ -2,7 +2,8 @@
 // station, the print templates and which template a printer uses for a bill type, the print
 // tasks ("printerinfos") the POS leaves for the print service, and the results the print service
 // reports back — all through "DbforprinterService" (by operationtype) and "PMSPrinter" (the
-// cloud print channel). Tests add printers, templates and tasks with the Add* methods.
+// cloud print channel). Tests add printers and tasks with the Add* methods; no test adds a
+// template, so the template lists stay empty.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,17 +40,6 @@ namespace PelvaVia.Catering.Stubs
                     ["computerip"] = computerIp, ["baudrate"] = 9600, ["isnostatus"] = isnostatus,
                     ["localorremoteflag"] = 0, ["pdtype"] = 0
                 });
-        }
-
-        /// <summary>Adds a template file (format: its file name) and lets printer pdguid print bill type pibguid with it.</summary>
-        public void AddPrintTemplate(string pibguid, Guid pdguid, string format, string tmpcontent)
-        {
-            lock (sync)
-            {
-                printTemplates.RemoveAll(t => (string)t["format"] == format);
-                printTemplates.Add(new JObject { ["format"] = format, ["tmpcontent"] = tmpcontent });
-                printBills.Add(new JObject { ["pibguid"] = pibguid, ["pdguid"] = pdguid.ToString(), ["format"] = format });
-            }
         }
 
         /// <summary>

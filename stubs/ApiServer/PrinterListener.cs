@@ -32,14 +32,6 @@ namespace PelvaVia.Catering.Stubs
             get { lock (received) return received.ToArray(); }
         }
 
-        /// <summary>Waits until at least count bytes came or timeoutMs passed; the bytes received.</summary>
-        public byte[] WaitFor(int count, int timeoutMs)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
-            while (Received.Length < count && DateTime.Now < end) Thread.Sleep(50);
-            return Received;
-        }
-
         private void Loop()
         {
             while (true)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Ink;
 using PelvaVia.Catering.WpfControls;
@@ -6,7 +5,7 @@ using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.RecognizeControl
 {
     /// <summary>
-    /// 识别核心：持有可选的识别器和当前的识别结果（候选字符串），供识别板绑定。
+    /// 识别核心：持有识别器和当前的识别结果（候选字符串），供识别板绑定。
     /// </summary>
     public class RecognizationCore : INotifyPropertyChanged
     {
@@ -15,14 +14,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.RecognizeControl
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// 可选的识别器。
+        /// 当前使用的识别器。
         /// </summary>
-        public List<ICharactorRecognizer> Recognizers { get; } = new List<ICharactorRecognizer> { new DefaultRecognizer(), new ImprovedRecognizer() };
-
-        /// <summary>
-        /// 当前使用的识别器（缺省为第一个）。
-        /// </summary>
-        public ICharactorRecognizer CurrentRecognizer { get; set; }
+        private readonly ICharactorRecognizer CurrentRecognizer = new DefaultRecognizer();
 
         /// <summary>
         /// 识别结果（候选字符串）。
@@ -32,14 +26,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.RecognizeControl
             get { return _alternates; }
             private set
             {
-                _alternates = value ?? Constants.EmptyAlternates;
+                _alternates = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Alternates)));
             }
-        }
-
-        public RecognizationCore()
-        {
-            CurrentRecognizer = Recognizers[0];
         }
 
         /// <summary>

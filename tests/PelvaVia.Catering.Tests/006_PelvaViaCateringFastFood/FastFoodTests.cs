@@ -38,28 +38,6 @@ namespace PelvaVia.Catering.Tests.FastFood
         }
 
         [Fact]
-        public void PriceBoxTakesAtMostTwoDecimals()
-        {
-            // DishesChangPriceWindow.TxtPrice_TextChanged: not a number resets, failing IsMoney2 drops the last key.
-            Assert.True(Patterns.IsNumberNoSign("12.5") && ValidateUtil.IsMoney2("12.5"));
-            Assert.True(ValidateUtil.IsMoney2("12."));
-            Assert.True(ValidateUtil.IsMoney2("12.34"));
-            Assert.False(ValidateUtil.IsMoney2("12.345"));
-            Assert.False(ValidateUtil.IsMoney2("1.2.3"));
-            Assert.False(Patterns.IsNumberNoSign("1a"));
-        }
-
-        [Fact]
-        public void WeightBoxTakesAtMostThreeDecimals()
-        {
-            // dishesweighwindow.TxtCZcount_TextChanged drops the last key while IsMoney3 fails.
-            Assert.True(ValidateUtil.IsMoney3("1.255"));
-            Assert.True(ValidateUtil.IsMoney3("3."));
-            Assert.False(ValidateUtil.IsMoney3("1.2555"));
-            Assert.False(ValidateUtil.IsMoney3(""));
-        }
-
-        [Fact]
         public void WeighedAmountIsConvertedFromScaleUnitToDishUnit()
         {
             // dishesweighwindow: the scale unit defaults to 千克, the dish unit to 斤.

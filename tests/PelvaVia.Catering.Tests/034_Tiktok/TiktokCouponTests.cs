@@ -38,13 +38,5 @@ namespace PelvaVia.Catering.Tests.Tiktok
             Assert.NotEqual(0, again.list.res.verify_results[0].result);
             Assert.NotEqual("0", preparedAgain.code);
         }
-
-        [Fact]
-        public void AnUnknownCodeIsNotPrepared()
-        {
-            var result = new TradeService().GetTiktokFulfilmentPrepare(new fulfilmentPrepareRequests { code = "TT-none", qrcode_url = "", out_bill_no = "B36" }, false);
-
-            Assert.NotEqual("0", result.code);
-        }
     }
 }

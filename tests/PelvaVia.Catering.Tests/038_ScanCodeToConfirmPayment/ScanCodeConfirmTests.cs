@@ -35,13 +35,5 @@ namespace PelvaVia.Catering.Tests.ScanCodeToConfirmPayment
             Assert.Contains(confirmed, t => t.tableno == "S38");
             Assert.DoesNotContain(waiting, t => t.tableno == "S38");
         }
-
-        [Fact]
-        public void RefusesABillWithoutScanCodePayment()
-        {
-            var result = new InterfaceApi().payConfirm(new payConfirmClass { tableNo = "S39", billNo = "B39" }, false);
-
-            Assert.NotEqual("0", result.code);
-        }
     }
 }

@@ -29,11 +29,6 @@ namespace mq.MQ
     public class MqMessage
     {
         /// <summary>
-        /// 主题
-        /// </summary>
-        public string Topic { get; set; }
-
-        /// <summary>
         /// 消息内容
         /// </summary>
         public string Data { get; set; }
@@ -70,7 +65,7 @@ namespace mq.MQ
             }
             running = true;
             string url = TopicConfig.PublisherUrl;
-            List<string> topics = (TopicConfig.Topics ?? new List<string>()).ToList();
+            List<string> topics = TopicConfig.Topics.ToList();
             worker = new Thread(() => Receive(url, topics)) { IsBackground = true, Name = "MessageBroker" };
             worker.Start();
         }
@@ -87,13 +82,12 @@ namespace mq.MQ
                 while (running)
                 {
                     List<string> frames = null;
-                    if (!socket.TryReceiveMultipartStrings(TimeSpan.FromMilliseconds(500), ref frames) || frames == null || frames.Count == 0)
+                    if (!socket.TryReceiveMultipartStrings(TimeSpan.FromMilliseconds(500), ref frames))
                     {
                         continue;
                     }
                     MqMessage message = new MqMessage
                     {
-                        Topic = frames.Count > 1 ? frames[0] : "",
                         Data = frames[frames.Count - 1]
                     };
                     OnReceiveMqMessage?.Invoke(message);
@@ -107,7 +101,7 @@ namespace mq.MQ
         public void Dispose()
         {
             running = false;
-            if (worker != null && worker.IsAlive && worker != Thread.CurrentThread)
+            if (worker != null)
             {
                 worker.Join(2000);
             }

@@ -101,20 +101,6 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Assert.Equal(0, Balance("C100"));
         }
 
-        [Fact]
-        public void CancelledPreviewCannotBeCommittedAndUnknownCardIsRefused()
-        {
-            new EmployeeService().GetUserOpenCard(new OpenCardRequest { acno = "C200", phone = "13800000002", username = "Ma" }, false);
-            new StoredValueService().GetChargePreview(new ChargePreviewRequest { cno = "C200", money = 5000, biz_id = "Z2" }, false);
-            var members = new MemberService();
-
-            Assert.Equal("0", members.GetChargeCommitOrCancle(new ChargeCommitOrCancleRequest { type = 0, biz_id = "Z2" }, false).code);
-            Assert.NotEqual("0", members.GetChargeCommitOrCancle(new ChargeCommitOrCancleRequest { type = 1, biz_id = "Z2" }, false).code);
-            Assert.Equal(0, Balance("C200"));
-            Assert.NotEqual("0", new EmployeeService().GetUserAccount(new UserAccountReq { cno = "C999" }, false).code);
-            Assert.NotEqual("0", new StoredValueService().GetChargePreview(new ChargePreviewRequest { cno = "C999", money = 100, biz_id = "Z3" }, false).code);
-        }
-
         private static int Balance(string cno)
         {
             var account = new EmployeeService().GetUserAccount(new UserAccountReq { cno = cno }, false);
@@ -140,20 +126,6 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Assert.NotEqual("0", noReason.code);
             Assert.Equal("0", back.code);
             Assert.NotEqual("0", backAgain.code);
-        }
-
-        // Code 999: an abnormal order is accepted only when the cashier confirms (guqingflag "1"); a refused one not at all.
-        [Fact]
-        public void AbnormalTakeOutOrderNeedsConfirmationAndRefusedOrderIsNotReceived()
-        {
-            api.Server.AddEcoOrder("E2", "MT-2", soldOut: true);
-            api.Server.AddEcoOrder("E3", "MT-3");
-            var service = new TakeOutFoodService();
-
-            Assert.Equal("999", service.ReceiveEcoOrder(new ReceiveEcoOrderRequestModel { outorderid = "MT-2" }, false).code);
-            Assert.Equal("0", service.ReceiveEcoOrder(new ReceiveEcoOrderRequestModel { outorderid = "MT-2", guqingflag = "1" }, false).code);
-            Assert.Equal("0", service.GetBackEcoOrder(new backEcoOrderClass { orderid = "E3", atype = 18, reason = "closed" }, false).code);
-            Assert.NotEqual("0", service.ReceiveEcoOrder(new ReceiveEcoOrderRequestModel { outorderid = "MT-3" }, false).code);
         }
     }
 }

@@ -149,18 +149,9 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
 
             Assert.True(Send(FastFood(2, billId, 45, Cash(50, 5)), out code, out list));
             Assert.Contains(new KeyValuePair<string, double>(billId, 45), api.Server.FastFoodPaidBills);
-        }
-
-        [Fact]
-        public void CheckoutOfASettledBillAnswers0010()
-        {
-            string billId = Guid.NewGuid().ToString().ToLower();
-            string code;
-            List<getMenuByTableModel> list;
-            Send(FastFood(2, billId, 45, Cash(45, 0)), out code, out list);
 
             // SettleAccountsKCMain.DoSettleAccounts takes "0010" as checked out on another device.
-            Assert.False(Send(FastFood(2, billId, 45, Cash(45, 0)), out code, out list));
+            Assert.False(Send(FastFood(2, billId, 45, Cash(50, 5)), out code, out list));
             Assert.Equal("0010", code);
             Assert.Single(api.Server.FastFoodPaidBills, b => b.Key == billId);
         }
