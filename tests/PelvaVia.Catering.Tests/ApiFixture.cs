@@ -3,6 +3,9 @@ using System.Configuration;
 using PelvaVia.Catering.Stubs;
 using Xunit;
 
+// Mono loads the POS and the WPF stand-in less reliably when test classes run side by side: run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PelvaVia.Catering.Tests
 {
     /// <summary>
