@@ -20,6 +20,10 @@ namespace PelvaVia.Catering.Tests
         public ApiFixture()
         {
             WpfStandIn.Install();
+            // Under Mono the settings read after the first HTTP call come back empty: let the
+            // classes that keep settings in static fields read them first.
+            foreach (Type kept in new[] { typeof(PelvaVia.Catering.Api.BaseApi), typeof(PelvaVia.Catering.Api.OmpReportBaseApi), typeof(DbEngine.BaseApi), typeof(WinPrintSrv.APICommons), typeof(PelvaVia.Catering.UIs.WpfPos.APICommons) })
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(kept.TypeHandle);
             Uri api = new Uri(ConfigurationManager.AppSettings["api_url"]);
             Server = new ApiServer(api.Port).Start();
             Connect(api.Host);
