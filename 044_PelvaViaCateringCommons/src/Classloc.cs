@@ -4,10 +4,10 @@ using Newtonsoft.Json;
 namespace PelvaVia.Catering.Commons
 {
     /// <summary>
-    /// JSON helper that MainContorlWindow names as PelvaVia.Catering.Commons.Classloc (the same
-    /// helper stands in the POS, 026 Classloc, and in 039, neither of which this plug-in can use).
+    /// JSON helper that 019 MainContorlWindow and 039 TradeService name as
+    /// PelvaVia.Catering.Commons.Classloc (the POS holds its own, 026 Classloc).
     /// </summary>
-    class Classloc
+    public class Classloc
     {
         /// <summary>
         /// json 字符串转换成对象
