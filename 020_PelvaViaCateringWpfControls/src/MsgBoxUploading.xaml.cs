@@ -1,4 +1,4 @@
-// The window of 026 Reports/MsgBoxUploading, standing here so that the plug-in 002 (CustomizeKeys) reaches it too (026 is to point at this one and leave its copy out); its log line goes to WebUtils.WriteLog.
+// Moved here from 026 Reports/MsgBoxUploading so that the plug-in 002 (CustomizeKeys) reaches it too; its log line goes to WebUtils.WriteLog.
 using System;
 using System.Windows;
 
