@@ -1,8 +1,9 @@
 // Stand-in for the cloud server's bill report (the maker's server): "getBillReport" lists the
 // bills it holds. Open bills (committype 2) come from the tables' open bills (ApiServer.Table.cs);
-// settled bills (committype 1) from PaidBills, each joined with the "checkOut" call that settled
-// it (its table, payments and timeStamp), since the checkout keeps only bill id and total.
-// History bills (type 3) are kept to the starttime..endtime range.
+// settled bills (committype 1) from those the "checkOut" call settled, each kept with its request
+// (table, payments), time and shift (ApiServer.Shift.cs), while it stays in PaidBills.
+// A bill's takings are its payments less the change given back. History bills (type 3) are kept
+// to the starttime..endtime range, the shift's bills (type 1) to the shift numbered "shift".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,7 +33,8 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "0", msg = "", list = open.ToList() };
                 }
                 DateTime from = DateTime.MinValue, to = DateTime.MaxValue;
-                if ((int?)biz["type"] == 3)
+                int type = (int?)biz["type"] ?? 0;
+                if (type == 3)
                 {
                     if (!DateTime.TryParse((string)biz["starttime"], out from) || !DateTime.TryParse((string)biz["endtime"], out to))
                         return new { code = "5101", msg = "history bills need starttime and endtime" };
@@ -42,27 +44,29 @@ namespace PelvaVia.Catering.Stubs
                         return new { code = "5102", msg = "endtime is before starttime" };
                 }
                 var list = SettledBills().Where(s => (string.IsNullOrEmpty(tableNo) || (string)s.CheckOut["tableno"] == tableNo)
-                                                     && s.PaidAt >= from && s.PaidAt <= to)
+                                                     && s.PaidAt >= from && s.PaidAt <= to
+                                                     && (type != 1 || s.Shift != null && s.Shift.No == (int?)biz["shift"]))
                     .Select(s =>
                     {
                         var pays = ((JArray)s.CheckOut["paymentlist"] ?? new JArray()).Select(p => new
                         {
                             pmid = (int?)p["pmid"] ?? 0,
                             pmname = (string)p["pmname"],
-                            price = (double?)p["price"] ?? 0,
+                            price = Takings(p),
                             paymode = 1
                         }).ToList();
                         return new
                         {
                             billid = s.BillId,
+                            billno = s.Bill.BillNo,
                             tableno = (string)s.CheckOut["tableno"],
                             price = s.Total,
                             consume = s.Total,
                             consumeamount = s.Total,
                             pmid = pays.Count > 0 ? pays[0].pmid : 0,
                             pmname = string.Join(",", pays.Select(p => p.pmname)),
-                            payprice = pays.Sum(p => p.price),
-                            totalcollection = pays.Sum(p => p.price),
+                            payprice = Takings(s),
+                            totalcollection = Takings(s),
                             paytime = s.PaidAt.ToString("yyyy-MM-dd HH:mm:ss"),
                             paymentList = pays
                         };
@@ -77,38 +81,39 @@ namespace PelvaVia.Catering.Stubs
             public double Total;
             public JObject CheckOut;
             public DateTime PaidAt;
+            public StubBill Bill;
+            public StubShift Shift;
         }
 
-        /// <summary>
-        /// Each bill still in PaidBills, joined in order with the next "checkOut" call whose
-        /// amount is its total and whose payments cover it (the calls the checkout accepted).
-        /// </summary>
+        private readonly List<StubSettled> settled = new List<StubSettled>();
+
+        /// <summary>Keeps a bill "checkOut" settled, in the shift of the operator who settled it (or opened it).</summary>
+        private void KeepSettled(StubBill bill, JObject checkOut)
+        {
+            string epno = (string)checkOut["epno"] ?? bill.EpNo;
+            bool fresh;
+            settled.Add(new StubSettled
+            {
+                BillId = bill.BillId, Total = bill.Total, CheckOut = checkOut, PaidAt = DateTime.Now, Bill = bill,
+                Shift = string.IsNullOrEmpty(epno) ? null : OpenShift(epno, out fresh)
+            });
+        }
+
+        /// <summary>The settled bills still in PaidBills (a back checkout takes a bill out), in order.</summary>
         private List<StubSettled> SettledBills()
         {
-            var result = new List<StubSettled>();
-            int next = 0;
-            foreach (var call in Calls.Where(c => c.Key == "checkOut"))
-            {
-                if (next >= PaidBills.Count) break;
-                string content, stamp;
-                if (!call.Value.TryGetValue("bizContent", out content) || string.IsNullOrEmpty(content)) continue;
-                var biz = JObject.Parse(content);
-                double amount = (double?)biz["amount"] ?? 0;
-                double paid = ((JArray)biz["paymentlist"] ?? new JArray()).Sum(p => (double?)p["price"] ?? 0);
-                if (Math.Abs(amount - PaidBills[next].Value) > 0.005 || paid + 0.005 < amount) continue;
-                long seconds;
-                call.Value.TryGetValue("timeStamp", out stamp);
-                result.Add(new StubSettled
-                {
-                    BillId = PaidBills[next].Key,
-                    Total = PaidBills[next].Value,
-                    CheckOut = biz,
-                    // The POS's timeStamp counts local seconds from 1970-01-01 (044 WindowCommon).
-                    PaidAt = long.TryParse(stamp, out seconds) ? new DateTime(1970, 1, 1).AddSeconds(seconds) : DateTime.MinValue
-                });
-                next++;
-            }
-            return result;
+            return settled.Where(s => PaidBills.Any(p => p.Key == s.BillId)).ToList();
+        }
+
+        /// <summary>The takings of a payment line: what was paid less the change given back.</summary>
+        private static double Takings(JToken payment)
+        {
+            return ((double?)payment["price"] ?? 0) - ((double?)payment["changeamount"] ?? 0);
+        }
+
+        private static double Takings(StubSettled bill)
+        {
+            return Math.Round(((JArray)bill.CheckOut["paymentlist"] ?? new JArray()).Sum(Takings), 2);
         }
     }
 }

@@ -115,11 +115,12 @@ namespace PelvaVia.Catering.Stubs
                 double amount = (double?)biz["amount"] ?? 0;
                 if (Math.Abs(amount - bill.Total) > 0.005)
                     return new { code = "4001", msg = "amount " + amount + " differs from the bill total " + bill.Total };
-                double paid = ((JArray)biz["paymentlist"] ?? new JArray()).Sum(p => (double?)p["price"] ?? 0);
+                double paid = ((JArray)biz["paymentlist"] ?? new JArray()).Sum(p => Takings(p));
                 if (paid + 0.005 < amount)
                     return new { code = "4002", msg = "paid " + paid + " is less than " + amount };
                 bills.Remove(tableNo);
                 PaidBills.Add(new KeyValuePair<string, double>(bill.BillId, bill.Total));
+                KeepSettled(bill, biz);
                 return new { code = "0", msg = "" };
             });
         }

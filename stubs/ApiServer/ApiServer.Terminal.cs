@@ -333,13 +333,6 @@ namespace PelvaVia.Catering.Stubs
                     dishescount = bill == null ? 0 : bill.Items.Count, printflag = 0, remarkflag = 0, opentime = ""
                 };
             }).ToList()));
-
-            // DXFD: the pre-bill (billPre) and the customer's copy (customerPrint) of an open table.
-            Func<JObject, object> print = biz => OpenBill(biz, "tableno") == null
-                ? (object)new { code = "2001", msg = "table " + biz["tableno"] + " is not open" }
-                : new { code = "0", msg = "" };
-            Handle("billPre", print);
-            Handle("customerPrint", print);
         }
     }
 }

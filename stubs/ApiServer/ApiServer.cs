@@ -36,7 +36,8 @@ namespace PelvaVia.Catering.Stubs
         {
             Port = port == 0 ? FreePort() : port;
             Handle("getLicenseInfo", biz => new { code = "1", msg = "licence refused" });
-            Handle("online.do", biz => new { code = "0", msg = "", backgroundType = 0 });
+            // schemaOMP 0: the POS keeps its own licence check (039 CommonService.OnLine); paydate: the business day.
+            Handle("online.do", biz => new { code = "0", msg = "", schemaOMP = 0, paydate = DateTime.Today.ToString("yyyy-MM-dd") });
             foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
                          .Where(m => m.Name.StartsWith("Register") && m.GetParameters().Length == 0))
             {

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.Models.Member;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Member;
+using PelvaVia.Catering.Service.Operate;
+using PelvaVia.Catering.Service.Report;
+using PelvaVia.Catering.Service.Shifts;
+using PelvaVia.Catering.Service.StoredValues;
+using PelvaVia.Catering.Service.Table;
+using Xunit;
+using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
+
+namespace PelvaVia.Catering.Tests.Pos.Reports
+{
+    /// <summary>
+    /// A cashier's shift after a login, with the requests the POS's windows build (isBlock false):
+    /// the hand-over (HandoverWindow, HandoverMsg), the drawer (RaiseBills), the member charge
+    /// (MemberCharge) and the shift's bill report (ReportMain).
+    /// </summary>
+    [Collection("Api")]
+    public class ShiftReportTests
+    {
+        private readonly ApiFixture api;
+        private static bool menuAdded;
+
+        public ShiftReportTests(ApiFixture api)
+        {
+            this.api = api;
+            if (menuAdded) return;
+            menuAdded = true;
+            api.Server.AddDish("SH1", "Noodles", 12.5, "Shift");
+            api.Server.AddDish("SH2", "Dumplings", 20, "Shift");
+        }
+
+        // As LoginWindow.ApiLogin and GetLoginInfo keep the login's answer.
+        private void Login(string epno)
+        {
+            api.Server.AddUser(epno, "pw", "Cashier " + epno);
+            var login = new OperateService().GetLoginModelService(new LoginRequetClass { useType = "0", loginNo = epno, password = "pw" }, false);
+            Assert.Equal("0", login.code);
+            Public.LoginNo = login.list[0].epno;
+            Public.BillShiftid = login.list[0].billshiftid;
+            Public.Shift = login.list[0].shift;
+            Public.paydate = login.list[0].paydate;
+        }
+
+        // A 45.00 bill paid with 50.00 cash, 5.00 given back (SettleAccountsMain).
+        private string SettleTable(string tableNo)
+        {
+            api.Server.AddTable(tableNo, "Table " + tableNo);
+            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = tableNo, member = 3, epno = Public.LoginNo }, false).billid;
+            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
+            {
+                tableNo = tableNo,
+                dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SH1", count = 2 }, new placeOrderClassList { dishesNo = "SH2", count = 1 } }
+            }, false);
+            var cash = new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 50, changeamount = 5, originalamount = 50 };
+            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = Public.LoginNo, amount = 45, paymentlist = new List<PaymentListItem> { cash } }, false).code);
+            return billId;
+        }
+
+        [Fact]
+        public void HandOverBookAmountShiftPaymentAndPrint()
+        {
+            Login("2201");
+            SettleTable("SH-A");
+            // RaiseBills: 20.00 taken out of the drawer in cash.
+            var withdrawal = new RaiseBillClass { waiterepid = Public.LoginNo, wmtype = 1, pmid = 1, payshift = int.Parse(Public.Shift), amount = 20, date = Public.paydate.ToString("yyyy-MM-dd") };
+            Assert.Equal("0", new OperateService().GetAddWithDrawMoneyService(withdrawal, false).code);
+            PosApi.billshiftid = PosApi.oldbillshiftid = Public.BillShiftid;
+            PosApi.shift = Public.Shift;
+
+            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = PosApi.billshiftid }, false);
+
+            Assert.Equal("0", book.code);
+            var row = book.list.Single();
+            Assert.Equal(1, row.pmid);
+            Assert.Equal(25, row.amount);
+
+            var counted = new List<PaymentDetailsListItem> { new PaymentDetailsListItem { pmid = 1, pmname = "cash", pmtype = 1, chackamount = 24 } };
+            var request = new ShiftPaymentRequest { billshiftid = PosApi.billshiftid, epno = Public.LoginNo, shift = PosApi.shift, paymentdetails = counted, type = 0 };
+            string msg, code;
+            List<ShiftPaymentReturn> next;
+            Assert.True(PosApi.ShiftPayment(request, out msg, out code, out next));
+            Assert.NotEqual(PosApi.billshiftid, next[0].billshiftid);
+            Assert.False(PosApi.ShiftPayment(request, out msg, out code, out next));
+
+            var printed = new ShiftService().BillShiftPrint(new HandoverRequestsClass
+            {
+                epno = Public.LoginNo,
+                billshiftid = PosApi.oldbillshiftid,
+                paymentdetails = new List<paymentdetailsListItemForShiftPrint> { new paymentdetailsListItemForShiftPrint { pmid = 1, chackamount = 24, pmtype = 1 } }
+            }, false);
+
+            Assert.Equal("0", printed.code);
+            var printout = api.Server.Printouts.Last();
+            Assert.Equal(PosApi.oldbillshiftid, (string)printout["billshiftid"]);
+            Assert.Equal(25, (double)printout["book"][0]["amount"]);
+            Assert.Equal(24, (double)printout["counted"][0]["chackamount"]);
+        }
+
+        [Fact]
+        public void MemberChargeAndShiftBillReportAfterLogin()
+        {
+            Login("2203");
+            SettleTable("SH-B");
+            Login("2202");
+            api.Server.AddMemberCard("SH100", "13900002202", "Zhao", 0);
+            var preview = new StoredValueService().GetChargePreview(new ChargePreviewRequest { cno = "SH100", money = 10000, biz_id = "SHIFT2202" }, false);
+            string billId = SettleTable("SH-C");
+
+            // MemberCharge.ChargeCommit's request.
+            var charge = new ChargeCommitOrCancleRequest
+            {
+                type = 1, memberno = "SH100", payuserid = Public.LoginNo, payshift = int.Parse(Public.Shift), epno = Public.LoginNo,
+                biz_id = preview.list.res.biz_id, serialno = preview.list.res.biz_id, businessno = preview.list.res.deal_id, pmid = 1, amount = 100
+            };
+            Assert.Equal("0", new MemberService().GetChargeCommitOrCancle(charge, false).code);
+            Assert.Equal(10000, api.Server.MemberBalanceFen("SH100"));
+
+            // ReportMain's bill query of the shift (committype 1, type 1).
+            var report = new ReportService().GetBillReport(new billReportsRequests
+            {
+                committype = 1, type = 1, epno = Public.LoginNo, shift = Int32.Parse(Public.Shift), tableno = "", billno = "", pmids = new List<int>(), shifts = new List<int>()
+            }, false);
+
+            Assert.Equal("0", report.code);
+            var bill = report.list.Single();
+            Assert.Equal(billId, bill.billid);
+            Assert.Equal(45, bill.price);
+            Assert.Equal(45, bill.totalcollection);
+            Assert.Equal("cash:45", string.Join(",", bill.paymentList.Select(p => p.pmname + ":" + p.price)));
+        }
+    }
+}
