@@ -8,7 +8,8 @@ namespace CustomizeKeys
 {
     /// <summary>
     /// 快捷键: writes the cashier's (Public.LoginNo) shortcut keys on the server. Each call returns
-    /// true only for code "0"; msg carries the server's message, or the exception text.
+    /// true only for code "0"; msg carries the server's message, or the exception text. Its
+    /// callers run it on a worker task, so it shows no wait window (isBlock false).
     /// </summary>
     public static class ShortcutkeyClass
     {
@@ -20,7 +21,7 @@ namespace CustomizeKeys
             msg = "";
             try
             {
-                ApiModel res = new OperateService().GetDeleteUserQuickkeys(new DeleteUserQuickKeysRequest() { epno = Public.LoginNo }, true);
+                ApiModel res = new OperateService().GetDeleteUserQuickkeys(new DeleteUserQuickKeysRequest() { epno = Public.LoginNo }, false);
                 if (res == null)
                 {
                     return false;
@@ -43,7 +44,7 @@ namespace CustomizeKeys
             msg = "";
             try
             {
-                ApiModel res = new OperateService().GetSetUserQuickkeys(new SetUserQuickKeysRequest() { epno = Public.LoginNo, pvno = pvno, quickkeys = quickkeys, keymodifiers = keymodifiers }, true);
+                ApiModel res = new OperateService().GetSetUserQuickkeys(new SetUserQuickKeysRequest() { epno = Public.LoginNo, pvno = pvno, quickkeys = quickkeys, keymodifiers = keymodifiers }, false);
                 if (res == null)
                 {
                     return false;

@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 
 namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
@@ -28,6 +30,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 RadioButton rb = new RadioButton() { Content = reason.dnname, GroupName = "GiveReason", Margin = new Thickness(5) };
                 rb.Checked += (s, e) => txtReason.Text = reason.dnname;
                 wpReasons.Children.Add(rb);
+            }
+            // Key 0 of IsOpentCustomReasonList at 0 hides the free-text reason (as DishesOperation does).
+            var customReason = Public.IsOpentCustomReasonList?.FirstOrDefault(s => s.Item1 == 0);
+            if (customReason != null && customReason.Item2 == 0)
+            {
+                txtReason.Visibility = Visibility.Collapsed;
             }
         }
 

@@ -22,7 +22,8 @@ namespace Pelvavia.Catering.Infrastructure.PromptForms.PageWait
 
     /// <summary>
     /// Modal wait overlay: _Show blocks the caller until a worker calls _Close (through the
-    /// dispatcher). A report overlay closes itself on timeout and then raises CloseEvent.
+    /// dispatcher). Closed by the user (its close button) or, for a report overlay, by its timeout,
+    /// it raises CloseEvent.
     /// </summary>
     public interface IPageWaiting
     {
@@ -44,7 +45,7 @@ namespace Pelvavia.Catering.Infrastructure.PromptForms.PageWait
         private Window window;
         private bool closed;
 
-        /// <summary>Raised only when the overlay closes itself because the wait timed out.</summary>
+        /// <summary>Raised when the overlay closes other than by _Close: by the user or on timeout.</summary>
         public event EventHandler CloseEvent;
 
         public PageWaitingService(PageWaitingType type = PageWaitingType.Normal)
@@ -73,29 +74,32 @@ namespace Pelvavia.Catering.Infrastructure.PromptForms.PageWait
         {
             if (closed)
                 return;
+            Button close = new Button { Content = "×", Width = 30, Margin = new Thickness(0, 15, 10, 15) };
+            DockPanel.SetDock(close, Dock.Right);
             window = new Window
             {
                 WindowStyle = WindowStyle.None,
                 ResizeMode = ResizeMode.NoResize,
                 ShowInTaskbar = false,
                 Topmost = true,
-                Width = 200,
+                Width = 240,
                 Height = 60,
                 WindowStartupLocation = WindowStartupLocation.CenterScreen,
-                Content = new ProgressBar { IsIndeterminate = true, Margin = new Thickness(20) }
+                Content = new DockPanel { Children = { close, new ProgressBar { IsIndeterminate = true, Margin = new Thickness(20) } } }
+            };
+            close.Click += (s, e) => window.Close();
+            window.Closed += (s, e) =>
+            {
+                if (!closed)
+                {
+                    closed = true;
+                    CloseEvent?.Invoke(this, EventArgs.Empty);
+                }
             };
             if (timeout > TimeSpan.Zero)
             {
                 DispatcherTimer timer = new DispatcherTimer { Interval = timeout };
-                timer.Tick += (s, e) =>
-                {
-                    timer.Stop();
-                    if (!closed)
-                    {
-                        _Close();
-                        CloseEvent?.Invoke(this, EventArgs.Empty);
-                    }
-                };
+                timer.Tick += (s, e) => window.Close();
                 window.Closed += (s, e) => timer.Stop();
                 timer.Start();
             }
