@@ -33,7 +33,7 @@ namespace PelvaVia.Catering.FastFood
                 RadioButton radio = new RadioButton();
                 radio.Style = this.FindResource("rad_reason") as Style;
                 // The radio button shows the reason name cut down by bSubstring(0, 16).
-                radio.Content = bSubstringClass.bSubstring(item.dnname, 0, 16);
+                radio.Content = item.dnname.bSubstring(0, 16);
                 radio.Click += new RoutedEventHandler(Radiobutton_Click);
                 // Click and TouchDown share the same handler, and e.Handled is set so one touch
                 // does not also raise a Click.

@@ -3,6 +3,7 @@ using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Plugger;
 using PelvaVia.Catering.UIs.PublicForms;
+using PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls;
 using PelvaVia.Catering.WpfControls;
 using System;
 using System.Collections.Generic;
@@ -86,7 +87,7 @@ namespace MemberDealMutual
         {
             // Asks the server for the stored-value card variant (isstorecard 1) only when the host
             // is a MemberStoreCardControl.
-            bool iswallet = _host.GetType().FullName == "PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberStoreCardControl";//储值卡 (the POS's control, named: plug-ins don't reference the POS)
+            bool iswallet = _host.GetType() == typeof(MemberStoreCardControl);//储值卡
             var results = ServiceCls.GetDealMutual(iswallet ? 1 : 0);
             if (results != null && results.list != null)
             {

@@ -343,8 +343,8 @@ namespace MemberServicesContorl
 
             try
             {
-                // The lookup's msg and code come out into rechargeAmount and consumptionAmount.
-                // Here only the returned account list is used.
+                // The lookup fills the recharge and consumption amounts by ref. Here only the
+                // returned account list is used.
                 List<UserAccountInfo> myMemInfo = MemberCommon.UserAccount(cardNo, out rechargeAmount, out consumptionAmount);
                 if (myMemInfo == null || myMemInfo.Count == 0)
                 {

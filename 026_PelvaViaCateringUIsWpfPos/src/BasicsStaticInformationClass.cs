@@ -21,6 +21,7 @@ using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
+using PelvaVia.Catering.Models.Enum;
 using ElectronicEquipment;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Service;
@@ -2944,8 +2945,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
                             //先不考虑捆绑菜中的物料
                             switch (Public.backgroundType)
                             {
-                                case (int)Public.BackgroundType.FastDish: //快餐2
-                                case (int)Public.BackgroundType.Small: //小程序
+                                case (int)BackgroundTypeEnum.FastDish: //快餐2
+                                case (int)BackgroundTypeEnum.Small: //小程序
                                     if (setRequestsClass.toppingslist[j].ismaterial == 1)//快餐2的菜中传多个物料id及数量，只需要把物料ID的详情查出来
                                     {
                                         setRequestsClass.toppingslist[j].toppingflag = menuclass.tpids[i].toppingflag;

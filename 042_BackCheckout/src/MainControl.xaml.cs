@@ -998,7 +998,7 @@ namespace BackCheckout
                 {
                     // Any cash rounding saved locally for this bill is removed before it is
                     // reopened. A failure there does not stop the reverse checkout.
-                    new BackCheckOutService().DeletePayments(viewModel.BillNumber);
+                    FileUtil.DeletePayment(viewModel.BillNumber);
                 }
                 catch (Exception)
                 { }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text;
 
@@ -30,6 +31,23 @@ namespace PelvaVia.Catering.Commons
             if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
             File.WriteAllText(path, text, Encoding.UTF8);
+        }
+
+        /// <summary>
+        /// 删除本地账单 (现金零头): log\bill\{billNo}.bill under the program folder; a missing file or
+        /// a delete error is ignored.
+        /// </summary>
+        public static void DeletePayment(string billNo)
+        {
+            try
+            {
+                string path = AppDomain.CurrentDomain.BaseDirectory + $"log\\bill\\{billNo}.bill";
+                if (File.Exists(path))
+                    File.Delete(path);
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }

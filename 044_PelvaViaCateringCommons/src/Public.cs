@@ -24,13 +24,7 @@ namespace PelvaVia.Catering.Commons
         {
             KFC = 0,
             IA = 1,
-            BanYouFang = 2,
-            /// <summary>
-            /// 快餐2 and 小程序: the further back-office types whose dishes carry several materials
-            /// (BasicsStaticInformationClass.GetToppinggroupsList); numbered after the three above.
-            /// </summary>
-            FastDish = 3,
-            Small = 4
+            BanYouFang = 2
         }
 
         /// <summary>

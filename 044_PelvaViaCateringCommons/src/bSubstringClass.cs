@@ -6,7 +6,7 @@ namespace PelvaVia.Catering.Commons
     /// </summary>
     public static class bSubstringClass
     {
-        public static string bSubstring(string str, int startIndex, int length)
+        public static string bSubstring(this string str, int startIndex, int length)
         {
             if (string.IsNullOrEmpty(str))
                 return str;

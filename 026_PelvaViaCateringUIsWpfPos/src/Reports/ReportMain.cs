@@ -25,6 +25,7 @@ using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.UIs.WpfPos.MessageReminder.Report;
+using PelvaVia.Catering.Models.Enum;
 
 using PelvaVia.Catering.WpfControls;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports

@@ -1047,7 +1047,7 @@ namespace BackCheckout
         /// Removes the cached local bill file, log\bill\{orderNo}.bill. A missing file or a delete
         /// error is ignored.
         /// </summary>
-        public void DeletePayments(string orderNo)
+        private void DeletePayments(string orderNo)
         {
             try
             {

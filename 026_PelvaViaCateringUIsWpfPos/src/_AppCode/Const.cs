@@ -23,5 +23,14 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
             PermissionPasswordAuthorization = 1
         }
+
+        /// <summary>
+        /// The reminder's icon for a refusal (MoreShortcutMenuWindow's missing-right notices).
+        /// SimpleReminder takes the number as its close time, so error keeps its default 2 seconds.
+        /// </summary>
+        public enum UserIcon
+        {
+            error = 2
+        }
     }
 }

@@ -92,7 +92,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                           
                                 caseRadio = new CaseRadio();
                                 caseRadio.LoadCase2(userinfos[i * 4 + j + pageIndexUser * 19].epno,
-                                    bSubstringClass.bSubstring(userinfos[i * 4 + j + pageIndexUser * 19].epname, 0, 8));
+                                    userinfos[i * 4 + j + pageIndexUser * 19].epname.bSubstring(0, 8));
                             raddn = new RadioButton();
 
                             raddn.Content = caseRadio;

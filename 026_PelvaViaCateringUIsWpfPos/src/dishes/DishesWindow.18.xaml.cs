@@ -200,7 +200,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
             // The dish number is the 6 characters from offset 16 of a tray record, trimmed and
             // lower-cased to match dishesno in the kitchen dish list.
-            var dishesNoTmp = bSubstringClass.bSubstring(item, 16, 6).Trim().ToLower();
+            var dishesNoTmp = item.bSubstring(16, 6).Trim().ToLower();
             Dishes dishClass = null;
             // Only the first matching dish is used when several entries share a number.
             if (setRequestsClass.dihsesListKd.Where(o => o.dishesno == dishesNoTmp).Count() > 0)
@@ -212,7 +212,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // If the full 6-character number has no match, the first character is dropped and
                 // the remaining 5 are tried, so "a12345" falls back to "12345"; no match on either
                 // gives null.
-                dishesNoTmp = bSubstringClass.bSubstring(dishesNoTmp, 1, 5);
+                dishesNoTmp = dishesNoTmp.bSubstring(1, 5);
                 if (setRequestsClass.dihsesListKd.Where(o => o.dishesno == dishesNoTmp).Count() > 0)
                 {
                     dishClass = setRequestsClass.dihsesListKd.Where(o => o.dishesno == dishesNoTmp).FirstOrDefault();
@@ -234,7 +234,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // after trimming keeps the default count of 1.
                 if (!string.IsNullOrEmpty(item) && item.Trim().Length > 22)
                 {
-                    string str = bSubstringClass.bSubstring(item, 22, 2).Trim();
+                    string str = item.bSubstring(22, 2).Trim();
                     // A blank or non-numeric count field also leaves the count at 1; parse
                     // failures are swallowed for the same result.
                     if (!string.IsNullOrEmpty(str) && ValidateUtil.IsNumber(str))

@@ -484,7 +484,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     // Only the first price entry is used, so every dish here needs at least one
                     // entry in dishesPrices.
                     dishesClass = dishesApiClass.MenuClassToDishesClass(new MenuClass { dishesNo = JsonModellist[i].dishesno, price = JsonModellist[i].dishesPrices[0].price, pricea = JsonModellist[i].dishesPrices[0].pricea });
-                    dishesClass.dishesName = bSubstringClass.bSubstring(JsonModellist[i].dishesname, 0, 28);
+                    dishesClass.dishesName = JsonModellist[i].dishesname.bSubstring(0, 28);
                     dishesClass.packageCount = 1;
                     dishesClass.sendtime = "";
                     dishesClass.remark = "";

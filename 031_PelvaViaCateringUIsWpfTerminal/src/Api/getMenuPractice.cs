@@ -126,8 +126,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     sb.Append(Common.DC_FIELDS_SP);
                     // The name and mnemonic are cut with bSubstring and then padded, giving fixed
                     // fields of 16 and 4.
-                    sb.Append(Common.StringPadRightChar(bSubstringClass.bSubstring(item.practicename, 0, 16), 16));
-                    sb.Append(Common.StringPadRightChar(bSubstringClass.bSubstring(item.mnemonic, 0, 4), 4, ' '));
+                    sb.Append(Common.StringPadRightChar(item.practicename.bSubstring(0, 16), 16));
+                    sb.Append(Common.StringPadRightChar(item.mnemonic.bSubstring(0, 4), 4, ' '));
                     // This terminal version expects extra trailing columns on each line, filled
                     // here with fixed placeholder values.
                     if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")

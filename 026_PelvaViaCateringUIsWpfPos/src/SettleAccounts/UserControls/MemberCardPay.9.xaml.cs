@@ -12,6 +12,7 @@ using PelvaVia.Catering.BusinessMethodService;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
+using PelvaVia.Catering.Models.Enum;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
 using PelvaVia.Catering.Models.Requests;

@@ -581,7 +581,7 @@ namespace PelvaVia.Catering.UIs.WpfPos._Control.Infrastructure
                                 }
                                 else
                                 {
-                                    new SimpleReminder(Application.Current.TryFindResource("str_Youdonothaveauthoritytoacceptorders").ToString()).ShowDialog();
+                                    new SimpleReminder(Application.Current.TryFindResource("str_Youdonothaveauthoritytoacceptorders").ToString(), (int)Const.UserIcon.error).ShowDialog();
                                 }
                             }
                             catch (Exception ex)
@@ -697,7 +697,7 @@ namespace PelvaVia.Catering.UIs.WpfPos._Control.Infrastructure
                             }
                             else
                             {
-                                new SimpleReminder(Application.Current.TryFindResource("str_Youhavenoauthorityofaccountandshiftclosing").ToString()).ShowDialog();
+                                new SimpleReminder(Application.Current.TryFindResource("str_Youhavenoauthorityofaccountandshiftclosing").ToString(), (int)Const.UserIcon.error).ShowDialog();
                                 return;
                             }
                         }
