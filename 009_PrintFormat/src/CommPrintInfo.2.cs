@@ -59,37 +59,6 @@ namespace PrintFormat
         }
 
         /// <summary>
-        /// 从XML文件装载单据模板，中西药方单据只含正文，XML文件里描述如何把各种变量打印到指定列上
-        /// </summary>        
-        public bool LoadTempXml(string xmlFileName, bool isFile)
-        {
-            XmlDocument aXmlDoc = new XmlDocument();
-
-            if (isFile == true)
-                aXmlDoc.Load(xmlFileName); //这里 xmlFileName表示单据文件的完整路径
-            else
-                aXmlDoc.LoadXml(xmlFileName); //这里 xmlFileName表示单据文件的内容
-
-            XmlNode aRootNode = aXmlDoc.SelectSingleNode("Rows");
-            int aRowCount = aRootNode.ChildNodes.Count;
-
-            // Rows are read by a 1-based index into the document, so the loop runs from 1 to the
-            // child count of the "Rows" node instead of from 0.
-            for (int i = 1; i <= aRowCount; i++)
-            {
-                PrintRow aPrintRow = new PrintRow();
-                aPrintRow.ReadRowBaseInfo(aXmlDoc, i);  // 从xml文件中读取该行信息
-
-                //由于没有办法从XML文档结构中获知行号，所以我必须在格式文件中规范
-
-                //增加了这个正文行
-                this.mPrintRow.Add(aPrintRow);
-            }
-
-            return true;
-        }
-
-        /// <summary>
         /// 把要打印变量值赋相应的单据格式里面的每一行每一列上；应用每张单据都是根据以赋值后的单据格式打印的
         /// </summary>
         /// <param name="KeyValues">存储要打印变量的值,key为变量名

@@ -17,6 +17,35 @@ namespace PrintFormat
     public partial class CommPrintInfo : IPrintFormat
     {
         /// <summary>
+        /// 读取一个XML打印模板文件
+        /// </summary>
+        /// <param name="xmlFileName"></param>
+        /// <returns>成功 或 失败</returns>
+        public bool LoadTempXml(string xmlFileName, bool isFile)
+        {
+            //读取xml
+            XmlDocument xdoc = new XmlDocument();
+            // With no resolver, DTDs and external entities named in the template are not fetched.
+            xdoc.XmlResolver = null;
+            if (isFile)
+                xdoc.Load(xmlFileName);
+            else
+                xdoc.LoadXml(xmlFileName);
+
+            // The root must be an element named Rows, or xn is null and the loop throws. Every
+            // child node, comments included, produces one row, read by its 1-based position.
+            XmlNode xn = xdoc.SelectSingleNode("Rows");
+            for (int i = 1; i <= xn.ChildNodes.Count; i++)
+            {
+                PrintRow row = new PrintRow();
+                row.ReadRowBaseInfo(xdoc, i);
+                // Rows are appended, so loading a second template adds to the rows already held.
+                mPrintRow.Add(row);
+            }
+            return true;
+        }
+
+        /// <summary>
         /// 产生打印字符
         /// </summary>
         /// <returns></returns>

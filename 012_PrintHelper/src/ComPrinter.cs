@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
-using System.Threading;
 
 namespace PrintHelper
 {
@@ -49,14 +48,11 @@ namespace PrintHelper
         }
 
         /// <summary>
-        /// Writes one block. With status reading on, the 佳博/芯烨 makes (aPrinterFactoryID of
-        /// PosPrintFactory) are given time to take the block before the next one.
+        /// Writes one block (the status flag and factory ID the callers pass change nothing here).
         /// </summary>
         public bool Write(byte[] aData, bool aCanGetStatus, int aPrinterFactoryID)
         {
-            bool ok = Write(aData);
-            if (ok && aCanGetStatus && aPrinterFactoryID >= (int)PosPrintFactory.金贝打印机) Thread.Sleep(100);
-            return ok;
+            return Write(aData);
         }
 
         public bool Write(List<byte[]> aData, bool aCanGetStatus, int aPrinterFactoryID)

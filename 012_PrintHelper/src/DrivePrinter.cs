@@ -73,16 +73,12 @@ namespace PrintHelper
         }
 
         /// <summary>
-        /// Prints a file raw on a printer: aArgs[0] the printer name, aArgs[1] the file
-        /// (Windows: copy /b to the shared printer; elsewhere lp -o raw).
+        /// Prints a file raw on a printer: aArgs[0] the printer name, aArgs[1] the file (copy /b to
+        /// the shared printer).
         /// </summary>
         public static void StartProcess(string[] aArgs)
         {
-            ProcessStartInfo psi;
-            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
-                psi = new ProcessStartInfo("cmd.exe", string.Format("/c copy /b \"{0}\" \"\\\\localhost\\{1}\"", aArgs[1], aArgs[0]));
-            else
-                psi = new ProcessStartInfo("lp", string.Format("-d \"{0}\" -o raw \"{1}\"", aArgs[0], aArgs[1]));
+            ProcessStartInfo psi = new ProcessStartInfo("cmd.exe", string.Format("/c copy /b \"{0}\" \"\\\\localhost\\{1}\"", aArgs[1], aArgs[0]));
             psi.UseShellExecute = false;
             psi.CreateNoWindow = true;
             using (Process p = Process.Start(psi))

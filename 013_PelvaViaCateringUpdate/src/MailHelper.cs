@@ -16,7 +16,7 @@ namespace PelvaVia.Catering.Update
         /// <param name="content">正文（含升级日志）</param>
         /// <param name="toAddress">收件人</param>
         /// <param name="message">升级信息摘要，放在正文前</param>
-        /// <param name="isSuccess">升级是否成功；失败的邮件标为高优先级</param>
+        /// <param name="isSuccess">升级是否成功</param>
         public static void SendMail(string subject, string content, string toAddress, string message, bool isSuccess)
         {
             string host = ConfigurationManager.AppSettings["MailSmtpHost"];
@@ -36,7 +36,6 @@ namespace PelvaVia.Catering.Update
                 mail.SubjectEncoding = Encoding.UTF8;
                 mail.Body = message + "\r\n\r\n" + content;
                 mail.BodyEncoding = Encoding.UTF8;
-                mail.Priority = isSuccess ? MailPriority.Normal : MailPriority.High;
                 if (!string.IsNullOrEmpty(userName))
                 {
                     client.Credentials = new NetworkCredential(userName, password);

@@ -55,14 +55,10 @@ namespace mq.MQ
         }
 
         /// <summary>
-        /// 开始接收（已在接收时不再重复开始）
+        /// 开始接收
         /// </summary>
         public void Start()
         {
-            if (running)
-            {
-                return;
-            }
             running = true;
             string url = TopicConfig.PublisherUrl;
             List<string> topics = TopicConfig.Topics.ToList();
