@@ -76,6 +76,7 @@ namespace PelvaVia.Catering.Stubs
                 if (items.Count == 0)
                     return new { code = "2004", msg = "no dishes ordered" };
                 bill.Items.AddRange(items);
+                AddOrderPrintTasks(bill, items);
                 return new { code = "0", msg = "", tableno = tableNo, orderBatch = (++orderBatches).ToString() };
             });
         }

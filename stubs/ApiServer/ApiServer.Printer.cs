@@ -2,8 +2,10 @@
 // station, the print templates and which template a printer uses for a bill type, the print
 // tasks ("printerinfos") the POS leaves for the print service, and the results the print service
 // reports back — all through "DbforprinterService" (by operationtype) and "PMSPrinter" (the
-// cloud print channel). Tests add printers and tasks with the Add* methods; no test adds a
-// template, so the template lists stay empty.
+// cloud print channel). The printer settings (016) list, add, edit and delete printers; a printer
+// added there prints the order ticket with the template 049 ships (template/点菜单.xml), and each
+// order ("orderDishes") leaves an order ticket task for every printer linked to it. Tests may also
+// add printers and tasks with the Add* methods. No uploaded template is kept (operation 3 answers none).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +22,9 @@ namespace PelvaVia.Catering.Stubs
         private int printInfoEndNum;
         private readonly Dictionary<string, int> printDeviceEndNum = new Dictionary<string, int>();
         private string brandLogo = "";
+
+        /// <summary>The order ticket's bill type (pibguid) and the template file it prints with, in 049's template/ folder.</summary>
+        private const string OrderBillType = "1", OrderTemplate = "点菜单.xml";
 
         /// <summary>Data sent through the cloud print channel ("PMSPrinter"), in order.</summary>
         public List<JObject> PmsPrints { get; } = new List<JObject>();
@@ -66,6 +71,34 @@ namespace PelvaVia.Catering.Stubs
         {
             lock (sync)
                 return (int)printInfos.First(t => (int)t["printerinfoid"] == printerinfoid)["status"];
+        }
+
+        /// <summary>An order ticket for each printer linked to the order ticket: the table's head and the dishes just ordered.</summary>
+        private void AddOrderPrintTasks(StubBill bill, List<StubItem> items)
+        {
+            string head = new JObject
+            {
+                ["guid"] = bill.BillId, ["tableno"] = bill.TableNo, ["tablename"] = tables.ContainsKey(bill.TableNo) ? tables[bill.TableNo] : bill.TableNo, ["billno"] = bill.BillNo,
+                ["epno"] = bill.EpNo ?? "", ["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), ["taskname"] = "点菜单"
+            }.ToString();
+            string lines = new JArray(items.Select((i, n) => new JObject
+            {
+                ["ditailno"] = n + 1, ["dishesno"] = i.Dish.No, ["dishesname"] = i.Dish.Name, ["count"] = i.Count,
+                ["price"] = i.Dish.Price.ToString("0.00"), ["amount"] = (i.Count * i.Dish.Price).ToString("0.00"), ["remark"] = i.Remark ?? "",
+                ["rcname"] = categories.Where(c => c.Rcid == i.Dish.Rcid).Select(c => c.Name).FirstOrDefault() ?? "",
+                ["practiceName"] = string.Join(",", (i.Practices ?? new JArray()).Select(p => (string)p["practicename"]))
+            })).ToString();
+            foreach (JObject link in printBills.Where(b => (string)b["pibguid"] == OrderBillType).ToList())
+                AddPrintTask(new Guid((string)link["pdguid"]), OrderBillType, head, lines);
+        }
+
+        /// <summary>A printer as the printer settings send it, without the operation, with "" for what they leave empty (049 reads every column).</summary>
+        private static JObject PrinterOf(JObject biz)
+        {
+            JObject p = (JObject)biz.DeepClone();
+            p.Remove("operationtype");
+            foreach (JProperty f in p.Properties().Where(f => f.Value.Type == JTokenType.Null)) f.Value = "";
+            return p;
         }
 
         private IEnumerable<JObject> PrintersOf(JObject biz)
@@ -144,6 +177,31 @@ namespace PelvaVia.Catering.Stubs
                     case 15: // 清理打印列表: drops the tasks already printed
                         printInfos.RemoveAll(t => (int)t["status"] != 0);
                         return new { code = "0", msg = "" };
+                    case 20: // 打印机列表 (016)
+                        return new { code = "0", msg = "", printerdevices = new JArray(printDevices) };
+                    case 21: // 新增打印机: it prints the order ticket
+                    {
+                        JObject p = PrinterOf(biz);
+                        p["pdguid"] = Guid.NewGuid().ToString();
+                        printDevices.Add(p);
+                        printBills.Add(new JObject { ["pdguid"] = p["pdguid"], ["pibguid"] = OrderBillType, ["format"] = OrderTemplate });
+                        return new { code = "0", msg = "" };
+                    }
+                    case 22: // 修改打印机
+                    {
+                        JObject p = PrinterById(biz).FirstOrDefault();
+                        if (p == null) return new { code = "1", msg = "no printer " + biz["pdguid"] };
+                        p.Merge(PrinterOf(biz));
+                        return new { code = "0", msg = "" };
+                    }
+                    case 23: // 删除打印机, with its template links
+                    {
+                        string id = ((string)biz["pdguid"] ?? "").ToLower();
+                        if (printDevices.RemoveAll(p => ((string)p["pdguid"]).ToLower() == id) == 0)
+                            return new { code = "1", msg = "no printer " + biz["pdguid"] };
+                        printBills.RemoveAll(b => ((string)b["pdguid"]).ToLower() == id);
+                        return new { code = "0", msg = "" };
+                    }
                     default:
                         return new { code = "1", msg = "unknown operationtype " + op };
                 }

@@ -1,14 +1,26 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
+using DbEngine;
+using DbEngine.Service;
 using Models.Requests;
+using Models.Returns;
+using Newtonsoft.Json;
+using PelvaVia.Catering.Models;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Stubs;
 using PrintFormat;
 using PrintHelper;
+using PrinterSettingsControl;
+using printerdevice = PrinterSettingsControl.printerdevice;
 using WinPrintSrv;
 using Xunit;
 
@@ -16,12 +28,13 @@ namespace PelvaVia.Catering.Tests.PrintService
 {
     /// <summary>
     /// The print service's path from a task of the server to the printer: the task is formatted
-    /// with its template (PrintFormat, as PrintThread.CreatePrintBytes does), TaskManager hands it
-    /// to its printer's PrintManager, whose thread sends it and reports the result to the server.
-    /// FrmMain's constructor stops at the licence check (no licence, nothing passes), so the
-    /// window is taken without it, holding what its Load would have set. PrintThread itself is
-    /// left out: it reads templates from the program folder (Application.StartupPath), which under
-    /// the test host is the SDK's folder.
+    /// with its template (PrintThread's rendering), TaskManager hands it to its printer's
+    /// PrintManager, whose thread sends it and reports the result to the server. FrmMain's
+    /// constructor stops at the licence check (no licence, nothing passes), so the window is taken
+    /// without it, holding what its Load would have set. PrintThread's own loop is left out: it
+    /// reads templates from the program folder (Application.StartupPath), which under the test host
+    /// is the SDK's folder; its pass is taken step by step instead, with the template from
+    /// template/ beside the tests, where 049's build puts it too.
     /// </summary>
     [Collection("Api")]
     public class PrintServiceTests
@@ -96,21 +109,89 @@ namespace PelvaVia.Catering.Tests.PrintService
             return done();
         }
 
+        /// <summary>
+        /// PrintThread's pass for this station's task on printer pd: the tasks waiting (operation 9),
+        /// the template the task's bill type names for the printer (operation 12), then
+        /// CreateTaskData's rendering (PrintThread.ConvertStringToDic and CreatePrintBytes).
+        /// </summary>
+        private static PrintTask PrintThreadTask(FrmMain frm, printerdevicesClass pd)
+        {
+            PrinterService service = new PrinterService();
+            DataRow row = APICommons.JsonToDataTable(service.GetDbforprinter<DbforprinterServiceNine>(
+                new DbforprinterServiceClass { operationtype = 9, senderguid = Station }).printerinfos.ToString()).Select("pdguid = '" + pd.pdguid + "'").Single();
+            DataRow link = APICommons.JsonToDataTable(service.GetDbforprinter<DbforprinterServiceTwelve>(
+                new DbforprinterServiceClass { operationtype = 12 }).printerdevicetypebills.ToString())
+                .Select(string.Format("pibguid = '{0}' and pdguid = '{1}'", row["pibguid"], pd.pdguid)).Single();
+            PrintTask task = new PrintTask(Convert.ToInt32(row["printerinfoid"]), new Guid(pd.pdguid), pd.port, int.Parse(pd.pdno), DateTime.Now, 1,
+                row["pibguid"].ToString(), Convert.ToInt32(row["printercount"]), row["headdata"].ToString(), row["dishesdata"].ToString(),
+                Convert.ToInt32(row["cuttype"]), pd.pdname, "", 1, pd.printbrand);
+            PrintThread pt = new PrintThread(Station, frm);
+            PrintHeadData head = JsonConvert.DeserializeObject<PrintHeadData>(task.sHeadData);
+            var keys = new Dictionary<string, string>();
+            Call(pt, "ConvertStringToDic", new[] { typeof(PrintHeadData), keys.GetType(), typeof(bool) }, head, keys, false);
+            keys.Add("infocreatedate", DateTime.Parse(head.time).ToString("yyyy-MM-dd HH:mm:ss"));
+            keys.Add("command_var_printernum_t", task.PrinterName);
+            string template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "template", link["format"].ToString());
+            object[] args = { template, task.iCutType, JsonConvert.DeserializeObject<List<PrintDishesData>>(task.sDishData), keys, 1, 1, task };
+            task.PrintData = (List<byte[]>)Call(pt, "CreatePrintBytes", args.Select(a => a.GetType()).Select((t, i) => i == 4 || i == 5 ? t.MakeByRefType() : t).ToArray(), args);
+            task.InfoCount = 1;
+            return task;
+        }
+
+        private static object Call(object o, string method, Type[] types, params object[] args)
+        {
+            return o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, types, null).Invoke(o, args);
+        }
+
         [Fact]
-        public void TaskOfTheServerIsSentToItsPrinterAndReportedPrinted()
+        public void DishesOrderedAtThePosArePrintedOnTheStationsPrinter()
         {
             using (PrinterListener printer = new PrinterListener())
             {
-                PrintTask task = PrinterWithTask(printer.Address, 0);
+                // The printer settings (016) add a network printer of this station, as printerlistcontrol
+                // sends the dialog's printer, and list it back.
+                TradeService settings = new TradeService();
+                Assert.Equal("0", settings.DbforprinterService(new printerdevice
+                {
+                    operationtype = 21, pdno = "8", pdname = "热菜", porttype = 2, printbrand = 5, port = printer.Address, baudrate = 9600, computerip = Station
+                }).code);
+                Assert.Single(settings.DbforprinterService(new printerdevice { operationtype = 20 }).printerdevices, p => p.port == printer.Address);
+
+                // The POS opens a table and orders on it, as MainWindow.OpenTable and DishesWindow.placeOrders do.
+                server.AddTable("PS-A", "八号桌");
+                server.AddDish("PS1", "红烧肉", 38, "热菜");
+                server.AddDish("PS2", "米饭", 2, "主食");
+                Assert.Equal("0", new TableService().OpenTable(new OpenTableRequestsClass
+                {
+                    epno = "1001", member = 2, tableno = "PS-A", tables = 1, userepno = "1001", message = "", ptid = 0, memberno = "", devicetype = 1, usingtype = 1, resv_order = ""
+                }, false).code);
+                Assert.Equal("0", new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
+                {
+                    tableNo = "PS-A", ptid = "0", infokey = "pos", devicetype = 1, usingtype = 1,
+                    dishesList = new List<placeOrderClassList>
+                    {
+                        new placeOrderClassList { dishesNo = "PS1", count = 1, remark = "少辣", orderPracticeReqs = new List<disheprice>() },
+                        new placeOrderClassList { dishesNo = "PS2", count = 2, orderPracticeReqs = new List<disheprice>() }
+                    }
+                }, false).code);
+
+                // The print service: this station's printers as FrmMain.GetPrinterSetting loads them
+                // (operation 5), a print thread for each, and the order's task.
+                PublicClass.printerdevicesList = Classloc.DeserializeJsonToObject<List<printerdevicesClass>>(new PrinterService()
+                    .GetDbforprinter<DbforprinterServiceFive>(new DbforprinterServiceClass { operationtype = 5, computerip = Station }).printerdevices.ToString());
                 FrmMain frm = StartService(new DataTable());
                 try
                 {
+                    PrintTask task = PrintThreadTask(frm, PublicClass.printerdevicesList.Single(p => p.port == printer.Address));
                     Assert.True(frm.tm.AddTask(task));
                     Assert.False(frm.tm.AddTask(task));
                     Assert.True(WaitUntil(() => server.PrintTaskStatus(task.TaskID) == 1, 15000), "task not reported printed");
-                    string printed = Encoding.Default.GetString(printer.Received);
-                    Assert.Contains("Ａ８" + new string(' ', 16), printed);
-                    Assert.Contains("红烧肉" + new string(' ', 14) + "\r\n", printed);
+                    // The ticket of the shipped template, 40 columns, each column led by brand 5's font
+                    // commands: the table, a line a dish with its remark under it (none for the rice), a cut.
+                    string printed = Encoding.Default.GetString(printer.Received).Replace("\u001br\0\u001c&\u001c!\0\u001b!\0", "");
+                    Assert.StartsWith(new string(' ', 17) + "点菜单" + new string(' ', 17) + "\r\n桌台:   八号桌" + new string(' ', 26) + "\r\n", printed);
+                    Assert.Contains("\r\n红烧肉" + new string(' ', 32) + "１\r\n" + new string(' ', 20) + "少辣" + new string(' ', 16) + "\r\n米饭" + new string(' ', 34) + "２\r\n\u001dV\u0001", printed);
+                    Assert.EndsWith("\u001dV\u0001", printed);
                     Assert.False(frm.tm.ExistTask(task.TaskID));
                 }
                 finally
