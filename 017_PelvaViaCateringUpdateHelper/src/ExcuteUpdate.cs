@@ -50,6 +50,9 @@ namespace PelvaVia.Catering.UpdateHelper
             File.Copy(Path.Combine(assemblypath,"PelvaVia.Catering.Update.exe"),filename,true);
             File.Copy(Path.Combine(assemblypath,"Newtonsoft.Json.dll"), filename2, true);
             File.Copy(Path.Combine(assemblypath, "MySql.Data.dll"), filename3, true);
+            // What else the updater loads: this helper (AppUpdateInfo, OgnInfo), the zip library, its settings.
+            foreach (string loaded in new[] { "PelvaVia.Catering.UpdateHelper.dll", "ICSharpCode.SharpZipLib.dll", "PelvaVia.Catering.Update.exe.config" })
+                File.Copy(Path.Combine(assemblypath, loaded), Path.Combine(temppath, loaded), true);
             ProcessStartInfo psi=new ProcessStartInfo(filename);
             psi.UseShellExecute = false;
             psi.WorkingDirectory = filename.Substring(0, filename.LastIndexOf(Path.DirectorySeparatorChar));
