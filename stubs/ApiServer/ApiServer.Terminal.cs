@@ -321,7 +321,8 @@ namespace PelvaVia.Catering.Stubs
                 return TerminalList(new[] { new { list1 = items, list2 = new object[0], list3 = items } });
             });
 
-            // BFZT: every table with its state (0 free, 1 open), guests and consumption.
+            // BFZT: every table with its state (0 free, 1 open), guests and consumption, and its WeChat order
+            // waiting (isweix) or failed phone checkout (iserror, ApiServer.WeChat.cs).
             Handle("tablestatus", biz => TerminalList(tables.Select((t, i) =>
             {
                 StubBill bill;
@@ -330,7 +331,8 @@ namespace PelvaVia.Catering.Stubs
                 {
                     tableid = i + 1, tableno = t.Key, tablename = t.Value, blid = 1, tablestatus = bill == null ? 0 : 1,
                     member = bill == null ? 0 : bill.Member, consume = bill == null ? 0 : bill.Total,
-                    dishescount = bill == null ? 0 : bill.Items.Count, printflag = 0, remarkflag = 0, opentime = ""
+                    dishescount = bill == null ? 0 : bill.Items.Count, printflag = 0, remarkflag = 0, opentime = "",
+                    billid = bill == null ? null : bill.BillId, isweix = WeixWaiting(t.Key) ? 1 : 0, iserror = WeixFailed(t.Key) == null ? 0 : 1
                 };
             }).ToList()));
 

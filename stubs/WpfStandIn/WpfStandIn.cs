@@ -61,4 +61,19 @@ namespace System.Windows
     public class Window
     {
     }
+
+    public enum MessageBoxResult
+    {
+        None = 0,
+        OK = 1
+    }
+
+    /// <summary>A message box (031 YDZFS.SetDeviceFeedback's error path): nobody reads it here.</summary>
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText)
+        {
+            return MessageBoxResult.OK;
+        }
+    }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
@@ -126,6 +127,41 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Assert.NotEqual("0", noReason.code);
             Assert.Equal("0", back.code);
             Assert.NotEqual("0", backAgain.code);
+        }
+
+        // TakeOutOnlineRetailersWindow: the new orders listed, one accepted, then HaveAMealbtn_Click: a
+        // delivery service chosen (TakeawayWindow, reSendDelivery type 1) and the order handed to
+        // delivery on the platform (orderService 25, sent only to the licence's cloud address).
+        [Fact]
+        public void TakeOutOrderListedAndHandedToDelivery()
+        {
+            api.Server.AddDish("TO1", "Rice bowl", 18, "TakeOut");
+            api.Server.AddDeliveryService(3, "Shop rider");
+            api.Server.AddEcoOrder("E71", "EO-7101", source: 9, items: new Dictionary<string, double> { { "TO1", 2 } });
+            var service = new TakeOutFoodService();
+            Assert.Equal("0", service.Setecoconfig(new TakeOutFoodSettingClass { isonline = 1, istakeout = 1 }, false).code);
+
+            var fresh = service.GetTakeOutBill(new TakeOutFoodgetBillClass { keyvalue = "", orderSource = -11, orderStatus = 0, payType = -11 }, false);
+            var order = fresh.list.Single(o => o.outorderid == "EO-7101");
+            Assert.Equal(1, fresh.isonline);
+            Assert.Equal(new object[] { 36.0, "TO1:2", 2 }, new object[] { order.total, string.Join(",", order.items.Select(i => i.dishsno + ":" + i.itemcount)), order.isautodelivery });
+            Assert.Equal("0", service.ReceiveEcoOrder(new ReceiveEcoOrderRequestModel { outorderid = "EO-7101" }, false).code);
+
+            var handOver = new TakeOutOrderServiceClass { orderid = "E71", operation = "25", computerip = "127.0.0.1" };
+            Assert.Null(service.GetOrderService(handOver, false));
+            Assert.Equal("0", service.ReSendDelivery(new ReSendDelivery { orderid = "E71", deliveryType = order.deliveryList.Single().deliveryType, type = 1 }, false).code);
+            Public.YunServerIP = "127.0.0.1";
+            try
+            {
+                Assert.Equal("true", service.GetOrderService(handOver, false).eco.success);
+                Assert.Equal("false", service.GetOrderService(handOver, false).eco.success);
+            }
+            finally
+            {
+                Public.YunServerIP = "";
+            }
+            var handed = service.GetTakeOutBill(new TakeOutFoodgetBillClass { keyvalue = "EO-7101", orderSource = 9, orderStatus = 25, payType = 1 }, false).list.Single();
+            Assert.Equal(3, handed.isnotificationdelivery);
         }
     }
 }

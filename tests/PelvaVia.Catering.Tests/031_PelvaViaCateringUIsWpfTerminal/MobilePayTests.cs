@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.UIs.WpfTerminal.Api;
+using PelvaVia.Catering.UIs.WpfTerminal.Biz;
+using TerminalCommon = PelvaVia.Catering.UIs.WpfTerminal.Api.Common;
+using Xunit;
+using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
+
+namespace PelvaVia.Catering.Tests.Terminal
+{
+    /// <summary>
+    /// A handset's WeChat payment of a table (YDZFS: WJZ1 creates the pay order and shows its QR
+    /// code, WJZ2 queries it and checks the table out), and the POS's refund of such a payment, against
+    /// the API stand-in; the guest's phone pays through the stand-in. Table 321, operator 321, device 321.
+    /// </summary>
+    [Collection("Api")]
+    public class MobilePayTests
+    {
+        private readonly ApiFixture api;
+
+        public MobilePayTests(ApiFixture api)
+        {
+            this.api = api;
+            api.Server.AddUser("321", "123", "Qian");
+            api.Server.SetRights("321", "Original", "CheckingOuting");
+            api.Server.AddTable("321", "T321");
+            api.Server.AddDish("MP1", "Fish", 21.5, "MobilePay");
+            // As App.OnStartup sets them from its arguments (api_url, WX_url).
+            TerminalCommon.ApiURL = api.Server.Url + "?";
+            TerminalCommon.ApiWXURL = api.Server.Url + "?";
+            TerminalCommon.AllEpUserList = null;
+            TerminalCommon.GetAllEpUserList();
+            var biz = TerminalCommon.GetLoginBizContent(new[] { "DL   321", "1 " + TerminalCommon.HashEpNo("321") + " 123" });
+            string msg, code;
+            Assert.True(new login().get(biz, out msg, out code), msg);
+            TerminalCommon.AllEpUserList.First(o => o.EpNo == "321").UserPwd = "123";
+        }
+
+        /// <summary>The device's line: table 0-6, and for WJZ2 a pay code at 16-34, blank for a QR code payment.</summary>
+        private static List<string> Pay(string payType)
+        {
+            List<string> reply;
+            new YDZFS().Exec(new[] { payType + " 321", "321".PadRight(35) }, out reply);
+            return reply;
+        }
+
+        [Fact]
+        public void WeChatPaymentCreatedPaidAndQueried()
+        {
+            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = "321", member = 2, epno = "321" }, false).billid;
+            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass { tableNo = "321", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "MP1", count = 2 } } }, false);
+
+            // WJZ1: "Y", the table (7), the amount (8), then the QR code's link.
+            var created = Pay("WJZ1");
+            Assert.StartsWith("Y321    43      ", created[1]);
+            string codeUrl = created[1].Substring(16);
+            string tradeNo = codeUrl.Substring(codeUrl.IndexOf("pr=", StringComparison.Ordinal) + 3);
+            string msg, code, state;
+            Assert.True(new payOrderquery().post(new payOrderquery.XJWXZFB2PayBizContent { out_trade_no = tradeNo }, "WJZ2", out msg, out code, out state), msg);
+            Assert.Equal("NOTPAY", state);
+
+            Assert.True(api.Server.PayByScan(codeUrl));
+            Assert.False(api.Server.PayByScan(codeUrl));
+
+            Assert.Equal("321桌台支付成功。", Pay("WJZ2")[1]);
+            Assert.Contains(new KeyValuePair<string, double>(billId, 43), api.Server.PaidBills);
+        }
+
+        // The POS refunds a paid WeChat order as mobilpayrefundwindow does (Api.WeixinPayRefund, isBlock false).
+        [Fact]
+        public void PaidWeChatOrderRefundedUpToItsAmount()
+        {
+            string msg, code, codeUrl, result, recall;
+            double refunded;
+            Assert.True(new unifiedorder().post(new unifiedorder.XJWXZFB1PayBizContent { body = "T321", out_trade_no = "MP-R1", total_fee = 3000 }, "WJZ1", out msg, out code, out codeUrl), msg);
+            var refund = new WeixinPayRefundRequest { pay_type_info = 1, out_trade_no = "MP-R1", out_refund_no = "MP-R1-1", total_fee = 3000, refund_fee = 1000, out_bill_no = "B321" };
+            Assert.False(PosApi.WeixinPayRefund(refund, out msg, out code, out result, out recall, out refunded, false));
+
+            Assert.True(api.Server.PayByScan(codeUrl));
+            Assert.True(PosApi.WeixinPayRefund(refund, out msg, out code, out result, out recall, out refunded, false), msg);
+            Assert.Equal(10.0, refunded);
+            refund.out_refund_no = "MP-R1-2";
+            refund.refund_fee = 2001;
+            Assert.False(PosApi.WeixinPayRefund(refund, out msg, out code, out result, out recall, out refunded, false));
+        }
+    }
+}
