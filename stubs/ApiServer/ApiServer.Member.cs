@@ -2,6 +2,12 @@
 // card ("userOpencard"), reading a card ("userAccount", by card or phone number), and a charge in
 // two steps: "chargePreview" holds a pending charge under its biz_id, "chargeCommitOrCancle" with
 // type 1 commits it to the balance, type 0 drops it, type 2 refunds a committed charge.
+// The same cards are checked before opening ("userCheckcard": the phone and card number must be
+// free), edited ("userEdit"), their pay password reset ("userResetTransSecret": the new one goes
+// to the member, who is not here, so only the card is checked), their grade changed and the
+// change undone by its business number ("addMemberShipLevelChg", "cancelMemberShipLevelChg");
+// "chargeList" lists the committed charges of a date range, a refunded one no longer revocable;
+// "dealMutual" answers the payment combination rule set by SetDealMutualRule.
 // Money is held in fen, as the cards' balance field and the preview's money fields are.
 using System.Collections.Generic;
 using System.Linq;
@@ -15,26 +21,131 @@ namespace PelvaVia.Catering.Stubs
         {
             public string CardNo, Phone, Name, Birthday;
             public int Gender;
-            public long BalanceFen;
+            public long BalanceFen, DebtFen;
+            public string GradeName;
+        }
+
+        private class StubGradeChange
+        {
+            public StubMember Member;
+            public string OldName;
+            public bool Cancelled;
         }
 
         private class StubCharge
         {
             public string BizId, DealId, CardNo;
             public long MoneyFen, GiftFen;
+            public int PayType;
+            public string Remark;
+            public System.DateTime Time = System.DateTime.Now;
             public string State = "pending";
         }
 
         private readonly List<StubMember> members = new List<StubMember>();
         private readonly Dictionary<string, StubCharge> charges = new Dictionary<string, StubCharge>();
+        private readonly Dictionary<string, StubGradeChange> gradeChanges = new Dictionary<string, StubGradeChange>();
+        private readonly Dictionary<int, int> dealMutualRules = new Dictionary<int, int>();
+
+        /// <summary>Sets the member payment combination rule (015) for members (isstorecard 0) or stored-value cards (1).</summary>
+        public void SetDealMutualRule(int isstorecard, int rule)
+        {
+            lock (sync)
+                dealMutualRules[isstorecard] = rule;
+        }
 
         private StubMember FindMember(string cno)
         {
             return string.IsNullOrEmpty(cno) ? null : members.FirstOrDefault(m => m.CardNo == cno || m.Phone == cno);
         }
 
+        private static object Done(string code = "0", string msg = "")
+        {
+            return new { code, msg, list = new { res = new { result = code == "0" ? "SUCCESS" : "FAIL" } } };
+        }
+
         void RegisterMember()
         {
+            Handle("userCheckcard", biz =>
+            {
+                string phone = ((string)biz["phone"] ?? "").Trim();
+                if (phone.Length == 0)
+                    return new { code = "5001", msg = "phone is required" };
+                if (FindMember(phone) != null || FindMember((string)biz["acno"]) != null)
+                    return new { code = "5002", msg = "a member with this phone or card number exists" };
+                return new { code = "0", msg = "", list = new { res = new { result = "SUCCESS", is_send_code = "0" } } };
+            });
+
+            Handle("userEdit", biz =>
+            {
+                var m = FindMember((string)biz["cno"]);
+                if (m == null)
+                    return Done("5003", "no member " + biz["cno"]);
+                m.Name = (string)biz["username"] ?? m.Name;
+                m.Birthday = (string)biz["birth"] ?? m.Birthday;
+                int gender;
+                if (int.TryParse((string)biz["gender"], out gender))
+                    m.Gender = gender;
+                return Done();
+            });
+
+            Handle("userResetTransSecret", biz =>
+            {
+                var m = FindMember((string)biz["cno"]);
+                if (m == null)
+                    return Done("5003", "no member " + biz["cno"]);
+                return Done();
+            });
+
+            Handle("addMemberShipLevelChg", biz =>
+            {
+                var m = FindMember((string)biz["memberno"]);
+                string businessNo = (string)biz["businessno"];
+                if (m == null)
+                    return new { code = "5003", msg = "no member " + biz["memberno"] };
+                if (string.IsNullOrEmpty(businessNo) || gradeChanges.ContainsKey(businessNo))
+                    return new { code = "5005", msg = "businessno is empty or used" };
+                if ((int?)biz["mbgidnew"] == (int?)biz["mbgidold"])
+                    return new { code = "5011", msg = "the new grade is the current one" };
+                gradeChanges[businessNo] = new StubGradeChange { Member = m, OldName = m.GradeName };
+                m.GradeName = (string)biz["mbgnamenew"];
+                return new { code = "0", msg = "" };
+            });
+
+            Handle("cancelMemberShipLevelChg", biz =>
+            {
+                StubGradeChange change;
+                if (!gradeChanges.TryGetValue((string)biz["businessno"] ?? "", out change) || change.Cancelled)
+                    return new { code = "5012", msg = "no grade change " + biz["businessno"] + " to undo" };
+                change.Member.GradeName = change.OldName;
+                change.Cancelled = true;
+                return new { code = "0", msg = "" };
+            });
+
+            Handle("chargeList", biz =>
+            {
+                System.DateTime from, to;
+                if (!System.DateTime.TryParse((string)biz["begin_date"], out from) || !System.DateTime.TryParse((string)biz["end_date"], out to))
+                    return new { code = "5101", msg = "begin_date and end_date are required" };
+                var res = charges.Values.Where(c => c.State != "pending" && c.State != "cancelled" && c.Time.Date >= from.Date && c.Time.Date <= to.Date)
+                    .Select(c => new
+                    {
+                        chargeId = c.DealId, bizId = c.BizId, uno = c.CardNo, phone = FindMember(c.CardNo).Phone,
+                        fee = c.MoneyFen, totalFee = c.MoneyFen, awardFee = c.GiftFen, chargeTotal = c.MoneyFen + c.GiftFen,
+                        payType = c.PayType, remark = c.Remark, payTime = c.Time.ToString("yyyy-MM-dd HH:mm:ss"),
+                        status = c.State, isCancel = c.State == "committed"
+                    }).ToList();
+                return new { code = "0", msg = "", list = new { res } };
+            });
+
+            Handle("dealMutual", biz =>
+            {
+                int rule;
+                if (!dealMutualRules.TryGetValue((int?)biz["isstorecard"] ?? 0, out rule))
+                    return Gateway(5013, "no payment combination rule is set");
+                return Gateway(0, "", new { rule, msg = "" });
+            });
+
             Handle("userOpencard", biz =>
             {
                 string phone = ((string)biz["phone"] ?? "").Trim();
@@ -67,7 +178,7 @@ namespace PelvaVia.Catering.Stubs
                     {
                         res = new[]
                         {
-                            new { cno = m.CardNo, acno = m.CardNo, name = m.Name, phone = m.Phone, birthday = m.Birthday, gender = m.Gender.ToString(), balance = m.BalanceFen, credit = 0, in_effect = true }
+                            new { cno = m.CardNo, acno = m.CardNo, name = m.Name, phone = m.Phone, birthday = m.Birthday, gender = m.Gender.ToString(), grade_name = m.GradeName, balance = m.BalanceFen, credit = 0, in_effect = true }
                         }
                     }
                 };
@@ -84,7 +195,7 @@ namespace PelvaVia.Catering.Stubs
                 string bizId = (string)biz["biz_id"];
                 if (string.IsNullOrEmpty(bizId) || charges.ContainsKey(bizId))
                     return new { code = "5005", msg = "biz_id is empty or used" };
-                var charge = new StubCharge { BizId = bizId, DealId = "D" + (charges.Count + 1), CardNo = m.CardNo, MoneyFen = money, GiftFen = gift };
+                var charge = new StubCharge { BizId = bizId, DealId = "D" + (charges.Count + 1), CardNo = m.CardNo, MoneyFen = money, GiftFen = gift, PayType = (int?)biz["charge_type"] ?? 0, Remark = (string)biz["remark"] };
                 charges[bizId] = charge;
                 return new
                 {

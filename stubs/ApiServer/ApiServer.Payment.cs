@@ -94,6 +94,8 @@ namespace PelvaVia.Catering.Stubs
                 long fen = ToFen((double?)biz["refund_amount"] ?? 0);
                 if (!payments.TryGetValue(tradeNo, out payment))
                     return new { code = "40004", msg = "no payment " + tradeNo };
+                if (requestNo.Length == 0)
+                    return new { code = "40004", msg = "no refund number" };
                 if (fen <= 0 || payment.RefundedFen + fen > payment.AmountFen)
                     return new { code = "40004", msg = "refund " + fen + " exceeds the " + (payment.AmountFen - payment.RefundedFen) + " left of " + tradeNo };
                 if (payment.Refunds.ContainsKey(requestNo))

@@ -1,9 +1,14 @@
 // Stand-in for the cloud server's settlement (the maker's server): the fast-food bill previewed and
 // checked out in one call ("previewOrCheckout": previewOrCheckout 1 previews, 2 and 3 check out),
 // priced from the menu it holds, a checked-out bill kept as paid (FastFoodPaidBills) and a repeat answered "0010"
-// (checked out on another device); and a member card paying part of a bill from its stored value
-// in two steps: "dealPreview" holds the deal under its biz_id, "dealCommit" takes sub_balance
-// (fen) off the card's balance held by ApiServer.Member.cs.
+// (checked out on another device). The request's promotion discount (discountInfos, as the 014
+// plug-in fills it) comes off the total, a staff meal (staffmealflag 0) is priced at 0, the table
+// card number (fastfoodno) stays with the bill, and ordered dishes sold out beyond what is left
+// (ApiServer.Terminal.cs's sold-out state) come back in gqlist.
+// A member card pays part of a bill from its stored value in two steps: "dealPreview" holds the
+// deal under its biz_id, "dealCommit" takes sub_balance (fen) off the card's balance held by
+// ApiServer.Member.cs; with payment_mode 12 (member credit) the deal takes nothing and the commit
+// keeps payment_amount as the member's debt. "dealCancel" undoes a deal, committed or not.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,14 +21,15 @@ namespace PelvaVia.Catering.Stubs
         private class StubDeal
         {
             public string BizId, DealId, CardNo;
-            public long SubFen;
-            public bool Committed;
+            public long SubFen, DebtFen;
+            public bool Committed, Cancelled;
         }
 
         /// <summary>Checked-out fast-food bills, in order (apart from PaidBills, which the bill
         /// report pairs with the "checkOut" calls).</summary>
         public List<KeyValuePair<string, double>> FastFoodPaidBills { get; } = new List<KeyValuePair<string, double>>();
         private readonly Dictionary<string, StubDeal> deals = new Dictionary<string, StubDeal>();
+        private readonly Dictionary<string, string> fastFoodNos = new Dictionary<string, string>();
         private int fastFoodCount;
 
         /// <summary>Adds a member card holding balanceFen of stored value.</summary>
@@ -38,6 +44,13 @@ namespace PelvaVia.Catering.Stubs
         {
             lock (sync)
                 return FindMember(cardNo).BalanceFen;
+        }
+
+        /// <summary>What a member owes on credit (payment_mode 12 deals), in fen.</summary>
+        public long MemberDebtFen(string cardNo)
+        {
+            lock (sync)
+                return FindMember(cardNo).DebtFen;
         }
 
         private static object Gateway(int errcode, string errmsg, object res = null)
@@ -63,9 +76,22 @@ namespace PelvaVia.Catering.Stubs
                 }
                 if (lines.Count == 0)
                     return new { code = "2003", msg = "no dishes ordered" };
-                double total = Math.Round(lines.Sum(l => l.Key.Price * l.Value) + ((double?)biz["packing"] ?? 0), 2);
+                var opening = biz["opentablereq"] as JObject ?? new JObject();
+                bool staffMeal = (int?)opening["staffmealflag"] == 0;
+                double consume = staffMeal ? 0 : Math.Round(lines.Sum(l => l.Key.Price * l.Value) + ((double?)biz["packing"] ?? 0), 2);
+                double discount = staffMeal ? 0 : PromotionDiscount(biz["discountInfos"]);
+                if (discount < 0 || discount > consume)
+                    return new { code = "4004", msg = "discount " + discount + " is not within the bill's " + consume };
+                double total = Math.Round(consume - discount, 2);
                 if (string.IsNullOrEmpty(billId))
                     billId = "K" + (++fastFoodCount);
+                if (!string.IsNullOrEmpty((string)opening["fastfoodno"]))
+                    fastFoodNos[billId] = (string)opening["fastfoodno"];
+                string cardNo;
+                fastFoodNos.TryGetValue(billId, out cardNo);
+                int left;
+                var soldOutLines = lines.Where(l => soldOut.TryGetValue(l.Key.No, out left) && left < l.Value)
+                    .Select(l => new { dishesNo = l.Key.No, dishesname = l.Key.Name, dishesId = l.Key.Id, dnId = 1 }).ToList();
                 int mode = (int?)biz["previewOrCheckout"] ?? 0;
                 if (mode == 2 || mode == 3)
                 {
@@ -90,12 +116,17 @@ namespace PelvaVia.Catering.Stubs
                         {
                             billid = billId,
                             billno = (string)biz["billno"],
-                            consume = total,
+                            fastfoodno = cardNo,
+                            notype = string.IsNullOrEmpty(cardNo) ? 1 : 2,
+                            consume,
+                            discountamount = discount,
+                            dstype = (int?)biz["dstype"] ?? 0,
+                            discountInfos = discount > 0 ? biz["discountInfos"] : null,
                             totalconsume = total,
-                            list = lines.Select(l => new { dishesid = l.Key.Id, dishesno = l.Key.No, dishesname = l.Key.Name, count = l.Value, price = l.Key.Price })
+                            list = lines.Select(l => new { dishesid = l.Key.Id, dishesno = l.Key.No, dishesname = l.Key.Name, count = l.Value, price = staffMeal ? 0 : l.Key.Price })
                         }
                     },
-                    gqlist = new object[0]
+                    gqlist = soldOutLines
                 };
             });
 
@@ -107,12 +138,18 @@ namespace PelvaVia.Catering.Stubs
                 string bizId = (string)biz["biz_id"];
                 if (string.IsNullOrEmpty(bizId) || deals.ContainsKey(bizId))
                     return Gateway(5005, "biz_id is empty or used");
-                long sub = (long?)biz["sub_balance"] ?? 0;
+                long sub = (long?)biz["sub_balance"] ?? 0, debt = 0;
                 if (sub < 0 || sub > ((long?)biz["consume_amount"] ?? 0))
                     return Gateway(5010, "sub_balance must be between 0 and consume_amount");
                 if (sub > m.BalanceFen)
                     return Gateway(5009, "balance " + m.BalanceFen + " is less than " + sub);
-                var deal = new StubDeal { BizId = bizId, DealId = "T" + (deals.Count + 1), CardNo = m.CardNo, SubFen = sub };
+                if ((int?)biz["payment_mode"] == 12)
+                {
+                    debt = (long?)biz["payment_amount"] ?? 0;
+                    if (sub != 0 || debt <= 0 || debt > ((long?)biz["consume_amount"] ?? 0))
+                        return Gateway(5014, "a credit deal takes no stored value and payment_amount must be between 0 and consume_amount");
+                }
+                var deal = new StubDeal { BizId = bizId, DealId = "T" + (deals.Count + 1), CardNo = m.CardNo, SubFen = sub, DebtFen = debt };
                 deals[bizId] = deal;
                 return Gateway(0, "", new { tcId = deal.DealId, verify_password = false, verify_sms = false, balance = (double)m.BalanceFen, credit = 0, coupons = new object[0] });
             });
@@ -122,15 +159,43 @@ namespace PelvaVia.Catering.Stubs
                 StubDeal deal;
                 if (!deals.TryGetValue((string)biz["biz_id"] ?? "", out deal))
                     return Gateway(5006, "no deal " + biz["biz_id"]);
-                if (deal.Committed)
-                    return Gateway(5007, "deal " + deal.BizId + " is already committed");
+                if (deal.Committed || deal.Cancelled)
+                    return Gateway(5007, "deal " + deal.BizId + " is already " + (deal.Cancelled ? "cancelled" : "committed"));
                 var m = FindMember(deal.CardNo);
                 if (m.BalanceFen < deal.SubFen)
                     return Gateway(5008, "balance is less than the deal");
                 m.BalanceFen -= deal.SubFen;
+                m.DebtFen += deal.DebtFen;
                 deal.Committed = true;
                 return Gateway(0, "", new { deal_id = deal.DealId, stored_pay = deal.SubFen.ToString(), stored_sale_pay = "0", credit = "0", balance = m.BalanceFen.ToString() });
             });
+
+            Handle("dealCancel", biz =>
+            {
+                StubDeal deal;
+                if (!deals.TryGetValue((string)biz["biz_id"] ?? "", out deal))
+                    return Gateway(5006, "no deal " + biz["biz_id"]);
+                if (deal.Cancelled)
+                    return Gateway(5007, "deal " + deal.BizId + " is already cancelled");
+                if (deal.Committed)
+                {
+                    var m = FindMember(deal.CardNo);
+                    m.BalanceFen += deal.SubFen;
+                    m.DebtFen -= deal.DebtFen;
+                }
+                deal.Cancelled = true;
+                return Gateway(0, "", new { result = "SUCCESS" });
+            });
+        }
+
+        /// <summary>The promotion discount of a fast-food request: summary.promo_discount of its
+        /// discountInfos, which the POS sends as JSON text (or empty).</summary>
+        private static double PromotionDiscount(JToken discountInfos)
+        {
+            string text = discountInfos == null || discountInfos.Type == JTokenType.Null ? "" : discountInfos.Type == JTokenType.String ? (string)discountInfos : discountInfos.ToString();
+            if (string.IsNullOrWhiteSpace(text))
+                return 0;
+            return (double?)JObject.Parse(text)["summary"]?["promo_discount"] ?? 0;
         }
     }
 }

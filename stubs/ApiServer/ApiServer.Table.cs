@@ -120,6 +120,7 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "4002", msg = "paid " + paid + " is less than " + amount };
                 bills.Remove(tableNo);
                 PaidBills.Add(new KeyValuePair<string, double>(bill.BillId, bill.Total));
+                BillSettled(bill, biz);
                 return new { code = "0", msg = "" };
             });
         }

@@ -15,8 +15,11 @@ namespace PelvaVia.Catering.Tests.MemberDealMutual
     [Collection("Api")]
     public class DealMutualTests
     {
+        private readonly ApiFixture api;
+
         public DealMutualTests(ApiFixture api)
         {
+            this.api = api;
             foreach (var key in new[] { "str_CouponsCannotBeUsedWithPointsOrPreDeposit", "str_PointsCanNotBeUsedTogetherWithDiscountOrDeposit",
                 "str_PreDepositCannotBeUsedTogetherWithDiscountOrBonus", "str_PointsPreDepositAndCouponsCannotBeUsedAtTheSameTime" })
                 System.Windows.Application.Current.AddResource(key, key.Substring(4));
@@ -66,6 +69,19 @@ namespace PelvaVia.Catering.Tests.MemberDealMutual
         public void OnlyMemberSystems145AreChecked()
         {
             Assert.True(Check(7, 5, 1003, true, false, false).passBool);
+        }
+    
+        // getDealMutualinfo's fetch (ServiceClass.GetDealMutual; the plug-in blocks on it, which
+        // needs WPF): the rule set for members, none for stored-value cards (isstorecard 1).
+        [Fact]
+        public void RuleIsFetchedFromTheServer()
+        {
+            api.Server.SetDealMutualRule(0, 4);
+
+            var members = new ServiceClass().GetDealMutual(0, false);
+            Assert.Equal(0, members.list.errcode);
+            Assert.Equal(4, members.list.res.rule);
+            Assert.NotEqual(0, new ServiceClass().GetDealMutual(1, false).list.errcode);
         }
     }
 }

@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.Trade;
+using PelvaVia.Catering.Service.upgrade;
 using Xunit;
 
 namespace PelvaVia.Catering.Tests.BackCheckout
@@ -11,8 +14,8 @@ namespace PelvaVia.Catering.Tests.BackCheckout
     /// <summary>
     /// The back checkout the plug-in 042 sends (BackSettleAccountReason.CounterCheckout: the bill id,
     /// the operator and the reason through TradeService.GetCounterCheckout), against a bill settled
-    /// on the API stand-in. 042 itself doesn't compile yet (it names POS classes), so the call is
-    /// made as it makes it.
+    /// on the API stand-in, which answers the payments to refund; and MainControl's search box
+    /// (getBillName, the settled bills' table names).
     /// </summary>
     [Collection("Api")]
     public class CounterCheckoutTests
@@ -29,6 +32,11 @@ namespace PelvaVia.Catering.Tests.BackCheckout
             return new TradeService().GetCounterCheckout(new CouCheckoutClass { billid = billId, epno = "1001", remark = "wrong dish", closeaccountsrefunt = 1 }, false);
         }
 
+        private static List<string> TableNames(string typed)
+        {
+            return new UpgradeAndSearchService().GetBillTableNameList(1, "1001", DateTime.Today.ToString("yyyy-MM-dd"), typed, false).list;
+        }
+
         [Fact]
         public void SettledBillIsReopenedOnceAndAnOpenBillIsRefused()
         {
@@ -39,13 +47,15 @@ namespace PelvaVia.Catering.Tests.BackCheckout
             new DishesOperateService().GetOrderDishesDetail(new placeOrderClass { tableNo = "BC1", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "BC01", count = 2 } } }, false);
 
             var notSettled = CounterCheckout(opened.billid);
-            tables.SettleAccounts(new CheckOutRequest { tableno = "BC1", amount = 6, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = 1, price = 6 } } }, false);
+            tables.SettleAccounts(new CheckOutRequest { tableno = "BC1", amount = 6, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 4 }, new PaymentListItem { pmid = 2, pmtype = 3, pmname = "wechat", price = 2, serialno = "WX-BC1" } } }, false);
+            Assert.Contains("Back checkout", TableNames("Back"));
             var reopened = CounterCheckout(opened.billid);
             var again = CounterCheckout(opened.billid);
 
             Assert.NotEqual("0", notSettled.code);
             Assert.Equal("0", reopened.code);
-            Assert.Empty(reopened.paymentlist);
+            Assert.Equal("1:4:,2:2:WX-BC1", string.Join(",", reopened.paymentlist.Select(p => p.pmid + ":" + p.price + ":" + p.serialno)));
+            Assert.DoesNotContain("Back checkout", TableNames("Back"));
             Assert.Contains(new KeyValuePair<string, string>(opened.billid, "wrong dish"), api.Server.ReopenedBills);
             Assert.DoesNotContain(api.Server.PaidBills, b => b.Key == opened.billid);
             Assert.NotEqual("0", again.code);

@@ -8,6 +8,7 @@ using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.Tests.Promotion;
 using PelvaVia.Catering.UIs.WpfPos;
 using Xunit;
 using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
@@ -33,6 +34,8 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             menuAdded = true;
             api.Server.AddDish("SD1", "Noodles", 12.5, "Settle");
             api.Server.AddDish("SD2", "Dumplings", 20, "Settle");
+            api.Server.AddDish("MK1", "Bao", 25, "Settle");
+            api.Server.AddDish("MK2", "Tea", 10, "Settle");
         }
 
         private static List<getMenuByTableModel> Bill(string tableNo, out string code)
@@ -109,7 +112,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             return new checkOutPreviewClass
             {
                 previewOrCheckout = previewOrCheckout, billid = billId, notype = 1, dningtype = "1", epno = "1001", tableno = "KC",
-                opentablereq = new fastfoodnoCls { fastfoodno = "", member = 1 },
+                opentablereq = new fastfoodnoCls { fastfoodno = "", staffmealflag = 1, member = 1 },
                 couponsused = new List<couponsusedClass>(), expanddishs = new List<string>(),
                 orderdishesreq = new disheslistClass
                 {
@@ -154,6 +157,40 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Assert.False(Send(FastFood(2, billId, 45, Cash(50, 5)), out code, out list));
             Assert.Equal("0010", code);
             Assert.Single(api.Server.FastFoodPaidBills, b => b.Key == billId);
+        }
+
+        // SettleAccountsKCMain: the promotion plug-in discounts the request, the table card number
+        // rides in opentablereq; the staff meal (staffmealflag 0) has every price zeroed.
+        [Fact]
+        public void FastFoodPreviewTakesTheDiscountKeepsTheCardNumberAndPricesAStaffMealAt0()
+        {
+            MarketingRulesTests.AddCampaign(api);
+            PelvaVia.Catering.Promotion.ModelsClass.promotionArray = "";
+            string billId = Guid.NewGuid().ToString().ToLower(), code;
+            List<getMenuByTableModel> list;
+            var order = MarketingRulesTests.Discounted(MarketingRulesTests.Order(2));
+            order.billid = billId;
+            order.notype = 2;
+            order.opentablereq.fastfoodno = "18";
+
+            Assert.True(Send(order, out code, out list));
+            Assert.Equal(60, list[0].consume);
+            Assert.Equal(20, list[0].discountamount);
+            Assert.Equal(40, list[0].totalconsume);
+            Assert.Equal("18", list[0].fastfoodno);
+            Assert.Equal(2, list[0].notype);
+
+            order.previewOrCheckout = 2;
+            order.checkoutreq.amount = 40;
+            order.checkoutreq.paymentlist = new List<PaymentListItem> { Cash(40, 0) };
+            Assert.True(Send(order, out code, out list));
+            Assert.Contains(new KeyValuePair<string, double>(billId, 40), api.Server.FastFoodPaidBills);
+
+            var staffMeal = MarketingRulesTests.Order(2);
+            staffMeal.opentablereq.staffmealflag = 0;
+            staffMeal.orderdishesreq.dishesList.ForEach(d => d.price = d.pricea = 0);
+            Assert.True(Send(staffMeal, out code, out list));
+            Assert.Equal(0, list[0].totalconsume);
         }
     }
 }

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Operate;
+using PelvaVia.Catering.Service.Table;
+using Xunit;
+
+namespace PelvaVia.Catering.Tests.Pos.Settle
+{
+    /// <summary>
+    /// A deposit taken in settling (SettleAccountsMain's deposit box: isNeedCafeterDeposit, then the
+    /// checkout's payment line carrying it, as UpdateDeposit marks it), then found, refunded, restored
+    /// and printed as Deposit/DepositQueryWindow does, through 039's services (isBlock false) against
+    /// the API stand-in. Table DP1 is this file's.
+    /// </summary>
+    [Collection("Api")]
+    public class DepositTests
+    {
+        private readonly ApiFixture api;
+
+        public DepositTests(ApiFixture api)
+        {
+            this.api = api;
+        }
+
+        private static DepositListModel Find(string depositNo)
+        {
+            var found = new OperateService().GetCafeteriaDeposit(new DepositRecordRequest { startdate = "2000-01-01", enddate = "2100-01-01", status = -1, ptid = -1, depositno = depositNo, tableno = depositNo, page = 1, limit = 1 }, false);
+            Assert.Equal("0", found.code);
+            return found.list.Single();
+        }
+
+        [Fact]
+        public void DepositTakenAtCheckoutRefundedRestoredAndPrinted()
+        {
+            api.Server.AddTable("DP1", "Deposit 1");
+            api.Server.AddDish("DPD1", "Hotpot base", 40, "Deposit");
+            var operate = new OperateService();
+            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = "DP1", member = 2, epno = "1001" }, false).billid;
+            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass { tableNo = "DP1", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "DPD1", count = 1 } } }, false);
+
+            Assert.Equal("0", operate.IsNeedCafeterDeposit(billId, 1, false).code);
+            var cash = new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 60, originalamount = 60, pay_deposit = 1, deposit_amount = 20 };
+            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = "DP1", epno = "1001", amount = 40, paymentlist = new List<PaymentListItem> { cash } }, false).code);
+
+            var deposit = Find("DP1");
+            Assert.Equal(billId, deposit.billid);
+            Assert.Equal(20, deposit.deposit_amount);
+            Assert.Equal(0, deposit.status);
+            Assert.Equal("0", operate.CanHandleDeposit(0, deposit.depositno, false).code);
+
+            // BackDeposit: the whole deposit back (handleType 0).
+            var refund = new HandleDepositRequest { id = deposit.id, depositno = deposit.depositno, handleType = 0, operatorAmount = deposit.deposit_amount, operatorEpno = "1001" };
+            Assert.Equal("0", operate.HandleDeposit(refund, false).code);
+            Assert.Equal(2, Find(deposit.depositno).status);
+            Assert.NotEqual("0", operate.CanHandleDeposit(0, deposit.depositno, false).code);
+            Assert.NotEqual("0", operate.HandleDeposit(refund, false).code);
+
+            // The mobile refund failed: the deposit is held again.
+            Assert.Equal("0", operate.RecoverCafeteriaDepositStatus(billId, false).code);
+            Assert.Equal(0, Find(deposit.depositno).status);
+
+            Assert.Equal("0", operate.PrintCafeteriaDeposit(new PrintCafeteriaDepositRequestModel { id = deposit.id, epno = "1001", isbuyin = 1 }, false).code);
+            Assert.Equal(1, api.Server.DepositSlips[deposit.depositno]);
+            Assert.NotEqual("0", operate.PrintCafeteriaDeposit(new PrintCafeteriaDepositRequestModel { id = 9999, epno = "1001", isbuyin = 1 }, false).code);
+        }
+    }
+}
