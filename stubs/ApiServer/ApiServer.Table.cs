@@ -121,6 +121,7 @@ namespace PelvaVia.Catering.Stubs
                 bills.Remove(tableNo);
                 PaidBills.Add(new KeyValuePair<string, double>(bill.BillId, bill.Total));
                 KeepSettled(bill, biz);
+                BillSettled(bill, biz);
                 return new { code = "0", msg = "" };
             });
         }
