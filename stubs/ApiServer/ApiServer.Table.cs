@@ -1,7 +1,10 @@
-// Stand-in for the cloud server's tables and bills (the maker's server): opening a table it holds
-// ("openTable"), the bill of an open table with its ordered dishes, their remarks and practices
-// ("getMenuByTable_v2"), and the
-// checkout, which totals what was ordered and closes the table ("checkOut").
+// Stand-in for the cloud server's tables and bills (the maker's server): the tables it holds, each
+// in a floor area; opening a table ("openTable"), with the table's booking (ApiServer.Bookings.cs)
+// when it has one; the bill of an open table with its ordered dishes as the POS reads them
+// ("getMenuByTable_v2"); and the checkout, which totals what was ordered and closes the table
+// ("checkOut"). A bill line is priced at its own price (the menu's, a temporary dish's typed one, or
+// a changed one) times its count or weighed weight, plus its practices, at its discount; a given
+// (free) line counts 0.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,55 +17,128 @@ namespace PelvaVia.Catering.Stubs
         private class StubItem
         {
             public StubDish Dish;
-            public double Count;
-            public string DetailId;
-            public string Remark;
-            public JArray Practices;
+            public string Name, DetailId, Remark, FreeMemo, DiscountReason;
+            public double Count, Price, Discount = 100;
+            public double? Weight;
+            public JArray Practices, Toppings;
+            /// <summary>detailStatus 1: waiting to be called up ("openDishes").</summary>
+            public int Wait, Urged;
+            public bool Free, MealMark;
+            public DateTime OrderedAt = DateTime.Now;
+
+            public double Amount
+            {
+                get
+                {
+                    if (Free) return 0;
+                    double weight = Weight ?? Count;
+                    double practices = (Practices ?? new JArray()).Sum(p => ((double?)p["practiceamount"] ?? 0) * ((int?)p["practicetype"] == 0 ? Count : weight));
+                    return (Price * weight + practices) * Discount / 100;
+                }
+            }
+
+            public StubItem Copy(string detailId, double count)
+            {
+                var copy = (StubItem)MemberwiseClone();
+                copy.DetailId = detailId;
+                copy.Count = count;
+                copy.Weight = null;
+                return copy;
+            }
         }
 
         private class StubBill
         {
-            public string BillId, BillNo, TableNo, EpNo;
-            public int Member;
+            public string BillId, BillNo, TableNo, EpNo, Message, OrderTag, ResvOrder;
+            public int Member, Tables;
+            public DateTime OpenedAt = DateTime.Now;
             public List<StubItem> Items = new List<StubItem>();
-            public double Total { get { return Math.Round(Items.Sum(i => i.Count * i.Dish.Price), 2); } }
+            private int lines;
+            public double Total { get { return Math.Round(Items.Sum(i => i.Amount), 2); } }
+            public string NextDetailId() { return BillId + "-" + ++lines; }
         }
 
         private readonly Dictionary<string, string> tables = new Dictionary<string, string>();
+        /// <summary>Table number → its floor area; the areas in order of first use.</summary>
+        private readonly Dictionary<string, string> tableAreas = new Dictionary<string, string>();
+        private readonly List<string> areas = new List<string>();
         private readonly Dictionary<string, StubBill> bills = new Dictionary<string, StubBill>();
         private int billCount;
 
         /// <summary>Checked-out bills, in order.</summary>
         public List<KeyValuePair<string, double>> PaidBills { get; } = new List<KeyValuePair<string, double>>();
 
-        /// <summary>Adds a table that "openTable" can open.</summary>
-        public void AddTable(string tableNo, string name)
+        /// <summary>Adds a table that "openTable" can open, in a floor area made on first use.</summary>
+        public void AddTable(string tableNo, string name, string area = "Hall")
         {
             lock (sync)
+            {
                 tables[tableNo] = name;
+                tableAreas[tableNo] = area;
+                if (!areas.Contains(area)) areas.Add(area);
+            }
+        }
+
+        private int AreaId(string tableNo)
+        {
+            return areas.IndexOf(tableAreas[tableNo]) + 1;
+        }
+
+        private StubBill NewBill(string tableNo, int member, string epNo)
+        {
+            billCount++;
+            var bill = new StubBill
+            {
+                BillId = "B" + billCount,
+                BillNo = DateTime.Now.ToString("yyyyMMdd") + billCount.ToString("0000"),
+                TableNo = tableNo,
+                EpNo = epNo,
+                Member = member,
+                Tables = 1
+            };
+            bills[tableNo] = bill;
+            return bill;
+        }
+
+        /// <summary>A bill line as the POS's getMenuByTableMenuListItem reads it.</summary>
+        private static object PosLine(StubBill bill, StubItem i)
+        {
+            return new
+            {
+                billdetailedid = i.DetailId, dishesid = i.Dish.Id, dishesno = i.Dish.No, dishesname = i.Name, rcid = i.Dish.Rcid, menuid = 1,
+                count = i.Count, czcount = i.Weight ?? i.Count, isnoweighing = i.Weight.HasValue ? 1 : 0, dnid = 1, dnname = "份",
+                price = i.Price, pricea = i.Price, originalprice = i.Dish.Price, changepirceflag = i.Price != i.Dish.Price ? 1 : 0,
+                changenameflag = i.Name != i.Dish.Name ? 1 : 0, remark = i.Remark, orderPractices = i.Practices ?? new JArray(),
+                toppings = i.Toppings ?? new JArray(), freeflag = i.Free ? 1 : 0, freememo = i.FreeMemo,
+                discount = i.Discount, discountflag = i.Discount < 100 ? 1 : 0, dandiscountreason = i.DiscountReason,
+                detailstatus = i.Wait, urgedishcount = i.Urged, ismealmark = i.MealMark ? 1 : 0, sourcetableno = bill.TableNo, sendtime = i.OrderedAt
+            };
         }
 
         void RegisterTable()
         {
             Handle("openTable", biz =>
             {
-                string tableNo = (string)biz["tableno"] ?? "";
+                string tableNo = (string)biz["tableno"] ?? "", resv = (string)biz["resv_order"];
                 if (!tables.ContainsKey(tableNo))
                     return new { code = "3001", msg = "no table " + tableNo };
                 if (bills.ContainsKey(tableNo))
                     return new { code = "3002", msg = "table " + tableNo + " is already open" };
                 if (((int?)biz["member"] ?? 0) <= 0)
                     return new { code = "3003", msg = "number of guests must be above 0" };
-                billCount++;
-                var bill = new StubBill
+                // A booked table opens with its booking; a booking named must be this table's.
+                var booking = bookings.FirstOrDefault(b => string.IsNullOrEmpty(resv) ? b.TableNo == tableNo : b.Order == resv);
+                if (!string.IsNullOrEmpty(resv) && (booking == null || booking.TableNo != tableNo))
+                    return new { code = "3005", msg = "no booking " + resv + " of table " + tableNo };
+                var bill = NewBill(tableNo, (int)biz["member"], (string)biz["epno"]);
+                bill.Tables = Math.Max(1, (int?)biz["tables"] ?? 1);
+                bill.Message = (string)biz["message"];
+                bill.OrderTag = (string)biz["orderTag"];
+                if (booking != null)
                 {
-                    BillId = "B" + billCount,
-                    BillNo = DateTime.Now.ToString("yyyyMMdd") + billCount.ToString("0000"),
-                    TableNo = tableNo,
-                    EpNo = (string)biz["epno"],
-                    Member = (int)biz["member"]
-                };
-                bills[tableNo] = bill;
+                    bill.ResvOrder = booking.Order;
+                    bookings.Remove(booking);
+                }
                 return new { code = "0", msg = "", billid = bill.BillId, billno = bill.BillNo, tableno = tableNo, tablename = tables[tableNo] };
             });
 
@@ -85,22 +161,14 @@ namespace PelvaVia.Catering.Stubs
                             billid = bill.BillId,
                             billno = bill.BillNo,
                             member = bill.Member,
+                            tables = bill.Tables,
                             useepno = bill.EpNo,
+                            billmessage = bill.Message,
+                            datetime = bill.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss"),
+                            menuid = 1,
                             consume = bill.Total,
                             totalconsume = bill.Total,
-                            list = bill.Items.Select(i => new
-                            {
-                                billdetailedid = i.DetailId,
-                                dishesid = i.Dish.Id,
-                                dishesno = i.Dish.No,
-                                dishesname = i.Dish.Name,
-                                count = i.Count,
-                                price = i.Dish.Price,
-                                pricea = i.Dish.Price,
-                                rcid = i.Dish.Rcid,
-                                remark = i.Remark,
-                                orderPractices = i.Practices
-                            })
+                            list = bill.Items.Select(i => PosLine(bill, i))
                         }
                     }
                 };

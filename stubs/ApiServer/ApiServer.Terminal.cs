@@ -3,8 +3,9 @@
 // ApiServer.User.cs, the tables and bills of ApiServer.Table.cs, the menu of ApiServer.Dishes.cs
 // ("login", "openTable", "orderDishes", "checkOut" are answered there). Here: the operators' rights,
 // the device sessions, the menu and tables as the terminal reads them, and the bill operations of the
-// handsets: change table, merge tables, return dishes, change guests and waiter, query the bill,
-// lock a bill for paying. List calls answer { code, msg, list }.
+// handsets and the POS: change table, merge tables (also into a free table), return dishes, change
+// guests and waiter, query the bill, lock a table's bill, hurry dishes, the kitchen states and
+// weight of a bill line. List calls answer { code, msg, list }.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,17 +24,14 @@ namespace PelvaVia.Catering.Stubs
         /// <summary>Dishes whose name and price the waiter types in (temporary dishes).</summary>
         private readonly HashSet<string> temporaryDishes = new HashSet<string>();
 
-        /// <summary>Tables locked for paying ("useTable" useflag 2 or 3) → the flag.</summary>
-        private readonly Dictionary<string, int> tableLocks = new Dictionary<string, int>();
+        /// <summary>
+        /// Tables locked ("useTable" useflag above 0) → the operator holding it and the bill locked. A
+        /// lock holds only while its bill is open on the table, so a change of table and a checkout free it.
+        /// </summary>
+        private readonly Dictionary<string, KeyValuePair<string, StubBill>> tableLocks = new Dictionary<string, KeyValuePair<string, StubBill>>();
 
         /// <summary>Bill line (billdetailedid) → kitchen state: "hurried", "cooking", "cooked", or absent.</summary>
         public Dictionary<string, string> CookStates { get; } = new Dictionary<string, string>();
-
-        /// <summary>Bill line (billdetailedid) → the weight (czCount) "weighingDishes" recorded.</summary>
-        private readonly Dictionary<string, double> weighed = new Dictionary<string, double>();
-
-        /// <summary>Dish number → sold-out limit ("setSellOf"): 0 sold out, above 0 the count left.</summary>
-        private readonly Dictionary<string, int> soldOut = new Dictionary<string, int>();
 
         /// <summary>infokey → the reply and request a handset's order stored ("setInfoKey").</summary>
         public Dictionary<string, string> InfoKeys { get; } = new Dictionary<string, string>();
@@ -79,6 +77,24 @@ namespace PelvaVia.Catering.Stubs
             return bills.Values.SelectMany(b => b.Items).FirstOrDefault(i => i.DetailId == (detailId ?? ""));
         }
 
+        /// <summary>The operator holding an open table's lock, or null.</summary>
+        private string LockHolder(string tableNo)
+        {
+            KeyValuePair<string, StubBill> held;
+            StubBill bill;
+            return tableLocks.TryGetValue(tableNo, out held) && bills.TryGetValue(tableNo, out bill) && held.Value == bill ? held.Key : null;
+        }
+
+        /// <summary>
+        /// The lines of a bill chosen by type: 1 category ids (rcid), 2 dish ids, 3 the whole bill,
+        /// 4 bill line ids.
+        /// </summary>
+        private static List<StubItem> ChosenLines(StubBill bill, int type, JArray ids)
+        {
+            var list = (ids ?? new JArray()).Select(t => (string)t).ToList();
+            return bill.Items.Where(i => type == 3 || list.Contains(type == 1 ? i.Dish.Rcid.ToString() : type == 2 ? i.Dish.Id.ToString() : i.DetailId)).ToList();
+        }
+
         void RegisterTerminal()
         {
             Handle("getUserlist", biz => TerminalList(users.Values.Select(u => new { epid = u.Epid, epno = u.No, epname = u.Name, epcardno = u.CardNo, status = 0 }).ToList()));
@@ -112,15 +128,21 @@ namespace PelvaVia.Catering.Stubs
             // One period the whole day.
             Handle("getPeriodTime", biz => TerminalList(new[] { new { pstid = 1, pstno = "01", pstname = "all day", dayvalue = "00:00", ptid = 1, ptname = "all day", isnoenable = 1, ptstarttime = "00:00" } }));
 
-            Handle("getTableByBlid", biz => TerminalList(new[]
+            // The tables of area blid (0: all).
+            Handle("getTableByBlid", biz =>
             {
-                new
+                int blid = (int?)biz["blid"] ?? 0;
+                var area = tables.Keys.Where(t => blid == 0 || AreaId(t) == blid).ToList();
+                return TerminalList(new[]
                 {
-                    emptytables = tables.Keys.Count(t => !bills.ContainsKey(t)),
-                    usetables = tables.Keys.Count(t => bills.ContainsKey(t)),
-                    list = tables.Select((t, i) => new { tableid = i + 1, blid = 1, tableno = t.Key, tablename = t.Value, status = 0, tablestatus = bills.ContainsKey(t.Key) ? 1 : 0, isnoopentable = 1, order = i }).ToList()
-                }
-            }));
+                    new
+                    {
+                        emptytables = area.Count(t => !bills.ContainsKey(t)),
+                        usetables = area.Count(t => bills.ContainsKey(t)),
+                        list = area.Select(t => new { tableid = TableId(t), blid = AreaId(t), tableno = t, tablename = tables[t], status = 0, tablestatus = bills.ContainsKey(t) ? 1 : 0, isnoopentable = 1, order = TableId(t) }).ToList()
+                    }
+                });
+            });
 
             // The menu as the terminal reads it: the device's dish number (mealorderno) is the dish number.
             Handle("getMenu", biz => TerminalList(new[]
@@ -190,21 +212,31 @@ namespace PelvaVia.Catering.Stubs
                 return new { code = "0", msg = "换台成功" };
             });
 
+            // Moves the bills of mergetablenolist onto tableno: type 1 onto its open bill, type 0 onto
+            // it open or free (a free table takes the first bill).
             Handle("mergeTable", biz =>
             {
+                string tableNo = (string)biz["tableno"] ?? "";
                 StubBill main = OpenBill(biz, "tableno");
-                if (main == null)
-                    return new { code = "2001", msg = "table " + biz["tableno"] + " is not open" };
+                if (!tables.ContainsKey(tableNo) || main == null && (int?)biz["type"] != 0)
+                    return new { code = "2001", msg = "table " + tableNo + " is not open" };
                 var others = (biz["mergetablenolist"] as JArray ?? new JArray()).Select(t => (string)t).ToList();
-                if (others.Count == 0 || others.Any(t => t == main.TableNo || !bills.ContainsKey(t)))
+                if (others.Count == 0 || others.Any(t => t == tableNo || !bills.ContainsKey(t)))
                     return new { code = "2001", msg = "tables to merge must be open" };
+                if (main == null)
+                {
+                    main = bills[others[0]];
+                    bills.Remove(main.TableNo);
+                    bills[main.TableNo = tableNo] = main;
+                    others.RemoveAt(0);
+                }
                 foreach (string t in others)
                 {
                     main.Items.AddRange(bills[t].Items);
                     main.Member += bills[t].Member;
                     bills.Remove(t);
                 }
-                return new { code = "0", msg = "并台成功" };
+                return new { code = "0", msg = "并台成功", resultAlready = main.Items.Select(i => PosLine(main, i)).ToList() };
             });
 
             Handle("updateTableBill", biz =>
@@ -215,6 +247,10 @@ namespace PelvaVia.Catering.Stubs
                 bill.Member = (int?)biz["member"] ?? bill.Member;
                 if (!string.IsNullOrEmpty((string)biz["useEpNo"]))
                     bill.EpNo = (string)biz["useEpNo"];
+                bill.Message = (string)biz["message"] ?? bill.Message;
+                bill.OrderTag = (string)biz["orderTag"] ?? bill.OrderTag;
+                if ((int?)biz["tables"] > 0)
+                    bill.Tables = (int)biz["tables"];
                 return new { code = "0", msg = "修改成功" };
             });
 
@@ -233,44 +269,55 @@ namespace PelvaVia.Catering.Stubs
                         list = bill.Items.Select(i => new
                         {
                             billdetailedid = i.DetailId, packageitemid = "", dishesid = i.Dish.Id, dishesno = i.Dish.No, mealorderno = i.Dish.No,
-                            dishesname = i.Dish.Name, count = i.Count, czcount = weighed.ContainsKey(i.DetailId) ? weighed[i.DetailId] : i.Count, price = i.Dish.Price, rcid = i.Dish.Rcid, dnid = 1, dnname = "份",
-                            practicename = "", packagezfflag = 0, isnoweighing = 0, toppings = new object[0]
+                            dishesname = i.Name, count = i.Count, czcount = i.Weight ?? i.Count, price = i.Free ? 0 : i.Price, rcid = i.Dish.Rcid, dnid = 1, dnname = "份",
+                            practicename = "", packagezfflag = 0, isnoweighing = i.Weight.HasValue ? 1 : 0, toppings = i.Toppings ?? new JArray()
                         }).ToList()
                     }
                 });
             });
 
-            // Locks an open table's bill for paying (useflag 2 or 3) or frees it (0).
+            // Locks an open table's bill for its operator (useflag 1 to 3: ordering onto it, paying)
+            // or frees the table (0), open or not.
             Handle("useTable", biz =>
             {
-                string tableNo = (string)biz["tableno"] ?? "";
-                int flag = (int?)biz["useflag"] ?? 0, held;
+                string tableNo = (string)biz["tableno"] ?? "", epNo = (string)biz["useepno"] ?? "", holder = LockHolder(tableNo);
+                if (!tables.ContainsKey(tableNo))
+                    return new { code = "3001", msg = "no table " + tableNo };
+                if (((int?)biz["useflag"] ?? 0) == 0)
+                {
+                    tableLocks.Remove(tableNo);
+                    return new { code = "0", msg = "" };
+                }
                 if (!bills.ContainsKey(tableNo))
                     return new { code = "2001", msg = "table " + tableNo + " is not open" };
-                if (flag != 0 && tableLocks.TryGetValue(tableNo, out held) && held != 0)
-                    return new { code = "3004", msg = "bill of table " + tableNo + " is in use" };
-                tableLocks[tableNo] = flag;
+                if (holder != null && holder != epNo)
+                    return new { code = "3004", msg = "bill of table " + tableNo + " is in use by " + holder };
+                tableLocks[tableNo] = new KeyValuePair<string, StubBill>(epNo, bills[tableNo]);
                 return new { code = "0", msg = "" };
             });
 
             // YDDD: opens a booked table, as "openTable" (ApiServer.Table.cs) opens one.
             Handle("yd_openTable", biz => handlers["openTable"](biz));
 
-            // Hurrying dishes of an open table (ZZCC, CLCC, CPCC, CT): every line of the listed dishes,
-            // or the whole bill when the list is empty.
-            Handle("hurryOpenDishes", biz =>
+            // Hurrying dishes of an open table: the whole bill (ZZCC, type 3), the lines of categories
+            // (CLCC, type 1) or of dishes (CPCC, type 2); the POS's "hurryDishes" names bill lines (type 4).
+            Func<JObject, object> hurry = biz =>
             {
                 StubBill bill = OpenBill(biz, "tableNo");
                 if (bill == null)
                     return new { code = "2001", msg = "table " + biz["tableNo"] + " is not open" };
-                var nos = (biz["list"] as JArray ?? new JArray()).Select(t => (string)t).ToList();
-                var items = bill.Items.Where(i => nos.Count == 0 || nos.Contains(i.Dish.No) || nos.Contains(i.DetailId)).ToList();
+                var items = ChosenLines(bill, (int?)biz["type"] ?? 0, biz["list"] as JArray);
                 if (items.Count == 0)
                     return new { code = "2006", msg = "nothing to hurry" };
                 foreach (var i in items)
+                {
+                    i.Urged++;
                     CookStates[i.DetailId] = "hurried";
+                }
                 return new { code = "0", msg = "催菜成功" };
-            });
+            };
+            Handle("hurryOpenDishes", hurry);
+            Handle("hurryDishes", hurry);
 
             // Kitchen states of a bill line (ZZKS start, ZZWC end, ZZQX cancel).
             Func<string, string, Func<JObject, object>> cook = (from, to) => biz =>
@@ -289,7 +336,7 @@ namespace PelvaVia.Catering.Stubs
             Handle("endCookDishes", cook("cooking", "cooked"));
             Handle("cleanCookDishes", cook("cooking", null));
 
-            // CFCZ: the weight of a weighed dish's bill line.
+            // CFCZ and the POS: the weight of a weighed dish's bill line, which prices it.
             Handle("weighingDishes", biz =>
             {
                 string id = (string)biz["billdetailedId"];
@@ -298,41 +345,9 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "2007", msg = "no bill line " + id };
                 if (count <= 0)
                     return new { code = "2003", msg = "weight must be above 0" };
-                weighed[id] = count;
+                BillLine(id).Weight = count;
                 return new { code = "0", msg = "" };
             });
-
-            // CFGQ: sold out (guqingflag 1) or a count left (guqingflag 4, value).
-            Handle("setSellOf", biz =>
-            {
-                string no = (string)biz["dishesno"];
-                if (!dishes.Any(d => d.No == no))
-                    return new { code = "2002", msg = "dish " + no + " is not on the menu" };
-                int left;
-                soldOut[no] = (int?)biz["guqingflag"] == 4 && int.TryParse((string)biz["value"], out left) ? left : 0;
-                return new { code = "0", msg = "" };
-            });
-
-            // GQLB: the sold-out dishes (list1, with the count left) and the day's sold-out list (list3).
-            Handle("getSellOffDishes", biz =>
-            {
-                var items = soldOut.Select(o => dishes.First(d => d.No == o.Key))
-                    .Select(d => new { dishesid = d.Id, dishesname = d.Name, dishesno = d.No, salenum = (int?)soldOut[d.No], periodsaleoff = 0, daysaleoff = 1, longsaleoff = 0, mnemonic = "" }).ToList();
-                return TerminalList(new[] { new { list1 = items, list2 = new object[0], list3 = items } });
-            });
-
-            // BFZT: every table with its state (0 free, 1 open), guests and consumption.
-            Handle("tablestatus", biz => TerminalList(tables.Select((t, i) =>
-            {
-                StubBill bill;
-                bills.TryGetValue(t.Key, out bill);
-                return new
-                {
-                    tableid = i + 1, tableno = t.Key, tablename = t.Value, blid = 1, tablestatus = bill == null ? 0 : 1,
-                    member = bill == null ? 0 : bill.Member, consume = bill == null ? 0 : bill.Total,
-                    dishescount = bill == null ? 0 : bill.Items.Count, printflag = 0, remarkflag = 0, opentime = ""
-                };
-            }).ToList()));
 
             // DXFD: the pre-bill (billPre) and the customer's copy (customerPrint) of an open table.
             Func<JObject, object> print = biz => OpenBill(biz, "tableno") == null

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
 using PelvaVia.Catering.UIs.WpfTerminal.Biz;
 using TerminalCommon = PelvaVia.Catering.UIs.WpfTerminal.Api.Common;
@@ -21,17 +23,20 @@ namespace PelvaVia.Catering.Tests.Terminal
         {
             this.api = api;
             api.Server.AddUser("311", "123", "Zhang");
-            api.Server.SetRights("311", "Original", "ChangeTables", "SpotDishes", "ReturnDishesing");
+            api.Server.SetRights("311", "Original", "ChangeTables", "SpotDishes", "ReturnDishesing", "Reminder", "BussingTables");
             // May open tables and order, not return dishes.
             api.Server.AddUser("312", "456", "Li");
             api.Server.SetRights("312", "Original", "SpotDishes");
-            foreach (string t in new[] { "311", "312", "313", "314" })
+            foreach (string t in new[] { "311", "312", "313", "314", "315", "3160" })
                 api.Server.AddTable(t, "T" + t);
             // As App.OnStartup (api_url) and StartWindow's start (the caches) do.
             TerminalCommon.ApiURL = api.Server.Url + "?";
             if (!TerminalCommon.GetAllDishesList().Any(d => d.dishesno == "931"))
             {
                 api.Server.AddTemporaryDish("931", "Market dish", "Terminal");
+                api.Server.AddDish("932", "Fish soup", 20, "Terminal");
+                api.Server.AddDish("933", "Greens", 12, "Terminal");
+                api.Server.AddDish("934", "Tea", 5, "Terminal drinks");
                 TerminalCommon.AllDishesList = null;
             }
             TerminalCommon.AllEpUserList = null;
@@ -82,14 +87,16 @@ namespace PelvaVia.Catering.Tests.Terminal
             var meal = order.dishesList.Single();
             Assert.Equal(new object[] { "311", "931", "时蔬", 2.0, 18.0 }, new object[] { order.tableNo, meal.dishesNo, meal.changDishesName, meal.count, meal.price });
 
+            // The bill keeps the typed name and price: 2 × 18.
             var bill = ZDCX("301", "0311");
             Assert.Equal("ZDCX 301", bill[0]);
             Assert.StartsWith("311-T311", bill[1]);
-            Assert.Contains(bill, l => l.StartsWith("Market dis  2"));
+            Assert.Contains("时蔬        2     36", bill);
+            Assert.Contains("消费合计          36", bill);
 
             Assert.True(new TC().Exec(new[] { "TC   301", ReturnLine("0311", "00931", "1") }, out r), string.Join("|", r));
             Assert.Equal(new[] { "TC   301", "退菜成功", "Market dish 1盘" }, r);
-            Assert.Contains(ZDCX("301", "0311"), l => l.StartsWith("Market dis  1"));
+            Assert.Contains("时蔬        1     18", ZDCX("301", "0311"));
             // More than is left on the bill is refused by the server.
             Assert.False(new TC().Exec(new[] { "TC   301", ReturnLine("0311", "00931", "5") }, out r));
         }
@@ -117,6 +124,57 @@ namespace PelvaVia.Catering.Tests.Terminal
             Assert.True(KT("303", "0314", out r), string.Join("|", r));
             Assert.False(new TC().Exec(new[] { "TC   303", ReturnLine("0314", "00931", "1") }, out r));
             Assert.Equal(new[] { "TC   303", "无此权限" }, r);
+        }
+
+        [Fact]
+        public void SoldOutDishIsListed()
+        {
+            Login("304", "311", "123");
+            List<string> r;
+
+            // CFGQ "dish#count#operator": count 0 sells it out; GQLB lists what is sold out.
+            Assert.True(new CFGQ().Exec(new[] { "CFGQ 304", "932#0#311" }, out r), string.Join("|", r));
+            Assert.True(new GQLB().Exec(new[] { "GQLB 304", "" }, out r));
+            Assert.Equal(new[] { "GQLB 304", "当前已沽清菜品:", "Fish soup" }, r);
+        }
+
+        [Fact]
+        public void HurryByCategoryAndByDish()
+        {
+            Login("305", "311", "123");
+            List<string> r;
+            Assert.True(KT("305", "0315", out r), string.Join("|", r));
+            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
+            {
+                tableNo = "315", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "933", count = 1 }, new placeOrderClassList { dishesNo = "934", count = 2 } }
+            }, false);
+            // CLCC: the device's two-digit category codes (the last two of rcno) from column 8.
+            string greens = TerminalCommon.getMClist.Single(c => c.rcname == "Terminal").rcno.Substring(1);
+
+            Assert.True(new CLCC().Exec(new[] { "CLCC 305", TerminalCommon.StringPadRightChar("0315", 8) + TerminalCommon.StringPadRightChar(greens, 10) }, out r), string.Join("|", r));
+            Assert.Equal(new[] { "933:1", "934:0" }, Urged("315"));
+            // CPCC: one dish number from column 8.
+            Assert.True(new CPCC().Exec(new[] { "CPCC 305", TerminalCommon.StringPadRightChar("0315", 8) + "00934" }, out r), string.Join("|", r));
+            Assert.Equal(new[] { "933:1", "934:1" }, Urged("315"));
+        }
+
+        private static string[] Urged(string table)
+        {
+            var bill = new DishesQueryService().GetAlreadyDishes(new AlreadyOrderRequestClass { tableno = table }, false);
+            return bill.list[0].list.Select(i => i.dishesno + ":" + i.urgedishcount).OrderBy(s => s).ToArray();
+        }
+
+        [Fact]
+        public void CancelledTableOpensAgain()
+        {
+            Login("306", "311", "123");
+            List<string> r;
+            Assert.True(KT("306", "3160", out r), string.Join("|", r));
+
+            // CT sends the table number as typed on the device.
+            Assert.True(new CT().Exec(new[] { "CT   306", "3160" }, out r), string.Join("|", r));
+            Assert.Equal("3160撤台成功", r[1]);
+            Assert.True(KT("306", "3160", out r), string.Join("|", r));
         }
 
         [Fact]

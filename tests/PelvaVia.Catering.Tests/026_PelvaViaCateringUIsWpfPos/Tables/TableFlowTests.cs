@@ -126,12 +126,13 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             // SwitchTableTarget.btn_ok_Click: lock the source, change, unlock the source.
             var locked = tables.SetUseTable(new BillTableUsingRequestsClass { tableno = "TF-B", group = "", useepno = "1001", computername = "", useflag = 2 }, false);
             var changed = tables.ChangeTable(new ChangeTableClass { epno = "1001", tableno = "TF-B", changetableno = "TF-C", isplot = 0 }, false);
-            tables.SetUseTable(new BillTableUsingRequestsClass { tableno = "TF-B", group = "", useepno = "1001", computername = "", useflag = 0 }, false);
+            var released = tables.SetUseTable(new BillTableUsingRequestsClass { tableno = "TF-B", group = "", useepno = "1001", computername = "", useflag = 0 }, false);
             Open("TF-D", 1);
             var ontoOpen = tables.ChangeTable(new ChangeTableClass { epno = "1001", tableno = "TF-C", changetableno = "TF-D", isplot = 0 }, false);
 
             Assert.Equal("0", locked.code);
             Assert.Equal("0", changed.code);
+            Assert.Equal("0", released.code);
             Assert.Null(Bill("TF-B"));
             Assert.Equal(billId, Bill("TF-C").billid);
             Assert.Equal("TF1", Bill("TF-C").list.Single().dishesno);
@@ -161,9 +162,47 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             Assert.NotEqual("0", notOpen.code);
         }
 
+        [Fact]
+        public void CombineIntoAFreeTable()
+        {
+            string billId = Open("TF-H", 2).billid;
+            Order("TF-H", Line("TF1", 1));
+            Open("TF-I", 1);
+            Order("TF-I", Line("TF2", 1));
+            api.Server.AddTable("TF-J", "Table TF-J");
+
+            // CombineTableOriginal.btn_ok_Click: type 0 combines into the free main table.
+            var combined = new TableService().MergeTable(Merge(0, "TF-J", "TF-H", "TF-I"), false);
+
+            Assert.Equal("0", combined.code);
+            Assert.Equal(billId, Bill("TF-J").billid);
+            Assert.Equal(32, Bill("TF-J").consume);
+            Assert.Null(Bill("TF-H"));
+            Assert.Null(Bill("TF-I"));
+        }
+
+        [Fact]
+        public void BillTotalCountsPracticesAndWeight()
+        {
+            Open("TF-K", 2);
+            Order("TF-K", Line("TF1", 2, null, new disheprice { practiceid = 4, practicename = "spicy", price = 1.5, practiceamount = 1.5 }), Line("TF2", 1));
+            string rice = Bill("TF-K").list.Single(i => i.dishesno == "TF2").billdetailedid;
+
+            // DishesOperation's weighing of a line: rice is priced by its weight, 2.5 × 2.
+            var weighed = new DishesOperateService().GetWeighingDishes(new weighingDishesRequestsClass { billdetailedId = rice, czCount = 2.5 }, false);
+
+            Assert.Equal("0", weighed.code);
+            Assert.Equal(2 * 30 + 2 * 1.5 + 2.5 * 2, Bill("TF-K").consume);
+        }
+
         private static MergeTableClass Merge(string tableNo, params string[] others)
         {
-            return new MergeTableClass { epno = "1001", tableno = tableNo, isplot = 0, type = 1, mergetablenolist = others.ToList(), gathermode = 0 };
+            return Merge(1, tableNo, others);
+        }
+
+        private static MergeTableClass Merge(int type, string tableNo, params string[] others)
+        {
+            return new MergeTableClass { epno = "1001", tableno = tableNo, isplot = 0, type = type, mergetablenolist = others.ToList(), gathermode = 0 };
         }
     }
 }
