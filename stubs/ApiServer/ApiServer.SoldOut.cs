@@ -85,8 +85,8 @@ namespace PelvaVia.Catering.Stubs
             });
 
             // The POS reads list[0].newlist (every dish of the menu with its state), the terminal
-            // list[0].list2 (the dishes sold out).
-            Handle("getSellOffDishes", biz => TerminalList(new[]
+            // list[0].list2 (the dishes sold out); practices (guqingtype 2) and toppings (3) are not held.
+            Handle("getSellOffDishes", biz => (int?)biz["guqingtype"] == 2 || (int?)biz["guqingtype"] == 3 ? TerminalList(new object[0]) : TerminalList(new[]
             {
                 new
                 {
