@@ -16,6 +16,9 @@ namespace PelvaVia.Catering.Tests.PublicForms
         public void CreateTradeNo_PassesCheckTradeNoAndNamesItsChannel(PaymentType type, int length)
         {
             string tradeNo = PublicClass.CreateTradeNo(type, "123");
+            // The number's time is rounded to the millisecond, so it may lie up to half a millisecond
+            // ahead; CheckTradeNo refuses a time after now, as a refund made at once would be.
+            System.Threading.Thread.Sleep(2);
 
             Assert.Equal(length, tradeNo.Length);
             Assert.Equal(type, PublicClass.getPaymentType(tradeNo));
