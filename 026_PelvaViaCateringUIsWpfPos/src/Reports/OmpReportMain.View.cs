@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
 
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
@@ -260,6 +262,41 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             this.img_up = (Image)root.FindName("img_up");
             this.lbl_pageShow = (Label)root.FindName("lbl_pageShow");
             this.img_down = (Image)root.FindName("img_down");
+            AttachRowEvents();
+        }
+
+        /// <summary>
+        /// The row actions of dg_hycz and dg_dyrz sit in cell templates, which a view loaded without a class never
+        /// connects (IStyleConnector.Connect in OmpReportMain.18.xaml.cs): each grid hands a press on a row element
+        /// to the handler Connect names for it, found by the element's name in the view.
+        /// </summary>
+        private void AttachRowEvents()
+        {
+            foreach (DataGrid dg in new[] { dg_hycz, dg_dyrz })
+            {
+                dg.AddHandler(UIElement.PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(RowAction_Down));
+                dg.AddHandler(UIElement.PreviewTouchDownEvent, new EventHandler<TouchEventArgs>(RowAction_Down));
+            }
+        }
+
+        private void RowAction_Down(object sender, RoutedEventArgs e)
+        {
+            DependencyObject d = e.OriginalSource as DependencyObject;
+            while (d != null && d != sender)
+            {
+                FrameworkElement fe = d as FrameworkElement;
+                if (fe != null)
+                {
+                    switch (fe.Name)
+                    {
+                        case "LblRePrint": LblRePrint_MouseDown(fe, e); return;
+                        case "LblReInvoicePrint": LblReInvoicePrint_MouseLeftButtonUp(fe, e); return;
+                        case "PrintDishesInfo": PrintDishesInfo_MouseDown(fe, e); return;
+                        case "Reprint": Reprint_MouseDown(fe, e); return;
+                    }
+                }
+                d = d is Visual ? VisualTreeHelper.GetParent(d) : LogicalTreeHelper.GetParent(d);
+            }
         }
 
         void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
