@@ -1,8 +1,7 @@
 // Stand-in for the cloud server's deposits (押金, the maker's server). A deposit is taken at the
 // checkout of a bill the cashier marked for one (the settle window's deposit box sends
 // "isNeedCafeterDeposit" 1, 0 unmarks it), from the payment line that carries it (pay_deposit 1,
-// deposit_amount): see TakeDeposit, called by the checkout through BillSettled
-// (ApiServer.BackCheckout.cs). "getCafeteriaDeposit" lists them (status 0 held, 2 refunded, 3
+// deposit_amount): see TakeDeposit, called by the checkout (ApiServer.Table.cs). "getCafeteriaDeposit" lists them (status 0 held, 2 refunded, 3
 // forfeited), "isHandleCafeterDeposit" says whether one may still be handled,
 // "handleCafeterDeposit" refunds (handleType 0) or forfeits (1) it, "recoverCafeteriaDepositStatus"
 // puts a bill's handled deposits back to held (a mobile refund that failed), and

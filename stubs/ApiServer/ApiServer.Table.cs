@@ -189,7 +189,7 @@ namespace PelvaVia.Catering.Stubs
                 bills.Remove(tableNo);
                 PaidBills.Add(new KeyValuePair<string, double>(bill.BillId, bill.Total));
                 KeepSettled(bill, biz);
-                BillSettled(bill, biz);
+                TakeDeposit(bill, biz);
                 return new { code = "0", msg = "" };
             });
         }
