@@ -80,6 +80,7 @@ namespace PelvaVia.Catering.Stubs
                 }
                 if (useType == "2" && !string.IsNullOrEmpty((string)biz["cardNo"]))
                     DeviceSessions[(string)biz["cardNo"]] = user.No;
+                KeepSnKey(user.No, (string)biz["snKey"]);
                 bool fresh;
                 var shift = OpenShift(user.No, out fresh);
                 return new

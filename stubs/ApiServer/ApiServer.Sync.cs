@@ -1,0 +1,130 @@
+// Stand-in for what the POS's start-up sync (026 BasicsStaticInformationClass) loads from the cloud
+// server: the store's settings ("getsysconfig"), the payment methods ("getPayment"), the payment
+// channels ("getPCByExt2ForPaymentchannel"), the barcode rules ("barcode.conf"), the practice
+// categories ("practice.category"), the store list of the dish report ("dish.category.store"),
+// the member tags ("vip.tags"), the second-screen advertising ("getAdvertisingsettings"), the
+// languages ("language.base", "language.jsonfile") and the sub-machine's database scripts
+// ("compareDBFromMerchant": none are held). What the back office would set starts empty (the
+// model's defaults); tests set it with SetSetting, AddBackOfficeRow and the Add* methods below.
+// The payment methods are those checkout takes: cash (pmid 1), WeChat (2, ApiServer.WeChat.cs)
+// and member credit (801, ApiServer.Settle.cs), and any a test adds.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace PelvaVia.Catering.Stubs
+{
+    public partial class ApiServer
+    {
+        /// <summary>Method → the flat settings it answers (getsysconfig's fields, getAdvertisingsettings' advertisingsettingsList).</summary>
+        private readonly Dictionary<string, JObject> settings = new Dictionary<string, JObject>();
+        /// <summary>Method → the rows of its list answer, as the caller's model reads them.</summary>
+        private readonly Dictionary<string, List<JObject>> backOffice = new Dictionary<string, List<JObject>>();
+        private readonly List<JObject> paymentMethods = new List<JObject>
+        {
+            PaymentMethod(1, 1, "cash"), PaymentMethod(2, 3, "WeChat"), PaymentMethod(801, 2, "member credit")
+        };
+        private readonly List<JObject> languages = new List<JObject>();
+
+        private static JObject PaymentMethod(int pmid, int pmtype, string pmname)
+        {
+            return new JObject
+            {
+                ["pmid"] = pmid, ["pmno"] = pmid.ToString(), ["pmname"] = pmname, ["pmtype"] = pmtype, ["status"] = 1,
+                ["order"] = pmid, ["bcId"] = pmtype, ["bcOrder"] = pmtype, ["isnochangeflag"] = pmtype == 1 ? 0 : 1
+            };
+        }
+
+        /// <summary>Sets one field of a settings answer, e.g. ("getsysconfig", "multilingual", 1).</summary>
+        public void SetSetting(string method, string field, object value)
+        {
+            lock (sync)
+            {
+                if (!settings.ContainsKey(method)) settings[method] = new JObject();
+                settings[method][field] = JToken.FromObject(value);
+            }
+        }
+
+        /// <summary>Adds a row to a list the back office holds (card readers, scales, barcode rules, tags …), in the caller's model's fields.</summary>
+        public void AddBackOfficeRow(string method, object row)
+        {
+            lock (sync)
+            {
+                if (!backOffice.ContainsKey(method)) backOffice[method] = new List<JObject>();
+                backOffice[method].Add(JObject.FromObject(row));
+            }
+        }
+
+        /// <summary>Adds a payment method the settling screen offers.</summary>
+        public void AddPaymentMethod(int pmid, int pmtype, string pmname)
+        {
+            lock (sync)
+                paymentMethods.Add(PaymentMethod(pmid, pmtype, pmname));
+        }
+
+        /// <summary>Adds a practice category (a group of a dish's practices).</summary>
+        public void AddPracticeCategory(string name, int selectCount = 0)
+        {
+            AddBackOfficeRow("practice.category", new { groupid = Rows("practice.category").Count + 1, practicetypename = name, choiceflag = 0, choicetype = 0, backcolor = "", categoryorder = Rows("practice.category").Count + 1, selectcount = selectCount });
+        }
+
+        /// <summary>Adds a store (stall) of the dish report.</summary>
+        public void AddStoreCategory(string no, string name)
+        {
+            AddBackOfficeRow("dish.category.store", new { id = Rows("dish.category.store").Count + 1, storecategoryno = no, storecategoryname = name, order = Rows("dish.category.store").Count + 1 });
+        }
+
+        /// <summary>Adds a language the POS may be shown in.</summary>
+        public void AddLanguage(int id, string name, string language, string country)
+        {
+            lock (sync)
+                languages.Add(new JObject { ["languageid"] = id, ["langname"] = name, ["language"] = language, ["country"] = country, ["updatetime"] = DateTime.Now });
+        }
+
+        private List<JObject> Rows(string method)
+        {
+            List<JObject> rows;
+            lock (sync)
+                return backOffice.TryGetValue(method, out rows) ? rows : new List<JObject>();
+        }
+
+        private JObject Settings(string method)
+        {
+            JObject found;
+            return settings.TryGetValue(method, out found) ? found : new JObject();
+        }
+
+        private Func<JObject, object> RowList(string method)
+        {
+            return biz => new { code = "0", msg = "", list = Rows(method) };
+        }
+
+        void RegisterSync()
+        {
+            Handle("getsysconfig", biz =>
+            {
+                var answer = (JObject)Settings("getsysconfig").DeepClone();
+                answer["code"] = "0";
+                answer["msg"] = "";
+                return answer;
+            });
+            Handle("getPayment", biz => new { code = "0", msg = "", list = paymentMethods.Where(p => (int)p["status"] == 1).ToList() });
+            Handle("getPCByExt2ForPaymentchannel", RowList("getPCByExt2ForPaymentchannel"));
+            Handle("barcode.conf", RowList("barcode.conf"));
+            Handle("practice.category", RowList("practice.category"));
+            Handle("dish.category.store", RowList("dish.category.store"));
+            Handle("vip.tags", RowList("vip.tags"));
+            Handle("getAdvertisingsettings", biz => new { code = "0", msg = "", advertisingsettingsList = settings.ContainsKey("getAdvertisingsettings") ? settings["getAdvertisingsettings"] : null });
+            Handle("language.base", biz => new { code = "0", msg = "", list = languages.Select(l => new { languageid = l["languageid"], langname = l["langname"], language = l["language"], country = l["country"] }).ToList() });
+            // jsonfile 1: every language with its resources (none are held beyond the names).
+            Handle("language.jsonfile", biz => new
+            {
+                code = "0",
+                msg = "",
+                list = languages.Select(l => new { languageid = l["languageid"], langname = l["langname"], language = l["language"], country = l["country"], isdefined = 0, orgFile = "", updatetime = l["updatetime"], orglist = new object[0] }).ToList()
+            });
+            Handle("compareDBFromMerchant", biz => new { code = "0", msg = "" });
+        }
+    }
+}

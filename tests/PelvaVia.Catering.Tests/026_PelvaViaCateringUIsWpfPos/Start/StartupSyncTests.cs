@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using System.Linq;
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.UIs.WpfPos;
+using Xunit;
+using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
+
+namespace PelvaVia.Catering.Tests.Pos.Start
+{
+    /// <summary>
+    /// The start-up sync (BasicsStaticInformationClass.SystemBaseDataDetialInitLoad, run after login
+    /// and by the sync timer) through the loads it calls, against the API stand-in, and a checkout
+    /// paid with a payment method it loaded. The sync itself starts with a WPF-bound online check.
+    /// Table and dish SY… are this file's.
+    /// </summary>
+    [Collection("Api")]
+    public class StartupSyncTests
+    {
+        private readonly ApiFixture api;
+
+        public StartupSyncTests(ApiFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void SyncLoadsSettingsPaymentMethodsAndCategoriesThenCheckoutPaysWithOne()
+        {
+            api.Server.SetSetting("getsysconfig", "teaname", "Tea fee");
+            api.Server.AddPracticeCategory("Spice");
+            api.Server.AddStoreCategory("S1", "Noodle stall");
+
+            BasicsStaticInformationClass.GetSysConfig();
+            BasicsStaticInformationClass.PaymentListLoad();
+            BasicsStaticInformationClass.PracticeCategoryLoad();
+            BasicsStaticInformationClass.GetShopShowForPosReport();
+
+            Assert.Equal("Tea fee", Public.teaname);
+            Assert.Contains(BasicsStaticInformationClass.getpracticeCategoryCls, c => c.practicetypename == "Spice");
+            Assert.Contains(BasicsStaticInformationClass.sdclist, s => s.storecategoryname == "Noodle stall");
+
+            // The settling screen's payment buttons (SettleAccounts.Api.GetPaymentList) come from the sync's list.
+            string msg, code;
+            var cash = PosApi.GetPaymentList(out msg, out code).Single(p => p.pmname == "cash");
+            api.Server.AddTable("SY1", "Sync 1");
+            api.Server.AddDish("SYD1", "Rice", 3, "Sync");
+            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = "SY1", member = 1, epno = "1001" }, false).billid;
+            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass { tableNo = "SY1", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SYD1", count = 2 } } }, false);
+
+            var paid = new TableService().SettleAccounts(new CheckOutRequest
+            {
+                tableno = "SY1", epno = "1001", amount = 6,
+                paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = cash.pmid, pmtype = cash.pmtype, pmname = cash.pmname, price = 6, originalamount = 6 } }
+            }, false);
+
+            Assert.Equal("0", paid.code);
+            Assert.Contains(new KeyValuePair<string, double>(billId, 6), api.Server.PaidBills);
+        }
+    }
+}
