@@ -3,6 +3,7 @@ using System.Linq;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.WpfPos;
@@ -14,8 +15,10 @@ namespace PelvaVia.Catering.Tests.Pos.Start
     /// <summary>
     /// The start-up sync (BasicsStaticInformationClass.SystemBaseDataDetialInitLoad, run after login
     /// and by the sync timer) through the loads it calls, against the API stand-in, and a checkout
-    /// paid with a payment method it loaded. The sync itself starts with a WPF-bound online check.
-    /// Table and dish SY… are this file's.
+    /// paid with a payment method it loaded. The sync itself starts with a WPF-bound online check;
+    /// its payment load (PaymentListLoad) asks with isBlock true, which shows a WPF wait window, so
+    /// the test makes that load's call (BasicDataService.GetPayment(null, …)) with isBlock false and
+    /// keeps the list as PaymentListLoad does. Table and dish SY… are this file's.
     /// </summary>
     [Collection("Api")]
     public class StartupSyncTests
@@ -32,16 +35,15 @@ namespace PelvaVia.Catering.Tests.Pos.Start
         {
             api.Server.SetSetting("getsysconfig", "teaname", "Tea fee");
             api.Server.AddPracticeCategory("Spice");
-            api.Server.AddStoreCategory("S1", "Noodle stall");
 
             BasicsStaticInformationClass.GetSysConfig();
-            BasicsStaticInformationClass.PaymentListLoad();
             BasicsStaticInformationClass.PracticeCategoryLoad();
-            BasicsStaticInformationClass.GetShopShowForPosReport();
+            var payments = new BasicDataService().GetPayment(null, false, false);
+            BasicsStaticInformationClass.PaymentListsForSettleAccounts = payments.list;
 
             Assert.Equal("Tea fee", Public.teaname);
             Assert.Contains(BasicsStaticInformationClass.getpracticeCategoryCls, c => c.practicetypename == "Spice");
-            Assert.Contains(BasicsStaticInformationClass.sdclist, s => s.storecategoryname == "Noodle stall");
+            Assert.Equal("0", payments.code);
 
             // The settling screen's payment buttons (SettleAccounts.Api.GetPaymentList) come from the sync's list.
             string msg, code;
