@@ -3,7 +3,8 @@
 // channels ("getPCByExt2ForPaymentchannel"), the barcode rules ("barcode.conf"), the practice
 // categories ("practice.category"), the store list of the dish report ("dish.category.store"),
 // the member tags ("vip.tags"), the second-screen advertising ("getAdvertisingsettings"), the
-// languages ("language.base", "language.jsonfile") and the sub-machine's database scripts
+// languages ("language.base": those of the operators' languageid; "language.jsonfile": the language
+// files the back office made, none at first) and the sub-machine's database scripts
 // ("compareDBFromMerchant": none are held). What the back office would set starts empty (the
 // model's defaults); tests set it with SetSetting, AddBackOfficeRow and the Add* methods below.
 // The payment methods are those checkout takes: cash (pmid 1), WeChat (2, ApiServer.WeChat.cs)
@@ -25,7 +26,11 @@ namespace PelvaVia.Catering.Stubs
         {
             PaymentMethod(1, 1, "cash"), PaymentMethod(2, 3, "WeChat"), PaymentMethod(801, 2, "member credit")
         };
-        private readonly List<JObject> languages = new List<JObject>();
+        /// <summary>The languages the POS can be shown in: those of the operators' languageid (ApiServer.User.cs's login).</summary>
+        private readonly List<JObject> languages = new List<JObject>
+        {
+            Language(1, "简体中文", "zh-CN", "CN"), Language(2, "繁體中文", "zh-TW", "TW"), Language(3, "English", "en-US", "US")
+        };
 
         private static JObject PaymentMethod(int pmid, int pmtype, string pmname)
         {
@@ -75,11 +80,9 @@ namespace PelvaVia.Catering.Stubs
             AddBackOfficeRow("dish.category.store", new { id = Rows("dish.category.store").Count + 1, storecategoryno = no, storecategoryname = name, order = Rows("dish.category.store").Count + 1 });
         }
 
-        /// <summary>Adds a language the POS may be shown in.</summary>
-        public void AddLanguage(int id, string name, string language, string country)
+        private static JObject Language(int id, string name, string language, string country)
         {
-            lock (sync)
-                languages.Add(new JObject { ["languageid"] = id, ["langname"] = name, ["language"] = language, ["country"] = country, ["updatetime"] = DateTime.Now });
+            return new JObject { ["languageid"] = id, ["langname"] = name, ["language"] = language, ["country"] = country };
         }
 
         private List<JObject> Rows(string method)
@@ -95,9 +98,14 @@ namespace PelvaVia.Catering.Stubs
             return settings.TryGetValue(method, out found) ? found : new JObject();
         }
 
+        /// <summary>A list answer of the back office's rows; a row with a computerip goes only to that till (the request's computerip or ip).</summary>
         private Func<JObject, object> RowList(string method)
         {
-            return biz => new { code = "0", msg = "", list = Rows(method) };
+            return biz =>
+            {
+                string till = (string)(biz["computerip"] as JValue ?? biz["ip"] as JValue);
+                return new { code = "0", msg = "", list = Rows(method).Where(r => r["computerip"] == null || (string)r["computerip"] == till).ToList() };
+            };
         }
 
         void RegisterSync()
@@ -116,14 +124,9 @@ namespace PelvaVia.Catering.Stubs
             Handle("dish.category.store", RowList("dish.category.store"));
             Handle("vip.tags", RowList("vip.tags"));
             Handle("getAdvertisingsettings", biz => new { code = "0", msg = "", advertisingsettingsList = settings.ContainsKey("getAdvertisingsettings") ? settings["getAdvertisingsettings"] : null });
-            Handle("language.base", biz => new { code = "0", msg = "", list = languages.Select(l => new { languageid = l["languageid"], langname = l["langname"], language = l["language"], country = l["country"] }).ToList() });
-            // jsonfile 1: every language with its resources (none are held beyond the names).
-            Handle("language.jsonfile", biz => new
-            {
-                code = "0",
-                msg = "",
-                list = languages.Select(l => new { languageid = l["languageid"], langname = l["langname"], language = l["language"], country = l["country"], isdefined = 0, orgFile = "", updatetime = l["updatetime"], orglist = new object[0] }).ToList()
-            });
+            Handle("language.base", biz => new { code = "0", msg = "", list = languages });
+            // The language files the back office made (none until a test adds one): an empty file would wipe the POS's own.
+            Handle("language.jsonfile", RowList("language.jsonfile"));
             Handle("compareDBFromMerchant", biz => new { code = "0", msg = "" });
         }
     }
