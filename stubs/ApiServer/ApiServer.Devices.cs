@@ -8,6 +8,7 @@
 // ("exceptionprint.receive"), and what the terminal service writes at its start: the base stations
 // of its addresses with their handsets ("getBaseStation"; KDS is on when the station has a KDS
 // device, ApiServer.Kds.cs) and the operators of the kitchen display ("getKdsUser").
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -81,10 +82,10 @@ namespace PelvaVia.Catering.Stubs
 
             Handle("getUserInfoFingerPrintList", biz =>
             {
-                int page = System.Math.Max((int?)biz["page"] ?? 1, 1), limit = System.Math.Max((int?)biz["limit"] ?? 10, 1);
+                int page = Math.Max((int?)biz["page"] ?? 1, 1), limit = Math.Max((int?)biz["limit"] ?? 10, 1);
                 string epno = (string)biz["epno"];
                 var found = users.Values.Where(u => string.IsNullOrEmpty(epno) || u.No == epno).ToList();
-                var onPage = found.Skip((int)System.Math.Min((long)(page - 1) * limit, found.Count)).Take(limit)
+                var onPage = found.Skip((int)Math.Min((long)(page - 1) * limit, found.Count)).Take(limit)
                     .Select(u => new { epid = u.Epid, epno = u.No, epname = u.Name, pgname = "", fingerPrintCount = 0, fingerPrints = new object[0] }).ToList();
                 return new
                 {

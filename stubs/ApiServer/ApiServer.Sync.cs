@@ -74,12 +74,6 @@ namespace PelvaVia.Catering.Stubs
             AddBackOfficeRow("practice.category", new { groupid = Rows("practice.category").Count + 1, practicetypename = name, choiceflag = 0, choicetype = 0, backcolor = "", categoryorder = Rows("practice.category").Count + 1, selectcount = selectCount });
         }
 
-        /// <summary>Adds a store (stall) of the dish report.</summary>
-        public void AddStoreCategory(string no, string name)
-        {
-            AddBackOfficeRow("dish.category.store", new { id = Rows("dish.category.store").Count + 1, storecategoryno = no, storecategoryname = name, order = Rows("dish.category.store").Count + 1 });
-        }
-
         private static JObject Language(int id, string name, string language, string country)
         {
             return new JObject { ["languageid"] = id, ["langname"] = name, ["language"] = language, ["country"] = country };
@@ -117,7 +111,7 @@ namespace PelvaVia.Catering.Stubs
                 answer["msg"] = "";
                 return answer;
             });
-            Handle("getPayment", biz => new { code = "0", msg = "", list = paymentMethods.Where(p => (int)p["status"] == 1).ToList() });
+            Handle("getPayment", biz => new { code = "0", msg = "", list = paymentMethods });
             Handle("getPCByExt2ForPaymentchannel", RowList("getPCByExt2ForPaymentchannel"));
             Handle("barcode.conf", RowList("barcode.conf"));
             Handle("practice.category", RowList("practice.category"));
