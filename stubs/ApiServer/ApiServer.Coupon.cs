@@ -10,7 +10,7 @@ namespace PelvaVia.Catering.Stubs
     {
         private class StubCoupon
         {
-            public string Code, Name, DealId;
+            public string Code, Name, DealId, Owner;
             public int Type, TemplateId;
             public double Amount;
         }
@@ -18,11 +18,11 @@ namespace PelvaVia.Catering.Stubs
         private readonly Dictionary<string, StubCoupon> coupons = new Dictionary<string, StubCoupon>();
         private int couponDeals;
 
-        /// <summary>Adds a coupon: type 1 a voucher worth amount, 2 a dish coupon.</summary>
-        public void AddCoupon(string code, string name, int type, double amount, int templateId)
+        /// <summary>Adds a coupon: type 1 a voucher worth amount, 2 a dish coupon; ownerCardNo: the member who holds it ("getc2uinfo").</summary>
+        public void AddCoupon(string code, string name, int type, double amount, int templateId, string ownerCardNo = null)
         {
             lock (sync)
-                coupons[code] = new StubCoupon { Code = code, Name = name, Type = type, Amount = amount, TemplateId = templateId };
+                coupons[code] = new StubCoupon { Code = code, Name = name, Type = type, Amount = amount, TemplateId = templateId, Owner = ownerCardNo };
         }
 
         void RegisterCoupon()

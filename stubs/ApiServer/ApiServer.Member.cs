@@ -22,13 +22,13 @@ namespace PelvaVia.Catering.Stubs
             public string CardNo, Phone, Name, Birthday;
             public int Gender;
             public long BalanceFen, DebtFen;
-            public string GradeName;
+            public string GradeId, GradeName;
         }
 
         private class StubGradeChange
         {
             public StubMember Member;
-            public string OldName;
+            public string OldId, OldName;
             public bool Cancelled;
         }
 
@@ -107,7 +107,7 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "5005", msg = "businessno is empty or used" };
                 if ((int?)biz["mbgidnew"] == (int?)biz["mbgidold"])
                     return new { code = "5011", msg = "the new grade is the current one" };
-                gradeChanges[businessNo] = new StubGradeChange { Member = m, OldName = m.GradeName };
+                gradeChanges[businessNo] = new StubGradeChange { Member = m, OldId = m.GradeId, OldName = m.GradeName };
                 m.GradeName = (string)biz["mbgnamenew"];
                 return new { code = "0", msg = "" };
             });
@@ -117,6 +117,7 @@ namespace PelvaVia.Catering.Stubs
                 StubGradeChange change;
                 if (!gradeChanges.TryGetValue((string)biz["businessno"] ?? "", out change) || change.Cancelled)
                     return new { code = "5012", msg = "no grade change " + biz["businessno"] + " to undo" };
+                change.Member.GradeId = change.OldId;
                 change.Member.GradeName = change.OldName;
                 change.Cancelled = true;
                 return new { code = "0", msg = "" };
@@ -178,7 +179,7 @@ namespace PelvaVia.Catering.Stubs
                     {
                         res = new[]
                         {
-                            new { cno = m.CardNo, acno = m.CardNo, name = m.Name, phone = m.Phone, birthday = m.Birthday, gender = m.Gender.ToString(), grade_name = m.GradeName, balance = m.BalanceFen, credit = 0, in_effect = true }
+                            new { cno = m.CardNo, acno = m.CardNo, name = m.Name, phone = m.Phone, birthday = m.Birthday, gender = m.Gender.ToString(), grade = m.GradeId, grade_name = m.GradeName, balance = m.BalanceFen, credit = 0, in_effect = true }
                         }
                     }
                 };
@@ -192,6 +193,10 @@ namespace PelvaVia.Catering.Stubs
                 long money = (long?)biz["money"] ?? 0, gift = (long?)biz["reward_money"] ?? 0;
                 if (money <= 0)
                     return new { code = "5004", msg = "charge money must be above 0" };
+                // A charge by a charge rule (ApiServer.MemberRules.cs) gets the rule's gift.
+                string refused;
+                if (!ChargeRuleGift(m, (string)biz["rule_id"], (int?)biz["is_diy"] == 1, money, ref gift, out refused))
+                    return new { code = "5015", msg = refused };
                 string bizId = (string)biz["biz_id"];
                 if (string.IsNullOrEmpty(bizId) || charges.ContainsKey(bizId))
                     return new { code = "5005", msg = "biz_id is empty or used" };

@@ -50,6 +50,8 @@ namespace PelvaVia.Catering.Stubs
         private class StubBill
         {
             public string BillId, BillNo, TableNo, EpNo, Message, OrderTag, ResvOrder;
+            /// <summary>The member the table was opened for: card, name, grade id and name.</summary>
+            public string MemberNo, MemberName, MemberTypeId, MemberGrade;
             public int Member, Tables;
             public DateTime OpenedAt = DateTime.Now;
             public List<StubItem> Items = new List<StubItem>();
@@ -134,6 +136,10 @@ namespace PelvaVia.Catering.Stubs
                 bill.Tables = Math.Max(1, (int?)biz["tables"] ?? 1);
                 bill.Message = (string)biz["message"];
                 bill.OrderTag = (string)biz["orderTag"];
+                bill.MemberNo = (string)biz["memberno"];
+                bill.MemberName = (string)biz["membername"];
+                bill.MemberTypeId = (string)biz["membertypeid"];
+                bill.MemberGrade = (string)biz["membergrade"];
                 if (booking != null)
                 {
                     bill.ResvOrder = booking.Order;

@@ -4,7 +4,7 @@
 // orders ("getTakeOutBill", filtered as its window filters), reads and sets the shop's take-out
 // settings ("getecoconfig", "setecoconfig"), accepts a new order ("receiveEcoOrder": an order with a
 // sold-out dish answers 999, the abnormal order the cashier must confirm, until guqingflag "1" is
-// sent), refuses or cancels one ("backEcoOrder"), moves it on the platform ("orderService":
+// sent), refuses or cancels one ("backEcoOrder", which also answers a guest's return request), moves it on the platform ("orderService":
 // 25 handed to delivery, 5 completed, 18 refused) and in the shop ("updateTakeOutBill"), sends it to a
 // delivery service or calls the delivery back ("reSendDelivery" type 1, 2), reads its rider
 // ("getOrderStatus") and answers a guest's part-refund request ("getecopartorder",
@@ -155,6 +155,13 @@ namespace PelvaVia.Catering.Stubs
                 var order = EcoOrder(biz);
                 if (order == null)
                     return new { code = "6001", msg = "no order " + biz["orderid"] };
+                // The answer to a guest's return request (ApiServer.TakeOutBack.cs): 22 refuses it, the order stands.
+                var asked = ecoBacks.FirstOrDefault(b => b.Id == (string)biz["id"] && b.Order == order && b.State == 0);
+                if (asked != null && (int?)biz["atype"] == 22)
+                {
+                    asked.State = 22;
+                    return new { code = "0", msg = "" };
+                }
                 if (order.Status == 18)
                     return new { code = "6003", msg = "order " + order.OrderId + " is already back" };
                 if (string.IsNullOrEmpty((string)biz["reason"]))
@@ -162,6 +169,8 @@ namespace PelvaVia.Catering.Stubs
                 order.Status = 18;
                 order.BackType = (int?)biz["atype"] ?? 0;
                 order.Reason = (string)biz["reason"];
+                if (asked != null)
+                    asked.State = 18;
                 return new { code = "0", msg = "" };
             });
 
