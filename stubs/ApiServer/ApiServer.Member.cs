@@ -195,7 +195,7 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "5004", msg = "charge money must be above 0" };
                 // A charge by a charge rule (ApiServer.MemberRules.cs) gets the rule's gift.
                 string refused;
-                if (!ChargeRuleGift(m, (string)biz["rule_id"], (int?)biz["is_diy"] == 1, money, ref gift, out refused))
+                if (!ChargeRuleGift(m, (string)biz["rule_id"], money, ref gift, out refused))
                     return new { code = "5015", msg = refused };
                 string bizId = (string)biz["biz_id"];
                 if (string.IsNullOrEmpty(bizId) || charges.ContainsKey(bizId))

@@ -52,29 +52,21 @@ namespace PelvaVia.Catering.Stubs
         }
 
         /// <summary>
-        /// The gift of a charge: by the rule named (its price must be the money paid, and it must be
-        /// for the member's grade), or with no rule and no gift of one's own (is_diy 0) by the highest
-        /// rule the money reaches; a charge of one's own (is_diy 1) keeps the gift sent.
+        /// The gift of a charge by the rule named: its price must be the money paid and it must be for
+        /// the member's grade. A charge by no rule keeps the gift sent.
         /// </summary>
-        private bool ChargeRuleGift(StubMember m, string ruleId, bool diy, long money, ref long gift, out string refused)
+        private bool ChargeRuleGift(StubMember m, string ruleId, long money, ref long gift, out string refused)
         {
             refused = null;
-            var mine = chargeRules.Where(r => r.Grades.Length == 0 || r.Grades.Contains(m.GradeId)).ToList();
-            StubChargeRule rule;
-            if (!string.IsNullOrEmpty(ruleId))
-            {
-                rule = mine.FirstOrDefault(r => r.RuleId == ruleId);
-                if (rule == null || rule.PriceFen != money)
-                {
-                    refused = "no charge rule " + ruleId + " of " + money + " for grade " + m.GradeId;
-                    return false;
-                }
-            }
-            else if (!diy)
-                rule = mine.Where(r => r.PriceFen <= money).OrderByDescending(r => r.PriceFen).FirstOrDefault();
-            else
+            if (string.IsNullOrEmpty(ruleId))
                 return true;
-            gift = rule == null ? 0 : rule.MoneyFen - rule.PriceFen;
+            var rule = chargeRules.FirstOrDefault(r => r.RuleId == ruleId && (r.Grades.Length == 0 || r.Grades.Contains(m.GradeId)));
+            if (rule == null || rule.PriceFen != money)
+            {
+                refused = "no charge rule " + ruleId + " of " + money + " for grade " + m.GradeId;
+                return false;
+            }
+            gift = rule.MoneyFen - rule.PriceFen;
             return true;
         }
 
