@@ -1,6 +1,7 @@
 // Stand-in for the cloud server's members and stored-value cards (the maker's server): opening a
 // card ("userOpencard"), reading a card ("userAccount", by card or phone number), and a charge in
-// two steps: "chargePreview" holds a pending charge under its biz_id, "chargeCommitOrCancle" with
+// two steps: "chargePreview" holds a pending charge under its biz_id (a charge by a charge rule of
+// ApiServer.MemberRules.cs gets the rule's gift), "chargeCommitOrCancle" with
 // type 1 commits it to the balance, type 0 drops it, type 2 refunds a committed charge.
 // The same cards are checked before opening ("userCheckcard": the phone and card number must be
 // free), edited ("userEdit"), their pay password reset ("userResetTransSecret": the new one goes

@@ -4,8 +4,9 @@
 // orders ("getTakeOutBill", filtered as its window filters), reads and sets the shop's take-out
 // settings ("getecoconfig", "setecoconfig"), accepts a new order ("receiveEcoOrder": an order with a
 // sold-out dish answers 999, the abnormal order the cashier must confirm, until guqingflag "1" is
-// sent), refuses or cancels one ("backEcoOrder", which also answers a guest's return request), moves it on the platform ("orderService":
-// 25 handed to delivery, 5 completed, 18 refused) and in the shop ("updateTakeOutBill"), sends it to a
+// sent), refuses or cancels one ("backEcoOrder", which also answers a guest's return request:
+// ApiServer.TakeOutBack.cs), moves it on the platform ("orderService": 25 handed to delivery,
+// 5 completed, 18 refused) and in the shop ("updateTakeOutBill"), sends it to a
 // delivery service or calls the delivery back ("reSendDelivery" type 1, 2), reads its rider
 // ("getOrderStatus") and answers a guest's part-refund request ("getecopartorder",
 // "handleecopartorder": atype 18 agree, 22 refuse).
