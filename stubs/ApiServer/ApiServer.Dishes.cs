@@ -88,7 +88,7 @@ namespace PelvaVia.Catering.Stubs
                     },
                     dishesList = dishes.Select(d => new
                     {
-                        dishesid = d.Id, dishesno = d.No, dishesname = d.Name, price = d.Price, rcid = d.Rcid, menuid = 1,
+                        dishesid = d.Id, dishesno = d.No, dishesname = d.Name, price = d.Price, rcid = d.Rcid, menuid = 1, packflag = SetMeal(d) ? 1 : 0,
                         changepriceflag = Temporary(d) ? 1 : 0, changenameflag = Temporary(d) ? 1 : 0, guqingflag = SoldOutFlag(d.No),
                         dishesPractices = new object[0],
                         dishesPrices = new[] { new { dishesid = d.Id, menuid = 1, dnid = 1, dnname = "份", price = d.Price, pricea = d.Price, guqingflag = SoldOutFlag(d.No), salenum = soldOut.ContainsKey(d.No) ? soldOut[d.No] : 0 } }
@@ -119,6 +119,9 @@ namespace PelvaVia.Catering.Stubs
                 }
                 if (items.Count == 0)
                     return new { code = "2004", msg = "no dishes ordered" };
+                object refused = SetMealLines((JArray)biz["dishesList"], items);
+                if (refused != null)
+                    return refused;
                 TakeSoldOut(items);
                 bill.Items.AddRange(items);
                 AddOrderPrintTasks(bill, items);

@@ -26,13 +26,13 @@ namespace PelvaVia.Catering.Stubs
         private object TableState(string t)
         {
             StubBill bill;
-            bills.TryGetValue(t, out bill);
+            if (!bills.TryGetValue(t, out bill)) bill = JoinedBill(t);
             var booking = bookings.FirstOrDefault(b => b.TableNo == t);
             var group = joinGroups.FirstOrDefault(g => g.Value.Contains(t));
             return new
             {
                 tableid = TableId(t), tableno = t, tablename = tables[t], blid = AreaId(t), status = 0, isnoopentable = 1,
-                tablestatus = bill != null ? 1 : booking != null ? 2 : 0, billid = bill?.BillId, member = bill?.Member ?? 0,
+                tablestatus = bill != null ? 1 : uncleared.Contains(t) ? 4 : booking != null ? 2 : 0, billid = bill?.BillId, member = bill?.Member ?? 0,
                 consume = bill?.Total ?? 0, totalconsume = bill?.Total ?? 0, dishescount = bill?.Items.Count ?? 0, printflag = 0,
                 remarkflag = string.IsNullOrEmpty(bill?.Message) ? 0 : 1, billmessage = bill?.Message,
                 opentime = bill?.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss") ?? "", openMinute = bill == null ? 0 : (int)(DateTime.Now - bill.OpenedAt).TotalMinutes,

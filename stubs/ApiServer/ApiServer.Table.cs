@@ -24,6 +24,9 @@ namespace PelvaVia.Catering.Stubs
             /// <summary>detailStatus 1: waiting to be called up ("openDishes").</summary>
             public int Wait, Urged;
             public bool Free, MealMark;
+            /// <summary>A set meal's head line (ApiServer.SetMeal.cs); the head of a dish taken with a set meal.</summary>
+            public bool Package;
+            public StubItem PackageOf;
             public DateTime OrderedAt = DateTime.Now;
 
             public double Amount
@@ -53,6 +56,8 @@ namespace PelvaVia.Catering.Stubs
             public int Member, Tables;
             public DateTime OpenedAt = DateTime.Now;
             public List<StubItem> Items = new List<StubItem>();
+            /// <summary>Free tables merged into the bill ("mergeTable" type 0).</summary>
+            public List<string> Joined = new List<string>();
             private int lines;
             public double Total { get { return Math.Round(Items.Sum(i => i.Amount), 2); } }
             public string NextDetailId() { return BillId + "-" + ++lines; }
@@ -77,6 +82,12 @@ namespace PelvaVia.Catering.Stubs
                 tableAreas[tableNo] = area;
                 if (!areas.Contains(area)) areas.Add(area);
             }
+        }
+
+        /// <summary>The open bill a free table was merged into, or null.</summary>
+        private StubBill JoinedBill(string tableNo)
+        {
+            return bills.Values.FirstOrDefault(b => b.Joined.Contains(tableNo));
         }
 
         private int AreaId(string tableNo)
@@ -107,11 +118,13 @@ namespace PelvaVia.Catering.Stubs
             {
                 billdetailedid = i.DetailId, dishesid = i.Dish.Id, dishesno = i.Dish.No, dishesname = i.Name, rcid = i.Dish.Rcid, menuid = 1,
                 count = i.Count, czcount = i.Weight ?? i.Count, isnoweighing = i.Weight.HasValue ? 1 : 0, dnid = 1, dnname = "份",
-                price = i.Price, pricea = i.Price, originalprice = i.Dish.Price, changepirceflag = i.Price != i.Dish.Price ? 1 : 0,
+                price = i.Price, pricea = i.Price, originalprice = i.Dish.Price, changepirceflag = i.Price != i.Dish.Price && i.PackageOf == null ? 1 : 0,
                 changenameflag = i.Name != i.Dish.Name ? 1 : 0, remark = i.Remark, orderPractices = i.Practices ?? new JArray(),
                 toppings = i.Toppings ?? new JArray(), freeflag = i.Free ? 1 : 0, freememo = i.FreeMemo,
                 discount = i.Discount, discountflag = i.Discount < 100 ? 1 : 0, dandiscountreason = i.DiscountReason,
-                detailstatus = i.Wait, urgedishcount = i.Urged, ismealmark = i.MealMark ? 1 : 0, sourcetableno = bill.TableNo, sendtime = i.OrderedAt
+                detailstatus = i.Wait, urgedishcount = i.Urged, ismealmark = i.MealMark ? 1 : 0, sourcetableno = bill.TableNo, sendtime = i.OrderedAt,
+                packageflag = i.Package ? 1 : 0, packagezfflag = i.PackageOf == null ? 0 : 1, packageitemid = i.PackageOf?.DetailId ?? "",
+                packagedetailedid = i.Package ? i.DetailId : i.PackageOf?.DetailId ?? ""
             };
         }
 
@@ -122,8 +135,10 @@ namespace PelvaVia.Catering.Stubs
                 string tableNo = (string)biz["tableno"] ?? "", resv = (string)biz["resv_order"];
                 if (!tables.ContainsKey(tableNo))
                     return new { code = "3001", msg = "no table " + tableNo };
-                if (bills.ContainsKey(tableNo))
+                if (bills.ContainsKey(tableNo) || JoinedBill(tableNo) != null)
                     return new { code = "3002", msg = "table " + tableNo + " is already open" };
+                if (uncleared.Contains(tableNo))
+                    return new { code = "3009", msg = "table " + tableNo + " is not cleared yet" };
                 if (((int?)biz["member"] ?? 0) <= 0)
                     return new { code = "3003", msg = "number of guests must be above 0" };
                 // A booked table opens with its booking; a booking named must be this table's.
@@ -187,6 +202,7 @@ namespace PelvaVia.Catering.Stubs
                 if (paid + 0.005 < amount)
                     return new { code = "4002", msg = "paid " + paid + " is less than " + amount };
                 bills.Remove(tableNo);
+                if (clearAfterCheckout) uncleared.Add(tableNo);
                 PaidBills.Add(new KeyValuePair<string, double>(bill.BillId, bill.Total));
                 KeepSettled(bill, biz);
                 TakeDeposit(bill, biz);
