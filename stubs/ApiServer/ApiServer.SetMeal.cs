@@ -57,7 +57,8 @@ namespace PelvaVia.Catering.Stubs
             Func<int, bool> part = i => i < items.Count && (int?)lines[i]["packageFlag"] != 1 && ((int?)lines[i]["packageZfFlag"] ?? 0) != 0;
             for (int h = 0; h < items.Count; h++)
             {
-                if (part(h))
+                // A part with a packageitemid belongs to a line already on the bill (a meal mark's).
+                if (part(h) && string.IsNullOrEmpty((string)lines[h]["packageitemid"]))
                     return new { code = "2011", msg = items[h].Dish.No + " is ordered as part of no set meal" };
                 if ((int?)lines[h]["packageFlag"] != 1)
                     continue;

@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using System.Linq;
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.Models;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.Returns;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Models.Table;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.UIs.PublicForms;
+using Xunit;
+
+namespace PelvaVia.Catering.Tests.Pos.Tables
+{
+    /// <summary>
+    /// Issue 34: a set meal ordered with its chosen dishes, a table cleared after checkout and a
+    /// type-0 combine with a free table, through the 039 services and 044 DishesMethodClass with
+    /// the requests its windows build (isBlock false), against the API stand-in. Tables and dishes
+    /// "SC…" are this file's.
+    /// </summary>
+    [Collection("Api")]
+    public class SetMealAndTableCareTests
+    {
+        private readonly ApiFixture api;
+        private static bool menuAdded;
+        private readonly TableService tables = new TableService();
+
+        public SetMealAndTableCareTests(ApiFixture api)
+        {
+            this.api = api;
+            if (menuAdded) return;
+            menuAdded = true;
+            api.Server.AddDish("SC0", "Lunch set", 50, "Set meals");
+            api.Server.AddDish("SC1", "Soup", 8, "Set meals");
+            api.Server.AddDish("SC2", "Beef", 30, "Set meals");
+            api.Server.AddDish("SC3", "Chicken", 25, "Set meals");
+            // The back office's set: the soup comes with it, one of beef or chicken is chosen.
+            api.Server.AddSetMealGroup("SC0", 0, "SC1");
+            api.Server.AddSetMealGroup("SC0", 1, "SC2", "SC3");
+        }
+
+        private OpenTableModel Open(string tableNo, int member)
+        {
+            api.Server.AddTable(tableNo, "Table " + tableNo);
+            return tables.OpenTable(new OpenTableRequestsClass
+            {
+                epno = "1001", member = member, tableno = tableNo, tables = 1, userepno = "1001", message = "", ptid = 0,
+                memberno = "", devicetype = 1, usingtype = 1, resv_order = ""
+            }, false);
+        }
+
+        private static OrderDishesDetailModel Order(string tableNo, List<placeOrderClassList> lines)
+        {
+            return new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
+            {
+                tableNo = tableNo, ptid = "0", infokey = "pos", devicetype = 1, usingtype = 1, dishesList = lines
+            }, false);
+        }
+
+        private static getMenuByTableModel Bill(string tableNo)
+        {
+            var bill = new DishesQueryService().GetAlreadyDishes(new AlreadyOrderRequestClass { tableno = tableNo, type = 0, flag = 1 }, false);
+            return bill.code == "0" ? bill.list[0] : null;
+        }
+
+        private TableStatusReturnClass State(string tableNo)
+        {
+            return tables.GetTableStatus<TableStatusReturnClass>(new ShareTableStatusRequest { type = "CT", computerip = "" }, false).Single(t => t.tableno == tableNo);
+        }
+
+        // The set meal's head line and its dishes as DishesWindow.placeOrderDishesList sends them.
+        private static List<placeOrderClassList> SetMealOrder(int count, IEnumerable<MenuClass> parts)
+        {
+            var lines = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SC0", count = count, packageFlag = 1, packageitemid = "" } };
+            lines.AddRange(parts.Select(p => new placeOrderClassList
+            {
+                dishesNo = p.dishesNo, count = p.count * count, packageFlag = p.packageFlag, packageZfFlag = p.packageZfFlag,
+                packageitemid = "", rpdid = p.rpdid, rpjiajiaAmount = p.rpjiajiaAmount, orderPracticeReqs = p.orderPractices
+            }));
+            return lines;
+        }
+
+        [Fact]
+        public void SetMealOrderedWithItsChosenDishes()
+        {
+            Open("SC-A", 2);
+            Assert.True(PublicClass.DishesMenu_Load("SC-A", "", 1, false, 1));
+            int setMealId = setRequestsClass.dihsesListKd.Single(d => d.dishesno == "SC0").dishesid;
+
+            // DishesPackDetailsWindow: the set meal's dishes, the fixed ones and the chosen beef turned into order lines.
+            var reply = new DishesQueryService().GetPackageDetail(new dishesPackRequestsClass { pdid = setMealId, tableno = "SC-A", sellflag = 0, dningtype = 1 }, false);
+            var detail = reply.list;
+            var parts = detail.Where(d => d.pdtype == 1 || d.dishesno == "SC2").Select(d => DishesMethodClass.DishesPackReturnsClassToMenuClass(d, "", "")).ToList();
+            var tooMany = detail.Where(d => d.pdtype == 1 || d.pdtype == 2).Select(d => DishesMethodClass.DishesPackReturnsClassToMenuClass(d, "", "")).ToList();
+            var refused = Order("SC-A", SetMealOrder(1, tooMany));
+            var ordered = Order("SC-A", SetMealOrder(2, parts));
+            var bill = Bill("SC-A");
+            var head = bill.list.Single(i => i.packageflag == 1);
+
+            Assert.Equal("0", reply.code);
+            Assert.Equal(new[] { "SC1:1:1", "SC2:2:1", "SC3:2:1" }, detail.Select(d => d.dishesno + ":" + d.pdtype + ":" + d.mandatoryNum).OrderBy(s => s));
+            Assert.NotEqual("0", refused.code);
+            Assert.Equal("0", ordered.code);
+            Assert.Equal("SC0", head.dishesno);
+            Assert.Equal(new[] { "SC1:2", "SC2:2" }, bill.list.Where(i => i.packageitemid == head.billdetailedid).Select(i => i.dishesno + ":" + i.count).OrderBy(s => s));
+            Assert.Equal(100, bill.consume);
+        }
+
+        [Fact]
+        public void TableClearedAfterCheckout()
+        {
+            api.Server.SetClearAfterCheckout(true);
+            try
+            {
+                Open("SC-B", 2);
+                Order("SC-B", new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SC3", count = 1 } });
+                var paid = tables.SettleAccounts(new CheckOutRequest
+                {
+                    tableno = "SC-B", amount = 25, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = 1, pmname = "cash", price = 25 } }
+                }, false);
+                int afterCheckout = State("SC-B").tablestatus;
+                var reopened = tables.OpenTable(new OpenTableRequestsClass { epno = "1001", member = 2, tableno = "SC-B", tables = 1 }, false);
+
+                // MainWindow.CleanTable's request.
+                var cleaned = tables.GetCleanTable(new cleanTableClass { epno = "1001", tableno = "SC-B" }, false);
+                var again = tables.GetCleanTable(new cleanTableClass { epno = "1001", tableno = "SC-B" }, false);
+
+                Assert.Equal("0", paid.code);
+                Assert.Equal(4, afterCheckout);
+                Assert.NotEqual("0", reopened.code);
+                Assert.Equal("0", cleaned.code);
+                Assert.Equal(0, State("SC-B").tablestatus);
+                Assert.NotEqual("0", again.code);
+            }
+            finally
+            {
+                api.Server.SetClearAfterCheckout(false);
+            }
+        }
+
+        [Fact]
+        public void TypeZeroCombineTakesAFreeTable()
+        {
+            string billId = Open("SC-C", 2).billid;
+            Order("SC-C", new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SC2", count = 1 } });
+            api.Server.AddTable("SC-D", "Table SC-D");
+
+            // CombineTableOriginal.btn_ok_Click: type 0 ("1人，0空"), the free SC-D joins SC-C's bill.
+            var combined = tables.MergeTable(new MergeTableClass { epno = "1001", tableno = "SC-C", isplot = 0, type = 0, mergetablenolist = new List<string> { "SC-D" }, gathermode = 0 }, false);
+            var opened = tables.OpenTable(new OpenTableRequestsClass { epno = "1001", member = 1, tableno = "SC-D", tables = 1 }, false);
+
+            Assert.Equal("0", combined.code);
+            Assert.Equal(billId, Bill("SC-C").billid);
+            Assert.Equal(2, Bill("SC-C").tables);
+            Assert.Equal(30, Bill("SC-C").consume);
+            Assert.Equal(1, State("SC-D").tablestatus);
+            Assert.Equal(billId, State("SC-D").billid);
+            Assert.NotEqual("0", opened.code);
+        }
+    }
+}
