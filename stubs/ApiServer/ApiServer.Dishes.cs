@@ -4,7 +4,8 @@
 // dishes with their units, prices and sold-out state), and ordering onto an open table
 // ("orderDishes"), priced from the menu it holds, or at the typed price and name of a temporary dish,
 // keeping each line's remark, practices, toppings and waiting flag. A sold-out dish is refused; a
-// dish sold to a count left takes the count off (ApiServer.SoldOut.cs).
+// dish sold to a count left takes the count off (ApiServer.SoldOut.cs); a set meal is checked and
+// carries its dishes (ApiServer.SetMeal.cs).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;

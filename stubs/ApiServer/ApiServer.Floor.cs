@@ -1,6 +1,7 @@
 // Stand-in for the cloud server's floor (the maker's server), on the tables and bills of
 // ApiServer.Table.cs: the floor areas ("getBusinessLoc"); every table with its state as the table map
-// and the table pickers read it ("tablestatus", "sharetablestatus": 0 free, 1 open, 2 booked, with the
+// and the table pickers read it ("tablestatus", "sharetablestatus": 0 free, 1 open (also a free table
+// merged into a bill), 2 booked, 4 not cleared after checkout (ApiServer.TableClean.cs), with the
 // bill, its lock, its joined-table group, its booking and its WeChat order, ApiServer.WeChat.cs); cancelling an opened table with nothing
 // ordered ("cancleTable", also the terminal's CT); copying a bill's dishes onto other tables, opening
 // the free ones ("copyTable"); groups of joined tables ("joinTable": type 0 a new group, 1 an edited

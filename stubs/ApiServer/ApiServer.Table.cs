@@ -23,6 +23,8 @@ namespace PelvaVia.Catering.Stubs
             public JArray Practices, Toppings;
             /// <summary>detailStatus 1: waiting to be called up ("openDishes").</summary>
             public int Wait, Urged;
+            /// <summary>The crowd of a meal-mark line (ApiServer.MealMark.cs).</summary>
+            public int Crowd;
             public bool Free, MealMark;
             /// <summary>A set meal's head line (ApiServer.SetMeal.cs); the head of a dish taken with a set meal.</summary>
             public bool Package;
