@@ -1,8 +1,8 @@
 // Stand-in for the cloud server's buffet (meal-mark) tables (the maker's server), on the bills of
 // ApiServer.Table.cs: the buffet standards the back office sets (AddBuffetStandard: a dish of the
-// menu, and its crowds with their prices, AddBuffetCrowd), listed with the guests of each crowd on a
-// table ("getBuffetstandard"); a bill's buffet guests are its meal-mark lines, one a crowd, at the
-// crowd's price. An à-la-carte bill turns buffet ("mealmark.modechange2mealmark") and back, its
+// menu, and its crowds with their prices, AddBuffetCrowd), listed for a table ("getBuffetstandard");
+// a bill's buffet guests are its meal-mark lines, one a crowd, at the crowd's price, read as the
+// bill's buffet head ("buffet.tablebill.query", ApiServer.Tables.cs). An à-la-carte bill turns buffet ("mealmark.modechange2mealmark") and back, its
 // meal-mark lines dropped for a number of guests ("mealmark.modechange"); the guests are edited
 // ("buffet.tablebill.edit": status 2 by crowd, a change of standard replacing them; status 1 the
 // à-la-carte guests), and a crowd's guests given free, the gift taken back or discounted
@@ -85,6 +85,34 @@ namespace PelvaVia.Catering.Stubs
             return null;
         }
 
+        private object Crowd(StubDish standard, StubCrowd c, int order)
+        {
+            return new { crowdid = c.Id, dishesid = standard.Id, menuid = 1, price = c.Price, memberprice = c.MemberPrice, order = order, peoplename = c.Name, specialprice = 0, specialoffer = 0 };
+        }
+
+        /// <summary>
+        /// The buffet head of a bill as the table and settle windows read it: status 2 a buffet (its
+        /// guests by crowd, all unpaid), 1 à la carte.
+        /// </summary>
+        private object BuffetHead(StubBill bill)
+        {
+            var marks = MealMarks(bill);
+            StubDish standard = marks.Select(i => i.Dish).FirstOrDefault();
+            var crowds = standard != null && buffetStandards.ContainsKey(standard) ? buffetStandards[standard].Value : new List<StubCrowd>();
+            int people = marks.Count > 0 ? (int)marks.Sum(i => i.Count) : bill.Member;
+            return new
+            {
+                status = marks.Count > 0 ? 2 : 1, datetime = bill.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss"), membernum = people, paynum = 0, nopaynum = people,
+                meakmarknum = people, mealmarkid = standard?.Id ?? 0, mealmarkname = standard?.Name, price = standard?.Price ?? 0, tableNum = bill.Tables,
+                buffetpeoples = crowds.Select((c, k) => new
+                {
+                    peopleid = c.Id, peoplename = c.Name, peoplenum = (int)marks.Where(i => i.Crowd == c.Id).Sum(i => i.Count), price = c.Price, pricea = c.Price,
+                    memberprice = c.MemberPrice, order = k, specialprice = 0, specialoffer = 0
+                }).Where(p => p.peoplenum > 0).ToList(),
+                crowdlist = crowds.Select((c, k) => Crowd(standard, c, k)).ToList()
+            };
+        }
+
         void RegisterMealMark()
         {
             Handle("getBuffetstandard", biz =>
@@ -92,16 +120,10 @@ namespace PelvaVia.Catering.Stubs
                 string tableNo = (string)biz["tableno"] ?? "";
                 if (!tables.ContainsKey(tableNo))
                     return new { code = "3001", msg = "no table " + tableNo };
-                StubBill bill;
-                bills.TryGetValue(tableNo, out bill);
                 return TerminalList(buffetStandards.Select((s, i) => new
                 {
                     dishesid = s.Key.Id, dishesname = s.Key.Name, price = s.Key.Price, order = i, dishesinfo = s.Value.Key,
-                    crowdlist = s.Value.Value.Select(c => new
-                    {
-                        crowdid = c.Id, price = c.Price, memberprice = c.MemberPrice, peoplename = c.Name,
-                        count = bill == null ? 0 : (int)bill.Items.Where(l => l.MealMark && l.Dish == s.Key && l.Crowd == c.Id).Sum(l => l.Count)
-                    }).ToList()
+                    crowdlist = s.Value.Value.Select((c, k) => Crowd(s.Key, c, k)).ToList()
                 }).ToList());
             });
 

@@ -5,7 +5,8 @@
 // backDishesReq, freeDishesReqList, all checked before any is done), calling up waiting dishes and
 // urging the others, of the whole bill or of categories ("openDishes"), a line's discount
 // ("discountDishes", percent) and price ("changePrice"), the discount schemes the shop holds
-// ("discountScheme"), and the buffet heads of a bill, its meal-mark lines ("buffet.tablebill.query").
+// ("discountScheme"), and the buffet head of a bill, from its meal-mark lines ("buffet.tablebill.query",
+// ApiServer.MealMark.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -215,11 +216,7 @@ namespace PelvaVia.Catering.Stubs
                 StubBill bill = OpenBill(biz, "tableno");
                 if (bill == null)
                     return new { code = "2001", msg = "table " + biz["tableno"] + " is not open" };
-                return TerminalList(bill.Items.Where(i => i.MealMark).Select(i => new
-                {
-                    status = 2, datetime = i.OrderedAt.ToString("yyyy-MM-dd HH:mm:ss"), membernum = (int)i.Count, paynum = 0, nopaynum = (int)i.Count,
-                    meakmarknum = (int)i.Count, mealmarkid = i.Dish.Id, mealmarkname = i.Name, price = i.Price
-                }).ToList());
+                return TerminalList(new[] { BuffetHead(bill) });
             });
         }
     }

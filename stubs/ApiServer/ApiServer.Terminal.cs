@@ -153,7 +153,7 @@ namespace PelvaVia.Catering.Stubs
                     dishesList = dishes.Select(d => new
                     {
                         dishesid = d.Id, dishesno = d.No, mealorderno = d.No, dishesname = d.Name, rcid = d.Rcid, price = d.Price,
-                        changnameflag = temporaryDishes.Contains(d.No) ? 1 : 0, changpriceflag = temporaryDishes.Contains(d.No) ? 1 : 0,
+                        changnameflag = temporaryDishes.Contains(d.No) ? 1 : 0, changpriceflag = temporaryDishes.Contains(d.No) ? 1 : 0, packflag = SetMeal(d) ? 1 : 0,
                         menudishes = new object[0],
                         prices = new[] { new { menuid = 1, dishesid = d.Id, dnid = 1, dnname = "份", price = d.Price } },
                         practices = new object[0]
