@@ -2,7 +2,7 @@
 // in a floor area; opening a table ("openTable"), with the table's booking (ApiServer.Bookings.cs)
 // when it has one; the bill of an open table with its ordered dishes as the POS reads them
 // ("getMenuByTable_v2"); and the checkout, which totals what was ordered and closes the table
-// ("checkOut"). A bill line is priced at its own price (the menu's, a temporary dish's typed one, or
+// ("checkOut"), leaving it to be cleared when the shop clears tables after checkout (ApiServer.TableClean.cs). A bill line is priced at its own price (the menu's, a temporary dish's typed one, or
 // a changed one) times its count or weighed weight, plus its practices, at its discount; a given
 // (free) line counts 0.
 using System;
