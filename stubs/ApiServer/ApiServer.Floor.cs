@@ -1,7 +1,7 @@
 // Stand-in for the cloud server's floor (the maker's server), on the tables and bills of
 // ApiServer.Table.cs: the floor areas ("getBusinessLoc"); every table with its state as the table map
 // and the table pickers read it ("tablestatus", "sharetablestatus": 0 free, 1 open (also a free table
-// merged into a bill), 2 booked, 4 not cleared after checkout (ApiServer.TableClean.cs), with the
+// merged into a bill), 3 booked, 4 not cleared after checkout (ApiServer.TableClean.cs), with the
 // bill, its lock, its joined-table group, its booking and its WeChat order, ApiServer.WeChat.cs); cancelling an opened table with nothing
 // ordered ("cancleTable", also the terminal's CT); copying a bill's dishes onto other tables, opening
 // the free ones ("copyTable"); groups of joined tables ("joinTable": type 0 a new group, 1 an edited
@@ -33,7 +33,7 @@ namespace PelvaVia.Catering.Stubs
             return new
             {
                 tableid = TableId(t), tableno = t, tablename = tables[t], blid = AreaId(t), status = 0, isnoopentable = 1,
-                tablestatus = bill != null ? 1 : uncleared.Contains(t) ? 4 : booking != null ? 2 : 0, billid = bill?.BillId, member = bill?.Member ?? 0,
+                tablestatus = bill != null ? 1 : uncleared.Contains(t) ? 4 : booking != null ? 3 : 0, billid = bill?.BillId, member = bill?.Member ?? 0,
                 consume = bill?.Total ?? 0, totalconsume = bill?.Total ?? 0, dishescount = bill?.Items.Count ?? 0, printflag = 0,
                 remarkflag = string.IsNullOrEmpty(bill?.Message) ? 0 : 1, billmessage = bill?.Message,
                 opentime = bill?.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss") ?? "", openMinute = bill == null ? 0 : (int)(DateTime.Now - bill.OpenedAt).TotalMinutes,

@@ -24,7 +24,7 @@ namespace PelvaVia.Catering.Stubs
             {
                 ["kind"] = kind, ["station"] = biz["computerip"] ?? biz["computerIp"], ["epno"] = biz["epno"],
                 ["billid"] = bill.BillId, ["tableno"] = bill.TableNo, ["total"] = bill.Total,
-                ["lines"] = new JArray(bill.Items.Select(i => new JObject { ["dishesname"] = i.Dish.Name, ["count"] = i.Count, ["price"] = i.Dish.Price }))
+                ["lines"] = new JArray(bill.Items.Select(i => new JObject { ["dishesname"] = i.Name ?? i.Dish.Name, ["count"] = i.Count, ["price"] = i.Price }))
             };
         }
 

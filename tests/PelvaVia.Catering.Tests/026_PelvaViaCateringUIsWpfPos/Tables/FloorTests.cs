@@ -167,7 +167,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             // BookingsWindow.btn_ok_Click: cancel (status 4) the other booking.
             var cancelled = dishesOperate.GetCancleOrders(new cancleOrderClass { resv_order = "YD-FL2", status = 4, tableno = "FL-K", epno = "1001" }, false);
 
-            Assert.Equal(new object[] { 2, "YD-FL1", "Wang", 4 }, new object[] { booked.tablestatus, booked.resv_order, booked.yudingname, booked.yudingmembers });
+            Assert.Equal(new object[] { 3, "YD-FL1", "Wang", 4 }, new object[] { booked.tablestatus, booked.resv_order, booked.yudingname, booked.yudingmembers });
             Assert.NotEqual("0", unknown.code);
             Assert.Equal("0", confirmed.code);
             Assert.Equal("0", opened.code);
