@@ -4,6 +4,7 @@
 // ("payOrderquery", "queryTrade"); the POS refunds a paid WeChat order ("wx.payRefund"). An order
 // stays unpaid until the payer's side pays it (PayByScan, a test's own call). The payer's pay code
 // is resolved to the payer's OpenID ("wx.authcodetoopenid", "payCenterAuthcodetoopenid", 019).
+// The till's scans of a pay code start orders here too (ApiServer.ScanPay.cs).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -14,10 +15,10 @@ namespace PelvaVia.Catering.Stubs
     {
         private class StubPayOrder
         {
-            public string TradeNo, Channel, CodeUrl;
+            public string TradeNo, Channel, CodeUrl, AuthCode, BillNo;
             public long TotalFen, RefundedFen;
-            public bool Paid;
-            public HashSet<string> Refunds = new HashSet<string>();
+            public bool Paid, Closed;
+            public Dictionary<string, long> Refunds = new Dictionary<string, long>();
         }
 
         private readonly Dictionary<string, StubPayOrder> payOrders = new Dictionary<string, StubPayOrder>();
@@ -29,7 +30,7 @@ namespace PelvaVia.Catering.Stubs
             lock (sync)
             {
                 var order = payOrders.Values.FirstOrDefault(o => o.CodeUrl == codeUrl);
-                if (order == null || order.Paid)
+                if (order == null || order.Paid || order.Closed)
                     return false;
                 order.Paid = true;
                 return true;
@@ -94,8 +95,9 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "8005", msg = "no paid WeChat order " + biz["out_trade_no"], return_code = "FAIL" };
                 if (fen <= 0 || order.RefundedFen + fen > order.TotalFen)
                     return new { code = "8006", msg = "refund " + fen + " exceeds the " + (order.TotalFen - order.RefundedFen) + " left of " + order.TradeNo, return_code = "FAIL" };
-                if (!order.Refunds.Add(refundNo))
+                if (order.Refunds.ContainsKey(refundNo))
                     return new { code = "8007", msg = "refund " + refundNo + " was already made", return_code = "FAIL" };
+                order.Refunds[refundNo] = fen;
                 order.RefundedFen += fen;
                 return new { code = "0", msg = "", return_code = "SUCCESS", result_code = "SUCCESS", refund_fee = fen.ToString(), settlement_refund_fee = fen.ToString() };
             });

@@ -1,5 +1,6 @@
 // Stand-in (see ApiServer.cs) for the cloud server's payment side that the plug-ins call:
-// Dalberex (澳觅) refunds of 007 ("ali.refundTrade", "ali.refundQuery"), the Tiktok group-buying
+// Dalberex (澳觅) refunds of 007 ("ali.refundTrade", "ali.refundQuery", of the paid Alipay orders of
+// ApiServer.MobilePay.cs), the Tiktok group-buying
 // coupons of 034 ("tiktok.fulfilmentPrepare/Verify/Query/Cancel"), the scan-code payments that
 // 038 confirms ("payConfirm", "payConfirmTableList") and the day end of 037 ("logisticsdayend").
 using System;
@@ -11,14 +12,6 @@ namespace PelvaVia.Catering.Stubs
 {
     public partial class ApiServer
     {
-        private class StubPayment
-        {
-            public string TradeNo;
-            public long AmountFen;
-            public long RefundedFen;
-            public Dictionary<string, long> Refunds = new Dictionary<string, long>();
-        }
-
         private class StubTiktokCoupon
         {
             public string Code, EncryptedCode, Title, VerifyId, CertificateId;
@@ -33,7 +26,6 @@ namespace PelvaVia.Catering.Stubs
             public bool Confirmed;
         }
 
-        private readonly Dictionary<string, StubPayment> payments = new Dictionary<string, StubPayment>();
         private readonly Dictionary<string, StubTiktokCoupon> tiktokCoupons = new Dictionary<string, StubTiktokCoupon>();
         private readonly Dictionary<string, List<string>> tiktokTokens = new Dictionary<string, List<string>>();
         private readonly List<StubScanPayment> scanPayments = new List<StubScanPayment>();
@@ -45,11 +37,11 @@ namespace PelvaVia.Catering.Stubs
         /// <summary>Closed business days: date and number of bills paid in it.</summary>
         public List<KeyValuePair<string, int>> DayEnds { get; } = new List<KeyValuePair<string, int>>();
 
-        /// <summary>A Dalberex payment the server holds, that "ali.refundTrade" can refund.</summary>
+        /// <summary>A paid Dalberex (Alipay) payment the server holds, that "ali.refundTrade" can refund.</summary>
         public void AddDalberexPayment(string tradeNo, double amount)
         {
             lock (sync)
-                payments[tradeNo] = new StubPayment { TradeNo = tradeNo, AmountFen = ToFen(amount) };
+                payOrders[tradeNo] = new StubPayOrder { TradeNo = tradeNo, Channel = "ali", TotalFen = ToFen(amount), Paid = true };
         }
 
         /// <summary>A Tiktok coupon code that can be prepared and verified once.</summary>
@@ -85,19 +77,19 @@ namespace PelvaVia.Catering.Stubs
 
         void RegisterPayment()
         {
-            // Refund of a held payment, in part or whole; "40004" is the refusal the window reads.
+            // Refund of a paid Alipay order (ApiServer.MobilePay.cs), in part or whole; "40004" is the refusal the window reads.
             Handle("ali.refundTrade", biz =>
             {
-                StubPayment payment;
                 string tradeNo = (string)biz["out_trade_no"] ?? "";
                 string requestNo = (string)biz["out_request_no"] ?? "";
                 long fen = ToFen((double?)biz["refund_amount"] ?? 0);
-                if (!payments.TryGetValue(tradeNo, out payment))
+                var payment = PayOrder("ali", biz);
+                if (payment == null || !payment.Paid)
                     return new { code = "40004", msg = "no payment " + tradeNo };
                 if (requestNo.Length == 0)
                     return new { code = "40004", msg = "no refund number" };
-                if (fen <= 0 || payment.RefundedFen + fen > payment.AmountFen)
-                    return new { code = "40004", msg = "refund " + fen + " exceeds the " + (payment.AmountFen - payment.RefundedFen) + " left of " + tradeNo };
+                if (fen <= 0 || payment.RefundedFen + fen > payment.TotalFen)
+                    return new { code = "40004", msg = "refund " + fen + " exceeds the " + (payment.TotalFen - payment.RefundedFen) + " left of " + tradeNo };
                 if (payment.Refunds.ContainsKey(requestNo))
                     return new { code = "40004", msg = "refund request " + requestNo + " was already made" };
                 payment.Refunds[requestNo] = fen;
@@ -121,11 +113,11 @@ namespace PelvaVia.Catering.Stubs
 
             Handle("ali.refundQuery", biz =>
             {
-                StubPayment payment;
                 string tradeNo = (string)biz["out_trade_no"] ?? "";
                 string requestNo = (string)biz["out_request_no"] ?? "";
-                long fen;
-                if (!payments.TryGetValue(tradeNo, out payment) || !payment.Refunds.TryGetValue(requestNo, out fen))
+                long fen = 0;
+                var payment = PayOrder("ali", biz);
+                if (payment == null || !payment.Refunds.TryGetValue(requestNo, out fen))
                     return new { code = "40004", msg = "no refund " + requestNo + " of " + tradeNo };
                 return new { code = "0", msg = "", dalberex = new { merchantRefundNo = requestNo, refundAmount = fen, realRefundAmount = fen, refundStatusEnum = "REFUND_SUCC", resultCode = "0" } };
             });
