@@ -98,6 +98,7 @@ namespace PelvaVia.Catering.Stubs
                 {
                     code = "0",
                     msg = "",
+                    alipay = new { alipay_trade_refund_response = new { send_back_fee = Yuan(fen) } },
                     dalberex = new
                     {
                         refundId = "R" + tradeNo + "-" + payment.Refunds.Count,
@@ -119,7 +120,7 @@ namespace PelvaVia.Catering.Stubs
                 var payment = PayOrder("ali", biz);
                 if (payment == null || !payment.Refunds.TryGetValue(requestNo, out fen))
                     return new { code = "40004", msg = "no refund " + requestNo + " of " + tradeNo };
-                return new { code = "0", msg = "", dalberex = new { merchantRefundNo = requestNo, refundAmount = fen, realRefundAmount = fen, refundStatusEnum = "REFUND_SUCC", resultCode = "0" } };
+                return new { code = "0", msg = "", alipay = new { alipay_trade_fastpay_refund_query_response = new { code = "10000", send_back_fee = Yuan(fen) } }, dalberex = new { merchantRefundNo = requestNo, refundAmount = fen, realRefundAmount = fen, refundStatusEnum = "REFUND_SUCC", resultCode = "0" } };
             });
 
             // Prepare looks a code up (plain or inside a scanned URL) and hands out a verify token.

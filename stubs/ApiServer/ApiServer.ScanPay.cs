@@ -44,7 +44,7 @@ namespace PelvaVia.Catering.Stubs
         {
             lock (sync)
             {
-                string tradeNo = "MT" + (payOrders.Count + 1);
+                string tradeNo = "MT-" + billNo + "-" + (payOrders.Values.Count(o => o.Channel == "meituan" && o.BillNo == billNo) + 1);
                 payOrders[tradeNo] = new StubPayOrder { TradeNo = tradeNo, Channel = "meituan", BillNo = billNo, TotalFen = ToFen(amount), CodeUrl = "meituan-allinpay:" + tradeNo };
                 return "meituan-allinpay:" + tradeNo;
             }
@@ -79,10 +79,7 @@ namespace PelvaVia.Catering.Stubs
         private static void Reverse(StubPayOrder order)
         {
             if (order.Paid)
-            {
-                order.Refunds["reverse"] = order.TotalFen - order.RefundedFen;
                 order.RefundedFen = order.TotalFen;
-            }
             order.Closed = true;
         }
 
