@@ -1,7 +1,7 @@
 // Stand-in for the cloud server's menu (the maker's server): the categories and dishes it holds
 // ("getMenuCategory", "getMenuCategory_v2"; each category under one top category, numbered "001" …),
 // the menu of a table as the POS's dishes window loads it ("shareTable_v2": the table's bill, the
-// dishes with their units, prices and sold-out state), and ordering onto an open table
+// dishes with their units, prices and sold-out state, the repurchase rules of ApiServer.FastFood.cs), and ordering onto an open table
 // ("orderDishes"), priced from the menu it holds, or at the typed price and name of a temporary dish,
 // keeping each line's remark, practices, toppings and waiting flag. A sold-out dish is refused; a
 // dish sold to a count left takes the count off (ApiServer.SoldOut.cs).
@@ -93,7 +93,7 @@ namespace PelvaVia.Catering.Stubs
                         dishesPractices = new object[0],
                         dishesPrices = new[] { new { dishesid = d.Id, menuid = 1, dnid = 1, dnname = "份", price = d.Price, pricea = d.Price, guqingflag = SoldOutFlag(d.No), salenum = soldOut.ContainsKey(d.No) ? soldOut[d.No] : 0 } }
                     }),
-                    buyagainList = new object[0],
+                    buyagainList = BuyAgainList(),
                     benefitList = new object[0]
                 };
             });

@@ -1,7 +1,8 @@
 // Stand-in for the cloud server's members and stored-value cards (the maker's server): opening a
 // card ("userOpencard"), reading a card ("userAccount", by card or phone number), and a charge in
 // two steps: "chargePreview" holds a pending charge under its biz_id, "chargeCommitOrCancle" with
-// type 1 commits it to the balance, type 0 drops it, type 2 refunds a committed charge.
+// type 1 commits it to the balance (what was paid, pmid and amount, counts in the takings of the
+// operator's shift, ApiServer.Shift.cs), type 0 drops it, type 2 refunds a committed charge.
 // The same cards are checked before opening ("userCheckcard": the phone and card number must be
 // free), edited ("userEdit"), their pay password reset ("userResetTransSecret": the new one goes
 // to the member, who is not here, so only the card is checked), their grade changed and the
@@ -40,6 +41,10 @@ namespace PelvaVia.Catering.Stubs
             public string Remark;
             public System.DateTime Time = System.DateTime.Now;
             public string State = "pending";
+            /// <summary>A committed charge's takings: the payment method and amount (yuan) paid, in the operator's shift.</summary>
+            public int Pmid;
+            public double Amount;
+            public StubShift Shift;
         }
 
         private readonly List<StubMember> members = new List<StubMember>();
@@ -233,6 +238,10 @@ namespace PelvaVia.Catering.Stubs
                 {
                     m.BalanceFen += charge.MoneyFen + charge.GiftFen;
                     charge.State = "committed";
+                    bool fresh;
+                    charge.Pmid = (int?)biz["pmid"] ?? 0;
+                    charge.Amount = (double?)biz["amount"] ?? 0;
+                    charge.Shift = string.IsNullOrEmpty((string)biz["epno"]) ? null : OpenShift((string)biz["epno"], out fresh);
                 }
                 else if (type == 0)
                     charge.State = "cancelled";

@@ -1,8 +1,9 @@
 // Stand-in for the cloud server's settlement (the maker's server): the fast-food bill previewed and
 // checked out in one call ("previewOrCheckout": previewOrCheckout 1 previews, 2 and 3 check out),
-// priced from the menu it holds, a checked-out bill kept as paid (FastFoodPaidBills) and a repeat answered "0010"
-// (checked out on another device). The request's promotion discount (discountInfos, as the 014
-// plug-in fills it) comes off the total, a staff meal (staffmealflag 0) is priced at 0, the table
+// its lines kept and priced as ApiServer.FastFood.cs says, a checked-out bill kept as paid
+// (FastFoodPaidBills, and among the settled bills: PaidBills, the operator's shift, the day's count)
+// and a repeat answered "0010" (checked out on another device). The request's promotion discount
+// (discountInfos, as the 014 plug-in fills it) comes off the total, a staff meal (staffmealflag 0) is priced at 0, the table
 // card number (fastfoodno) stays with the bill, and ordered dishes sold out beyond what is left
 // (ApiServer.Terminal.cs's sold-out state) come back in gqlist.
 // A member card pays part of a bill from its stored value in two steps: "dealPreview" holds the
@@ -65,33 +66,26 @@ namespace PelvaVia.Catering.Stubs
                 string billId = (string)biz["billid"];
                 if (!string.IsNullOrEmpty(billId) && FastFoodPaidBills.Any(b => b.Key == billId))
                     return new { code = "0010", msg = "bill " + billId + " is already checked out" };
-                var lines = new List<KeyValuePair<StubDish, double>>();
-                foreach (var line in (JArray)biz["orderdishesreq"]?["dishesList"] ?? new JArray())
-                {
-                    string no = (string)line["dishesNo"];
-                    var dish = dishes.FirstOrDefault(d => d.No == no);
-                    if (dish == null)
-                        return new { code = "2002", msg = "dish " + no + " is not on the menu" };
-                    lines.Add(new KeyValuePair<StubDish, double>(dish, (double?)line["count"] ?? 0));
-                }
-                if (lines.Count == 0)
-                    return new { code = "2003", msg = "no dishes ordered" };
+                if (string.IsNullOrEmpty(billId))
+                    billId = "K" + (++fastFoodCount);
+                object refusal;
+                var bill = KeepFastFood(billId, biz, out refusal);
+                if (bill == null)
+                    return refusal;
                 var opening = biz["opentablereq"] as JObject ?? new JObject();
-                bool staffMeal = (int?)opening["staffmealflag"] == 0;
-                double consume = staffMeal ? 0 : Math.Round(lines.Sum(l => l.Key.Price * l.Value) + ((double?)biz["packing"] ?? 0), 2);
+                bool staffMeal = bill.StaffMeal;
+                double consume = Consume(bill);
                 double discount = staffMeal ? 0 : PromotionDiscount(biz["discountInfos"]);
                 if (discount < 0 || discount > consume)
                     return new { code = "4004", msg = "discount " + discount + " is not within the bill's " + consume };
                 double total = Math.Round(consume - discount, 2);
-                if (string.IsNullOrEmpty(billId))
-                    billId = "K" + (++fastFoodCount);
                 if (!string.IsNullOrEmpty((string)opening["fastfoodno"]))
                     fastFoodNos[billId] = (string)opening["fastfoodno"];
                 string cardNo;
                 fastFoodNos.TryGetValue(billId, out cardNo);
                 int left;
-                var soldOutLines = lines.Where(l => soldOut.TryGetValue(l.Key.No, out left) && left < l.Value)
-                    .Select(l => new { dishesNo = l.Key.No, dishesname = l.Key.Name, dishesId = l.Key.Id, dnId = 1 }).ToList();
+                var soldOutLines = bill.Lines.GroupBy(l => l.Dish).Where(g => soldOut.TryGetValue(g.Key.No, out left) && left < g.Sum(l => l.Count))
+                    .Select(g => new { dishesNo = g.Key.No, dishesname = g.Key.Name, dishesId = g.Key.Id, dnId = 1 }).ToList();
                 int mode = (int?)biz["previewOrCheckout"] ?? 0;
                 if (mode == 2 || mode == 3)
                 {
@@ -103,6 +97,10 @@ namespace PelvaVia.Catering.Stubs
                     if (paid + 0.005 < amount)
                         return new { code = "4002", msg = "paid " + paid + " is less than " + amount };
                     FastFoodPaidBills.Add(new KeyValuePair<string, double>(billId, total));
+                    // Kept settled as a table checkout is, in the shift and the day's bills.
+                    PaidBills.Add(new KeyValuePair<string, double>(billId, total));
+                    KeepSettled(new StubBill { BillId = billId, BillNo = bill.BillNo ?? billId, TableNo = (string)biz["tableno"], EpNo = (string)biz["epno"], Member = (int?)opening["member"] ?? 1 }, checkout);
+                    settled.Last().Total = total;
                 }
                 else if (mode != 1)
                     return new { code = "4003", msg = "previewOrCheckout must be 1, 2 or 3" };
@@ -123,7 +121,7 @@ namespace PelvaVia.Catering.Stubs
                             dstype = (int?)biz["dstype"] ?? 0,
                             discountInfos = discount > 0 ? biz["discountInfos"] : null,
                             totalconsume = total,
-                            list = lines.Select(l => new { dishesid = l.Key.Id, dishesno = l.Key.No, dishesname = l.Key.Name, count = l.Value, price = staffMeal ? 0 : l.Key.Price })
+                            list = FastFoodLines(bill)
                         }
                     },
                     gqlist = soldOutLines

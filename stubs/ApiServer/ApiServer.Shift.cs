@@ -2,7 +2,8 @@
 // (billshiftid, numbered by "shift") opened at his login or first checkout and closed by the
 // hand-over ("shiftPayment"), which opens his next one. A shift's book amounts ("getBookAmount")
 // are the takings of the bills settled in it (ApiServer.Report.cs: payments less the change given
-// back), less the large sums taken out of the drawer and plus the standby cash put in
+// back; table and fast-food checkouts alike) and of the member charges committed in it, less the
+// large sums taken out of the drawer and plus the standby cash put in
 // ("addWithDrawMoney", wmtype 1 and 2). Also the drawer ("openCashBox"), the work type of a shift
 // ("updateBillShiftShifttype"), the manager's check of the day ("getManagerInspect"), a shift's
 // figures ("getShiftPaymentInfo") and the shift prints, kept in Printouts (ApiServer.Reprint.cs).
@@ -52,7 +53,7 @@ namespace PelvaVia.Catering.Stubs
         }
 
         /// <summary>The settled bills' takings by payment method, with the drawer's sums taken out (wmtype 1) and put in (2).</summary>
-        private List<HandoverRow> Book(IEnumerable<StubSettled> paid, IEnumerable<JObject> drawer)
+        private List<HandoverRow> Book(IEnumerable<StubSettled> paid, IEnumerable<JObject> drawer, IEnumerable<StubCharge> charged = null)
         {
             var rows = new List<HandoverRow>();
             Func<int, HandoverRow> row = pmid =>
@@ -68,6 +69,8 @@ namespace PelvaVia.Catering.Stubs
                 r.pmtype = (int?)p["pmtype"] ?? 0;
                 r.amount += Takings(p);
             }
+            foreach (var c in charged ?? new StubCharge[0])
+                row(c.Pmid).amount += c.Amount;
             foreach (var d in drawer)
                 row((int?)d["pmid"] ?? 0).amount += ((int?)d["wmtype"] == 1 ? -1 : 1) * ((double?)d["amount"] ?? 0);
             rows.ForEach(r => r.amount = Math.Round(r.amount, 2));
@@ -85,6 +88,12 @@ namespace PelvaVia.Catering.Stubs
         private List<StubSettled> SettledIn(StubShift shift)
         {
             return SettledBills().Where(s => s.Shift == shift).ToList();
+        }
+
+        /// <summary>The member charges committed in the shift (a refunded one no longer counts).</summary>
+        private List<StubCharge> ChargesIn(StubShift shift)
+        {
+            return charges.Values.Where(c => c.Shift == shift && c.State == "committed").ToList();
         }
 
         void RegisterShift()
@@ -119,7 +128,7 @@ namespace PelvaVia.Catering.Stubs
                     code = "0",
                     msg = "",
                     nobillcount = shift.Closed == null ? bills.Values.Count(b => b.EpNo == shift.EpNo) : 0,
-                    list = Book(SettledIn(shift), shift.Drawer)
+                    list = Book(SettledIn(shift), shift.Drawer, ChargesIn(shift))
                 };
             });
 
@@ -194,7 +203,8 @@ namespace PelvaVia.Catering.Stubs
                 if (shift == null || shift.EpNo != (string)biz["epno"])
                     return (object)new { code = "1501", msg = "no shift " + biz["billshiftid"] + " of " + biz["epno"] };
                 var paid = SettledIn(shift);
-                double consume = paid.Sum(s => s.Total), taken = paid.Sum(Takings);
+                var charged = ChargesIn(shift);
+                double consume = paid.Sum(s => s.Total), taken = paid.Sum(Takings), chargeTakings = charged.Sum(c => c.Amount);
                 int guests = paid.Sum(s => s.Bill.Member);
                 Func<int, IEnumerable<double>> drawer = type => shift.Drawer.Where(d => (int?)d["wmtype"] == type).Select(d => (double?)d["amount"] ?? 0);
                 return new
@@ -218,10 +228,10 @@ namespace PelvaVia.Catering.Stubs
                             tableavg = Money(paid.Count == 0 ? 0 : consume / paid.Count),
                             memberpayavg = Money(guests == 0 ? 0 : taken / guests),
                             tablepayavg = Money(paid.Count == 0 ? 0 : taken / paid.Count),
-                            totalgathering = Money(taken),
+                            totalgathering = Money(taken + chargeTakings),
                             excellent = Money(consume - paid.Sum(s => (double?)s.CheckOut["amount"] ?? 0)),
-                            totalamount = Money(taken),
-                            payList = Book(paid, new JObject[0]).Select(r => new { r.pmname, amount = Money(r.amount) }).ToList(),
+                            totalamount = Money(taken + chargeTakings),
+                            payList = Book(paid, new JObject[0], charged).Select(r => new { r.pmname, amount = Money(r.amount) }).ToList(),
                             excList = new object[0]
                         }
                     }
@@ -237,7 +247,7 @@ namespace PelvaVia.Catering.Stubs
                 Printouts.Add(new JObject
                 {
                     ["kind"] = "billShiftPrint", ["station"] = biz["computerip"], ["billshiftid"] = shift.Id, ["epno"] = shift.EpNo,
-                    ["book"] = JArray.FromObject(Book(SettledIn(shift), shift.Drawer)), ["counted"] = biz["paymentdetails"] ?? shift.Counted
+                    ["book"] = JArray.FromObject(Book(SettledIn(shift), shift.Drawer, ChargesIn(shift))), ["counted"] = biz["paymentdetails"] ?? shift.Counted
                 });
                 return new { code = "0", msg = "" };
             });
@@ -252,7 +262,7 @@ namespace PelvaVia.Catering.Stubs
                 Printouts.Add(new JObject
                 {
                     ["kind"] = "printerShiftSummary", ["station"] = biz["computerip"], ["epno"] = biz["epno"],
-                    ["shifts"] = new JArray(mine.Select(s => s.Id)), ["book"] = JArray.FromObject(Book(paid, mine.SelectMany(s => s.Drawer)))
+                    ["shifts"] = new JArray(mine.Select(s => s.Id)), ["book"] = JArray.FromObject(Book(paid, mine.SelectMany(s => s.Drawer), mine.SelectMany(ChargesIn)))
                 });
                 return new { code = "0", msg = "printed " + mine.Count + " shift(s)" };
             });

@@ -168,6 +168,9 @@ namespace PelvaVia.Catering.Stubs
                             menuid = 1,
                             consume = bill.Total,
                             totalconsume = bill.Total,
+                            paymentlist = BillPayments(bill),
+                            handlechangeamount = BillChange(bill),
+                            deposit = BookingDeposit(bill),
                             list = bill.Items.Select(i => PosLine(bill, i))
                         }
                     }

@@ -1,0 +1,255 @@
+// Stand-in for the cloud server's fast-food bills (the maker's server). The bill a fast-food
+// preview sends ("previewOrCheckout", ApiServer.Settle.cs) is kept with its lines, each under a
+// detail id (billdetailedid: the one the POS sends back, or a new one); "fastFoodFreeOrBack"
+// gives lines free (freeFlag 1) or takes the gift back (0), returns dishes (backDishesReq: the
+// count comes off the line) and answers the bill priced again. A line is priced at the menu price,
+// a free one at 0 and a repurchased one (buyagainflag 2) at its buyagaindiscount percent, which
+// must be what a repurchase rule of the shop gives (AddBuyAgainRule, listed by "shareTable_v2"
+// as buyagainList) for as many of the rule's dishes bought. "fastFoodCounterCheckout_v2" reopens
+// a checked-out fast-food bill by its number and answers its lines and payments for the refund,
+// "insertRefundRecords" keeps the refunds made for settled bills (RefundRecords), "deletedishes"
+// the dishes deleted at the counter (DeletedDishes), and the fast-food function panel's layout is
+// kept by type ("iUFunctionpanel", read back by "getFunctionpanel").
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace PelvaVia.Catering.Stubs
+{
+    public partial class ApiServer
+    {
+        private class StubFastFoodLine
+        {
+            public string DetailId;
+            public StubDish Dish;
+            public double Count, Discount = 100;
+            public bool Free;
+            public int BuyAgainFlag, ProgramId;
+        }
+
+        private class StubFastFood
+        {
+            public string BillId, BillNo;
+            public bool StaffMeal;
+            public double Packing;
+            public List<StubFastFoodLine> Lines = new List<StubFastFoodLine>();
+            public int LineCount;
+        }
+
+        private class StubBuyAgainRule
+        {
+            public int ProgramId, Count, Discount, FavourableType;
+            public string Name;
+            public StubDish Dish, Gift;
+        }
+
+        private readonly Dictionary<string, StubFastFood> fastFoods = new Dictionary<string, StubFastFood>();
+        private readonly List<StubBuyAgainRule> buyAgainRules = new List<StubBuyAgainRule>();
+        private readonly Dictionary<int, string> functionPanels = new Dictionary<int, string>();
+
+        /// <summary>Refunds recorded by "insertRefundRecords", in order.</summary>
+        public List<JObject> RefundRecords { get; } = new List<JObject>();
+
+        /// <summary>Dishes deleted at the fast-food counter ("deletedishes"), in order.</summary>
+        public List<JObject> DeletedDishes { get; } = new List<JObject>();
+
+        /// <summary>A repurchase rule: for every count of dishNo bought, one giftNo at discount percent.</summary>
+        public void AddBuyAgainRule(int programId, string name, string dishNo, int count, string giftNo, int discount)
+        {
+            lock (sync)
+                buyAgainRules.Add(new StubBuyAgainRule
+                {
+                    ProgramId = programId, Name = name, Count = count, Discount = discount, FavourableType = 1,
+                    Dish = dishes.First(d => d.No == dishNo), Gift = dishes.First(d => d.No == giftNo)
+                });
+        }
+
+        /// <summary>The repurchase rules as the POS's BuyAgainClass reads them.</summary>
+        private object BuyAgainList()
+        {
+            return buyAgainRules.Select(r => new
+            {
+                programid = r.ProgramId, programName = r.Name, favourabletype = r.FavourableType, type = 1, Enable = 1,
+                dishesId = r.Dish.Id, dishesno = r.Dish.No, dnid = 1, count = r.Count,
+                benefitdishesid = r.Gift.Id, benefitdishesno = r.Gift.No, benefitdnid = 1, benefitvalue = r.Discount
+            }).ToList();
+        }
+
+        /// <summary>Keeps the bill of a fast-food request (its orderdishesreq) under billId; null
+        /// with the refusal when a dish is not on the menu or none is ordered.</summary>
+        private StubFastFood KeepFastFood(string billId, JObject request, out object refusal)
+        {
+            StubFastFood kept;
+            fastFoods.TryGetValue(billId, out kept);
+            var bill = new StubFastFood
+            {
+                BillId = billId, BillNo = (string)request["billno"] ?? kept?.BillNo, LineCount = kept?.LineCount ?? 0,
+                StaffMeal = (int?)(request["opentablereq"] as JObject)?["staffmealflag"] == 0, Packing = (double?)request["packing"] ?? 0
+            };
+            refusal = null;
+            foreach (var line in (JArray)request["orderdishesreq"]?["dishesList"] ?? new JArray())
+            {
+                string no = (string)line["dishesNo"], detailId = (string)line["billdetailedid"];
+                var dish = dishes.FirstOrDefault(d => d.No == no);
+                if (dish == null)
+                {
+                    refusal = new { code = "2002", msg = "dish " + no + " is not on the menu" };
+                    return null;
+                }
+                bill.Lines.Add(new StubFastFoodLine
+                {
+                    DetailId = string.IsNullOrEmpty(detailId) ? billId + "-" + ++bill.LineCount : detailId, Dish = dish, Count = (double?)line["count"] ?? 0,
+                    Free = (int?)line["freeflag"] == 1, BuyAgainFlag = (int?)line["buyagainflag"] ?? 0,
+                    Discount = (int?)line["buyagainflag"] == 2 ? (double?)line["buyagaindiscount"] ?? 100 : 100, ProgramId = (int?)line["dsid"] ?? 0
+                });
+            }
+            if (bill.Lines.Count == 0)
+            {
+                refusal = new { code = "2003", msg = "no dishes ordered" };
+                return null;
+            }
+            refusal = BuyAgainRefusal(bill.Lines);
+            if (refusal != null)
+                return null;
+            fastFoods[billId] = bill;
+            return bill;
+        }
+
+        /// <summary>A repurchased line needs a rule giving its dish at its discount, and the rule's dishes bought for it.</summary>
+        private object BuyAgainRefusal(List<StubFastFoodLine> lines)
+        {
+            foreach (var gifts in lines.Where(l => l.BuyAgainFlag == 2).GroupBy(l => buyAgainRules.FirstOrDefault(r => r.Gift == l.Dish && r.Discount == l.Discount)))
+            {
+                if (gifts.Key == null)
+                    return new { code = "4005", msg = gifts.First().Dish.Name + " at " + gifts.First().Discount + "% is no repurchase of the shop" };
+                double bought = lines.Where(l => l.Dish == gifts.Key.Dish && l.BuyAgainFlag != 2 && !l.Free).Sum(l => l.Count);
+                if (bought < gifts.Key.Count * gifts.Sum(g => g.Count))
+                    return new { code = "4006", msg = gifts.Key.Name + " needs " + gifts.Key.Count + " " + gifts.Key.Dish.Name + " for each " + gifts.Key.Gift.Name };
+            }
+            return null;
+        }
+
+        private static double LinePrice(StubFastFood bill, StubFastFoodLine line)
+        {
+            return bill.StaffMeal || line.Free ? 0 : Math.Round(line.Dish.Price * line.Discount / 100, 2);
+        }
+
+        private static double Consume(StubFastFood bill)
+        {
+            return Math.Round(bill.Lines.Sum(l => LinePrice(bill, l) * l.Count) + (bill.StaffMeal ? 0 : bill.Packing), 2);
+        }
+
+        /// <summary>The lines of a kept bill as the POS's getMenuByTableMenuListItem reads them.</summary>
+        private static IEnumerable<object> FastFoodLines(StubFastFood bill)
+        {
+            return bill.Lines.Select(l => new
+            {
+                billdetailedid = l.DetailId, dishesid = l.Dish.Id, dishesno = l.Dish.No, dishesname = l.Dish.Name, count = l.Count,
+                price = LinePrice(bill, l), originalprice = l.Dish.Price, freeflag = l.Free ? 1 : 0, buyagainflag = l.BuyAgainFlag,
+                buyagaindiscount = l.Discount, dsid = l.ProgramId, alreadyorderdishes = 1
+            });
+        }
+
+        void RegisterFastFood()
+        {
+            Handle("fastFoodFreeOrBack", biz =>
+            {
+                var request = biz["checkOutPreviewReq"] as JObject;
+                string billId = (string)request?["billid"];
+                if (string.IsNullOrEmpty(billId) || !fastFoods.ContainsKey(billId) || FastFoodPaidBills.Any(b => b.Key == billId))
+                    return new { code = "2001", msg = "no open fast-food bill " + billId };
+                object refusal;
+                var bill = KeepFastFood(billId, request, out refusal);
+                if (bill == null)
+                    return refusal;
+                var free = ((JArray)biz["freeDishesReqList"] ?? new JArray()).Select(f => new { req = f, line = bill.Lines.FirstOrDefault(l => l.DetailId == (string)f["billdetailedId"]) }).ToList();
+                var back = ((JArray)biz["backDishesReq"]?["backDishesList"] ?? new JArray()).Select(b => new { req = b, line = bill.Lines.FirstOrDefault(l => l.DetailId == (string)b["billdetailedid"]) }).ToList();
+                if (free.Any(f => f.line == null) || back.Any(b => b.line == null))
+                    return new { code = "2005", msg = "a line named is not on bill " + billId };
+                if (back.Any(b => ((double?)b.req["count"] ?? 0) <= 0 || ((double?)b.req["count"] ?? 0) > b.line.Count))
+                    return new { code = "2006", msg = "a returned count is not within its line's" };
+                foreach (var f in free)
+                    f.line.Free = (int?)f.req["freeFlag"] == 1;
+                foreach (var b in back)
+                {
+                    b.line.Count -= (double)b.req["count"];
+                    if (b.line.Count <= 0) bill.Lines.Remove(b.line);
+                }
+                double consume = Consume(bill);
+                return new
+                {
+                    code = "0",
+                    msg = "",
+                    list = new[] { new { billid = bill.BillId, billno = bill.BillNo, consume, totalconsume = consume, list = FastFoodLines(bill) } }
+                };
+            });
+
+            Handle("fastFoodCounterCheckout_v2", biz =>
+            {
+                string billNo = (string)biz["billno"] ?? "";
+                if (string.IsNullOrEmpty((string)biz["epno"]))
+                    return new { code = "4021", msg = "no operator" };
+                var paid = SettledBills().FirstOrDefault(s => s.Bill.BillNo == billNo && fastFoods.ContainsKey(s.BillId));
+                if (paid == null)
+                    return new { code = "4020", msg = "fast-food bill " + billNo + " is not checked out" };
+                PaidBills.RemoveAll(b => b.Key == paid.BillId);
+                FastFoodPaidBills.RemoveAll(b => b.Key == paid.BillId);
+                ReopenedBills.Add(new KeyValuePair<string, string>(paid.BillId, (string)biz["remark"]));
+                var bill = fastFoods[paid.BillId];
+                return new
+                {
+                    code = "0",
+                    msg = "",
+                    paymentlist = paid.CheckOut["paymentlist"] ?? new JArray(),
+                    list = new[] { new { billid = bill.BillId, billno = bill.BillNo, consume = Consume(bill), totalconsume = paid.Total, paymentlist = paid.CheckOut["paymentlist"] ?? new JArray(), list = FastFoodLines(bill) } }
+                };
+            });
+
+            Handle("insertRefundRecords", biz =>
+            {
+                var records = ((JArray)biz["list"] ?? new JArray()).Cast<JObject>().ToList();
+                var unknown = records.Where(r => !settled.Any(s => s.Bill.BillNo == (string)r["billno"])).Select(r => (string)r["billno"]).ToList();
+                if (records.Count == 0 || unknown.Count > 0)
+                    return new { code = "4022", msg = "no settled bill " + string.Join(",", unknown) };
+                foreach (var r in records)
+                    RefundRecords.Add(new JObject(r) { ["epno"] = biz["epno"] });
+                return new { code = "0", msg = "" };
+            });
+
+            Handle("deletedishes", biz =>
+            {
+                var lines = ((JArray)biz["deleteDishesListReq"] ?? new JArray()).Cast<JObject>().ToList();
+                double count;
+                foreach (var l in lines)
+                {
+                    if (!dishes.Any(d => d.Id.ToString() == (string)l["dishesid"]))
+                        return new { code = "2002", msg = "dish " + l["dishesid"] + " is not on the menu" };
+                    if (!double.TryParse((string)l["count"], NumberStyles.Float, CultureInfo.InvariantCulture, out count) || count <= 0)
+                        return new { code = "2003", msg = "count of " + l["dishesname"] + " must be above 0" };
+                }
+                if (lines.Count == 0)
+                    return new { code = "2003", msg = "no dishes deleted" };
+                DeletedDishes.AddRange(lines);
+                return new { code = "0", msg = "" };
+            });
+
+            Handle("getFunctionpanel", biz =>
+            {
+                string config;
+                functionPanels.TryGetValue((int?)biz["type"] ?? 0, out config);
+                return new { code = "0", msg = "", list = config == null ? new string[0] : new[] { config } };
+            });
+
+            Handle("iUFunctionpanel", biz =>
+            {
+                string config = (string)biz["config"];
+                if (string.IsNullOrWhiteSpace(config))
+                    return new { code = "2007", msg = "no panel layout" };
+                functionPanels[(int?)biz["type"] ?? 0] = config;
+                return new { code = "0", msg = "" };
+            });
+        }
+    }
+}
