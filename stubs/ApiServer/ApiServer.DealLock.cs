@@ -94,7 +94,7 @@ namespace PelvaVia.Catering.Stubs
                     return Gateway(5010, "sub_balance and sub_credit must not be below 0");
                 if (balance > m.BalanceFen)
                     return Gateway(5009, "balance " + m.BalanceFen + " is less than " + balance);
-                var ids = ((JArray)biz["deno_coupon_ids"] ?? new JArray()).Select(c => (string)c).ToArray();
+                var ids = (biz["deno_coupon_ids"] as JArray ?? new JArray()).Select(c => (string)c).ToArray();
                 var unknown = ids.Where(id => !memberCoupons.Any(c => c.CardNo == m.CardNo && (c.Id == id || c.CouponId == id))).ToList();
                 if (unknown.Count > 0)
                     return Gateway(5011, "the member has no coupon " + string.Join(",", unknown));
@@ -163,7 +163,7 @@ namespace PelvaVia.Catering.Stubs
                 string billId = (string)biz["billid"] ?? "";
                 if (!bills.Values.Any(b => b.BillId == billId))
                     return new { code = "2001", msg = "bill " + billId + " is not open", list = new string[0] };
-                var ids = ((JArray)biz["couponused"] ?? new JArray()).Select(c => (string)c["couponid"]).ToList();
+                var ids = (biz["couponused"] as JArray ?? new JArray()).Select(c => (string)c["couponid"]).ToList();
                 var used = ids.Select(id => memberCoupons.FirstOrDefault(c => c.Id == id || c.CouponId == id)).ToList();
                 if (used.Any(c => c == null))
                     return new { code = "5011", msg = "no coupon " + ids[used.IndexOf(null)], list = new string[0] };
@@ -177,7 +177,7 @@ namespace PelvaVia.Catering.Stubs
             Handle("deleteCouponUsed", biz =>
             {
                 string billId = (string)biz["billid"] ?? "";
-                var ids = ((JArray)biz["couponCardId"] ?? new JArray()).Select(c => (string)c).ToList();
+                var ids = (biz["couponCardId"] as JArray ?? new JArray()).Select(c => (string)c).ToList();
                 var held = memberCoupons.Where(c => c.BillId == billId && (ids.Contains(c.Id) || ids.Contains(c.CouponId))).ToList();
                 if (ids.Count == 0 || held.Count == 0)
                     return Gateway(5017, "bill " + billId + " holds none of the coupons " + string.Join(",", ids));

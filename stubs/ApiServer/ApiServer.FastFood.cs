@@ -89,7 +89,7 @@ namespace PelvaVia.Catering.Stubs
                 StaffMeal = (int?)(request["opentablereq"] as JObject)?["staffmealflag"] == 0, Packing = (double?)request["packing"] ?? 0
             };
             refusal = null;
-            foreach (var line in (JArray)request["orderdishesreq"]?["dishesList"] ?? new JArray())
+            foreach (var line in (request["orderdishesreq"] as JObject)?["dishesList"] as JArray ?? new JArray())
             {
                 string no = (string)line["dishesNo"], detailId = (string)line["billdetailedid"];
                 var dish = dishes.FirstOrDefault(d => d.No == no);
@@ -164,8 +164,8 @@ namespace PelvaVia.Catering.Stubs
                 var bill = KeepFastFood(billId, request, out refusal);
                 if (bill == null)
                     return refusal;
-                var free = ((JArray)biz["freeDishesReqList"] ?? new JArray()).Select(f => new { req = f, line = bill.Lines.FirstOrDefault(l => l.DetailId == (string)f["billdetailedId"]) }).ToList();
-                var back = ((JArray)biz["backDishesReq"]?["backDishesList"] ?? new JArray()).Select(b => new { req = b, line = bill.Lines.FirstOrDefault(l => l.DetailId == (string)b["billdetailedid"]) }).ToList();
+                var free = (biz["freeDishesReqList"] as JArray ?? new JArray()).Select(f => new { req = f, line = bill.Lines.FirstOrDefault(l => l.DetailId == (string)f["billdetailedId"]) }).ToList();
+                var back = ((biz["backDishesReq"] as JObject)?["backDishesList"] as JArray ?? new JArray()).Select(b => new { req = b, line = bill.Lines.FirstOrDefault(l => l.DetailId == (string)b["billdetailedid"]) }).ToList();
                 if (free.Any(f => f.line == null) || back.Any(b => b.line == null))
                     return new { code = "2005", msg = "a line named is not on bill " + billId };
                 if (back.Any(b => ((double?)b.req["count"] ?? 0) <= 0 || ((double?)b.req["count"] ?? 0) > b.line.Count))
@@ -209,7 +209,7 @@ namespace PelvaVia.Catering.Stubs
 
             Handle("insertRefundRecords", biz =>
             {
-                var records = ((JArray)biz["list"] ?? new JArray()).Cast<JObject>().ToList();
+                var records = (biz["list"] as JArray ?? new JArray()).Cast<JObject>().ToList();
                 var unknown = records.Where(r => !settled.Any(s => s.Bill.BillNo == (string)r["billno"])).Select(r => (string)r["billno"]).ToList();
                 if (records.Count == 0 || unknown.Count > 0)
                     return new { code = "4022", msg = "no settled bill " + string.Join(",", unknown) };
@@ -220,7 +220,7 @@ namespace PelvaVia.Catering.Stubs
 
             Handle("deletedishes", biz =>
             {
-                var lines = ((JArray)biz["deleteDishesListReq"] ?? new JArray()).Cast<JObject>().ToList();
+                var lines = (biz["deleteDishesListReq"] as JArray ?? new JArray()).Cast<JObject>().ToList();
                 double count;
                 foreach (var l in lines)
                 {

@@ -87,7 +87,7 @@ namespace PelvaVia.Catering.Stubs
                 var bill = OpenBill(biz);
                 if (bill == null)
                     return new { code = "2001", msg = "bill " + biz["billId"] + " is not open" };
-                billPayments[bill.BillId] = (JArray)biz["paymentlist"] ?? new JArray();
+                billPayments[bill.BillId] = biz["paymentlist"] as JArray ?? new JArray();
                 return new { code = "0", msg = "" };
             });
 
@@ -96,8 +96,8 @@ namespace PelvaVia.Catering.Stubs
                 var bill = OpenBill(biz);
                 if (bill == null)
                     return new { code = "2001", msg = "bill " + biz["billId"] + " is not open" };
-                var pmids = ((JArray)biz["pmidList"] ?? new JArray()).Select(p => (int)p).ToList();
-                var memberPmids = ((JArray)biz["memberPmidList"] ?? new JArray()).Select(p => (int)p).ToList();
+                var pmids = (biz["pmidList"] as JArray ?? new JArray()).Select(p => (int)p).ToList();
+                var memberPmids = (biz["memberPmidList"] as JArray ?? new JArray()).Select(p => (int)p).ToList();
                 var lines = BillPayments(bill);
                 var gone = lines.Where(p => pmids.Contains((int?)p["pmid"] ?? 0) && !memberPmids.Contains((int?)p["pmid"] ?? 0)).ToList();
                 if (gone.Count == 0)

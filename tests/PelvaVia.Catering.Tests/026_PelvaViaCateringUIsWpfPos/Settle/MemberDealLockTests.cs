@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using PelvaVia.Catering.Models.Member;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Member;
+using PelvaVia.Catering.Service.Operate;
+using PelvaVia.Catering.Service.Table;
+using Xunit;
+using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
+
+namespace PelvaVia.Catering.Tests.Pos.Settle
+{
+    /// <summary>
+    /// Issue 32: a member-card payment locked, previewed and unlocked, and a paid line cancelled,
+    /// with the requests SettleAccountsMain (LockMember, the preview after a member payment,
+    /// SavePayment, CannelPayment) builds, through 039's MemberService and OperateService (isBlock
+    /// false: the blocking path shows a WPF wait window).
+    /// </summary>
+    [Collection("Api")]
+    public class MemberDealLockTests
+    {
+        private readonly ApiFixture api;
+        private static bool menuAdded;
+
+        public MemberDealLockTests(ApiFixture api)
+        {
+            this.api = api;
+            if (menuAdded) return;
+            menuAdded = true;
+            api.Server.AddDish("ML1", "Noodles", 12.5, "Lock");
+            api.Server.AddDish("ML2", "Dumplings", 20, "Lock");
+        }
+
+        // A 45.00 bill on an open table.
+        private static string OpenBill(ApiFixture api, string tableNo)
+        {
+            api.Server.AddTable(tableNo, "Table " + tableNo);
+            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = tableNo, member = 2, epno = "1001" }, false).billid;
+            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
+            {
+                tableNo = tableNo,
+                dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "ML1", count = 2 }, new placeOrderClassList { dishesNo = "ML2", count = 1 } }
+            }, false);
+            return billId;
+        }
+
+        [Fact]
+        public void MemberCardPaymentLockedPreviewedAndUnlocked()
+        {
+            string billId = OpenBill(api, "ML-A");
+            api.Server.AddMemberCard("ML100", "13900003201", "Sun", 5000);
+            string msg, code;
+            // MemberPayValidWindow: 30.00 of the bill from the card.
+            var deal = new DealPreviewRequest { cno = "ML100", isstorecard = 1, biz_id = "LOCK32000001", consume_amount = 4500, sub_balance = 3000, payment_amount = 4500, payment_mode = 1 };
+            Assert.Equal(0, PosApi.DealPreview(deal, out msg, out code, false).errcode);
+
+            // SettleAccountsMain: the member payment kept on the bill right after it is made.
+            var members = new MemberService();
+            var kept = members.DealPreviewParameter(new
+            {
+                bill_id = billId,
+                cno = "ML100",
+                bizContentString = JsonConvert.SerializeObject(new MemberModel { CardNumber = "ML100", CashForBalance = 30, DealPreviewBizContent = deal })
+            }, false);
+            Assert.Equal("0", kept.code);
+            Assert.Equal(30, (double)api.Server.MemberPayments[billId]["ML100"]["CashForBalance"]);
+
+            // LockMember: the card is not locked yet, so it is locked to the deal.
+            Assert.Equal(0, members.DealLockquery("ML100", 1, false).list.res.status);
+            var request = new DealLockRequestModel { biz_id = deal.biz_id, lock_biz_id = deal.biz_id, isstorecard = 1, cashier_id = -1, cno = "ML100", is_mall = 0, sub_balance = deal.sub_balance };
+            var locked = members.DealLock(request, false);
+            Assert.Equal(0, locked.list.errcode);
+            Assert.False(locked.list.res.verify_password);
+            var query = members.DealLockquery("ML100", 1, false);
+            Assert.Equal(1, query.list.res.status);
+            Assert.Equal(deal.biz_id, query.list.res.biz_id);
+            Assert.Equal(90027, members.DealLock(request, false).list.errcode);
+
+            // MemberPayValidWindow's cancel: the card is unlocked, a second unlock has nothing to free.
+            var unlock = new DealUnlockRequestModel { cno = "ML100", isstorecard = 1, cashier_id = -1, is_mall = 0 };
+            Assert.Equal(0, members.DealUnlock(unlock, false).list.errcode);
+            Assert.Equal(0, members.DealLockquery("ML100", 1, false).list.res.status);
+            Assert.Equal(90029, members.DealUnlock(unlock, false).list.errcode);
+            Assert.Null(api.Server.MemberLock("ML100"));
+        }
+
+        [Fact]
+        public void PaidLineCancelledOffTheBill()
+        {
+            string billId = OpenBill(api, "ML-B");
+            var cash = new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 20, originalamount = 20 };
+            var card = new PaymentListItem { pmid = 3, pmtype = 1, pmname = "bank card", price = 25, originalamount = 25 };
+            var operate = new OperateService();
+
+            // SavePayment keeps the window's payment lines on the bill.
+            Assert.Equal("0", operate.UpdatePaymentList(billId, 1001, new List<PaymentListItem> { cash, card }, false).code);
+            // CannelPayment: the bank card line closed on the window.
+            Assert.Equal("0", operate.CancelPaymentList(billId, new List<int> { 3 }, new List<int>(), "", false).code);
+
+            string msg, code;
+            var bill = PosApi.GetMenuByTable(new AlreadyOrderRequestClass { tableno = "ML-B", type = 0 }, out msg, out code, false).Single();
+            Assert.Equal("1:20", string.Join(",", bill.paymentlist.Select(p => p.pmid + ":" + p.price)));
+            Assert.NotEqual("0", operate.CancelPaymentList(billId, new List<int> { 3 }, new List<int>(), "", false).code);
+        }
+    }
+}
