@@ -1,11 +1,11 @@
 // Stand-in for the cloud server's member-card deal locks (the maker's server): before a bill is
 // settled with a member card, the card is locked to the deal ("dealLock": the biz_id of its
-// "dealPreview" (ApiServer.Settle.cs), and the
-// balance and credit it takes, in fen, no more than the card holds); "dealLockquery" says whether
-// the card is locked (status 1) and under which biz_id, "dealUnlock" frees it (90029: nothing to
-// free) and "dealLockVerify" checks the card's pay password (SetMemberPassword) for a locked deal;
-// a card with a password asks for it (verify_password). "dealPreviewParameter" keeps the member
-// payment a settle window worked out for a bill (MemberPayments), by bill and card.
+// "dealPreview", ApiServer.Settle.cs, and the balance and credit it takes, in fen, no more than
+// the card holds); "dealLockquery" says whether the card is locked (status 1) and under which
+// biz_id; "dealUnlock" frees it (90029: nothing to free), as the deal's commit or cancel does
+// (ReleaseLock). A card with a pay password (SetMemberPassword) asks for it when locked
+// (verify_password) and "dealLockVerify" checks it for the locked deal. "dealPreviewParameter"
+// keeps the member payment a settle window worked out for a bill (MemberPayments), by bill and card.
 // The member's coupons (AddMemberCoupon, deno in fen): "dealCheckcouponcanuse" lists those not
 // held by a bill and worth no more than the amount; "validateCouponused" holds the coupons a
 // bill uses (refused, with their ids, when another bill holds them) and "deleteCouponUsed" lets
@@ -21,8 +21,6 @@ namespace PelvaVia.Catering.Stubs
         private class StubLock
         {
             public string CardNo, BizId;
-            public long BalanceFen, CreditFen;
-            public bool Verified;
         }
 
         private class StubMemberCoupon
@@ -62,6 +60,14 @@ namespace PelvaVia.Catering.Stubs
             }
         }
 
+        /// <summary>Frees the card of a deal committed or cancelled.</summary>
+        private void ReleaseLock(StubDeal deal)
+        {
+            StubLock l;
+            if (dealLocks.TryGetValue(deal.CardNo, out l) && l.BizId == deal.BizId)
+                dealLocks.Remove(deal.CardNo);
+        }
+
         void RegisterDealLock()
         {
             Handle("dealLockquery", biz =>
@@ -99,7 +105,7 @@ namespace PelvaVia.Catering.Stubs
                 if (unknown.Count > 0)
                     return Gateway(5011, "the member has no coupon " + string.Join(",", unknown));
                 bool password = memberPasswords.ContainsKey(m.CardNo);
-                dealLocks[m.CardNo] = new StubLock { CardNo = m.CardNo, BizId = bizId, BalanceFen = balance, CreditFen = credit, Verified = !password };
+                dealLocks[m.CardNo] = new StubLock { CardNo = m.CardNo, BizId = bizId };
                 return Gateway(0, "", new { deno_coupon_ids = ids, sub_balance = balance, sub_credit = credit, verify_password = password, verify_sms = false });
             });
 
@@ -125,7 +131,6 @@ namespace PelvaVia.Catering.Stubs
                     return Gateway(5013, "the card has no such check");
                 if (password != (string)biz["verify_code"])
                     return Gateway(5014, "wrong password");
-                l.Verified = true;
                 return Gateway(0, "", new { result = "SUCCESS" });
             });
 

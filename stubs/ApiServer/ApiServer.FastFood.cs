@@ -1,15 +1,17 @@
 // Stand-in for the cloud server's fast-food bills (the maker's server). The bill a fast-food
-// preview sends ("previewOrCheckout", ApiServer.Settle.cs) is kept with its lines, each under a
-// detail id (billdetailedid: the one the POS sends back, or a new one); "fastFoodFreeOrBack"
-// gives lines free (freeFlag 1) or takes the gift back (0), returns dishes (backDishesReq: the
-// count comes off the line) and answers the bill priced again. A line is priced at the menu price,
-// a free one at 0 and a repurchased one (buyagainflag 2) at its buyagaindiscount percent, which
-// must be what a repurchase rule of the shop gives (AddBuyAgainRule, listed by "shareTable_v2"
-// as buyagainList) for as many of the rule's dishes bought. "fastFoodCounterCheckout_v2" reopens
-// a checked-out fast-food bill by its number and answers its lines and payments for the refund,
-// "insertRefundRecords" keeps the refunds made for settled bills (RefundRecords), "deletedishes"
-// the dishes deleted at the counter (DeletedDishes), and the fast-food function panel's layout is
-// kept by type ("iUFunctionpanel", read back by "getFunctionpanel").
+// preview sends ("previewOrCheckout", ApiServer.Settle.cs) is kept with its number (the one sent,
+// or a new one) and its lines, each under a detail id (billdetailedid: the one the POS sends back,
+// or a new one). "fastFoodFreeOrBack" gives lines free (freeFlag 1) or takes the gift back (0),
+// returns dishes (backDishesReq: the count comes off the line), discounts lines (discount percent),
+// ends a line's repurchase (cancleBuyAgainReq) and answers the bill priced again. A line is priced
+// at the menu price (less its discount), a free one at 0 and a repurchased one (buyagainflag 2) at
+// its buyagaindiscount percent, which must be what a repurchase rule of the shop gives
+// (AddBuyAgainRule, listed by "shareTable_v2" as buyagainList) for as many of the rule's dishes
+// bought. "fastFoodCounterCheckout_v2" reopens a checked-out fast-food bill by its number and
+// answers its lines and payments for the refund, "insertRefundRecords" keeps the refunds made for
+// settled bills (RefundRecords), "deletedishes" the dishes deleted at the counter (DeletedDishes),
+// and the fast-food function panel's layout is kept by type ("iUFunctionpanel", read back by
+// "getFunctionpanel").
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,7 +26,7 @@ namespace PelvaVia.Catering.Stubs
         {
             public string DetailId;
             public StubDish Dish;
-            public double Count, Discount = 100;
+            public double Count, Discount = 100, LineDiscount = 100;
             public bool Free;
             public int BuyAgainFlag, ProgramId;
         }
@@ -85,7 +87,8 @@ namespace PelvaVia.Catering.Stubs
             fastFoods.TryGetValue(billId, out kept);
             var bill = new StubFastFood
             {
-                BillId = billId, BillNo = (string)request["billno"] ?? kept?.BillNo, LineCount = kept?.LineCount ?? 0,
+                BillId = billId, BillNo = string.IsNullOrEmpty((string)request["billno"]) ? kept?.BillNo ?? "K" + DateTime.Now.ToString("yyyyMMdd") + (fastFoods.Count + 1).ToString("0000") : (string)request["billno"],
+                LineCount = kept?.LineCount ?? 0,
                 StaffMeal = (int?)(request["opentablereq"] as JObject)?["staffmealflag"] == 0, Packing = (double?)request["packing"] ?? 0
             };
             refusal = null;
@@ -102,7 +105,8 @@ namespace PelvaVia.Catering.Stubs
                 {
                     DetailId = string.IsNullOrEmpty(detailId) ? billId + "-" + ++bill.LineCount : detailId, Dish = dish, Count = (double?)line["count"] ?? 0,
                     Free = (int?)line["freeflag"] == 1, BuyAgainFlag = (int?)line["buyagainflag"] ?? 0,
-                    Discount = (int?)line["buyagainflag"] == 2 ? (double?)line["buyagaindiscount"] ?? 100 : 100, ProgramId = (int?)line["dsid"] ?? 0
+                    Discount = (int?)line["buyagainflag"] == 2 ? (double?)line["buyagaindiscount"] ?? 100 : 100, ProgramId = (int?)line["dsid"] ?? 0,
+                    LineDiscount = (int?)line["dandiscountflag"] == 1 ? (double?)line["discount"] ?? 100 : 100
                 });
             }
             if (bill.Lines.Count == 0)
@@ -133,7 +137,7 @@ namespace PelvaVia.Catering.Stubs
 
         private static double LinePrice(StubFastFood bill, StubFastFoodLine line)
         {
-            return bill.StaffMeal || line.Free ? 0 : Math.Round(line.Dish.Price * line.Discount / 100, 2);
+            return bill.StaffMeal || line.Free ? 0 : Math.Round(line.Dish.Price * line.Discount / 100 * line.LineDiscount / 100, 2);
         }
 
         private static double Consume(StubFastFood bill)
@@ -148,7 +152,7 @@ namespace PelvaVia.Catering.Stubs
             {
                 billdetailedid = l.DetailId, dishesid = l.Dish.Id, dishesno = l.Dish.No, dishesname = l.Dish.Name, count = l.Count,
                 price = LinePrice(bill, l), originalprice = l.Dish.Price, freeflag = l.Free ? 1 : 0, buyagainflag = l.BuyAgainFlag,
-                buyagaindiscount = l.Discount, dsid = l.ProgramId, alreadyorderdishes = 1
+                buyagaindiscount = l.Discount, dsid = l.ProgramId, discount = l.LineDiscount, discountflag = l.LineDiscount < 100 ? 1 : 0, dandiscountflag = l.LineDiscount < 100 ? 1 : 0, alreadyorderdishes = 1
             });
         }
 
@@ -166,12 +170,26 @@ namespace PelvaVia.Catering.Stubs
                     return refusal;
                 var free = (biz["freeDishesReqList"] as JArray ?? new JArray()).Select(f => new { req = f, line = bill.Lines.FirstOrDefault(l => l.DetailId == (string)f["billdetailedId"]) }).ToList();
                 var back = ((biz["backDishesReq"] as JObject)?["backDishesList"] as JArray ?? new JArray()).Select(b => new { req = b, line = bill.Lines.FirstOrDefault(l => l.DetailId == (string)b["billdetailedid"]) }).ToList();
-                if (free.Any(f => f.line == null) || back.Any(b => b.line == null))
+                var cancel = biz["cancleBuyAgainReq"] as JObject;
+                var cancelled = cancel == null ? null : bill.Lines.FirstOrDefault(l => l.DetailId == (string)cancel["billdetailedid"] && l.BuyAgainFlag != 0);
+                // Discounts of toppings (dicounttype 1) leave the bill as it is: the stand-in prices no toppings.
+                var discounts = (biz["discountDishesReq"] as JArray ?? new JArray()).Where(d => (int?)d["dicounttype"] != 1)
+                    .Select(d => new { req = d, line = bill.Lines.FirstOrDefault(l => l.DetailId == (string)d["billdetailedId"]) }).ToList();
+                if (free.Any(f => f.line == null) || back.Any(b => b.line == null) || discounts.Any(d => d.line == null) || cancel != null && cancelled == null)
                     return new { code = "2005", msg = "a line named is not on bill " + billId };
                 if (back.Any(b => ((double?)b.req["count"] ?? 0) <= 0 || ((double?)b.req["count"] ?? 0) > b.line.Count))
                     return new { code = "2006", msg = "a returned count is not within its line's" };
+                if (discounts.Any(d => ((double?)d.req["discount"] ?? -1) < 0 || ((double?)d.req["discount"] ?? -1) > 100))
+                    return new { code = "2008", msg = "a discount must be between 0 and 100" };
                 foreach (var f in free)
                     f.line.Free = (int?)f.req["freeFlag"] == 1;
+                foreach (var d in discounts)
+                    d.line.LineDiscount = (double)d.req["discount"];
+                if (cancelled != null)
+                {
+                    cancelled.BuyAgainFlag = 0;
+                    cancelled.Discount = 100;
+                }
                 foreach (var b in back)
                 {
                     b.line.Count -= (double)b.req["count"];

@@ -9,7 +9,8 @@
 // A member card pays part of a bill from its stored value in two steps: "dealPreview" holds the
 // deal under its biz_id, "dealCommit" takes sub_balance (fen) off the card's balance held by
 // ApiServer.Member.cs; with payment_mode 12 (member credit) the deal takes nothing and the commit
-// keeps payment_amount as the member's debt. "dealCancel" undoes a deal, committed or not.
+// keeps payment_amount as the member's debt. "dealCancel" undoes a deal, committed or not. Either
+// frees the card's lock on the deal (ApiServer.DealLock.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,7 +100,7 @@ namespace PelvaVia.Catering.Stubs
                     FastFoodPaidBills.Add(new KeyValuePair<string, double>(billId, total));
                     // Kept settled as a table checkout is, in the shift and the day's bills.
                     PaidBills.Add(new KeyValuePair<string, double>(billId, total));
-                    KeepSettled(new StubBill { BillId = billId, BillNo = bill.BillNo ?? billId, TableNo = (string)biz["tableno"], EpNo = (string)biz["epno"], Member = (int?)opening["member"] ?? 1 }, checkout);
+                    KeepSettled(new StubBill { BillId = billId, BillNo = bill.BillNo, TableNo = (string)biz["tableno"], EpNo = (string)biz["epno"], Member = (int?)opening["member"] ?? 1 }, checkout);
                     settled.Last().Total = total;
                 }
                 else if (mode != 1)
@@ -113,7 +114,7 @@ namespace PelvaVia.Catering.Stubs
                         new
                         {
                             billid = billId,
-                            billno = (string)biz["billno"],
+                            billno = bill.BillNo,
                             fastfoodno = cardNo,
                             notype = string.IsNullOrEmpty(cardNo) ? 1 : 2,
                             consume,
@@ -165,6 +166,7 @@ namespace PelvaVia.Catering.Stubs
                 m.BalanceFen -= deal.SubFen;
                 m.DebtFen += deal.DebtFen;
                 deal.Committed = true;
+                ReleaseLock(deal);
                 return Gateway(0, "", new { deal_id = deal.DealId, stored_pay = deal.SubFen.ToString(), stored_sale_pay = "0", credit = "0", balance = m.BalanceFen.ToString() });
             });
 
@@ -182,6 +184,7 @@ namespace PelvaVia.Catering.Stubs
                     m.DebtFen -= deal.DebtFen;
                 }
                 deal.Cancelled = true;
+                ReleaseLock(deal);
                 return Gateway(0, "", new { result = "SUCCESS" });
             });
         }
