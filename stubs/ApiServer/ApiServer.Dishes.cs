@@ -1,10 +1,11 @@
 // Stand-in for the cloud server's menu (the maker's server): the categories and dishes it holds
 // ("getMenuCategory", "getMenuCategory_v2"; each category under one top category, numbered "001" …),
 // the menu of a table as the POS's dishes window loads it ("shareTable_v2": the table's bill, the
-// dishes with their units, prices and sold-out state, the repurchase rules of ApiServer.FastFood.cs), and ordering onto an open table
-// ("orderDishes"), priced from the menu it holds, or at the typed price and name of a temporary dish,
-// keeping each line's remark, practices, toppings and waiting flag. A sold-out dish is refused; a
-// dish sold to a count left takes the count off (ApiServer.SoldOut.cs).
+// dishes with their units, prices and sold-out state, the repurchase rules of ApiServer.FastFood.cs),
+// and ordering onto an open table ("orderDishes"), priced from the menu it holds, or at the typed
+// price and name of a temporary dish, keeping each line's remark, practices, toppings and waiting
+// flag. A sold-out dish is refused; a dish sold to a count left takes the count off
+// (ApiServer.SoldOut.cs).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;

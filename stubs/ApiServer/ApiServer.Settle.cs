@@ -3,9 +3,9 @@
 // its lines kept and priced as ApiServer.FastFood.cs says, a checked-out bill kept as paid
 // (FastFoodPaidBills, and among the settled bills: PaidBills, the operator's shift, the day's count)
 // and a repeat answered "0010" (checked out on another device). The request's promotion discount
-// (discountInfos, as the 014 plug-in fills it) comes off the total, a staff meal (staffmealflag 0) is priced at 0, the table
-// card number (fastfoodno) stays with the bill, and ordered dishes sold out beyond what is left
-// (ApiServer.Terminal.cs's sold-out state) come back in gqlist.
+// (discountInfos, as the 014 plug-in fills it) comes off the total, a staff meal (staffmealflag 0)
+// is priced at 0, the table card number (fastfoodno) stays with the bill, and ordered dishes sold
+// out beyond what is left (ApiServer.Terminal.cs's sold-out state) come back in gqlist.
 // A member card pays part of a bill from its stored value in two steps: "dealPreview" holds the
 // deal under its biz_id, "dealCommit" takes sub_balance (fen) off the card's balance held by
 // ApiServer.Member.cs; with payment_mode 12 (member credit) the deal takes nothing and the commit
