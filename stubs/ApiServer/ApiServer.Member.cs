@@ -30,6 +30,9 @@ namespace PelvaVia.Catering.Stubs
             public StubMember Member;
             public string OldName;
             public bool Cancelled;
+            /// <summary>The "addMemberShipLevelChg" request and its time (the grade change report).</summary>
+            public JObject Request;
+            public System.DateTime Time = System.DateTime.Now;
         }
 
         private class StubCharge
@@ -40,6 +43,8 @@ namespace PelvaVia.Catering.Stubs
             public string Remark;
             public System.DateTime Time = System.DateTime.Now;
             public string State = "pending";
+            /// <summary>The committing request (operator, shift, payment method), for the charge report.</summary>
+            public JObject Commit;
         }
 
         private readonly List<StubMember> members = new List<StubMember>();
@@ -107,7 +112,7 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "5005", msg = "businessno is empty or used" };
                 if ((int?)biz["mbgidnew"] == (int?)biz["mbgidold"])
                     return new { code = "5011", msg = "the new grade is the current one" };
-                gradeChanges[businessNo] = new StubGradeChange { Member = m, OldName = m.GradeName };
+                gradeChanges[businessNo] = new StubGradeChange { Member = m, OldName = m.GradeName, Request = biz };
                 m.GradeName = (string)biz["mbgnamenew"];
                 return new { code = "0", msg = "" };
             });
@@ -233,6 +238,7 @@ namespace PelvaVia.Catering.Stubs
                 {
                     m.BalanceFen += charge.MoneyFen + charge.GiftFen;
                     charge.State = "committed";
+                    charge.Commit = biz;
                 }
                 else if (type == 0)
                     charge.State = "cancelled";

@@ -51,7 +51,10 @@ namespace PelvaVia.Catering.Stubs
             apply.Add(() =>
             {
                 foreach (var r in returns)
+                {
+                    KeepReturn(bill, r.Key, r.Value, back);
                     r.Key.Count -= r.Value;
+                }
                 bill.Items.RemoveAll(i => i.Count <= 0);
             });
             return null;

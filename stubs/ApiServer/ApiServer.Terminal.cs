@@ -188,6 +188,7 @@ namespace PelvaVia.Catering.Stubs
                     foreach (var item in items)
                     {
                         double back = Math.Min(item.Count, count);
+                        if (back > 0) KeepReturn(bill, item, back, biz);
                         item.Count -= back;
                         count -= back;
                     }
