@@ -254,7 +254,8 @@ namespace PelvaVia.Catering.Stubs
             });
 
             // Bills settled in each period of the day (periodgranularity hours from startperiod to
-            // endperiod) on the days asked, then their sum; handletype 1 prints it.
+            // endperiod) on the days asked, then their sum; rcids keeps to the bills and lines of those
+            // categories. handletype 1 prints it.
             Handle("salesStatisticsForPeriod", biz =>
             {
                 DateTime from, to;
@@ -262,7 +263,8 @@ namespace PelvaVia.Catering.Stubs
                     return BadDates;
                 int start = Minutes((string)biz["startperiod"], 0), end = Minutes((string)biz["endperiod"], 24 * 60), step = 60 * Math.Max(1, (int?)biz["periodgranularity"] ?? 1);
                 var rcids = Ids(biz["rcids"]);
-                var paid = ((int?)biz["businesstype"] ?? 0) > 0 ? new List<StubSettled>() : SettledBills().Where(s => s.PaidAt >= from && s.PaidAt <= to).ToList();
+                var paid = ((int?)biz["businesstype"] ?? 0) > 0 ? new List<StubSettled>() : SettledBills().Where(s => s.PaidAt >= from && s.PaidAt <= to
+                                                                                                                   && (rcids.Count == 0 || s.Bill.Items.Any(i => rcids.Contains(i.Dish.Rcid)))).ToList();
                 Func<IEnumerable<StubSettled>, string, object> row = (some, period) =>
                 {
                     var chosen = some.ToList();

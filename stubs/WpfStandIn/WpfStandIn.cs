@@ -1,8 +1,9 @@
-// Stand-in for the WPF runtime (PresentationFramework), which Mono doesn't have. Mono compiles a
-// whole method at its first call, so a method that names a WPF type anywhere, even in a branch the
-// test doesn't take (BaseApi.Get, WebUtils.DoPost), fails to load without it. Install() answers the
-// load of PresentationFramework with this assembly, which holds only the WPF members those methods
-// name. On Windows the real WPF loads first and this is never asked for.
+// Stand-in for the WPF runtime (PresentationFramework, and PresentationCore's Visibility), which
+// Mono doesn't have. Mono compiles a whole method at its first call, so a method that names a WPF type
+// anywhere, even in a branch the test doesn't take (BaseApi.Get, WebUtils.DoPost), fails to load
+// without it. Install() answers the load of PresentationFramework and PresentationCore with this
+// assembly, which holds only the WPF members those methods name. On Windows the real WPF loads first
+// and this is never asked for.
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -17,7 +18,7 @@ namespace PelvaVia.Catering.Tests
             if (installed) return;
             installed = true;
             System.AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-                new AssemblyName(e.Name).Name == "PresentationFramework" ? typeof(WpfStandIn).Assembly : null;
+                new AssemblyName(e.Name).Name == "PresentationFramework" || new AssemblyName(e.Name).Name == "PresentationCore" ? typeof(WpfStandIn).Assembly : null;
         }
     }
 }
@@ -60,6 +61,14 @@ namespace System.Windows
 
     public class Window
     {
+    }
+
+    /// <summary>PresentationCore's: report row models (026 Reports) hold it, so deserialising them loads it.</summary>
+    public enum Visibility
+    {
+        Visible,
+        Hidden,
+        Collapsed
     }
 
     public enum MessageBoxResult
