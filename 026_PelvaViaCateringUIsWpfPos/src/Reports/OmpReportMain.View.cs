@@ -266,13 +266,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         }
 
         /// <summary>
-        /// The row actions of dg_hycz and dg_dyrz sit in cell templates, which a view loaded without a class never
+        /// The row actions of dg_hycz, dg_djbg and dg_dyrz sit in cell templates, which a view loaded without a class never
         /// connects (IStyleConnector.Connect in OmpReportMain.18.xaml.cs): each grid hands a press on a row element
-        /// to the handler Connect names for it, found by the element's name in the view.
+        /// to the handler Connect names for it, found by the element's name in the view (the member number's copy
+        /// image, ImgCopy, to ImgCopy_MouseDown).
         /// </summary>
         private void AttachRowEvents()
         {
-            foreach (DataGrid dg in new[] { dg_hycz, dg_dyrz })
+            foreach (DataGrid dg in new[] { dg_hycz, dg_djbg, dg_dyrz })
             {
                 dg.AddHandler(UIElement.PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(RowAction_Down));
                 dg.AddHandler(UIElement.PreviewTouchDownEvent, new EventHandler<TouchEventArgs>(RowAction_Down));
@@ -293,6 +294,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         case "LblReInvoicePrint": LblReInvoicePrint_MouseLeftButtonUp(fe, e); return;
                         case "PrintDishesInfo": PrintDishesInfo_MouseDown(fe, e); return;
                         case "Reprint": Reprint_MouseDown(fe, e); return;
+                        case "ImgCopy": ImgCopy_MouseDown(fe, e); return;
                     }
                 }
                 d = d is Visual ? VisualTreeHelper.GetParent(d) : LogicalTreeHelper.GetParent(d);
