@@ -8,6 +8,7 @@
 // change undone by its business number ("addMemberShipLevelChg", "cancelMemberShipLevelChg");
 // "chargeList" lists the committed charges of a date range, a refunded one no longer revocable;
 // "dealMutual" answers the payment combination rule set by SetDealMutualRule.
+// A committed charge and a grade change keep their requests for the member reports (ApiServer.MemberReports.cs).
 // Money is held in fen, as the cards' balance field and the preview's money fields are.
 using System.Collections.Generic;
 using System.Linq;

@@ -37,12 +37,14 @@ namespace PelvaVia.Catering.Stubs
                 costDepartments.Add(new KeyValuePair<string, string>(cdno, cdname));
         }
 
-        /// <summary>Keeps a return of count of a bill line, with the request's reason and operator.</summary>
+        /// <summary>Keeps a return of count of a bill line, with its reason (the request line's, else the request's) and operator.</summary>
         private void KeepReturn(StubBill bill, StubItem item, double count, JObject request)
         {
             var line = item.Copy(item.DetailId, count);
             line.Weight = item.Weight;
-            returns.Add(new StubReturn { Bill = bill, Item = line, Remark = (string)request["remark"], User = (string)request["backUser"] ?? (string)request["epno"] ?? bill.EpNo });
+            var asked = (request["backDishesList"] as JArray ?? new JArray()).FirstOrDefault(l => (string)l["billdetailedid"] == item.DetailId || (string)l["dishesNo"] == item.Dish.No);
+            string remark = asked == null || string.IsNullOrEmpty((string)asked["remark"]) ? (string)request["remark"] : (string)asked["remark"];
+            returns.Add(new StubReturn { Bill = bill, Item = line, Remark = remark, User = (string)request["backUser"] ?? (string)request["epno"] ?? bill.EpNo });
         }
 
         private static readonly object BadDates = new { code = "7001", msg = "the dates must be dates, the first not after the second" };
@@ -160,9 +162,9 @@ namespace PelvaVia.Catering.Stubs
                     {
                         new
                         {
-                            list1 = IncomeRows(lines, i => CategoryOf(i.Dish).Name, Gross),
+                            list1 = IncomeRows(lines, i => CategoryOf(i.Dish).Name ?? "", Gross),
                             list2 = IncomeRows(discounts, d => d.Key, d => d.Value),
-                            list3 = IncomeRows(pays, p => (string)p["pmname"], p => Takings(p)),
+                            list3 = IncomeRows(pays, p => (string)p["pmname"] ?? "", p => Takings(p)),
                             list4 = new[] { bean2 },
                             list5 = new object[0],
                             list6 = new object[0]

@@ -1,5 +1,6 @@
 // Stand-in for the cloud server's dish handling of the POS's dishes windows (the maker's server), on
-// the bill lines of ApiServer.Table.cs: returning dishes ("backDishes"), giving them free or taking
+// the bill lines of ApiServer.Table.cs: returning dishes ("backDishes"; each return is kept for the
+// reports, KeepReturn in ApiServer.Reports.cs), giving them free or taking
 // the gift back ("freeDishes", freeFlag 1 or 0; a part of a line given becomes a line of its own),
 // the three together with moving dishes to another open table ("dish.handle": transferDishesReq,
 // backDishesReq, freeDishesReqList, all checked before any is done), calling up waiting dishes and
