@@ -2,7 +2,8 @@
 // stored-value cards ("reportMemberCityPayment") and the grade changes not undone
 // ("reportMemberShipLevelChg") between startdate and enddate, as ApiServer.Member.cs keeps them with
 // their requests; queryScope 1 keeps to the asking operator's shift (chgshift), memberno to one card,
-// epnoList and pmids to the operators and payment methods named. A refunded charge is listed as cancelled.
+// epnoList and pmids to the operators and payment methods named, rechargetype (not 0) to the charge's
+// type (the preview's charge_type). A refunded charge is listed as cancelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,10 +34,12 @@ namespace PelvaVia.Catering.Stubs
                 if (!Range(biz, "startdate", "enddate", out from, out to))
                     return BadDates;
                 var pmids = Ids(biz["pmids"]);
+                int rechargeType = (int?)biz["rechargetype"] ?? 0;
                 var list = charges.Values.Where(c => c.Commit != null && c.Time >= from && c.Time <= to && SameMember(c.CardNo, biz)
                                                      && ((int?)biz["queryScope"] != 1 || (string)c.Commit["epno"] == (string)biz["epno"] && (int?)c.Commit["payshift"] == (int?)biz["chgshift"])
                                                      && In((string)c.Commit["epno"], biz["epnoList"])
-                                                     && (pmids.Count == 0 || pmids.Contains((int?)c.Commit["pmid"] ?? 0)))
+                                                     && (pmids.Count == 0 || pmids.Contains((int?)c.Commit["pmid"] ?? 0))
+                                                     && (rechargeType == 0 || rechargeType == c.PayType))
                     .Select(c =>
                     {
                         var m = FindMember(c.CardNo);

@@ -18,7 +18,10 @@ namespace PelvaVia.Catering.Tests
             if (installed) return;
             installed = true;
             System.AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-                new AssemblyName(e.Name).Name == "PresentationFramework" || new AssemblyName(e.Name).Name == "PresentationCore" ? typeof(WpfStandIn).Assembly : null;
+            {
+                string name = new AssemblyName(e.Name).Name;
+                return name == "PresentationFramework" || name == "PresentationCore" ? typeof(WpfStandIn).Assembly : null;
+            };
         }
     }
 }
