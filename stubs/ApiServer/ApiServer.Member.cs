@@ -10,6 +10,7 @@
 // change undone by its business number ("addMemberShipLevelChg", "cancelMemberShipLevelChg");
 // "chargeList" lists the committed charges of a date range, a refunded one no longer revocable;
 // "dealMutual" answers the payment combination rule set by SetDealMutualRule.
+// A committed charge and a grade change keep their requests for the member reports (ApiServer.MemberReports.cs).
 // Money is held in fen, as the cards' balance field and the preview's money fields are.
 using System.Collections.Generic;
 using System.Linq;
@@ -32,6 +33,9 @@ namespace PelvaVia.Catering.Stubs
             public StubMember Member;
             public string OldId, OldName;
             public bool Cancelled;
+            /// <summary>The "addMemberShipLevelChg" request and its time (the grade change report).</summary>
+            public JObject Request;
+            public System.DateTime Time = System.DateTime.Now;
         }
 
         private class StubCharge
@@ -46,6 +50,8 @@ namespace PelvaVia.Catering.Stubs
             public int Pmid;
             public double Amount;
             public StubShift Shift;
+            /// <summary>The committing request (operator, shift, payment method), for the charge report.</summary>
+            public JObject Commit;
         }
 
         private readonly List<StubMember> members = new List<StubMember>();
@@ -113,7 +119,7 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "5005", msg = "businessno is empty or used" };
                 if ((int?)biz["mbgidnew"] == (int?)biz["mbgidold"])
                     return new { code = "5011", msg = "the new grade is the current one" };
-                gradeChanges[businessNo] = new StubGradeChange { Member = m, OldId = m.GradeId, OldName = m.GradeName };
+                gradeChanges[businessNo] = new StubGradeChange { Member = m, OldId = m.GradeId, OldName = m.GradeName, Request = biz };
                 m.GradeName = (string)biz["mbgnamenew"];
                 return new { code = "0", msg = "" };
             });
@@ -248,6 +254,7 @@ namespace PelvaVia.Catering.Stubs
                     charge.Pmid = (int?)biz["pmid"] ?? 0;
                     charge.Amount = (double?)biz["amount"] ?? 0;
                     charge.Shift = string.IsNullOrEmpty((string)biz["epno"]) ? null : OpenShift((string)biz["epno"], out fresh);
+                    charge.Commit = biz;
                 }
                 else if (type == 0)
                     charge.State = "cancelled";
