@@ -2,7 +2,8 @@
 // in a floor area; opening a table ("openTable"), with the table's booking (ApiServer.Bookings.cs)
 // when it has one; the bill of an open table with its ordered dishes as the POS reads them
 // ("getMenuByTable_v2"); and the checkout, which totals what was ordered and closes the table
-// ("checkOut"), leaving it to be cleared when the shop clears tables after checkout (ApiServer.TableClean.cs). A bill line is priced at its own price (the menu's, a temporary dish's typed one, or
+// ("checkOut": what is paid covers the total less the change wiped off it, ApiServer.PaymentList.cs),
+// leaving it to be cleared when the shop clears tables after checkout (ApiServer.TableClean.cs). A bill line is priced at its own price (the menu's, a temporary dish's typed one, or
 // a changed one) times its count or weighed weight, plus its practices, at its discount; a given
 // (free) line counts 0.
 using System;
@@ -210,7 +211,7 @@ namespace PelvaVia.Catering.Stubs
                 if (Math.Abs(amount - bill.Total) > 0.005)
                     return new { code = "4001", msg = "amount " + amount + " differs from the bill total " + bill.Total };
                 double paid = ((JArray)biz["paymentlist"] ?? new JArray()).Sum(p => Takings(p));
-                if (paid + 0.005 < amount)
+                if (paid + BillChange(bill) + 0.005 < amount)
                     return new { code = "4002", msg = "paid " + paid + " is less than " + amount };
                 bills.Remove(tableNo);
                 if (clearAfterCheckout) uncleared.Add(tableNo);
