@@ -269,7 +269,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// The row actions of dg_hycz, dg_djbg and dg_dyrz sit in cell templates, which a view loaded without a class never
         /// connects (IStyleConnector.Connect in OmpReportMain.18.xaml.cs): each grid hands a press on a row element
         /// to the handler Connect names for it, found by the element's name in the view (the member number's copy
-        /// image, ImgCopy, to ImgCopy_MouseDown).
+        /// image, ImgCopy, to ImgCopy_MouseDown; the taxpayer id's, ImgCopyNsrsbh, to ImgCopyNsrsbh_MouseDown).
         /// </summary>
         private void AttachRowEvents()
         {
@@ -295,6 +295,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         case "PrintDishesInfo": PrintDishesInfo_MouseDown(fe, e); return;
                         case "Reprint": Reprint_MouseDown(fe, e); return;
                         case "ImgCopy": ImgCopy_MouseDown(fe, e); return;
+                        case "ImgCopyNsrsbh": ImgCopyNsrsbh_MouseDown(fe, e); return;
                     }
                 }
                 d = d is Visual ? VisualTreeHelper.GetParent(d) : LogicalTreeHelper.GetParent(d);
