@@ -89,7 +89,7 @@ namespace PelvaVia.Catering.Stubs
                     .Select(u => new { epid = u.Epid, epno = u.No, epname = u.Name, pgname = "", fingerPrintCount = 0, fingerPrints = new object[0] }).ToList();
                 return new
                 {
-                    code = "0", msg = "", page, totalPage = (found.Count + limit - 1) / limit, totalSize = found.Count,
+                    code = "0", msg = "", page, totalPage = (int)(((long)found.Count + limit - 1) / limit), totalSize = found.Count,
                     list = new[] { new { totalNum = found.Count, enterNum = 0, notEnterNum = found.Count, fingerPrintLists = onPage } }
                 };
             });

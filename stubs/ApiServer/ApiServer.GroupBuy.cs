@@ -137,7 +137,7 @@ namespace PelvaVia.Catering.Stubs
                     info = new
                     {
                         couponBuyPrice = coupon.BuyPrice, couponCancelStatus = coupon.Used ? 1 : 0, couponCode = coupon.Code,
-                        couponStatusDesc = coupon.Used ? "used" : "unused", couponUseTime = coupon.UseTime, dealTitle = coupon.Title,
+                        couponStatusDesc = coupon.Used ? "已验证" : "未验证", couponUseTime = coupon.UseTime, dealTitle = coupon.Title,
                         dealValue = coupon.DealValue, isVoucher = false, dealId = coupon.DealId, volume = 0, singleValue = coupon.DealValue
                     }
                 };

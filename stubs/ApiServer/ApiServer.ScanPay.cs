@@ -9,7 +9,8 @@
 // Payment.cs) and reads a refund back ("wx.refundQuery", "payCenterQueryRefund"). "getPrePayInfo"
 // finds a paid order (or a used group-buy coupon, ApiServer.GroupBuy.cs) for the till to record.
 // Mini-program payments of a bill (AddAppletPayment) are refunded by "appletRefund"; the Meituan
-// QR pay order of a bill (AddMeituanAllinPayOrder) is closed by "cancelMeituanAllinPay".
+// QR pay order of a bill (AddMeituanAllinPayOrder; the bill's meituanAllinPayId in ApiServer.Table.cs
+// counts those not closed) is closed by "cancelMeituanAllinPay".
 using System;
 using System.Linq;
 using Newtonsoft.Json;
@@ -262,7 +263,7 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "0", msg = "", list = new[] { new { bizOrderNo = coupon.Code, finalOrderNo = coupon.Code, amount = coupon.DealValue } } };
                 StubTiktokCoupon tiktok;
                 if (tiktokCoupons.TryGetValue(no, out tiktok) && tiktok.Verified)
-                    return new { code = "0", msg = "", list = new[] { new { bizOrderNo = tiktok.Code, finalOrderNo = tiktok.CertificateId, amount = tiktok.PayFen / 100.0 } } };
+                    return new { code = "0", msg = "", list = new[] { new { bizOrderNo = tiktok.EncryptedCode, finalOrderNo = tiktok.CertificateId, amount = tiktok.MarketPriceFen / 100.0 } } };
                 return new { code = "1", msg = "no payment " + no };
             });
 

@@ -195,6 +195,7 @@ namespace PelvaVia.Catering.Stubs
                             paymentlist = BillPayments(bill),
                             handlechangeamount = BillChange(bill),
                             deposit = BookingDeposit(bill),
+                            meituanAllinPayId = payOrders.Values.Count(o => o.Channel == "meituan" && o.BillNo == bill.BillNo && !o.Closed),
                             list = bill.Items.Select(i => PosLine(bill, i))
                         }
                     }
