@@ -9,7 +9,7 @@
 // (AddBuyAgainRule, listed by "shareTable_v2" as buyagainList) for as many of the rule's dishes
 // bought. "fastFoodCounterCheckout_v2" reopens a checked-out fast-food bill by its number and
 // answers its lines and payments for the refund, "insertRefundRecords" keeps the refunds made for
-// settled bills (RefundRecords), "deletedishes" the dishes deleted at the counter (DeletedDishes),
+// bills settled or open (RefundRecords), "deletedishes" the dishes deleted at the counter (DeletedDishes),
 // and the fast-food function panel's layout is kept by type ("iUFunctionpanel", read back by
 // "getFunctionpanel").
 using System;
@@ -228,7 +228,8 @@ namespace PelvaVia.Catering.Stubs
             Handle("insertRefundRecords", biz =>
             {
                 var records = (biz["list"] as JArray ?? new JArray()).Cast<JObject>().ToList();
-                var unknown = records.Where(r => !settled.Any(s => s.Bill.BillNo == (string)r["billno"])).Select(r => (string)r["billno"]).ToList();
+                var known = settled.Select(s => s.Bill.BillNo).Concat(bills.Values.Select(b => b.BillNo)).Concat(fastFoods.Values.Select(f => f.BillNo)).ToList();
+                var unknown = records.Where(r => !known.Contains((string)r["billno"])).Select(r => (string)r["billno"]).ToList();
                 if (records.Count == 0 || unknown.Count > 0)
                     return new { code = "4022", msg = "no settled bill " + string.Join(",", unknown) };
                 foreach (var r in records)

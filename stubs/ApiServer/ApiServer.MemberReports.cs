@@ -13,11 +13,12 @@ namespace PelvaVia.Catering.Stubs
 {
     public partial class ApiServer
     {
-        /// <summary>The name of a payment method, as the settled bills' payments name it.</summary>
+        /// <summary>The name of a payment method, as the settled bills' payments name it, else the shop's payment methods.</summary>
         private string PaymentName(int pmid)
         {
             return SettledBills().SelectMany(s => (JArray)s.CheckOut["paymentlist"] ?? new JArray())
-                .Where(p => (int?)p["pmid"] == pmid).Select(p => (string)p["pmname"]).FirstOrDefault() ?? "";
+                .Where(p => (int?)p["pmid"] == pmid).Select(p => (string)p["pmname"]).FirstOrDefault()
+                ?? paymentMethods.Where(p => (int)p["pmid"] == pmid).Select(p => (string)p["pmname"]).FirstOrDefault() ?? "";
         }
 
         private bool SameMember(string cardNo, JObject biz)

@@ -91,10 +91,8 @@ namespace PelvaVia.Catering.Stubs
                 var pmids = (biz["pmidList"] as JArray ?? new JArray()).Select(p => (int)p).ToList();
                 var memberPmids = (biz["memberPmidList"] as JArray ?? new JArray()).Select(p => (int)p).ToList();
                 var lines = BillPayments(bill);
-                var gone = lines.Where(p => pmids.Contains((int?)p["pmid"] ?? 0) && !memberPmids.Contains((int?)p["pmid"] ?? 0)).ToList();
-                if (gone.Count == 0)
-                    return new { code = "4011", msg = "bill " + bill.BillId + " has no payment of " + string.Join(",", pmids) };
-                gone.ForEach(p => p.Remove());
+                // The settle window saves its lines (updatePaymentList) before it cancels a method it took off, so none may be left.
+                lines.Where(p => pmids.Contains((int?)p["pmid"] ?? 0) && !memberPmids.Contains((int?)p["pmid"] ?? 0)).ToList().ForEach(p => p.Remove());
                 return new { code = "0", msg = "" };
             });
 

@@ -173,7 +173,8 @@ namespace PelvaVia.Catering.Stubs
                 };
             });
 
-            // committype 1: what was sold (given lines too, at 0), 2: what was returned, 3: what was given; by dish.
+            // committype 1: what was sold (given lines too, at 0), 2: what was returned, 3: what was given; by dish
+            // (2 and 3 of the operator, epnoKey, and reason, backremark, asked, as getBackInfoReport's lines).
             Handle("getSaleReport", biz =>
             {
                 DateTime from, to;
@@ -184,8 +185,8 @@ namespace PelvaVia.Catering.Stubs
                 var rcids = Ids(biz["rcids"]);
                 string dishNo = (string)biz["dishesno"];
                 IEnumerable<StubItem> lines = committype == 2
-                    ? returns.Where(r => chosen.Contains(r.Bill) && In(r.Remark, biz["backremark"])).Select(r => r.Item)
-                    : chosen.SelectMany(b => b.Items).Where(i => committype == 1 || i.Free);
+                    ? returns.Where(r => chosen.Contains(r.Bill) && In(r.Remark, biz["backremark"]) && In(r.User, biz["epnoKey"])).Select(r => r.Item)
+                    : chosen.SelectMany(b => b.Items.Where(i => committype == 1 || i.Free && In(i.FreeMemo, biz["backremark"]) && In(b.EpNo, biz["epnoKey"])));
                 var list = lines.Where(i => (rcids.Count == 0 || rcids.Contains(i.Dish.Rcid)) && (string.IsNullOrEmpty(dishNo) || i.Dish.No == dishNo))
                     .GroupBy(i => i.Dish).OrderBy(g => g.Key.Rcid).ThenBy(g => g.Key.Id).Select(g =>
                     {
@@ -263,7 +264,8 @@ namespace PelvaVia.Catering.Stubs
                 DateTime from, to;
                 if (!Range(biz, "starttime", "endtime", out from, out to))
                     return BadDates;
-                int start = Minutes((string)biz["startperiod"], 0), end = Minutes((string)biz["endperiod"], 24 * 60), step = 60 * Math.Max(1, (int?)biz["periodgranularity"] ?? 1);
+                int start = Minutes((string)biz["startperiod"], 0), end = Minutes((string)biz["endperiod"], 0), step = 60 * Math.Max(1, (int?)biz["periodgranularity"] ?? 1);
+                if (end == 0) end = 24 * 60; // the window's end hours run 0:00 to 23:00; 0:00 is the day's end
                 var rcids = Ids(biz["rcids"]);
                 var paid = ((int?)biz["businesstype"] ?? 0) > 0 ? new List<StubSettled>() : SettledBills().Where(s => s.PaidAt >= from && s.PaidAt <= to
                                                                                                                    && (rcids.Count == 0 || s.Bill.Items.Any(i => rcids.Contains(i.Dish.Rcid)))).ToList();

@@ -70,7 +70,13 @@ namespace PelvaVia.Catering.Stubs
                 r.amount += Takings(p);
             }
             foreach (var c in charged ?? new StubCharge[0])
-                row(c.Pmid).amount += c.Amount;
+            {
+                var r = row(c.Pmid);
+                var method = paymentMethods.FirstOrDefault(p => (int)p["pmid"] == c.Pmid) ?? new JObject();
+                r.pmname = r.pmname ?? (string)method["pmname"];
+                r.pmtype = r.pmtype != 0 ? r.pmtype : (int?)method["pmtype"] ?? 0;
+                r.amount += c.Amount;
+            }
             foreach (var d in drawer)
                 row((int?)d["pmid"] ?? 0).amount += ((int?)d["wmtype"] == 1 ? -1 : 1) * ((double?)d["amount"] ?? 0);
             rows.ForEach(r => r.amount = Math.Round(r.amount, 2));

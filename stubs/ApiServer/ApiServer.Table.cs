@@ -195,6 +195,7 @@ namespace PelvaVia.Catering.Stubs
                             paymentlist = BillPayments(bill),
                             handlechangeamount = BillChange(bill),
                             deposit = BookingDeposit(bill),
+                            gratuity = Gratuities.ContainsKey(bill.BillId) ? Gratuities[bill.BillId] : 0,
                             list = bill.Items.Select(i => PosLine(bill, i))
                         }
                     }

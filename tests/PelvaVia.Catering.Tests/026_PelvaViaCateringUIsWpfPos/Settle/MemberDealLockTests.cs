@@ -103,7 +103,9 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             string msg, code;
             var bill = PosApi.GetMenuByTable(new AlreadyOrderRequestClass { tableno = "ML-B", type = 0 }, out msg, out code, false).Single();
             Assert.Equal("1:20", string.Join(",", bill.paymentlist.Select(p => p.pmid + ":" + p.price)));
-            Assert.NotEqual("0", operate.CancelPaymentList(billId, new List<int> { 3 }, new List<int>(), "", false).code);
+            // The window saves its lines without the closed one before it cancels it (SettleAccountsMain.3.cs: SavePayment, then
+            // CannelPayment), so a method no longer held is not refused.
+            Assert.Equal("0", operate.CancelPaymentList(billId, new List<int> { 3 }, new List<int>(), "", false).code);
         }
     }
 }
