@@ -196,6 +196,7 @@ namespace PelvaVia.Catering.Stubs
                             handlechangeamount = BillChange(bill),
                             deposit = BookingDeposit(bill),
                             meituanAllinPayId = payOrders.Values.Count(o => o.Channel == "meituan" && o.BillNo == bill.BillNo && !o.Closed),
+                            gratuity = Gratuities.ContainsKey(bill.BillId) ? Gratuities[bill.BillId] : 0,
                             list = bill.Items.Select(i => PosLine(bill, i))
                         }
                     }
