@@ -57,7 +57,7 @@ namespace PelvaVia.Catering.Stubs
                             billdetailed = s.Bill.Items.Select(i => new
                             {
                                 billdetailedid = i.DetailId, dishesid = i.Dish.Id, dishesno = i.Dish.No, dishesname = i.Name ?? i.Dish.Name, dnid = 1, dnname = "份",
-                                price = i.Price, count = i.Count, sendtime = i.OrderedAt, useepname = s.Bill.EpNo ?? "", remark = i.Remark ?? ""
+                                price = i.Price, count = i.Count, sendtime = i.OrderedAt, useepname = UserName(s.Bill.EpNo) ?? "", remark = i.Remark ?? ""
                             }).ToList()
                         };
                     }).ToList()
