@@ -63,7 +63,7 @@ namespace PelvaVia.Catering.Stubs
                 var m = FindMember(deal.CardNo);
                 return Gateway(0, "", new
                 {
-                    deal_id = deal.DealId, cno = deal.CardNo, biz_id = deal.BizId, type = 1, stored_pay = deal.SubFen, stored_sale_pay = 0,
+                    deal_id = deal.DealId, cno = deal.CardNo, biz_id = deal.BizId, type = 1, stored_pay = deal.SubFen, stored_sale_pay = deal.SaleFen,
                     credit_pay = deal.DebtFen, status = deal.Cancelled ? 3 : deal.Committed ? 2 : 1,
                     balance = m.BalanceFen.ToString(), credit = "0"
                 });

@@ -8,7 +8,7 @@
 // out beyond what is left (ApiServer.Terminal.cs's sold-out state) come back in gqlist.
 // A member card pays part of a bill from its stored value in two steps: "dealPreview" holds the
 // deal under its biz_id, "dealCommit" takes sub_balance (fen) off the card's balance held by
-// ApiServer.Member.cs; with payment_mode 12 (member credit) the deal takes nothing and the commit
+// ApiServer.Member.cs (its paid-in part, stored_sale_pay, in proportion to the charged money the card still holds); with payment_mode 12 (member credit) the deal takes nothing and the commit
 // keeps payment_amount as the member's debt. "dealCancel" undoes a deal, committed or not. Either
 // frees the card's lock on the deal (ApiServer.DealLock.cs).
 using System;
@@ -24,6 +24,8 @@ namespace PelvaVia.Catering.Stubs
         {
             public string BizId, DealId, CardNo;
             public long SubFen, DebtFen;
+            /// <summary>The part of SubFen that was money paid in (not gifts): paid-in and gift value are spent in proportion.</summary>
+            public long SaleFen;
             public bool Committed, Cancelled;
         }
 
@@ -163,11 +165,13 @@ namespace PelvaVia.Catering.Stubs
                 var m = FindMember(deal.CardNo);
                 if (m.BalanceFen < deal.SubFen)
                     return Gateway(5008, "balance is less than the deal");
+                long heldSale = PaidInFen(m) - deals.Values.Where(d => d.CardNo == m.CardNo && d.Committed && !d.Cancelled).Sum(d => d.SaleFen);
+                deal.SaleFen = m.BalanceFen == 0 ? 0 : Math.Min(deal.SubFen, Math.Max(0, deal.SubFen * heldSale / m.BalanceFen));
                 m.BalanceFen -= deal.SubFen;
                 m.DebtFen += deal.DebtFen;
                 deal.Committed = true;
                 ReleaseLock(deal);
-                return Gateway(0, "", new { deal_id = deal.DealId, stored_pay = deal.SubFen.ToString(), stored_sale_pay = "0", credit = "0", balance = m.BalanceFen.ToString() });
+                return Gateway(0, "", new { deal_id = deal.DealId, stored_pay = deal.SubFen.ToString(), stored_sale_pay = deal.SaleFen.ToString(), credit = "0", balance = m.BalanceFen.ToString() });
             });
 
             Handle("dealCancel", biz =>
