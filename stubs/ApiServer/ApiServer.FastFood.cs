@@ -213,7 +213,6 @@ namespace PelvaVia.Catering.Stubs
                 if (paid == null)
                     return new { code = "4020", msg = "fast-food bill " + billNo + " is not checked out" };
                 PaidBills.RemoveAll(b => b.Key == paid.BillId);
-                FastFoodPaidBills.RemoveAll(b => b.Key == paid.BillId);
                 ReopenedBills.Add(new KeyValuePair<string, string>(paid.BillId, (string)biz["remark"]));
                 var bill = fastFoods[paid.BillId];
                 return new

@@ -68,22 +68,20 @@ namespace PelvaVia.Catering.Stubs
 
             Handle("precreateTrade", biz => CreatePayOrder("ali", (string)biz["out_trade_no"], ToFen((double?)biz["total_fee"] ?? 0), "https://qr.alipay.com/"));
 
-            // WeChat trade_state: NOTPAY, SUCCESS, REFUND (refunded in part or whole).
             Handle("payOrderquery", biz =>
             {
                 var order = PayOrder("wx", biz);
                 if (order == null)
                     return new { code = "8004", msg = "ORDERNOTEXIST " + biz["out_trade_no"], trade_state = "" };
-                return new { code = "0", msg = "", trade_state = !order.Paid ? "NOTPAY" : order.RefundedFen > 0 ? "REFUND" : "SUCCESS", total_fee = order.TotalFen.ToString() };
+                return new { code = "0", msg = "", trade_state = WxState(order), total_fee = order.TotalFen.ToString() };
             });
 
-            // Alipay trade_status: WAIT_BUYER_PAY, TRADE_SUCCESS, TRADE_CLOSED (refunded in whole).
             Handle("queryTrade", biz =>
             {
                 var order = PayOrder("ali", biz);
                 if (order == null)
                     return new { code = "40004", msg = "TRADE_NOT_EXIST " + biz["out_trade_no"], trade_status = "" };
-                return new { code = "0", msg = "", trade_status = !order.Paid ? "WAIT_BUYER_PAY" : order.RefundedFen == order.TotalFen ? "TRADE_CLOSED" : "TRADE_SUCCESS" };
+                return new { code = "0", msg = "", trade_status = AliStatus(order) };
             });
 
             Handle("wx.payRefund", biz =>

@@ -2,7 +2,7 @@
 // print is kept in Printouts, one entry a print: the pre-bill ("billPre") and the customer's copy
 // ("customerPrint") of an open table's bill (ApiServer.Table.cs), a settled or open bill printed
 // again or as an invoice, split into amounts that add up to its total ("billPrint"; printtype 1
-// counts the reprints), and the shift prints of ApiServer.Shift.cs. The print tasks the print
+// counts the reprints), the shift prints of ApiServer.Shift.cs and the sold-out list of ApiServer.SoldOut.cs. The print tasks the print
 // service reported failed (status -1 in ApiServer.Printer.cs) are listed ("getExceptionalPrinters"),
 // sent again ("reprinting") or dropped ("deleteExceptionalPrinters"); a task of the print log is
 // printed again as a new task ("reprintinginfo").

@@ -84,7 +84,13 @@ namespace PelvaVia.Catering.Stubs
             order.Closed = true;
         }
 
-        // Alipay trade_status, and its Dalberex payStatusEnum.
+        // WeChat trade_state: NOTPAY, USERPAYING (a scanned pay code), SUCCESS, REFUND (refunded in part or whole), REVOKED (closed unpaid).
+        private static string WxState(StubPayOrder o)
+        {
+            return o.Paid ? (o.RefundedFen > 0 ? "REFUND" : "SUCCESS") : o.Closed ? "REVOKED" : o.AuthCode != null ? "USERPAYING" : "NOTPAY";
+        }
+
+        // Alipay trade_status (TRADE_CLOSED: closed unpaid or refunded in whole), and its Dalberex payStatusEnum.
         private static string AliStatus(StubPayOrder o)
         {
             return o.Paid ? (o.RefundedFen == o.TotalFen ? "TRADE_CLOSED" : "TRADE_SUCCESS") : o.Closed ? "TRADE_CLOSED" : "WAIT_BUYER_PAY";
@@ -139,14 +145,12 @@ namespace PelvaVia.Catering.Stubs
                 return new { code = "USERPAYING", msg = "waiting for the payer to confirm", return_code = "SUCCESS", result_code = "FAIL", trade_state = "USERPAYING", total_fee = order.TotalFen.ToString() };
             });
 
-            // trade_state: USERPAYING, SUCCESS, REFUND (refunded in part or whole), REVOKED (closed unpaid).
             Handle("wx.payOrderquery", biz =>
             {
                 var order = PayOrder("wx", biz);
                 if (order == null)
                     return new { code = "ORDERNOTEXIST", msg = "no WeChat order " + biz["out_trade_no"], return_code = "SUCCESS", result_code = "FAIL", trade_state = (string)null, total_fee = (string)null };
-                string state = order.Paid ? (order.RefundedFen > 0 ? "REFUND" : "SUCCESS") : order.Closed ? "REVOKED" : order.AuthCode != null ? "USERPAYING" : "NOTPAY";
-                return new { code = "0", msg = "", return_code = "SUCCESS", result_code = "SUCCESS", trade_state = state, total_fee = order.TotalFen.ToString() };
+                return new { code = "0", msg = "", return_code = "SUCCESS", result_code = "SUCCESS", trade_state = WxState(order), total_fee = order.TotalFen.ToString() };
             });
 
             Handle("wx.payReverse", biz =>

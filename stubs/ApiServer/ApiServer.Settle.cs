@@ -1,7 +1,7 @@
 // Stand-in for the cloud server's settlement (the maker's server): the fast-food bill previewed and
 // checked out in one call ("previewOrCheckout": previewOrCheckout 1 previews, 2 and 3 check out),
 // its lines kept and priced as ApiServer.FastFood.cs says, a checked-out bill kept as paid
-// (FastFoodPaidBills, and among the settled bills: PaidBills, the operator's shift, the day's count)
+// among the settled bills (PaidBills, FastFoodPaidBills; the operator's shift, the day's count)
 // and a repeat answered "0010" (checked out on another device). The request's promotion discount
 // (discountInfos, as the 014 plug-in fills it) comes off the total, a staff meal (staffmealflag 0)
 // is priced at 0, the table card number (fastfoodno) stays with the bill, and ordered dishes sold
@@ -29,9 +29,8 @@ namespace PelvaVia.Catering.Stubs
             public bool Committed, Cancelled;
         }
 
-        /// <summary>Checked-out fast-food bills, in order (apart from PaidBills, which the bill
-        /// report pairs with the "checkOut" calls).</summary>
-        public List<KeyValuePair<string, double>> FastFoodPaidBills { get; } = new List<KeyValuePair<string, double>>();
+        /// <summary>The checked-out fast-food bills among PaidBills, in order.</summary>
+        public List<KeyValuePair<string, double>> FastFoodPaidBills { get { return PaidBills.Where(b => fastFoods.ContainsKey(b.Key)).ToList(); } }
         private readonly Dictionary<string, StubDeal> deals = new Dictionary<string, StubDeal>();
         private readonly Dictionary<string, string> fastFoodNos = new Dictionary<string, string>();
         private int fastFoodCount;
@@ -86,8 +85,7 @@ namespace PelvaVia.Catering.Stubs
                     fastFoodNos[billId] = (string)opening["fastfoodno"];
                 string cardNo;
                 fastFoodNos.TryGetValue(billId, out cardNo);
-                int left;
-                var soldOutLines = bill.Lines.GroupBy(l => l.Dish).Where(g => soldOut.TryGetValue(g.Key.No, out left) && left < g.Sum(l => l.Count))
+                var soldOutLines = bill.Lines.GroupBy(l => l.Dish).Where(g => SoldOutLeft(g.Key.No) < g.Sum(l => l.Count))
                     .Select(g => new { dishesNo = g.Key.No, dishesname = g.Key.Name, dishesId = g.Key.Id, dnId = 1 }).ToList();
                 int mode = (int?)biz["previewOrCheckout"] ?? 0;
                 if (mode == 2 || mode == 3)
@@ -96,10 +94,9 @@ namespace PelvaVia.Catering.Stubs
                     double amount = (double?)checkout["amount"] ?? 0;
                     if (Math.Abs(amount - total) > 0.005)
                         return new { code = "4001", msg = "amount " + amount + " differs from the bill total " + total };
-                    double paid = ((JArray)checkout["paymentlist"] ?? new JArray()).Sum(p => ((double?)p["price"] ?? 0) - ((double?)p["changeamount"] ?? 0));
+                    double paid = ((JArray)checkout["paymentlist"] ?? new JArray()).Sum(p => Takings(p));
                     if (paid + 0.005 < amount)
                         return new { code = "4002", msg = "paid " + paid + " is less than " + amount };
-                    FastFoodPaidBills.Add(new KeyValuePair<string, double>(billId, total));
                     // Kept settled as a table checkout is, in the shift and the day's bills.
                     PaidBills.Add(new KeyValuePair<string, double>(billId, total));
                     KeepSettled(new StubBill { BillId = billId, BillNo = bill.BillNo, TableNo = (string)biz["tableno"], EpNo = (string)biz["epno"], Member = (int?)opening["member"] ?? 1 }, checkout);

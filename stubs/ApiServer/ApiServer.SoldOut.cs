@@ -3,7 +3,7 @@
 // (long term) sell a dish out, 4 sells it to the count in value, 0 lifts it; the POS names the dish
 // by dishesid, the terminal by dishesno. "getSellOffDishes" answers the menu with each dish's state
 // (newlist, the POS) and the sold-out dishes (list2, the terminal); "getSellOffDishesOrpractice" the
-// dishes of one kind of sold-out; "sellOffPrint" prints the sold-out list (kept in SellOffPrints).
+// dishes of one kind of sold-out; "sellOffPrint" prints the sold-out list (kept in Printouts).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -16,9 +16,6 @@ namespace PelvaVia.Catering.Stubs
         private readonly Dictionary<string, int> soldOut = new Dictionary<string, int>();
         /// <summary>Dish number → the guqingflag it was sold out with (1 to 4).</summary>
         private readonly Dictionary<string, int> soldOutKinds = new Dictionary<string, int>();
-
-        /// <summary>The sold-out lists "sellOffPrint" printed: each dish's name, in order.</summary>
-        public List<List<string>> SellOffPrints { get; } = new List<List<string>>();
 
         /// <summary>The count of a dish that may still be ordered.</summary>
         private double SoldOutLeft(string dishesNo)
@@ -102,7 +99,7 @@ namespace PelvaVia.Catering.Stubs
                 var names = dishes.Where(d => soldOut.ContainsKey(d.No)).Select(d => d.Name).ToList();
                 if (names.Count == 0)
                     return new { code = "2012", msg = "no dish is sold out" };
-                SellOffPrints.Add(names);
+                Printouts.Add(new JObject { ["kind"] = "sellOffPrint", ["station"] = biz["computerip"], ["epno"] = biz["epno"], ["dishes"] = new JArray(names) });
                 return new { code = "0", msg = "" };
             });
         }
