@@ -43,19 +43,6 @@ namespace PelvaVia.Catering.Commons
         private static extern bool SetLocalTime(ref SYSTEMTIME time);
 
         /// <summary>
-        /// 按服务器时间设置本机时间
-        /// </summary>
-        public static bool SetLocalTime(string datetime)
-        {
-            DateTime dt;
-            if (!DateTime.TryParse(datetime, out dt))
-            {
-                return false;
-            }
-            return SetLocalTime(dt);
-        }
-
-        /// <summary>
         /// 按服务器时间设置本机时间 (the login answer's datetime)
         /// </summary>
         public static bool SetLocalTime(DateTime dt)

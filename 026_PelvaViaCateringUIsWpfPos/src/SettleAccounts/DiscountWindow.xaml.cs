@@ -75,7 +75,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 return;
             }
-            OnSuccessed?.Invoke(text, accreditNos, txtReason.Text.Trim(), chkToppings.Visibility == Visibility.Visible && chkToppings.IsChecked == true);
+            OnSuccessed?.Invoke(text, accreditNos, txtReason.Text.Trim(), chkToppings.IsChecked == true);
             DialogResult = true;
         }
 

@@ -42,7 +42,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
             selectReason = txtReason.Text.Trim();
-            isCheckToppings = chkToppings.Visibility == Visibility.Visible && chkToppings.IsChecked == true;
+            isCheckToppings = chkToppings.IsChecked == true;
             DialogResult = true;
         }
 
