@@ -151,8 +151,7 @@ namespace PelvaVia.Catering.Stubs
                 if (!Range(biz, "startdate", "enddate", out from, out to))
                     return BadDates;
                 var kept = bReports.Where(r => r.Key >= from.Date && r.Key <= to).SelectMany(r => r.Value.Kept).ToList();
-                double taken = kept.Sum(Takings), consume = kept.Sum(s => s.Total);
-                int guests = kept.Sum(s => s.Bill.Member);
+                double taken = kept.Sum(Takings);
                 var list = kept.SelectMany(s => (JArray)s.CheckOut["paymentlist"] ?? new JArray()).GroupBy(p => (string)p["pmname"]).Select(g => new
                 {
                     itemname = g.Key, occurcount = g.Count().ToString(), saleamount = Money(g.Sum(p => Takings(p))), saletotalamount = Money(taken),
@@ -161,12 +160,7 @@ namespace PelvaVia.Catering.Stubs
                 list.Add(new
                 {
                     itemname = "", occurcount = "", saleamount = "", saletotalamount = Money(taken), salepercent = "", itemtype = "4",
-                    businessIncomeBean2 = (object)new
-                    {
-                        tablesCount = kept.Count, tablesPercent = Percent(kept.Count, tables.Count), tablesAverage = Money(kept.Count == 0 ? 0 : consume / kept.Count), tablesReal = Money(kept.Count == 0 ? 0 : taken / kept.Count),
-                        membersCount = guests, membersPercent = 0.0, membersAverage = Money(guests == 0 ? 0 : consume / guests), membersReal = Money(guests == 0 ? 0 : taken / guests),
-                        payliness = list.Sum(r => int.Parse(r.occurcount)), billsCount = kept.Count
-                    }
+                    businessIncomeBean2 = IncomeFigures(kept)
                 });
                 return new { code = "0", msg = "", list };
             });

@@ -1,9 +1,10 @@
 // Stand-in for the cloud server's member reports (the maker's server): the committed charges of
 // stored-value cards ("reportMemberCityPayment") and the grade changes not undone
 // ("reportMemberShipLevelChg") between startdate and enddate, as ApiServer.Member.cs keeps them with
-// their requests; queryScope 1 keeps to the asking operator's shift (chgshift), memberno to one card,
-// epnoList and pmids to the operators and payment methods named, rechargetype (not 0) to the charge's
-// type (the preview's charge_type). A refunded charge is listed as cancelled.
+// their requests; queryScope 1 keeps to the asking operator's shift (epno, chgshift: the operator and
+// shift the charge or change was made in), memberno to one card, epnoList and pmids to the operators
+// and payment methods named, rechargetype (not 0) to the charge's type (the preview's charge_type).
+// A refunded charge is listed as cancelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,6 +28,12 @@ namespace PelvaVia.Catering.Stubs
             return string.IsNullOrEmpty(no) || cardNo == no || FindMember(no)?.CardNo == cardNo;
         }
 
+        /// <summary>True unless queryScope 1 asks for the asking operator's shift and the row was made in another.</summary>
+        private static bool OfAskedShift(JObject biz, string epno, JToken shift)
+        {
+            return (int?)biz["queryScope"] != 1 || epno == (string)biz["epno"] && (int?)shift == (int?)biz["chgshift"];
+        }
+
         void RegisterMemberReports()
         {
             Handle("reportMemberCityPayment", biz =>
@@ -37,9 +44,9 @@ namespace PelvaVia.Catering.Stubs
                 var pmids = Ids(biz["pmids"]);
                 int rechargeType = (int?)biz["rechargetype"] ?? 0;
                 var list = charges.Values.Where(c => c.Commit != null && c.Time >= from && c.Time <= to && SameMember(c.CardNo, biz)
-                                                     && ((int?)biz["queryScope"] != 1 || (string)c.Commit["epno"] == (string)biz["epno"] && (int?)c.Commit["payshift"] == (int?)biz["chgshift"])
+                                                     && OfAskedShift(biz, (string)c.Commit["epno"], c.Commit["payshift"])
                                                      && In((string)c.Commit["epno"], biz["epnoList"])
-                                                     && (pmids.Count == 0 || pmids.Contains((int?)c.Commit["pmid"] ?? 0))
+                                                     && (pmids.Count == 0 || pmids.Contains(c.Pmid))
                                                      && (rechargeType == 0 || rechargeType == c.PayType))
                     .Select(c =>
                     {
@@ -48,7 +55,7 @@ namespace PelvaVia.Catering.Stubs
                         {
                             membercardstr = c.CardNo, memberno = c.CardNo, membername = m.Name, membertype = m.GradeName, rechargetype = c.PayType.ToString(),
                             amount = c.MoneyFen / 100.0, freemoney = c.GiftFen / 100.0, totalamount = (c.MoneyFen + c.GiftFen) / 100.0,
-                            pmname = PaymentName((int?)c.Commit["pmid"] ?? 0), epname = UserName((string)c.Commit["epno"]), paytime = c.Time.ToString("yyyy-MM-dd HH:mm:ss"),
+                            pmname = PaymentName(c.Pmid), epname = UserName((string)c.Commit["epno"]), paytime = c.Time.ToString("yyyy-MM-dd HH:mm:ss"),
                             businessno = c.DealId, refereename = (string)c.Commit["refereename"], chargeremark = c.Remark ?? (string)c.Commit["chargeremark"],
                             invoiceflag = (int?)c.Commit["invoiceflag"] ?? 0, iscancle = c.State == "refunded" ? 1 : 0
                         };
@@ -61,9 +68,8 @@ namespace PelvaVia.Catering.Stubs
                 DateTime from, to;
                 if (!Range(biz, "startdate", "enddate", out from, out to))
                     return BadDates;
-                var shift = shifts.FirstOrDefault(s => s.EpNo == (string)biz["epno"] && s.Closed == null);
                 var list = gradeChanges.Values.Where(g => !g.Cancelled && g.Request != null && g.Time >= from && g.Time <= to && SameMember(g.Member.CardNo, biz)
-                                                          && ((int?)biz["queryScope"] != 1 || shift != null && (string)g.Request["chguserno"] == shift.EpNo && g.Time >= shift.Opened)
+                                                          && OfAskedShift(biz, (string)g.Request["chguserno"], g.Request["chgshift"])
                                                           && In((string)g.Request["chguserno"], biz["epnoList"]))
                     .Select(g => new
                     {

@@ -2,12 +2,11 @@
 // no call of the POS does, so they start empty and a test sets them: the charge rules
 // (AddChargeRule; "chargerule" lists them, and a charge previewed by a rule gets the rule's gift:
 // ApiServer.Member.cs's "chargePreview"), the member grades (AddMemberGrade; "gradeRule" lists them,
-// "gradeEdit" puts a member in one of them) and the member activities of a payment (AddMemberActivity;
-// "activityList"). The shop's staff a member charge names as its sales person ("employeeList") are
-// the operators ApiServer.User.cs holds.
+// "gradeEdit" puts a member in one of them) and the member activities of a payment ("activityList":
+// the back office's rows, AddBackOfficeRow of ApiServer.Sync.cs). The shop's staff a member charge
+// names as its sales person ("employeeList") are the operators ApiServer.User.cs holds.
 using System.Collections.Generic;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 
 namespace PelvaVia.Catering.Stubs
 {
@@ -28,7 +27,6 @@ namespace PelvaVia.Catering.Stubs
 
         private readonly List<StubChargeRule> chargeRules = new List<StubChargeRule>();
         private readonly List<StubGrade> grades = new List<StubGrade>();
-        private readonly List<JObject> memberActivities = new List<JObject>();
 
         /// <summary>A charge rule: paying priceFen puts moneyFen on the card; grades: the member grades it is for (none: all).</summary>
         public void AddChargeRule(string ruleId, int priceFen, int moneyFen, params string[] gradeIds)
@@ -42,13 +40,6 @@ namespace PelvaVia.Catering.Stubs
         {
             lock (sync)
                 grades.Add(new StubGrade { Id = id, Name = name, Order = order });
-        }
-
-        /// <summary>A member activity offered at payment: type 2 and 4 apply without the cashier's choice; amountFen: the least bill.</summary>
-        public void AddMemberActivity(int id, int type, string name, int amountFen, params string[] liveTimes)
-        {
-            lock (sync)
-                memberActivities.Add(new JObject { ["id"] = id, ["type"] = type, ["name"] = name, ["amount"] = amountFen, ["live_time"] = new JArray(liveTimes), ["set_charge"] = false });
         }
 
         /// <summary>
@@ -116,7 +107,7 @@ namespace PelvaVia.Catering.Stubs
             {
                 if (FindMember((string)biz["cno"]) == null)
                     return Gateway(5003, "no member " + biz["cno"]);
-                return Gateway(0, "", new JArray(memberActivities.Select(a => a.DeepClone())));
+                return Gateway(0, "", Rows("activityList"));
             });
 
             Handle("employeeList", biz => Gateway(0, "", users.Values.Select(u => new { employee_id = u.No, employee_name = u.Name, employee_phone = "" }).ToList()));

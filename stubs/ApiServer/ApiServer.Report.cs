@@ -34,15 +34,8 @@ namespace PelvaVia.Catering.Stubs
                 }
                 DateTime from = DateTime.MinValue, to = DateTime.MaxValue;
                 int type = (int?)biz["type"] ?? 0;
-                if (type == 3)
-                {
-                    if (!DateTime.TryParse((string)biz["starttime"], out from) || !DateTime.TryParse((string)biz["endtime"], out to))
-                        return new { code = "5101", msg = "history bills need starttime and endtime" };
-                    if (((string)biz["endtime"]).Trim().Length <= 10)
-                        to = to.AddDays(1).AddTicks(-1);
-                    if (to < from)
-                        return new { code = "5102", msg = "endtime is before starttime" };
-                }
+                if (type == 3 && (string.IsNullOrWhiteSpace((string)biz["starttime"]) || !Range(biz, "starttime", "endtime", out from, out to)))
+                    return new { code = "5101", msg = "history bills need starttime and endtime, the first not after the second" };
                 var list = SettledBills().Where(s => (string.IsNullOrEmpty(tableNo) || (string)s.CheckOut["tableno"] == tableNo)
                                                      && s.PaidAt >= from && s.PaidAt <= to
                                                      && (type != 1 || s.Shift != null && s.Shift.No == (int?)biz["shift"]))

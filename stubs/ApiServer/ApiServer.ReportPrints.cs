@@ -60,8 +60,8 @@ namespace PelvaVia.Catering.Stubs
                     case 4:
                     {
                         string id = (string)query["billId"], no = (string)query["billno"];
-                        var paid = SettledBills().FirstOrDefault(s => s.BillId == id || s.Bill.BillNo == no);
-                        StubBill bill = paid != null ? paid.Bill : bills.Values.FirstOrDefault(b => b.BillId == id || b.BillNo == no);
+                        StubSettled paid;
+                        StubBill bill = AnyBill(id, no, out paid);
                         if (bill == null)
                             return new { code = "7003", msg = "no bill " + (id ?? no) };
                         if (bill.Items.Count == 0)

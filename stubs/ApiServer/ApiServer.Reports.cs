@@ -4,7 +4,8 @@
 // ("getSaleReport", committype 1, 2, 3), the returned or given lines one by one ("getBackInfoReport",
 // committype 1, 2), a bill's details with its lines and payments ("getBillInfoReport"), sales by
 // period of the day ("salesStatisticsForPeriod"), and the dishes and cost departments to filter by
-// ("getDishesForPosReport", "costDepartment"). All are computed from the bills the stand-in holds:
+// ("getDishesForPosReport"; "costDepartment": the back office's rows, AddBackOfficeRow of
+// ApiServer.Sync.cs). All are computed from the bills the stand-in holds:
 // the settled ones with their payments (ApiServer.Report.cs) counted at their checkout time, the open
 // ones (ApiServer.Table.cs), the lines given free on them, and the dishes returned from them, which
 // "backDishes" and the terminal's "dishback" keep here (KeepReturn). billtype 1 takes the settled
@@ -28,14 +29,6 @@ namespace PelvaVia.Catering.Stubs
         }
 
         private readonly List<StubReturn> returns = new List<StubReturn>();
-        private readonly List<KeyValuePair<string, string>> costDepartments = new List<KeyValuePair<string, string>>();
-
-        /// <summary>Adds a cost department (the back office's; "costDepartment" lists them).</summary>
-        public void AddCostDepartment(string cdno, string cdname)
-        {
-            lock (sync)
-                costDepartments.Add(new KeyValuePair<string, string>(cdno, cdname));
-        }
 
         /// <summary>Keeps a return of count of a bill line, with its reason (the request line's, else the request's) and operator.</summary>
         private void KeepReturn(StubBill bill, StubItem item, double count, JObject request)
@@ -64,12 +57,24 @@ namespace PelvaVia.Catering.Stubs
             return to >= from;
         }
 
+        /// <summary>The bills settled in the range.</summary>
+        private List<StubSettled> SettledIn(DateTime from, DateTime to)
+        {
+            return SettledBills().Where(s => s.PaidAt >= from && s.PaidAt <= to).ToList();
+        }
+
+        /// <summary>The bills settled in the range of a business type: table bills are eat-in (businesstype 0), the take-out types have none of them.</summary>
+        private List<StubSettled> EatInSettledIn(JObject biz, DateTime from, DateTime to)
+        {
+            return ((int?)biz["businesstype"] ?? 0) > 0 ? new List<StubSettled>() : SettledIn(from, to);
+        }
+
         /// <summary>The bills of a billtype (1 settled, 2 open, 0 both) in the range, with the time each counts at.</summary>
         private List<KeyValuePair<StubBill, DateTime>> BillsOf(int billtype, DateTime from, DateTime to)
         {
             var list = new List<KeyValuePair<StubBill, DateTime>>();
             if (billtype != 2)
-                list.AddRange(SettledBills().Where(s => s.PaidAt >= from && s.PaidAt <= to).Select(s => new KeyValuePair<StubBill, DateTime>(s.Bill, s.PaidAt)));
+                list.AddRange(SettledIn(from, to).Select(s => new KeyValuePair<StubBill, DateTime>(s.Bill, s.PaidAt)));
             if (billtype != 1)
                 list.AddRange(bills.Values.Where(b => b.OpenedAt >= from && b.OpenedAt <= to).Select(b => new KeyValuePair<StubBill, DateTime>(b, b.OpenedAt)));
             return list;
@@ -98,6 +103,13 @@ namespace PelvaVia.Catering.Stubs
             return full.Amount;
         }
 
+        /// <summary>A bill by id or number: a settled one (paid) or an open one; null when none.</summary>
+        private StubBill AnyBill(string id, string no, out StubSettled paid)
+        {
+            paid = SettledBills().FirstOrDefault(s => s.BillId == id || s.Bill.BillNo == no);
+            return paid != null ? paid.Bill : bills.Values.FirstOrDefault(b => b.BillId == id || b.BillNo == no);
+        }
+
         private StubCategory CategoryOf(StubDish dish)
         {
             return categories.FirstOrDefault(c => c.Rcid == dish.Rcid) ?? new StubCategory();
@@ -121,6 +133,20 @@ namespace PelvaVia.Catering.Stubs
             return groups.Select(g => (object)new { g.project, g.frequency, amount = Money(g.amount), percent = Percent(g.amount, total), pricediff = "0.00" }).ToList();
         }
 
+        /// <summary>The table and guest figures of settled bills (BusinessIncomeBean2).</summary>
+        private object IncomeFigures(List<StubSettled> paid)
+        {
+            double consume = paid.Sum(s => s.Total), taken = paid.Sum(Takings);
+            int guests = paid.Sum(s => s.Bill.Member);
+            return new
+            {
+                tablesCount = paid.Count, tablesPercent = Percent(paid.Count, tables.Count), tablesAverage = Money(paid.Count == 0 ? 0 : consume / paid.Count), tablesReal = Money(paid.Count == 0 ? 0 : taken / paid.Count),
+                membersCount = guests, membersPercent = 0.0, membersAverage = Money(guests == 0 ? 0 : consume / guests), membersReal = Money(guests == 0 ? 0 : taken / guests),
+                payliness = paid.Sum(s => ((JArray)s.CheckOut["paymentlist"] ?? new JArray()).Count),
+                backDishesAmount = Money(returns.Where(r => paid.Any(s => s.Bill == r.Bill)).Sum(r => Gross(r.Item))), billsCount = paid.Count
+            };
+        }
+
         private static object DetailRow(StubBill bill, StubItem item, DateTime at, string remark, string epname)
         {
             return new
@@ -139,21 +165,11 @@ namespace PelvaVia.Catering.Stubs
                 DateTime from, to;
                 if (!Range(biz, "beginTime", "endTime", out from, out to))
                     return BadDates;
-                // Table bills are eat-in (businesstype 0); the take-out types have none of them.
-                var paid = ((int?)biz["businesstype"] ?? 0) > 0 ? new List<StubSettled>() : SettledBills().Where(s => s.PaidAt >= from && s.PaidAt <= to).ToList();
+                var paid = EatInSettledIn(biz, from, to);
                 var lines = paid.SelectMany(s => s.Bill.Items).ToList();
                 var pays = paid.SelectMany(s => (JArray)s.CheckOut["paymentlist"] ?? new JArray()).ToList();
                 var discounts = lines.Where(i => i.Free).Select(i => new KeyValuePair<string, double>("赠菜", Gross(i)))
                     .Concat(lines.Where(i => !i.Free && i.Discount < 100).Select(i => new KeyValuePair<string, double>("单品折扣", Gross(i) - i.Amount)));
-                double consume = paid.Sum(s => s.Total), taken = paid.Sum(Takings);
-                int guests = paid.Sum(s => s.Bill.Member);
-                var returned = returns.Where(r => paid.Any(s => s.Bill == r.Bill)).Sum(r => Gross(r.Item));
-                var bean2 = new
-                {
-                    tablesCount = paid.Count, tablesPercent = Percent(paid.Count, tables.Count), tablesAverage = Money(paid.Count == 0 ? 0 : consume / paid.Count), tablesReal = Money(paid.Count == 0 ? 0 : taken / paid.Count),
-                    membersCount = guests, membersPercent = 0.0, membersAverage = Money(guests == 0 ? 0 : consume / guests), membersReal = Money(guests == 0 ? 0 : taken / guests),
-                    payliness = pays.Count, backDishesAmount = Money(returned), billsCount = paid.Count
-                };
                 return new
                 {
                     code = "0",
@@ -165,7 +181,7 @@ namespace PelvaVia.Catering.Stubs
                             list1 = IncomeRows(lines, i => CategoryOf(i.Dish).Name ?? "", Gross),
                             list2 = IncomeRows(discounts, d => d.Key, d => d.Value),
                             list3 = IncomeRows(pays, p => (string)p["pmname"] ?? "", p => Takings(p)),
-                            list4 = new[] { bean2 },
+                            list4 = new[] { IncomeFigures(paid) },
                             list5 = new object[0],
                             list6 = new object[0]
                         }
@@ -220,8 +236,8 @@ namespace PelvaVia.Catering.Stubs
             Handle("getBillInfoReport", biz =>
             {
                 string no = (string)biz["billno"];
-                var paid = SettledBills().FirstOrDefault(s => s.Bill.BillNo == no);
-                StubBill bill = paid != null ? paid.Bill : bills.Values.FirstOrDefault(b => b.BillNo == no);
+                StubSettled paid;
+                StubBill bill = AnyBill(null, no, out paid);
                 if (bill == null)
                     return new { code = "7003", msg = "no bill " + no };
                 var pays = paid == null ? new JArray() : (JArray)paid.CheckOut["paymentlist"] ?? new JArray();
@@ -267,8 +283,7 @@ namespace PelvaVia.Catering.Stubs
                 int start = Minutes((string)biz["startperiod"], 0), end = Minutes((string)biz["endperiod"], 0), step = 60 * Math.Max(1, (int?)biz["periodgranularity"] ?? 1);
                 if (end == 0) end = 24 * 60; // the window's end hours run 0:00 to 23:00; 0:00 is the day's end
                 var rcids = Ids(biz["rcids"]);
-                var paid = ((int?)biz["businesstype"] ?? 0) > 0 ? new List<StubSettled>() : SettledBills().Where(s => s.PaidAt >= from && s.PaidAt <= to
-                                                                                                                   && (rcids.Count == 0 || s.Bill.Items.Any(i => rcids.Contains(i.Dish.Rcid)))).ToList();
+                var paid = EatInSettledIn(biz, from, to).Where(s => rcids.Count == 0 || s.Bill.Items.Any(i => rcids.Contains(i.Dish.Rcid))).ToList();
                 Func<IEnumerable<StubSettled>, string, object> row = (some, period) =>
                 {
                     var chosen = some.ToList();
@@ -299,12 +314,7 @@ namespace PelvaVia.Catering.Stubs
                 list = dishes.Select(d => new { dishesid = d.Id, dishesno = d.No, dishesname = d.Name, dishesnamee = d.Name, mnemonic = d.No, status = 1 }).ToList()
             });
 
-            Handle("costDepartment", biz => new
-            {
-                code = "0",
-                msg = "",
-                list = costDepartments.Select((c, i) => new { cdid = i + 1, ognid = 1, cdno = c.Key, cdname = c.Value }).ToList()
-            });
+            Handle("costDepartment", RowList("costDepartment"));
         }
 
         /// <summary>"8:00" as minutes of the day; empty gives the default.</summary>

@@ -6,8 +6,8 @@
 // backDishesReq, freeDishesReqList, all checked before any is done), calling up waiting dishes and
 // urging the others, of the whole bill or of categories ("openDishes"), a line's discount
 // ("discountDishes", percent) and price ("changePrice"), the discount schemes the shop holds
-// ("discountScheme"), and the buffet head of a bill, from its meal-mark lines ("buffet.tablebill.query",
-// ApiServer.MealMark.cs).
+// ("discountScheme": the back office's rows, AddBackOfficeRow of ApiServer.Sync.cs), and the buffet
+// head of a bill, from its meal-mark lines ("buffet.tablebill.query", ApiServer.MealMark.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,15 +17,6 @@ namespace PelvaVia.Catering.Stubs
 {
     public partial class ApiServer
     {
-        private readonly List<object> discountSchemes = new List<object>();
-
-        /// <summary>Adds a discount scheme ("discountScheme") of activityType type.</summary>
-        public void AddDiscountScheme(int id, string name, int type)
-        {
-            lock (sync)
-                discountSchemes.Add(new { activityId = id, activityName = name, activityType = type, activityGrade = 1 });
-        }
-
         private StubBill BillOfLine(string detailId)
         {
             return bills.Values.FirstOrDefault(b => b.Items.Any(i => i.DetailId == detailId));
@@ -135,12 +126,6 @@ namespace PelvaVia.Catering.Stubs
             return new { code = "0", msg = msg };
         }
 
-        /// <summary>The bill line of a request, or null.</summary>
-        private StubItem Line(JObject biz, string field)
-        {
-            return BillLine((string)biz[field]);
-        }
-
         void RegisterTables()
         {
             Handle("backDishes", biz =>
@@ -188,7 +173,7 @@ namespace PelvaVia.Catering.Stubs
 
             Handle("discountDishes", biz =>
             {
-                var item = Line(biz, "billdetailedId");
+                var item = BillLine((string)biz["billdetailedId"]);
                 double discount = (double?)biz["discount"] ?? -1;
                 if (item == null)
                     return new { code = "2007", msg = "no bill line " + biz["billdetailedId"] };
@@ -201,7 +186,7 @@ namespace PelvaVia.Catering.Stubs
 
             Handle("changePrice", biz =>
             {
-                var item = Line(biz, "billdetailedid");
+                var item = BillLine((string)biz["billdetailedid"]);
                 double price = (double?)biz["price"] ?? -1;
                 if (item == null)
                     return new { code = "2007", msg = "no bill line " + biz["billdetailedid"] };
@@ -213,7 +198,7 @@ namespace PelvaVia.Catering.Stubs
 
             Handle("discountScheme", biz => OpenBill(biz, "tableno") == null
                 ? (object)new { code = "2001", msg = "table " + biz["tableno"] + " is not open" }
-                : TerminalList(discountSchemes.ToList()));
+                : TerminalList(Rows("discountScheme")));
 
             Handle("buffet.tablebill.query", biz =>
             {

@@ -22,10 +22,10 @@ namespace PelvaVia.Catering.Stubs
     {
         private class StubEcoOrder
         {
-            public string OrderId, OutOrderId, Reason, CreateTime, ComputerIp;
+            public string OrderId, OutOrderId, CreateTime, ComputerIp;
             public string RiderName = "", RiderTel = "";
             public bool SoldOut, Paid;
-            public int BackType, Source, DayIndex, Status, Delivery;
+            public int Source, DayIndex, Status, Delivery;
             public double BackAmount;
             public List<StubItem> Items = new List<StubItem>();
             public double Total { get { return Math.Round(Items.Sum(i => i.Count * i.Dish.Price), 2); } }
@@ -168,8 +168,6 @@ namespace PelvaVia.Catering.Stubs
                 if (string.IsNullOrEmpty((string)biz["reason"]))
                     return new { code = "6004", msg = "a reason is required" };
                 order.Status = 18;
-                order.BackType = (int?)biz["atype"] ?? 0;
-                order.Reason = (string)biz["reason"];
                 if (asked != null)
                     asked.State = 18;
                 return new { code = "0", msg = "" };

@@ -3,7 +3,7 @@
 // the platform, to take back a whole order. The POS's take-out timer lists the open requests
 // ("eco.getBackorder"); the cashier answers one through "backEcoOrder" with its id (atype 18 agree:
 // the order is refused; 22 refuse: the order stands); a request whose order the POS does not list is
-// noted ("updateordernotice") and closed ("eco.updateBackorder"). Also the delivery slip of an order
+// noted ("updateordernotice", which only checks it is open) and closed ("eco.updateBackorder"). Also the delivery slip of an order
 // ("takeOutFoodBillDeliveryPrint"), kept in Printouts.
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +20,6 @@ namespace PelvaVia.Catering.Stubs
             public int Type;
             /// <summary>0 open, 18 agreed, 22 refused, 1 closed without an answer.</summary>
             public int State;
-            public bool Noticed;
         }
 
         private readonly List<StubEcoBack> ecoBacks = new List<StubEcoBack>();
@@ -55,10 +54,8 @@ namespace PelvaVia.Catering.Stubs
 
             Handle("updateordernotice", biz =>
             {
-                var back = OpenEcoBack(biz);
-                if (back == null)
+                if (OpenEcoBack(biz) == null)
                     return new { code = "6010", msg = "no open return request " + biz["id"] };
-                back.Noticed = true;
                 return new { code = "0", msg = "" };
             });
 

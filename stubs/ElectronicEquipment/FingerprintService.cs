@@ -1,7 +1,7 @@
 // Stand-in for the fingerprint reader of the device library ElectronicEquipment (a USB reader
 // and its vendor SDK, which can't be had here). No reader is attached, so doWorkEvent is never
-// raised; templates are held in memory and Identify matches them byte for byte. Start opens the reader
-// set in ElectronicEquipmentConfig.FingerprintConfig (none here), Dispose closes it.
+// raised; templates are held in memory and Identify matches them byte for byte. Start has no reader
+// to open; Dispose drops the templates.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -26,25 +26,12 @@ namespace ElectronicEquipment.Fingerprint
 
         public event FingerprintWorkHandler doWorkEvent;
 
-        /// <summary>
-        /// Whether Start found a reader set for this till.
-        /// </summary>
-        public bool IsStarted { get; private set; }
-
-        /// <summary>
-        /// Opens the reader set in ElectronicEquipmentConfig.FingerprintConfig.
-        /// </summary>
         public void Start()
         {
-            IsStarted = ElectronicEquipmentConfig.FingerprintConfig != null;
         }
 
-        /// <summary>
-        /// Closes the reader and drops the templates.
-        /// </summary>
         public void Dispose()
         {
-            IsStarted = false;
             templates.Clear();
         }
 
