@@ -138,9 +138,9 @@ namespace PelvaVia.Catering.Stubs
             Handle("chargeList", biz =>
             {
                 System.DateTime from, to;
-                if (!System.DateTime.TryParse((string)biz["begin_date"], out from) || !System.DateTime.TryParse((string)biz["end_date"], out to))
-                    return new { code = "5101", msg = "begin_date and end_date are required" };
-                var res = charges.Values.Where(c => c.State != "pending" && c.State != "cancelled" && c.Time.Date >= from.Date && c.Time.Date <= to.Date)
+                if (string.IsNullOrWhiteSpace((string)biz["begin_date"]) || !Range(biz, "begin_date", "end_date", out from, out to))
+                    return new { code = "5101", msg = "begin_date and end_date are required, the first not after the second" };
+                var res = charges.Values.Where(c => c.State != "pending" && c.State != "cancelled" && c.Time >= from && c.Time <= to)
                     .Select(c => new
                     {
                         chargeId = c.DealId, bizId = c.BizId, uno = c.CardNo, phone = FindMember(c.CardNo).Phone,
