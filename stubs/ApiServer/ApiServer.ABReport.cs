@@ -26,17 +26,17 @@ namespace PelvaVia.Catering.Stubs
 
         private static JToken FirstPayment(StubSettled bill)
         {
-            return ((JArray)bill.CheckOut["paymentlist"] ?? new JArray()).FirstOrDefault() ?? new JObject();
+            return bill.Payments.FirstOrDefault() ?? new JObject();
         }
 
         private object BRows(IEnumerable<StubSettled> kept)
         {
             return kept.Select(s =>
             {
-                var pays = (JArray)s.CheckOut["paymentlist"] ?? new JArray();
+                var pays = s.Payments;
                 return new
                 {
-                    billid = s.BillId, billno = s.Bill.BillNo, tableid = s.Bill.TableNo, tableno = tables.ContainsKey(s.Bill.TableNo) ? tables[s.Bill.TableNo] : s.Bill.TableNo,
+                    billid = s.BillId, billno = s.Bill.BillNo, tableid = s.Bill.TableNo, tableno = TableName(s.Bill.TableNo),
                     price = s.Total, totalprice = Takings(s), consume = s.Total, noconsume = 0, excellent = Math.Round(s.Total - ((double?)s.CheckOut["amount"] ?? s.Total), 2),
                     payname = string.Join(",", pays.Select(p => (string)p["pmname"])), payptid = string.Join(",", pays.Select(p => (int?)p["pmtype"] ?? 0))
                 };
@@ -54,7 +54,7 @@ namespace PelvaVia.Catering.Stubs
         {
             Handle("getPaymenttypePercent", biz =>
             {
-                var types = SettledBills().SelectMany(s => (JArray)s.CheckOut["paymentlist"] ?? new JArray())
+                var types = SettledBills().SelectMany(s => s.Payments)
                     .GroupBy(p => (int?)p["pmtype"] ?? 0).Select(g => new KeyValuePair<int, string>(g.Key, (string)g.First()["pmname"]))
                     .Concat(bPercents.Keys.Select(k => new KeyValuePair<int, string>(k, ""))).GroupBy(t => t.Key).Select(g => g.First());
                 double percent;
@@ -152,7 +152,7 @@ namespace PelvaVia.Catering.Stubs
                     return BadDates;
                 var kept = bReports.Where(r => r.Key >= from.Date && r.Key <= to).SelectMany(r => r.Value.Kept).ToList();
                 double taken = kept.Sum(Takings);
-                var list = kept.SelectMany(s => (JArray)s.CheckOut["paymentlist"] ?? new JArray()).GroupBy(p => (string)p["pmname"]).Select(g => new
+                var list = kept.SelectMany(s => s.Payments).GroupBy(p => (string)p["pmname"]).Select(g => new
                 {
                     itemname = g.Key, occurcount = g.Count().ToString(), saleamount = Money(g.Sum(p => Takings(p))), saletotalamount = Money(taken),
                     salepercent = Percent(g.Sum(p => Takings(p)), taken).ToString("0.00"), itemtype = "3", businessIncomeBean2 = (object)null

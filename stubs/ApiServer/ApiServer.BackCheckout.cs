@@ -26,7 +26,7 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "4020", msg = "bill " + billId + " is not settled" };
                 PaidBills.RemoveAll(b => b.Key == billId);
                 ReopenedBills.Add(new KeyValuePair<string, string>(billId, (string)biz["remark"]));
-                return new { code = "0", msg = "", paymentlist = paid.CheckOut["paymentlist"] ?? new JArray() };
+                return new { code = "0", msg = "", paymentlist = paid.Payments };
             });
 
             Handle("getBillName", biz =>
@@ -35,7 +35,7 @@ namespace PelvaVia.Catering.Stubs
                 if (!DateTime.TryParse((string)biz["paydate"], out day))
                     return new { code = "4022", msg = "paydate is required" };
                 string text = (string)biz["tableName"] ?? "";
-                var names = SettledBills().Where(b => b.PaidAt.Date == day.Date).Select(b => tables.ContainsKey(b.Bill.TableNo) ? tables[b.Bill.TableNo] : b.Bill.TableNo)
+                var names = SettledBills().Where(b => b.PaidAt.Date == day.Date).Select(b => TableName(b.Bill.TableNo))
                     .Where(name => name.Contains(text)).Distinct().ToList();
                 return new { code = "0", msg = "", list = names };
             });

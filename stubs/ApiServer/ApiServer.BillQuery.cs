@@ -22,8 +22,8 @@ namespace PelvaVia.Catering.Stubs
             double min = (double?)biz["minprice"] ?? 0, max = (double?)biz["maxprice"] ?? 0;
             var found = SettledBills().Where(s =>
             {
-                var pays = (JArray)s.CheckOut["paymentlist"] ?? new JArray();
-                string name = tables.ContainsKey(s.Bill.TableNo) ? tables[s.Bill.TableNo] : s.Bill.TableNo;
+                var pays = s.Payments;
+                string name = TableName(s.Bill.TableNo);
                 return (s.Shift != null ? s.Shift.PayDate.Date : s.PaidAt.Date) == day.Date
                     && (text("tableno") == "" || s.Bill.TableNo == text("tableno"))
                     && (text("billno") == "" || s.Bill.BillNo == text("billno"))
@@ -44,13 +44,13 @@ namespace PelvaVia.Catering.Stubs
                 list = shown.GroupBy(s => s.Bill.TableNo).Select(g => new
                 {
                     tableno = g.Key,
-                    tablename = tables.ContainsKey(g.Key) ? tables[g.Key] : g.Key,
+                    tablename = TableName(g.Key),
                     billlist = g.Select(s =>
                     {
-                        var pays = (JArray)s.CheckOut["paymentlist"] ?? new JArray();
+                        var pays = s.Payments;
                         return new
                         {
-                            billid = s.BillId, billno = s.Bill.BillNo, tableno = s.Bill.TableNo, tablename = tables.ContainsKey(g.Key) ? tables[g.Key] : g.Key,
+                            billid = s.BillId, billno = s.Bill.BillNo, tableno = s.Bill.TableNo, tablename = TableName(g.Key),
                             paytime = s.PaidAt, totalconsume = s.Total, realprice = s.Total, totalreceipts = Takings(s), memberno = s.Bill.MemberNo,
                             notype = 1, payptid = 0, dningtype = 0, staffmealflag = 1, pmname = string.Join(",", pays.Select(p => (string)p["pmname"])),
                             counterBillPay = pays.Select(p => new { pmid = (int?)p["pmid"] ?? 0, pmtype = (int?)p["pmtype"] ?? 0, checktime = s.PaidAt.ToString("yyyy-MM-dd HH:mm:ss") }).ToList(),

@@ -219,8 +219,8 @@ namespace PelvaVia.Catering.Stubs
                 {
                     code = "0",
                     msg = "",
-                    paymentlist = paid.CheckOut["paymentlist"] ?? new JArray(),
-                    list = new[] { new { billid = bill.BillId, billno = bill.BillNo, consume = Consume(bill), totalconsume = paid.Total, paymentlist = paid.CheckOut["paymentlist"] ?? new JArray(), list = FastFoodLines(bill) } }
+                    paymentlist = paid.Payments,
+                    list = new[] { new { billid = bill.BillId, billno = bill.BillNo, consume = Consume(bill), totalconsume = paid.Total, paymentlist = paid.Payments, list = FastFoodLines(bill) } }
                 };
             });
 

@@ -24,6 +24,12 @@ namespace PelvaVia.Catering.Stubs
             return tables.Keys.ToList().IndexOf(tableNo) + 1;
         }
 
+        /// <summary>The table's name, or its number for a table the stand-in doesn't hold.</summary>
+        private string TableName(string tableNo)
+        {
+            return tables.ContainsKey(tableNo) ? tables[tableNo] : tableNo;
+        }
+
         private object TableState(string t)
         {
             StubBill bill;

@@ -17,7 +17,7 @@ namespace PelvaVia.Catering.Stubs
         /// <summary>The name of a payment method, as the settled bills' payments name it, else the shop's payment methods.</summary>
         private string PaymentName(int pmid)
         {
-            return SettledBills().SelectMany(s => (JArray)s.CheckOut["paymentlist"] ?? new JArray())
+            return SettledBills().SelectMany(s => s.Payments)
                 .Where(p => (int?)p["pmid"] == pmid).Select(p => (string)p["pmname"]).FirstOrDefault()
                 ?? paymentMethods.Where(p => (int)p["pmid"] == pmid).Select(p => (string)p["pmname"]).FirstOrDefault() ?? "";
         }

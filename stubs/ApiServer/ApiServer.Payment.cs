@@ -251,7 +251,7 @@ namespace PelvaVia.Catering.Stubs
                 {
                     code = "0",
                     msg = "",
-                    list = scanPayments.Where(p => p.Confirmed == confirmed).Select(p => new { tableno = p.TableNo, billid = p.BillNo, tablename = tables.ContainsKey(p.TableNo) ? tables[p.TableNo] : p.TableNo })
+                    list = scanPayments.Where(p => p.Confirmed == confirmed).Select(p => new { tableno = p.TableNo, billid = p.BillNo, tablename = TableName(p.TableNo) })
                 };
             });
 

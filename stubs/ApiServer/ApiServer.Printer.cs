@@ -78,7 +78,7 @@ namespace PelvaVia.Catering.Stubs
         {
             string head = new JObject
             {
-                ["guid"] = bill.BillId, ["tableno"] = bill.TableNo, ["tablename"] = tables.ContainsKey(bill.TableNo) ? tables[bill.TableNo] : bill.TableNo, ["billno"] = bill.BillNo,
+                ["guid"] = bill.BillId, ["tableno"] = bill.TableNo, ["tablename"] = TableName(bill.TableNo), ["billno"] = bill.BillNo,
                 ["epno"] = bill.EpNo ?? "", ["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), ["taskname"] = "点菜单"
             }.ToString();
             string lines = new JArray(items.Select((i, n) => new JObject

@@ -41,7 +41,7 @@ namespace PelvaVia.Catering.Stubs
                                                      && (type != 1 || s.Shift != null && s.Shift.No == (int?)biz["shift"]))
                     .Select(s =>
                     {
-                        var pays = ((JArray)s.CheckOut["paymentlist"] ?? new JArray()).Select(p => new
+                        var pays = s.Payments.Select(p => new
                         {
                             pmid = (int?)p["pmid"] ?? 0,
                             pmname = (string)p["pmname"],
@@ -76,6 +76,8 @@ namespace PelvaVia.Catering.Stubs
             public DateTime PaidAt;
             public StubBill Bill;
             public StubShift Shift;
+            /// <summary>The payment lines the checkout sent.</summary>
+            public JArray Payments { get { return (JArray)CheckOut["paymentlist"] ?? new JArray(); } }
         }
 
         private readonly List<StubSettled> settled = new List<StubSettled>();
@@ -106,7 +108,7 @@ namespace PelvaVia.Catering.Stubs
 
         private static double Takings(StubSettled bill)
         {
-            return Math.Round(((JArray)bill.CheckOut["paymentlist"] ?? new JArray()).Sum(Takings), 2);
+            return Math.Round(bill.Payments.Sum(Takings), 2);
         }
     }
 }

@@ -142,7 +142,7 @@ namespace PelvaVia.Catering.Stubs
             {
                 tablesCount = paid.Count, tablesPercent = Percent(paid.Count, tables.Count), tablesAverage = Money(paid.Count == 0 ? 0 : consume / paid.Count), tablesReal = Money(paid.Count == 0 ? 0 : taken / paid.Count),
                 membersCount = guests, membersPercent = 0.0, membersAverage = Money(guests == 0 ? 0 : consume / guests), membersReal = Money(guests == 0 ? 0 : taken / guests),
-                payliness = paid.Sum(s => ((JArray)s.CheckOut["paymentlist"] ?? new JArray()).Count),
+                payliness = paid.Sum(s => s.Payments.Count),
                 backDishesAmount = Money(returns.Where(r => paid.Any(s => s.Bill == r.Bill)).Sum(r => Gross(r.Item))), billsCount = paid.Count
             };
         }
@@ -167,7 +167,7 @@ namespace PelvaVia.Catering.Stubs
                     return BadDates;
                 var paid = EatInSettledIn(biz, from, to);
                 var lines = paid.SelectMany(s => s.Bill.Items).ToList();
-                var pays = paid.SelectMany(s => (JArray)s.CheckOut["paymentlist"] ?? new JArray()).ToList();
+                var pays = paid.SelectMany(s => s.Payments).ToList();
                 var discounts = lines.Where(i => i.Free).Select(i => new KeyValuePair<string, double>("赠菜", Gross(i)))
                     .Concat(lines.Where(i => !i.Free && i.Discount < 100).Select(i => new KeyValuePair<string, double>("单品折扣", Gross(i) - i.Amount)));
                 return new
@@ -240,7 +240,7 @@ namespace PelvaVia.Catering.Stubs
                 StubBill bill = AnyBill(null, no, out paid);
                 if (bill == null)
                     return new { code = "7003", msg = "no bill " + no };
-                var pays = paid == null ? new JArray() : (JArray)paid.CheckOut["paymentlist"] ?? new JArray();
+                var pays = paid == null ? new JArray() : paid.Payments;
                 string paytime = paid == null ? "" : paid.PaidAt.ToString("yyyy-MM-dd HH:mm:ss");
                 return new
                 {
@@ -250,7 +250,7 @@ namespace PelvaVia.Catering.Stubs
                     {
                         new
                         {
-                            billno = bill.BillNo, tableno = bill.TableNo, tablename = tables.ContainsKey(bill.TableNo) ? tables[bill.TableNo] : bill.TableNo,
+                            billno = bill.BillNo, tableno = bill.TableNo, tablename = TableName(bill.TableNo),
                             payuser = paid == null ? "" : UserName((string)paid.CheckOut["epno"] ?? bill.EpNo), useepname = UserName(bill.EpNo), tables = bill.Tables, member = bill.Member,
                             opentabletime = bill.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss"), paytime, dishescount = bill.Items.Sum(i => i.Count),
                             consume = Math.Round(bill.Items.Sum(Gross), 2), freeamount = Math.Round(bill.Items.Where(i => i.Free).Sum(Gross), 2),

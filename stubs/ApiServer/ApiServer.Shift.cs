@@ -62,7 +62,7 @@ namespace PelvaVia.Catering.Stubs
                 if (r == null) rows.Add(r = new HandoverRow { pmid = pmid });
                 return r;
             };
-            foreach (var p in paid.SelectMany(s => (JArray)s.CheckOut["paymentlist"] ?? new JArray()))
+            foreach (var p in paid.SelectMany(s => s.Payments))
             {
                 var r = row((int?)p["pmid"] ?? 0);
                 r.pmname = r.pmname ?? (string)p["pmname"];
@@ -226,7 +226,7 @@ namespace PelvaVia.Catering.Stubs
                             billcounts = paid.Count,
                             consumes = Money(consume),
                             totalconsumes = Money(consume),
-                            payliness = paid.Sum(s => ((JArray)s.CheckOut["paymentlist"] ?? new JArray()).Count),
+                            payliness = paid.Sum(s => s.Payments.Count),
                             takelarges = Money(drawer(1).Sum()),
                             takelargecounts = drawer(1).Count(),
                             pettycashs = Money(drawer(2).Sum()),
