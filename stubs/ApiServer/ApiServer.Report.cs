@@ -82,14 +82,15 @@ namespace PelvaVia.Catering.Stubs
 
         private readonly List<StubSettled> settled = new List<StubSettled>();
 
-        /// <summary>Keeps a bill "checkOut" settled, in the shift of the operator who settled it (or opened it).</summary>
-        private void KeepSettled(StubBill bill, JObject checkOut)
+        /// <summary>Keeps a bill settled for total, among PaidBills and in the shift of the operator who settled it (or opened it).</summary>
+        private void KeepSettled(StubBill bill, JObject checkOut, double total)
         {
             string epno = (string)checkOut["epno"] ?? bill.EpNo;
             bool fresh;
+            PaidBills.Add(new KeyValuePair<string, double>(bill.BillId, total));
             settled.Add(new StubSettled
             {
-                BillId = bill.BillId, Total = bill.Total, CheckOut = checkOut, PaidAt = DateTime.Now, Bill = bill,
+                BillId = bill.BillId, Total = total, CheckOut = checkOut, PaidAt = DateTime.Now, Bill = bill,
                 Shift = string.IsNullOrEmpty(epno) ? null : OpenShift(epno, out fresh)
             });
         }

@@ -94,13 +94,11 @@ namespace PelvaVia.Catering.Stubs
                     double amount = (double?)checkout["amount"] ?? 0;
                     if (Math.Abs(amount - total) > 0.005)
                         return new { code = "4001", msg = "amount " + amount + " differs from the bill total " + total };
-                    double paid = ((JArray)checkout["paymentlist"] ?? new JArray()).Sum(p => Takings(p));
+                    double paid = ((JArray)checkout["paymentlist"] ?? new JArray()).Sum(Takings);
                     if (paid + 0.005 < amount)
                         return new { code = "4002", msg = "paid " + paid + " is less than " + amount };
                     // Kept settled as a table checkout is, in the shift and the day's bills.
-                    PaidBills.Add(new KeyValuePair<string, double>(billId, total));
-                    KeepSettled(new StubBill { BillId = billId, BillNo = bill.BillNo, TableNo = (string)biz["tableno"], EpNo = (string)biz["epno"], Member = (int?)opening["member"] ?? 1 }, checkout);
-                    settled.Last().Total = total;
+                    KeepSettled(new StubBill { BillId = billId, BillNo = bill.BillNo, TableNo = (string)biz["tableno"], EpNo = (string)biz["epno"], Member = (int?)opening["member"] ?? 1 }, checkout, total);
                 }
                 else if (mode != 1)
                     return new { code = "4003", msg = "previewOrCheckout must be 1, 2 or 3" };

@@ -217,8 +217,7 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "4002", msg = "paid " + paid + " is less than " + amount };
                 bills.Remove(tableNo);
                 if (clearAfterCheckout) uncleared.Add(tableNo);
-                PaidBills.Add(new KeyValuePair<string, double>(bill.BillId, bill.Total));
-                KeepSettled(bill, biz);
+                KeepSettled(bill, biz, bill.Total);
                 TakeDeposit(bill, biz);
                 return new { code = "0", msg = "" };
             });
