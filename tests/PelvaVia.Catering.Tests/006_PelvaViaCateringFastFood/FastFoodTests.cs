@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
-using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.FastFood;
 using PelvaVia.Catering.Service.Operate;
 using Xunit;

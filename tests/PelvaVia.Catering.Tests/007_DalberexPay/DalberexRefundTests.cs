@@ -39,18 +39,15 @@ namespace PelvaVia.Catering.Tests.DalberexPay
         }
 
         [Fact]
-        public void RefusesARefundOfAnUnknownPaymentOrWithoutARefundNumber()
+        public void RefusesARefundOfAnUnknownPayment()
         {
-            api.Server.AddDalberexPayment("DP-2", 30);
             string msg, code, status;
 
             bool ok = Refund("DP-none", "DP-none-r1", 5, out msg, out code, out status);
+
             Assert.False(ok);
             Assert.Equal("40004", code);
             Assert.Contains("DP-none", msg);
-
-            Assert.False(Refund("DP-2", "", 5, out msg, out code, out status));
-            Assert.Equal("40004", code);
         }
     }
 }

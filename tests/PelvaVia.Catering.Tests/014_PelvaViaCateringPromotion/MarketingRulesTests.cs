@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Promotion;
 using Xunit;
 
@@ -38,22 +37,11 @@ namespace PelvaVia.Catering.Tests.Promotion
         /// <summary>The fast-food request as SettleAccountsKCMain.SetcheckOutPreviewCls builds it, with count MK1 at 25.00 and one MK2 at 10.00.</summary>
         internal static checkOutPreviewClass Order(double count)
         {
-            return new checkOutPreviewClass
-            {
-                previewOrCheckout = 1, notype = 1, dningtype = "1", epno = "1001", tableno = "KC", dsid = -1,
-                opentablereq = new fastfoodnoCls { fastfoodno = "", staffmealflag = 1, member = 1 },
-                couponsused = new List<couponsusedClass>(), expanddishs = new List<string>(),
-                orderdishesreq = new disheslistClass
-                {
-                    member = 1, wholenote = "",
-                    dishesList = new List<MenuClass>
-                    {
-                        new MenuClass { dishesNo = "MK1", dishesname = "MK1", count = count, price = 25, pricea = 25 },
-                        new MenuClass { dishesNo = "MK2", dishesname = "MK2", count = 1, price = 10, pricea = 10 }
-                    }
-                },
-                checkoutreq = new CheckOutRequest { tableno = "KC", epno = "1001", dsid = -1, paymentlist = new List<PaymentListItem>() }
-            };
+            var order = PosSteps.FastFoodOrder(null,
+                new MenuClass { dishesNo = "MK1", dishesname = "MK1", count = count, price = 25, pricea = 25 },
+                new MenuClass { dishesNo = "MK2", dishesname = "MK2", count = 1, price = 10, pricea = 10 });
+            order.dsid = order.checkoutreq.dsid = -1;
+            return order;
         }
 
         internal static checkOutPreviewClass Discounted(checkOutPreviewClass order)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using MemberDealMutual;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.Member;

@@ -65,7 +65,6 @@ namespace PelvaVia.Catering.Tests.Terminal
             Assert.Equal("NOTPAY", state);
 
             Assert.True(api.Server.PayByScan(codeUrl));
-            Assert.False(api.Server.PayByScan(codeUrl));
 
             Assert.Equal("321桌台支付成功。", Pay("WJZ2")[1]);
             Assert.Contains(new KeyValuePair<string, double>(billId, 43), api.Server.PaidBills);

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
 using PelvaVia.Catering.UIs.WpfTerminal.Biz;
 using TerminalCommon = PelvaVia.Catering.UIs.WpfTerminal.Api.Common;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 
 namespace PelvaVia.Catering.Tests.Terminal
 {
@@ -144,10 +143,7 @@ namespace PelvaVia.Catering.Tests.Terminal
             Login("305", "311", "123");
             List<string> r;
             Assert.True(KT("305", "0315", out r), string.Join("|", r));
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
-            {
-                tableNo = "315", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "933", count = 1 }, new placeOrderClassList { dishesNo = "934", count = 2 } }
-            }, false);
+            Order("315", Line("933", 1), Line("934", 2));
             // CLCC: the device's two-digit category codes (the last two of rcno) from column 8.
             string greens = TerminalCommon.getMClist.Single(c => c.rcname == "Terminal").rcno.Substring(1);
 
@@ -160,8 +156,7 @@ namespace PelvaVia.Catering.Tests.Terminal
 
         private static string[] Urged(string table)
         {
-            var bill = new DishesQueryService().GetAlreadyDishes(new AlreadyOrderRequestClass { tableno = table }, false);
-            return bill.list[0].list.Select(i => i.dishesno + ":" + i.urgedishcount).OrderBy(s => s).ToArray();
+            return Bill(table).list.Select(i => i.dishesno + ":" + i.urgedishcount).OrderBy(s => s).ToArray();
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-using System.Linq;
 using PelvaVia.Catering.Models;
 using ScanCodeToConfirmPayment;
 using Xunit;

@@ -12,7 +12,6 @@ namespace PelvaVia.Catering.Tests.Commons
         public CountingPlugin() { Created++; }
     }
 
-    [Collection("Pluggers")]
     public class PublicPluginTests
     {
         public PublicPluginTests()

@@ -8,7 +8,6 @@ using Xunit;
 namespace PelvaVia.Catering.Tests.PrintService
 {
     /// <summary>The print service's own licence check (FrmMain.CheckLicense) over Validates.</summary>
-    [Collection("Licence")]
     public class LicenceCheckTests
     {
         private static string Check()

@@ -12,9 +12,7 @@ using DbEngine.Service;
 using Models.Requests;
 using Models.Returns;
 using Newtonsoft.Json;
-using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Stubs;
 using PrintFormat;
@@ -165,15 +163,7 @@ namespace PelvaVia.Catering.Tests.PrintService
                 {
                     epno = "1001", member = 2, tableno = "PS-A", tables = 1, userepno = "1001", message = "", ptid = 0, memberno = "", devicetype = 1, usingtype = 1, resv_order = ""
                 }, false).code);
-                Assert.Equal("0", new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
-                {
-                    tableNo = "PS-A", ptid = "0", infokey = "pos", devicetype = 1, usingtype = 1,
-                    dishesList = new List<placeOrderClassList>
-                    {
-                        new placeOrderClassList { dishesNo = "PS1", count = 1, remark = "少辣", orderPracticeReqs = new List<disheprice>() },
-                        new placeOrderClassList { dishesNo = "PS2", count = 2, orderPracticeReqs = new List<disheprice>() }
-                    }
-                }, false).code);
+                Assert.Equal("0", PosSteps.Order("PS-A", PosSteps.Line("PS1", 1, "少辣"), PosSteps.Line("PS2", 2)).code);
 
                 // The print service: this station's printers as FrmMain.GetPrinterSetting loads them
                 // (operation 5), a print thread for each, and the order's task.

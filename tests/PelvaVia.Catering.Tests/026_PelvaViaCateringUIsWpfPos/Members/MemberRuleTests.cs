@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using PelvaVia.Catering.Models.Member;
-using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.StoredValues;
 using PelvaVia.Catering.Service.User;

@@ -6,7 +6,6 @@ using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.TakeOutFood;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.Service.StoredValues;
@@ -14,6 +13,7 @@ using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.TakeOutFood;
 using PelvaVia.Catering.Service.User;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 
 namespace PelvaVia.Catering.Tests.Pos.Reports
 {
@@ -35,19 +35,12 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         [Fact]
         public void BillReportListsSettledBillsInTheDateRangeAndOpenBills()
         {
-            api.Server.AddTable("R1", "Report 1");
-            api.Server.AddTable("R2", "Report 2");
             api.Server.AddDish("R01", "Soup", 15, "Report");
-            var tables = new TableService();
-            string paidId = tables.OpenTable(new OpenTableRequestsClass { tableno = "R1", member = 1, epno = "1001" }, false).billid;
-            string openId = tables.OpenTable(new OpenTableRequestsClass { tableno = "R2", member = 1, epno = "1001" }, false).billid;
-            foreach (string table in new[] { "R1", "R2" })
-                new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
-                {
-                    tableNo = table,
-                    dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "R01", count = 2 } }
-                }, false);
-            Assert.Equal("0", tables.SettleAccounts(new CheckOutRequest
+            string paidId = OpenTable(api, "R1", 1).billid;
+            string openId = OpenTable(api, "R2", 1).billid;
+            Order("R1", Line("R01", 2));
+            Order("R2", Line("R01", 2));
+            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest
             {
                 tableno = "R1",
                 amount = 30,

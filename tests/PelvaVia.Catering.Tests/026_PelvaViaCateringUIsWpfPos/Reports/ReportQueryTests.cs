@@ -11,6 +11,7 @@ using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.Service.StoredValues;
 using PelvaVia.Catering.Service.Table;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 
 namespace PelvaVia.Catering.Tests.Pos.Reports
 {
@@ -52,17 +53,10 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         /// <summary>Opens a table, orders, handles its lines, settles it (SettleAccountsMain's checkOut); answers the bill id.</summary>
         private string Settle(string tableNo, Dictionary<string, double> order, double amount, PaymentListItem pay, Action<Func<string, string>> handle)
         {
-            api.Server.AddTable(tableNo, "Table " + tableNo);
-            var tables = new TableService();
-            string billId = tables.OpenTable(new OpenTableRequestsClass { tableno = tableNo, member = 2, epno = "1001" }, false).billid;
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
-            {
-                tableNo = tableNo,
-                dishesList = order.Select(o => new placeOrderClassList { dishesNo = o.Key, count = o.Value }).ToList()
-            }, false);
-            handle?.Invoke(dishesNo => new DishesQueryService().GetAlreadyDishes(new AlreadyOrderRequestClass { tableno = tableNo, type = 0, flag = 1 }, false)
-                .list[0].list.First(i => i.dishesno == dishesNo && i.freeflag == 0).billdetailedid);
-            Assert.Equal("0", tables.SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = "1001", amount = amount, paymentlist = new List<PaymentListItem> { pay } }, false).code);
+            string billId = OpenTable(api, tableNo, 2).billid;
+            Order(tableNo, order.Select(o => Line(o.Key, o.Value)).ToArray());
+            handle?.Invoke(dishesNo => Bill(tableNo).list.First(i => i.dishesno == dishesNo && i.freeflag == 0).billdetailedid);
+            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = "1001", amount = amount, paymentlist = new List<PaymentListItem> { pay } }, false).code);
             settledAt.Add(DateTime.Now);
             return billId;
         }

@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.Service.Shifts;
-using PelvaVia.Catering.Service.StoredValues;
 using PelvaVia.Catering.Service.Table;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 
 namespace PelvaVia.Catering.Tests.Pos.Reports
@@ -37,37 +34,19 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             api.Server.AddDish("SH2", "Dumplings", 20, "Shift");
         }
 
-        // As LoginWindow.ApiLogin and GetLoginInfo keep the login's answer.
-        private void Login(string epno)
-        {
-            api.Server.AddUser(epno, "pw", "Cashier " + epno);
-            var login = new OperateService().GetLoginModelService(new LoginRequetClass { useType = "0", loginNo = epno, password = "pw" }, false);
-            Assert.Equal("0", login.code);
-            Public.LoginNo = login.list[0].epno;
-            Public.BillShiftid = login.list[0].billshiftid;
-            Public.Shift = login.list[0].shift;
-            Public.paydate = login.list[0].paydate;
-        }
-
         // A 45.00 bill paid with 50.00 cash, 5.00 given back (SettleAccountsMain).
         private string SettleTable(string tableNo)
         {
-            api.Server.AddTable(tableNo, "Table " + tableNo);
-            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = tableNo, member = 3, epno = Public.LoginNo }, false).billid;
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
-            {
-                tableNo = tableNo,
-                dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SH1", count = 2 }, new placeOrderClassList { dishesNo = "SH2", count = 1 } }
-            }, false);
-            var cash = new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 50, changeamount = 5, originalamount = 50 };
-            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = Public.LoginNo, amount = 45, paymentlist = new List<PaymentListItem> { cash } }, false).code);
+            string billId = OpenTable(api, tableNo, 3, Public.LoginNo).billid;
+            Order(tableNo, Line("SH1", 2), Line("SH2", 1));
+            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = Public.LoginNo, amount = 45, paymentlist = new List<PaymentListItem> { Cash(50, 5) } }, false).code);
             return billId;
         }
 
         [Fact]
         public void HandOverBookAmountShiftPaymentAndPrint()
         {
-            Login("2201");
+            Login(api, "2201");
             SettleTable("SH-A");
             // RaiseBills: 20.00 taken out of the drawer in cash.
             var withdrawal = new RaiseBillClass { waiterepid = Public.LoginNo, wmtype = 1, pmid = 1, payshift = int.Parse(Public.Shift), amount = 20, date = Public.paydate.ToString("yyyy-MM-dd") };
@@ -107,20 +86,12 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         [Fact]
         public void MemberChargeAndShiftBillReportAfterLogin()
         {
-            Login("2203");
+            Login(api, "2203");
             SettleTable("SH-B");
-            Login("2202");
+            Login(api, "2202");
             api.Server.AddMemberCard("SH100", "13900002202", "Zhao", 0);
-            var preview = new StoredValueService().GetChargePreview(new ChargePreviewRequest { cno = "SH100", money = 10000, biz_id = "SHIFT2202" }, false);
             string billId = SettleTable("SH-C");
-
-            // MemberCharge.ChargeCommit's request.
-            var charge = new ChargeCommitOrCancleRequest
-            {
-                type = 1, memberno = "SH100", payuserid = Public.LoginNo, payshift = int.Parse(Public.Shift), epno = Public.LoginNo,
-                biz_id = preview.list.res.biz_id, serialno = preview.list.res.biz_id, businessno = preview.list.res.deal_id, pmid = 1, amount = 100
-            };
-            Assert.Equal("0", new MemberService().GetChargeCommitOrCancle(charge, false).code);
+            ChargeInCash("SH100", 10000, "SHIFT2202");
             Assert.Equal(10000, api.Server.MemberBalanceFen("SH100"));
 
             // ReportMain's bill query of the shift (committype 1, type 1).

@@ -6,11 +6,11 @@ using PelvaVia.Catering.Models.CreditAccount;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.Trade;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 
 namespace PelvaVia.Catering.Tests.Pos.Settle
@@ -36,10 +36,9 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
         public void BillPutOnAMembersCreditIsOwedAndListedUntilTheDealIsCancelled()
         {
             api.Server.AddMemberCard("CR1", "13900000201", "Zhou", 1000);
-            api.Server.AddTable("CR1", "Credit 1");
             api.Server.AddDish("CRD1", "Duck", 26, "Credit");
-            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = "CR1", member = 2, epno = "1001" }, false).billid;
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass { tableNo = "CR1", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "CRD1", count = 2 } } }, false);
+            string billId = OpenTable(api, "CR1", 2).billid;
+            Order("CR1", Line("CRD1", 2));
             string msg, code;
 
             var preview = PosApi.DealPreview(new DealPreviewRequest { cno = "CR1", biz_id = "CR1-DEAL", payment_amount = 5200, consume_amount = 5200, payment_mode = 12, cashier_id = "-1" }, out msg, out code, false);

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Table;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 
 namespace PelvaVia.Catering.Tests.Pos.Settle
 {
@@ -35,11 +34,10 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
         [Fact]
         public void DepositTakenAtCheckoutRefundedRestoredAndPrinted()
         {
-            api.Server.AddTable("DP1", "Deposit 1");
             api.Server.AddDish("DPD1", "Hotpot base", 40, "Deposit");
             var operate = new OperateService();
-            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = "DP1", member = 2, epno = "1001" }, false).billid;
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass { tableNo = "DP1", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "DPD1", count = 1 } } }, false);
+            string billId = OpenTable(api, "DP1", 2).billid;
+            Order("DP1", Line("DPD1", 1));
 
             Assert.Equal("0", operate.IsNeedCafeterDeposit(billId, 1, false).code);
             var cash = new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 60, originalamount = 60, pay_deposit = 1, deposit_amount = 20 };

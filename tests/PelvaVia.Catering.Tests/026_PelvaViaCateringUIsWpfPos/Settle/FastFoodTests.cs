@@ -5,11 +5,11 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.FastFood;
 using PelvaVia.Catering.UIs.WpfPos;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 
 namespace PelvaVia.Catering.Tests.Pos.Settle
 {
@@ -35,39 +35,17 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             api.Server.AddBuyAgainRule(3201, "Cola at half price with two burgers", "FF1", 2, "FF2", 50);
         }
 
-        // As SettleAccountsKCMain.SetcheckOutPreviewCls builds it.
-        internal static checkOutPreviewClass Order(string billId, params MenuClass[] lines)
-        {
-            return new checkOutPreviewClass
-            {
-                previewOrCheckout = 1, billid = billId, notype = 1, dningtype = "1", epno = Public.LoginNo ?? "1001", tableno = "KC",
-                opentablereq = new fastfoodnoCls { fastfoodno = "", staffmealflag = 1, member = 1 },
-                couponsused = new List<couponsusedClass>(), expanddishs = new List<string>(),
-                orderdishesreq = new disheslistClass { member = 1, wholenote = "", dishesList = lines.ToList() },
-                checkoutreq = new CheckOutRequest { tableno = "KC", epno = Public.LoginNo ?? "1001", paymentlist = new List<PaymentListItem>() }
-            };
-        }
-
-        internal static getMenuByTableModel Preview(checkOutPreviewClass order)
-        {
-            string msg, code;
-            List<getMenuByTableModel> list;
-            List<getGqlist> soldOut;
-            Assert.True(KCFunctionApiClass.ApicheckOutPreview(order, out msg, out code, out list, out soldOut, false), msg);
-            return list.Single();
-        }
-
         // The window's lines after a preview: the server's detail ids, free flags and counts.
         private static checkOutPreviewClass Again(string billId, getMenuByTableModel bill)
         {
-            return Order(billId, bill.list.Select(l => new MenuClass { dishesNo = l.dishesno, count = l.count, billdetailedid = l.billdetailedid, freeflag = l.freeflag, alreadyorderdishes = 1 }).ToArray());
+            return FastFoodOrder(billId, bill.list.Select(l => new MenuClass { dishesNo = l.dishesno, count = l.count, billdetailedid = l.billdetailedid, freeflag = l.freeflag, alreadyorderdishes = 1 }).ToArray());
         }
 
         [Fact]
         public void DishGivenFreeThenReturned()
         {
             string billId = Guid.NewGuid().ToString().ToLower();
-            var bill = Preview(Order(billId, new MenuClass { dishesNo = "FF1", count = 2, price = 20 }, new MenuClass { dishesNo = "FF2", count = 2, price = 8 }));
+            var bill = FastFoodPreview(FastFoodOrder(billId, new MenuClass { dishesNo = "FF1", count = 2, price = 20 }, new MenuClass { dishesNo = "FF2", count = 2, price = 8 }));
             Assert.Equal(56, bill.consume);
             var burgers = bill.list.Single(l => l.dishesno == "FF1");
             var colas = bill.list.Single(l => l.dishesno == "FF2");
@@ -114,7 +92,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             cola.count = 1;
             Assert.Equal(2, cola.buyagainflag);
 
-            var bill = Preview(Order(Guid.NewGuid().ToString().ToLower(), burgers, cola));
+            var bill = FastFoodPreview(FastFoodOrder(Guid.NewGuid().ToString().ToLower(), burgers, cola));
 
             Assert.Equal(44, bill.consume);
             Assert.Equal(4, bill.list.Single(l => l.dishesno == "FF2").price);
@@ -124,7 +102,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             string msg, code;
             List<getMenuByTableModel> list;
             List<getGqlist> soldOut;
-            Assert.False(KCFunctionApiClass.ApicheckOutPreview(Order(Guid.NewGuid().ToString().ToLower(), burgers, two), out msg, out code, out list, out soldOut, false));
+            Assert.False(KCFunctionApiClass.ApicheckOutPreview(FastFoodOrder(Guid.NewGuid().ToString().ToLower(), burgers, two), out msg, out code, out list, out soldOut, false));
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Trade;

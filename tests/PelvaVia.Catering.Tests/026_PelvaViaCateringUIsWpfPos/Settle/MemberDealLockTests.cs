@@ -4,11 +4,10 @@ using Newtonsoft.Json;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Operate;
-using PelvaVia.Catering.Service.Table;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 
 namespace PelvaVia.Catering.Tests.Pos.Settle
@@ -35,22 +34,17 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
         }
 
         // A 45.00 bill on an open table.
-        private static string OpenBill(ApiFixture api, string tableNo)
+        private string OpenBill(string tableNo)
         {
-            api.Server.AddTable(tableNo, "Table " + tableNo);
-            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = tableNo, member = 2, epno = "1001" }, false).billid;
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
-            {
-                tableNo = tableNo,
-                dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "ML1", count = 2 }, new placeOrderClassList { dishesNo = "ML2", count = 1 } }
-            }, false);
+            string billId = OpenTable(api, tableNo, 2).billid;
+            Order(tableNo, Line("ML1", 2), Line("ML2", 1));
             return billId;
         }
 
         [Fact]
         public void MemberCardPaymentLockedPreviewedAndUnlocked()
         {
-            string billId = OpenBill(api, "ML-A");
+            string billId = OpenBill("ML-A");
             api.Server.AddMemberCard("ML100", "13900003201", "Sun", 5000);
             string msg, code;
             // MemberPayValidWindow: 30.00 of the bill from the card.
@@ -90,8 +84,8 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
         [Fact]
         public void PaidLineCancelledOffTheBill()
         {
-            string billId = OpenBill(api, "ML-B");
-            var cash = new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 20, originalamount = 20 };
+            string billId = OpenBill("ML-B");
+            var cash = Cash(20, 0);
             var card = new PaymentListItem { pmid = 3, pmtype = 1, pmname = "bank card", price = 25, originalamount = 25 };
             var operate = new OperateService();
 

@@ -6,11 +6,11 @@ using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Tests.Promotion;
 using PelvaVia.Catering.UIs.WpfPos;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 
 namespace PelvaVia.Catering.Tests.Pos.Settle
@@ -44,21 +44,11 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             return PosApi.GetMenuByTable(new AlreadyOrderRequestClass { tableno = tableNo, type = 0 }, out msg, out code, false);
         }
 
-        private static PaymentListItem Cash(double price, double change)
-        {
-            return new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = price, changeamount = change, originalamount = price };
-        }
-
         [Fact]
         public void TableBillReadThenSettledInCashWithChange()
         {
-            api.Server.AddTable("ST1", "Table ST1");
-            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = "ST1", member = 2, epno = "1001" }, false).billid;
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
-            {
-                tableNo = "ST1",
-                dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SD1", count = 2 }, new placeOrderClassList { dishesNo = "SD2", count = 1 } }
-            }, false);
+            string billId = OpenTable(api, "ST1", 2).billid;
+            Order("ST1", Line("SD1", 2), Line("SD2", 1));
             string code;
 
             var bill = Bill("ST1", out code);
@@ -106,26 +96,15 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Assert.Equal(2000, api.Server.MemberBalanceFen("SM1"));
         }
 
-        // As SettleAccountsKCMain.SetcheckOutPreviewCls builds it.
+        // The fast-food order with the window's -10086 line.
         private static checkOutPreviewClass FastFood(int previewOrCheckout, string billId, double amount, params PaymentListItem[] payments)
         {
-            return new checkOutPreviewClass
-            {
-                previewOrCheckout = previewOrCheckout, billid = billId, notype = 1, dningtype = "1", epno = "1001", tableno = "KC",
-                opentablereq = new fastfoodnoCls { fastfoodno = "", staffmealflag = 1, member = 1 },
-                couponsused = new List<couponsusedClass>(), expanddishs = new List<string>(),
-                orderdishesreq = new disheslistClass
-                {
-                    member = 1, wholenote = "",
-                    dishesList = new List<MenuClass>
-                    {
-                        new MenuClass { dishesNo = "SD1", count = 2, price = 12.5 },
-                        new MenuClass { dishesNo = "SD2", count = 1, price = 20 },
-                        new MenuClass { id = -10086, dishesNo = "SD2", count = 9, price = 20 }
-                    }
-                },
-                checkoutreq = new CheckOutRequest { tableno = "KC", epno = "1001", amount = amount, paymentlist = payments.ToList() }
-            };
+            var order = FastFoodOrder(billId, new MenuClass { dishesNo = "SD1", count = 2, price = 12.5 }, new MenuClass { dishesNo = "SD2", count = 1, price = 20 },
+                new MenuClass { id = -10086, dishesNo = "SD2", count = 9, price = 20 });
+            order.previewOrCheckout = previewOrCheckout;
+            order.checkoutreq.amount = amount;
+            order.checkoutreq.paymentlist.AddRange(payments);
+            return order;
         }
 
         private static bool Send(checkOutPreviewClass request, out string code, out List<getMenuByTableModel> list)

@@ -10,7 +10,6 @@ namespace PelvaVia.Catering.Tests.Pos.Start
     /// The licence check the POS runs at start (App.OnStartup, LoginWindow): 1 (no licence) and
     /// 2 (licence unreadable) make the login window refuse and exit.
     /// </summary>
-    [Collection("Licence")]
     public class LicenseTests
     {
         // Before the test method compiles: it names 026 types whose fields are WPF types.

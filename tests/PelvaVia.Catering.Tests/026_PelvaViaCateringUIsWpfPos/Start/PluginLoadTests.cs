@@ -11,7 +11,6 @@ namespace PelvaVia.Catering.Tests.Pos.Start
     /// At start (ServiceWindow) the POS loads the plug-ins the build puts in its Plugins folder
     /// with Global.GetPlugins; its screens then ask for them by name or type (Public.GetPluginByName/ByType).
     /// </summary>
-    [Collection("Pluggers")]
     public class PluginLoadTests
     {
         // Every name/type 026 asks for that a built plug-in answers (grep GetPluginByName(" / GetPluginByType(").

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.BasicData;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.WpfPos;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 
 namespace PelvaVia.Catering.Tests.Pos.Start
@@ -48,10 +47,9 @@ namespace PelvaVia.Catering.Tests.Pos.Start
             // The settling screen's payment buttons (SettleAccounts.Api.GetPaymentList) come from the sync's list.
             string msg, code;
             var cash = PosApi.GetPaymentList(out msg, out code).Single(p => p.pmname == "cash");
-            api.Server.AddTable("SY1", "Sync 1");
             api.Server.AddDish("SYD1", "Rice", 3, "Sync");
-            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = "SY1", member = 1, epno = "1001" }, false).billid;
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass { tableNo = "SY1", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SYD1", count = 2 } } }, false);
+            string billId = OpenTable(api, "SY1", 1).billid;
+            Order("SY1", Line("SYD1", 2));
 
             var paid = new TableService().SettleAccounts(new CheckOutRequest
             {

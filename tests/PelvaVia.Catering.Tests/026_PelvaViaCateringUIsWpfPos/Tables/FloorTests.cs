@@ -4,13 +4,12 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Common;
 using PelvaVia.Catering.Models.DishesModel;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Table;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 
 namespace PelvaVia.Catering.Tests.Pos.Tables
 {
@@ -37,41 +36,10 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             api.Server.AddDish("FL3", "Plum juice", 6, "Floor");
         }
 
-        // As OpenTableWindow.OpenTable builds the request.
-        private OpenTableModel Open(string tableNo, int member, string resvOrder = "")
-        {
-            api.Server.AddTable(tableNo, "Table " + tableNo);
-            return tables.OpenTable(new OpenTableRequestsClass
-            {
-                epno = "1001", member = member, tableno = tableNo, tables = 1, userepno = "1001", message = "", ptid = 0,
-                memberno = "", devicetype = 1, usingtype = 1, resv_order = resvOrder
-            }, false);
-        }
-
-        private OrderDishesDetailModel Order(string tableNo, string dishesNo, double count)
-        {
-            return dishesOperate.GetOrderDishesDetail(new placeOrderClass
-            {
-                tableNo = tableNo, ptid = "0", infokey = "pos", devicetype = 1, usingtype = 1,
-                dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = dishesNo, count = count } }
-            }, false);
-        }
-
-        private static getMenuByTableModel Bill(string tableNo)
-        {
-            var bill = new DishesQueryService().GetAlreadyDishes(new AlreadyOrderRequestClass { tableno = tableNo, type = 0, flag = 1 }, false);
-            return bill.code == "0" ? bill.list[0] : null;
-        }
-
-        private TableStatusReturnClass State(string tableNo)
-        {
-            return tables.GetTableStatus<TableStatusReturnClass>(new ShareTableStatusRequest { type = "CT", computerip = "" }, false).Single(t => t.tableno == tableNo);
-        }
-
         [Fact]
         public void OpenTableAndItsMenuLoads()
         {
-            var opened = Open("FL-A", 2);
+            var opened = OpenTable(api, "FL-A", 2);
 
             // OpenTableWindow.cs:868: the dishes window opens only when the menu loads.
             Assert.True(PublicClass.DishesMenu_Load("FL-A", "", 1, false, 1));
@@ -82,8 +50,8 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         [Fact]
         public void ReturnAndGiveADish()
         {
-            Open("FL-B", 2);
-            Order("FL-B", "FL2", 4);
+            OpenTable(api, "FL-B", 2);
+            Order("FL-B", Line("FL2", 4));
             string line = Bill("FL-B").list.Single().billdetailedid;
 
             // DishesOperation: the return (backDishes) and the gift (freeDishes) of a bill line.
@@ -106,9 +74,9 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         [Fact]
         public void TransferADishToAnotherTable()
         {
-            Open("FL-C", 2);
-            Order("FL-C", "FL1", 2);
-            Open("FL-D", 1);
+            OpenTable(api, "FL-C", 2);
+            Order("FL-C", Line("FL1", 2));
+            OpenTable(api, "FL-D", 1);
             string line = Bill("FL-C").list.Single().billdetailedid;
 
             // DishOutTable.btn_ok_Click: lock the target, then move one duck in dish.handle.
@@ -131,11 +99,11 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         [Fact]
         public void CancelAndCopyATable()
         {
-            Open("FL-E", 3);
-            Order("FL-E", "FL1", 1);
-            Open("FL-F", 2);
-            Open("FL-G", 1);
-            Order("FL-G", "FL2", 2);
+            OpenTable(api, "FL-E", 3);
+            Order("FL-E", Line("FL1", 1));
+            OpenTable(api, "FL-F", 2);
+            OpenTable(api, "FL-G", 1);
+            Order("FL-G", Line("FL2", 2));
             api.Server.AddTable("FL-H", "Table FL-H");
 
             // CancelTable.btn_ok_Click and CopyTableTarget.CopyTable.
@@ -161,9 +129,9 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             api.Server.AddBooking("YD-FL2", "FL-K", "Zhao", "13900000000", 2, "2026-01-01 19:00");
 
             var booked = State("FL-J");
-            var unknown = Open("FL-J", 4, "YD-NONE");
+            var unknown = OpenTable(api, "FL-J", 4, resvOrder: "YD-NONE");
             var confirmed = tables.ConfirmYidingTables("FL-J", false);
-            var opened = Open("FL-J", booked.yudingmembers, booked.resv_order);
+            var opened = OpenTable(api, "FL-J", booked.yudingmembers, resvOrder: booked.resv_order);
             // BookingsWindow.btn_ok_Click: cancel (status 4) the other booking.
             var cancelled = dishesOperate.GetCancleOrders(new cancleOrderClass { resv_order = "YD-FL2", status = 4, tableno = "FL-K", epno = "1001" }, false);
 
@@ -179,7 +147,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         [Fact]
         public void SoldOutSetAndListed()
         {
-            Open("FL-L", 2);
+            OpenTable(api, "FL-L", 2);
             int juice = new DishesQueryService().GetOrderDishes(new DishesMenuRequestsClass { tableno = "FL-L" }, false).dishesList.Single(d => d.dishesno == "FL3").dishesid;
 
             // GuQingsWindow.ApiSetSaleOff (guqingflag 1: this meal), its lists and print.
@@ -187,7 +155,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             var menu = new DishesQueryService().GetSaleOffDishes<ApiModel<SaleOffDishesByDishesDetail>>(new SaleOffInfoReq { guqingtype = 1 }, false);
             var thisMeal = new DishesQueryService().GetSaleOffDishesByOrpractice(new SaleOffInfoReq { type = 1 }, false);
             var printed = new PelvaVia.Catering.Service.Print.PrintService().GetSellOffPrint(new SellOffRequest { rcid = 0, epno = "1001", computerip = "" }, false);
-            var ordered = Order("FL-L", "FL3", 1);
+            var ordered = Order("FL-L", Line("FL3", 1));
 
             Assert.Equal("0", set.code);
             Assert.Equal(-2, menu.list[0].newlist.Single(d => d.dishesid == juice).guqingstaus);
@@ -197,7 +165,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
 
             // Lifting it (guqingflag 0) puts it back on sale.
             new OperateService().GetSetSellOfService(new SaleOffRequests { epno = "1001", dishesid = juice, guqingflag = 0, dnids = new List<int> { 1 }, guqingtype = 1 }, false);
-            Assert.Equal("0", Order("FL-L", "FL3", 1).code);
+            Assert.Equal("0", Order("FL-L", Line("FL3", 1)).code);
         }
     }
 }

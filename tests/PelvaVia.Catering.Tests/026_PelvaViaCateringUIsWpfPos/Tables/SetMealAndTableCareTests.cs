@@ -3,13 +3,12 @@ using System.Linq;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Models.Table;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 
 namespace PelvaVia.Catering.Tests.Pos.Tables
 {
@@ -40,37 +39,8 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             api.Server.AddSetMealGroup("SC0", 1, "SC2", "SC3");
         }
 
-        private OpenTableModel Open(string tableNo, int member)
-        {
-            api.Server.AddTable(tableNo, "Table " + tableNo);
-            return tables.OpenTable(new OpenTableRequestsClass
-            {
-                epno = "1001", member = member, tableno = tableNo, tables = 1, userepno = "1001", message = "", ptid = 0,
-                memberno = "", devicetype = 1, usingtype = 1, resv_order = ""
-            }, false);
-        }
-
-        private static OrderDishesDetailModel Order(string tableNo, List<placeOrderClassList> lines)
-        {
-            return new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
-            {
-                tableNo = tableNo, ptid = "0", infokey = "pos", devicetype = 1, usingtype = 1, dishesList = lines
-            }, false);
-        }
-
-        private static getMenuByTableModel Bill(string tableNo)
-        {
-            var bill = new DishesQueryService().GetAlreadyDishes(new AlreadyOrderRequestClass { tableno = tableNo, type = 0, flag = 1 }, false);
-            return bill.code == "0" ? bill.list[0] : null;
-        }
-
-        private TableStatusReturnClass State(string tableNo)
-        {
-            return tables.GetTableStatus<TableStatusReturnClass>(new ShareTableStatusRequest { type = "CT", computerip = "" }, false).Single(t => t.tableno == tableNo);
-        }
-
         // The set meal's head line and its dishes as DishesWindow.placeOrderDishesList sends them.
-        private static List<placeOrderClassList> SetMealOrder(int count, IEnumerable<MenuClass> parts)
+        private static placeOrderClassList[] SetMealOrder(int count, IEnumerable<MenuClass> parts)
         {
             var lines = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SC0", count = count, packageFlag = 1, packageitemid = "" } };
             lines.AddRange(parts.Select(p => new placeOrderClassList
@@ -78,13 +48,13 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
                 dishesNo = p.dishesNo, count = p.count * count, packageFlag = p.packageFlag, packageZfFlag = p.packageZfFlag,
                 packageitemid = "", rpdid = p.rpdid, rpjiajiaAmount = p.rpjiajiaAmount, orderPracticeReqs = p.orderPractices
             }));
-            return lines;
+            return lines.ToArray();
         }
 
         [Fact]
         public void SetMealOrderedWithItsChosenDishes()
         {
-            Open("SC-A", 2);
+            OpenTable(api, "SC-A", 2);
             Assert.True(PublicClass.DishesMenu_Load("SC-A", "", 1, false, 1));
             int setMealId = setRequestsClass.dihsesListKd.Single(d => d.dishesno == "SC0").dishesid;
 
@@ -113,8 +83,8 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             api.Server.SetClearAfterCheckout(true);
             try
             {
-                Open("SC-B", 2);
-                Order("SC-B", new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SC3", count = 1 } });
+                OpenTable(api, "SC-B", 2);
+                Order("SC-B", Line("SC3", 1));
                 var paid = tables.SettleAccounts(new CheckOutRequest
                 {
                     tableno = "SC-B", amount = 25, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = 1, pmname = "cash", price = 25 } }
@@ -142,8 +112,8 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         [Fact]
         public void TypeZeroCombineTakesAFreeTable()
         {
-            string billId = Open("SC-C", 2).billid;
-            Order("SC-C", new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SC2", count = 1 } });
+            string billId = OpenTable(api, "SC-C", 2).billid;
+            Order("SC-C", Line("SC2", 1));
             api.Server.AddTable("SC-D", "Table SC-D");
 
             // CombineTableOriginal.btn_ok_Click: type 0 ("1人，0空"), the free SC-D joins SC-C's bill.

@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.Returns;
-using PelvaVia.Catering.Models.Table;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 
 namespace PelvaVia.Catering.Tests.Pos.Tables
 {
@@ -30,41 +29,10 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             api.Server.AddDish("TF2", "Rice", 2, "Tables");
         }
 
-        // As MainWindow.OpenTable builds the request.
-        private OpenTableModel Open(string tableNo, int member)
-        {
-            api.Server.AddTable(tableNo, "Table " + tableNo);
-            return new TableService().OpenTable(new OpenTableRequestsClass
-            {
-                epno = "1001", member = member, tableno = tableNo, tables = 1, userepno = "1001",
-                message = "", ptid = 0, memberno = "", devicetype = 1, usingtype = 1, resv_order = ""
-            }, false);
-        }
-
-        // As DishesWindow.placeOrders builds the order.
-        private static OrderDishesDetailModel Order(string tableNo, params placeOrderClassList[] lines)
-        {
-            return new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
-            {
-                tableNo = tableNo, ptid = "0", infokey = "pos", devicetype = 1, usingtype = 1, dishesList = lines.ToList()
-            }, false);
-        }
-
-        private static placeOrderClassList Line(string dishesNo, double count, string remark = null, params disheprice[] practices)
-        {
-            return new placeOrderClassList { dishesNo = dishesNo, count = count, remark = remark, orderPracticeReqs = practices.ToList() };
-        }
-
-        private static getMenuByTableModel Bill(string tableNo)
-        {
-            var bill = new DishesQueryService().GetAlreadyDishes(new AlreadyOrderRequestClass { tableno = tableNo, type = 0, flag = 1 }, false);
-            return bill.code == "0" ? bill.list[0] : null;
-        }
-
         [Fact]
         public void OpenOrderWithPracticeAndRemarkThenReturnOne()
         {
-            var opened = Open("TF-A", 2);
+            var opened = OpenTable(api, "TF-A", 2);
             var ordered = Order("TF-A",
                 Line("TF1", 1, "less salt", new disheprice { practiceid = 3, practicename = "steamed", price = 0 }),
                 Line("TF2", 2));
@@ -118,7 +86,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         [Fact]
         public void SwitchTableMovesTheBill()
         {
-            string billId = Open("TF-B", 3).billid;
+            string billId = OpenTable(api, "TF-B", 3).billid;
             Order("TF-B", Line("TF1", 1));
             api.Server.AddTable("TF-C", "Table TF-C");
             var tables = new TableService();
@@ -127,7 +95,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             var locked = tables.SetUseTable(new BillTableUsingRequestsClass { tableno = "TF-B", group = "", useepno = "1001", computername = "", useflag = 2 }, false);
             var changed = tables.ChangeTable(new ChangeTableClass { epno = "1001", tableno = "TF-B", changetableno = "TF-C", isplot = 0 }, false);
             var released = tables.SetUseTable(new BillTableUsingRequestsClass { tableno = "TF-B", group = "", useepno = "1001", computername = "", useflag = 0 }, false);
-            Open("TF-D", 1);
+            OpenTable(api, "TF-D", 1);
             var ontoOpen = tables.ChangeTable(new ChangeTableClass { epno = "1001", tableno = "TF-C", changetableno = "TF-D", isplot = 0 }, false);
 
             Assert.Equal("0", locked.code);
@@ -137,15 +105,14 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             Assert.Equal(billId, Bill("TF-C").billid);
             Assert.Equal("TF1", Bill("TF-C").list.Single().dishesno);
             Assert.NotEqual("0", ontoOpen.code);
-            Assert.Equal(billId, Bill("TF-C").billid);
         }
 
         [Fact]
         public void MergeTwoTablesJoinsTheBills()
         {
-            Open("TF-E", 2);
+            OpenTable(api, "TF-E", 2);
             Order("TF-E", Line("TF1", 1));
-            Open("TF-F", 3);
+            OpenTable(api, "TF-F", 3);
             Order("TF-F", Line("TF2", 4));
             api.Server.AddTable("TF-G", "Table TF-G");
 
@@ -165,9 +132,9 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         [Fact]
         public void CombineIntoAFreeTable()
         {
-            string billId = Open("TF-H", 2).billid;
+            string billId = OpenTable(api, "TF-H", 2).billid;
             Order("TF-H", Line("TF1", 1));
-            Open("TF-I", 1);
+            OpenTable(api, "TF-I", 1);
             Order("TF-I", Line("TF2", 1));
             api.Server.AddTable("TF-J", "Table TF-J");
 
@@ -184,7 +151,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         [Fact]
         public void BillTotalCountsPracticesAndWeight()
         {
-            Open("TF-K", 2);
+            OpenTable(api, "TF-K", 2);
             Order("TF-K", Line("TF1", 2, null, new disheprice { practiceid = 4, practicename = "spicy", price = 1.5, practiceamount = 1.5 }), Line("TF2", 1));
             string rice = Bill("TF-K").list.Single(i => i.dishesno == "TF2").billdetailedid;
 

@@ -1,0 +1,117 @@
+using System.Collections.Generic;
+using System.Linq;
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.Models;
+using PelvaVia.Catering.Models.Member;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.Returns;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Models.Table;
+using PelvaVia.Catering.Service.Dishes;
+using PelvaVia.Catering.Service.Member;
+using PelvaVia.Catering.Service.Operate;
+using PelvaVia.Catering.Service.StoredValues;
+using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.UIs.WpfPos;
+using Xunit;
+
+namespace PelvaVia.Catering.Tests
+{
+    /// <summary>
+    /// The steps many tests stand on, through 039's services and 026's KCFunctionApiClass with the
+    /// requests the POS's windows build (isBlock false), against the API stand-in: a login, a table
+    /// opened, dishes ordered, the bill and the table read, a cash payment line, a member charge, a
+    /// fast-food order previewed or checked out.
+    /// </summary>
+    internal static class PosSteps
+    {
+        // As LoginWindow.ApiLogin and GetLoginInfo keep the login's answer.
+        internal static void Login(ApiFixture api, string epno)
+        {
+            api.Server.AddUser(epno, "pw", "Cashier " + epno);
+            var login = new OperateService().GetLoginModelService(new LoginRequetClass { useType = "0", loginNo = epno, password = "pw" }, false);
+            Assert.Equal("0", login.code);
+            Public.LoginNo = login.list[0].epno;
+            Public.BillShiftid = login.list[0].billshiftid;
+            Public.Shift = login.list[0].shift;
+            Public.paydate = login.list[0].paydate;
+        }
+
+        // The table added, then opened as MainWindow.OpenTable and OpenTableWindow.OpenTable build the request.
+        internal static OpenTableModel OpenTable(ApiFixture api, string tableNo, int member, string epno = "1001", string resvOrder = "")
+        {
+            api.Server.AddTable(tableNo, "Table " + tableNo);
+            return new TableService().OpenTable(new OpenTableRequestsClass
+            {
+                epno = epno, member = member, tableno = tableNo, tables = 1, userepno = epno, message = "", ptid = 0,
+                memberno = "", devicetype = 1, usingtype = 1, resv_order = resvOrder
+            }, false);
+        }
+
+        // As DishesWindow.placeOrders builds the order.
+        internal static OrderDishesDetailModel Order(string tableNo, params placeOrderClassList[] lines)
+        {
+            return new DishesOperateService().GetOrderDishesDetail(new placeOrderClass
+            {
+                tableNo = tableNo, ptid = "0", infokey = "pos", devicetype = 1, usingtype = 1, dishesList = lines.ToList()
+            }, false);
+        }
+
+        internal static placeOrderClassList Line(string dishesNo, double count, string remark = null, params disheprice[] practices)
+        {
+            return new placeOrderClassList { dishesNo = dishesNo, count = count, remark = remark, orderPracticeReqs = practices.ToList() };
+        }
+
+        // The dishes window's read of a table's bill; null when the table is not open.
+        internal static getMenuByTableModel Bill(string tableNo)
+        {
+            var bill = new DishesQueryService().GetAlreadyDishes(new AlreadyOrderRequestClass { tableno = tableNo, type = 0, flag = 1 }, false);
+            return bill.code == "0" ? bill.list[0] : null;
+        }
+
+        // The table as the floor lists it.
+        internal static TableStatusReturnClass State(string tableNo)
+        {
+            return new TableService().GetTableStatus<TableStatusReturnClass>(new ShareTableStatusRequest { type = "CT", computerip = "" }, false).Single(t => t.tableno == tableNo);
+        }
+
+        internal static PaymentListItem Cash(double price, double change)
+        {
+            return new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = price, changeamount = change, originalamount = price };
+        }
+
+        // MemberCharge: fen previewed onto the card, then paid in cash on the login's shift (ChargeCommit's request).
+        internal static void ChargeInCash(string cno, int fen, string bizId)
+        {
+            var preview = new StoredValueService().GetChargePreview(new ChargePreviewRequest { cno = cno, money = fen, biz_id = bizId }, false);
+            Assert.Equal("0", new MemberService().GetChargeCommitOrCancle(new ChargeCommitOrCancleRequest
+            {
+                type = 1, memberno = cno, payuserid = Public.LoginNo, payshift = int.Parse(Public.Shift), epno = Public.LoginNo,
+                biz_id = preview.list.res.biz_id, serialno = preview.list.res.biz_id, businessno = preview.list.res.deal_id, pmid = 1, amount = fen / 100.0
+            }, false).code);
+        }
+
+        // A fast-food order as SettleAccountsKCMain.SetcheckOutPreviewCls builds it.
+        internal static checkOutPreviewClass FastFoodOrder(string billId, params MenuClass[] lines)
+        {
+            return new checkOutPreviewClass
+            {
+                previewOrCheckout = 1, billid = billId, notype = 1, dningtype = "1", epno = Public.LoginNo ?? "1001", tableno = "KC",
+                opentablereq = new fastfoodnoCls { fastfoodno = "", staffmealflag = 1, member = 1 },
+                couponsused = new List<couponsusedClass>(), expanddishs = new List<string>(),
+                orderdishesreq = new disheslistClass { member = 1, wholenote = "", dishesList = lines.ToList() },
+                checkoutreq = new CheckOutRequest { tableno = "KC", epno = Public.LoginNo ?? "1001", paymentlist = new List<PaymentListItem>() }
+            };
+        }
+
+        // Its preview or checkout (KCFunctionApiClass.ApicheckOutPreview), which must pass.
+        internal static getMenuByTableModel FastFoodPreview(checkOutPreviewClass order)
+        {
+            string msg, code;
+            List<getMenuByTableModel> list;
+            List<getGqlist> soldOut;
+            Assert.True(KCFunctionApiClass.ApicheckOutPreview(order, out msg, out code, out list, out soldOut, false), msg);
+            return list.Single();
+        }
+    }
+}
