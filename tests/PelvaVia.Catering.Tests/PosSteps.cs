@@ -13,18 +13,29 @@ using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.StoredValues;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.WpfPos;
+using PelvaVia.Catering.UIs.WpfTerminal.Api;
 using Xunit;
+using TerminalCommon = PelvaVia.Catering.UIs.WpfTerminal.Api.Common;
 
 namespace PelvaVia.Catering.Tests
 {
     /// <summary>
     /// The steps many tests stand on, through 039's services and 026's KCFunctionApiClass with the
-    /// requests the POS's windows build (isBlock false), against the API stand-in: a login, a table
-    /// opened, dishes ordered, the bill and the table read, a cash payment line, a member charge, a
-    /// fast-food order previewed or checked out.
+    /// requests the POS's windows build (isBlock false), against the API stand-in: a login (and a
+    /// handset's, through the terminal's login), a table opened, dishes ordered, the bill and the
+    /// table read, a cash payment line, a member charge, a fast-food order previewed or checked out.
     /// </summary>
     internal static class PosSteps
     {
+        // DL as the terminal's StartWindow.ExecLogin runs it: the card's hash and the password, from the device.
+        internal static void HandsetLogin(string device, string epno, string pwd)
+        {
+            var biz = TerminalCommon.GetLoginBizContent(new[] { "DL   " + device, "1 " + TerminalCommon.HashEpNo(epno) + " " + pwd });
+            string msg, code;
+            Assert.True(new login().get(biz, out msg, out code), msg);
+            TerminalCommon.AllEpUserList.First(o => o.EpNo == epno).UserPwd = pwd;
+        }
+
         // As LoginWindow.ApiLogin and GetLoginInfo keep the login's answer.
         internal static void Login(ApiFixture api, string epno)
         {

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Dishes;
-using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
 using PelvaVia.Catering.UIs.WpfTerminal.Biz;
 using TerminalCommon = PelvaVia.Catering.UIs.WpfTerminal.Api.Common;
 using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
 using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 
 namespace PelvaVia.Catering.Tests.Terminal
@@ -28,17 +25,13 @@ namespace PelvaVia.Catering.Tests.Terminal
             this.api = api;
             api.Server.AddUser("321", "123", "Qian");
             api.Server.SetRights("321", "Original", "CheckingOuting");
-            api.Server.AddTable("321", "T321");
             api.Server.AddDish("MP1", "Fish", 21.5, "MobilePay");
             // As App.OnStartup sets them from its arguments (api_url, WX_url).
             TerminalCommon.ApiURL = api.Server.Url + "?";
             TerminalCommon.ApiWXURL = api.Server.Url + "?";
             TerminalCommon.AllEpUserList = null;
             TerminalCommon.GetAllEpUserList();
-            var biz = TerminalCommon.GetLoginBizContent(new[] { "DL   321", "1 " + TerminalCommon.HashEpNo("321") + " 123" });
-            string msg, code;
-            Assert.True(new login().get(biz, out msg, out code), msg);
-            TerminalCommon.AllEpUserList.First(o => o.EpNo == "321").UserPwd = "123";
+            HandsetLogin("321", "321", "123");
         }
 
         /// <summary>The device's line: table 0-6, and for WJZ2 a pay code at 16-34, blank for a QR code payment.</summary>
@@ -52,8 +45,8 @@ namespace PelvaVia.Catering.Tests.Terminal
         [Fact]
         public void WeChatPaymentCreatedPaidAndQueried()
         {
-            string billId = new TableService().OpenTable(new OpenTableRequestsClass { tableno = "321", member = 2, epno = "321" }, false).billid;
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass { tableNo = "321", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "MP1", count = 2 } } }, false);
+            string billId = OpenTable(api, "321", 2, "321").billid;
+            Order("321", Line("MP1", 2));
 
             // WJZ1: "Y", the table (7), the amount (8), then the QR code's link.
             var created = Pay("WJZ1");

@@ -44,15 +44,6 @@ namespace PelvaVia.Catering.Tests.Terminal
             TerminalCommon.GetAllDishesList();
         }
 
-        /// <summary>DL as StartWindow.ExecLogin runs it: the card's hash and the password, from the device.</summary>
-        private static void Login(string device, string epno, string pwd)
-        {
-            var biz = TerminalCommon.GetLoginBizContent(new[] { "DL   " + device, "1 " + TerminalCommon.HashEpNo(epno) + " " + pwd });
-            string msg, code;
-            Assert.True(new login().get(biz, out msg, out code), msg);
-            TerminalCommon.AllEpUserList.First(o => o.EpNo == epno).UserPwd = pwd;
-        }
-
         private static bool KT(string device, string table, out List<string> r)
         {
             return new KT().Exec(new[] { "KT   " + device, table + " 04 311  " }, out r);
@@ -74,7 +65,7 @@ namespace PelvaVia.Catering.Tests.Terminal
         [Fact]
         public void OpenOrderTemporaryDishQueryAndReturnIt()
         {
-            Login("301", "311", "123");
+            HandsetLogin("301", "311", "123");
             List<string> r;
             Assert.True(KT("301", "0311", out r), string.Join("|", r));
 
@@ -103,7 +94,7 @@ namespace PelvaVia.Catering.Tests.Terminal
         [Fact]
         public void OpenedTableIsNotOpenedTwiceAndChangesTable()
         {
-            Login("302", "311", "123");
+            HandsetLogin("302", "311", "123");
             List<string> r;
             Assert.True(KT("302", "0312", out r), string.Join("|", r));
             Assert.False(KT("302", "0312", out r));
@@ -118,7 +109,7 @@ namespace PelvaVia.Catering.Tests.Terminal
         [Fact]
         public void CommandWithoutTheRightIsRefused()
         {
-            Login("303", "312", "456");
+            HandsetLogin("303", "312", "456");
             List<string> r;
             Assert.True(KT("303", "0314", out r), string.Join("|", r));
             Assert.False(new TC().Exec(new[] { "TC   303", ReturnLine("0314", "00931", "1") }, out r));
@@ -128,7 +119,7 @@ namespace PelvaVia.Catering.Tests.Terminal
         [Fact]
         public void SoldOutDishIsListed()
         {
-            Login("304", "311", "123");
+            HandsetLogin("304", "311", "123");
             List<string> r;
 
             // CFGQ "dish#count#operator": count 0 sells it out; GQLB lists what is sold out.
@@ -140,7 +131,7 @@ namespace PelvaVia.Catering.Tests.Terminal
         [Fact]
         public void HurryByCategoryAndByDish()
         {
-            Login("305", "311", "123");
+            HandsetLogin("305", "311", "123");
             List<string> r;
             Assert.True(KT("305", "0315", out r), string.Join("|", r));
             Order("315", Line("933", 1), Line("934", 2));
@@ -162,7 +153,7 @@ namespace PelvaVia.Catering.Tests.Terminal
         [Fact]
         public void CancelledTableOpensAgain()
         {
-            Login("306", "311", "123");
+            HandsetLogin("306", "311", "123");
             List<string> r;
             Assert.True(KT("306", "3160", out r), string.Join("|", r));
 
