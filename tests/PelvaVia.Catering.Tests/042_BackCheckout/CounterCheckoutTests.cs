@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.Service.upgrade;
@@ -44,7 +43,7 @@ namespace PelvaVia.Catering.Tests.BackCheckout
             api.Server.AddDish("BC01", "Rice", 3, "Mains");
             var tables = new TableService();
             var opened = tables.OpenTable(new OpenTableRequestsClass { tableno = "BC1", member = 1, epno = "1001" }, false);
-            new DishesOperateService().GetOrderDishesDetail(new placeOrderClass { tableNo = "BC1", dishesList = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "BC01", count = 2 } } }, false);
+            PosSteps.Order("BC1", PosSteps.Line("BC01", 2));
 
             var notSettled = CounterCheckout(opened.billid);
             tables.SettleAccounts(new CheckOutRequest { tableno = "BC1", amount = 6, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 4 }, new PaymentListItem { pmid = 2, pmtype = 3, pmname = "wechat", price = 2, serialno = "WX-BC1" } } }, false);

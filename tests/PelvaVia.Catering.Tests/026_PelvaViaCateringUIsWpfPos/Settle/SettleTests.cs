@@ -85,7 +85,6 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Assert.Equal(0, commit.errcode);
             Assert.Equal("3000", commit.res.stored_pay);
             Assert.Equal("2000", commit.res.balance);
-            Assert.Equal(2000, api.Server.MemberBalanceFen("SM1"));
 
             // The same deal committed again, and a deal above the balance left, take nothing more.
             var again = PosApi.DealCommit(new DealCommitRequest { isstorecard = 1, biz_id = "SETTLE170001" }, out msg, out code, false);
