@@ -1,10 +1,10 @@
-// Stand-in for the cloud server's member-card deal locks (the maker's server): before a bill is
-// settled with a member card, the card is locked to the deal ("dealLock": the biz_id of its
-// "dealPreview", ApiServer.Settle.cs, and the balance and credit it takes, in fen, no more than
+// Stand-in for the cloud server's member-card deal locks (the maker's server): when the card
+// window returns, the card is locked to the deal ("dealLock": the biz_id its later "dealPreview",
+// ApiServer.Settle.cs, and commit take, and the balance and credit it takes, in fen, no more than
 // the card holds); "dealLockquery" says whether the card is locked (status 1) and under which
 // biz_id; "dealUnlock" frees it (90029: nothing to free), as the deal's commit or cancel does
-// (ReleaseLock). A card with a pay password (SetMemberPassword) asks for it when locked
-// (verify_password) and "dealLockVerify" checks it for the locked deal. "dealPreviewParameter"
+// (ReleaseLock). A card with a pay password (SetMemberPassword) asks for it when locked and
+// previewed (verify_password) and "dealLockVerify" checks it for the locked deal. "dealPreviewParameter"
 // keeps the member payment a settle window worked out for a bill (MemberPayments), by bill and card.
 // The member's coupons (AddMemberCoupon, deno in fen): "dealCheckcouponcanuse" lists those not
 // held by a bill and worth no more than the amount; "validateCouponused" holds the coupons a
@@ -89,9 +89,10 @@ namespace PelvaVia.Catering.Stubs
                 string bizId = (string)biz["biz_id"];
                 if (string.IsNullOrEmpty(bizId))
                     return Gateway(5005, "biz_id is empty");
+                // The POS locks before it previews, so the biz_id need not name a deal yet; one it names is the card's and open.
                 StubDeal deal;
-                if (!deals.TryGetValue(bizId, out deal) || deal.CardNo != m.CardNo || deal.Cancelled)
-                    return Gateway(5006, "no deal " + bizId + " of card " + m.CardNo);
+                if (deals.TryGetValue(bizId, out deal) && (deal.CardNo != m.CardNo || deal.Cancelled))
+                    return Gateway(5006, "deal " + bizId + " is not an open deal of card " + m.CardNo);
                 StubLock l;
                 if (dealLocks.TryGetValue(m.CardNo, out l))
                     return l.BizId == bizId ? Gateway(90027, "deal " + bizId + " is already locked") : Gateway(90026, "card " + m.CardNo + " is locked to deal " + l.BizId);

@@ -147,7 +147,7 @@ namespace PelvaVia.Catering.Stubs
                 }
                 var deal = new StubDeal { BizId = bizId, DealId = "T" + (deals.Count + 1), CardNo = m.CardNo, SubFen = sub, DebtFen = debt };
                 deals[bizId] = deal;
-                return Gateway(0, "", new { tcId = deal.DealId, verify_password = false, verify_sms = false, balance = (double)m.BalanceFen, credit = 0, coupons = new object[0] });
+                return Gateway(0, "", new { tcId = deal.DealId, verify_password = memberPasswords.ContainsKey(m.CardNo), verify_sms = false, balance = (double)m.BalanceFen, credit = 0, coupons = new object[0] });
             });
 
             Handle("dealCommit", biz =>
