@@ -145,14 +145,17 @@ namespace PelvaVia.Catering.Stubs
             return Math.Round(bill.Lines.Sum(l => LinePrice(bill, l) * l.Count) + (bill.StaffMeal ? 0 : bill.Packing), 2);
         }
 
-        /// <summary>The lines of a kept bill as the POS's getMenuByTableMenuListItem reads them.</summary>
+        /// <summary>The lines of a kept bill as the POS's getMenuByTableMenuListItem reads them; the counter
+        /// rebuilds its grid from them (dishesApiClass.getMenuByTableMenuListItemToMenuClass reads the
+        /// toppings: the stand-in keeps none on a fast-food line).</summary>
         private static IEnumerable<object> FastFoodLines(StubFastFood bill)
         {
             return bill.Lines.Select(l => new
             {
                 billdetailedid = l.DetailId, dishesid = l.Dish.Id, dishesno = l.Dish.No, dishesname = l.Dish.Name, count = l.Count,
                 price = LinePrice(bill, l), originalprice = l.Dish.Price, freeflag = l.Free ? 1 : 0, buyagainflag = l.BuyAgainFlag,
-                buyagaindiscount = l.Discount, dsid = l.ProgramId, discount = l.LineDiscount, discountflag = l.LineDiscount < 100 ? 1 : 0, dandiscountflag = l.LineDiscount < 100 ? 1 : 0, alreadyorderdishes = 1
+                buyagaindiscount = l.Discount, dsid = l.ProgramId, discount = l.LineDiscount, discountflag = l.LineDiscount < 100 ? 1 : 0, dandiscountflag = l.LineDiscount < 100 ? 1 : 0, alreadyorderdishes = 1,
+                toppings = new object[0]
             });
         }
 

@@ -7,6 +7,8 @@
 // ("addWithDrawMoney", wmtype 1 and 2). Also the drawer ("openCashBox"), the work type of a shift
 // ("updateBillShiftShifttype"), the manager's check of the day ("getManagerInspect"), a shift's
 // figures ("getShiftPaymentInfo") and the shift prints, kept in Printouts (ApiServer.Reprint.cs).
+// The day's and a shift's figures count the member charges committed in its shifts as recharge
+// (and in the book amount, as the hand-over does), those refunded since as cancelrecharge.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -102,6 +104,12 @@ namespace PelvaVia.Catering.Stubs
             return charges.Values.Where(c => c.Shift == shift && c.State == "committed").ToList();
         }
 
+        /// <summary>The member charges committed in the shift and refunded since.</summary>
+        private List<StubCharge> RefundedIn(StubShift shift)
+        {
+            return charges.Values.Where(c => c.Shift == shift && c.State == "refunded").ToList();
+        }
+
         void RegisterShift()
         {
             Handle("openCashBox", biz =>
@@ -170,6 +178,7 @@ namespace PelvaVia.Catering.Stubs
                 double consume = today.Sum(s => s.Total), taken = today.Sum(Takings), openTotal = bills.Values.Sum(b => b.Total);
                 int guests = today.Sum(s => s.Bill.Member);
                 var day = shifts.Where(s => s.Closed == null || s.Closed.Value.Date == DateTime.Today).ToList();
+                var charged = day.SelectMany(ChargesIn).ToList();
                 var bsb = new
                 {
                     members = guests + bills.Values.Sum(b => b.Member),
@@ -186,7 +195,9 @@ namespace PelvaVia.Catering.Stubs
                     excellent = Money(consume - today.Sum(s => (double?)s.CheckOut["amount"] ?? 0)),
                     memberavg = Money(guests == 0 ? 0 : consume / guests),
                     tableavg = Money(today.Count == 0 ? 0 : consume / today.Count),
-                    booktotalamount = Money(Book(today, day.SelectMany(s => s.Drawer)).Sum(r => r.amount)),
+                    recharge = Money(charged.Sum(c => c.Amount)),
+                    cancelrecharge = Money(day.SelectMany(RefundedIn).Sum(c => c.Amount)),
+                    booktotalamount = Money(Book(today, day.SelectMany(s => s.Drawer), charged).Sum(r => r.amount)),
                     billpayList = Book(today, new JObject[0]).Select(r => new { r.pmname, amount = Money(r.amount), colortype = 0 }).ToList()
                 };
                 var mibList = day.Select(s => new
@@ -210,6 +221,7 @@ namespace PelvaVia.Catering.Stubs
                     return (object)new { code = "1501", msg = "no shift " + biz["billshiftid"] + " of " + biz["epno"] };
                 var paid = SettledIn(shift);
                 var charged = ChargesIn(shift);
+                var refunded = RefundedIn(shift);
                 double consume = paid.Sum(s => s.Total), taken = paid.Sum(Takings), chargeTakings = charged.Sum(c => c.Amount);
                 int guests = paid.Sum(s => s.Bill.Member);
                 Func<int, IEnumerable<double>> drawer = type => shift.Drawer.Where(d => (int?)d["wmtype"] == type).Select(d => (double?)d["amount"] ?? 0);
@@ -230,6 +242,10 @@ namespace PelvaVia.Catering.Stubs
                             takelarges = Money(drawer(1).Sum()),
                             takelargecounts = drawer(1).Count(),
                             pettycashs = Money(drawer(2).Sum()),
+                            recharge = Money(chargeTakings),
+                            rechargecount = charged.Count,
+                            cancelrecharge = Money(refunded.Sum(c => c.Amount)),
+                            cancelrechargecount = refunded.Count,
                             memberavg = Money(guests == 0 ? 0 : consume / guests),
                             tableavg = Money(paid.Count == 0 ? 0 : consume / paid.Count),
                             memberpayavg = Money(guests == 0 ? 0 : taken / guests),

@@ -1,0 +1,61 @@
+using System;
+using System.Linq;
+using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.Models;
+using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Service.Shifts;
+using PelvaVia.Catering.UIs.PublicForms;
+using PelvaVia.Catering.UIs.WpfPos.dishes;
+using Xunit;
+using static PelvaVia.Catering.Tests.PosSteps;
+
+namespace PelvaVia.Catering.Tests.Pos.Settle
+{
+    /// <summary>
+    /// Issue 37: the counter (SettleAccountsKCMain) loads its menu, previews the order and rebuilds
+    /// its grid from the preview (SAM_MenuModelEqualcheckOutPreview → SAM_MenuModelgdOrderAddVoid →
+    /// dishesApiClass.getMenuByTableMenuListItemToMenuClass), then checks the grid's rows out in
+    /// cash with change; the hand-over's book amount (039's ShiftService) counts the cash less the change.
+    /// </summary>
+    [Collection("Api")]
+    public class CounterCashTests
+    {
+        private readonly ApiFixture api;
+
+        public CounterCashTests(ApiFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void GridRebuiltFromThePreviewIsPaidInCashWithChange()
+        {
+            api.Server.AddDish("CC1", "Roast duck", 45.90, "Counter cash");
+            api.Server.AddDish("CC2", "Tea", 6, "Counter cash");
+            Login(api, "3701");
+            // SettleAccountsKCMain.6.xaml.cs:220: the counter's menu.
+            Assert.True(PublicClass.DishesMenu_Load(FastFoodClass.KCtableNo, "", 1, false, 1));
+
+            // 2 × 45.90 + 2 × 6.00 = 103.80, and the grid rebuilt row by row from the preview's lines.
+            var bill = FastFoodPreview(FastFoodOrder(Guid.NewGuid().ToString().ToLower(),
+                new MenuClass { dishesNo = "CC1", count = 2, price = 45.90 }, new MenuClass { dishesNo = "CC2", count = 2, price = 6 }));
+            var grid = bill.list.Select(dishesApiClass.getMenuByTableMenuListItemToMenuClass).ToList();
+            Assert.Equal(103.80, bill.totalconsume, 2);
+            Assert.Equal("CC1:2:45.9:0,CC2:2:6:0", string.Join(",", grid.Select(r => r.dishesNo + ":" + r.count + ":" + r.price + ":" + r.toppingsList.Count)));
+
+            // The cash checkout (SettleAccountsKCMain.7.xaml.cs:369, previewOrCheckout 2) of the grid's
+            // rows: 110.00 cash on 103.80, its 6.20 change given back on the cash payment, which takes
+            // change (isnochangeflag 1, SettleAccountsKCMain.11.xaml.cs).
+            var checkout = FastFoodOrder(bill.billid, grid.ToArray());
+            checkout.previewOrCheckout = 2;
+            checkout.billno = bill.billno;
+            checkout.checkoutreq.amount = 103.80;
+            checkout.checkoutreq.paymentlist.Add(new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmtype = 1, pmname = "cash", price = 110, originalamount = 110, changeamount = 6.20 });
+            FastFoodPreview(checkout);
+
+            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
+            Assert.Equal(103.80, book.list.Single(r => r.pmid == PublicClass.Cash_Pmid).amount, 2);
+        }
+    }
+}
