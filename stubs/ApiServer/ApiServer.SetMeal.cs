@@ -2,7 +2,8 @@
 // a set meal is a dish of the menu with groups of dishes the back office sets (AddSetMealGroup): a
 // fixed group comes whole with the meal (pdtype 1), a choosable one has the guest pick its number of
 // dishes (pdtype 2, rpdid the group). "getPackageDetail_v2" lists them, for the POS and the terminal
-// alike. An order ("orderDishes") carries a set meal as its head line (packageFlag 1) followed by the
+// alike, each with its count a set (a fixed dish's; 0 for a choosable one, which the set-meal window
+// sends only when chosen). An order ("orderDishes") carries a set meal as its head line (packageFlag 1) followed by the
 // dishes taken with it (packageZfFlag 1), checked against the groups; they go onto the bill under the
 // head (packageitemid), at no price of their own.
 using System;
@@ -104,7 +105,7 @@ namespace PelvaVia.Catering.Stubs
                 return TerminalList(setMeals[meal.No].SelectMany(g => g.Dishes.Select(d => new
                 {
                     packaged = 0, pdid = meal.Id, dishesid = d.Id, dishesno = d.No, mealorderno = d.No, dishesname = d.Name, dnid = 1, dnname = "份",
-                    count = 1, czcount = 1, rpjiajiaamount = 0, pdtype = g.Choose == 0 ? 1 : 2, rpdid = g.Id, rpdtype = g.Choose == 0 ? 0 : 2,
+                    count = g.Choose == 0 ? 1 : 0, czcount = 1, rpjiajiaamount = 0, pdtype = g.Choose == 0 ? 1 : 2, rpdid = g.Id, rpdtype = g.Choose == 0 ? 0 : 2,
                     maxcount = g.Choose == 0 ? 1 : g.Choose, mandatoryNum = g.Choose == 0 ? 1 : g.Choose, rpdname = "group " + g.Id,
                     price = d.Price, pricea = d.Price, rcId = d.Rcid, startnum = 1, sumnum = 1, guqingflag = SoldOutFlag(d.No),
                     packageitemid = "", packagedetailedid = "", dishesPractices = new object[0], tpids = new object[0]

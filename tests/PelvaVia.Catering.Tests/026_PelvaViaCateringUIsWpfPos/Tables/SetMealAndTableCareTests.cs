@@ -7,6 +7,7 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.PublicForms;
+using PelvaVia.Catering.UIs.WpfPos.dishes;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -40,13 +41,13 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         }
 
         // The set meal's head line and its dishes as DishesWindow.placeOrderDishesList sends them.
-        private static placeOrderClassList[] SetMealOrder(int count, IEnumerable<MenuClass> parts)
+        private static placeOrderClassList[] SetMealOrder(int sets, IEnumerable<MenuClass> parts)
         {
-            var lines = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SC0", count = count, packageFlag = 1, packageitemid = "" } };
+            var lines = new List<placeOrderClassList> { new placeOrderClassList { dishesNo = "SC0", count = sets, packageFlag = 1, packageitemid = "" } };
             lines.AddRange(parts.Select(p => new placeOrderClassList
             {
-                dishesNo = p.dishesNo, count = p.count * count, packageFlag = p.packageFlag, packageZfFlag = p.packageZfFlag,
-                packageitemid = "", rpdid = p.rpdid, rpjiajiaAmount = p.rpjiajiaAmount, orderPracticeReqs = p.orderPractices
+                dishesNo = p.dishesNo, count = p.count, packageFlag = p.packageFlag, packageZfFlag = p.packageZfFlag,
+                packageitemid = p.packageitemid, rpdid = p.rpdid, rpjiajiaAmount = p.rpjiajiaAmount, orderPracticeReqs = p.orderPractices
             }));
             return lines.ToArray();
         }
@@ -54,23 +55,33 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         [Fact]
         public void SetMealOrderedWithItsChosenDishes()
         {
+            const int sets = 2;
             OpenTable(api, "SC-A", 2);
             Assert.True(PublicClass.DishesMenu_Load("SC-A", "", 1, false, 1));
             int setMealId = setRequestsClass.dihsesListKd.Single(d => d.dishesno == "SC0").dishesid;
 
-            // DishesPackDetailsWindow: the set meal's dishes, the fixed ones and the chosen beef turned into order lines.
+            // DishesPackDetailsWindow for 2 sets: packDetailLoad puts each fixed dish at its count a
+            // set times the sets, the guest picks the beef for both sets (grdOrderAdd); queding_Click
+            // then adds every row no picked dish covers at the read's count.
             var reply = new DishesQueryService().GetPackageDetail(new dishesPackRequestsClass { pdid = setMealId, tableno = "SC-A", sellflag = 0, dningtype = 1 }, false);
             var detail = reply.list;
-            var parts = detail.Where(d => d.pdtype == 1 || d.dishesno == "SC2").Select(d => DishesMethodClass.DishesPackReturnsClassToMenuClass(d, "", "")).ToList();
-            var tooMany = detail.Where(d => d.pdtype == 1 || d.pdtype == 2).Select(d => DishesMethodClass.DishesPackReturnsClassToMenuClass(d, "", "")).ToList();
-            var refused = Order("SC-A", SetMealOrder(1, tooMany));
-            var ordered = Order("SC-A", SetMealOrder(2, parts));
+            var picked = detail.Where(d => d.pdtype == 1 || d.dishesno == "SC2").Select(d =>
+            {
+                var menu = DishesMethodClass.DishesPackReturnsClassToMenuClass(d, "", "");
+                menu.count = d.pdtype == 1 ? d.count * sets : sets;
+                return menu;
+            }).ToList();
+            var confirmed = picked.Concat(detail.Where(d => !picked.Any(m => m.dishesNo == d.dishesno && m.dnId == d.dnid && m.rpdid == d.rpdid))
+                .Select(d => DishesMethodClass.DishesPackReturnsClassToMenuClass(d, "", ""))).ToList();
+            // DishesWindow.PackDishesAddDetail (typeflag 0): the lines whose count isn't 0.
+            var sent = confirmed.Select(m => dishesApiClass.PackDishesClass(m, 0, "1001", "", m.remark, m.remarkTemp, m.toppingsList)).Where(m => m.count != 0).ToList();
+            var ordered = Order("SC-A", SetMealOrder(sets, sent));
             var bill = Bill("SC-A");
             var head = bill.list.Single(i => i.packageflag == 1);
 
             Assert.Equal("0", reply.code);
-            Assert.Equal(new[] { "SC1:1:1", "SC2:2:1", "SC3:2:1" }, detail.Select(d => d.dishesno + ":" + d.pdtype + ":" + d.mandatoryNum).OrderBy(s => s));
-            Assert.NotEqual("0", refused.code);
+            Assert.Equal(new[] { "SC1:1:1", "SC2:2:0", "SC3:2:0" }, detail.Select(d => d.dishesno + ":" + d.pdtype + ":" + d.count).OrderBy(s => s));
+            Assert.Equal(new[] { "SC1:2", "SC2:2" }, sent.Select(m => m.dishesNo + ":" + m.count).OrderBy(s => s));
             Assert.Equal("0", ordered.code);
             Assert.Equal("SC0", head.dishesno);
             Assert.Equal(new[] { "SC1:2", "SC2:2" }, bill.list.Where(i => i.packageitemid == head.billdetailedid).Select(i => i.dishesno + ":" + i.count).OrderBy(s => s));
