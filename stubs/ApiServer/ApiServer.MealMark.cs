@@ -2,7 +2,8 @@
 // ApiServer.Table.cs: the buffet standards the back office sets (AddBuffetStandard: a dish of the
 // menu, and its crowds with their prices, AddBuffetCrowd), listed for a table ("getBuffetstandard");
 // a bill's buffet guests are its meal-mark lines, one a crowd, at the crowd's price, read as the
-// bill's buffet head ("buffet.tablebill.query", ApiServer.Tables.cs). An à-la-carte bill turns buffet ("mealmark.modechange2mealmark") and back, its
+// bill's buffet head ("buffet.tablebill.query", ApiServer.Tables.cs). A buffet table opens with them
+// ("openTable", ApiServer.Table.cs); an à-la-carte bill turns buffet ("mealmark.modechange2mealmark") and back, its
 // meal-mark lines dropped for a number of guests ("mealmark.modechange"); the guests are edited
 // ("buffet.tablebill.edit": status 2 by crowd, a change of standard replacing them; status 1 the
 // à-la-carte guests), and a crowd's guests given free, the gift taken back or discounted
@@ -85,6 +86,30 @@ namespace PelvaVia.Catering.Stubs
             return null;
         }
 
+        /// <summary>
+        /// Reads a standard and its crowds' guests as the open-table and buffet-switch windows send
+        /// them (mealmarkdishes: dishesid, crowdlist of crowdid and count); answers why not, or null
+        /// and how they go onto a bill: a meal-mark line a crowd, the guests the bill's.
+        /// </summary>
+        private object MealMarkDishes(JToken mealMarkDishes, out Action<StubBill> buffet)
+        {
+            buffet = null;
+            var standard = Standard((int?)mealMarkDishes?["dishesid"] ?? 0);
+            var counts = (mealMarkDishes?["crowdlist"] as JArray ?? new JArray()).Select(c => new KeyValuePair<int, int>((int?)c["crowdid"] ?? 0, (int?)c["count"] ?? 0)).ToList();
+            object refused = CheckCrowds(standard, counts);
+            if (refused != null)
+                return refused;
+            if (counts.Any(c => c.Value < 0) || counts.Sum(c => c.Value) <= 0)
+                return new { code = "5004", msg = "a buffet needs guests" };
+            buffet = bill =>
+            {
+                foreach (var c in counts)
+                    SetCrowd(bill, standard.Key, standard.Value.First(k => k.Id == c.Key), c.Value);
+                bill.Member = counts.Sum(c => c.Value);
+            };
+            return null;
+        }
+
         private object Crowd(StubDish standard, StubCrowd c, int order)
         {
             return new { crowdid = c.Id, dishesid = standard.Id, menuid = 1, price = c.Price, memberprice = c.MemberPrice, order = order, peoplename = c.Name, specialprice = 0, specialoffer = 0 };
@@ -134,16 +159,11 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "2001", msg = "table " + biz["tableno"] + " is not open" };
                 if (MealMarks(bill).Count > 0)
                     return new { code = "5002", msg = "table " + bill.TableNo + " is a buffet already" };
-                var standard = Standard((int?)biz["mealmarkdishes"]?["dishesid"] ?? 0);
-                var counts = (biz["mealmarkdishes"]?["crowdlist"] as JArray ?? new JArray()).Select(c => new KeyValuePair<int, int>((int?)c["crowdid"] ?? 0, (int?)c["count"] ?? 0)).ToList();
-                object refused = CheckCrowds(standard, counts);
+                Action<StubBill> buffet;
+                object refused = MealMarkDishes(biz["mealmarkdishes"], out buffet);
                 if (refused != null)
                     return refused;
-                if (counts.Any(c => c.Value < 0) || counts.Sum(c => c.Value) <= 0)
-                    return new { code = "5004", msg = "a buffet needs guests" };
-                foreach (var c in counts)
-                    SetCrowd(bill, standard.Key, standard.Value.First(k => k.Id == c.Key), c.Value);
-                bill.Member = counts.Sum(c => c.Value);
+                buffet(bill);
                 return new { code = "0", msg = "操作成功" };
             });
 

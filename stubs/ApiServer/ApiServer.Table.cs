@@ -150,6 +150,11 @@ namespace PelvaVia.Catering.Stubs
                 var booking = bookings.FirstOrDefault(b => string.IsNullOrEmpty(resv) ? b.TableNo == tableNo : b.Order == resv);
                 if (!string.IsNullOrEmpty(resv) && (booking == null || booking.TableNo != tableNo))
                     return new { code = "3005", msg = "no booking " + resv + " of table " + tableNo };
+                // A buffet table opens with its standard's guests by crowd (OpenTableWindow's mealmarkdishes).
+                Action<StubBill> buffet = null;
+                object refused = biz["mealmarkdishes"] is JObject ? MealMarkDishes(biz["mealmarkdishes"], out buffet) : null;
+                if (refused != null)
+                    return refused;
                 var bill = NewBill(tableNo, (int)biz["member"], (string)biz["epno"]);
                 bill.Tables = Math.Max(1, (int?)biz["tables"] ?? 1);
                 bill.Message = (string)biz["message"];
@@ -163,6 +168,7 @@ namespace PelvaVia.Catering.Stubs
                     bill.ResvOrder = booking.Order;
                     bookings.Remove(booking);
                 }
+                buffet?.Invoke(bill);
                 return new { code = "0", msg = "", billid = bill.BillId, billno = bill.BillNo, tableno = tableNo, tablename = tables[tableNo] };
             });
 
