@@ -7,8 +7,11 @@
 // files the back office made, none at first) and the sub-machine's database scripts
 // ("compareDBFromMerchant": none are held). What the back office would set starts empty (the
 // model's defaults); tests set it with SetSetting, AddBackOfficeRow and the Add* methods below.
-// The payment methods are those checkout takes: cash (pmid 1), WeChat (2, ApiServer.WeChat.cs)
-// and member credit (801, ApiServer.Settle.cs), and any a test adds.
+// The payment methods are those checkout takes, under the ids the POS fixes: Alipay (pmid 1) and
+// WeChat (2, ApiServer.WeChat.cs), both mobile (pmtype 3; 020 PaymentHelper.GetPmidPaymentType),
+// cash (3, 018 PublicClass.Cash_Pmid) and member credit (801, ApiServer.Settle.cs), and any a test
+// adds. A cash-type method (pmtype 1) carries isnochangeflag 1: the POS gives change only on such a
+// payment (SettleAccountsMain.GetCheckOutPaymentList, PayMethodResultPanel), as its own cash entry does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,7 +27,7 @@ namespace PelvaVia.Catering.Stubs
         private readonly Dictionary<string, List<JObject>> backOffice = new Dictionary<string, List<JObject>>();
         private readonly List<JObject> paymentMethods = new List<JObject>
         {
-            PaymentMethod(1, 1, "cash"), PaymentMethod(2, 3, "WeChat"), PaymentMethod(801, 2, "member credit")
+            PaymentMethod(1, 3, "Alipay"), PaymentMethod(2, 3, "WeChat"), PaymentMethod(3, 1, "cash"), PaymentMethod(801, 2, "member credit")
         };
         /// <summary>The languages the POS can be shown in: those of the operators' languageid (ApiServer.User.cs's login).</summary>
         private readonly List<JObject> languages = new List<JObject>
@@ -37,7 +40,7 @@ namespace PelvaVia.Catering.Stubs
             return new JObject
             {
                 ["pmid"] = pmid, ["pmno"] = pmid.ToString(), ["pmname"] = pmname, ["pmtype"] = pmtype, ["status"] = 1,
-                ["order"] = pmid, ["bcId"] = pmtype, ["bcOrder"] = pmtype, ["isnochangeflag"] = pmtype == 1 ? 0 : 1
+                ["order"] = pmid, ["bcId"] = pmtype, ["bcOrder"] = pmtype, ["isnochangeflag"] = pmtype == 1 ? 1 : 0
             };
         }
 

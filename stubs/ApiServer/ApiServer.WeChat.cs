@@ -64,7 +64,7 @@ namespace PelvaVia.Catering.Stubs
         /// <summary>Checks the table's bill out with the phone's payment (WeChat, pmid 2).</summary>
         private bool WeixCheckOut(string tableNo, double paid)
         {
-            var payment = new JObject { ["pmid"] = 2, ["pmname"] = "WeChat", ["price"] = paid };
+            var payment = new JObject { ["pmid"] = 2, ["pmtype"] = 3, ["pmname"] = "WeChat", ["price"] = paid };
             var result = JObject.FromObject(handlers["checkOut"](new JObject { ["tableno"] = tableNo, ["amount"] = bills[tableNo].Total, ["paymentlist"] = new JArray(payment) }));
             return (string)result["code"] == "0";
         }

@@ -7,11 +7,13 @@ using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Table;
+using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.StoredValues;
 using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos;
 using PelvaVia.Catering.UIs.WpfTerminal.Api;
 using Xunit;
@@ -86,9 +88,12 @@ namespace PelvaVia.Catering.Tests
             return new TableService().GetTableStatus<TableStatusReturnClass>(new ShareTableStatusRequest { type = "CT", computerip = "" }, false).Single(t => t.tableno == tableNo);
         }
 
+        // The cash panel's line as SettleAccountsMain.GetCheckOutPaymentList builds it from the cash method of the
+        // sync's list (PaymentListLoad's request; PublicClass.Cash_Pmid): the change goes on it only where the method has isnochangeflag 1.
         internal static PaymentListItem Cash(double price, double change)
         {
-            return new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = price, changeamount = change, originalamount = price };
+            var cash = new BasicDataService().GetPayment(new getPaymentRequest { type = "1" }, false, false).list.Single(p => p.pmid == PublicClass.Cash_Pmid);
+            return new PaymentListItem { pmid = cash.pmid, pmtype = cash.pmtype, pmname = cash.pmname, price = price, changeamount = cash.isnochangeflag == 1 ? change : 0, originalamount = price };
         }
 
         // MemberCharge: fen previewed onto the card, then paid in cash on the login's shift (ChargeCommit's request).
@@ -98,7 +103,7 @@ namespace PelvaVia.Catering.Tests
             Assert.Equal("0", new MemberService().GetChargeCommitOrCancle(new ChargeCommitOrCancleRequest
             {
                 type = 1, memberno = cno, payuserid = Public.LoginNo, payshift = int.Parse(Public.Shift), epno = Public.LoginNo,
-                biz_id = preview.list.res.biz_id, serialno = preview.list.res.biz_id, businessno = preview.list.res.deal_id, pmid = 1, amount = fen / 100.0
+                biz_id = preview.list.res.biz_id, serialno = preview.list.res.biz_id, businessno = preview.list.res.deal_id, pmid = PublicClass.Cash_Pmid, amount = fen / 100.0
             }, false).code);
         }
 

@@ -6,6 +6,7 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.Service.upgrade;
+using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 
 namespace PelvaVia.Catering.Tests.BackCheckout
@@ -46,14 +47,14 @@ namespace PelvaVia.Catering.Tests.BackCheckout
             PosSteps.Order("BC1", PosSteps.Line("BC01", 2));
 
             var notSettled = CounterCheckout(opened.billid);
-            tables.SettleAccounts(new CheckOutRequest { tableno = "BC1", amount = 6, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 4 }, new PaymentListItem { pmid = 2, pmtype = 3, pmname = "wechat", price = 2, serialno = "WX-BC1" } } }, false);
+            tables.SettleAccounts(new CheckOutRequest { tableno = "BC1", amount = 6, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmtype = 1, pmname = "cash", price = 4 }, new PaymentListItem { pmid = 2, pmtype = 3, pmname = "wechat", price = 2, serialno = "WX-BC1" } } }, false);
             Assert.Contains("Back checkout", TableNames("Back"));
             var reopened = CounterCheckout(opened.billid);
             var again = CounterCheckout(opened.billid);
 
             Assert.NotEqual("0", notSettled.code);
             Assert.Equal("0", reopened.code);
-            Assert.Equal("1:4:,2:2:WX-BC1", string.Join(",", reopened.paymentlist.Select(p => p.pmid + ":" + p.price + ":" + p.serialno)));
+            Assert.Equal("3:4:,2:2:WX-BC1", string.Join(",", reopened.paymentlist.Select(p => p.pmid + ":" + p.price + ":" + p.serialno)));
             Assert.DoesNotContain("Back checkout", TableNames("Back"));
             Assert.Contains(new KeyValuePair<string, string>(opened.billid, "wrong dish"), api.Server.ReopenedBills);
             Assert.DoesNotContain(api.Server.PaidBills, b => b.Key == opened.billid);

@@ -12,6 +12,7 @@ using PelvaVia.Catering.Service.StoredValues;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.TakeOutFood;
 using PelvaVia.Catering.Service.User;
+using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -44,7 +45,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             {
                 tableno = "R1",
                 amount = 30,
-                paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = 1, pmname = "cash", price = 30 } }
+                paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmname = "cash", price = 30 } }
             }, false).code);
             var reports = new ReportService();
             string today = DateTime.Today.ToString("yyyy-MM-dd");

@@ -8,6 +8,7 @@ using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.Service.Shifts;
 using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
@@ -49,7 +50,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Login(api, "2201");
             SettleTable("SH-A");
             // RaiseBills: 20.00 taken out of the drawer in cash.
-            var withdrawal = new RaiseBillClass { waiterepid = Public.LoginNo, wmtype = 1, pmid = 1, payshift = int.Parse(Public.Shift), amount = 20, date = Public.paydate.ToString("yyyy-MM-dd") };
+            var withdrawal = new RaiseBillClass { waiterepid = Public.LoginNo, wmtype = 1, pmid = PublicClass.Cash_Pmid, payshift = int.Parse(Public.Shift), amount = 20, date = Public.paydate.ToString("yyyy-MM-dd") };
             Assert.Equal("0", new OperateService().GetAddWithDrawMoneyService(withdrawal, false).code);
             PosApi.billshiftid = PosApi.oldbillshiftid = Public.BillShiftid;
             PosApi.shift = Public.Shift;
@@ -58,10 +59,10 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
 
             Assert.Equal("0", book.code);
             var row = book.list.Single();
-            Assert.Equal(1, row.pmid);
+            Assert.Equal(PublicClass.Cash_Pmid, row.pmid);
             Assert.Equal(25, row.amount);
 
-            var counted = new List<PaymentDetailsListItem> { new PaymentDetailsListItem { pmid = 1, pmname = "cash", pmtype = 1, chackamount = 24 } };
+            var counted = new List<PaymentDetailsListItem> { new PaymentDetailsListItem { pmid = PublicClass.Cash_Pmid, pmname = "cash", pmtype = 1, chackamount = 24 } };
             var request = new ShiftPaymentRequest { billshiftid = PosApi.billshiftid, epno = Public.LoginNo, shift = PosApi.shift, paymentdetails = counted, type = 0 };
             string msg, code;
             List<ShiftPaymentReturn> next;
@@ -73,7 +74,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             {
                 epno = Public.LoginNo,
                 billshiftid = PosApi.oldbillshiftid,
-                paymentdetails = new List<paymentdetailsListItemForShiftPrint> { new paymentdetailsListItemForShiftPrint { pmid = 1, chackamount = 24, pmtype = 1 } }
+                paymentdetails = new List<paymentdetailsListItemForShiftPrint> { new paymentdetailsListItemForShiftPrint { pmid = PublicClass.Cash_Pmid, chackamount = 24, pmtype = 1 } }
             }, false);
 
             Assert.Equal("0", printed.code);

@@ -6,6 +6,7 @@ using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Shifts;
+using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -53,7 +54,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
 
             Assert.Equal("0", book.code);
-            Assert.Equal(130, book.list.Single(r => r.pmid == 1).amount);
+            Assert.Equal(130, book.list.Single(r => r.pmid == PublicClass.Cash_Pmid).amount);
             Assert.Equal(billsBefore + 1, DayBills());
         }
     }

@@ -3,6 +3,7 @@ using System.Linq;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -40,7 +41,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Order("DP1", Line("DPD1", 1));
 
             Assert.Equal("0", operate.IsNeedCafeterDeposit(billId, 1, false).code);
-            var cash = new PaymentListItem { pmid = 1, pmtype = 1, pmname = "cash", price = 60, originalamount = 60, pay_deposit = 1, deposit_amount = 20 };
+            var cash = new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmtype = 1, pmname = "cash", price = 60, originalamount = 60, pay_deposit = 1, deposit_amount = 20 };
             Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = "DP1", epno = "1001", amount = 40, paymentlist = new List<PaymentListItem> { cash } }, false).code);
 
             var deposit = Find("DP1");

@@ -82,24 +82,19 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
         }
 
         [Fact]
-        public void PaidLineCancelledOffTheBill()
+        public void FailedWeChatPayCancelKeepsTheCashLine()
         {
             string billId = OpenBill("ML-B");
-            var cash = Cash(20, 0);
-            var card = new PaymentListItem { pmid = 3, pmtype = 1, pmname = "bank card", price = 25, originalamount = 25 };
             var operate = new OperateService();
 
-            // SavePayment keeps the window's payment lines on the bill.
-            Assert.Equal("0", operate.UpdatePaymentList(billId, 1001, new List<PaymentListItem> { cash, card }, false).code);
-            // CannelPayment: the bank card line closed on the window.
-            Assert.Equal("0", operate.CancelPaymentList(billId, new List<int> { 3 }, new List<int>(), "", false).code);
+            // SavePayment keeps the window's cash line on the bill.
+            Assert.Equal("0", operate.UpdatePaymentList(billId, 1001, new List<PaymentListItem> { Cash(20, 0) }, false).code);
+            // The WeChat pay window closes unpaid: CannelPayment cancels the wallet pmids (SettleAccountsMain.7.xaml.cs), no member panel shown.
+            Assert.Equal("0", operate.CancelPaymentList(billId, new List<int> { 1, 2, 24, 100004, 100005 }, new List<int>(), "0", false).code);
 
             string msg, code;
             var bill = PosApi.GetMenuByTable(new AlreadyOrderRequestClass { tableno = "ML-B", type = 0 }, out msg, out code, false).Single();
-            Assert.Equal("1:20", string.Join(",", bill.paymentlist.Select(p => p.pmid + ":" + p.price)));
-            // The window saves its lines without the closed one before it cancels it (SettleAccountsMain.3.cs: SavePayment, then
-            // CannelPayment), so a method no longer held is not refused.
-            Assert.Equal("0", operate.CancelPaymentList(billId, new List<int> { 3 }, new List<int>(), "", false).code);
+            Assert.Equal("3:20", string.Join(",", bill.paymentlist.Select(p => p.pmid + ":" + p.price)));
         }
     }
 }

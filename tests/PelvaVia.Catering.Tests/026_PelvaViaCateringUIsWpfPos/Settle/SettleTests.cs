@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
+using PelvaVia.Catering.Service.BasicData;
+using PelvaVia.Catering.Service.Operate;
+using PelvaVia.Catering.Service.Report;
+using PelvaVia.Catering.Service.Shifts;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Tests.Promotion;
+using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
@@ -36,6 +42,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             api.Server.AddDish("SD2", "Dumplings", 20, "Settle");
             api.Server.AddDish("MK1", "Bao", 25, "Settle");
             api.Server.AddDish("MK2", "Tea", 10, "Settle");
+            api.Server.AddDish("SD3", "Hotpot", 34.6, "Settle");
         }
 
         private static List<getMenuByTableModel> Bill(string tableNo, out string code)
@@ -47,25 +54,52 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
         [Fact]
         public void TableBillReadThenSettledInCashWithChange()
         {
-            string billId = OpenTable(api, "ST1", 2).billid;
-            Order("ST1", Line("SD1", 2), Line("SD2", 1));
+            Login(api, "1701");
+            string billId = OpenTable(api, "ST1", 2, Public.LoginNo).billid;
+            Order("ST1", Line("SD3", 3));
             string code;
 
             var bill = Bill("ST1", out code);
 
             Assert.Equal("0", code);
             Assert.Equal(billId, bill.Single().billid);
-            Assert.Equal(45, bill[0].consume);
+            Assert.Equal(103.8, bill[0].consume);
 
-            // As SettleAccountsMain.DoSettleAccounts posts it: 50 tendered in cash, 5 change.
-            var paid = new TableService().SettleAccounts(new CheckOutRequest { tableno = "ST1", epno = "1001", amount = 45, paymentlist = new List<PaymentListItem> { Cash(50, 5) } }, false);
+            // As SettleAccountsMain.DoSettleAccounts posts it: 110.00 tendered in cash, 6.20 change.
+            var paid = new TableService().SettleAccounts(new CheckOutRequest { tableno = "ST1", epno = Public.LoginNo, amount = 103.8, paymentlist = new List<PaymentListItem> { Cash(110, 6.2) } }, false);
             var after = Bill("ST1", out code);
 
             Assert.Equal("0", paid.code);
-            Assert.Contains(new KeyValuePair<string, double>(billId, 45), api.Server.PaidBills);
+            Assert.Contains(new KeyValuePair<string, double>(billId, 103.8), api.Server.PaidBills);
             // A settled table gives the window an empty bill under "4444", never null.
             Assert.Equal("4444", code);
             Assert.Empty(after);
+            // The bill's details (ReportMain) keep the 6.20 change, and the shift's cash (HandoverWindow) counts 103.80, not the 110.00 tendered.
+            var details = new ReportService().GetBillInfoReport(new billReportsDetailsRequests { billno = bill[0].billno }, false).list.Single();
+            Assert.Equal("3:110:6.2:103.8", string.Join(",", details.billpays.Select(p => p.pmid + ":" + p.sourceamount + ":" + p.changeamount + ":" + p.amount)));
+            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
+            Assert.Equal(103.8, book.list.Single(r => r.pmid == PublicClass.Cash_Pmid).amount);
+        }
+
+        // SettleAccountsMain's mobile payment: the pay window's Alipay payment (ScanPayTests) succeeded for the whole bill,
+        // MobilePay_PayWindowSuccessful takes the sync's mobile method of pmid 1 for it, SavePayment keeps its line and the checkout posts it.
+        [Fact]
+        public void TableSettledByAlipay()
+        {
+            Login(api, "1702");
+            string billId = OpenTable(api, "ST3", 2, Public.LoginNo).billid;
+            Order("ST3", Line("SD1", 2), Line("SD2", 1));
+            BasicsStaticInformationClass.PaymentListsForSettleAccounts = new BasicDataService().GetPayment(new getPaymentRequest { type = "1" }, false, false).list;
+
+            var alipay = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Find(p => p.pmtype == 3 && p.pmid == 1);
+            var line = new PaymentListItem { pmid = alipay.pmid, pmtype = alipay.pmtype, pmname = alipay.pmname, price = 45, originalamount = 45, serialno = "ST-ALI1701" };
+            Assert.Equal("0", new OperateService().UpdatePaymentList(billId, Public.LoginId, new List<PaymentListItem> { line }, false).code);
+            var paid = new TableService().SettleAccounts(new CheckOutRequest { tableno = "ST3", epno = Public.LoginNo, amount = 45, paymentlist = new List<PaymentListItem> { line } }, false);
+
+            Assert.Equal("0", paid.code);
+            // The shift books 45.00 by Alipay (a mobile method) and no cash.
+            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
+            Assert.Equal("1:3:45", string.Join(",", book.list.Select(r => r.pmid + ":" + r.pmtype + ":" + r.amount)));
         }
 
         [Fact]

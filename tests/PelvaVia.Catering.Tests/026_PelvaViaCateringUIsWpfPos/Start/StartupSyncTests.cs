@@ -5,6 +5,7 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.WpfPos;
+using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
@@ -46,7 +47,7 @@ namespace PelvaVia.Catering.Tests.Pos.Start
 
             // The settling screen's payment buttons (SettleAccounts.Api.GetPaymentList) come from the sync's list.
             string msg, code;
-            var cash = PosApi.GetPaymentList(out msg, out code).Single(p => p.pmname == "cash");
+            var cash = PosApi.GetPaymentList(out msg, out code).Single(p => p.pmid == PublicClass.Cash_Pmid);
             api.Server.AddDish("SYD1", "Rice", 3, "Sync");
             string billId = OpenTable(api, "SY1", 1).billid;
             Order("SY1", Line("SYD1", 2));

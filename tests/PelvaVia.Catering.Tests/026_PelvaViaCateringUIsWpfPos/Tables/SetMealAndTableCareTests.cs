@@ -87,7 +87,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
                 Order("SC-B", Line("SC3", 1));
                 var paid = tables.SettleAccounts(new CheckOutRequest
                 {
-                    tableno = "SC-B", amount = 25, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = 1, pmname = "cash", price = 25 } }
+                    tableno = "SC-B", amount = 25, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmname = "cash", price = 25 } }
                 }, false);
                 int afterCheckout = State("SC-B").tablestatus;
                 var reopened = tables.OpenTable(new OpenTableRequestsClass { epno = "1001", member = 2, tableno = "SC-B", tables = 1 }, false);
