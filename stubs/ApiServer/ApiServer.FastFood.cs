@@ -85,9 +85,10 @@ namespace PelvaVia.Catering.Stubs
         {
             StubFastFood kept;
             fastFoods.TryGetValue(billId, out kept);
+            // A new number starts with the dining type (1 eat-in, 3 take-away): the fast-food screen reads it back from there.
             var bill = new StubFastFood
             {
-                BillId = billId, BillNo = string.IsNullOrEmpty((string)request["billno"]) ? kept?.BillNo ?? "K" + DateTime.Now.ToString("yyyyMMdd") + (fastFoods.Count + 1).ToString("0000") : (string)request["billno"],
+                BillId = billId, BillNo = string.IsNullOrEmpty((string)request["billno"]) ? kept?.BillNo ?? (string)request["dningtype"] + DateTime.Now.ToString("yyyyMMdd") + (fastFoods.Count + 1).ToString("0000") : (string)request["billno"],
                 LineCount = kept?.LineCount ?? 0,
                 StaffMeal = (int?)(request["opentablereq"] as JObject)?["staffmealflag"] == 0, Packing = (double?)request["packing"] ?? 0
             };

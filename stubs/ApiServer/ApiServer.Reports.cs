@@ -2,7 +2,8 @@
 // 026 Reports/ReportMain, OmpReportMain): the business income of a date range by category, discount
 // and payment method ("getBusinessIncome"), dish sales, or the dishes returned or given, by dish
 // ("getSaleReport", committype 1, 2, 3), the returned or given lines one by one ("getBackInfoReport",
-// committype 1, 2), a bill's details with its lines and payments ("getBillInfoReport"), sales by
+// committype 1, 2), a bill's details with its lines and payments and whether its pre-bill was printed
+// ("getBillInfoReport"; printflag 1 once "billPre" printed it, ApiServer.Reprint.cs), sales by
 // period of the day ("salesStatisticsForPeriod"), and the dishes and cost departments to filter by
 // ("getDishesForPosReport"; "costDepartment": the back office's rows, AddBackOfficeRow of
 // ApiServer.Sync.cs). All are computed from the bills the stand-in holds:
@@ -253,6 +254,7 @@ namespace PelvaVia.Catering.Stubs
                             billno = bill.BillNo, tableno = bill.TableNo, tablename = TableName(bill.TableNo),
                             payuser = paid == null ? "" : UserName((string)paid.CheckOut["epno"] ?? bill.EpNo), useepname = UserName(bill.EpNo), tables = bill.Tables, member = bill.Member,
                             opentabletime = bill.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss"), paytime, dishescount = bill.Items.Sum(i => i.Count),
+                            printflag = Printouts.Any(p => (string)p["kind"] == "billPre" && (string)p["billid"] == bill.BillId) ? 1 : 0,
                             consume = Math.Round(bill.Items.Sum(Gross), 2), freeamount = Math.Round(bill.Items.Where(i => i.Free).Sum(Gross), 2),
                             dandiscountamount = Math.Round(bill.Items.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount), 2),
                             changeamount = pays.Sum(p => (double?)p["changeamount"] ?? 0), cash = paid == null ? 0 : Takings(paid),

@@ -106,7 +106,7 @@ namespace PelvaVia.Catering.Stubs
             var bill = new StubBill
             {
                 BillId = "B" + billCount,
-                BillNo = DateTime.Now.ToString("yyyyMMdd") + billCount.ToString("0000"),
+                BillNo = "0" + DateTime.Now.ToString("yyyyMMdd") + billCount.ToString("0000"), // the POS reads a number starting with "2" as a take-out bill's
                 TableNo = tableNo,
                 EpNo = epNo,
                 Member = member,
