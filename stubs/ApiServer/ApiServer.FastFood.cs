@@ -85,7 +85,7 @@ namespace PelvaVia.Catering.Stubs
         {
             StubFastFood kept;
             fastFoods.TryGetValue(billId, out kept);
-            // A new number starts with the dining type (1 eat-in, 3 take-away): the fast-food screen reads it back from there.
+            // A new number starts with the dining type sent (1 eat-in, 3 take-away), which the fast-food screen parses from its first digit.
             var bill = new StubFastFood
             {
                 BillId = billId, BillNo = string.IsNullOrEmpty((string)request["billno"]) ? kept?.BillNo ?? (string)request["dningtype"] + DateTime.Now.ToString("yyyyMMdd") + (fastFoods.Count + 1).ToString("0000") : (string)request["billno"],
