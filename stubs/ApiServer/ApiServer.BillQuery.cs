@@ -3,7 +3,8 @@
 // as the back checkout windows read them ("getBill": 026's BackSettleAccountDetail, by table;
 // "getBill_v3": 042's list, paged, by bill number, table number or name, member, payments paid with
 // (pmids joined by commas), meal periods (ptids; the stand-in keeps none, each bill is of period 0)
-// and takings between minprice and maxprice).
+// and takings between minprice and maxprice); a bill's notype is 0 for a table's, 1 for a fast-food one, and
+// printflag 1 once its pre-bill was printed (ApiServer.Reprint.cs), as 042 reads them for its pre-bill reprint.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -52,7 +53,7 @@ namespace PelvaVia.Catering.Stubs
                         {
                             billid = s.BillId, billno = s.Bill.BillNo, tableno = s.Bill.TableNo, tablename = TableName(g.Key),
                             paytime = s.PaidAt, totalconsume = s.Total, realprice = s.Total, totalreceipts = Takings(s), memberno = s.Bill.MemberNo,
-                            notype = 1, payptid = 0, dningtype = 0, staffmealflag = 1, pmname = string.Join(",", pays.Select(p => (string)p["pmname"])),
+                            notype = fastFoods.ContainsKey(s.BillId) ? 1 : 0, printflag = PreBillPrinted(s.BillId), payptid = 0, dningtype = 0, staffmealflag = 1, pmname = string.Join(",", pays.Select(p => (string)p["pmname"])),
                             counterBillPay = pays.Select(p => new { pmid = (int?)p["pmid"] ?? 0, pmtype = (int?)p["pmtype"] ?? 0, checktime = s.PaidAt.ToString("yyyy-MM-dd HH:mm:ss") }).ToList(),
                             billdetailed = s.Bill.Items.Select(i => new
                             {

@@ -254,7 +254,7 @@ namespace PelvaVia.Catering.Stubs
                             billno = bill.BillNo, tableno = bill.TableNo, tablename = TableName(bill.TableNo),
                             payuser = paid == null ? "" : UserName((string)paid.CheckOut["epno"] ?? bill.EpNo), useepname = UserName(bill.EpNo), tables = bill.Tables, member = bill.Member,
                             opentabletime = bill.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss"), paytime, dishescount = bill.Items.Sum(i => i.Count),
-                            printflag = Printouts.Any(p => (string)p["kind"] == "billPre" && (string)p["billid"] == bill.BillId) ? 1 : 0,
+                            printflag = PreBillPrinted(bill.BillId),
                             consume = Math.Round(bill.Items.Sum(Gross), 2), freeamount = Math.Round(bill.Items.Where(i => i.Free).Sum(Gross), 2),
                             dandiscountamount = Math.Round(bill.Items.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount), 2),
                             changeamount = pays.Sum(p => (double?)p["changeamount"] ?? 0), cash = paid == null ? 0 : Takings(paid),

@@ -18,6 +18,12 @@ namespace PelvaVia.Catering.Stubs
         /// <summary>What the stand-in was asked to print, in order: "kind" is the method, "station" the computer's address.</summary>
         public List<JObject> Printouts { get; } = new List<JObject>();
 
+        /// <summary>The bills' printflag: 1 once the bill's pre-bill ("billPre") was printed.</summary>
+        private int PreBillPrinted(string billId)
+        {
+            return Printouts.Any(p => (string)p["kind"] == "billPre" && (string)p["billid"] == billId) ? 1 : 0;
+        }
+
         private static JObject Printout(string kind, JObject biz, StubBill bill)
         {
             return new JObject

@@ -8,6 +8,7 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.Service.Table;
+using PelvaVia.Catering.Service.upgrade;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -104,6 +105,10 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             var details = Row(1, 3, "BR-2", out billNo, out billtype);
 
             Assert.True(details.printflag != 0 && details.notype == 0);
+            // 042's back checkout list (GetBillViewModelBind) enables it on the same two fields.
+            var taken = new UpgradeAndSearchService().GetBillModel_v3(new GetBillClass { epno = Public.LoginNo, payshift = int.Parse(Public.Shift), paydate = Public.paydate.ToString("yyyy-MM-dd"), limit = 10, page = 1, tableno = "BR-2" }, false);
+            var row = taken.list.Single().billlist.Single();
+            Assert.True(row.printflag != 0 && row.notype == 0);
             Assert.NotEqual("2", billNo.Substring(0, 1));
             Assert.Equal("0", new OperateService().GetBillPrintService(Reprint(billNo, billtype, 1), false).code);
             Assert.Equal(1, (int)api.Server.Printouts.Last()["type"]);
