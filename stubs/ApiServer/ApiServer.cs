@@ -84,7 +84,9 @@ namespace PelvaVia.Catering.Stubs
             if (!form.TryGetValue("method", out method))
                 method = ctx.Request.Url.AbsolutePath.Trim('/');
             string bizContent;
-            form.TryGetValue("bizContent", out bizContent);
+            // The report centre (ApiServer.OmpReport.cs) is posted its request as a JSON body.
+            if (!form.TryGetValue("bizContent", out bizContent) && body.TrimStart().StartsWith("{"))
+                bizContent = body;
 
             object result;
             lock (sync)
@@ -92,7 +94,12 @@ namespace PelvaVia.Catering.Stubs
                 Calls.Add(new KeyValuePair<string, IDictionary<string, string>>(method, form));
                 Func<JObject, object> handler;
                 if (!handlers.TryGetValue(method, out handler))
+                {
                     result = new { code = "404", msg = "unknown method " + method };
+                    // A file not kept (the report bucket's, read by path) is not found.
+                    if (ctx.Request.HttpMethod == "GET" && !form.ContainsKey("method"))
+                        ctx.Response.StatusCode = 404;
+                }
                 else
                 {
                     try { result = handler(string.IsNullOrEmpty(bizContent) ? new JObject() : JObject.Parse(bizContent)); }
