@@ -25,6 +25,13 @@ namespace PelvaVia.Catering.Tests
             foreach (Type kept in new[] { typeof(PelvaVia.Catering.Api.BaseApi), typeof(PelvaVia.Catering.Api.OmpReportBaseApi), typeof(DbEngine.BaseApi), typeof(WinPrintSrv.APICommons), typeof(PelvaVia.Catering.UIs.WpfPos.APICommons) })
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(kept.TypeHandle);
             Uri api = new Uri(ConfigurationManager.AppSettings["api_url"]);
+            // Mono's System.Web (HttpUtility, which the POS's WebUtils encodes its forms with) swaps the
+            // process's settings for an empty web site's at its first use: let it swap now and put them back,
+            // for the classes that read a setting on each call (ALiOSSHelper's oss_url).
+            var configSystem = typeof(ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object settings = configSystem?.GetValue(null);
+            System.Web.HttpUtility.UrlEncode("=");
+            configSystem?.SetValue(null, settings);
             Server = new ApiServer(api.Port).Start();
             Connect(api.Host);
         }
