@@ -73,19 +73,17 @@ namespace PelvaVia.Catering.Stubs
             return whole == 0 ? 0 : Math.Round(part / whole, 4);
         }
 
-        /// <summary>Rows of project, amount, share and count (Omp_Yyrb_Report_DetailCollection).</summary>
-        private static List<object> ShareRows<T>(IEnumerable<T> items, Func<T, string> project, Func<T, double> amount)
+        /// <summary>Rows of project, amount, share of whole and count (Omp_Yyrb_Report_DetailCollection).</summary>
+        private static List<object> ShareRows<T>(IEnumerable<T> items, Func<T, string> project, Func<T, double> amount, double whole)
         {
             var groups = items.GroupBy(project).Select(g => new { project = g.Key, frequency = g.Count(), amount = Math.Round(g.Sum(amount), 2) }).ToList();
-            double whole = groups.Sum(g => g.amount);
             return groups.Select(g => (object)new { g.project, g.amount, percent = Share(g.amount, whole), g.frequency }).ToList();
         }
 
-        /// <summary>A section's numbered slots (project1, amount1 …): each slot its name and the amounts it counts.</summary>
-        private static JObject Slots(params Tuple<int, string, List<double>>[] slots)
+        /// <summary>A section's numbered slots (project1, amount1 …): each slot its name and the amounts it counts, its share of whole.</summary>
+        private static JObject Slots(double whole, params Tuple<int, string, List<double>>[] slots)
         {
             var section = new JObject();
-            double whole = slots.Sum(s => s.Item3.Sum());
             foreach (var slot in slots)
             {
                 section["project" + slot.Item1] = slot.Item2;
@@ -107,9 +105,10 @@ namespace PelvaVia.Catering.Stubs
             var paid = OmpSettled(query, from, to);
             var lines = paid.SelectMany(s => s.Bill.Items).ToList();
             var pays = paid.SelectMany(s => s.Payments).ToList();
-            var dishesinfo = Slots(Slot(1, "服务费", new double[0]), Slot(2, "茶位费", new double[0]), Slot(3, "餐盒费", paid.Select(Packing)), Slot(4, "最低消费", new double[0]));
-            dishesinfo["Detail_Collection"] = JArray.FromObject(ShareRows(lines, i => CategoryOf(i.Dish).Name ?? "", Gross));
-            var discountinfo = Slots(Slot(12, "单品折扣", lines.Where(i => !i.Free).Select(i => Gross(i) - i.Amount)), Slot(17, "抹零", new double[0]),
+            double income = Math.Round(lines.Sum(Gross) + paid.Sum(Packing), 2), given = lines.Where(i => i.Free).Sum(Gross), cut = lines.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount);
+            var dishesinfo = Slots(income, Slot(1, "服务费", new double[0]), Slot(2, "茶位费", new double[0]), Slot(3, "餐盒费", paid.Select(Packing)), Slot(4, "最低消费", new double[0]));
+            dishesinfo["Detail_Collection"] = JArray.FromObject(ShareRows(lines, i => CategoryOf(i.Dish).Name ?? "", Gross, income));
+            var discountinfo = Slots(given + cut, Slot(12, "单品折扣", lines.Where(i => !i.Free).Select(i => Gross(i) - i.Amount)), Slot(17, "抹零", new double[0]),
                 Slot(11, "赠菜", lines.Where(i => i.Free).Select(Gross)), Slot(14, "账单优惠", new double[0]), Slot(13, "免单", new double[0]), Slot(15, "会员优惠", new double[0]));
             discountinfo["Detail_Collection"] = new JArray();
             double consume = paid.Sum(Consumption), taken = paid.Sum(Takings);
@@ -119,7 +118,7 @@ namespace PelvaVia.Catering.Stubs
             {
                 dishesinfo,
                 discountinfo,
-                payinfo = new { Detail_Collection = ShareRows(pays, p => (string)p["pmname"] ?? "", Takings) },
+                payinfo = new { Detail_Collection = ShareRows(pays, p => (string)p["pmname"] ?? "", Takings, taken) },
                 efficiency = new
                 {
                     Detail_Collection = new[]
