@@ -22,15 +22,17 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
     /// given, paid 70.00 in cash with 5.00 back; fish 1 x 30 paid by card.
     /// </summary>
     [Collection("Api")]
-    public class OmpReportTests
+    public class OmpReportTests : IDisposable
     {
         private static readonly string Today = DateTime.Today.ToString("yyyy-MM-dd");
         private static string billA;
         private readonly OmpReportService reports = new OmpReportService();
+        private readonly int backgroundType = Public.backgroundType;
 
         public OmpReportTests(ApiFixture api)
         {
-            // The login keeps the shop's report schema and OMP organisation (LoginWindow: merchantcode, thridognid).
+            // An OMP back office's POS; its login keeps the shop's report schema and OMP organisation
+            // (LoginWindow: merchantcode, thridognid), which the stand-in's login does not answer.
             Public.backgroundType = 1;
             Public.schema = "or-shop";
             Public.ognId = "OR";
@@ -49,6 +51,11 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
                 Assert.Equal("0", dishes.GetFreeDishes(new GiveRemarkRequestsClass { billdetailedId = line("OR2"), count = 1, freeFlag = 1, freeUser = "OR01", grantUser = "OR01", remark = "regular" }, false).code);
             });
             Settle(api, "OR-B", new Dictionary<string, double> { { "OR1", 1 } }, 30, new PaymentListItem { pmid = 92, pmtype = 2, pmname = "OR card", price = 30 }, null);
+        }
+
+        public void Dispose()
+        {
+            Public.backgroundType = backgroundType;
         }
 
         /// <summary>Opens a table, orders, handles its lines, settles it (SettleAccountsMain's checkOut); answers the bill id.</summary>
