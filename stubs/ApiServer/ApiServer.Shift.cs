@@ -8,7 +8,9 @@
 // ("updateBillShiftShifttype"), the manager's check of the day ("getManagerInspect"), a shift's
 // figures ("getShiftPaymentInfo") and the shift prints, kept in Printouts (ApiServer.Reprint.cs).
 // The day's and a shift's figures count the member charges committed in its shifts as recharge
-// (and in the book amount, as the hand-over does), those refunded since as cancelrecharge.
+// (a shift's total received counts them too, as the hand-over does), those refunded since as
+// cancelrecharge. The day's booktotalamount is its booking amount (the window's "预订金额", the
+// model's table-booking fee): the booking deposits held (AddBookingDeposit, ApiServer.PaymentList.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -197,7 +199,7 @@ namespace PelvaVia.Catering.Stubs
                     tableavg = Money(today.Count == 0 ? 0 : consume / today.Count),
                     recharge = Money(charged.Sum(c => c.Amount)),
                     cancelrecharge = Money(day.SelectMany(RefundedIn).Sum(c => c.Amount)),
-                    booktotalamount = Money(Book(today, day.SelectMany(s => s.Drawer), charged).Sum(r => r.amount)),
+                    booktotalamount = Money(bookingDeposits.Values.Sum()),
                     billpayList = Book(today, new JObject[0]).Select(r => new { r.pmname, amount = Money(r.amount), colortype = 0 }).ToList()
                 };
                 var mibList = day.Select(s => new

@@ -15,7 +15,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
     /// <summary>
     /// Issue 37: the day's business window (TodayBusinessMsgWindow: getManagerInspect, then a shift's
     /// details, xiangqing_MouseDown, through 039's ShiftService) after a member charge and a counter
-    /// checkout in a cashier's shift: the charge shows as recharge and counts in the amount to hand in.
+    /// checkout in a cashier's shift: the charge shows as recharge and counts in the shift's total received.
     /// </summary>
     [Collection("Api")]
     public class DayBusinessTests
@@ -35,7 +35,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         }
 
         [Fact]
-        public void MemberChargeShowsAsRechargeAndCountsInTheAmountToHandIn()
+        public void MemberChargeShowsAsRechargeAndCountsInTheShiftsTotalReceived()
         {
             api.Server.AddDish("DB1", "Fried rice", 30, "Day business");
             Login(api, "3702");
@@ -54,9 +54,8 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             var mine = day.mibList.Single(s => s.epno == Public.LoginNo && s.active == 1);
             var details = new ShiftService().GetShiftPaymentInfo(new getShiftPaymentInfoRequest { epno = mine.epno, datatype = mine.datatype, billshiftid = mine.billshiftid }, false);
 
-            // The day: 100.00 more recharge, 30.00 + 100.00 more to hand in.
+            // The day: 100.00 more recharge.
             Assert.Equal(100, double.Parse(day.bsb.recharge) - double.Parse(before.recharge), 2);
-            Assert.Equal(130, double.Parse(day.bsb.booktotalamount) - double.Parse(before.booktotalamount), 2);
             // The shift: one charge of 100.00, none taken back; consumed 30.00, received 130.00.
             Assert.Equal("0", details.code);
             var shift = details.list[0];
