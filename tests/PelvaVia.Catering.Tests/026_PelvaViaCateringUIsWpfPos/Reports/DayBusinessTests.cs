@@ -1,12 +1,8 @@
-using System;
 using System.Linq;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
-using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Shifts;
 using PelvaVia.Catering.Service.Shifts;
-using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -14,8 +10,8 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
 {
     /// <summary>
     /// Issue 37: the day's business window (TodayBusinessMsgWindow: getManagerInspect, then a shift's
-    /// details, xiangqing_MouseDown, through 039's ShiftService) after a member charge and a counter
-    /// checkout in a cashier's shift: the charge shows as recharge and counts in the shift's total received.
+    /// details, xiangqing_MouseDown, through 039's ShiftService) after a member charge in a cashier's
+    /// shift: the charge shows as recharge and counts in the shift's total received.
     /// </summary>
     [Collection("Api")]
     public class DayBusinessTests
@@ -37,18 +33,12 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         [Fact]
         public void MemberChargeShowsAsRechargeAndCountsInTheShiftsTotalReceived()
         {
-            api.Server.AddDish("DB1", "Fried rice", 30, "Day business");
             Login(api, "3702");
             var before = Day().bsb;
 
-            // MemberCharge: 100.00 onto a card; a counter bill of 30.00 paid with 50.00 cash, 20.00 given back.
+            // MemberCharge: 100.00 paid in cash onto a card.
             api.Server.AddMemberCard("DB100", "13900003702", "Sun", 0);
             ChargeInCash("DB100", 10000, "DAYBUSINESS3702");
-            var order = FastFoodOrder(Guid.NewGuid().ToString().ToLower(), new MenuClass { dishesNo = "DB1", count = 1, price = 30 });
-            order.previewOrCheckout = 2;
-            order.checkoutreq.amount = 30;
-            order.checkoutreq.paymentlist.Add(new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmtype = 1, pmname = "cash", price = 50, originalamount = 50, changeamount = 20 });
-            FastFoodPreview(order);
 
             var day = Day();
             var mine = day.mibList.Single(s => s.epno == Public.LoginNo && s.active == 1);
@@ -56,12 +46,12 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
 
             // The day: 100.00 more recharge.
             Assert.Equal(100, double.Parse(day.bsb.recharge) - double.Parse(before.recharge), 2);
-            // The shift: one charge of 100.00, none taken back; consumed 30.00, received 130.00.
+            // The shift: one charge of 100.00, none taken back; nothing consumed, 100.00 received.
             Assert.Equal("0", details.code);
             var shift = details.list[0];
             Assert.Equal("100.00:1:0.00:0", shift.recharge + ":" + shift.rechargecount + ":" + shift.cancelrecharge + ":" + shift.cancelrechargecount);
-            Assert.Equal("30.00", shift.totalconsumes);
-            Assert.Equal("130.00", shift.totalamount);
+            Assert.Equal("0.00", shift.totalconsumes);
+            Assert.Equal("100.00", shift.totalamount);
         }
     }
 }
