@@ -51,7 +51,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             checkout.previewOrCheckout = 2;
             checkout.billno = bill.billno;
             checkout.checkoutreq.amount = 103.80;
-            checkout.checkoutreq.paymentlist.Add(new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmtype = 1, pmname = "cash", price = 110, originalamount = 110, changeamount = 6.20 });
+            checkout.checkoutreq.paymentlist.Add(Cash(110, 6.20));
             FastFoodPreview(checkout);
 
             var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
