@@ -50,14 +50,15 @@ namespace PelvaVia.Catering.Tests
             Public.paydate = login.list[0].paydate;
         }
 
-        // The table added, then opened as MainWindow.OpenTable and OpenTableWindow.OpenTable build the request.
-        internal static OpenTableModel OpenTable(ApiFixture api, string tableNo, int member, string epno = "1001", string resvOrder = "")
+        // The table added, then opened as MainWindow.OpenTable and OpenTableWindow.OpenTable build the request
+        // (a buffet table with its standard and crowds' guests, mealmarkdishes; null for any other).
+        internal static OpenTableModel OpenTable(ApiFixture api, string tableNo, int member, string epno = "1001", string resvOrder = "", mealmarkdishesCls mealMark = null)
         {
             api.Server.AddTable(tableNo, "Table " + tableNo);
             return new TableService().OpenTable(new OpenTableRequestsClass
             {
                 epno = epno, member = member, tableno = tableNo, tables = 1, userepno = epno, message = "", ptid = 0,
-                memberno = "", devicetype = 1, usingtype = 1, resv_order = resvOrder
+                memberno = "", devicetype = 1, usingtype = 1, resv_order = resvOrder, mealmarkdishes = mealMark
             }, false);
         }
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Service.Buffet;
-using PelvaVia.Catering.Service.Table;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -40,12 +39,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
                 dishesid = standard.dishesid, dishesname = standard.dishesname,
                 crowdlist = standard.crowdlist.Select((c, k) => new crowd { count = guests[k], crowdid = c.crowdid, memberprice = c.memberprice, peoplename = c.peoplename, price = c.price }).ToList()
             };
-            // OpenTableWindow.OpenTable's request.
-            var opened = new TableService().OpenTable(new OpenTableRequestsClass
-            {
-                epno = "1001", member = 3, tableno = "BO-A", tables = 1, userepno = "1001", message = "", ptid = 0, memberno = "", devicetype = 1,
-                usingtype = 1, resv_order = "", mealmarkdishes = mealMark, computerip = "", membertypeid = 0, membername = "", membergrade = "", orderTag = ""
-            }, false);
+            var opened = OpenTable(api, "BO-A", 3, mealMark: mealMark);
             var bill = Bill("BO-A");
             var head = new BuffetService().TablebillQuery(new TableOperationRequestsClass { tableno = "BO-A" }, false).list.Single();
 
