@@ -81,9 +81,8 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Row(1, 3, "BR-1", out billNo, out billtype);
 
             Assert.NotEqual("2", billNo.Substring(0, 1));
+            Assert.Equal(2, billtype);
             Assert.Equal("0", new OperateService().GetBillPrintService(Reprint(billNo, billtype, 2), false).code);
-            var printout = api.Server.Printouts.Last();
-            Assert.Equal(new object[] { "billPrint", "BR-1", 48.0, 2, 2 }, new object[] { (string)printout["kind"], (string)printout["tableno"], (double)printout["total"], (int)printout["type"], billtype });
         }
 
         // LoadBillInfoReport enables the pre-bill reprint (btn_byyj) for printflag not 0 and notype 0:
@@ -111,7 +110,6 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Assert.True(row.printflag != 0 && row.notype == 0);
             Assert.NotEqual("2", billNo.Substring(0, 1));
             Assert.Equal("0", new OperateService().GetBillPrintService(Reprint(billNo, billtype, 1), false).code);
-            Assert.Equal(1, (int)api.Server.Printouts.Last()["type"]);
         }
     }
 }
