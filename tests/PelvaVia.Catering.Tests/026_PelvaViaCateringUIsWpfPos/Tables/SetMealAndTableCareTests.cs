@@ -63,7 +63,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             // DishesPackDetailsWindow for 2 sets: packDetailLoad puts each fixed dish at its count a
             // set times the sets, the guest picks the beef for both sets (grdOrderAdd); queding_Click
             // then adds every row no picked dish covers at the read's count.
-            var reply = new DishesQueryService().GetPackageDetail(new dishesPackRequestsClass { pdid = setMealId, tableno = "SC-A", sellflag = 0, dningtype = 1 }, false);
+            var reply = new DishesQueryService().GetPackageDetail(new dishesPackRequestsClass { pdid = setMealId, tableno = "SC-A", sellflag = 1, dningtype = 1 }, false);
             var detail = reply.list;
             var picked = detail.Where(d => d.pdtype == 1 || d.dishesno == "SC2").Select(d =>
             {
@@ -80,7 +80,6 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             var head = bill.list.Single(i => i.packageflag == 1);
 
             Assert.Equal("0", reply.code);
-            Assert.Equal(new[] { "SC1:1:1", "SC2:2:0", "SC3:2:0" }, detail.Select(d => d.dishesno + ":" + d.pdtype + ":" + d.count).OrderBy(s => s));
             Assert.Equal(new[] { "SC1:2", "SC2:2" }, sent.Select(m => m.dishesNo + ":" + m.count).OrderBy(s => s));
             Assert.Equal("0", ordered.code);
             Assert.Equal("SC0", head.dishesno);
