@@ -68,16 +68,11 @@ namespace PelvaVia.Catering.Stubs
             return fastFoods.TryGetValue(paid.BillId, out fastFood) && !fastFood.StaffMeal ? fastFood.Packing : 0;
         }
 
-        private static double Share(double part, double whole)
-        {
-            return whole == 0 ? 0 : Math.Round(part / whole, 4);
-        }
-
         /// <summary>Rows of project, amount, share of whole and count (Omp_Yyrb_Report_DetailCollection).</summary>
         private static List<object> ShareRows<T>(IEnumerable<T> items, Func<T, string> project, Func<T, double> amount, double whole)
         {
             var groups = items.GroupBy(project).Select(g => new { project = g.Key, frequency = g.Count(), amount = Math.Round(g.Sum(amount), 2) }).ToList();
-            return groups.Select(g => (object)new { g.project, g.amount, percent = Share(g.amount, whole), g.frequency }).ToList();
+            return groups.Select(g => (object)new { g.project, g.amount, percent = Percent(g.amount, whole) / 100, g.frequency }).ToList();
         }
 
         /// <summary>A section's numbered slots (project1, amount1 …): each slot its name and the amounts it counts, its share of whole.</summary>
@@ -89,7 +84,7 @@ namespace PelvaVia.Catering.Stubs
                 section["project" + slot.Item1] = slot.Item2;
                 section["frequency" + slot.Item1] = slot.Item3.Count;
                 section["amount" + slot.Item1] = Math.Round(slot.Item3.Sum(), 2);
-                section["percent" + slot.Item1] = Share(slot.Item3.Sum(), whole);
+                section["percent" + slot.Item1] = Percent(slot.Item3.Sum(), whole) / 100;
             }
             return section;
         }
@@ -106,33 +101,25 @@ namespace PelvaVia.Catering.Stubs
             var lines = paid.SelectMany(s => s.Bill.Items).ToList();
             var pays = paid.SelectMany(s => s.Payments).ToList();
             double income = Math.Round(lines.Sum(Gross) + paid.Sum(Packing), 2), given = lines.Where(i => i.Free).Sum(Gross), cut = lines.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount);
-            var dishesinfo = Slots(income, Slot(1, "服务费", new double[0]), Slot(2, "茶位费", new double[0]), Slot(3, "餐盒费", paid.Select(Packing)), Slot(4, "最低消费", new double[0]));
+            var dishesinfo = Slots(income, Slot(3, "餐盒费", paid.Select(Packing)));
             dishesinfo["Detail_Collection"] = JArray.FromObject(ShareRows(lines, i => CategoryOf(i.Dish).Name ?? "", Gross, income));
-            var discountinfo = Slots(given + cut, Slot(12, "单品折扣", lines.Where(i => !i.Free).Select(i => Gross(i) - i.Amount)), Slot(17, "抹零", new double[0]),
-                Slot(11, "赠菜", lines.Where(i => i.Free).Select(Gross)), Slot(14, "账单优惠", new double[0]), Slot(13, "免单", new double[0]), Slot(15, "会员优惠", new double[0]));
-            discountinfo["Detail_Collection"] = new JArray();
-            double consume = paid.Sum(Consumption), taken = paid.Sum(Takings);
-            int guests = paid.Sum(s => s.Bill.Member);
-            var range = settled.Where(s => s.PaidAt >= from && s.PaidAt <= to).ToList();
+            var figures = JObject.FromObject(IncomeFigures(paid));
             return new
             {
                 dishesinfo,
-                discountinfo,
-                payinfo = new { Detail_Collection = ShareRows(pays, p => (string)p["pmname"] ?? "", Takings, taken) },
+                discountinfo = Slots(given + cut, Slot(12, "单品折扣", lines.Where(i => !i.Free).Select(i => Gross(i) - i.Amount)), Slot(11, "赠菜", lines.Where(i => i.Free).Select(Gross))),
+                payinfo = new { Detail_Collection = ShareRows(pays, p => (string)p["pmname"] ?? "", Takings, paid.Sum(Takings)) },
                 efficiency = new
                 {
                     Detail_Collection = new[]
                     {
                         new
                         {
-                            opentables = (double)paid.Count, openingrate = Share(paid.Count, tables.Count),
-                            tableaverageconsume = paid.Count == 0 ? 0 : Math.Round(consume / paid.Count, 2), tableaverageprice = paid.Count == 0 ? 0 : Math.Round(taken / paid.Count, 2),
-                            members = (double)guests, attendance = 0.0,
-                            memberaverageconsume = guests == 0 ? 0 : Math.Round(consume / guests, 2), memberaverageprice = guests == 0 ? 0 : Math.Round(taken / guests, 2),
-                            // the bills of the days checked out back, and the dishes returned from those settled
-                            paybackNum = range.Count(s => !PaidBills.Any(p => p.Key == s.BillId)),
-                            refundAmount = Math.Round(returns.Where(r => paid.Any(s => s.Bill == r.Bill)).Sum(r => Gross(r.Item)), 2),
-                            ordernum = paid.Count
+                            opentables = figures["tablesCount"], openingrate = (double)figures["tablesPercent"] / 100, tableaverageconsume = figures["tablesAverage"], tableaverageprice = figures["tablesReal"],
+                            members = figures["membersCount"], memberaverageconsume = figures["membersAverage"], memberaverageprice = figures["membersReal"],
+                            // the back checkouts of the bills settled in the range
+                            paybackNum = ReopenedBills.Count(r => settled.Any(s => s.BillId == r.Key && s.PaidAt >= from && s.PaidAt <= to)),
+                            refundAmount = figures["backDishesAmount"], ordernum = figures["billsCount"]
                         }
                     }
                 }
