@@ -137,18 +137,13 @@ namespace PelvaVia.Catering.Stubs
                     && InClause(s.Bill.MemberNo, query["memberno"])
                     && InClause(s.Shift == null ? "" : s.Shift.No.ToString(), query["shiftid"])
                     && (ClauseValues(query["payid"]).Count == 0 || s.Payments.Any(p => InClause((string)p["pmid"], query["payid"])))
-                    && ClauseValues(query["ordersource"]).Count == 0
+                    && ClauseValues(query["ordersource"]).Count == 0 && ClauseValues(query["tatype"]).Count == 0
                     // staffid 1: the staff meals only, 2: the others
                     && (staff != "1" && staff != "2" || (staff == "1") == (fastFoods.ContainsKey(s.BillId) && fastFoods[s.BillId].StaffMeal)))
-                .Select((s, n) => new
+                .Select(s => new
                 {
-                    rownumber = (n + 1).ToString(), ognid, billid = s.BillId, billno = s.Bill.BillNo, businessarea = "堂食", tableno = (string)s.CheckOut["tableno"] ?? s.Bill.TableNo,
-                    totalconsum = Money(Consumption(s)), totalconsume = Money(s.Total), realpayamounts = Money(Takings(s)),
-                    giveamounts = Money(s.Bill.Items.Where(i => i.Free).Sum(Gross)), dandiscountamounts = Money(s.Bill.Items.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount)),
-                    boxamounts = Money(Packing(s)), changeamount = Money(s.Payments.Sum(p => (double?)p["changeamount"] ?? 0)),
-                    opentime = s.Bill.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss"), paytime = s.PaidAt.ToString("yyyy-MM-dd HH:mm:ss"),
-                    member = s.Bill.MemberNo ?? "", payuser = UserName((string)s.CheckOut["epno"] ?? s.Bill.EpNo),
-                    paynames = string.Join(",", s.Payments.Select(p => (string)p["pmname"])), invoiceflag = 0, waimai = 0
+                    ognid, billid = s.BillId, billno = s.Bill.BillNo, tableno = (string)s.CheckOut["tableno"] ?? s.Bill.TableNo, totalconsum = Money(Consumption(s)), totalconsume = Money(Takings(s)),
+                    paytime = s.PaidAt.ToString("yyyy-MM-dd HH:mm:ss"), paynames = string.Join(",", s.Payments.Select(p => (string)p["pmname"])), invoiceflag = 0
                 }).ToList();
             return new { billinfos = new { Detail_Collection = rows } };
         }
@@ -166,14 +161,11 @@ namespace PelvaVia.Catering.Stubs
                 {
                     Tablix1_RowGroup2_Collection = g.Select(i => new
                     {
-                        dishesno = i.Dish.No,
                         dishesname = new
                         {
                             dishesname = i.Name, dishescount = new { dishescount = i.Count }, price = new { price = i.Price },
-                            discount = new { discount = i.Free ? "赠菜" : i.Discount < 100 ? i.Discount + "%" : "" },
-                            dishesamounts = new { dishesamounts = Math.Round(Gross(i), 2) }, discountamounts = new { discountamounts = Math.Round(Gross(i) - i.Amount, 2) },
-                            transferdishes = new { transferdishes = "" }, operatorer = new { operatorer = UserName(bill.EpNo) }, order = new { order = UserName(bill.EpNo) },
-                            dttime = new { dttime = i.OrderedAt.ToString("yyyy-MM-dd HH:mm:ss") }, servetime = new { servetime = "" },
+                            discount = new { discount = i.Free ? "赠菜" : i.Discount < 100 ? i.Discount + "%" : "" }, discountamounts = new { discountamounts = Math.Round(Gross(i) - i.Amount, 2) },
+                            operatorer = new { operatorer = UserName(bill.EpNo) }, order = new { order = UserName(bill.EpNo) }, dttime = new { dttime = i.OrderedAt.ToString("yyyy-MM-dd HH:mm:ss") },
                             remark = new { remark = i.Remark ?? "" }, devicenumber = new { devicenumber = "" }
                         }
                     }).ToList()
