@@ -179,7 +179,7 @@ namespace PelvaVia.Catering.Stubs
                     tablenum = bill.Tables, membernum = bill.Member, datetime = bill.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss"), paytime = paid.PaidAt.ToString("yyyy-MM-dd HH:mm:ss"),
                     dishesconsume = Math.Round(bill.Items.Sum(Gross), 2), packing = Packing(paid), teaamount = 0.0, serviceamount = 0.0, noconsume = 0.0, consume = Consumption(paid),
                     dandiscountamounts = Math.Round(bill.Items.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount), 2), giveamounts = Math.Round(bill.Items.Where(i => i.Free).Sum(Gross), 2),
-                    marketingamounts = 0.0, billzkamounts = 0.0, changeamount = paid.Payments.Sum(p => (double?)p["changeamount"] ?? 0),
+                    marketingamounts = 0.0, billzkamounts = 0.0, changeamount = BillChange(bill),
                     pospaystr = string.Concat(paid.Payments.Select(p => (string)p["pmname"] + ":" + Money(Takings(p)) + ",")), invoiceflag = 0, businesstype = 1, MembershipBenefitsAmount = 0.0
                 },
                 Tablix1 = new { Tablix1_RowGroup1_Collection = lines }

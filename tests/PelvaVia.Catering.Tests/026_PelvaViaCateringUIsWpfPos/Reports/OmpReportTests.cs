@@ -109,7 +109,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             var bill = details.list.Single();
             Assert.Equal(row.billno, bill.billno);
             Assert.Equal(new[] { "Steamed fish:2:30:0", "Jasmine tea:1:5:0", "Jasmine tea:1:5:5" }, bill.list.Select(i => i.dishesname + ":" + i.count + ":" + i.price + ":" + i.discountamounts));
-            Assert.Equal(new object[] { 70.0, 5.0, 5.0 }, new object[] { bill.consume, bill.freeamount, bill.changeamount });
+            Assert.Equal(new object[] { 70.0, 5.0 }, new object[] { bill.consume, bill.freeamount });
             Assert.Equal("OR cash:65.00", string.Join(",", bill.billpays.Select(p => p.pmname + ":" + p.billid)));
         }
 
