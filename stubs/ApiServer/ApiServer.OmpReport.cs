@@ -205,27 +205,19 @@ namespace PelvaVia.Catering.Stubs
             return new { dishestable = new { Detail_Collection = rows } };
         }
 
-        private class OmpLine
-        {
-            public StubBill Bill;
-            public StubItem Item;
-            public DateTime At;
-            public string Remark, User;
-        }
-
-        /// <summary>The returned (given false) or given lines of the settled bills, kept to the operator, reason and dish asked.</summary>
-        private List<OmpLine> ReturnedOrGiven(JObject query, DateTime from, DateTime to, bool given)
+        /// <summary>The returned (given false) or given lines of the settled bills (a given one in a StubReturn too), kept to the operator, reason and dish asked.</summary>
+        private List<StubReturn> ReturnedOrGiven(JObject query, DateTime from, DateTime to, bool given)
         {
             var paid = OmpSettled(query, from, to).Select(s => s.Bill).ToList();
             var lines = given
-                ? paid.SelectMany(b => b.Items.Where(i => i.Free).Select(i => new OmpLine { Bill = b, Item = i, At = i.OrderedAt, Remark = i.FreeMemo, User = b.EpNo }))
-                : returns.Where(r => paid.Contains(r.Bill)).Select(r => new OmpLine { Bill = r.Bill, Item = r.Item, At = r.At, Remark = r.Remark, User = r.User });
+                ? paid.SelectMany(b => b.Items.Where(i => i.Free).Select(i => new StubReturn { Bill = b, Item = i, At = i.OrderedAt, Remark = i.FreeMemo, User = b.EpNo }))
+                : returns.Where(r => paid.Contains(r.Bill));
             return lines.Where(l => In(l.User, query["waiterepid"]) && InClause(l.Remark, query["reason"]) && InClause(l.Remark, query["remark"])
                                     && DishAsked(l.Item.Dish, (string)query["dishesname"])).ToList();
         }
 
         /// <summary>The returned or given lines by category and dish: Tablix1_RowGroup1_Collection of the summaries, the given ones' leaf under praname.</summary>
-        private object ByDish(List<OmpLine> lines, bool given)
+        private object ByDish(List<StubReturn> lines, bool given)
         {
             var groups = lines.GroupBy(l => CategoryOf(l.Item.Dish).FatherId).Select(parent => new
             {
@@ -282,7 +274,7 @@ namespace PelvaVia.Catering.Stubs
                             grant = UserName(l.User), certigier = UserName(l.User), remark = l.Remark ?? "", givereason = l.Remark ?? ""
                         }).ToList();
                         report = given
-                            ? (object)new { table1 = new { givecount = rows.Sum(r => r.givecount), amount = rows.Sum(r => r.amount), Detail_Collection = rows } }
+                            ? (object)new { table1 = new { Detail_Collection = rows } }
                             : new { Table1 = new { Detail_Collection = rows } };
                         break;
                     case "md_in_2_tchz":
