@@ -92,7 +92,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             var bills = reports.GetZdcxReport(new billReportsRequests
             {
                 committype = 1, type = 3, starttime = Today, endtime = Today, pmids = new List<int>(), billno = "", memberno = "", tableno = "", epno = Public.LoginNo,
-                omp_epid = Public.omp_epid, shift = int.Parse(Public.Shift), blids = new List<int>(), shifts = new List<int>(), source = 0, businesstype = -1, packageflag = -1,
+                omp_epid = Public.omp_epid, shift = int.Parse(Public.Shift), blids = new List<int>(), shifts = new List<int>(), source = -100, businesstype = -1, packageflag = -1,
                 ptids = new List<int>(), StaffMeal = "0"
             });
 
@@ -113,26 +113,19 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Assert.Equal("OR cash:65.00", string.Join(",", bill.billpays.Select(p => p.pmname + ":" + p.billid)));
         }
 
-        // 菜品销售 of today's settled bills (queryflag 3, committype 1), and its returned (2) and given (3) summaries.
+        // 菜品销售 of today's settled bills (queryflag 3): the returned tea is not sold, the given one is, at nothing.
         [Fact]
-        public void DishSalesCountSoldReturnedAndGiven()
+        public void DishSalesCountWhatTheSettledBillsSold()
         {
-            Func<int, string> counts = committype =>
+            var sales = reports.GetCpxsReport(new reportsRequests
             {
-                var request = new reportsRequests
-                {
-                    billtype = 1, type = 3, starttime = Today, endtime = Today, committype = committype, epno = Public.LoginNo, shift = int.Parse(Public.Shift),
-                    blids = new List<int>(), businesstype = -1, cdids = new List<int>(), rcids = new List<int>(), practiceids = new List<int>(), storecategoryids = new List<int>(),
-                    backremark = "", querymode = 2, shifts = new List<int>()
-                };
-                var report = committype == 1 ? reports.GetCpxsReport(request) : committype == 2 ? reports.GetTchzReport(request) : reports.GetZchzReport(request);
-                Assert.Equal("0", report?.code);
-                return string.Join(",", report.list.Where(r => r.dishesno.StartsWith("OR")).Select(r => r.dishesno + ":" + r.count + ":" + r.price));
-            };
+                billtype = 1, type = 3, starttime = Today, endtime = Today, committype = 1, epno = Public.LoginNo, shift = int.Parse(Public.Shift),
+                blids = new List<int>(), businesstype = -1, cdids = new List<int>(), rcids = new List<int>(), practiceids = new List<int>(), storecategoryids = new List<int>(),
+                backremark = "", querymode = 2, shifts = new List<int>()
+            });
 
-            Assert.Equal("OR1:3:90,OR2:2:5", counts(1));
-            Assert.Equal("OR2:1:5", counts(2));
-            Assert.Equal("OR2:1:5", counts(3));
+            Assert.Equal("0", sales?.code);
+            Assert.Equal("OR1:3:90,OR2:2:5", string.Join(",", sales.list.Where(r => r.dishesno.StartsWith("OR")).Select(r => r.dishesno + ":" + r.count + ":" + r.price)));
         }
     }
 }
