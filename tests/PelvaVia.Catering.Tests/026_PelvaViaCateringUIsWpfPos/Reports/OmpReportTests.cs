@@ -69,7 +69,8 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         }
 
         // 营业日报, today (Lbl_Query_MouseDown queryflag 2, all business types, by meal period with none chosen):
-        // the income by category is what was ordered before gifts, the takings by payment method what was paid less change.
+        // the income by category is what was ordered before gifts, the takings by payment method what was paid less change
+        // (the window shows the rows whose amount is not 0.00).
         [Fact]
         public void BusinessDailyShowsIncomeByCategoryAndTakingsByPaymentMethod()
         {
@@ -81,7 +82,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Assert.Equal("0", daily?.code);
             var day = daily.list.Single();
             Assert.NotNull(day.list4);
-            Assert.Equal("OR Hot:90.00,OR Drinks:10.00", string.Join(",", day.list1.Where(r => r.project.StartsWith("OR ")).Select(r => r.project + ":" + r.amount)));
+            Assert.Equal("OR Hot:90.00,OR Drinks:10.00", string.Join(",", day.list1.Where(r => r.amount != "0.00" && r.project.StartsWith("OR ")).Select(r => r.project + ":" + r.amount)));
             Assert.Equal("OR cash:65.00:1,OR card:30.00:1", string.Join(",", day.list3.Where(r => r.project.StartsWith("OR ")).Select(r => r.project + ":" + r.amount + ":" + r.frequency)));
         }
 
