@@ -20,14 +20,10 @@ namespace PelvaVia.Catering.Tests
         public ApiFixture()
         {
             WpfStandIn.Install();
-            // Under Mono the settings read after the first HTTP call come back empty: let the
-            // classes that keep settings in static fields read them first.
-            foreach (Type kept in new[] { typeof(PelvaVia.Catering.Api.BaseApi), typeof(PelvaVia.Catering.Api.OmpReportBaseApi), typeof(DbEngine.BaseApi), typeof(WinPrintSrv.APICommons), typeof(PelvaVia.Catering.UIs.WpfPos.APICommons) })
-                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(kept.TypeHandle);
             Uri api = new Uri(ConfigurationManager.AppSettings["api_url"]);
             // Mono's System.Web (HttpUtility, which the POS's WebUtils encodes its forms with) swaps the
             // process's settings for an empty web site's at its first use: let it swap now and put them back,
-            // for the classes that read a setting on each call (ALiOSSHelper's oss_url).
+            // for every setting read later (BaseApi's static fields, ALiOSSHelper's oss_url on each call).
             var configSystem = typeof(ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
             object settings = configSystem?.GetValue(null);
             System.Web.HttpUtility.UrlEncode("=");
