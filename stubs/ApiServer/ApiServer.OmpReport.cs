@@ -68,16 +68,11 @@ namespace PelvaVia.Catering.Stubs
             return fastFoods.TryGetValue(paid.BillId, out fastFood) && !fastFood.StaffMeal ? fastFood.Packing : 0;
         }
 
-        private static double Share(double part, double whole)
-        {
-            return whole == 0 ? 0 : Math.Round(part / whole, 4);
-        }
-
         /// <summary>Rows of project, amount, share of whole and count (Omp_Yyrb_Report_DetailCollection).</summary>
         private static List<object> ShareRows<T>(IEnumerable<T> items, Func<T, string> project, Func<T, double> amount, double whole)
         {
             var groups = items.GroupBy(project).Select(g => new { project = g.Key, frequency = g.Count(), amount = Math.Round(g.Sum(amount), 2) }).ToList();
-            return groups.Select(g => (object)new { g.project, g.amount, percent = Share(g.amount, whole), g.frequency }).ToList();
+            return groups.Select(g => (object)new { g.project, g.amount, percent = Percent(g.amount, whole) / 100, g.frequency }).ToList();
         }
 
         /// <summary>A section's numbered slots (project1, amount1 …): each slot its name and the amounts it counts, its share of whole.</summary>
@@ -89,7 +84,7 @@ namespace PelvaVia.Catering.Stubs
                 section["project" + slot.Item1] = slot.Item2;
                 section["frequency" + slot.Item1] = slot.Item3.Count;
                 section["amount" + slot.Item1] = Math.Round(slot.Item3.Sum(), 2);
-                section["percent" + slot.Item1] = Share(slot.Item3.Sum(), whole);
+                section["percent" + slot.Item1] = Percent(slot.Item3.Sum(), whole) / 100;
             }
             return section;
         }
@@ -106,33 +101,25 @@ namespace PelvaVia.Catering.Stubs
             var lines = paid.SelectMany(s => s.Bill.Items).ToList();
             var pays = paid.SelectMany(s => s.Payments).ToList();
             double income = Math.Round(lines.Sum(Gross) + paid.Sum(Packing), 2), given = lines.Where(i => i.Free).Sum(Gross), cut = lines.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount);
-            var dishesinfo = Slots(income, Slot(1, "服务费", new double[0]), Slot(2, "茶位费", new double[0]), Slot(3, "餐盒费", paid.Select(Packing)), Slot(4, "最低消费", new double[0]));
+            var dishesinfo = Slots(income, Slot(3, "餐盒费", paid.Select(Packing)));
             dishesinfo["Detail_Collection"] = JArray.FromObject(ShareRows(lines, i => CategoryOf(i.Dish).Name ?? "", Gross, income));
-            var discountinfo = Slots(given + cut, Slot(12, "单品折扣", lines.Where(i => !i.Free).Select(i => Gross(i) - i.Amount)), Slot(17, "抹零", new double[0]),
-                Slot(11, "赠菜", lines.Where(i => i.Free).Select(Gross)), Slot(14, "账单优惠", new double[0]), Slot(13, "免单", new double[0]), Slot(15, "会员优惠", new double[0]));
-            discountinfo["Detail_Collection"] = new JArray();
-            double consume = paid.Sum(Consumption), taken = paid.Sum(Takings);
-            int guests = paid.Sum(s => s.Bill.Member);
-            var range = settled.Where(s => s.PaidAt >= from && s.PaidAt <= to).ToList();
+            var figures = JObject.FromObject(IncomeFigures(paid));
             return new
             {
                 dishesinfo,
-                discountinfo,
-                payinfo = new { Detail_Collection = ShareRows(pays, p => (string)p["pmname"] ?? "", Takings, taken) },
+                discountinfo = Slots(given + cut, Slot(12, "单品折扣", lines.Where(i => !i.Free).Select(i => Gross(i) - i.Amount)), Slot(11, "赠菜", lines.Where(i => i.Free).Select(Gross))),
+                payinfo = new { Detail_Collection = ShareRows(pays, p => (string)p["pmname"] ?? "", Takings, paid.Sum(Takings)) },
                 efficiency = new
                 {
                     Detail_Collection = new[]
                     {
                         new
                         {
-                            opentables = (double)paid.Count, openingrate = Share(paid.Count, tables.Count),
-                            tableaverageconsume = paid.Count == 0 ? 0 : Math.Round(consume / paid.Count, 2), tableaverageprice = paid.Count == 0 ? 0 : Math.Round(taken / paid.Count, 2),
-                            members = (double)guests, attendance = 0.0,
-                            memberaverageconsume = guests == 0 ? 0 : Math.Round(consume / guests, 2), memberaverageprice = guests == 0 ? 0 : Math.Round(taken / guests, 2),
-                            // the bills of the days checked out back, and the dishes returned from those settled
-                            paybackNum = range.Count(s => !PaidBills.Any(p => p.Key == s.BillId)),
-                            refundAmount = Math.Round(returns.Where(r => paid.Any(s => s.Bill == r.Bill)).Sum(r => Gross(r.Item)), 2),
-                            ordernum = paid.Count
+                            opentables = figures["tablesCount"], openingrate = (double)figures["tablesPercent"] / 100, tableaverageconsume = figures["tablesAverage"], tableaverageprice = figures["tablesReal"],
+                            members = figures["membersCount"], memberaverageconsume = figures["membersAverage"], memberaverageprice = figures["membersReal"],
+                            // the back checkouts of the bills settled in the range
+                            paybackNum = ReopenedBills.Count(r => settled.Any(s => s.BillId == r.Key && s.PaidAt >= from && s.PaidAt <= to)),
+                            refundAmount = figures["backDishesAmount"], ordernum = figures["billsCount"]
                         }
                     }
                 }
@@ -150,18 +137,13 @@ namespace PelvaVia.Catering.Stubs
                     && InClause(s.Bill.MemberNo, query["memberno"])
                     && InClause(s.Shift == null ? "" : s.Shift.No.ToString(), query["shiftid"])
                     && (ClauseValues(query["payid"]).Count == 0 || s.Payments.Any(p => InClause((string)p["pmid"], query["payid"])))
-                    && ClauseValues(query["ordersource"]).Count == 0
+                    && ClauseValues(query["ordersource"]).Count == 0 && ClauseValues(query["tatype"]).Count == 0
                     // staffid 1: the staff meals only, 2: the others
                     && (staff != "1" && staff != "2" || (staff == "1") == (fastFoods.ContainsKey(s.BillId) && fastFoods[s.BillId].StaffMeal)))
-                .Select((s, n) => new
+                .Select(s => new
                 {
-                    rownumber = (n + 1).ToString(), ognid, billid = s.BillId, billno = s.Bill.BillNo, businessarea = "堂食", tableno = (string)s.CheckOut["tableno"] ?? s.Bill.TableNo,
-                    totalconsum = Money(Consumption(s)), totalconsume = Money(s.Total), realpayamounts = Money(Takings(s)),
-                    giveamounts = Money(s.Bill.Items.Where(i => i.Free).Sum(Gross)), dandiscountamounts = Money(s.Bill.Items.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount)),
-                    boxamounts = Money(Packing(s)), changeamount = Money(s.Payments.Sum(p => (double?)p["changeamount"] ?? 0)),
-                    opentime = s.Bill.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss"), paytime = s.PaidAt.ToString("yyyy-MM-dd HH:mm:ss"),
-                    member = s.Bill.MemberNo ?? "", payuser = UserName((string)s.CheckOut["epno"] ?? s.Bill.EpNo),
-                    paynames = string.Join(",", s.Payments.Select(p => (string)p["pmname"])), invoiceflag = 0, waimai = 0
+                    ognid, billid = s.BillId, billno = s.Bill.BillNo, tableno = (string)s.CheckOut["tableno"] ?? s.Bill.TableNo, totalconsum = Money(Consumption(s)), totalconsume = Money(Takings(s)),
+                    paytime = s.PaidAt.ToString("yyyy-MM-dd HH:mm:ss"), paynames = string.Join(",", s.Payments.Select(p => (string)p["pmname"])), invoiceflag = 0
                 }).ToList();
             return new { billinfos = new { Detail_Collection = rows } };
         }
@@ -179,14 +161,11 @@ namespace PelvaVia.Catering.Stubs
                 {
                     Tablix1_RowGroup2_Collection = g.Select(i => new
                     {
-                        dishesno = i.Dish.No,
                         dishesname = new
                         {
                             dishesname = i.Name, dishescount = new { dishescount = i.Count }, price = new { price = i.Price },
-                            discount = new { discount = i.Free ? "赠菜" : i.Discount < 100 ? i.Discount + "%" : "" },
-                            dishesamounts = new { dishesamounts = Math.Round(Gross(i), 2) }, discountamounts = new { discountamounts = Math.Round(Gross(i) - i.Amount, 2) },
-                            transferdishes = new { transferdishes = "" }, operatorer = new { operatorer = UserName(bill.EpNo) }, order = new { order = UserName(bill.EpNo) },
-                            dttime = new { dttime = i.OrderedAt.ToString("yyyy-MM-dd HH:mm:ss") }, servetime = new { servetime = "" },
+                            discount = new { discount = i.Free ? "赠菜" : i.Discount < 100 ? i.Discount + "%" : "" }, discountamounts = new { discountamounts = Math.Round(Gross(i) - i.Amount, 2) },
+                            operatorer = new { operatorer = UserName(bill.EpNo) }, order = new { order = UserName(bill.EpNo) }, dttime = new { dttime = i.OrderedAt.ToString("yyyy-MM-dd HH:mm:ss") },
                             remark = new { remark = i.Remark ?? "" }, devicenumber = new { devicenumber = "" }
                         }
                     }).ToList()
@@ -200,7 +179,7 @@ namespace PelvaVia.Catering.Stubs
                     tablenum = bill.Tables, membernum = bill.Member, datetime = bill.OpenedAt.ToString("yyyy-MM-dd HH:mm:ss"), paytime = paid.PaidAt.ToString("yyyy-MM-dd HH:mm:ss"),
                     dishesconsume = Math.Round(bill.Items.Sum(Gross), 2), packing = Packing(paid), teaamount = 0.0, serviceamount = 0.0, noconsume = 0.0, consume = Consumption(paid),
                     dandiscountamounts = Math.Round(bill.Items.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount), 2), giveamounts = Math.Round(bill.Items.Where(i => i.Free).Sum(Gross), 2),
-                    marketingamounts = 0.0, billzkamounts = 0.0, changeamount = paid.Payments.Sum(p => (double?)p["changeamount"] ?? 0),
+                    marketingamounts = 0.0, billzkamounts = 0.0, changeamount = BillChange(bill),
                     pospaystr = string.Concat(paid.Payments.Select(p => (string)p["pmname"] + ":" + Money(Takings(p)) + ",")), invoiceflag = 0, businesstype = 1, MembershipBenefitsAmount = 0.0
                 },
                 Tablix1 = new { Tablix1_RowGroup1_Collection = lines }
@@ -226,27 +205,19 @@ namespace PelvaVia.Catering.Stubs
             return new { dishestable = new { Detail_Collection = rows } };
         }
 
-        private class OmpLine
-        {
-            public StubBill Bill;
-            public StubItem Item;
-            public DateTime At;
-            public string Remark, User;
-        }
-
-        /// <summary>The returned (given false) or given lines of the settled bills, kept to the operator, reason and dish asked.</summary>
-        private List<OmpLine> ReturnedOrGiven(JObject query, DateTime from, DateTime to, bool given)
+        /// <summary>The returned (given false) or given lines of the settled bills (a given one in a StubReturn too), kept to the operator, reason and dish asked.</summary>
+        private List<StubReturn> ReturnedOrGiven(JObject query, DateTime from, DateTime to, bool given)
         {
             var paid = OmpSettled(query, from, to).Select(s => s.Bill).ToList();
             var lines = given
-                ? paid.SelectMany(b => b.Items.Where(i => i.Free).Select(i => new OmpLine { Bill = b, Item = i, At = i.OrderedAt, Remark = i.FreeMemo, User = b.EpNo }))
-                : returns.Where(r => paid.Contains(r.Bill)).Select(r => new OmpLine { Bill = r.Bill, Item = r.Item, At = r.At, Remark = r.Remark, User = r.User });
+                ? paid.SelectMany(b => b.Items.Where(i => i.Free).Select(i => new StubReturn { Bill = b, Item = i, At = i.OrderedAt, Remark = i.FreeMemo, User = b.EpNo }))
+                : returns.Where(r => paid.Contains(r.Bill));
             return lines.Where(l => In(l.User, query["waiterepid"]) && InClause(l.Remark, query["reason"]) && InClause(l.Remark, query["remark"])
                                     && DishAsked(l.Item.Dish, (string)query["dishesname"])).ToList();
         }
 
         /// <summary>The returned or given lines by category and dish: Tablix1_RowGroup1_Collection of the summaries, the given ones' leaf under praname.</summary>
-        private object ByDish(List<OmpLine> lines, bool given)
+        private object ByDish(List<StubReturn> lines, bool given)
         {
             var groups = lines.GroupBy(l => CategoryOf(l.Item.Dish).FatherId).Select(parent => new
             {
@@ -303,7 +274,7 @@ namespace PelvaVia.Catering.Stubs
                             grant = UserName(l.User), certigier = UserName(l.User), remark = l.Remark ?? "", givereason = l.Remark ?? ""
                         }).ToList();
                         report = given
-                            ? (object)new { table1 = new { givecount = rows.Sum(r => r.givecount), amount = rows.Sum(r => r.amount), Detail_Collection = rows } }
+                            ? (object)new { table1 = new { Detail_Collection = rows } }
                             : new { Table1 = new { Detail_Collection = rows } };
                         break;
                     case "md_in_2_tchz":

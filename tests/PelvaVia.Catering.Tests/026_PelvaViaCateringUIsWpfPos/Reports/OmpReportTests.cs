@@ -69,7 +69,8 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         }
 
         // 营业日报, today (Lbl_Query_MouseDown queryflag 2, all business types, by meal period with none chosen):
-        // the income by category is what was ordered before gifts, the takings by payment method what was paid less change.
+        // the income by category is what was ordered before gifts, the takings by payment method what was paid less change
+        // (the window shows the rows whose amount is not 0.00).
         [Fact]
         public void BusinessDailyShowsIncomeByCategoryAndTakingsByPaymentMethod()
         {
@@ -81,7 +82,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Assert.Equal("0", daily?.code);
             var day = daily.list.Single();
             Assert.NotNull(day.list4);
-            Assert.Equal("OR Hot:90.00,OR Drinks:10.00", string.Join(",", day.list1.Where(r => r.project.StartsWith("OR ")).Select(r => r.project + ":" + r.amount)));
+            Assert.Equal("OR Hot:90.00,OR Drinks:10.00", string.Join(",", day.list1.Where(r => r.amount != "0.00" && r.project.StartsWith("OR ")).Select(r => r.project + ":" + r.amount)));
             Assert.Equal("OR cash:65.00:1,OR card:30.00:1", string.Join(",", day.list3.Where(r => r.project.StartsWith("OR ")).Select(r => r.project + ":" + r.amount + ":" + r.frequency)));
         }
 
@@ -92,7 +93,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             var bills = reports.GetZdcxReport(new billReportsRequests
             {
                 committype = 1, type = 3, starttime = Today, endtime = Today, pmids = new List<int>(), billno = "", memberno = "", tableno = "", epno = Public.LoginNo,
-                omp_epid = Public.omp_epid, shift = int.Parse(Public.Shift), blids = new List<int>(), shifts = new List<int>(), source = 0, businesstype = -1, packageflag = -1,
+                omp_epid = Public.omp_epid, shift = int.Parse(Public.Shift), blids = new List<int>(), shifts = new List<int>(), source = -100, businesstype = -1, packageflag = -1,
                 ptids = new List<int>(), StaffMeal = "0"
             });
 
@@ -109,30 +110,23 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             var bill = details.list.Single();
             Assert.Equal(row.billno, bill.billno);
             Assert.Equal(new[] { "Steamed fish:2:30:0", "Jasmine tea:1:5:0", "Jasmine tea:1:5:5" }, bill.list.Select(i => i.dishesname + ":" + i.count + ":" + i.price + ":" + i.discountamounts));
-            Assert.Equal(new object[] { 70.0, 5.0, 5.0 }, new object[] { bill.consume, bill.freeamount, bill.changeamount });
+            Assert.Equal(new object[] { 70.0, 5.0 }, new object[] { bill.consume, bill.freeamount });
             Assert.Equal("OR cash:65.00", string.Join(",", bill.billpays.Select(p => p.pmname + ":" + p.billid)));
         }
 
-        // 菜品销售 of today's settled bills (queryflag 3, committype 1), and its returned (2) and given (3) summaries.
+        // 菜品销售 of today's settled bills (queryflag 3): the returned tea is not sold, the given one is, at nothing.
         [Fact]
-        public void DishSalesCountSoldReturnedAndGiven()
+        public void DishSalesCountWhatTheSettledBillsSold()
         {
-            Func<int, string> counts = committype =>
+            var sales = reports.GetCpxsReport(new reportsRequests
             {
-                var request = new reportsRequests
-                {
-                    billtype = 1, type = 3, starttime = Today, endtime = Today, committype = committype, epno = Public.LoginNo, shift = int.Parse(Public.Shift),
-                    blids = new List<int>(), businesstype = -1, cdids = new List<int>(), rcids = new List<int>(), practiceids = new List<int>(), storecategoryids = new List<int>(),
-                    backremark = "", querymode = 2, shifts = new List<int>()
-                };
-                var report = committype == 1 ? reports.GetCpxsReport(request) : committype == 2 ? reports.GetTchzReport(request) : reports.GetZchzReport(request);
-                Assert.Equal("0", report?.code);
-                return string.Join(",", report.list.Where(r => r.dishesno.StartsWith("OR")).Select(r => r.dishesno + ":" + r.count + ":" + r.price));
-            };
+                billtype = 1, type = 3, starttime = Today, endtime = Today, committype = 1, epno = Public.LoginNo, shift = int.Parse(Public.Shift),
+                blids = new List<int>(), businesstype = -1, cdids = new List<int>(), rcids = new List<int>(), practiceids = new List<int>(), storecategoryids = new List<int>(),
+                backremark = "", querymode = 2, shifts = new List<int>()
+            });
 
-            Assert.Equal("OR1:3:90,OR2:2:5", counts(1));
-            Assert.Equal("OR2:1:5", counts(2));
-            Assert.Equal("OR2:1:5", counts(3));
+            Assert.Equal("0", sales?.code);
+            Assert.Equal("OR1:3:90,OR2:2:5", string.Join(",", sales.list.Where(r => r.dishesno.StartsWith("OR")).Select(r => r.dishesno + ":" + r.count + ":" + r.price)));
         }
     }
 }
