@@ -257,7 +257,7 @@ namespace PelvaVia.Catering.Stubs
                             printflag = PreBillPrinted(bill.BillId),
                             consume = Math.Round(bill.Items.Sum(Gross), 2), freeamount = Math.Round(bill.Items.Where(i => i.Free).Sum(Gross), 2),
                             dandiscountamount = Math.Round(bill.Items.Where(i => !i.Free).Sum(i => Gross(i) - i.Amount), 2),
-                            changeamount = pays.Sum(p => (double?)p["changeamount"] ?? 0), cash = paid == null ? 0 : Takings(paid),
+                            changeamount = BillChange(bill), cash = paid == null ? 0 : Takings(paid),
                             list = bill.Items.Select(i => new
                             {
                                 billdetailedid = i.DetailId, dishesno = i.Dish.No, dishesname = i.Name, count = i.Count, price = i.Price, discount = i.Discount,
