@@ -25,7 +25,8 @@ namespace PelvaVia.Catering.Tests
     /// The steps many tests stand on, through 039's services and 026's KCFunctionApiClass with the
     /// requests the POS's windows build (isBlock false), against the API stand-in: a login (and a
     /// handset's, through the terminal's login), a table opened, dishes ordered, the bill and the
-    /// table read, a cash payment line, a member charge, a fast-food order previewed or checked out.
+    /// table read, a table settled, a cash payment line, a member charge, a fast-food order previewed or
+    /// checked out.
     /// </summary>
     internal static class PosSteps
     {
@@ -87,6 +88,34 @@ namespace PelvaVia.Catering.Tests
         internal static TableStatusReturnClass State(string tableNo)
         {
             return new TableService().GetTableStatus<TableStatusReturnClass>(new ShareTableStatusRequest { type = "CT", computerip = "" }, false).Single(t => t.tableno == tableNo);
+        }
+
+        // SettleAccountsMain.DoSettleAccounts's checkout of the table's bill, which must pass.
+        internal static void CheckOut(string tableNo, string epno, double amount, params PaymentListItem[] payments)
+        {
+            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = epno, amount = amount, paymentlist = payments.ToList() }, false).code);
+        }
+
+        // A table opened for two by epno, the dishes ordered, one of the dish returnedAndGiven returned
+        // and one given (DishesWindow's return and give, epno granting), then settled; answers the bill id.
+        internal static string SettleTable(ApiFixture api, string tableNo, string epno, Dictionary<string, double> order, double amount, PaymentListItem pay, string returnedAndGiven = null)
+        {
+            string billId = OpenTable(api, tableNo, 2, epno).billid;
+            Order(tableNo, order.Select(o => Line(o.Key, o.Value)).ToArray());
+            if (returnedAndGiven != null)
+            {
+                var dishes = new DishesOperateService();
+                string line = Bill(tableNo).list.First(i => i.dishesno == returnedAndGiven && i.freeflag == 0).billdetailedid;
+                Assert.Equal("0", dishes.GetBackDishes(new backDishesRequestsClass
+                {
+                    tableNo = tableNo, isAll = 0, ptid = "0", backUser = epno, grantUser = epno,
+                    backDishesList = new List<backDishes> { new backDishes { billdetailedid = line, dishesNo = returnedAndGiven, count = 1, remark = "cold" } }
+                }, false).code);
+                line = Bill(tableNo).list.First(i => i.dishesno == returnedAndGiven && i.freeflag == 0).billdetailedid;
+                Assert.Equal("0", dishes.GetFreeDishes(new GiveRemarkRequestsClass { billdetailedId = line, count = 1, freeFlag = 1, freeUser = epno, grantUser = epno, remark = "regular" }, false).code);
+            }
+            CheckOut(tableNo, epno, amount, pay);
+            return billId;
         }
 
         // The cash panel's line as SettleAccountsMain.GetCheckOutPaymentList builds it from the cash method of the

@@ -36,17 +36,12 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             api.Server.AddDish("BR1", "Roast duck", 48, "BR Hot");
         }
 
-        // A roast duck ordered on a table opened for two; paid 50.00 in cash, 2.00 back (SettleAccountsMain).
+        // A roast duck (48.00) ordered on a table opened for two, later paid 50.00 in cash, 2.00 back.
         private void OrderDuck(string tableNo)
         {
             Login(api, "3801");
             OpenTable(api, tableNo, 2, Public.LoginNo);
             Order(tableNo, Line("BR1", 1));
-        }
-
-        private static void Pay(string tableNo)
-        {
-            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = Public.LoginNo, amount = 48, paymentlist = new List<PaymentListItem> { Cash(50, 2) } }, false).code);
         }
 
         // The window's query (committype 2 type 0 the open bills, 1 and 3 the day's history) for the
@@ -75,7 +70,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         public void SettledTableBillIsReprintedFromTheBillReport()
         {
             OrderDuck("BR-1");
-            Pay("BR-1");
+            CheckOut("BR-1", Public.LoginNo, 48, Cash(50, 2));
             string billNo;
             int billtype;
             Row(1, 3, "BR-1", out billNo, out billtype);
@@ -99,7 +94,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             {
                 computerip = Public.LocalIpV4HostIP, epno = Public.LoginNo, tableno = "BR-2", discountreason = "", expandid = "history", memberno = "", membername = "", membergrade = ""
             }, false).code);
-            Pay("BR-2");
+            CheckOut("BR-2", Public.LoginNo, 48, Cash(50, 2));
 
             var details = Row(1, 3, "BR-2", out billNo, out billtype);
 

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Commons;
-using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Report;
 using PelvaVia.Catering.Models.Report.Omp;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Report;
-using PelvaVia.Catering.Service.Table;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -40,32 +37,13 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Login(api, "OR01");
             api.Server.AddDish("OR1", "Steamed fish", 30, "OR Hot");
             api.Server.AddDish("OR2", "Jasmine tea", 5, "OR Drinks");
-            billA = Settle(api, "OR-A", new Dictionary<string, double> { { "OR1", 2 }, { "OR2", 3 } }, 65, new PaymentListItem { pmid = 91, pmtype = 1, pmname = "OR cash", price = 70, changeamount = 5 }, line =>
-            {
-                var dishes = new DishesOperateService();
-                Assert.Equal("0", dishes.GetBackDishes(new backDishesRequestsClass
-                {
-                    tableNo = "OR-A", isAll = 0, ptid = "0", backUser = "OR01", grantUser = "OR01",
-                    backDishesList = new List<backDishes> { new backDishes { billdetailedid = line("OR2"), dishesNo = "OR2", count = 1, remark = "cold" } }
-                }, false).code);
-                Assert.Equal("0", dishes.GetFreeDishes(new GiveRemarkRequestsClass { billdetailedId = line("OR2"), count = 1, freeFlag = 1, freeUser = "OR01", grantUser = "OR01", remark = "regular" }, false).code);
-            });
-            Settle(api, "OR-B", new Dictionary<string, double> { { "OR1", 1 } }, 30, new PaymentListItem { pmid = 92, pmtype = 2, pmname = "OR card", price = 30 }, null);
+            billA = SettleTable(api, "OR-A", "OR01", new Dictionary<string, double> { { "OR1", 2 }, { "OR2", 3 } }, 65, new PaymentListItem { pmid = 91, pmtype = 1, pmname = "OR cash", price = 70, changeamount = 5 }, "OR2");
+            SettleTable(api, "OR-B", "OR01", new Dictionary<string, double> { { "OR1", 1 } }, 30, new PaymentListItem { pmid = 92, pmtype = 2, pmname = "OR card", price = 30 });
         }
 
         public void Dispose()
         {
             Public.backgroundType = backgroundType;
-        }
-
-        /// <summary>Opens a table, orders, handles its lines, settles it (SettleAccountsMain's checkOut); answers the bill id.</summary>
-        private static string Settle(ApiFixture api, string tableNo, Dictionary<string, double> order, double amount, PaymentListItem pay, Action<Func<string, string>> handle)
-        {
-            string billId = OpenTable(api, tableNo, 2, "OR01").billid;
-            Order(tableNo, order.Select(o => Line(o.Key, o.Value)).ToArray());
-            handle?.Invoke(dishesNo => Bill(tableNo).list.First(i => i.dishesno == dishesNo && i.freeflag == 0).billdetailedid);
-            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = "OR01", amount = amount, paymentlist = new List<PaymentListItem> { pay } }, false).code);
-            return billId;
         }
 
         // 营业日报, today (Lbl_Query_MouseDown queryflag 2, all business types, by meal period with none chosen):

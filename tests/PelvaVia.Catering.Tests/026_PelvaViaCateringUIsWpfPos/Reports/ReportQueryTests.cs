@@ -37,28 +37,10 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             api.Server.AddDish("RQ1", "Steamed fish", 30, "RQ Hot");
             api.Server.AddDish("RQ2", "Jasmine tea", 5, "RQ Drinks");
             // Fish 2 x 30 and tea 3 x 5; one tea returned, one given: 65.00, paid 70.00 cash, 5.00 back.
-            billA = Settle("RQ-A", new Dictionary<string, double> { { "RQ1", 2 }, { "RQ2", 3 } }, 65, new PaymentListItem { pmid = 81, pmtype = 1, pmname = "RQ cash", price = 70, changeamount = 5 }, line =>
-            {
-                var dishes = new DishesOperateService();
-                Assert.Equal("0", dishes.GetBackDishes(new backDishesRequestsClass
-                {
-                    tableNo = "RQ-A", isAll = 0, ptid = "0", backUser = "1001", grantUser = "1001",
-                    backDishesList = new List<backDishes> { new backDishes { billdetailedid = line("RQ2"), dishesNo = "RQ2", count = 1, remark = "cold" } }
-                }, false).code);
-                Assert.Equal("0", dishes.GetFreeDishes(new GiveRemarkRequestsClass { billdetailedId = line("RQ2"), count = 1, freeFlag = 1, freeUser = "1001", grantUser = "1001", remark = "regular" }, false).code);
-            });
-            Settle("RQ-B", new Dictionary<string, double> { { "RQ1", 1 } }, 30, new PaymentListItem { pmid = 82, pmtype = 2, pmname = "RQ card", price = 30 }, null);
-        }
-
-        /// <summary>Opens a table, orders, handles its lines, settles it (SettleAccountsMain's checkOut); answers the bill id.</summary>
-        private string Settle(string tableNo, Dictionary<string, double> order, double amount, PaymentListItem pay, Action<Func<string, string>> handle)
-        {
-            string billId = OpenTable(api, tableNo, 2).billid;
-            Order(tableNo, order.Select(o => Line(o.Key, o.Value)).ToArray());
-            handle?.Invoke(dishesNo => Bill(tableNo).list.First(i => i.dishesno == dishesNo && i.freeflag == 0).billdetailedid);
-            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = "1001", amount = amount, paymentlist = new List<PaymentListItem> { pay } }, false).code);
+            billA = SettleTable(api, "RQ-A", "1001", new Dictionary<string, double> { { "RQ1", 2 }, { "RQ2", 3 } }, 65, new PaymentListItem { pmid = 81, pmtype = 1, pmname = "RQ cash", price = 70, changeamount = 5 }, "RQ2");
             settledAt.Add(DateTime.Now);
-            return billId;
+            SettleTable(api, "RQ-B", "1001", new Dictionary<string, double> { { "RQ1", 1 } }, 30, new PaymentListItem { pmid = 82, pmtype = 2, pmname = "RQ card", price = 30 });
+            settledAt.Add(DateTime.Now);
         }
 
         private reportsRequests Sales(int committype)

@@ -7,7 +7,6 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Report;
 using PelvaVia.Catering.Service.Shifts;
-using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
@@ -40,7 +39,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         {
             string billId = OpenTable(api, tableNo, 3, Public.LoginNo).billid;
             Order(tableNo, Line("SH1", 2), Line("SH2", 1));
-            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = tableNo, epno = Public.LoginNo, amount = 45, paymentlist = new List<PaymentListItem> { Cash(50, 5) } }, false).code);
+            CheckOut(tableNo, Public.LoginNo, 45, Cash(50, 5));
             return billId;
         }
 
