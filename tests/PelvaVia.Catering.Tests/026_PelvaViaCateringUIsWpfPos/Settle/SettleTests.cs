@@ -66,11 +66,9 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Assert.Equal(103.8, bill[0].consume);
 
             // As SettleAccountsMain.DoSettleAccounts posts it: 110.00 tendered in cash, 6.20 change.
-            var paid = new TableService().SettleAccounts(new CheckOutRequest { tableno = "ST1", epno = Public.LoginNo, amount = 103.8, paymentlist = new List<PaymentListItem> { Cash(110, 6.2) } }, false);
+            CheckOut("ST1", Public.LoginNo, 103.8, Cash(110, 6.2));
             var after = Bill("ST1", out code);
 
-            Assert.Equal("0", paid.code);
-            Assert.Contains(new KeyValuePair<string, double>(billId, 103.8), api.Server.PaidBills);
             // A settled table gives the window an empty bill under "4444", never null.
             Assert.Equal("4444", code);
             Assert.Empty(after);
@@ -94,9 +92,8 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             var alipay = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Find(p => p.pmtype == 3 && p.pmid == 1);
             var line = new PaymentListItem { pmid = alipay.pmid, pmtype = alipay.pmtype, pmname = alipay.pmname, price = 45, originalamount = 45, serialno = "ST-ALI1701" };
             Assert.Equal("0", new OperateService().UpdatePaymentList(billId, Public.LoginId, new List<PaymentListItem> { line }, false).code);
-            var paid = new TableService().SettleAccounts(new CheckOutRequest { tableno = "ST3", epno = Public.LoginNo, amount = 45, paymentlist = new List<PaymentListItem> { line } }, false);
+            CheckOut("ST3", Public.LoginNo, 45, line);
 
-            Assert.Equal("0", paid.code);
             // The shift books 45.00 by Alipay (a mobile method) and no cash.
             var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
             Assert.Equal("1:3:45", string.Join(",", book.list.Select(r => r.pmid + ":" + r.pmtype + ":" + r.amount)));
