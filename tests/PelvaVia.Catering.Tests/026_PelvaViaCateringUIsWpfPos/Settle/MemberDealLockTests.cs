@@ -18,9 +18,9 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
     /// locked when the card window returns (CRM_PayWindowSuccessful → LockMember, MemberPasswordCheck),
     /// kept on the bill (DealPreviewParameter), then at checkout the lock queried (DoMemberPay),
     /// previewed under the locked biz_id (LoadDealPreview), committed (DoDealCommit) or cancelled
-    /// (DoDealCancel); and a paid line cancelled, with the requests SettleAccountsMain (SavePayment,
-    /// CannelPayment) builds, through 039's MemberService, TradeService and OperateService (isBlock
-    /// false: the blocking path shows a WPF wait window).
+    /// (DoDealCancel); and a failed WeChat pay's cancel of the wallet lines, with the requests
+    /// SettleAccountsMain (SavePayment, CannelPayment) builds, through 039's MemberService,
+    /// TradeService and OperateService (isBlock false: the blocking path shows a WPF wait window).
     /// </summary>
     [Collection("Api")]
     public class MemberDealLockTests
