@@ -11,6 +11,7 @@ using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Member;
 using PelvaVia.Catering.Service.Operate;
+using PelvaVia.Catering.Service.Shifts;
 using PelvaVia.Catering.Service.StoredValues;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.PublicForms;
@@ -25,8 +26,8 @@ namespace PelvaVia.Catering.Tests
     /// The steps many tests stand on, through 039's services and 026's KCFunctionApiClass with the
     /// requests the POS's windows build (isBlock false), against the API stand-in: a login (and a
     /// handset's, through the terminal's login), a table opened, dishes ordered, the bill and the
-    /// table read, a table settled, a cash payment line, a member charge, a fast-food order previewed or
-    /// checked out.
+    /// table read, a table settled, a cash payment line, a shift's book amount, a member charge, a fast-food order
+    /// previewed or checked out.
     /// </summary>
     internal static class PosSteps
     {
@@ -126,6 +127,14 @@ namespace PelvaVia.Catering.Tests
             return new PaymentListItem { pmid = cash.pmid, pmtype = cash.pmtype, pmname = cash.pmname, price = price, changeamount = cash.isnochangeflag == 1 ? change : 0, originalamount = price };
         }
 
+        // HandoverWindow.GetData: the login's shift's book amount by payment method.
+        internal static List<HandoverModel> BookAmount()
+        {
+            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
+            Assert.Equal("0", book.code);
+            return book.list;
+        }
+
         // MemberCharge: fen previewed onto the card, then paid in cash on the login's shift (ChargeCommit's request).
         internal static void ChargeInCash(string cno, int fen, string bizId)
         {
@@ -148,6 +157,15 @@ namespace PelvaVia.Catering.Tests
                 orderdishesreq = new disheslistClass { member = 1, wholenote = "", dishesList = lines.ToList() },
                 checkoutreq = new CheckOutRequest { tableno = "KC", epno = Public.LoginNo ?? "1001", paymentlist = new List<PaymentListItem>() }
             };
+        }
+
+        // Its checkout (previewOrCheckout 2) of amount with the payments, which must pass.
+        internal static getMenuByTableModel FastFoodCheckOut(checkOutPreviewClass order, double amount, params PaymentListItem[] payments)
+        {
+            order.previewOrCheckout = 2;
+            order.checkoutreq.amount = amount;
+            order.checkoutreq.paymentlist.AddRange(payments);
+            return FastFoodPreview(order);
         }
 
         // Its preview or checkout (KCFunctionApiClass.ApicheckOutPreview), which must pass.

@@ -5,7 +5,6 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Operate;
-using PelvaVia.Catering.Service.Shifts;
 using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
@@ -46,15 +45,9 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
 
             // A fast-food bill of 30.00 paid with 50.00 cash, 20.00 given back.
             var order = FastFoodOrder(Guid.NewGuid().ToString().ToLower(), new MenuClass { dishesNo = "ST1", count = 1, price = 30 });
-            order.previewOrCheckout = 2;
-            order.checkoutreq.amount = 30;
-            order.checkoutreq.paymentlist.Add(Cash(50, 20));
-            FastFoodPreview(order);
+            FastFoodCheckOut(order, 30, Cash(50, 20));
 
-            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
-
-            Assert.Equal("0", book.code);
-            Assert.Equal(130, book.list.Single(r => r.pmid == PublicClass.Cash_Pmid).amount);
+            Assert.Equal(130, BookAmount().Single(r => r.pmid == PublicClass.Cash_Pmid).amount);
             Assert.Equal(billsBefore + 1, DayBills());
         }
     }

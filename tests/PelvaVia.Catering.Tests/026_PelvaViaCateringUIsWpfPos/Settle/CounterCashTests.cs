@@ -4,7 +4,6 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
-using PelvaVia.Catering.Service.Shifts;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.UIs.WpfPos.dishes;
 using Xunit;
@@ -48,14 +47,10 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             // rows: 110.00 cash on 103.80, its 6.20 change given back on the cash payment, which takes
             // change (isnochangeflag 1, SettleAccountsKCMain.11.xaml.cs).
             var checkout = FastFoodOrder(bill.billid, grid.ToArray());
-            checkout.previewOrCheckout = 2;
             checkout.billno = bill.billno;
-            checkout.checkoutreq.amount = 103.80;
-            checkout.checkoutreq.paymentlist.Add(Cash(110, 6.20));
-            FastFoodPreview(checkout);
+            FastFoodCheckOut(checkout, 103.80, Cash(110, 6.20));
 
-            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
-            Assert.Equal(103.80, book.list.Single(r => r.pmid == PublicClass.Cash_Pmid).amount, 2);
+            Assert.Equal(103.80, BookAmount().Single(r => r.pmid == PublicClass.Cash_Pmid).amount, 2);
         }
     }
 }

@@ -10,7 +10,6 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Report;
-using PelvaVia.Catering.Service.Shifts;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Tests.Promotion;
 using PelvaVia.Catering.UIs.PublicForms;
@@ -75,8 +74,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             // The bill's details (ReportMain) keep the 6.20 change, and the shift's cash (HandoverWindow) counts 103.80, not the 110.00 tendered.
             var details = new ReportService().GetBillInfoReport(new billReportsDetailsRequests { billno = bill[0].billno }, false).list.Single();
             Assert.Equal("3:110:6.2:103.8", string.Join(",", details.billpays.Select(p => p.pmid + ":" + p.sourceamount + ":" + p.changeamount + ":" + p.amount)));
-            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
-            Assert.Equal(103.8, book.list.Single(r => r.pmid == PublicClass.Cash_Pmid).amount);
+            Assert.Equal(103.8, BookAmount().Single(r => r.pmid == PublicClass.Cash_Pmid).amount);
         }
 
         // SettleAccountsMain's mobile payment: the pay window's Alipay payment (ScanPayTests) succeeded for the whole bill,
@@ -95,8 +93,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             CheckOut("ST3", Public.LoginNo, 45, line);
 
             // The shift books 45.00 by Alipay (a mobile method) and no cash.
-            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = Public.BillShiftid }, false);
-            Assert.Equal("1:3:45", string.Join(",", book.list.Select(r => r.pmid + ":" + r.pmtype + ":" + r.amount)));
+            Assert.Equal("1:3:45", string.Join(",", BookAmount().Select(r => r.pmid + ":" + r.pmtype + ":" + r.amount)));
         }
 
         [Fact]
