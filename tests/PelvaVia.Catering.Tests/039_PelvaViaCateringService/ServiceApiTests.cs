@@ -7,7 +7,6 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Operate;
 using PelvaVia.Catering.Service.Table;
-using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 
 namespace PelvaVia.Catering.Tests.Service
@@ -102,7 +101,7 @@ namespace PelvaVia.Catering.Tests.Service
             {
                 tableno = tableNo,
                 amount = amount,
-                paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmname = "cash", price = amount } }
+                paymentlist = new List<PaymentListItem> { PosSteps.Cash(amount, 0) }
             };
         }
 

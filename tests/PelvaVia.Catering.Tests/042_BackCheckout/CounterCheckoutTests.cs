@@ -6,7 +6,6 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.Service.upgrade;
-using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 
 namespace PelvaVia.Catering.Tests.BackCheckout
@@ -47,7 +46,7 @@ namespace PelvaVia.Catering.Tests.BackCheckout
             PosSteps.Order("BC1", PosSteps.Line("BC01", 2));
 
             var notSettled = CounterCheckout(opened.billid);
-            tables.SettleAccounts(new CheckOutRequest { tableno = "BC1", amount = 6, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmtype = 1, pmname = "cash", price = 4 }, new PaymentListItem { pmid = 2, pmtype = 3, pmname = "wechat", price = 2, serialno = "WX-BC1" } } }, false);
+            tables.SettleAccounts(new CheckOutRequest { tableno = "BC1", amount = 6, paymentlist = new List<PaymentListItem> { PosSteps.Cash(4, 0), new PaymentListItem { pmid = 2, pmtype = 3, pmname = "wechat", price = 2, serialno = "WX-BC1" } } }, false);
             Assert.Contains("Back checkout", TableNames("Back"));
             var reopened = CounterCheckout(opened.billid);
             var again = CounterCheckout(opened.billid);

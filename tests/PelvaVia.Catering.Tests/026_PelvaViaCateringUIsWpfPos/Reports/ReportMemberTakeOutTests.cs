@@ -12,7 +12,6 @@ using PelvaVia.Catering.Service.StoredValues;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.TakeOutFood;
 using PelvaVia.Catering.Service.User;
-using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -41,12 +40,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             string openId = OpenTable(api, "R2", 1).billid;
             Order("R1", Line("R01", 2));
             Order("R2", Line("R01", 2));
-            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest
-            {
-                tableno = "R1",
-                amount = 30,
-                paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmname = "cash", price = 30 } }
-            }, false).code);
+            CheckOut("R1", "1001", 30, Cash(30, 0));
             var reports = new ReportService();
             string today = DateTime.Today.ToString("yyyy-MM-dd");
 

@@ -95,10 +95,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
             {
                 OpenTable(api, "SC-B", 2);
                 Order("SC-B", Line("SC3", 1));
-                var paid = tables.SettleAccounts(new CheckOutRequest
-                {
-                    tableno = "SC-B", amount = 25, paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmname = "cash", price = 25 } }
-                }, false);
+                CheckOut("SC-B", "1001", 25, Cash(25, 0));
                 int afterCheckout = State("SC-B").tablestatus;
                 var reopened = tables.OpenTable(new OpenTableRequestsClass { epno = "1001", member = 2, tableno = "SC-B", tables = 1 }, false);
 
@@ -106,7 +103,6 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
                 var cleaned = tables.GetCleanTable(new cleanTableClass { epno = "1001", tableno = "SC-B" }, false);
                 var again = tables.GetCleanTable(new cleanTableClass { epno = "1001", tableno = "SC-B" }, false);
 
-                Assert.Equal("0", paid.code);
                 Assert.Equal(4, afterCheckout);
                 Assert.NotEqual("0", reopened.code);
                 Assert.Equal("0", cleaned.code);
