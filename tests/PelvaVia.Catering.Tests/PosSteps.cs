@@ -98,7 +98,7 @@ namespace PelvaVia.Catering.Tests
         }
 
         // A table opened for two by epno, the dishes ordered, one of the dish returnedAndGiven returned
-        // and one given (DishesWindow's return and give, epno granting), then settled; answers the bill id.
+        // and one given (DishesOperation's return and gift, epno granting), then settled; answers the bill id.
         internal static string SettleTable(ApiFixture api, string tableNo, string epno, Dictionary<string, double> order, double amount, PaymentListItem pay, string returnedAndGiven = null)
         {
             string billId = OpenTable(api, tableNo, 2, epno).billid;
