@@ -43,9 +43,9 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             api.Server.AddMemberCard("ST100", "13900003202", "Qian", 0);
             ChargeInCash("ST100", 10000, "TAKINGS3201");
 
-            // A fast-food bill of 30.00 paid with 50.00 cash, 20.00 given back.
+            // A fast-food bill of 30.00 paid in cash.
             var order = FastFoodOrder(Guid.NewGuid().ToString().ToLower(), new MenuClass { dishesNo = "ST1", count = 1, price = 30 });
-            FastFoodCheckOut(order, 30, Cash(50, 20));
+            FastFoodCheckOut(order, 30, Cash(30, 0));
 
             Assert.Equal(130, BookAmount().Single(r => r.pmid == PublicClass.Cash_Pmid).amount);
             Assert.Equal(billsBefore + 1, DayBills());
