@@ -1,9 +1,7 @@
-using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.BasicData;
-using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.UIs.WpfPos;
 using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
@@ -49,17 +47,10 @@ namespace PelvaVia.Catering.Tests.Pos.Start
             string msg, code;
             var cash = PosApi.GetPaymentList(out msg, out code).Single(p => p.pmid == PublicClass.Cash_Pmid);
             api.Server.AddDish("SYD1", "Rice", 3, "Sync");
-            string billId = OpenTable(api, "SY1", 1).billid;
+            OpenTable(api, "SY1", 1);
             Order("SY1", Line("SYD1", 2));
 
-            var paid = new TableService().SettleAccounts(new CheckOutRequest
-            {
-                tableno = "SY1", epno = "1001", amount = 6,
-                paymentlist = new List<PaymentListItem> { new PaymentListItem { pmid = cash.pmid, pmtype = cash.pmtype, pmname = cash.pmname, price = 6, originalamount = 6 } }
-            }, false);
-
-            Assert.Equal("0", paid.code);
-            Assert.Contains(new KeyValuePair<string, double>(billId, 6), api.Server.PaidBills);
+            CheckOut("SY1", "1001", 6, new PaymentListItem { pmid = cash.pmid, pmtype = cash.pmtype, pmname = cash.pmname, price = 6, originalamount = 6 });
         }
     }
 }
