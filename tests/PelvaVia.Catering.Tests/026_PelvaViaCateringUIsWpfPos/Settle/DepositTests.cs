@@ -1,9 +1,6 @@
-using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Operate;
-using PelvaVia.Catering.Service.Table;
-using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 using static PelvaVia.Catering.Tests.PosSteps;
 
@@ -41,8 +38,10 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Order("DP1", Line("DPD1", 1));
 
             Assert.Equal("0", operate.IsNeedCafeterDeposit(billId, 1, false).code);
-            var cash = new PaymentListItem { pmid = PublicClass.Cash_Pmid, pmtype = 1, pmname = "cash", price = 60, originalamount = 60, pay_deposit = 1, deposit_amount = 20 };
-            Assert.Equal("0", new TableService().SettleAccounts(new CheckOutRequest { tableno = "DP1", epno = "1001", amount = 40, paymentlist = new List<PaymentListItem> { cash } }, false).code);
+            var cash = Cash(60, 0);
+            cash.pay_deposit = 1;
+            cash.deposit_amount = 20;
+            CheckOut("DP1", "1001", 40, cash);
 
             var deposit = Find("DP1");
             Assert.Equal(billId, deposit.billid);
