@@ -186,10 +186,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Assert.Equal("18", list[0].fastfoodno);
             Assert.Equal(2, list[0].notype);
 
-            order.previewOrCheckout = 2;
-            order.checkoutreq.amount = 40;
-            order.checkoutreq.paymentlist = new List<PaymentListItem> { Cash(40, 0) };
-            Assert.True(Send(order, out code, out list));
+            FastFoodCheckOut(order, 40, Cash(40, 0));
             Assert.Contains(new KeyValuePair<string, double>(billId, 40), api.Server.FastFoodPaidBills);
 
             var staffMeal = MarketingRulesTests.Order(2);
