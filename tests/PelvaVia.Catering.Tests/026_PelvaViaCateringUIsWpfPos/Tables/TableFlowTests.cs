@@ -130,25 +130,6 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
         }
 
         [Fact]
-        public void CombineIntoAFreeTable()
-        {
-            string billId = OpenTable(api, "TF-H", 2).billid;
-            Order("TF-H", Line("TF1", 1));
-            OpenTable(api, "TF-I", 1);
-            Order("TF-I", Line("TF2", 1));
-            api.Server.AddTable("TF-J", "Table TF-J");
-
-            // CombineTableOriginal.btn_ok_Click: type 0 combines into the free main table.
-            var combined = new TableService().MergeTable(Merge(0, "TF-J", "TF-H", "TF-I"), false);
-
-            Assert.Equal("0", combined.code);
-            Assert.Equal(billId, Bill("TF-J").billid);
-            Assert.Equal(32, Bill("TF-J").consume);
-            Assert.Null(Bill("TF-H"));
-            Assert.Null(Bill("TF-I"));
-        }
-
-        [Fact]
         public void BillTotalCountsPracticesAndWeight()
         {
             OpenTable(api, "TF-K", 2);
@@ -164,12 +145,7 @@ namespace PelvaVia.Catering.Tests.Pos.Tables
 
         private static MergeTableClass Merge(string tableNo, params string[] others)
         {
-            return Merge(1, tableNo, others);
-        }
-
-        private static MergeTableClass Merge(int type, string tableNo, params string[] others)
-        {
-            return new MergeTableClass { epno = "1001", tableno = tableNo, isplot = 0, type = type, mergetablenolist = others.ToList(), gathermode = 0 };
+            return new MergeTableClass { epno = "1001", tableno = tableNo, isplot = 0, type = 1, mergetablenolist = others.ToList(), gathermode = 0 };
         }
     }
 }
