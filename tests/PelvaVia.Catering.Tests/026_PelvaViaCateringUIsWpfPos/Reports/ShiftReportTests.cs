@@ -37,10 +37,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
         // A 45.00 bill paid with 50.00 cash, 5.00 given back (SettleAccountsMain).
         private string SettleTable(string tableNo)
         {
-            string billId = OpenTable(api, tableNo, 3, Public.LoginNo).billid;
-            Order(tableNo, Line("SH1", 2), Line("SH2", 1));
-            CheckOut(tableNo, Public.LoginNo, 45, Cash(50, 5));
-            return billId;
+            return PosSteps.SettleTable(api, tableNo, Public.LoginNo, new Dictionary<string, double> { { "SH1", 2 }, { "SH2", 1 } }, 45, Cash(50, 5));
         }
 
         [Fact]
@@ -54,10 +51,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             PosApi.billshiftid = PosApi.oldbillshiftid = Public.BillShiftid;
             PosApi.shift = Public.Shift;
 
-            var book = new ShiftService().GetBookAmount(new GetBookAmountRequst { epno = Public.LoginNo, billshiftid = PosApi.billshiftid }, false);
-
-            Assert.Equal("0", book.code);
-            var row = book.list.Single();
+            var row = BookAmount().Single();
             Assert.Equal(PublicClass.Cash_Pmid, row.pmid);
             Assert.Equal(25, row.amount);
 
