@@ -46,7 +46,7 @@ namespace PelvaVia.Catering.Tests.BackCheckout
             PosSteps.Order("BC1", PosSteps.Line("BC01", 2));
 
             var notSettled = CounterCheckout(opened.billid);
-            tables.SettleAccounts(new CheckOutRequest { tableno = "BC1", amount = 6, paymentlist = new List<PaymentListItem> { PosSteps.Cash(4, 0), new PaymentListItem { pmid = 2, pmtype = 3, pmname = "wechat", price = 2, serialno = "WX-BC1" } } }, false);
+            PosSteps.CheckOut("BC1", "1001", 6, PosSteps.Cash(4, 0), new PaymentListItem { pmid = 2, pmtype = 3, pmname = "wechat", price = 2, serialno = "WX-BC1" });
             Assert.Contains("Back checkout", TableNames("Back"));
             var reopened = CounterCheckout(opened.billid);
             var again = CounterCheckout(opened.billid);
