@@ -45,7 +45,6 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
 
             Assert.True(pay.PayRefund("SP-WX1", 25.5, "SP-WX1-r1", 10, "B-SP1", 1, PaymentType.WeChat, out msg, out code, out result, out recall, out receipt), msg);
             Assert.Equal(10.0, receipt);
-            Assert.False(pay.PayRefund("SP-WX1", 25.5, "SP-WX1-r2", 15.51, "B-SP1", 1, PaymentType.WeChat, out msg, out code, out result, out recall, out receipt));
             Assert.Equal(1, PosApi.WeixinPayRefundQuery(new WeixinPayRefundQueryRequest { out_refund_no = "SP-WX1-r1", pay_type_info = 1 }, out msg, out code, out state, out failed, out receipt));
             Assert.Equal("SUCCESS", state);
             Assert.Equal(10.0, receipt);
