@@ -18,18 +18,14 @@ namespace PelvaVia.Catering.Stubs
 {
     public partial class ApiServer
     {
-        private class StubLock
-        {
-            public string CardNo, BizId;
-        }
-
         private class StubMemberCoupon
         {
             public string CardNo, Id, CouponId, Title, BillId;
             public int DenoFen;
         }
 
-        private readonly Dictionary<string, StubLock> dealLocks = new Dictionary<string, StubLock>();
+        /// <summary>Card number → the biz_id of the deal it is locked to.</summary>
+        private readonly Dictionary<string, string> dealLocks = new Dictionary<string, string>();
         private readonly Dictionary<string, string> memberPasswords = new Dictionary<string, string>();
         private readonly List<StubMemberCoupon> memberCoupons = new List<StubMemberCoupon>();
 
@@ -50,21 +46,11 @@ namespace PelvaVia.Catering.Stubs
                 memberCoupons.Add(new StubMemberCoupon { CardNo = FindMember(cardNo).CardNo, Id = id, CouponId = "C" + id, Title = title, DenoFen = denoFen });
         }
 
-        /// <summary>Whether a member card is locked to a deal (the biz_id), or null.</summary>
-        public string MemberLock(string cardNo)
-        {
-            lock (sync)
-            {
-                StubLock l;
-                return dealLocks.TryGetValue(FindMember(cardNo).CardNo, out l) ? l.BizId : null;
-            }
-        }
-
         /// <summary>Frees the card of a deal committed or cancelled.</summary>
         private void ReleaseLock(StubDeal deal)
         {
-            StubLock l;
-            if (dealLocks.TryGetValue(deal.CardNo, out l) && l.BizId == deal.BizId)
+            string bizId;
+            if (dealLocks.TryGetValue(deal.CardNo, out bizId) && bizId == deal.BizId)
                 dealLocks.Remove(deal.CardNo);
         }
 
@@ -75,9 +61,9 @@ namespace PelvaVia.Catering.Stubs
                 var m = FindMember((string)biz["cno"]);
                 if (m == null)
                     return Gateway(5003, "no member " + biz["cno"]);
-                StubLock l;
-                bool locked = dealLocks.TryGetValue(m.CardNo, out l);
-                return Gateway(0, "", new { status = locked ? 1 : 0, biz_id = locked ? l.BizId : null });
+                string bizId;
+                bool locked = dealLocks.TryGetValue(m.CardNo, out bizId);
+                return Gateway(0, "", new { status = locked ? 1 : 0, biz_id = bizId });
             });
 
             // 90027: the deal is already locked (the caller takes it as locked).
@@ -93,9 +79,9 @@ namespace PelvaVia.Catering.Stubs
                 StubDeal deal;
                 if (deals.TryGetValue(bizId, out deal) && (deal.CardNo != m.CardNo || deal.Cancelled))
                     return Gateway(5006, "deal " + bizId + " is not an open deal of card " + m.CardNo);
-                StubLock l;
-                if (dealLocks.TryGetValue(m.CardNo, out l))
-                    return l.BizId == bizId ? Gateway(90027, "deal " + bizId + " is already locked") : Gateway(90026, "card " + m.CardNo + " is locked to deal " + l.BizId);
+                string locked;
+                if (dealLocks.TryGetValue(m.CardNo, out locked))
+                    return locked == bizId ? Gateway(90027, "deal " + bizId + " is already locked") : Gateway(90026, "card " + m.CardNo + " is locked to deal " + locked);
                 long balance = (long?)biz["sub_balance"] ?? 0, credit = (long?)biz["sub_credit"] ?? 0;
                 if (balance < 0 || credit < 0)
                     return Gateway(5010, "sub_balance and sub_credit must not be below 0");
@@ -106,7 +92,7 @@ namespace PelvaVia.Catering.Stubs
                 if (unknown.Count > 0)
                     return Gateway(5011, "the member has no coupon " + string.Join(",", unknown));
                 bool password = memberPasswords.ContainsKey(m.CardNo);
-                dealLocks[m.CardNo] = new StubLock { CardNo = m.CardNo, BizId = bizId };
+                dealLocks[m.CardNo] = bizId;
                 return Gateway(0, "", new { deno_coupon_ids = ids, sub_balance = balance, sub_credit = credit, verify_password = password, verify_sms = false });
             });
 
@@ -124,8 +110,8 @@ namespace PelvaVia.Catering.Stubs
             Handle("dealLockVerify", biz =>
             {
                 var m = FindMember((string)biz["cno"]);
-                StubLock l;
-                if (m == null || !dealLocks.TryGetValue(m.CardNo, out l) || l.BizId != (string)biz["biz_id"])
+                string bizId;
+                if (m == null || !dealLocks.TryGetValue(m.CardNo, out bizId) || bizId != (string)biz["biz_id"])
                     return Gateway(5012, "no locked deal " + biz["biz_id"] + " of card " + biz["cno"]);
                 string password;
                 if ((int?)biz["verify_type"] != 1 || !memberPasswords.TryGetValue(m.CardNo, out password))
