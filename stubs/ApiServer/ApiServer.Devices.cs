@@ -4,7 +4,7 @@
 // with AddBackOfficeRow), the operators' fingerprints ("getUserInfoFingerPrintList": none are
 // entered), the guests' calls from their tables (AddTableCall; "tablecall.query" lists the waiting
 // ones, "tablecall.update" marks one called), the printers of a till ("getPrinter", those of
-// ApiServer.Printer.cs on its addresses), the failed prints a till has received
+// ApiServer.Printer.cs on its addresses), a till's word that it received failed prints
 // ("exceptionprint.receive"), and what the terminal service writes at its start: the base stations
 // of its addresses with their handsets ("getBaseStation"; KDS is on when the station has a KDS
 // device, ApiServer.Kds.cs) and the operators of the kitchen display ("getKdsUser").
@@ -29,9 +29,6 @@ namespace PelvaVia.Catering.Stubs
         private readonly Dictionary<string, string> tableCalls = new Dictionary<string, string>();
         private readonly Dictionary<string, int> kdsUserTypes = new Dictionary<string, int>();
         private int tableCallCount;
-
-        /// <summary>Failed print tasks a till said it received ("exceptionprint.receive"), in order.</summary>
-        public List<int> ReceivedFailedPrints { get; } = new List<int>();
 
         /// <summary>Adds base station no (type 1 BL09, 2 BL11, 3 BL09J, 4 BL09 MeiShiKouDai) on the terminal service of computerIp.</summary>
         public void AddBaseStation(string no, int type, string port, string computerIp, int printCustomerFlag = 0)
@@ -116,7 +113,6 @@ namespace PelvaVia.Catering.Stubs
                 var ids = ((string)biz["printerinfoid"] ?? "").Split(',').Select(id => { int n; return int.TryParse(id, out n) ? n : 0; }).ToList();
                 if (ids.Count == 0 || ids.Any(id => FailedTask(id) == null))
                     return new { code = "4040", msg = "not all of " + biz["printerinfoid"] + " are failed prints" };
-                ReceivedFailedPrints.AddRange(ids);
                 return new { code = "0", msg = "" };
             });
 

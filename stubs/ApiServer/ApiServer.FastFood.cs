@@ -8,8 +8,8 @@
 // its buyagaindiscount percent, which must be what a repurchase rule of the shop gives
 // (AddBuyAgainRule, listed by "shareTable_v2" as buyagainList) for as many of the rule's dishes
 // bought. "fastFoodCounterCheckout_v2" reopens a checked-out fast-food bill by its number and
-// answers its lines and payments for the refund, "insertRefundRecords" keeps the refunds made for
-// bills settled or open (RefundRecords), "deletedishes" the dishes deleted at the counter (DeletedDishes),
+// answers its lines and payments for the refund, "insertRefundRecords" takes the refunds made for
+// bills settled or open, "deletedishes" the dishes deleted at the counter,
 // and the fast-food function panel's layout is kept by type ("iUFunctionpanel", read back by
 // "getFunctionpanel").
 using System;
@@ -50,12 +50,6 @@ namespace PelvaVia.Catering.Stubs
         private readonly Dictionary<string, StubFastFood> fastFoods = new Dictionary<string, StubFastFood>();
         private readonly List<StubBuyAgainRule> buyAgainRules = new List<StubBuyAgainRule>();
         private readonly Dictionary<int, string> functionPanels = new Dictionary<int, string>();
-
-        /// <summary>Refunds recorded by "insertRefundRecords", in order.</summary>
-        public List<JObject> RefundRecords { get; } = new List<JObject>();
-
-        /// <summary>Dishes deleted at the fast-food counter ("deletedishes"), in order.</summary>
-        public List<JObject> DeletedDishes { get; } = new List<JObject>();
 
         /// <summary>A repurchase rule: for every count of dishNo bought, one giftNo at discount percent.</summary>
         public void AddBuyAgainRule(int programId, string name, string dishNo, int count, string giftNo, int discount)
@@ -235,8 +229,6 @@ namespace PelvaVia.Catering.Stubs
                 var unknown = records.Where(r => !known.Contains((string)r["billno"])).Select(r => (string)r["billno"]).ToList();
                 if (records.Count == 0 || unknown.Count > 0)
                     return new { code = "4022", msg = "no settled bill " + string.Join(",", unknown) };
-                foreach (var r in records)
-                    RefundRecords.Add(new JObject(r) { ["epno"] = biz["epno"] });
                 return new { code = "0", msg = "" };
             });
 
@@ -253,7 +245,6 @@ namespace PelvaVia.Catering.Stubs
                 }
                 if (lines.Count == 0)
                     return new { code = "2003", msg = "no dishes deleted" };
-                DeletedDishes.AddRange(lines);
                 return new { code = "0", msg = "" };
             });
 

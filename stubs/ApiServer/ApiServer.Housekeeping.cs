@@ -2,8 +2,8 @@
 // logged-in operator ("getSnKey": the snKey of his last "login", so a login elsewhere shows), the
 // timed-dining reminders ("tick.msgget": open tables past the getsysconfig lengthtime when
 // choosedishesflag is 1 or 2; "tick.msgstop" stops a bill's reminder), the POS's broadcast to the
-// other tills ("getSendMsgFromPOS", kept in Broadcasts), the database window's backups, restores,
-// clean-ups and scripts ("database.operation", kept in DatabaseOperations), the weather entries of
+// other tills ("getSendMsgFromPOS"), the database window's backups, restores,
+// clean-ups and scripts ("database.operation"), the weather entries of
 // the day end ("getspecialeventssetting": AddWeather) and the operators with the shifts they
 // opened between two dates ("getCanOpenShift", ApiServer.Shift.cs).
 using System;
@@ -20,12 +20,6 @@ namespace PelvaVia.Catering.Stubs
         private readonly HashSet<string> remindersStopped = new HashSet<string>();
         private readonly List<JObject> weathers = new List<JObject>();
         private DateTime? lastBackup;
-
-        /// <summary>Messages the POS broadcast to the other tills, in order.</summary>
-        public List<string> Broadcasts { get; } = new List<string>();
-
-        /// <summary>The "database.operation" requests done (requesttype 1 backup, 2 restore, 3 clean-up, 4 script), in order.</summary>
-        public List<JObject> DatabaseOperations { get; } = new List<JObject>();
 
         /// <summary>Adds a weather entry (special event) the day end offers.</summary>
         public void AddWeather(string no, string name)
@@ -79,7 +73,6 @@ namespace PelvaVia.Catering.Stubs
                 string msg = (string)biz["msg"];
                 if (string.IsNullOrEmpty(msg))
                     return new { code = "1", msg = "nothing to send" };
-                Broadcasts.Add(msg);
                 return new { code = "0", msg = "" };
             });
 
@@ -98,7 +91,6 @@ namespace PelvaVia.Catering.Stubs
                     return new { code = "1", msg = "no script", latestdate = latest };
                 if (request == 1)
                     lastBackup = DateTime.Now;
-                DatabaseOperations.Add(biz);
                 return new { code = "0", msg = "", latestdate = lastBackup.HasValue ? lastBackup.Value.ToString("yyyy-MM-dd HH:mm:ss") : "" };
             });
 
