@@ -31,15 +31,11 @@ namespace PelvaVia.Catering.Stubs
 
         private object BRows(IEnumerable<StubSettled> kept)
         {
-            return kept.Select(s =>
+            return kept.Select(s => new
             {
-                var pays = s.Payments;
-                return new
-                {
-                    billid = s.BillId, billno = s.Bill.BillNo, tableid = s.Bill.TableNo, tableno = TableName(s.Bill.TableNo),
-                    price = s.Total, totalprice = Takings(s), consume = s.Total, noconsume = 0, excellent = Math.Round(s.Total - ((double?)s.CheckOut["amount"] ?? s.Total), 2),
-                    payname = string.Join(",", pays.Select(p => (string)p["pmname"])), payptid = string.Join(",", pays.Select(p => (int?)p["pmtype"] ?? 0))
-                };
+                billid = s.BillId, billno = s.Bill.BillNo, tableid = s.Bill.TableNo, tableno = TableName(s.Bill.TableNo),
+                price = s.Total, totalprice = Takings(s), consume = s.Total, noconsume = 0, excellent = Math.Round(s.Total - ((double?)s.CheckOut["amount"] ?? s.Total), 2),
+                payname = string.Join(",", s.Payments.Select(p => (string)p["pmname"])), payptid = string.Join(",", s.Payments.Select(p => (int?)p["pmtype"] ?? 0))
             }).ToList();
         }
 

@@ -21,19 +21,15 @@ namespace PelvaVia.Catering.Stubs
             Func<string, string> text = f => ((string)biz[f] ?? "").Trim();
             Func<string, string[]> ids = f => text(f).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             double min = (double?)biz["minprice"] ?? 0, max = (double?)biz["maxprice"] ?? 0;
-            var found = SettledBills().Where(s =>
-            {
-                var pays = s.Payments;
-                string name = TableName(s.Bill.TableNo);
-                return (s.Shift != null ? s.Shift.PayDate.Date : s.PaidAt.Date) == day.Date
+            var found = SettledBills().Where(s => (s.Shift != null ? s.Shift.PayDate.Date : s.PaidAt.Date) == day.Date
                     && (text("tableno") == "" || s.Bill.TableNo == text("tableno"))
                     && (text("billno") == "" || s.Bill.BillNo == text("billno"))
                     && (text("memberno") == "" || s.Bill.MemberNo == text("memberno"))
-                    && (text("tableName") == "" || name.Contains(text("tableName")))
-                    && (ids("paytype").Length == 0 || pays.Any(p => ids("paytype").Contains((string)p["pmid"])))
+                    && (text("tableName") == "" || TableName(s.Bill.TableNo).Contains(text("tableName")))
+                    && (ids("paytype").Length == 0 || s.Payments.Any(p => ids("paytype").Contains((string)p["pmid"])))
                     && (ids("ptids").Length == 0 || ids("ptids").Contains("0"))
-                    && (max <= 0 || Takings(s) >= min && Takings(s) <= max);
-            }).OrderByDescending(s => s.PaidAt).ToList();
+                    && (max <= 0 || Takings(s) >= min && Takings(s) <= max))
+                .OrderByDescending(s => s.PaidAt).ToList();
             int limit = (int?)biz["limit"] ?? 0, page = Math.Max(1, (int?)biz["page"] ?? 1);
             var shown = limit > 0 ? found.Skip((page - 1) * limit).Take(limit).ToList() : found;
             return new
