@@ -80,7 +80,7 @@ namespace PelvaVia.Catering.Stubs
                     totalPage = limit > 0 ? (found.Count + limit - 1) / limit : 1,
                     list = shown.Select(d => new
                     {
-                        id = d.Id, depositno = d.No, billid = d.BillId, tableno = d.TableNo, tablename = tables.ContainsKey(d.TableNo) ? tables[d.TableNo] : "",
+                        id = d.Id, depositno = d.No, billid = d.BillId, tableno = d.TableNo, tablename = TableName(d.TableNo),
                         deposit_amount = d.Amount, depositmoney = d.Amount, pmid = d.Pmid, pmname = d.Pmname, pmtype = d.Pmtype, merchant_order_num = d.SerialNo,
                         status = d.Status, datetime = d.Time.ToString("yyyy-MM-dd HH:mm:ss"), paydate = d.Time.ToString("yyyy-MM-dd"),
                         operator_epno = d.HandledBy ?? d.EpNo, operator_amount = d.Handled, payment_amount = d.Status == 2 ? d.Handled : 0, isCheckout = 1

@@ -80,7 +80,7 @@ namespace PelvaVia.Catering.Stubs
                     {
                         new
                         {
-                            menuid = 1, tableno = tableNo, tablename = tables.ContainsKey(tableNo) ? tables[tableNo] : "",
+                            menuid = 1, tableno = tableNo, tablename = TableName(tableNo),
                             billid = bill?.BillId, billno = bill?.BillNo, member = bill?.Member ?? 0, tablestatus = bill == null ? 0 : 1,
                             consume = bill?.Total ?? 0, totalconsume = bill?.Total ?? 0,
                             orderDishesList = bill == null ? new object[0] : bill.Items.Select(i => PosLine(bill, i)).ToArray(),
