@@ -50,15 +50,13 @@ namespace PelvaVia.Catering.Stubs
         {
             Handle("getPaymenttypePercent", biz =>
             {
-                var types = SettledBills().SelectMany(s => s.Payments)
-                    .GroupBy(p => (int?)p["pmtype"] ?? 0).Select(g => new KeyValuePair<int, string>(g.Key, (string)g.First()["pmname"]))
-                    .Concat(bPercents.Keys.Select(k => new KeyValuePair<int, string>(k, ""))).GroupBy(t => t.Key).Select(g => g.First());
+                var types = SettledBills().SelectMany(s => s.Payments).GroupBy(p => (int?)p["pmtype"] ?? 0);
                 double percent;
                 return new
                 {
                     code = "0",
                     msg = "",
-                    list = types.OrderBy(t => t.Key).Select(t => new { pmtypeid = t.Key, pmtypename = t.Value, pmtypepercent = bPercents.TryGetValue(t.Key, out percent) ? percent : 100 }).ToList()
+                    list = types.OrderBy(t => t.Key).Select(t => new { pmtypeid = t.Key, pmtypename = (string)t.First()["pmname"], pmtypepercent = bPercents.TryGetValue(t.Key, out percent) ? percent : 100 }).ToList()
                 };
             });
 
