@@ -42,7 +42,7 @@ namespace PelvaVia.Catering.Stubs
 
         private class StubBuyAgainRule
         {
-            public int ProgramId, Count, Discount, FavourableType;
+            public int ProgramId, Count, Discount;
             public string Name;
             public StubDish Dish, Gift;
         }
@@ -57,7 +57,7 @@ namespace PelvaVia.Catering.Stubs
             lock (sync)
                 buyAgainRules.Add(new StubBuyAgainRule
                 {
-                    ProgramId = programId, Name = name, Count = count, Discount = discount, FavourableType = 1,
+                    ProgramId = programId, Name = name, Count = count, Discount = discount,
                     Dish = dishes.First(d => d.No == dishNo), Gift = dishes.First(d => d.No == giftNo)
                 });
         }
@@ -67,7 +67,7 @@ namespace PelvaVia.Catering.Stubs
         {
             return buyAgainRules.Select(r => new
             {
-                programid = r.ProgramId, programName = r.Name, favourabletype = r.FavourableType, type = 1, Enable = 1,
+                programid = r.ProgramId, programName = r.Name, favourabletype = 1, type = 1, Enable = 1,
                 dishesId = r.Dish.Id, dishesno = r.Dish.No, dnid = 1, count = r.Count,
                 benefitdishesid = r.Gift.Id, benefitdishesno = r.Gift.No, benefitdnid = 1, benefitvalue = r.Discount
             }).ToList();
