@@ -24,11 +24,6 @@ namespace PelvaVia.Catering.Stubs
         private readonly Dictionary<int, double> bPercents = new Dictionary<int, double>();
         private readonly Dictionary<DateTime, StubBReport> bReports = new Dictionary<DateTime, StubBReport>();
 
-        private static JToken FirstPayment(StubSettled bill)
-        {
-            return bill.Payments.FirstOrDefault() ?? new JObject();
-        }
-
         private object BRows(IEnumerable<StubSettled> kept)
         {
             return kept.Select(s => new
@@ -82,7 +77,7 @@ namespace PelvaVia.Catering.Stubs
                 if (paid.Count == 0)
                     return new { code = "7014", msg = "no bills settled on " + day.ToString("yyyy-MM-dd") };
                 var kept = new List<StubSettled>();
-                foreach (var type in paid.GroupBy(s => (int?)FirstPayment(s)["pmtype"] ?? 0))
+                foreach (var type in paid.GroupBy(s => (int?)s.Payments.FirstOrDefault()?["pmtype"] ?? 0))
                 {
                     double percent, share = (bPercents.TryGetValue(type.Key, out percent) ? percent : 100) / 100 * type.Sum(Takings), sum = 0;
                     foreach (var bill in type.Where(b => sum + Takings(b) <= share + 0.005))
