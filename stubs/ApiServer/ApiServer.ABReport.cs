@@ -24,22 +24,13 @@ namespace PelvaVia.Catering.Stubs
         private readonly Dictionary<int, double> bPercents = new Dictionary<int, double>();
         private readonly Dictionary<DateTime, StubBReport> bReports = new Dictionary<DateTime, StubBReport>();
 
-        private static JToken FirstPayment(StubSettled bill)
-        {
-            return bill.Payments.FirstOrDefault() ?? new JObject();
-        }
-
         private object BRows(IEnumerable<StubSettled> kept)
         {
-            return kept.Select(s =>
+            return kept.Select(s => new
             {
-                var pays = s.Payments;
-                return new
-                {
-                    billid = s.BillId, billno = s.Bill.BillNo, tableid = s.Bill.TableNo, tableno = TableName(s.Bill.TableNo),
-                    price = s.Total, totalprice = Takings(s), consume = s.Total, noconsume = 0, excellent = Math.Round(s.Total - ((double?)s.CheckOut["amount"] ?? s.Total), 2),
-                    payname = string.Join(",", pays.Select(p => (string)p["pmname"])), payptid = string.Join(",", pays.Select(p => (int?)p["pmtype"] ?? 0))
-                };
+                billid = s.BillId, billno = s.Bill.BillNo, tableid = s.Bill.TableNo, tableno = TableName(s.Bill.TableNo),
+                price = s.Total, totalprice = Takings(s), consume = s.Total, noconsume = 0, excellent = Math.Round(s.Total - ((double?)s.CheckOut["amount"] ?? s.Total), 2),
+                payname = string.Join(",", s.Payments.Select(p => (string)p["pmname"])), payptid = string.Join(",", s.Payments.Select(p => (int?)p["pmtype"] ?? 0))
             }).ToList();
         }
 
@@ -54,15 +45,13 @@ namespace PelvaVia.Catering.Stubs
         {
             Handle("getPaymenttypePercent", biz =>
             {
-                var types = SettledBills().SelectMany(s => s.Payments)
-                    .GroupBy(p => (int?)p["pmtype"] ?? 0).Select(g => new KeyValuePair<int, string>(g.Key, (string)g.First()["pmname"]))
-                    .Concat(bPercents.Keys.Select(k => new KeyValuePair<int, string>(k, ""))).GroupBy(t => t.Key).Select(g => g.First());
+                var types = SettledBills().SelectMany(s => s.Payments).GroupBy(p => (int?)p["pmtype"] ?? 0);
                 double percent;
                 return new
                 {
                     code = "0",
                     msg = "",
-                    list = types.OrderBy(t => t.Key).Select(t => new { pmtypeid = t.Key, pmtypename = t.Value, pmtypepercent = bPercents.TryGetValue(t.Key, out percent) ? percent : 100 }).ToList()
+                    list = types.OrderBy(t => t.Key).Select(t => new { pmtypeid = t.Key, pmtypename = (string)t.First()["pmname"], pmtypepercent = bPercents.TryGetValue(t.Key, out percent) ? percent : 100 }).ToList()
                 };
             });
 
@@ -88,7 +77,7 @@ namespace PelvaVia.Catering.Stubs
                 if (paid.Count == 0)
                     return new { code = "7014", msg = "no bills settled on " + day.ToString("yyyy-MM-dd") };
                 var kept = new List<StubSettled>();
-                foreach (var type in paid.GroupBy(s => (int?)FirstPayment(s)["pmtype"] ?? 0))
+                foreach (var type in paid.GroupBy(s => (int?)s.Payments.FirstOrDefault()?["pmtype"] ?? 0))
                 {
                     double percent, share = (bPercents.TryGetValue(type.Key, out percent) ? percent : 100) / 100 * type.Sum(Takings), sum = 0;
                     foreach (var bill in type.Where(b => sum + Takings(b) <= share + 0.005))

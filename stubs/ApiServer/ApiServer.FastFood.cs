@@ -8,8 +8,8 @@
 // its buyagaindiscount percent, which must be what a repurchase rule of the shop gives
 // (AddBuyAgainRule, listed by "shareTable_v2" as buyagainList) for as many of the rule's dishes
 // bought. "fastFoodCounterCheckout_v2" reopens a checked-out fast-food bill by its number and
-// answers its lines and payments for the refund, "insertRefundRecords" keeps the refunds made for
-// bills settled or open (RefundRecords), "deletedishes" the dishes deleted at the counter (DeletedDishes),
+// answers its lines and payments for the refund, "insertRefundRecords" takes the refunds made for
+// bills settled or open, "deletedishes" the dishes deleted at the counter,
 // and the fast-food function panel's layout is kept by type ("iUFunctionpanel", read back by
 // "getFunctionpanel").
 using System;
@@ -42,7 +42,7 @@ namespace PelvaVia.Catering.Stubs
 
         private class StubBuyAgainRule
         {
-            public int ProgramId, Count, Discount, FavourableType;
+            public int ProgramId, Count, Discount;
             public string Name;
             public StubDish Dish, Gift;
         }
@@ -51,19 +51,13 @@ namespace PelvaVia.Catering.Stubs
         private readonly List<StubBuyAgainRule> buyAgainRules = new List<StubBuyAgainRule>();
         private readonly Dictionary<int, string> functionPanels = new Dictionary<int, string>();
 
-        /// <summary>Refunds recorded by "insertRefundRecords", in order.</summary>
-        public List<JObject> RefundRecords { get; } = new List<JObject>();
-
-        /// <summary>Dishes deleted at the fast-food counter ("deletedishes"), in order.</summary>
-        public List<JObject> DeletedDishes { get; } = new List<JObject>();
-
         /// <summary>A repurchase rule: for every count of dishNo bought, one giftNo at discount percent.</summary>
         public void AddBuyAgainRule(int programId, string name, string dishNo, int count, string giftNo, int discount)
         {
             lock (sync)
                 buyAgainRules.Add(new StubBuyAgainRule
                 {
-                    ProgramId = programId, Name = name, Count = count, Discount = discount, FavourableType = 1,
+                    ProgramId = programId, Name = name, Count = count, Discount = discount,
                     Dish = dishes.First(d => d.No == dishNo), Gift = dishes.First(d => d.No == giftNo)
                 });
         }
@@ -73,7 +67,7 @@ namespace PelvaVia.Catering.Stubs
         {
             return buyAgainRules.Select(r => new
             {
-                programid = r.ProgramId, programName = r.Name, favourabletype = r.FavourableType, type = 1, Enable = 1,
+                programid = r.ProgramId, programName = r.Name, favourabletype = 1, type = 1, Enable = 1,
                 dishesId = r.Dish.Id, dishesno = r.Dish.No, dnid = 1, count = r.Count,
                 benefitdishesid = r.Gift.Id, benefitdishesno = r.Gift.No, benefitdnid = 1, benefitvalue = r.Discount
             }).ToList();
@@ -235,8 +229,6 @@ namespace PelvaVia.Catering.Stubs
                 var unknown = records.Where(r => !known.Contains((string)r["billno"])).Select(r => (string)r["billno"]).ToList();
                 if (records.Count == 0 || unknown.Count > 0)
                     return new { code = "4022", msg = "no settled bill " + string.Join(",", unknown) };
-                foreach (var r in records)
-                    RefundRecords.Add(new JObject(r) { ["epno"] = biz["epno"] });
                 return new { code = "0", msg = "" };
             });
 
@@ -253,7 +245,6 @@ namespace PelvaVia.Catering.Stubs
                 }
                 if (lines.Count == 0)
                     return new { code = "2003", msg = "no dishes deleted" };
-                DeletedDishes.AddRange(lines);
                 return new { code = "0", msg = "" };
             });
 
