@@ -76,17 +76,29 @@ namespace PelvaVia.Catering.Stubs
             return new { code, msg, list = new { res = new { result = code == "0" ? "SUCCESS" : "FAIL" } } };
         }
 
+        /// <summary>Checks a card's phone and card number are free ("userCheckcard"); open: opens it ("userOpencard").</summary>
+        private object OpenCard(JObject biz, bool open)
+        {
+            string phone = ((string)biz["phone"] ?? "").Trim();
+            if (phone.Length == 0)
+                return new { code = "5001", msg = "phone is required" };
+            if (FindMember(phone) != null || FindMember((string)biz["acno"]) != null)
+                return new { code = "5002", msg = "a member with this phone or card number exists" };
+            if (open)
+                members.Add(new StubMember
+                {
+                    CardNo = string.IsNullOrEmpty((string)biz["acno"]) ? "M" + (members.Count + 1).ToString("00000") : (string)biz["acno"],
+                    Phone = phone,
+                    Name = (string)biz["username"],
+                    Birthday = (string)biz["birthday"],
+                    Gender = (int?)biz["gender"] ?? 0
+                });
+            return new { code = "0", msg = "", list = new { res = new { result = "SUCCESS", is_send_code = "0" } } };
+        }
+
         void RegisterMember()
         {
-            Handle("userCheckcard", biz =>
-            {
-                string phone = ((string)biz["phone"] ?? "").Trim();
-                if (phone.Length == 0)
-                    return new { code = "5001", msg = "phone is required" };
-                if (FindMember(phone) != null || FindMember((string)biz["acno"]) != null)
-                    return new { code = "5002", msg = "a member with this phone or card number exists" };
-                return new { code = "0", msg = "", list = new { res = new { result = "SUCCESS", is_send_code = "0" } } };
-            });
+            Handle("userCheckcard", biz => OpenCard(biz, false));
 
             Handle("userEdit", biz =>
             {
@@ -159,24 +171,7 @@ namespace PelvaVia.Catering.Stubs
                 return Gateway(0, "", new { rule, msg = "" });
             });
 
-            Handle("userOpencard", biz =>
-            {
-                string phone = ((string)biz["phone"] ?? "").Trim();
-                if (phone.Length == 0)
-                    return new { code = "5001", msg = "phone is required" };
-                if (FindMember(phone) != null || FindMember((string)biz["acno"]) != null)
-                    return new { code = "5002", msg = "a member with this phone or card number exists" };
-                var member = new StubMember
-                {
-                    CardNo = string.IsNullOrEmpty((string)biz["acno"]) ? "M" + (members.Count + 1).ToString("00000") : (string)biz["acno"],
-                    Phone = phone,
-                    Name = (string)biz["username"],
-                    Birthday = (string)biz["birthday"],
-                    Gender = (int?)biz["gender"] ?? 0
-                };
-                members.Add(member);
-                return new { code = "0", msg = "", list = new { res = new { result = "SUCCESS", is_send_code = "0" } } };
-            });
+            Handle("userOpencard", biz => OpenCard(biz, true));
 
             Handle("userAccount", biz =>
             {
