@@ -68,7 +68,7 @@ namespace PelvaVia.Catering.Stubs
                 DateTime from, to;
                 if (!Range(biz, "startdate", "enddate", out from, out to))
                     return BadDates;
-                var list = gradeChanges.Values.Where(g => !g.Cancelled && g.Request != null && g.Time >= from && g.Time <= to && SameMember(g.Member.CardNo, biz)
+                var list = gradeChanges.Values.Where(g => !g.Cancelled && g.Time >= from && g.Time <= to && SameMember(g.Member.CardNo, biz)
                                                           && OfAskedShift(biz, (string)g.Request["chguserno"], g.Request["chgshift"])
                                                           && In((string)g.Request["chguserno"], biz["epnoList"]))
                     .Select(g => new
