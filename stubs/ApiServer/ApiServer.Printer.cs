@@ -85,7 +85,7 @@ namespace PelvaVia.Catering.Stubs
             {
                 ["ditailno"] = n + 1, ["dishesno"] = i.Dish.No, ["dishesname"] = i.Dish.Name, ["count"] = i.Count,
                 ["price"] = i.Dish.Price.ToString("0.00"), ["amount"] = (i.Count * i.Dish.Price).ToString("0.00"), ["remark"] = i.Remark ?? "",
-                ["rcname"] = categories.Where(c => c.Rcid == i.Dish.Rcid).Select(c => c.Name).FirstOrDefault() ?? "",
+                ["rcname"] = CategoryOf(i.Dish).Name ?? "",
                 ["practiceName"] = string.Join(",", (i.Practices ?? new JArray()).Select(p => (string)p["practicename"]))
             })).ToString();
             foreach (JObject link in printBills.Where(b => (string)b["pibguid"] == OrderBillType).ToList())
