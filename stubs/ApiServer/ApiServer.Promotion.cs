@@ -1,7 +1,6 @@
 // Stand-in for the cloud server's marketing rules (the maker's server): "getMarketingbaseinfo"
 // answers the promotion campaigns it holds (AddPromotion, each in the JSON the 014 plug-in's
 // Calculator reads), which the plug-in caches and applies to the bills itself.
-using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
 namespace PelvaVia.Catering.Stubs
