@@ -46,7 +46,7 @@ namespace PelvaVia.Catering.Stubs
                                                  && DateTime.Parse((string)t["createdate"]) >= from && DateTime.Parse((string)t["createdate"]) <= to)
                     .Select(t =>
                     {
-                        var printer = printDevices.FirstOrDefault(p => string.Equals((string)p["pdguid"], (string)t["pdguid"], StringComparison.OrdinalIgnoreCase));
+                        var printer = PrinterById(t).FirstOrDefault();
                         int status = (int)t["status"];
                         return new
                         {
