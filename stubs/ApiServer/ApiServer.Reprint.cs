@@ -55,8 +55,8 @@ namespace PelvaVia.Catering.Stubs
             Handle("billPrint", biz =>
             {
                 string id = (string)biz["billId"], no = (string)biz["billno"];
-                var paid = SettledBills().FirstOrDefault(s => s.BillId == id || s.Bill.BillNo == no);
-                StubBill bill = paid != null ? paid.Bill : bills.Values.FirstOrDefault(b => b.BillId == id || b.BillNo == no);
+                StubSettled paid;
+                StubBill bill = AnyBill(id, no, out paid);
                 if (bill == null)
                     return new { code = "4030", msg = "no bill " + (id ?? no) };
                 var split = biz["splitPriceList"] as JArray;
