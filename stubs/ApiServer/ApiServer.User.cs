@@ -26,9 +26,6 @@ namespace PelvaVia.Catering.Stubs
         private readonly Dictionary<string, StubUser> users = new Dictionary<string, StubUser>();
         private string navFirst = "", navMore = "";
 
-        /// <summary>Authorisations "accredit" granted: authoriser, right (pvno) and table, in order.</summary>
-        public List<string[]> Accredits { get; } = new List<string[]>();
-
         /// <summary>Sets an operator's lowest discount (percent) and his give limits per dish and per bill (0: none).</summary>
         public void SetLimits(string loginNo, double maxDiscount, double singleGiveLimit, double orderGiveLimit)
         {
@@ -136,7 +133,6 @@ namespace PelvaVia.Catering.Stubs
                     return (object)new { code = "0402", msg = "wrong authoriser, password or card" };
                 if (!rights.TryGetValue(user.No, out held) || !held.Contains((string)biz["pvno"]))
                     return new { code = "0403", msg = user.No + " may not authorise " + biz["pvno"] };
-                Accredits.Add(new[] { user.No, (string)biz["pvno"], (string)biz["tableno"] });
                 return new { code = "0", msg = "", discountceiling = user.MaxDiscount, singlegivelimit = user.SingleGiveLimit, ordergivelimit = user.OrderGiveLimit, accreditNo = user.No };
             });
 
