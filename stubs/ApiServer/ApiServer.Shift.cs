@@ -33,9 +33,6 @@ namespace PelvaVia.Catering.Stubs
 
         private readonly List<StubShift> shifts = new List<StubShift>();
 
-        /// <summary>Cash drawer openings ("openCashBox"): station and operator, in order.</summary>
-        public List<KeyValuePair<string, string>> CashBoxOpenings { get; } = new List<KeyValuePair<string, string>>();
-
         /// <summary>The operator's open shift; a new one (fresh) when he has none.</summary>
         private StubShift OpenShift(string epno, out bool fresh)
         {
@@ -118,7 +115,6 @@ namespace PelvaVia.Catering.Stubs
             {
                 if (!users.ContainsKey((string)biz["epno"] ?? ""))
                     return new { code = "1003", msg = "no operator " + biz["epno"] };
-                CashBoxOpenings.Add(new KeyValuePair<string, string>((string)biz["computerip"], (string)biz["epno"]));
                 return new { code = "0", msg = "" };
             });
 
