@@ -213,29 +213,18 @@ namespace PelvaVia.Catering.Stubs
                 return new { code = "0", msg = "换台成功" };
             });
 
-            // Moves the bills of mergetablenolist onto tableno: type 1 onto its open bill, type 0 onto
-            // it open or free (a free table takes the first bill); with type 0 the free tables of the
-            // list join the bill as tables of it.
+            // Moves the bills of mergetablenolist onto the open bill of tableno; with type 0 the free
+            // tables of the list join the bill as tables of it.
             Handle("mergeTable", biz =>
             {
                 string tableNo = (string)biz["tableno"] ?? "";
                 bool free = (int?)biz["type"] == 0;
                 StubBill main = OpenBill(biz, "tableno");
-                if (!tables.ContainsKey(tableNo) || main == null && !free)
+                if (!tables.ContainsKey(tableNo) || main == null)
                     return new { code = "2001", msg = "table " + tableNo + " is not open" };
                 var others = (biz["mergetablenolist"] as JArray ?? new JArray()).Select(t => (string)t).Distinct().ToList();
                 if (others.Count == 0 || others.Any(t => t == tableNo || !tables.ContainsKey(t) || JoinedBill(t) != null || !free && !bills.ContainsKey(t)))
                     return new { code = "2001", msg = free ? "tables to merge must be free or open" : "tables to merge must be open" };
-                if (main == null)
-                {
-                    string first = others.FirstOrDefault(t => bills.ContainsKey(t));
-                    if (first == null)
-                        return new { code = "2001", msg = "no open bill among the tables to merge" };
-                    main = bills[first];
-                    bills.Remove(first);
-                    bills[main.TableNo = tableNo] = main;
-                    others.Remove(first);
-                }
                 foreach (string t in others)
                 {
                     if (!bills.ContainsKey(t))
