@@ -76,7 +76,6 @@ namespace System.Windows
 
     public enum MessageBoxResult
     {
-        None = 0,
         OK = 1
     }
 
