@@ -1,3 +1,4 @@
+using ElectronicEquipment.Config;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -22,7 +23,6 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Models.Member;
 using PelvaVia.Catering.Models.Payment.WeiShengHuo;
 using PelvaVia.Catering.Models.Enum;
-using ElectronicEquipment;
 using PelvaVia.Catering.WpfControls;
 using PelvaVia.Catering.Service;
 using PelvaVia.Catering.Service.Dishes;

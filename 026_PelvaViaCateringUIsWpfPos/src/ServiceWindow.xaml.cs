@@ -41,7 +41,7 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using ElectronicEquipment;
+using ElectronicEquipment.Config;
 using ElectronicEquipment.Fingerprint;
 using ElectronicEquipment.GuestDisplay;
 using System.Linq;

@@ -4,7 +4,7 @@
 // it reads back). No device is attached, so the device services read none of them.
 using PelvaVia.Catering.Models.ElectronicEquipment;
 
-namespace ElectronicEquipment
+namespace ElectronicEquipment.Config
 {
     public static class ElectronicEquipmentConfig
     {
