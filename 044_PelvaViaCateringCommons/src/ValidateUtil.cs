@@ -10,7 +10,7 @@ namespace PelvaVia.Catering.Commons
         /// <summary>
         /// 是否为数字: only the digits 0-9, at least one (what int.Parse then takes).
         /// </summary>
-        public static bool IsNumber(string str)
+        public static bool IsNumber(this string str)
         {
             if (string.IsNullOrEmpty(str)) return false;
             return Regex.IsMatch(str, "^[0-9]+$");

@@ -237,7 +237,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     string str = item.bSubstring(22, 2).Trim();
                     // A blank or non-numeric count field also leaves the count at 1; parse
                     // failures are swallowed for the same result.
-                    if (!string.IsNullOrEmpty(str) && ValidateUtil.IsNumber(str))
+                    if (!string.IsNullOrEmpty(str) && str.IsNumber())
                     {
                         count = double.Parse(str);
                     }

@@ -587,7 +587,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 MnemonicDishesControl dishes = gdCount.Parent as MnemonicDishesControl;
                 // Any input that is not numeric, or a lone ".", is replaced by 1 and fully
                 // selected so the next keystroke overwrites it.
-                if (!ValidateUtil.IsNumber(txtValue.Text.ToString().Trim()) || txtValue.Text == ".")
+                if (!txtValue.Text.ToString().Trim().IsNumber() || txtValue.Text == ".")
                 {
                     Toast.makeText(grdDishes, Application.Current.TryFindResource("str_PleaseenterthecorrectNum").ToString()).show();
                     txtValue.Text = "1";
