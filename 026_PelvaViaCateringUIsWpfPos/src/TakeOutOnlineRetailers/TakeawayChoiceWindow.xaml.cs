@@ -72,7 +72,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers {
                 request.orderid = orderID;
                 request.type = 1;
                 ApiModel result = new TakeOutFoodService().ReSendDelivery(request, true);
-                // A null result falls into the else branch, where result.msg is read.
+                // A null result falls into the else branch, where a fallback message is shown.
                 if (result != null && result.code == "0") {
                     rb.IsChecked = true;
                     OnSuccessed(request.deliveryType);
@@ -82,8 +82,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers {
                 else {
                     // Unchecks the button so a failed courier does not appear selected.
                     rb.IsChecked = false;
-                    Toast.makeText(gdSetting, result.msg).show();
-                    BasicsStaticInformationClass.WriteLog("rb_Takeaway_Checked出错:" + result.msg);
+                    string msg = result != null ? result.msg : Application.Current.TryFindResource("str_DeliveryFailed").ToString();
+                    Toast.makeText(gdSetting, msg).show();
+                    BasicsStaticInformationClass.WriteLog("rb_Takeaway_Checked出错:" + msg);
                 }
             }
             catch (Exception ex) {
