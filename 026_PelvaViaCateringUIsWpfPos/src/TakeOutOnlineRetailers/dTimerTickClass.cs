@@ -58,6 +58,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
                 // instance exists, turning it on later never starts the timer.
                 if (TakeOutFoodEnable)
                 {
+                    if (dTimer10s != null)
+                        dTimer10s.Stop();
                     dTimer10s = new DispatcherTimer();
 
                     dTimer10s.Tick += new EventHandler(dTimer10s_Tick);
@@ -249,8 +251,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
             }
             catch (Exception ex)
             {
-                // Clearing dtclass lets a later GetInstance build a new instance, but the old
-                // timer is never stopped here and keeps ticking.
+                // Clearing dtclass lets a later GetInstance build a new instance, which stops
+                // the old timer before it starts its own.
                 dtclass = null;
                 getfromWindowFlagClass.EcoTimeStat = false;
                 TakeOutFoodApiClass.WriteLog(@"dTimer10s_Tick出错：" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
