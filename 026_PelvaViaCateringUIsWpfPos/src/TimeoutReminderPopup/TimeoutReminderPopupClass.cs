@@ -34,13 +34,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.TimeoutReminderPopup
             }
             // The old offset is saved before reopening so stacked popups can share the vertical
             // position.
+            TimeoutReminderPopupCls.popupModel.Closed -= popupModel_Closed;
             PopupIsOpenFalse();
             List<string> url = GetSound(model.tableNo, model.timeout);
             PublicClass.SoundPlayer(4, url);
             TimeoutReminderPopupCls.popupModel.StaysOpen = false;
             TimeoutReminderPopupCls.popupModel.VerticalOffset = BasicsStaticInformationClass.GetTopFrom(1);
-            // Closed is added on every Show to the same popup, so repeated calls stack up
-            // handlers.
+            // Closed is removed before the reopen and added again here, so only one handler is
+            // attached.
             TimeoutReminderPopupCls.popupModel.Closed += popupModel_Closed;
             TimeoutReminderPopupCls.popupModel.IsOpen = true;
             TimeoutReminderPopupCls.popupModel.Tag = "popupTimeoutReminderModel";
