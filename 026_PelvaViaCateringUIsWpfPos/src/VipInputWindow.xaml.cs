@@ -199,7 +199,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                                     }
                                     else
                                     {
-                                        Dispatcher.BeginInvoke(new Action(() => {
+                                        Dispatcher.Invoke(new Action(() => {
                                             new InvalidCardHint { Owner = this, ShowInTaskbar = false }.ShowDialog();
 
                                         }));
@@ -229,7 +229,6 @@ namespace PelvaVia.Catering.UIs.WpfPos
             catch (Exception)
             {
                 Dispatcher.BeginInvoke(new Action(() => { }));
-                threadFindCard.Suspend();
                 threadFindCard.Abort();
             }
         }
@@ -361,6 +360,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 success = true;
                 vipNoStr = ret.cno.ToString();
                 BtnOk_Click(null, null);
+                success = false;
             }
             else
             {

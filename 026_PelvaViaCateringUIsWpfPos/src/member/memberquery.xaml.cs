@@ -233,7 +233,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 getfromWindowFlagClass.setthreaddLogin = true;
                 // The loop runs once a second while the flag stays true. Every UI update is
                 // marshalled through Dispatcher.BeginInvoke because this method runs off the UI
-                // thread.
+                // thread; the invalid-card dialog goes through Invoke, so one shows at a time.
                 while (getfromWindowFlagClass.setthreaddLogin == true)
                 {
                     Thread.Sleep(1000);
@@ -304,7 +304,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                                 }
                                 else
                                 {
-                                    this.Dispatcher.BeginInvoke(new Action(() =>
+                                    this.Dispatcher.Invoke(new Action(() =>
                                     {
                                         InvalidCardHint select = new InvalidCardHint();
                                         select.Owner = this;

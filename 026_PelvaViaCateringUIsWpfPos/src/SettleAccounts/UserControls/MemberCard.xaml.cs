@@ -260,7 +260,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 								}
 								else
 								{
-									this.Dispatcher.BeginInvoke(new Action(() =>
+									this.Dispatcher.Invoke(new Action(() =>
 									{
 										InvalidCardHint invalidCardHintWindow = new InvalidCardHint();
 										invalidCardHintWindow.Owner = this.Parent as Window;
@@ -315,7 +315,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 				}));
 				// Any exception ends the reader thread. Card polling then stays off for the life
 				// of this control.
-				this.threadFindCard.Suspend();
 				this.threadFindCard.Abort();
 			}
 		}

@@ -154,7 +154,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.setthreaddLogin = false;
             try
             {
-                threaddLogin.Suspend();
                 threaddLogin.Abort();
             }
             catch (Exception ex)
