@@ -88,6 +88,7 @@ namespace PelvaVia.Catering.UIs.WpfPos._Control.Infrastructure
         public void Init()
         {
             wp.Children.Clear();
+            navList.Clear();
 
             InitIcon();
             InitIconOn();
