@@ -478,18 +478,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             // The temp fields were just cleared, so this adds only the current text box contents.
             BatchRemarkFromcls.batchremarkZhengTemp = BatchRemarkFromcls.batchremarkZhengTemp + txtbQtBzx.Text;
 
-            // Only categories on the page currently shown are checked against rcidList. A category
-            // selected on another page is not added to ReportCategoryFidList. The ">" pager has a
-            // Uid that is never in rcidList, so it is never added.
-            for (int i = 0; i < gdWPReportCL.Children.Count; i++)
+            // Every category in the list is checked against rcidList, so a category selected on
+            // any page is added to ReportCategoryFidList.
+            for (int i = 0; jsonModellist != null && i < jsonModellist.Count; i++)
             {
                 ReportCategoryFidcls rcs = new ReportCategoryFidcls();
-                RemarkControl obj = gdWPReportCL.Children[i] as RemarkControl;
+                string strrcid = jsonModellist[i].rcid.ToString();
                 for (int k = 0; k < rcidList.Count; k++)
                 {
-                    if (obj.Uid == rcidList[k])
+                    if (strrcid == rcidList[k])
                     {
-                        rcs.reportcategoryfid = obj.remarkclass.remarkid;
+                        rcs.reportcategoryfid = jsonModellist[i].fatherid;
                         BatchRemarkFromcls.ReportCategoryFidList.Add(rcs);
 
                     }
@@ -541,23 +540,21 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
             if (e != null) { e.Handled = true; }
 
-            // This clears all quantity-note content but keeps the categories highlighted on the
-            // current page (Tag 1). The caller receives DialogResult true with categories and
+            // This clears all quantity-note content but keeps the categories selected on any
+            // page (rcidList). The caller receives DialogResult true with categories and
             // empty quantity notes. At least one category is still required.
             BatchRemarkFromcls.ReportCategoryFidList = new List<ReportCategoryFidcls>();
             BatchRemarkFromcls.batchremarkCL = "";
             BatchRemarkFromcls.batchremarkCLTemp = "";
             BatchRemarkFromcls.batchdishesstatusCl = 0;
 
-            for (int i = 0; i < gdWPReportCL.Children.Count; i++)
+            for (int i = 0; jsonModellist != null && i < jsonModellist.Count; i++)
             {
                 ReportCategoryFidcls rcs = new ReportCategoryFidcls();
-                RemarkControl obj = gdWPReportCL.Children[i] as RemarkControl;
 
-                // Tag is parsed on every child, including the pager, whose -1 never matches 1.
-                if (int.Parse(obj.Tag.ToString()) == 1)
+                if (rcidList.Contains(jsonModellist[i].rcid.ToString()))
                 {
-                    rcs.reportcategoryfid = obj.remarkclass.remarkid;
+                    rcs.reportcategoryfid = jsonModellist[i].fatherid;
                     BatchRemarkFromcls.ReportCategoryFidList.Add(rcs);
                 }
             }
