@@ -1579,7 +1579,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 				{
 					pageIndexUser = 0;
 				}
-				WPusersAdd(userInfoList);
+				WPusersAdd(txtbNamem.Text != "" ? searchUserInfoList : userInfoList);
 			}
 			catch (Exception)
 			{

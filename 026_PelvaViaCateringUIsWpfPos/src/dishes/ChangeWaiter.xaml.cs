@@ -150,8 +150,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     pageIndexUser = 0;
                 }
 
-                // Paging always redraws from the full staff list, not from searchUserInfoList.
-                WPusersAdd(userInfoList);
+                // Paging redraws from searchUserInfoList while search text is present, otherwise from the full staff list.
+                WPusersAdd(txtbNamem.Text.Trim().Length > 0 ? searchUserInfoList : userInfoList);
 
             }
             catch (Exception)
