@@ -121,10 +121,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             if (dishesClass.dishesChangnameFlag == 0)
             {
                 txtbCuknames.Text = dishesClass.dishesName;
-                // When the name can't be changed, the name and the first price are reset from the
-                // dish every time the basic tab is shown. Otherwise earlier edits are kept,
-                // because the fields below are filled only when empty.
-                txtbTckCou.Text = dishesClass.dishesdns[0].price.ToString("F2");
+                // When the name can't be changed, the name is reset from the dish every time the
+                // basic tab is shown, and so is the first price when it can't be edited either.
+                // Otherwise earlier edits are kept, because the fields below are filled only when empty.
+                if (dishesClass.dishesChangpriceFlag == 0 && dishesClass.isatwillpack == 0)
+                {
+                    txtbTckCou.Text = dishesClass.dishesdns[0].price.ToString("F2");
+                }
             }
             if (txtbCous.Text == "")
             {
@@ -898,7 +901,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // Each valid scale reading is converted from the scale's unit (千克 if none is set)
                 // into the dish's unit (斤 if none is set), and the result is written into the
                 // weight box.
-                txtbCzCou.Text = new OperateService().WeightConvert(string.IsNullOrEmpty(Public.gElectronicScaleCls[0].weighdnname) ? "千克" : Public.gElectronicScaleCls[0].weighdnname, string.IsNullOrEmpty(dishesClass.weighdnname) ? "斤" : dishesClass.weighdnname, txtbCzCoukg.Text);
+                txtbCzCou.Text = new OperateService().WeightConvert((Public.gElectronicScaleCls == null || Public.gElectronicScaleCls.Count == 0 || string.IsNullOrEmpty(Public.gElectronicScaleCls[0].weighdnname)) ? "千克" : Public.gElectronicScaleCls[0].weighdnname, string.IsNullOrEmpty(dishesClass.weighdnname) ? "斤" : dishesClass.weighdnname, txtbCzCoukg.Text);
             }
             else
             {
