@@ -1499,14 +1499,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                 //拼菜一起操作
                                                 if (BasicsStaticInformationClass.CheckSpellfood(menuclass) == 1)
                                                 {
-                                                    // The same request object is added once per spell
-                                                    // sub-line, each time with a new billdetailedId. All
-                                                    // list entries then point to one object and carry
-                                                    // the last sub-line's id.
+                                                    // One request object is added per spell
+                                                    // sub-line, each a copy of the model above that
+                                                    // carries its own sub-line's billdetailedId.
                                                     for (int iSpell = 0; iSpell < menuclass.spellfoodDetailList.Count; iSpell++)
                                                     {
-                                                        giveRemarkModel.billdetailedId = menuclass.spellfoodDetailList[iSpell].billdetailedid;
-                                                        reqcls.freeDishesReqList.Add(giveRemarkModel);
+                                                        GiveRemarkRequestsClass spellModel = new GiveRemarkRequestsClass();
+                                                        spellModel.billdetailedId = menuclass.spellfoodDetailList[iSpell].billdetailedid;
+                                                        spellModel.freeUser = giveRemarkModel.freeUser;
+                                                        spellModel.grantUser = giveRemarkModel.grantUser;
+                                                        spellModel.freeFlag = giveRemarkModel.freeFlag;
+                                                        spellModel.count = giveRemarkModel.count;
+                                                        spellModel.isAll = giveRemarkModel.isAll;
+                                                        spellModel.freetype = giveRemarkModel.freetype;
+                                                        reqcls.freeDishesReqList.Add(spellModel);
                                                     }
                                                 }
                                                 else
@@ -1642,8 +1648,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     new SimpleReminder(string.Format(Application.Current.FindResource("m_202205161417").ToString(), Application.Current.FindResource("str_Gift").ToString()), 2).ShowDialog();
                     return;
                 }
-                // double.Parse throws on an empty box. Both gift boxes must hold a number here.
-                if (double.Parse(this.txtbZSCount.Text) == 0)
+                // An empty count box counts as 0. The weight box must hold a number here.
+                if (string.IsNullOrEmpty(this.txtbZSCount.Text.Trim()) || double.Parse(this.txtbZSCount.Text) == 0)
                 {
                     Toast.makeText(this.gdDishesOperation, (string)Application.Current.TryFindResource("str_Thenumberofgiftsis0pleasereenter")).show();
                     return;
@@ -1970,6 +1976,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         {
                             return;
                         }
+                        AuthorizationFlag = 1;
                     }
                 }
 
@@ -2709,11 +2716,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
                         break;
                     case 4://称重
-                        // Subscribes to the scale each time this tab opens, but Window_Unloaded
-                        // removes the handler only once. Opening the tab twice leaves a second
-                        // handler on the scale.
+                        // Subscribes to the scale each time this tab opens. The handler is removed
+                        // first, so only one stays attached for Window_Unloaded to remove.
                         if (Public.IsOpenElectronicScale && menuclass.isNoWeighing == 1)
                         {
+                            PublicClass.ElectronicScaleCls.DoGetWeightWorkEvent -= ServiceWindow_DoGetWeightWorkEvent;
                             PublicClass.ElectronicScaleCls.DoGetWeightWorkEvent += ServiceWindow_DoGetWeightWorkEvent;
                         }
                         this.gdTc.Visibility = Visibility.Collapsed;

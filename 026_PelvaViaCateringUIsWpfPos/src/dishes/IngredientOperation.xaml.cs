@@ -682,6 +682,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         {
                             return;
                         }
+                        AuthorizationFlag = 1;
                     }
                 }
                 #endregion
