@@ -57,8 +57,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
             else
             {
-                // An empty price box is read as 0. Text that is not a number throws here.
-                dishesEditorFromcls.DisheschangPrice = double.Parse(string.IsNullOrEmpty(txtbTckCou.Text) ? "0" : txtbTckCou.Text.Trim());
+                // An empty price box is read as 0. Text that is not a number stops the confirm.
+                double changPriceTmp;
+                if (!double.TryParse(string.IsNullOrEmpty(txtbTckCou.Text) ? "0" : txtbTckCou.Text.Trim(), out changPriceTmp))
+                {
+                    Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Pleaseenterthecorrectunitprice").ToString()).show();
+                    return;
+                }
+                dishesEditorFromcls.DisheschangPrice = changPriceTmp;
             }
 
             //设置自选套餐份数等于主菜份数
@@ -152,6 +158,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             if (gdAlreadyOrderMenuClassList.Where(o => o.billdetailedid == orderhistory.billdetailedid).Count() > 0)
                             {
                                 double orderCounttmp = orderhistory.count;//订单菜品分配到外部菜的数量
+                                int splitStartCountTmp = getDishesPackReturnsList.getDishesPackReturnList.Count;
                                 // When the dish's count differs from the already ordered line with
                                 // the same billdetailedid, it is spread across the matching
                                 // ordered lines (packageZfFlag 2, same dish, size, group and
@@ -191,9 +198,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                     if (orderCounttmp > 0)
                                     {
                                         // Whatever is left after every matching line is full goes
-                                        // onto the last result entry. That entry may be a
-                                        // different dish if no line matched.
-                                        getDishesPackReturnsList.getDishesPackReturnList[getDishesPackReturnsList.getDishesPackReturnList.Count - 1].count += orderCounttmp;
+                                        // onto the last split line of this dish. If no line
+                                        // matched, the dish is added as it is.
+                                        if (getDishesPackReturnsList.getDishesPackReturnList.Count > splitStartCountTmp)
+                                        {
+                                            getDishesPackReturnsList.getDishesPackReturnList[getDishesPackReturnsList.getDishesPackReturnList.Count - 1].count += orderCounttmp;
+                                        }
+                                        else
+                                        {
+                                            getDishesPackReturnsList.getDishesPackReturnList.Add(orderhistory);
+                                        }
                                     }
                                 }
                                 else

@@ -538,11 +538,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       double num2 = 0.0;
       getDishesPackReturnsList.getDishesPackReturnList = new List<MenuClass>();
       MenuClass menuClass1 = new MenuClass();
-      // A fixed price comes from dishesdns[0].price. Otherwise the typed price is parsed.
+      // A fixed price comes from dishesdns[0].price. Otherwise the typed price is parsed; text
+      // that is not a number stops the confirm.
+      double changPriceTmp;
       if (this.dishesClass.dishesChangpriceFlag == 0)
         dishesEditorFromcls.DisheschangPrice = this.dishesClass.dishesdns[0].price;
+      else if (double.TryParse(this.txtbTckCou.Text, out changPriceTmp))
+        dishesEditorFromcls.DisheschangPrice = changPriceTmp;
       else
-        dishesEditorFromcls.DisheschangPrice = double.Parse(this.txtbTckCou.Text);
+      {
+        Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleaseenterthecorrectunitprice").ToString()).show();
+        return;
+      }
       getDishesPackReturnsList.packageCount = double.Parse(this.txtbEcou.Text);
       for (int index1 = 0; index1 < this.WPPackDetailZhuDishes.Children.Count; ++index1)
       {
