@@ -449,6 +449,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         }
                         else
                         {
+                            remaksChoiceList = new List<Remarks>();
                             // Remarks are split on the full-width semicolon, and each part becomes
                             // one remark entry.
                             foreach (var item in dishesEditorFromcls.remark.Split('；'))
