@@ -268,16 +268,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // PackDetailTmpList, is reordered too.
                 JsonModellist.Clear();
                 MenuClass dishesClaTmp = new MenuClass();
-                foreach (getDishesPackReturnsClass item in JsonModellist1)
+                FuCaiKeXuanMaxCount = 0;
+                foreach (getDishesPackReturnsClass item in PackDetailList)
                 {
                     if (item.rpdtype == 1)
                     {//计算附菜可选择数量
                         dishesClaTmp = DishesMethodClass.DishesPackReturnsClassToMenuClass(item, dishesClass.packageitemid, dishesClass.packagedetailedid);
                         if (tcCount != 0) //为退菜时进行过滤
                         {
-                            // FuCaiKeXuanMaxCount only ever grows here. Each call during a return
-                            // adds the returnable counts of the side dishes (rpdtype 1) again, and
-                            // nothing here resets it.
+                            // FuCaiKeXuanMaxCount is reset above and then holds the returnable
+                            // counts of the side dishes (rpdtype 1) of the whole set, whichever
+                            // group or search list this call was given.
                             FuCaiKeXuanMaxCount = FuCaiKeXuanMaxCount + AlreadyPackageOrderDetailSumCount(dishesClaTmp);
                         }
                     }
