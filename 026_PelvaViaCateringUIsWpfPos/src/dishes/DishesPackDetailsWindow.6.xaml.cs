@@ -326,6 +326,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             TextBox txtbEcouTmp = ((FrameworkElement)MnemonicDishesCtl).FindName("txtbEcou") as TextBox;
                             if (txtbEcouTmp != null)
                             {
+                                txtbEcouTmp.PreviewKeyDown -= txtMnemonicDishesCtl_PreviewKeyDown;
+                                txtbEcouTmp.TextChanged -= txtMnemonicDishesCtl_TextChanged;
+                                txtbEcouTmp.LostFocus -= txtMnemonicDishesCtl_LostFocus;
                                 txtbEcouTmp.PreviewKeyDown += new KeyEventHandler(txtMnemonicDishesCtl_PreviewKeyDown);
                                 txtbEcouTmp.TextChanged += txtMnemonicDishesCtl_TextChanged;
                                 txtbEcouTmp.LostFocus += txtMnemonicDishesCtl_LostFocus;
