@@ -223,7 +223,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             else
             {
                 #region 初始化常用和明细
-                PackDetailList = clsApimodelFuCai.list;
+                PackDetailList = clsApimodelFuCai.list ?? new List<getDishesPackReturnsClass>();
                 if(!PelvaVia.Catering.Commons.Public.GuQingOnOffBool)
                 {
                     // When the GuQing switch is off, rows with guqingflag -2 are removed before

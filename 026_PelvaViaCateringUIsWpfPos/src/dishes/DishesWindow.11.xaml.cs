@@ -107,7 +107,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 msgBox.ShowDialog();
                                 return;
                             }
-                            PackDetailList = getDishesPackReturnsApiMode.list;
+                            PackDetailList = getDishesPackReturnsApiMode.list ?? new List<getDishesPackReturnsClass>();
                             if (PackDetailList != null)
                             {
                                 foreach (getDishesPackReturnsClass getDishesPackReturnsClsTmp in PackDetailList)
@@ -119,7 +119,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             }
                             // An item with pdtype 2 marks the set as having interchangeable items,
                             // which routes child edits through the set-detail dialog below.
-                            // PackDetailList is read without a null check here, and is cleared
+                            // A reply without a list leaves PackDetailList empty, and it is cleared
                             // afterwards so the shared field keeps no stale data.
                             if (PackDetailList.Where(o => o.pdtype == 2).Count() > 0)
                             {
