@@ -33,8 +33,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         private int typeCQ = 2;//催菜
         /// <summary>
         /// Which category grid the category page arrow reloads: 1 reloads the release categories,
-        /// any other value reloads the hurry categories. It is set only when a category radio
-        /// button is clicked.
+        /// any other value reloads the hurry categories. It is set when a category radio button
+        /// or a category page arrow is clicked.
         /// </summary>
         private int typeCL;
         /// <summary>
@@ -315,7 +315,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         if (Convert.ToInt32(receptionButton.Tag) == -1)
                         {
                             // Wraps to page 0 after the last page. The bound is pageCountUserType,
-                            // which is the count of whichever category grid was loaded last.
+                            // recomputed for the category grid that holds the tapped arrow.
+                            typeCL = receptionButton.Parent == gdWPReportQoi ? 1 : 2;
+                            pageCountUserType = typeCL == 1 ? (jsonModellist.Count + 14) / 15 : (jsonModellistCc.Count + 14) / 15;
                             if (pageIndexUserType + 1 < pageCountUserType)
                             {
                                 pageIndexUserType++;
@@ -667,7 +669,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
         /// <summary>
         /// Switches to the hurry tab only with the Reminder privilege; otherwise it shows a toast
-        /// and the release tab stays visible. typeCQ is set to 2 in both cases.
+        /// and the release tab stays visible. typeCQ is set to 2 only when the tab switches.
         /// </summary>
         private void txtbCc_MouseDown(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -675,9 +677,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             {
                 e.Handled = true;
             }
-            typeCQ = 2;
             if (APICommons.ValidatePrivilege("Reminder"))
             {
+                typeCQ = 2;
                 FormTitleNo.Uid = "qicai";
                 txtBorderBackground(sender);
                 txtbCcMouseDown();
