@@ -122,7 +122,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         }
                     }
                     //退货 存下 追加待确认
-                    foreach (var pkItem in Models.Requests.setRequestsClass.tableInfoList[0].orderDishesList.Where(o => o.count > 0 && o.packagezfflag == 2 && o.packageitemid == (pkTmpOrder.Count > 0 ? pkTmpOrder[0].packageitemid : Models.Returns.getDishesPackReturnsList.getDishesPackReturnList.Where(oo => oo.count > 0).FirstOrDefault().packageitemid)).ToList())
+                    foreach (var pkItem in Models.Requests.setRequestsClass.tableInfoList[0].orderDishesList.Where(o => o.count > 0 && o.packagezfflag == 2 && o.packageitemid == (pkTmpOrder.Count > 0 ? pkTmpOrder[0].packageitemid : (Models.Returns.getDishesPackReturnsList.getDishesPackReturnList.Where(oo => oo.count > 0).FirstOrDefault() ?? Models.Returns.getDishesPackReturnsList.getDishesPackReturnList.FirstOrDefault())?.packageitemid)).ToList())
                     {
                         var pkItemTmp = pkItem;
                         // Turns the line's rpjiajiaamount into a per-unit amount, rounded to two
