@@ -194,11 +194,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                         dishesClass.dishesdns = setRequestsClass.dihsesListKd[i].dishesPrices;
                                                         // Sets with changed or free-choice prices keep the
                                                         // price actually charged on the order line, not the
-                                                        // menu price. Note that dishesdns is the shared
-                                                        // price list from dihsesListKd, so this write also
-                                                        // changes that entry.
+                                                        // menu price. A copy of the price list from
+                                                        // dihsesListKd is written, so that entry is kept.
                                                         if (setRequestsClass.dihsesListKd[i].changepriceflag == 1 || setRequestsClass.dihsesListKd[i].isatwillpack == 1)
                                                         {
+                                                            dishesClass.dishesdns = setRequestsClass.dihsesListKd[i].dishesPrices.Select(p => (MenuDishesPrice)p.Clone()).ToList();
                                                             dishesClass.dishesdns[0].price = alreadyOrderTmp.menuclass.price;
                                                             dishesClass.dishesdns[0].pricea = alreadyOrderTmp.menuclass.pricea;
                                                         }
@@ -384,6 +384,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         dishesClass.dishesdns = setRequestsClass.dihsesListKd[i].dishesPrices;
                         if (setRequestsClass.dihsesListKd[i].changepriceflag == 1 || setRequestsClass.dihsesListKd[i].isatwillpack == 1)
                         {
+                            dishesClass.dishesdns = setRequestsClass.dihsesListKd[i].dishesPrices.Select(p => (MenuDishesPrice)p.Clone()).ToList();
                             dishesClass.dishesdns[0].price = alreadyOrderCon.menuclass.price;
                             dishesClass.dishesdns[0].pricea = alreadyOrderCon.menuclass.pricea;
                         }
