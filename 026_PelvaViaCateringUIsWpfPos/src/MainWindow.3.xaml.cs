@@ -419,7 +419,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 					}.ShowDialog();
 					bool value = true;
 					// The fixed-charge chooser only opens after the first dialog returns true and
-					// a positive fixed charge exists. In every other case the result is false.
+					// a positive fixed charge exists. Otherwise the first dialog's answer is the result.
 					if (dialogResult.GetValueOrDefault() == value && dialogResult != null && this.overZero)
 					{
 						CombineTableWindow combineTableWindow2 = new CombineTableWindow
@@ -440,7 +440,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 					}
 					else
 					{
-						result = false;
+						result = dialogResult == true;
 					}
 				}
 				else if (this.noSameTea && !this.dingeService)

@@ -633,7 +633,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                     sf.Owner = this.Owner;
                     sf.ShowInTaskbar = false;
                     sf.Background.Opacity = 0.7;
-                    if (sf.ShowDialog() == true && overZero)
+                    bool confirmed = sf.ShowDialog() == true;
+                    if (confirmed && overZero)
                     {
                         CombineTableWindow tw = new CombineTableWindow();
                         tw.Owner = this.Owner;
@@ -651,7 +652,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                     else
                     {
                         tabList.Clear();
-                        return false;
+                        return confirmed;
                     }
                 }
                 else if (noSameTea && !dingeService)

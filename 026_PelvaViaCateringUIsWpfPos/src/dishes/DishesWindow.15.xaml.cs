@@ -171,8 +171,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         Background = { Opacity = 0.7 }
                     };
                     // When the fee dialog is confirmed but no default service fee is above 0, the
-                    // result is false rather than true.
-                    if (specialChargesWindow.ShowDialog() == true && overZero)
+                    // result is true.
+                    bool feeConfirmed = specialChargesWindow.ShowDialog() == true;
+                    if (feeConfirmed && overZero)
                     {
                         CombineTableWindow win = new CombineTableWindow
                         {
@@ -185,7 +186,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     }
                     else
                     {
-                        return false;
+                        return feeConfirmed;
                     }
                 }
                 else if (noSameTea && !dingeService)
