@@ -118,6 +118,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     // were tapped; otherwise the dishes are placed as an order at once.
                     if (Public.ganyingordertype == 1)
                     {
+                        if (setRequestsClass.dihsesListKd != null)
                         foreach (var item in data)
                         {
                             // checkData remembers every record already handled, so a tray reader
