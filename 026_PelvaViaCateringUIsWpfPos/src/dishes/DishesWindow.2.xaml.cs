@@ -544,7 +544,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                     }
 
                                                     //获取预定菜品的洗准做法列表错做法映射菜中
-                                                    if ((!string.IsNullOrEmpty(item.yudingpracticeids)) && (item.yudingpracticeids.IndexOf(',') > -1))
+                                                    if (!string.IsNullOrEmpty(item.yudingpracticeids))
                                                     {
                                                         DPracticeTmpList = new List<disheprice>();
                                                         string[] tmpids = item.yudingpracticeids.Split(new char[] { ',' });
