@@ -532,9 +532,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 txtMnemonicDishesCtl = mnemonicDishesctr.FindName("txtbEcou") as TextBox;
                                 if (txtMnemonicDishesCtl != null)
                                 {
-                                    // Handlers are attached again each time a slot is refilled
-                                    // without detaching the earlier ones, so a reused slot calls
-                                    // them once per past fill.
+                                    // Handlers are detached and attached again each time a slot is
+                                    // refilled, so a reused slot calls each of them once.
+                                    txtMnemonicDishesCtl.PreviewKeyDown -= new System.Windows.Input.KeyEventHandler(txtMnemonicDishesCtl_PreviewKeyDown);
+                                    txtMnemonicDishesCtl.TextChanged -= new System.Windows.Controls.TextChangedEventHandler(txtMnemonicDishesCtl_TextChanged);
+                                    txtMnemonicDishesCtl.LostFocus -= new RoutedEventHandler(txtMnemonicDishesCtl_LostFocus);
                                     txtMnemonicDishesCtl.PreviewKeyDown += new System.Windows.Input.KeyEventHandler(txtMnemonicDishesCtl_PreviewKeyDown);
                                     txtMnemonicDishesCtl.TextChanged += new System.Windows.Controls.TextChangedEventHandler(txtMnemonicDishesCtl_TextChanged);
                                     txtMnemonicDishesCtl.LostFocus += new RoutedEventHandler(txtMnemonicDishesCtl_LostFocus);
