@@ -119,7 +119,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             this.menuc.czCount = JsonModellist[i - 1].czcount;
                             this.menuc.deliveryPrice = JsonModellist[i - 1].deliveryprice;
                             this.menuc.detailStatus = JsonModellist[i - 1].detailstatus;
-                            this.menuc.isnotakeaway = JsonModellist[i - 1].isnoweighing;
+                            this.menuc.isnotakeaway = 0;
                             this.menuc.lengthtime = JsonModellist[i - 1].lengthtime;
                             this.menuc.lowestFlag = JsonModellist[i - 1].lowestflag;
                             this.menuc.orderPractices = new List<disheprice>();
@@ -337,9 +337,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             // summed quantities and later ones add no row of their own.
                             int c = 0;
                             int d = 0;
-                            // The backward scan compares fewer fields than the forward merge:
-                            // renamed dishes are matched on the changed name without byDishesId,
-                            // the others on byDishesId. A row this scan skips can still be folded
+                            // The backward scan compares the same fields as the forward merge:
+                            // renamed dishes are matched on the changed name and byDishesId,
+                            // the others on byDishesId. A row this scan skips has been folded
                             // into an earlier row's total by the forward scan.
                             for (int j = 0; j < i; j++)
                             {
@@ -351,7 +351,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                         && this.menuc.discount == JsonModellist[j].discount && this.menuc.freeflag == JsonModellist[j].freeflag
                                         && this.menuc.packageZfFlag == JsonModellist[j].packagezfflag
                                         && this.menuc.pricea == JsonModellist[j].pricea
-                                        && this.menuc.changDishesName == JsonModellist[j].dishesname)
+                                        && this.menuc.changDishesName == JsonModellist[j].dishesname
+                                        && this.menuc.byDishesId == JsonModellist[j].byDishesId)
                                     {
                                         d = 1;
                                         break;

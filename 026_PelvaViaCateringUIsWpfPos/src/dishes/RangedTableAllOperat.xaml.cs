@@ -167,7 +167,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         menuc.czCount = JsonModellist[i - 1].czcount;
                         menuc.deliveryPrice = JsonModellist[i - 1].deliveryprice;
                         menuc.detailStatus = JsonModellist[i - 1].detailstatus;
-                        menuc.isnotakeaway = JsonModellist[i - 1].isnoweighing;
+                        menuc.isnotakeaway = 0;
                         menuc.lengthtime = JsonModellist[i - 1].lengthtime;
                         menuc.lowestFlag = JsonModellist[i - 1].lowestflag;
                         menuc.orderPrice = JsonModellist[i - 1].orderprice;
