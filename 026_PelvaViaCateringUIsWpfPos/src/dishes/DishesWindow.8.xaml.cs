@@ -473,7 +473,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                     orderEdit.menuclass.pricea = Models.Returns.dishesEditorFromcls.DisheschangPrice;
                                     // The per-set count from the editor is multiplied back by the
                                     // number of sets. For example, 3 per set with 2 sets gives 6.
-                                    orderEdit.menuclass.count = Models.Returns.dishesEditorFromcls.count * menuClassTmp.count;
+                                    PublicClass.SetDishesCountAndToppingsCount(orderEdit.menuclass, Models.Returns.dishesEditorFromcls.count * menuClassTmp.count);
                                 }
                                 else
                                 {
