@@ -191,7 +191,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 						// A weighed special only checks total weight against limitcznum. Once the
 						// limit is exceeded the row loses its special-price flag instead of being
 						// split.
-						if (countSpecialChongfu + countSpecialChongfuTemp > mc.limitcznum)
+						if (countSpecialChongfu + countSpecialChongfuTemp - mc.czCount + dishesEditorFromcls.czcount > mc.limitcznum)
 						{
 							mc.specialOffer = 0;
 						}
