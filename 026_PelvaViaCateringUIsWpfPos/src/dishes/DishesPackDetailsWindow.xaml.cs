@@ -213,7 +213,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 new MsgBox(System.Windows.Application.Current.TryFindResource("str_Systemnote").ToString(), clsApimodelFuCai?.msg,
                 MsgBoxButton.OK)
                 {
-                    Owner = this,
                     ShowInTaskbar = false
                 }.ShowDialog();
                 flag = 0;

@@ -409,11 +409,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                     name7.Visibility = Visibility.Visible;
                                 }
                                 fuControl.txtFuAmount += num11;
+                                // With a returned count this check runs only for the matched item.
+                                if (tcCount != 0.0 && AlreadyOrderCtlEdit.menuclass.count == 0.0)
+                                  child.Visibility = Visibility.Collapsed;
                               }
-                              // With a returned count this check runs for every item in the group
-                              // panel, not only the matched one.
-                              if (tcCount != 0.0 && AlreadyOrderCtlEdit.menuclass.count == 0.0)
-                                child.Visibility = Visibility.Collapsed;
                             }
                           }
                         }
@@ -715,7 +714,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       {
         new MsgBox(Application.Current.TryFindResource((object) "str_Systemnote").ToString(), str1, MsgBoxButton.OK)
         {
-          Owner = ((Window) this),
+          Owner = (this.IsLoaded ? (Window) this : (Window) null),
           ShowInTaskbar = false
         }.ShowDialog();
         flag = 0;
