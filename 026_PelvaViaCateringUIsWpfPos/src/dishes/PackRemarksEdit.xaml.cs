@@ -473,8 +473,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         }
                     }
 
-                    // The keys of CheckpracticeTmp are the chosen price entries. They are appended
-                    // to checkDishePriceList, which this method does not clear first.
+                    // The keys of CheckpracticeTmp are the chosen price entries. They are added
+                    // to a fresh checkDishePriceList.
+                    checkDishePriceList = new List<disheprice>();
                     foreach (var item in practiceCtl.CheckpracticeTmp)
                     {
                         checkDishePriceList.Add(item.Key);
