@@ -1200,6 +1200,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                     lblSuccess.Foreground = (SolidColorBrush)(new BrushConverter().ConvertFrom("#666666"));
                                     lblUserInfo.Content = string.Format(Application.Current.TryFindResource("str_Operator01").ToString(), fpitem.epno, fpitem.epname);
                                     fpEpno = fpitem.epno;
+                                    if (empUser == null) empUser = new UserValidateReturn();
                                     empUser.epno = "";
                                 }
                                 else if (step == 2)
