@@ -1084,9 +1084,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     bood = new backDishesDetail();
                     bood.dishesNo = backDishesCtl.backDishesClass.dishesNo;
                     TextBox txtbTcCount = backDishesCtl.FindName("txtbTcCount") as TextBox;
-                    // Parses the count without a check; text that is not a number throws here
-                    // while the search is in use.
-                    bood.count = double.Parse(txtbTcCount.Text);
+                    // Text that is not a number gives a count of 0 here while the search is in
+                    // use.
+                    double tcCount;
+                    double.TryParse(txtbTcCount.Text, out tcCount);
+                    bood.count = tcCount;
                     ComboBox cboumak = backDishesCtl.FindName("cbo_useep") as ComboBox;
                     bood.remark = cboumak.Text;
                     bood.packageitemid = "";
