@@ -126,6 +126,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     //添加label
                     Label lbl = new Label();
                     lbl.BorderThickness = new Thickness(0, 0, 0, 0);
+                    lbl.IsHitTestVisible = false;
                     lbl.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#377792"));
                     // This label shares row 1, column 1 with the moved refresh label. It is added
                     // after the refresh label, so it is later in the grid's child order.
@@ -597,7 +598,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
             catch (Exception ex)
             {
-                throw ex;
+                WriteLog("sp_help_MouseDown出错:" + ex.Message);
             }
         }
         /// <summary>
