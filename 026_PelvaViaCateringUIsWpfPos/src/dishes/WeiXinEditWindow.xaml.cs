@@ -577,9 +577,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
             if (gdOne.Visibility == Visibility.Visible)
             {
-                // The result of WeiXOkClick is not checked, so the dialog closes with DialogResult
-                // true even when the server returns an error. The error box is still shown first.
-                WeiXOkClick();
+                // The dialog stays open when WeiXOkClick reports a failure; the error box has
+                // already been shown by then.
+                if (!WeiXOkClick())
+                {
+                    return;
+                }
                 // BatchRemarkFromcls and dishesEditorFromcls are static and shared. They are
                 // cleared here so the next dialog does not start with this order's remarks.
                 batchremarkclerVoid();
