@@ -908,6 +908,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
 
                         #region 获取备注
                         RemarksControl Remark;
+                        dishesEditorFromcls.remark = "";
                         // Exactly one remark control is registered as "RemarkCtl". It is a
                         // RemarksControl for renamed dishes or when no second-level tags exist,
                         // and an RcRemarksControl otherwise. The type found decides which rules
@@ -1586,7 +1587,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                     return;
                 }
                 //电子秤单位换算成菜品称重单位
-                txtbCzCou.Text = new PelvaVia.Catering.Service.Operate.OperateService().WeightConvert(string.IsNullOrEmpty(Public.gElectronicScaleCls[0].weighdnname) ? "千克" : Public.gElectronicScaleCls[0].weighdnname,
+                txtbCzCou.Text = new PelvaVia.Catering.Service.Operate.OperateService().WeightConvert(Public.gElectronicScaleCls == null || Public.gElectronicScaleCls.Count == 0 || string.IsNullOrEmpty(Public.gElectronicScaleCls[0].weighdnname) ? "千克" : Public.gElectronicScaleCls[0].weighdnname,
                     string.IsNullOrEmpty(this.menuclass.weighdnname) ? "斤" : this.menuclass.weighdnname, txtbCzCoukg.Text);
             } else {
                 txtbCzCou.Text = "";
