@@ -222,6 +222,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
                                 {
                                     CancelGuQingVoid(DishesUnit, DCBdr);
                                 }
+                                else
+                                {
+                                    dishesUnitTagVoid(DishesUnit, DCBdr);
+                                }
                                 // Returns without CheckUnitAllChoice.
                                 return;
                             }
