@@ -122,8 +122,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 				// A failed check with a message closes the window and reports the message through
 				// OnSuccessed with an empty result. On success, GetSUCCESS has already closed the
 				// window and raised OnSuccessed. If the failure message is null, the window stays
-				// open and the timer keeps polling the coupon status.
-				if (!Success && strMsg != null)
+				// open and the timer keeps polling the coupon status. An empty message is treated
+				// the same way.
+				if (!Success && !string.IsNullOrEmpty(strMsg))
 				{
 					GifctlAndDisTimerStop();
 					try
@@ -218,8 +219,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 						List<string> st = model.list.res.shop_list?.ToList();
 						// A shop_list whose first entry is "ALL" (in any case) allows every store;
 						// otherwise the current shop_id must be listed. An empty, non-null list
-						// throws here on st[0].
-						if (st != null && st[0].ToUpper() != "ALL" && !st.Contains(model.shop_id))
+						// lists no shop, so the store is refused.
+						if (st != null && (st.Count == 0 || st[0].ToUpper() != "ALL") && !st.Contains(model.shop_id))
 						{
 							strMsg = Application.Current.TryFindResource("str_Thisstoreisnotavailable").ToString() + "";
 							return;
@@ -644,12 +645,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 										{
 											foreach(var UseCouponTmp in mcprp.PaySuccessfulResultInfo.UseCouponList)
 											{
-												string l1 = model.list.res.limit_mix_coupon[lmctmp].couponId;
 												int l2 = UseCouponTmp.template_id;
 												// For member-card lists, the inner loop stops at the
-												// first used coupon that differs from the current
-												// limit entry. That coupon's name is reported.
-												if (l1 == l2.ToString())
+												// first used coupon whose template is not in the
+												// limit list. That coupon's name is reported.
+												if (model.list.res.limit_mix_coupon.Any(o => o.couponId == l2.ToString()))
 												{
 													HenheYongyiTure = true;
 												}
@@ -690,7 +690,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 											for (int lmctmp = 0; lmctmp < model.list.res.limit_mix_coupon.Count; lmctmp++)
 											{
 												int tmpInt = pmrp.UseCoupon.template_id;
-												if (tmpInt.ToString() == model.list.res.limit_mix_coupon[lmctmp].couponId)
+												if (model.list.res.limit_mix_coupon.Any(o => o.couponId == tmpInt.ToString()))
 												{
 													HenheYongyiTure = true;
 												}
@@ -726,9 +726,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 										{
 											foreach(var UseCouponTmp in mcprp.PaySuccessfulResultInfo.UseCouponList)
 											{
-												string l1 = model.list.res.limit_mix_coupon[lmctmp].couponId;
 												int l2 = UseCouponTmp.template_id;
-												if (l1 == l2.ToString())
+												if (model.list.res.limit_mix_coupon.Any(o => o.couponId == l2.ToString()))
 												{
 													HenheYongyiTure = true;
 												}
@@ -1305,8 +1304,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 		/// </summary>
 		public void Fun(int second)
 		{
-			// Fun replaces the timer field after Window_Loaded has started the previous one. From
-			// then on, GifctlAndDisTimerStop stops only the new instance.
+			// Fun replaces the timer field; Window_Loaded starts the new instance afterwards, and
+			// GifctlAndDisTimerStop stops that instance.
 			disTimer = new DispatcherTimer();
 			disTimer.Interval = new TimeSpan(0, 0, 0, 1);
             disTimer.Tick += new EventHandler(DisTimer_Tick);
@@ -1500,10 +1499,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 					spgifMsg.Visibility = Visibility.Visible;
 					gifctl.AnimatedGIFControlLoaded((int)AnimationWay.Godown);
 					gifctl.StartAnimate();
-					//开启计时器
-					disTimer.Start();
 					//开始计时
 					Fun(20);
+					//开启计时器
+					disTimer.Start();
 				}));
 			}
 			catch (Exception)
