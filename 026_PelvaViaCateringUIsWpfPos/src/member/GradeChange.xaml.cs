@@ -70,9 +70,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 
                 this.cantSellText.Visibility = Visibility.Hidden;
                 cantSellGrid.Visibility = Visibility.Hidden;
-                // Integer division drops the cents: 1250 shows as "12", and that truncated figure
-                // is what gets charged later.
-                txtMoney.Text = (sellNum / 100).ToString();
+                // The fee is shown in whole units with its cents kept, and that figure is what
+                // gets charged later.
+                txtMoney.Text = (sellNum / 100m).ToString();
             }
             else
             {
@@ -240,9 +240,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             {
                 // Reset on every click so that an earlier cancel does not block a new attempt.
                 cancelflag = false;
-                // Tag "1" is the mobile button, which lets the pay window pick among the Pmids
-                // methods.
-                if (tb.Tag.ToString() == "1")
+                // txtPayment1 is the mobile button when Pmids is not empty, which lets the pay
+                // window pick among the Pmids methods.
+                if (Pmids.Length > 0 && tb == txtPayment1)
                 {
 
                     double totalPirce = 0;
