@@ -151,8 +151,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                     // resources.
                     WriteLog("FindCard出错" + ex.Message + ex.StackTrace);
                 }));
-                threadFindCard.Suspend();
-                threadFindCard.Abort();
+                return;
             }
         }
         /// <summary>
@@ -220,7 +219,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                     Models.Returns.getfromWindowFlagClass.setthreaddLogin = false;
                     try
                     {
-                        threadFindCard.Suspend();
                         threadFindCard.Abort();
                     }
                     catch (Exception) { }
