@@ -704,9 +704,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             if (e != null) e.Handled = true;
             // 规则被点击，开启下面的收款方式
             ChargeRuleContent rule = sender as ChargeRuleContent;
-            // Rule amounts are already in fen. zsje and Is_Diy are not reset here, so they keep
-            // whatever an earlier custom entry set.
+            // Rule amounts are already in fen. A rule charge carries no custom gift, so zsje and
+            // Is_Diy are reset here.
             this.czje = rule.price_fen;
+            this.zsje = 0;
+            this.Is_Diy = 0;
             rule_idTmp = rule.ruleId;
             this.SpSelectPayOrEp.Visibility = Visibility.Visible;
             GrdMain.Visibility = Visibility.Hidden;
@@ -956,7 +958,21 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             ChargeCommitHandler handler = (ChargeCommitHandler)ar.AsyncState;
             // EndInvoke completes the async call and rethrows any exception DoChargeCommit raised
             // on the worker thread.
-            handler.EndInvoke(ar);
+            try
+            {
+                handler.EndInvoke(ar);
+            }
+            catch (Exception ex)
+            {
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    WriteLog(ex.Message);
+                    countSecond = 0;
+                    this.SpWait.Visibility = Visibility.Collapsed;
+                    gifctl.StopAnimate();
+                    this.SpFaile.Visibility = Visibility.Visible;
+                }));
+            }
         }
 
         /// <summary>
