@@ -969,7 +969,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                                 win1.ShowDialog();
                                 if (user != null)
                                 {
-                                    if (string.IsNullOrEmpty(listUserOrder[0].phone))
+                                    if (string.IsNullOrEmpty(user.phone))
                                     {
                                         var saveFlag = new NoPhoneMsg(1) { Owner = this }.ShowDialog();
                                         if (!saveFlag.Value && this.InCardNo != null)
@@ -980,7 +980,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                                         {
                                             GrdCardInput.Visibility = System.Windows.Visibility.Collapsed;
                                             GrdCardInput.IsEnabled = false;
-                                            new MemberQuery(listUser[0].cno){Owner = this.Owner, ShowInTaskbar = false}.ShowDialog();
+                                            new MemberQuery(user.cno){Owner = this.Owner, ShowInTaskbar = false}.ShowDialog();
                                         }
                                         else
                                         {
@@ -1252,7 +1252,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 getfromWindowFlagClass.setthreaddLogin = false;
                 try
                 {
-                    threadFindCard.Suspend();
                     threadFindCard.Abort();
                 }
                 catch (Exception) { }
@@ -1323,7 +1322,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 getfromWindowFlagClass.setthreaddLogin = false;
                 try
                 {
-                    threadFindCard.Suspend();
                     threadFindCard.Abort();
                 }
                 catch (Exception) { }
