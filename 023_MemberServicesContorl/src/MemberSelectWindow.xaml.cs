@@ -173,6 +173,10 @@ namespace MemberServicesContorl
             if (e.Key == Key.Return || e.Key == Key.Return)
             {
                 UserAccountInfo user = (sender as MemberCardItemControl).UserInfo;
+                if (rechargeOrVip == 0 && user.charge_flag != "1")
+                {
+                    return;
+                }
                 // DialogResult is set before Close so ShowDialog returns true. The event then
                 // fires after the window is closed.
                 this.DialogResult = true;

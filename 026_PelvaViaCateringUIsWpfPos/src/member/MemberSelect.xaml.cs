@@ -211,8 +211,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 Grid.SetRow(mci, i);
                 if (Public.isFullKeyboard)
                 {
-                    // Enter returns the card's member in either mode, without the charge_flag
-                    // check applied to taps and clicks.
+                    // Enter returns the card's member, with the same charge_flag check applied
+                    // to taps and clicks.
                     mci.PreviewKeyDown += new KeyEventHandler(Mci_PreviewKeyDown);
                     RadioButton rad = mci.FindName("radIsSelected") as RadioButton;
                     // Focusing a card's radio button checks it, so arrow/Tab movement moves the
@@ -242,6 +242,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             if (e.Key == Key.Enter || e.Key == Key.Return)
             {
                 var userAccountInfo = (sender as MemberCardItem).UserInfo;
+                if (rechargeOrVip == 0 && userAccountInfo.charge_flag != "1")
+                {
+                    return;
+                }
                 // DialogResult is set before Close, and the event fires after it, so handlers run
                 // with the window already closed.
                 this.DialogResult = true;
