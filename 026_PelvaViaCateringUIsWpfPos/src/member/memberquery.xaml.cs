@@ -106,8 +106,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             }
             InitMemQuery();
             this.SizeChanged += new SizeChangedEventHandler(MemberQuery_SizeChanged);
-            // Search runs straight away with the card number passed in. Its outcome has to be in
-            // place before the window is shown.
+            // Search runs with the card number passed in as soon as the window has loaded, so
+            // its dialogs can be owned by this window.
             txtMemberNo.Text = cardNo;
             if (Public.IsStartFindICCard)
             {
@@ -116,7 +116,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             }
             // Null arguments are allowed here because the handler only marks e handled when e is
             // not null.
-            ImgButtonSerarch_Click(null, null);
+            this.Loaded += (_lo, _le) => ImgButtonSerarch_Click(null, null);
             this.ContentRendered += (_cro, _cre) =>
             {
                 Task.Factory.StartNew(() =>
@@ -351,9 +351,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 {
                     WriteLog("FindCard出错" + ex.Message + ex.StackTrace);
                 }));
-                // Suspend and Abort are called on this thread itself, which ends the poller after
-                // any exception.
-                threadFindCard.Suspend();
+                // Abort is called on this thread itself, which ends the poller after any
+                // exception.
                 threadFindCard.Abort();
             }
         }
