@@ -299,9 +299,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
             ApiModel<getShiftPaymentInfoReturns> result = new ShiftService().GetShiftPaymentInfo(req, true);
             string msg = result?.msg;
 
-            // Details are shown only for a "0" code. Any other result shows the service message in
-            // a modal box. The message may be null when there is no response.
-            if (result != null && result.code == "0")
+            // Details are shown only for a "0" code with at least one entry. Any other result shows
+            // the service message in a modal box. The message may be null when there is no response.
+            if (result != null && result.code == "0" && result.list != null && result.list.Count > 0)
             {
                 // The shift list and its page label are hidden behind the detail panel. The detail
                 // page label is fixed at "1/1" because the details are scrolled, not paged.
