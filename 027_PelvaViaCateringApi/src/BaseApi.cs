@@ -88,8 +88,11 @@ namespace PelvaVia.Catering.Api
                     {
                         // Same blocking pattern as the report base: the worker closes the overlay,
                         // and that close releases _Show below.
+                        Exception workerError = null;
                         System.Threading.Tasks.Task.Factory.StartNew(() =>
                         {
+                            try
+                            {
                             startTime = DateTime.Now;
                             if (httpMethod == "post")
                             {
@@ -100,7 +103,13 @@ namespace PelvaVia.Catering.Api
                                 json = new WebUtils().DoGet(url, CreateParamsMap(method, JsonConvert.SerializeObject(data ?? new { })), charset);
                             }
                             endTime = ((DateTime.Now - startTime).TotalSeconds).ToString("f3") + "秒";
-
+                            }
+                            catch (Exception workerEx)
+                            {
+                                workerError = workerEx;
+                            }
+                            finally
+                            {
                             dispatcher.Invoke(new Action(() =>
                             {
                                 if (waiting != null)
@@ -108,12 +117,17 @@ namespace PelvaVia.Catering.Api
                                     waiting._Close();
                                 }
                             }));
+                            }
 
                         });
 
                         // When control comes back here, json has already been filled in by the
                         // worker task.
                         waiting._Show();
+                        if (workerError != null)
+                        {
+                            throw workerError;
+                        }
                     }
                 }
                 if (!isBlock)

@@ -71,14 +71,22 @@ namespace PelvaVia.Catering.Api
                         // The request runs on a pool thread while _Show blocks the caller. The
                         // task closes the overlay through the dispatcher, and that close is what
                         // lets _Show return.
+                        Exception workerError = null;
                         System.Threading.Tasks.Task.Factory.StartNew(() =>
                         {
-
+                            try
+                            {
                             startTime = DateTime.Now;
 
                             json = new ReportHttpRequest().DoPost(url, method, data, charset);
                             endTime = ((DateTime.Now - startTime).TotalSeconds).ToString("f3") + "秒";
-
+                            }
+                            catch (Exception workerEx)
+                            {
+                                workerError = workerEx;
+                            }
+                            finally
+                            {
                             dispatcher.Invoke(new Action(() =>
                             {
                                 if (waiting != null)
@@ -86,11 +94,16 @@ namespace PelvaVia.Catering.Api
                                     waiting._Close();
                                 }
                             }));
+                            }
                         });
 
                         // Execution only continues past this line after the task has closed the
                         // overlay, so json and endTime are already set when they are read below.
                         waiting._Show();
+                        if (workerError != null)
+                        {
+                            throw workerError;
+                        }
                     }
                 }
 
