@@ -1120,7 +1120,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
                 if (Returns.GuQingReasonFromcls.GuQingTypeFlag == 1)
                 {
-                    grdDishesDp.Dispatcher.BeginInvoke(DispatcherPriority.Background, new LoadGridDishesDelegate(LoadGridDishes), getSaleOffInfosLists, colnumber, number, dishesCurentPage, currentReportCategory);
+                    grdDishesDp.Dispatcher.BeginInvoke(DispatcherPriority.Background, new LoadGridDishesDelegate(LoadGridDishes), DishesNoToSearch.Text.ToString().Trim() != "" && AllDishesList != null ? AllDishesList : getSaleOffInfosLists, colnumber, number, dishesCurentPage, currentReportCategory);
                 }
                 else if (Returns.GuQingReasonFromcls.GuQingTypeFlag == 2)
                 {

@@ -428,8 +428,8 @@ namespace FensaZo
         /// <param name="currentPage">当前页码</param>
         public void Binding(int rcid, int colnumber, int number, int currentPage)
         {
-            // Dish paging: the page is clamped to 1..dishesPages, then redrawn against the full
-            // list with the current category.
+            // Dish paging: the page is clamped to 1..dishesPages, then redrawn against the list
+            // now shown (search results while search text is present) with the current category.
             try
             {
                 if (currentPage <= 0)
@@ -442,7 +442,7 @@ namespace FensaZo
                     currentPage = dishesPages;
                 }
                 dishesCurentPage = currentPage;
-                grdDishes.Dispatcher.BeginInvoke(DispatcherPriority.Background, new LoadGridDishesDelegate(LoadGridDishes), getSaleOffInfosLists, colnumber, number, dishesCurentPage, currentReportCategory);
+                grdDishes.Dispatcher.BeginInvoke(DispatcherPriority.Background, new LoadGridDishesDelegate(LoadGridDishes), DishesNoToSearch.Text.ToString().Trim() != "" && AllDishesList != null ? AllDishesList : getSaleOffInfosLists, colnumber, number, dishesCurentPage, currentReportCategory);
             }
             catch (Exception ex)
             {
