@@ -2,6 +2,7 @@ using PelvaVia.Catering.Models;
 using PelvaVia.Catering.UIs.PublicForms;
 using PelvaVia.Catering.WpfControls;
 using System;
+using System.Globalization;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -61,8 +62,8 @@ namespace FensaZo
                 return;
             }
             // Tag payload is the dish number left-padded to 5 digits plus the quantity left-padded
-            // to 2, e.g. dish "12" and quantity "3" give "0001203". A quantity of 100 adds three
-            // digits, so the payload grows to 8 characters.
+            // to 2, e.g. dish "12" and quantity "3" give "0001203". CheckNum keeps the quantity to
+            // whole numbers from 1 to 99.
             string ss = dishescls.dishesNo.PadLeft(5, '0') + txtCount.Text.ToString().PadLeft(2, '0');
             // The payload is encoded with Encoding.Default, so its bytes follow the machine's ANSI
             // code page, and only the first entry of Public.intelligenceTypeList is written to.
@@ -200,7 +201,7 @@ namespace FensaZo
 
         private bool CheckNum()
         {
-            // Rule: the quantity must parse and lie in the range greater than 0 up to 100. Empty
+            // Rule: the quantity must be a whole number of digits from 1 up to 99. Empty
             // text fails without a message, and any other failure resets the text to "1".
             if (!string.IsNullOrEmpty(txtCount.Text.ToString().Trim()))
             {
@@ -214,7 +215,8 @@ namespace FensaZo
                 }
                 else
                 {
-                    if (Convert.ToDecimal(txtCount.Text.ToString().Trim()) <= 0 || Convert.ToDecimal(txtCount.Text.ToString().Trim()) > 100)
+                    int countValue;
+                    if (!int.TryParse(txtCount.Text.ToString().Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out countValue) || countValue <= 0 || countValue > 99)
                     {
                         ToastControlsClass.makeText(this.gdrow, Application.Current.TryFindResource("str_Thediscountshouldbebetween199").ToString()).show();
                         txtCount.Text = "1";
