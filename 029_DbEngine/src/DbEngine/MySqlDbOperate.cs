@@ -243,12 +243,12 @@ namespace DbEngine
             try
             {
                 mda.SelectCommand = mysql;
-                // Fill opens and closes the connection itself. On error dt keeps whatever rows
-                // were added before the failure, possibly none.
+                // Fill opens and closes the connection itself. On error the exception goes to the
+                // caller, and dt keeps whatever rows were added before the failure, possibly none.
                 mda.Fill(dt);
             }
             catch
-            { }
+            { throw; }
             finally
             {
             }

@@ -164,12 +164,13 @@ namespace DbEngine
             try
             {
                 da.SelectCommand = cmd;
-                // The adapter opens and closes the connection itself; errors are discarded,
+                // The adapter opens and closes the connection itself; errors go to the caller,
                 // leaving dt filled as far as it got.
                 da.Fill(dt);
             }
             catch
             {
+                throw;
             }
         }
 
