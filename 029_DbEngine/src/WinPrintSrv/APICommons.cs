@@ -164,7 +164,7 @@ namespace WinPrintSrv
                             return dt; //返回
                         }
                         // Columns come only from the first object and take the runtime types of
-                        // its values; a key whose first value is null gets no column.
+                        // its values; a key whose first value is null gets an object column.
                         if (dt.Columns.Count == 0)
                         {
                             foreach (string key in dictionary.Keys)
@@ -174,6 +174,10 @@ namespace WinPrintSrv
                                     if (dictionary[key] != null)
                                     {
                                         dt.Columns.Add(key, dictionary[key].GetType());
+                                    }
+                                    else
+                                    {
+                                        dt.Columns.Add(key, typeof(object));
                                     }
                                 }
                                 catch (Exception ex) //row中key有重复的
