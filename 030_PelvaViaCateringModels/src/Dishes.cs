@@ -545,10 +545,9 @@ namespace PelvaVia.Catering.Models
         public object Clone()
         {
             Dishes dishesClass = (Dishes)this.MemberwiseClone();
-            // A null or empty list keeps the reference copied by MemberwiseClone. An empty list is
-            // therefore shared with the copy, so adding to it on one object also adds to the
-            // other.
-            if (this.dishesPractices != null && this.dishesPractices.Count > 0)
+            // A null list stays null on the copy. Any other list, even an empty one, is replaced
+            // by a new list, so adding to it on one object leaves the other untouched.
+            if (this.dishesPractices != null)
             {
                 dishesClass.dishesPractices = new List<disheprice>();
                 for (int i = 0; i < this.dishesPractices.Count; i++)
@@ -559,7 +558,7 @@ namespace PelvaVia.Catering.Models
                     dishesClass.dishesPractices.Add((disheprice)dpClass.Clone());
                 }
             }
-            if (this.dishesPrices != null && this.dishesPrices.Count > 0)
+            if (this.dishesPrices != null)
             {
                 dishesClass.dishesPrices = new List<MenuDishesPrice>();
                 for (int i = 0; i < this.dishesPrices.Count; i++)
@@ -568,6 +567,15 @@ namespace PelvaVia.Catering.Models
                     // This relies on MenuDishesPrice.Clone returning a MenuDishesPrice. A
                     // different return type would make this cast fail at runtime.
                     dishesClass.dishesPrices.Add((MenuDishesPrice)dpClass.Clone());
+                }
+            }
+            if (this.tpids != null)
+            {
+                dishesClass.tpids = new List<DishesTpid>();
+                for (int i = 0; i < this.tpids.Count; i++)
+                {
+                    DishesTpid tpClass = this.tpids[i];
+                    dishesClass.tpids.Add(tpClass == null ? null : new DishesTpid { tpid = tpClass.tpid, toppingflag = tpClass.toppingflag });
                 }
             }
             return dishesClass;
