@@ -1729,12 +1729,11 @@ namespace PelvaVia.Catering.Models
             // both objects.
             var disheCopy = (MenuClass)this.MemberwiseClone();//克隆的对象
             //深拷贝引用类型
-            if (this.orderPractices != null && this.orderPractices.Count > 0)
+            if (this.orderPractices != null)
             {
                 // A new list is made so that adding or removing items on the copy leaves the
-                // source's list alone. This branch runs only when the source list has at least one
-                // item. A null or empty list is skipped, so the copy keeps the same reference:
-                // null stays null, and an empty list stays shared between the two objects.
+                // source's list alone. This branch runs whenever the source list is not null,
+                // even when it is empty. A null list is skipped, so null stays null on the copy.
                 disheCopy.orderPractices = new List<disheprice>();//创建集合
                 //循环克隆集合中的引用
                 foreach (var item in orderPractices)
@@ -1747,11 +1746,11 @@ namespace PelvaVia.Catering.Models
                 }
             }
             //菜品属性实体赋值
-            if (this.toppingsList != null && this.toppingsList.Count > 0)
+            if (this.toppingsList != null)
             {
-                // The same rule as orderPractices applies here. The list is rebuilt only when it
-                // has at least one item, so a null or empty toppingsList stays shared with the
-                // source. toppingorders holds the same element type but is not rebuilt, so the
+                // The same rule as orderPractices applies here. The list is rebuilt whenever it
+                // is not null, so only a null toppingsList stays null on the copy.
+                // toppingorders holds the same element type but is not rebuilt, so the
                 // copy and the source share it.
                 disheCopy.toppingsList = new List<Toppings>();//创建集合
                 //循环克隆集合中的引用
@@ -1766,7 +1765,7 @@ namespace PelvaVia.Catering.Models
             // other two lists. If a new list of objects is added to MenuClass and the copy must be
             // independent, it needs its own block in this method, because MemberwiseClone alone
             // leaves it shared.
-            if (this.dishesPrices != null && this.dishesPrices.Count > 0)
+            if (this.dishesPrices != null)
             {
                 disheCopy.dishesPrices = new List<MenuDishesPrice>();//创建集合
                 //循环克隆集合中的引用

@@ -1122,15 +1122,15 @@ namespace PelvaVia.Catering.Models.Returns
 
         /// <summary>
         /// Copies the dish line. Practices and toppings get new lists with cloned items, while
-        /// spellfooddetailed and the other references stay shared. A null or empty list keeps the
-        /// original reference.
+        /// spellfooddetailed and the other references stay shared. A null list stays null on the
+        /// copy.
         /// </summary>
         public new object Clone()
         {
 
             // Shallow copy first. The value fields and strings are then final.
             getMenuByTableMenuListItem result = (getMenuByTableMenuListItem)this.MemberwiseClone();
-            if (this.orderPractices != null && this.orderPractices.Count > 0)
+            if (this.orderPractices != null)
             {
                 result.orderPractices = new List<disheprice>();
                 foreach (var item in this.orderPractices)
@@ -1138,9 +1138,8 @@ namespace PelvaVia.Catering.Models.Returns
                     result.orderPractices.Add((disheprice)item.Clone());
                 }
             }
-            // Toppings are rebuilt only when the list is non-empty, the same as the practices
-            // above.
-            if (this.toppings!=null&&this.toppings.Count>0)
+            // Toppings are rebuilt whenever the list is set, the same as the practices above.
+            if (this.toppings!=null)
             {
                 result.toppings = new List<Toppings>();
                 foreach (var item in this.toppings)
