@@ -1687,13 +1687,12 @@ namespace PelvaVia.Catering.Models.Member
         /// </summary>
         public object Clone()
         {
-            // Copies value fields and references. The lists are replaced below only when they have
-            // items.
+            // Copies value fields and references. CpqListOld is replaced below when it is set, and
+            // ListMemCard only when it has items.
             MemberCardPaySourceParms o = (MemberCardPaySourceParms)MemberwiseClone();
 
-            // A null or empty list is not replaced, so the copy keeps the same list instance as
-            // the original.
-            if (this.CpqListOld != null && this.CpqListOld.Count > 0)
+            // A null list is not replaced, so the copy keeps null as the original does.
+            if (this.CpqListOld != null)
             {
                 o.CpqListOld = new List<PelvaVia.Catering.Models.Requests.couponsusedClass>();
                 foreach (var d in this.CpqListOld)
@@ -1703,7 +1702,7 @@ namespace PelvaVia.Catering.Models.Member
                     o.CpqListOld.Add((PelvaVia.Catering.Models.Requests.couponsusedClass)d.Clone());
                 }
             }
-            // Same rule as above: an empty ListMemCard stays shared between original and copy.
+            // An empty ListMemCard stays shared between original and copy.
             if (this.ListMemCard != null && this.ListMemCard.Count > 0)
             {
                 o.ListMemCard = new List<string>();
