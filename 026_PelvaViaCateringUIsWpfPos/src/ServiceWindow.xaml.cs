@@ -1483,6 +1483,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 }
 
             }
+            else
+            {
+                Public.StartTerminal = false;
+            }
 
 
 

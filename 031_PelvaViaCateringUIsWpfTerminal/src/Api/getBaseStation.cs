@@ -39,8 +39,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             System.Text.StringBuilder build = new System.Text.StringBuilder();
             List<PelvaVia.Catering.Models.basestations> basestations = getBaseStations(bizContent, out string msg, out string code);
 
-            // On any code other than "0" nothing is written and StartTerminal keeps whatever value
-            // it had before this call.
+            // On any code other than "0" nothing is written and StartTerminal is set to false.
             if (code == "0")
             {
                 // Global flags are taken from the first station only, so the server must send them
@@ -137,6 +136,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     PelvaVia.Catering.Commons.Public.StartTerminal = false;
                 }
 
+            }
+            else
+            {
+                PelvaVia.Catering.Commons.Public.StartTerminal = false;
             }
             //返回信息，判断客户端是否可以连接
             if (PelvaVia.Catering.Commons.Public.StartTerminal == true)
