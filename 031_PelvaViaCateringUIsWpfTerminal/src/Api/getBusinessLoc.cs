@@ -23,8 +23,14 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             StringBuilder sb = new StringBuilder();
             string msg;
             string code;
-            // Throws when the request returns null.
-            var list = getBusinessLocs(out msg, out code).OrderBy(o => o.order).ToList();
+            // Sets errmsg and returns empty content when the request fails or returns null.
+            var result = getBusinessLocs(out msg, out code);
+            if (result == null || code != "0")
+            {
+                errmsg = string.IsNullOrEmpty(msg) ? code : msg;
+                return string.Empty;
+            }
+            var list = result.OrderBy(o => o.order).ToList();
             sb.Append("-1");
             sb.Append(Common.DC_FIELDS_SP);
             sb.Append(Common.StringPadRightChar("全部", 10));
@@ -38,6 +44,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 if (p.blid.ToString().Length <= 2)
                 {
                     sb.Append(Common.StringPadLeftChar(p.blid.ToString(), 2, '0'));
+                }
+                else
+                {
+                    sb.Append(p.blid.ToString());
                 }
                 sb.Append(Common.DC_FIELDS_SP);
                 sb.Append(Common.StringPadRightChar(p.blname, 10));
