@@ -176,10 +176,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
 
                         txtContent.Append("    ");
                         txtContent.Append("01");
-                        // Codes starting with "9" get flag "2" in this column, others "0". An
-                        // empty dnno throws here because Substring(0,1) needs at least one
-                        // character.
-                        if (item.dnno.Substring(0, 1) == "9")
+                        // Codes starting with "9" get flag "2" in this column, others "0",
+                        // including an empty dnno.
+                        if (item.dnno.StartsWith("9", StringComparison.Ordinal))
                         {
                             txtContent.Append(Common.StringPadRightChar("2", 2));
                         }
@@ -295,7 +294,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             // since both are written into one file by
                             // GetCustomersRequirementFileContent.
                             var chklist2 = plist.Where(o => Common.StringPadLeftChar(o.practiceno, 4, '0') == Common.StringPadLeftChar(item.dnno, 4, '0')).ToList();
-                            if (chklist2.Count() > 1)
+                            if (chklist2.Count() > 0)
                             {
                                 foreach (var check in chklist2)
                                 {
