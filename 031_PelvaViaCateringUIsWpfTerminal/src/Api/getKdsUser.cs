@@ -35,6 +35,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             string msg;
             string code;
             List<UserItem> list = get(out msg, out code);
+            if (list == null || code != "0")
+            {
+                errmsg = string.IsNullOrEmpty(msg) ? code : msg;
+                return string.Empty;
+            }
             // OrderBy is stable, so members with the same usertype keep the order the server
             // returned them in.
             foreach (var item in list.OrderBy(o => o.usertype).ToList())
