@@ -305,9 +305,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
                     {
                         // In the BL09 layout the value packs name and first price as "name;price",
-                        // split again in CreatePackageFileContent; prices must hold at least one
-                        // row here.
-                        sbContent.Add(mealorderno2, item.dishesname + ";" + item.prices[0].price);
+                        // split again in CreatePackageFileContent; with no price rows the price
+                        // is 0.
+                        sbContent.Add(mealorderno2, item.dishesname + ";" + (item.prices != null && item.prices.Count > 0 ? item.prices[0].price : 0));
                          dl.Add(item);
                     }
                     else
