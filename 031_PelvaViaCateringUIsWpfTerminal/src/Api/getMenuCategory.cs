@@ -133,12 +133,16 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             errmsg += string.Format("{1}编号重复【{0}】\r\n", item.rcno, item.rcname);
                         }
 
-                        // This check reports an empty number, but rcno.Length below still runs on
-                        // the same item, so a null rcno is not handled here.
+                        // This check reports an empty number; an item whose number is null is
+                        // skipped below.
                         if (string.IsNullOrEmpty(item.rcno))
                         {
                             errmsg += string.Format("{1}编号错误【{0}】。\r\n", item.rcno, item.rcname);
                         }
+                    }
+                    if (item.rcno == null)
+                    {
+                        continue;
                     }
                     // Only the last two characters are kept, so "1203" becomes "03". Two numbers
                     // that differ only in their leading part then collide in the file even when
@@ -217,8 +221,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
 
         /// <summary>
         /// Writes one line for each parent and child pair: the parent's two-character number, the
-        /// separator, then the child's two-character number. A parent with no children writes no
-        /// line.
+        /// separator, then the child's two-character number. A parent with no children, or a
+        /// child whose number is null, writes no line.
         /// </summary>
         public string CreateDishesFatherAndsecondCategoryFileContent(out string errmsg) //DISHESFATHERANDSECONDCATEGORY.TXT
         {
@@ -231,6 +235,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 // pairing still holds when the truncated numbers collide.
                 foreach (MenuCategoryListItem item_second in listsErJi.Where(o => o.fatherid == item_first.rcid && o.packflag != 1).OrderBy(o => o.order).ToList())
                 {
+                    if (item_second.rcno == null)
+                    {
+                        continue;
+                    }
                     if (item_first.rcno.Length > 2)
                     {
                         sb.Append(item_first.rcno.Substring(item_first.rcno.Length - 2));
