@@ -21,7 +21,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         }
 
         /// <summary>
-        /// Returns the cooking methods with status 0, sorted by number, and keeps only those that
+        /// Returns the cooking methods with status 1, sorted by number, and keeps only those that
         /// fail Common.CheckPracticeNo. Each kept entry has its number normalised to three
         /// characters.
         /// </summary>
@@ -29,7 +29,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         {
             string errmsg, code;
             // Sorting is ordinal on the string number, so "10" comes before "9".
-            List<getMenuPracticeListItem> lst = this.get(out errmsg, out code).Where(oo => oo.status == 0).ToList().OrderBy(o => o.practiceno).ToList();
+            List<getMenuPracticeListItem> lst = this.get(out errmsg, out code).Where(oo => oo.status == 1).ToList().OrderBy(o => o.practiceno).ToList();
             List<getMenuPracticeListItem> resultlist = new List<getMenuPracticeListItem>();
             foreach (getMenuPracticeListItem item in lst)
             {
@@ -114,7 +114,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         {
             StringBuilder sb = new StringBuilder();
             string errmsg, code;
-            List<getMenuPracticeListItem> lst = this.get(out errmsg, out code).Where(oo => oo.status == 0).ToList().OrderBy(o => o.practiceno).ToList();
+            List<getMenuPracticeListItem> lst = this.get(out errmsg, out code).Where(oo => oo.status == 1).ToList().OrderBy(o => o.practiceno).ToList();
             outlist = new List<getMenuPracticeListItem>();
             foreach (getMenuPracticeListItem item in lst)
             {
