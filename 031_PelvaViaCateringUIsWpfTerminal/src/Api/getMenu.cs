@@ -343,9 +343,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             try
                             {
                                 // A main item with more than one practice stops export; a null
-                                // practice list throws, is logged, and the set meal is then still
-                                // exported.
-                                if (listPackageDetail.Where(o => o.pdtype == 1 && o.dishesPractices.Count > 1).Count() > 0)//主菜的多个单
+                                // practice list counts as none, and the other items are still
+                                // checked.
+                                if (listPackageDetail.Where(o => o.pdtype == 1 && o.dishesPractices != null && o.dishesPractices.Count > 1).Count() > 0)//主菜的多个单
                                 {
                                     Common.WriteLog("DO_API", item.mealorderno+"是套餐", "主菜存在多个做法不能下载" + Environment.NewLine);
                                     continue;

@@ -50,9 +50,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             continue;
                         try
                         {
-                            // If dishesPractices is null, the exception is swallowed and the meal
-                            // is kept.
-                            if (lst1.Where(o => o.pdtype == 1 && o.dishesPractices.Count > 1).Count() > 0)
+                            // Rows whose dishesPractices is null are treated as having no
+                            // cooking methods, and the remaining rows are still checked.
+                            if (lst1.Where(o => o.pdtype == 1 && o.dishesPractices != null && o.dishesPractices.Count > 1).Count() > 0)
                                 continue;
                         }
                         catch(Exception e)
