@@ -56,6 +56,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             var msg = string.Empty;
             var code = string.Empty;
             List<TableByBlidListItem> list = getList(out msg, out code);
+            if (code != "0")
+            {
+                errmsg = string.IsNullOrEmpty(msg) ? code : msg;
+                return string.Empty;
+            }
             // 排序
             list = list.OrderBy(o => o.order).ToList();
 
