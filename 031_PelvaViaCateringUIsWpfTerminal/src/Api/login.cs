@@ -24,9 +24,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 {
                     return lst[0].privilegeList;
                 };
-                // GetCacheItem is used with a factory, so privileges from an earlier login may be
-                // kept if the entry still exists.
-                MemoryCacheHelper.GetCacheItem<List<Privilege>>(string.Format("UserPricilege_{0}", bizContent.loginNo), getNewCacheItem, new TimeSpan(0, 30, 15));
+                // The entry is replaced with the privileges from this login.
+                System.Runtime.Caching.MemoryCache.Default.Remove(string.Format("UserPricilege_{0}", bizContent.loginNo));
+                MemoryCacheHelper.AddCacheItem<List<Privilege>>(string.Format("UserPricilege_{0}", bizContent.loginNo), getNewCacheItem(), new TimeSpan(0, 30, 15));
             }
 
             return code == "0";
