@@ -91,13 +91,16 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
             {
                 Common.IS_FROM_MAIN_PROGRAM = true;
                 this.Properties["API_URL"] = e.Args[0];
-                this.Properties["WX_url"] = e.Args[4];
-                this.Properties["WX_urlAL"] = e.Args[5];
                 Common.ApiURL = string.Format("{0}?", e.Args[0]);
-                Common.ApiWXURL = string.Format("{0}?", e.Args[4]);
-                Common.ALURL = string.Format("{0}?", e.Args[5]);
-                this.WriteLog(Common.ApiWXURL);
-                this.WriteLog(Common.ALURL);
+                if (e.Args.Count<string>() > 5)
+                {
+                    this.Properties["WX_url"] = e.Args[4];
+                    this.Properties["WX_urlAL"] = e.Args[5];
+                    Common.ApiWXURL = string.Format("{0}?", e.Args[4]);
+                    Common.ALURL = string.Format("{0}?", e.Args[5]);
+                    this.WriteLog(Common.ApiWXURL);
+                    this.WriteLog(Common.ALURL);
+                }
                 if (string.IsNullOrEmpty(Common.ApiURL))
                 {
                     MessageBox.Show("接口地址为空，无线服务启动失败。", "提示", MessageBoxButton.OK, MessageBoxImage.Hand);
