@@ -49,6 +49,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             }
             Common.WriteLog(session.userno, string.Format("【1】【点菜机{0}数据】", session.deviceno), string.Join("\r\n", arr));
 
+            if (arr.Length < 2)
+            {
+                msgarr.Add("没有菜品数据");
+                return false;
+            }
             string tableNo = Common.SubstringByte(arr[1], 0, 7).Trim();
             string serialNo = Common.SubstringByte(arr[1], 67, 10);
             if (serialNo == "")

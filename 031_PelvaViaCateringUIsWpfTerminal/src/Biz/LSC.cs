@@ -68,6 +68,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
 
             // The table number and serial come only from the first dish line. The table number on
             // later lines is parsed but not used for the order.
+            if (arr.Length < 2)
+            {
+                msgarr.Add("没有菜品数据");
+                return false;
+            }
             info.TABLE_NO = Common.SubstringByte(arr[1], 0, 7).Trim();
             if (Common.DCJ_VERSION.StartsWith("BL09"))
             {
