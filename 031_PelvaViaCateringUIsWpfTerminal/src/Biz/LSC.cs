@@ -138,17 +138,18 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             {
                 // The dish number is a 5-wide field. It is tried as sent, then with one, two and
                 // three leading zeros removed. For example, "00012" is tried as "00012", "0012",
-                // "012" and then "12", and the first menu match wins.
+                // "012" and then "12", and the first menu match wins. A shorter number is tried
+                // only as sent.
                 DishesListItem dih = Common.GetAllDishesList().Where(a => a.mealorderno == item.DISHES_NO).FirstOrDefault();
-                if (dih == null && item.DISHES_NO.StartsWith("0"))
+                if (dih == null && item.DISHES_NO.Length >= 5 && item.DISHES_NO.StartsWith("0"))
                 {
                     dih = Common.GetAllDishesList().Where(a => a.mealorderno == item.DISHES_NO.Substring(1, 4)).FirstOrDefault();
                 }
-                if (dih == null && item.DISHES_NO.StartsWith("00"))
+                if (dih == null && item.DISHES_NO.Length >= 5 && item.DISHES_NO.StartsWith("00"))
                 {
                     dih = Common.GetAllDishesList().Where(a => a.mealorderno == item.DISHES_NO.Substring(2, 3)).FirstOrDefault();
                 }
-                if (dih == null && item.DISHES_NO.StartsWith("000"))
+                if (dih == null && item.DISHES_NO.Length >= 5 && item.DISHES_NO.StartsWith("000"))
                 {
                     dih = Common.GetAllDishesList().Where(a => a.mealorderno == item.DISHES_NO.Substring(3, 2)).FirstOrDefault();
                 }

@@ -101,17 +101,17 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                         double.TryParse(thsl, out thslValue);
                         // Lookup falls back to shorter tails of the dish number, for example
                         // "00123" tries "0123", then "123", then "23". A CPH shorter than 5
-                        // characters makes Substring throw.
+                        // characters skips the fallback.
                         var dish = Common.AllDishesList.Where(a => a.mealorderno == CPH).FirstOrDefault();
-                        if (dish == null)
+                        if (dish == null && CPH.Length >= 5)
                         {
                             dish = Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(1, 4)).FirstOrDefault();
                         }
-                        if (dish == null)
+                        if (dish == null && CPH.Length >= 5)
                         {
                             dish = Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(2, 3)).FirstOrDefault();
                         }
-                        if (dish == null)
+                        if (dish == null && CPH.Length >= 5)
                         {
                             dish = Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(3, 2)).FirstOrDefault();
                         }
@@ -211,15 +211,15 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 double thslValue;
                 double.TryParse(thsl, out thslValue);
                 var dish = Common.AllDishesList.Where(a => a.mealorderno == CPH).FirstOrDefault();
-                if (dish == null)
+                if (dish == null && CPH.Length >= 5)
                 {
                     dish = Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(1, 4)).FirstOrDefault();
                 }
-                if (dish == null)
+                if (dish == null && CPH.Length >= 5)
                 {
                     dish = Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(2, 3)).FirstOrDefault();
                 }
-                if (dish == null)
+                if (dish == null && CPH.Length >= 5)
                 {
                     dish = Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(3, 2)).FirstOrDefault();
                 }
