@@ -100,11 +100,12 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 // replying "N".
                 if (msg != "")
                 {
+                    string dishMsg = msg;
                     flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out msg2);
                     Common.WriteLog(sUserResult.userno, "YDZFS_CheckTableCoursescode" + msg2 + "msg" + msg, "");
                     msgarr.Clear();
                     msgarr.Add(arr[0]);
-                    msgarr.Add("N" + msg);
+                    msgarr.Add("N" + dishMsg);
                     return false;
                 }
                 // Trade number layout: the bill number right-padded with '0' to 15 chars, then 9
@@ -252,6 +253,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 if (!flag)
                 {
                     Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClasscode" + msg2 + "msg桌台结账占用失败，请重试！", "");
+                    msgarr.Clear();
+                    msgarr.Add(arr[0]);
                     msgarr.Add(tableno + "桌台结账占用失败，请重试！");
                     return false;
                 }
