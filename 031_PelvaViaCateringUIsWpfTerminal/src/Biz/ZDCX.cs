@@ -213,7 +213,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                                     // Children's toppings are counted only in the parent price
                                     // here. They are never printed, because children are skipped
                                     // at line 92.
-                                    if (itemItem.toppings.Count > 0)
+                                    if (itemItem.toppings != null && itemItem.toppings.Count > 0)
                                     {
                                         foreach (var tot in itemItem.toppings)
                                         {
