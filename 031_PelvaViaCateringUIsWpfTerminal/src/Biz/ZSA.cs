@@ -75,15 +75,15 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             Api.getMenu.DishesListItem dishesListItem = Api.Common.AllDishesList.Where(a => a.mealorderno == CPH).FirstOrDefault();
             if (dishesListItem == null)
             {
-                dishesListItem = Api.Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(1, 4)).FirstOrDefault();
+                dishesListItem = Api.Common.AllDishesList.Where(a => CPH.Length >= 5 && a.mealorderno == CPH.Substring(1, 4)).FirstOrDefault();
             }
             if (dishesListItem == null)
             {
-                dishesListItem = Api.Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(2, 3)).FirstOrDefault();
+                dishesListItem = Api.Common.AllDishesList.Where(a => CPH.Length >= 5 && a.mealorderno == CPH.Substring(2, 3)).FirstOrDefault();
             }
             if (dishesListItem == null)
             {
-                dishesListItem = Api.Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(3, 2)).FirstOrDefault();
+                dishesListItem = Api.Common.AllDishesList.Where(a => CPH.Length >= 5 && a.mealorderno == CPH.Substring(3, 2)).FirstOrDefault();
             }
 
             string msginfo = string.Empty;
