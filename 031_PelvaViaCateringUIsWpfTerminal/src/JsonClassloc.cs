@@ -94,9 +94,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                             // first row's values.
                             foreach (string key in dictionary.Keys)
                             {
-                                // A null value in the first object throws here, since GetType is
-                                // called on null.
-                                dataTable.Columns.Add(key, dictionary[key].GetType());
+                                // A null value in the first object gives a column of type object.
+                                dataTable.Columns.Add(key, dictionary[key] == null ? typeof(object) : dictionary[key].GetType());
                             }
                         }
                         //Rows  
