@@ -178,9 +178,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
             {
                 // On success the second reply line is "1 " plus the employee name from the cached
                 // list. The password sent is then stored in that cache entry.
-                res = new string[] { str[0].Trim(), "1 " + Common.AllEpUserList.Where(o => o.EpNo == loginbizcontent.loginNo).FirstOrDefault().EpName };
+                var user = Common.AllEpUserList.Where(o => o.EpNo == loginbizcontent.loginNo).FirstOrDefault();
+                res = new string[] { str[0].Trim(), "1 " + (user != null ? user.EpName : "") };
 
-                Common.AllEpUserList.Where(o => o.EpNo == loginbizcontent.loginNo).FirstOrDefault().UserPwd = loginbizcontent.password;
+                if (user != null)
+                    user.UserPwd = loginbizcontent.password;
             }
             else
             {
@@ -193,7 +195,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
         private void ExecDX(string[] str, int iIndex)
         {
             string strfilepath = sPath + "DX.txt";
-            FileStream fs = new FileStream(strfilepath, FileMode.OpenOrCreate, FileAccess.Write);
+            FileStream fs = new FileStream(strfilepath, FileMode.Create, FileAccess.Write);
             StreamWriter sw = new StreamWriter(fs, Encoding.Default);
             string line0 = Line(str, 0).Trim();
             string line1 = Line(str, 1).Trim();
@@ -298,7 +300,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
 
                         strMaccode = "";
 
-                    FileStream fs = new FileStream(strfilepath, FileMode.OpenOrCreate, FileAccess.Write);
+                    FileStream fs = new FileStream(strfilepath, FileMode.Create, FileAccess.Write);
 
                     StreamWriter sw = new StreamWriter(fs, Encoding.Default);
 
@@ -366,7 +368,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                 if (iLen > 0)
                 {
                     string strfilepath = sPath + "R" + iIndex.ToString() + ".txt";
-                    FileStream fs = new FileStream(strfilepath, FileMode.OpenOrCreate, FileAccess.Write);
+                    FileStream fs = new FileStream(strfilepath, FileMode.Create, FileAccess.Write);
                     // Reply files are written as gb2312, while request files are read with the
                     // system default encoding.
                     StreamWriter sw = new StreamWriter(fs, Encoding.GetEncoding("gb2312"));
@@ -534,7 +536,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
         private void btnFSDX_Click(object sender, RoutedEventArgs e)
         {
             string strfilepath = sPath + "DX.txt";
-            FileStream fs = new FileStream(strfilepath, FileMode.OpenOrCreate, FileAccess.Write);
+            FileStream fs = new FileStream(strfilepath, FileMode.Create, FileAccess.Write);
             StreamWriter sw = new StreamWriter(fs, Encoding.Default);
             // Both number boxes need at least three characters after trimming, because only the
             // first three are sent.
