@@ -1198,11 +1198,12 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                     if (loginSerivce.get(loginabizContent, out retJson, out ret))
                     {
                         // Looks up the employee in the cache by number. If the login succeeds but
-                        // the number is missing from AllEpUserList, FirstOrDefault returns null
-                        // and this line throws.
-                        rs = new string[] { str[0].Trim(), "1 " + Common.AllEpUserList.Where(o => o.EpNo == loginabizContent.loginNo).FirstOrDefault().EpName };
+                        // the number is missing from AllEpUserList, the reply carries no name.
+                        var epUser = Common.AllEpUserList == null ? null : Common.AllEpUserList.Where(o => o.EpNo == loginabizContent.loginNo).FirstOrDefault();
+                        rs = new string[] { str[0].Trim(), "1 " + (epUser != null ? epUser.EpName : "") };
                         // Caches the password just verified for later per-user calls.
-                        Common.AllEpUserList.Where(o => o.EpNo == loginabizContent.loginNo).FirstOrDefault().UserPwd = loginabizContent.password;
+                        if (epUser != null)
+                            epUser.UserPwd = loginabizContent.password;
                     }
                     else
                     {
@@ -2231,13 +2232,26 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
             BindDataAsync task = new BindDataAsync(DownLoadFiles);
             // Delegate BeginInvoke runs generation on a pool thread, which .NET Framework
             // supports. EndBind calls EndInvoke, so an exception thrown in DownLoadFiles surfaces
-            // there on the pool thread.
+            // there on the pool thread, is logged, and the button is reset for another try.
             task.BeginInvoke(new AsyncCallback(EndBind), task);
         }
 
         private void EndBind(IAsyncResult ar)
         {
-            ((BindDataAsync)ar.AsyncState).EndInvoke(ar);
+            try
+            {
+                ((BindDataAsync)ar.AsyncState).EndInvoke(ar);
+            }
+            catch (Exception e)
+            {
+                Common.WriteLog("", "Files", e.Source + e.InnerException + e.Message + e.StackTrace);
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    var btn = this.dUData1.FindName("btnCreate") as System.Windows.Controls.Button;
+                    btn.Content = "生成下载文件";
+                    btn.IsEnabled = true;
+                }));
+            }
         }
         #endregion
 
@@ -2253,7 +2267,14 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
 
         private void EndCacheData(IAsyncResult ar)
         {
-            ((InitCacheDataAsync)ar.AsyncState).EndInvoke(ar);
+            try
+            {
+                ((InitCacheDataAsync)ar.AsyncState).EndInvoke(ar);
+            }
+            catch (Exception e)
+            {
+                Common.WriteLog("", "Cache", e.Source + e.InnerException + e.Message + e.StackTrace);
+            }
         }
 
         #endregion
