@@ -122,7 +122,7 @@ namespace DbEngine
 
                 //发送POST数据请求服务器
                 webResponse = (HttpWebResponse)webRequest.GetResponse();
-                Encoding encoding = Encoding.GetEncoding(webResponse.CharacterSet);
+                Encoding encoding = Encoding.GetEncoding(string.IsNullOrEmpty(webResponse.CharacterSet) ? charset : webResponse.CharacterSet);
                 string strResult = GetResponseAsString(webResponse, encoding);
 
                 if (webResponse != null)
@@ -207,7 +207,7 @@ namespace DbEngine
             {
                 //发送Get请求
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
-                Encoding encoding = Encoding.GetEncoding(webResponse.CharacterSet);
+                Encoding encoding = Encoding.GetEncoding(string.IsNullOrEmpty(webResponse.CharacterSet) ? charset : webResponse.CharacterSet);
                 string strResult = GetResponseAsString(webResponse, encoding);
 
                 if (webRequest != null)

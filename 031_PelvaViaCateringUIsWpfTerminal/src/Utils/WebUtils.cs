@@ -40,7 +40,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
                     stream.Dispose();
                 }
                 HttpWebResponse response = (HttpWebResponse) webRequest.GetResponse();
-                Encoding encoding = Encoding.GetEncoding(response.CharacterSet);
+                Encoding encoding = Encoding.GetEncoding(string.IsNullOrEmpty(response.CharacterSet) ? charset : response.CharacterSet);
                 string str2 = this.GetResponseAsString(response, encoding);
                 if (response != null)
                 {
@@ -94,7 +94,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
             try
             {
                 HttpWebResponse response = (HttpWebResponse) webRequest.GetResponse();
-                Encoding encoding = Encoding.GetEncoding(response.CharacterSet);
+                Encoding encoding = Encoding.GetEncoding(string.IsNullOrEmpty(response.CharacterSet) ? charset : response.CharacterSet);
                 string str = this.GetResponseAsString(response, encoding);
                 if (webRequest != null)
                 {
