@@ -147,6 +147,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.RecognizeControl
                 //窗体显示在文本框下方
                 var point = new Point(0, OutputTextBox.ActualHeight + 5);
                 var s = OutputTextBox.PointToScreen(point);
+                PresentationSource source = PresentationSource.FromVisual(OutputTextBox);
+                if (source != null && source.CompositionTarget != null)
+                    s = source.CompositionTarget.TransformFromDevice.Transform(s);
                 #region 调节显示位置
 
                 if ((s.X + RecognizePadWidth) > SystemParameters.VirtualScreenWidth)

@@ -302,10 +302,10 @@ namespace PelvaVia.Catering.NumKeyboard.Keyboard
                 }
 
                 // The target is looked up in the current control's name scope as "txt_focus"
-                // followed by its Tag, and it must exist and be a TextBox for the cast and Focus
-                // to succeed.
-                TextBox txtTemp = (TextBox)_CurrentControl.FindName("txt_focus" + _CurrentControl.Tag);
-                txtTemp.Focus();
+                // followed by its Tag, and focus moves only when it exists and is a TextBox.
+                TextBox txtTemp = _CurrentControl.FindName("txt_focus" + _CurrentControl.Tag) as TextBox;
+                if (txtTemp != null)
+                    txtTemp.Focus();
 
             }
             else if (e.Command == CmdClear)
@@ -353,6 +353,9 @@ namespace PelvaVia.Catering.NumKeyboard.Keyboard
                 // coordinates.
                 Point pLocation = new Point(0, _CurrentControl.ActualHeight + 3);           
                 Point screenLocation = _CurrentControl.PointToScreen(pLocation);  
+                PresentationSource source = PresentationSource.FromVisual(_CurrentControl);
+                if (source != null && source.CompositionTarget != null)
+                    screenLocation = source.CompositionTarget.TransformFromDevice.Transform(screenLocation);
 
                 // The pop-up is shifted left so it does not run past the right edge of the virtual
                 // screen. Example: a width of 340 at X 1800 on a 1920-wide screen overflows by

@@ -331,7 +331,11 @@ namespace PelvaVia.Catering.NumPointKeyboard.Keyboard
 					_InstanceObject.Close();
 					_InstanceObject = null;
 				}
-				((TextBox)_CurrentControl.FindName("txt_focus" + _CurrentControl.Tag)).Focus();
+				TextBox txtTemp = _CurrentControl.FindName("txt_focus" + _CurrentControl.Tag) as TextBox;
+				if (txtTemp != null)
+				{
+					txtTemp.Focus();
+				}
 			}
 			else if (e.Command == CmdClear)
 			{
@@ -378,6 +382,11 @@ namespace PelvaVia.Catering.NumPointKeyboard.Keyboard
 			// coordinates.
 			Point point = new Point(0.0, _CurrentControl.ActualHeight + 3.0);
 			Point point2 = _CurrentControl.PointToScreen(point);
+			PresentationSource source = PresentationSource.FromVisual(_CurrentControl);
+			if (source != null && source.CompositionTarget != null)
+			{
+				point2 = source.CompositionTarget.TransformFromDevice.Transform(point2);
+			}
 			// Keeps the keypad from running past the right edge of the screen. For example, with
 			// width 340, X 1800 and screen width 1920, it overflows by 220, so Left becomes 1580.
 			if (WidthTouchKeyboard + point2.X > SystemParameters.VirtualScreenWidth)
