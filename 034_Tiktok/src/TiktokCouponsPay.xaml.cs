@@ -962,6 +962,7 @@ namespace Tiktok
             GrdFail.Visibility = Visibility.Collapsed;
             countSecond = 0;
             GifLoad.StopAnimate();
+            GrdRebookVisible();
         }
 
 
@@ -1107,8 +1108,8 @@ namespace Tiktok
             string msg = "";
             string errcode = "";
             TiktokFulfilmentPrepareCertificateRes qtinfo = new TiktokFulfilmentPrepareCertificateRes();
-            // The status query runs inside Dispatcher.Invoke, so the network call blocks the UI
-            // thread even though this method was started asynchronously.
+            // The status query runs inside Dispatcher.Invoke. Its wait overlay (isBlock true) makes
+            // the call on a worker and keeps the UI thread pumping, so the countdown still runs.
             this.Dispatcher.Invoke(new Action(() =>
             {                
                 msg = "";

@@ -974,6 +974,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             GrdFail.Visibility = Visibility.Collapsed;
             countSecond = 0;
             GifLoad.StopAnimate();
+            GrdRebookVisible();
         }
         #region 倒计时20秒
         public void Fun(int second)
@@ -1119,10 +1120,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             List<CouponInfo> couponinfo = new List<CouponInfo>();
             string msg = "", errcode = "";
             CheckCouponCodeSearch qtinfo = new CheckCouponCodeSearch();
+            bool queried = QueryTradeDetailTQ(couponCode, out errcode, out msg, out qtinfo);
             this.Dispatcher.Invoke(
           (Action)(() =>
           {
-              if (QueryTradeDetailTQ(couponCode, out errcode, out msg, out qtinfo))
+              if (queried)
               {
                   if (qtinfo.volume == 1) //套券
                   {
