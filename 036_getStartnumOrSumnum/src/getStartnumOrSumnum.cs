@@ -147,11 +147,11 @@ namespace getStartnumOrSumnum
 
                     #region 快餐
                     // 改菜(修改菜的份数)
+                    // The list is a field that is kept between calls, so entries from an earlier
+                    // scan must be dropped first, even when the grid is now empty.
+                    menuClsList.Clear();
                     if (grd != null && grd.Children.Count > 0)
                     {
-                        // The list is a field that is kept between calls, so entries from an
-                        // earlier scan must be dropped first.
-                        menuClsList.Clear();
                         for (int i = 0; i < grd.Children.Count; i++)
                         {
                             if (grd.Children[i] is PelvaVia.Catering.WpfControls.OrderEdit)
