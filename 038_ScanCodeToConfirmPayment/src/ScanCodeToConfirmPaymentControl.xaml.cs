@@ -96,7 +96,8 @@ namespace ScanCodeToConfirmPayment
                 ScanCodeToConfirmPaymentWindow scanCodeToConfirmPaymentWindow = new ScanCodeToConfirmPaymentWindow(businesslocList);
                 // The dialog is owned by this window's owner, not this window, because the host
                 // window is closed just below and must not take the dialog with it.
-                scanCodeToConfirmPaymentWindow.Owner = Window.GetWindow(this).Owner;
+                Window ownerWindow = Window.GetWindow(this).Owner;
+                scanCodeToConfirmPaymentWindow.Owner = ownerWindow;
                 scanCodeToConfirmPaymentWindow.ShowInTaskbar = false;
                 scanCodeToConfirmPaymentWindow.Background.Opacity = 0.7;
                 // The host window is closed before the dialog opens.
@@ -109,16 +110,16 @@ namespace ScanCodeToConfirmPayment
                 {
                     // Found by reflection, so an owner without a public TableNoSearchMouseDown
                     // taking one string is skipped silently.
-                    MethodInfo getType222 = Window.GetWindow(this).Owner.GetType().GetMethod("TableNoSearchMouseDown");
+                    MethodInfo getType222 = ownerWindow.GetType().GetMethod("TableNoSearchMouseDown");
                     if (getType222 != null)
                     {
-                        getType222.Invoke(Window.GetWindow(this).Owner, new object[] { scanCodeToConfirmPaymentWindow.Tag.ToString() });
+                        getType222.Invoke(ownerWindow, new object[] { scanCodeToConfirmPaymentWindow.Tag.ToString() });
                     }
                 }
             }
-            catch 
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
         }
 
