@@ -219,9 +219,10 @@ namespace ScanCodeToConfirmPayment
                             if (this.currentLocId == 0)
                             {
                                 // A copy of each item is made so the display fields written below
-                                // do not change the cached list. Fields not copied here, such as
-                                // resv_order, are not carried into the button Tag.
+                                // do not change the cached list. Fields not copied here are not
+                                // carried into the button Tag.
                                 cls = new TableStatusReturnClass();
+                                cls.resv_order = item.resv_order;
                                 cls.tablestatus = item.tablestatus;
                                 cls.tableno = item.tableno;
                                 cls.tablename = item.tablename;
@@ -237,6 +238,7 @@ namespace ScanCodeToConfirmPayment
                                 if (item.blid == currentLocId)
                                 {
                                     cls = new TableStatusReturnClass();
+                                    cls.resv_order = item.resv_order;
                                     cls.tablestatus = item.tablestatus;
                                     cls.tableno = item.tableno;
                                     cls.tablename = item.tablename;
