@@ -125,9 +125,9 @@ namespace PelvaVia.Catering.Service.Dishes
                             discountInfosClass jw = JsonConvert.DeserializeObject<discountInfosClass>(model.discountInfos.ToString(), Settings);
                             if (jw != null && jw.discount_obj_pz != null)
                             {
-                                // selectPromotionList is not passed on this path, so the plugin
-                                // registers with a null list.
-                                setMenuByTableModel(model, jw.discount_obj_pz, SourceType);
+                                // selectPromotionList is passed on this path as well, so the plugin
+                                // registers with the selected promotions.
+                                setMenuByTableModel(model, jw.discount_obj_pz, SourceType, selectPromotionList);
                             }
                             else if (PromotionControl != null)
                             {
