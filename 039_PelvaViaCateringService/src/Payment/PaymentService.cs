@@ -78,7 +78,7 @@ namespace PelvaVia.Catering.Service.Payment
                             else
                             {
                                 //添加父类
-                                if (0 == paymentList.Where(s => s.PaymentTypeId == item.pmtype).Count())
+                                if (0 == paymentList.Where(s => s.PaymentTypeId == item.pmtype && s.PaymentParentTypeId == 0).Count())
                                 {
                                     paymentList.Add(new PaymentModel()
                                     {
@@ -89,7 +89,7 @@ namespace PelvaVia.Catering.Service.Payment
                                 }
                                 //过滤列表区分平台
                                 //具备有两张券付款方式的账单应取付款方式类型对应的第一张付款方式
-                                paymentList.Where(s => s.PaymentTypeId == item.pmtype).First().PaymentList.Add(item);
+                                paymentList.Where(s => s.PaymentTypeId == item.pmtype && s.PaymentParentTypeId == 0).First().PaymentList.Add(item);
                             }
                             continue;
                         }
