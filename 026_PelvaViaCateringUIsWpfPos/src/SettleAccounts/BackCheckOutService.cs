@@ -799,7 +799,7 @@ namespace BackCheckout
                         List<string> pmname = new List<string>();
                         bool InvoiceWrong = false;
                         string msg2 = "";
-                        if (CancellationpaymentVoid(foodlist[0].billno, text, out pmname, out InvoiceWrong, out msg2))
+                        if (CancellationpaymentVoid(foodlist.Count > 0 ? foodlist[0].billno : billno, text, out pmname, out InvoiceWrong, out msg2))
                         {
                             // The dialog appears when something needs manual handling, or when the
                             // code did not mark the invoice as wrong. Code "0" leaves pmname empty
