@@ -178,7 +178,11 @@ namespace BackCheckout
                         // The Contains checks keep a prefix from being added twice when the o1
                         // block has already numbered these lines. With three lines shown the icon
                         // is hidden, which makes room.
-                        if(!nodeModelOne.Str1.Contains("1."))
+                        if (InvoiceAtRed)
+                        {
+                            nodeModelTwo.Str1 = nodeModelTwo.Str1.Insert(0, "1.");
+                        }
+                        else if(!nodeModelOne.Str1.Contains("1."))
                         {
                             nodeModelOne.Str1 = nodeModelOne.Str1.Insert(0, "1.");
                         }

@@ -209,8 +209,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     {
                         // The Contains checks stop a second "1." or "2." from being prefixed when
                         // the refund step above already numbered these lines. The invoice Str1 is
-                        // null when the invoice notice is absent.
-                        if(invoiceNodeModel.Str1!=null&&!invoiceNodeModel.Str1.Contains("1."))
+                        // null when the invoice notice is absent, and the refund line is then "1.".
+                        if(InvoiceAtRed)
+                        {
+                            refundMsgModel.Str1 = refundMsgModel.Str1.Insert(0,"1.");
+                        }
+                        else if(invoiceNodeModel.Str1!=null&&!invoiceNodeModel.Str1.Contains("1."))
                         {
                             invoiceNodeModel.Str1 = invoiceNodeModel.Str1.Insert(0,"1.");
                         }
