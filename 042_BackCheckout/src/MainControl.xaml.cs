@@ -475,8 +475,8 @@ namespace BackCheckout
                     // box. Its left margin of 415 matches the width of the first grid column.
                     if (gdTableName.Children.Count > 0)
                     {
-                        // tableNameCount is reset only when suggestions exist. An empty result
-                        // leaves the old count and keeps the list in whatever state it was.
+                        // tableNameCount is set from the suggestions. An empty result clears the
+                        // count and hides the list.
                         tableNameCount = gdTableName.Children.Count;
                         selectTableNameIndex = 0;
                         (gdTableName.Children[0] as Label).Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#aaaaaa"));
@@ -485,6 +485,11 @@ namespace BackCheckout
                         bdTableName.Margin = new Thickness(415, 0, 0, 0);
                         bdTableName.Visibility = Visibility.Visible;
                         svTableName.ScrollToTop();
+                    }
+                    else
+                    {
+                        tableNameCount = 0;
+                        bdTableName.Visibility = Visibility.Hidden;
                     }
                 }
             }
@@ -505,6 +510,7 @@ namespace BackCheckout
             // counts as non-filter, so a single match can auto-open reverse checkout.
             search.Text = (sender as Label).Content.ToString();
             bdTableName.Visibility = Visibility.Hidden;
+            pageIndex = 0;
             SearchButton_Click(new object(), null);
             search.SelectionStart = search.Text.Length;
             search.Focus();
@@ -566,6 +572,7 @@ namespace BackCheckout
                 mealPeriod = "";
                 paymentType = "";
                 totalPrice = new List<string>();
+                pageIndex = 0;
                 GetBillViewModelBind();
 
             }
