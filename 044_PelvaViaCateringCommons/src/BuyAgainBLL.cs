@@ -451,9 +451,11 @@ namespace PelvaVia.Catering.Commons {
                     // reaches zero or less for that case.
                     tempCount -= (int)tempOriginalDishes.count;
                 }
-                // Every gift gets the discount of the program's first gift entry, whatever dish it
-                // is.
-                int tempBuyagaindiscount = buyAgainBean.BuyAgainGive[0].BuyAgainDiscount;
+                // Every gift gets the discount of the program's gift entry for its dish and spec,
+                // or of the first gift entry when none matches.
+                MenuClass tempGiveDishes = tempAllDishesList[i];
+                BuyAgainGiveBean tempGiveBean = buyAgainBean.BuyAgainGive.FirstOrDefault(g => g.Dishesno.Equals(tempGiveDishes.dishesNo) && g.DnId == tempGiveDishes.dnId) ?? buyAgainBean.BuyAgainGive[0];
+                int tempBuyagaindiscount = tempGiveBean.BuyAgainDiscount;
                 tempAllDishesList[i].buyagainflag = 2;
                 tempAllDishesList[i].buyagaindiscount = tempBuyagaindiscount;
                 tempAllDishesList[i].buyAgainA = buyAgainIdA.TrimEnd(',');
