@@ -1223,14 +1223,14 @@ namespace PelvaVia.Catering.Commons
                             if (mkGroupsClassTmp.mkDishMaxCount != 0
                             && txtbCous + allCount > mkGroupsClassTmp.mkDishMaxCount * mkMemberOrTables)
                             {
-                                // thisCount is computed and clamped here but is not passed to the
-                                // message; only the group name is formatted in.
+                                // thisCount is computed and clamped here and is formatted into the
+                                // message after the group name.
                                 double thisCount =
                                     (mkGroupsClassTmp.mkDishMaxCount * mkMemberOrTables) - allCount;
                                 if (thisCount < 0) { thisCount = 0; }
                                 msg = string.Format(
                                    Application.Current.TryFindResource("str_TheNumberOfDishes0HasExceededTheUpperLimitThisGroupCanOrder1atMost").ToString()
-                                   , mkGroupsClassTmp.mkGroupName);
+                                   , mkGroupsClassTmp.mkGroupName, thisCount);
                                 return false;
                             }
                             else
@@ -1253,7 +1253,7 @@ namespace PelvaVia.Catering.Commons
                                         if (thisCount < 0) { thisCount = 0; }
                                         msg = string.Format(
                                            Application.Current.TryFindResource("str_TheNumberOfDishes0HasExceededTheUpperLimitThisGroupCanOrder1atMost").ToString()
-                                           , mkGroupsClassTmp.mkGroupName);
+                                           , mkGroupsClassTmp.mkGroupName, thisCount);
                                         return false;
                                     }
                                 }
@@ -1277,7 +1277,7 @@ namespace PelvaVia.Catering.Commons
                                     if (thisCount < 0) { thisCount = 0; }
                                     msg = string.Format(
                                        Application.Current.TryFindResource("str_TheNumberOfDishes0HasExceededTheUpperLimitThisGroupCanOrder1atMost").ToString()
-                                       , mkGroupsClassTmp.mkGroupName);
+                                       , mkGroupsClassTmp.mkGroupName, thisCount);
                                     return false;
                                 }
                             }
@@ -1294,7 +1294,7 @@ namespace PelvaVia.Catering.Commons
                             if (thisCount < 0) { thisCount = 0; }
                             msg = string.Format(
                                        Application.Current.TryFindResource("str_TheNumberOfDishes0HasExceededTheUpperLimitThisGroupCanOrder1atMost").ToString()
-                                       , mkGroupsClassTmp.mkGroupName);
+                                       , mkGroupsClassTmp.mkGroupName, thisCount);
                             return false;
                         }
                     }
