@@ -7,7 +7,8 @@ using System.Text;
 namespace PelvaVia.Catering.Commons.ElectronicScale
 {
     /// <summary>
-    /// P/Invoke bindings for PS1DLL.dll scale functions. Strings use the default marshalling.
+    /// P/Invoke bindings for PS1DLL.dll scale functions. Strings use the default marshalling,
+    /// except GetWeight's result, which is read from the returned pointer.
     /// </summary>
     class commonDingJian
     {
@@ -23,8 +24,13 @@ namespace PelvaVia.Catering.Commons.ElectronicScale
         [DllImport("PS1DLL.dll")]
         public static extern bool openport(string iCom, int iBaud);
 
-        [DllImport("PS1DLL.dll")]
-        public static extern string GetWeight();
+        [DllImport("PS1DLL.dll", EntryPoint = "GetWeight")]
+        private static extern IntPtr GetWeightPtr();
+
+        public static string GetWeight()
+        {
+            return Marshal.PtrToStringAnsi(GetWeightPtr());
+        }
 
         [DllImport("PS1DLL.dll")]
         public static extern string GetAllValue();
@@ -91,15 +97,25 @@ namespace PelvaVia.Catering.Commons.ElectronicScale
         [DllImport("SensorDll.dll")]
         public static extern Boolean __Close();
 
-        [DllImport("SensorDll.dll")]
-        public static extern String __GetWeight();
+        [DllImport("SensorDll.dll", EntryPoint = "__GetWeight")]
+        private static extern IntPtr GetWeightPtr();
+
+        public static String __GetWeight()
+        {
+            return Marshal.PtrToStringAnsi(GetWeightPtr());
+        }
 
         /// <summary>
-        /// The StringBuilder is passed by ref, and its capacity must be large enough for what the
-        /// driver writes.
+        /// The StringBuilder's buffer goes to the driver, and its capacity must be large enough for
+        /// what the driver writes.
         /// </summary>
-        [DllImport("SensorDll.dll")]
-        public static extern Boolean __GetWeightEx(ref StringBuilder ret);
+        [DllImport("SensorDll.dll", EntryPoint = "__GetWeightEx")]
+        private static extern Boolean GetWeightExNative(StringBuilder ret);
+
+        public static Boolean __GetWeightEx(ref StringBuilder ret)
+        {
+            return GetWeightExNative(ret);
+        }
 
         [DllImport("SensorDll.dll")]
         public static extern Boolean  __Weight(String Id);
@@ -123,8 +139,13 @@ namespace PelvaVia.Catering.Commons.ElectronicScale
         [DllImport("SensorDll.dll")]
         public static extern Boolean __ChangeProtocol(UInt16 value);
 
-        [DllImport("SensorDll.dll")]
-        public static extern Boolean __EnumUsbDeviceStr(ref StringBuilder devs);
+        [DllImport("SensorDll.dll", EntryPoint = "__EnumUsbDeviceStr")]
+        private static extern Boolean EnumUsbDeviceStrNative(StringBuilder devs);
+
+        public static Boolean __EnumUsbDeviceStr(ref StringBuilder devs)
+        {
+            return EnumUsbDeviceStrNative(devs);
+        }
 
         [DllImport("SensorDll.dll")]
         public static extern Boolean __SetCommMode(UInt16 iMode);
@@ -132,8 +153,13 @@ namespace PelvaVia.Catering.Commons.ElectronicScale
         [DllImport("SensorDll.dll")]
         public static extern Boolean __SetUsbDeviceStr(String sDev);
 
-        [DllImport("SensorDll.dll")]
-        public static extern String __udeWeight();
+        [DllImport("SensorDll.dll", EntryPoint = "__udeWeight")]
+        private static extern IntPtr udeWeightPtr();
+
+        public static String __udeWeight()
+        {
+            return Marshal.PtrToStringAnsi(udeWeightPtr());
+        }
 
         //重量
         public delegate void IS1Info(String status, String sign, String Weight, String fUnit, int flag);
