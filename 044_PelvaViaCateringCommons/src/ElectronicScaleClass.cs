@@ -28,9 +28,9 @@ namespace PelvaVia.Catering.Commons
                         switch (getElectronicScaleCls.electronicscaletype)
                         {
                             case 1:    //平板式
-                                // The shared scale object is created only once per process;
-                                // ElectronicScaleDev doubles as the "created" flag, so clearing it
-                                // elsewhere makes the next call create again.
+                                // The shared scale object is created while ElectronicScaleDev is
+                                // 0; the flag doubles as the "created" flag, so clearing it (as a
+                                // failed open below does) makes the next call create again.
                                 if (Public.ElectronicScaleDev == 0)
                                 {
                                     ElectronicScale.commonDingJian.CreateComm();
@@ -45,6 +45,8 @@ namespace PelvaVia.Catering.Commons
                                     ReadCardErr = new Dictionary<int, int>();
                                     ReadCardErr.Add(getElectronicScaleCls.electronicscaletype, 1);
                                     ReadCardErrMsg = ErrorMsg(ReadCardErr);
+                                    Public.ElectronicScaleDev = 0;
+                                    ElectronicScale.commonDingJian.destoryComm();
                                 }
                                 break;
                             case 2:
