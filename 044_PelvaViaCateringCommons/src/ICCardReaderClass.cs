@@ -30,8 +30,8 @@ namespace PelvaVia.Catering.Commons
                             case 1:
 
                                 int st = 0;
-                                // 只有当Public.Icdev == 0 时创建 IC 卡读写方法的实例
-                                if (Public.Icdev == 0 && Public.Icdev < 1000)
+                                // 只有当Public.Icdev <= 0 时创建 IC 卡读写方法的实例
+                                if (Public.Icdev <= 0 && Public.Icdev < 1000)
                                 {
                                     // porttype is 1-based (COM1 = 1) while rf_init takes a 0-based
                                     // port, so 1 is subtracted.
@@ -110,11 +110,11 @@ namespace PelvaVia.Catering.Commons
                                         tempRead.prefix = rcds.prefix;
                                         tempRead.suffix = rcds.suffix;
 
-                                        // The first failed sector stops the loop, so the result
-                                        // keeps only the pieces read before it, and errorMsg holds
-                                        // that failure.
+                                        // The first failed sector stops the loop and the result
+                                        // is empty, and errorMsg holds that failure.
                                         if (!CardReadingMethod(tempRead, out NameCardID, out errorMsg))
                                         {
+                                            ReadCardID = "";
                                             break;
                                         }
                                         ReadCardID += NameCardID;
