@@ -49,9 +49,9 @@ namespace PelvaVia.Catering.Commons
             // Returns 0 seconds idle when the call fails, the same as just-active input.
             if (!GetLastInputInfo(ref vLastInputInfo)) return 0;
 
-            // TickCount wraps after about 24.9 days and goes negative, which can make the
-            // difference negative then; for example 65000 - 5000 gives 60 seconds.
-            return (Environment.TickCount - (Int64)vLastInputInfo.dwTime) / 1000;
+            // TickCount wraps after about 24.9 days and goes negative, so the difference is
+            // taken as unsigned 32-bit with wraparound; for example 65000 - 5000 gives 60 seconds.
+            return unchecked((UInt32)Environment.TickCount - vLastInputInfo.dwTime) / 1000;
         }
     }
 }

@@ -48,8 +48,9 @@ namespace PelvaVia.Catering.UIs.WpfPos._AppCode
             }
 
             // Both values are millisecond tick counts, so the difference is idle time; for
-            // example, 90000 minus 60000 gives 30000 ms.
-            return Environment.TickCount - vLastInputInfo.dwTime;
+            // example, 90000 minus 60000 gives 30000 ms. TickCount goes negative after about
+            // 24.9 days, so the difference is taken as unsigned 32-bit with wraparound.
+            return unchecked((UInt32)Environment.TickCount - vLastInputInfo.dwTime);
         }
     }
 }
