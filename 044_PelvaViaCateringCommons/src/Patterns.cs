@@ -86,7 +86,7 @@ namespace PelvaVia.Catering.Commons
         /// <returns>bool</returns>
         public static bool IsDoubleByteChar(string str)
         {
-            Regex regex = new Regex("[^x00-xff]");
+            Regex regex = new Regex(@"[^\x00-\xff]");
             return regex.IsMatch(str);
         }
         /// <summary>
@@ -108,7 +108,7 @@ namespace PelvaVia.Catering.Commons
         /// <returns>bool</returns>
         public static bool IsFloat(string str)
         {
-            Regex regex = new Regex(@"^[0-9]*(.)?[0-9]+$", RegexOptions.IgnoreCase);
+            Regex regex = new Regex(@"^[0-9]*(\.)?[0-9]+$", RegexOptions.IgnoreCase);
             // Trim runs before the match, so a null argument throws here.
             return regex.IsMatch(str.Trim());
         }
@@ -224,11 +224,12 @@ namespace PelvaVia.Catering.Commons
         /// <returns>int</returns>
         public static int ReInt(string str, int values)
         {
-            if (Patterns.IsInt(str))
+            int result;
+            if (Patterns.IsInt(str) && int.TryParse(str, out result))
             {
-                // IsInt does not limit length, so more digits than an int can hold make int.Parse
-                // throw OverflowException.
-                return int.Parse(str);
+                // IsInt does not limit length, so TryParse turns away more digits than an int can
+                // hold.
+                return result;
             }
             return values;
         }
