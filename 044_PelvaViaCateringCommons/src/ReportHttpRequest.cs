@@ -59,9 +59,9 @@ namespace PelvaVia.Catering.Commons
                 // those return the 44444 JSON rather than the server body.
                 HttpWebResponse rsp = (HttpWebResponse)request.GetResponse();
 
-                // An empty or unknown CharacterSet makes GetEncoding throw, and the call ends in
-                // the general catch with the default result.
-                Encoding encoding = Encoding.GetEncoding(rsp.CharacterSet);
+                // An empty CharacterSet reads as UTF-8. An unknown one makes GetEncoding throw,
+                // and the call ends in the general catch with the default result.
+                Encoding encoding = string.IsNullOrEmpty(rsp.CharacterSet) ? Encoding.UTF8 : Encoding.GetEncoding(rsp.CharacterSet);
                 var rr = GetResponseAsString(rsp, encoding);
                 if (rsp != null)
                 {
