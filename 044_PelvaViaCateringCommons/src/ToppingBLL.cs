@@ -15,6 +15,7 @@ namespace PelvaVia.Catering.Commons
         {
             List<Toppings> list = new List<Toppings>();
             int lastTpid = 0;
+            HashSet<int> expandedTpids = new HashSet<int>();
             List<Toppings> tlistTmp = new List<Toppings>();
             for (int i = 0; i < ToppingList.Count; i++)
             {
@@ -23,9 +24,9 @@ namespace PelvaVia.Catering.Commons
             int index = 0;
             while (index < tlistTmp.Count)
             {
-                // Only the first entry of a run of adjacent equal tpids is expanded. A tpid of 0
+                // Only the first entry of each tpid is expanded. A tpid of 0
                 // in the first position equals the starting lastTpid and is skipped.
-                if (tlistTmp[index].tpid != lastTpid)
+                if (tlistTmp[index].tpid != lastTpid && expandedTpids.Add(tlistTmp[index].tpid))
                 {
                     double count = (double)(from t in tlistTmp
                     where t.tpid == tlistTmp[index].tpid
