@@ -170,7 +170,7 @@ namespace PelvaVia.Catering.Commons
                 // logged.
                 HttpWebResponse rsp = (HttpWebResponse)request.GetResponse();
 
-                Encoding encoding = Encoding.GetEncoding(rsp.CharacterSet);
+                Encoding encoding = Encoding.GetEncoding(string.IsNullOrEmpty(rsp.CharacterSet) ? charset : rsp.CharacterSet);
                 var rr = GetResponseAsString(rsp, encoding);
                 if (rsp != null)
                 {
@@ -349,7 +349,7 @@ namespace PelvaVia.Catering.Commons
             {
                 HttpWebResponse rsp = (HttpWebResponse)request.GetResponse();
 
-                Encoding encoding = Encoding.GetEncoding(rsp.CharacterSet);
+                Encoding encoding = Encoding.GetEncoding(string.IsNullOrEmpty(rsp.CharacterSet) ? charset : rsp.CharacterSet);
                 var result = GetResponseAsString(rsp, encoding);
                 if (request != null)
                 {
