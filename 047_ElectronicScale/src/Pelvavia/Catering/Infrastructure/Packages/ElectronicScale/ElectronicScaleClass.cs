@@ -27,15 +27,20 @@ namespace Pelvavia.Catering.Infrastructure.Packages.ElectronicScale
             {
                 WebUtils.WriteLog("GetWeightTimerVoid-Public.IsOpenElectronicScale", "OK");
 
+                WeakReference self = new WeakReference(this);
                 Task.Factory.StartNew(
                     () =>
                     {
-                        // The loop never exits, so the task lives for the rest of the process.
+                        // The loop ends once this instance is no longer referenced elsewhere.
                         while (true)
                         {
                             //按频率读取
                             Thread.Sleep(300);
-                            GetWeightTimerTick();
+                            ElectronicScaleClass cls = self.Target as ElectronicScaleClass;
+                            if (cls == null)
+                                break;
+                            cls.GetWeightTimerTick();
+                            cls = null;
                         }
                     }
                 );
