@@ -46,9 +46,9 @@ namespace WinPrintSrv
 
             string strTableName = aKeyValues["tablename"];
             // A table name containing '#' replaces the whole header with a one-character platform
-            // mark plus the text from '#' on. For example, "美团#12" gives "美#12". tablename must
-            // not be null here.
-            if (strTableName.IndexOf("#") != -1)
+            // mark plus the text from '#' on. For example, "美团#12" gives "美#12". A null
+            // tablename leaves the header as it is.
+            if (strTableName != null && strTableName.IndexOf("#") != -1)
             {
                 string prefix = "";
                 string suffix = strTableName.Substring(strTableName.IndexOf("#"));
@@ -481,11 +481,11 @@ namespace WinPrintSrv
                 foreach (PropertyInfo property in properties)
                 {
                     if (!KeyValues.ContainsKey(property.Name.ToLower())) //初始化就有这些占位字段
-                        KeyValues.Add(property.Name.ToLower(), property.GetValue(apdd, null).ToString());
+                        KeyValues.Add(property.Name.ToLower(), Convert.ToString(property.GetValue(apdd, null)));
                     else
                     {
                         if (bReplace)
-                            KeyValues[property.Name.ToLower()] = property.GetValue(apdd, null).ToString();
+                            KeyValues[property.Name.ToLower()] = Convert.ToString(property.GetValue(apdd, null));
                     }
                 }
             }
