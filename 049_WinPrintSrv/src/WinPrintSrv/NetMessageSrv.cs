@@ -125,7 +125,8 @@ namespace WinPrintSrv
             {
                 Socket clntSock = svrSock.EndAccept(ar);
                 m_LogSW.WriteLine(String.Format("{1} Client {0}, joined", clntSock.RemoteEndPoint, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"))); m_LogSW.Flush();
-                clntSock.BeginReceive(msgBuff, 0, msgBuff.Length, SocketFlags.None, new AsyncCallback(OnRecievedData), clntSock);
+                byte[] clntBuff = new byte[msgBuff.Length];
+                clntSock.BeginReceive(clntBuff, 0, clntBuff.Length, SocketFlags.None, new AsyncCallback(OnRecievedData), new object[] { clntSock, clntBuff });
             }
             catch
             {
@@ -139,10 +140,18 @@ namespace WinPrintSrv
 
         private void OnRecievedData(IAsyncResult ar)
         {
-            Socket clntSock = (Socket)ar.AsyncState;
+            object[] state = (object[])ar.AsyncState;
+            Socket clntSock = (Socket)state[0];
+            byte[] msgBuff = (byte[])state[1];
             try
             {
                 int buffLen = clntSock.EndReceive(ar);
+                while (buffLen > 0 && buffLen < msgBuff.Length && (buffLen < 6 || Convert.ToInt32(Encoding.Default.GetString(msgBuff, 0, 6)) + 6 > buffLen))
+                {
+                    int n = clntSock.Receive(msgBuff, buffLen, msgBuff.Length - buffLen, SocketFlags.None);
+                    if (n <= 0) break;
+                    buffLen += n;
+                }
                 if (buffLen > 6)
                 {
                     string szMsg = Encoding.Default.GetString(msgBuff, 0, 6);
