@@ -168,6 +168,8 @@ namespace WinPrintSrv
         public bool ExistTask(PrintTask apt)
         {
             bool ret = false;
+            lock (TaskList)
+            {
             int TotalTask = TaskList.Count;
             for (int i = 0; i < TotalTask; i++)
             {
@@ -176,6 +178,7 @@ namespace WinPrintSrv
                     ret = true;
                     break;
                 }
+            }
             }
             return ret;
         }
@@ -197,7 +200,7 @@ namespace WinPrintSrv
 					parentWin.AddMessage(String.Format(PrinterName+"({0})线程ThreadState({1})", PrinterIP, _PrintThread.ThreadState), true);
                 }
 				parentWin.AddMessage(string.Format("【{0}】[{1}] PrinterIP:[{2}]添加打印任务[{3}]", PrinterName, apt.isFinished, apt.PrinterIP, apt.TaskID), true);
-                TaskList.Add(apt);
+                lock (TaskList) { TaskList.Add(apt); }
                 ret = true;
             }
             else
@@ -259,7 +262,7 @@ namespace WinPrintSrv
             {
                 _PrintThread.Abort();
             }
-            TaskList.Clear();
+            lock (TaskList) { TaskList.Clear(); }
 			// Once this is null, any log call still made by the print thread throws, and the outer
 			// catch ends the thread.
 			parentWin = null;
@@ -298,6 +301,8 @@ namespace WinPrintSrv
 			get { return _PrinterIsCanUse; }
 			set
 			{
+				if (!value && _PrinterIsCanUse)
+					LastBadTime = DateTime.Now;
 				_PrinterIsCanUse = value;
 				if (_PrinterIsCanUse)
 					HasTraned = false;
@@ -490,6 +495,8 @@ namespace WinPrintSrv
 								// still written.
 								LptPrinterStatus lptPrintStatus = LptPrinterStatus.Ready;
                                 PrintHelper.LPTPrinter lpp = new PrintHelper.LPTPrinter(apt.TranPrinterIP);
+                                try
+                                {
                                 if (bCanGetStatus){
                                     lpp.Open(apt.TranPrinterIP, true);
                                     lptPrintStatus = lpp.ReadPrintStatus();
@@ -520,8 +527,11 @@ namespace WinPrintSrv
                                 }
                                 else
 									retValue = 1;
-
+                                }
+                                finally
+                                {
                                 lpp.Close();
+                                }
                                 lpp = null;
 
 								#endregion
@@ -533,6 +543,8 @@ namespace WinPrintSrv
 								// again before each block of data.
 								if (bCanGetStatus){
                                     PrintHelper.ComPrinter cpp = new PrintHelper.ComPrinter(PrinterIP, _BoundRate);
+                                    try
+                                    {
 
                                     if (PrinterFactoryID == (int)PosPrintFactory.工控通用4000串口)
                                     {
@@ -611,7 +623,11 @@ namespace WinPrintSrv
                                     {
 										retValue = 1;
                                     }
+                                    }
+                                    finally
+                                    {
                                     cpp.Dispose();
+                                    }
                                     cpp = null;
                                 }
                                 else
@@ -619,10 +635,16 @@ namespace WinPrintSrv
                                     // Without status reading, data is written blindly and the task
                                     // always counts as printed.
                                     PrintHelper.ComPrinter cpp = new PrintHelper.ComPrinter(PrinterIP, _BoundRate);
+                                    try
+                                    {
                                     for (int can = 0; can < apt.RepeatCount; can++)
                                         cpp.Write(apt.PrintData, bCanGetStatus, PrinterFactoryID);
                                     retValue = 0;
+                                    }
+                                    finally
+                                    {
                                     cpp.Dispose();
+                                    }
                                     cpp = null;
                                 }
 								
@@ -653,7 +675,9 @@ namespace WinPrintSrv
                                     {
                                         // Head data carries the order source and routing; if it
                                         // fails to parse, the task fails without being sent.
-                                        PrintHeadData hModel = Newtonsoft.Json.JsonConvert.DeserializeObject<PrintHeadData>(apt.sHeadData);
+                                        PrintHeadData hModel = null;
+                                        try { hModel = Newtonsoft.Json.JsonConvert.DeserializeObject<PrintHeadData>(apt.sHeadData); }
+                                        catch (Newtonsoft.Json.JsonException) { hModel = null; }
                                         if (hModel != null)
                                         {
                                             retValue = PosPMSPrinter(apt, retValue, base64Tmp, hModel.appletOrder, hModel.printtype, hModel.blname);
@@ -804,7 +828,7 @@ namespace WinPrintSrv
 									// into this slot, so that entry is skipped until the next
 									// pass; the bound taskCount is fixed, so reading past the
 									// shrunken list throws and the catch below swallows it.
-									TaskList.Remove(TaskList[arun]);
+									lock (TaskList) { TaskList.Remove(TaskList[arun]); }
 								}
 								else if (TaskList[arun].isFinished == PrintStatus.成功 ||
 										 TaskList[arun].isFinished == PrintStatus.转发成功 ||
@@ -826,7 +850,7 @@ namespace WinPrintSrv
 									
 									// The task leaves the list whether or not the back end
 									// accepted the update; a failed report is only logged.
-									TaskList.Remove(TaskList[arun]);
+									lock (TaskList) { TaskList.Remove(TaskList[arun]); }
 								}
 							}
 							catch (Exception)
