@@ -26,8 +26,9 @@ namespace WinPrintSrv
     public class PrintThread
     {
         /// <summary>
-        /// Printers bound to this station's IP. It is loaded once in the constructor and never
-        /// refreshed, so printers added later are reported as missing until a restart.
+        /// Printers bound to this station's IP. It is loaded in the constructor and reloaded by the
+        /// polling loop only while it is null, so printers added later are reported as missing
+        /// until a restart.
         /// </summary>
         DataTable dtPrinter;
 
@@ -84,8 +85,8 @@ namespace WinPrintSrv
 
         /// <summary>
         /// Loads this station's printers (operation 11) and the template mapping (operation 12)
-        /// before the thread starts. If the call returns null, dtPrinter stays null and the first
-        /// job the polling loop processes throws a null-reference exception there.
+        /// before the thread starts. If the call fails, dtPrinter stays null and the polling loop
+        /// retries the load before processing jobs.
         /// </summary>
         public PrintThread(string aComputerIP, FrmMain aParentWin)
         {
@@ -156,6 +157,18 @@ namespace WinPrintSrv
                 }
             }
 
+        }
+
+        private void GetdtPrinter()
+        {
+            DbforprinterServiceClass dbClass = new DbforprinterServiceClass();
+            dbClass.operationtype = 11; //取本ip下打印机信息
+            dbClass.computerip = computerIP;
+            DbforprinterServiceEleven objDyn = new PrinterService().GetDbforprinter<DbforprinterServiceEleven>(dbClass);
+            if (objDyn != null && objDyn.code == "0")
+            {
+                dtPrinter = APICommons.JsonToDataTable(objDyn.devices.ToString());
+            }
         }
 
         public void Start()
@@ -302,6 +315,11 @@ namespace WinPrintSrv
                         }
 
                         string CreateDate = dr["createdate"].ToString();
+
+                        if (dtPrinter == null)
+                            GetdtPrinter();
+                        if (dtPrinter == null)
+                            continue;
 
                         // pdguid is spliced into the filter text unescaped. A job for a printer
                         // not bound to this station is logged and skipped.
@@ -1114,8 +1132,8 @@ namespace WinPrintSrv
 
         private void ConvertStringToDic(PrintDishesData apdd, Dictionary<string, string> KeyValues, bool bReplace)
         {
-            // Here there is no per-property try. A null property ends the copy, and any later
-            // properties keep their previous values from the earlier dish.
+            // A null property is copied as an empty string, so no value is carried over from the
+            // earlier dish.
             try
             {
                 PropertyInfo[] propertyinfos = apdd.GetType().GetProperties();
@@ -1124,11 +1142,11 @@ namespace WinPrintSrv
                 {
                     PropertyInfo pf = propertyinfos[i];
                     if (!KeyValues.ContainsKey(pf.Name.ToLower()))
-                        KeyValues.Add(pf.Name.ToLower(), pf.GetValue(apdd, null).ToString());
+                        KeyValues.Add(pf.Name.ToLower(), Convert.ToString(pf.GetValue(apdd, null)));
                     else
                     {
                         if (bReplace)
-                            KeyValues[pf.Name.ToLower()] = pf.GetValue(apdd, null).ToString();
+                            KeyValues[pf.Name.ToLower()] = Convert.ToString(pf.GetValue(apdd, null));
                     }
                 }
             }
