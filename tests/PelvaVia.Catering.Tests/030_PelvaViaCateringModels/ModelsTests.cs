@@ -43,6 +43,34 @@ namespace PelvaVia.Catering.Tests.Models
         }
 
         [Fact]
+        public void DishesClone_EmptyListsAreNotShared()
+        {
+            var dish = new Dishes { dishesPractices = new List<disheprice>(), dishesPrices = new List<MenuDishesPrice>(), tpids = new List<DishesTpid>() };
+
+            var copy = (Dishes)dish.Clone();
+            copy.dishesPractices.Add(new disheprice { practiceid = 3 });
+            copy.dishesPrices.Add(new MenuDishesPrice());
+            copy.tpids.Add(new DishesTpid { tpid = 5 });
+
+            Assert.Empty(dish.dishesPractices);
+            Assert.Empty(dish.dishesPrices);
+            Assert.Empty(dish.tpids);
+        }
+
+        [Fact]
+        public void MenuClassClone_EmptyListsAreNotShared()
+        {
+            var line = new MenuClass { orderPractices = new List<disheprice>(), toppingsList = new List<Toppings>() };
+
+            var copy = (MenuClass)line.Clone();
+            copy.orderPractices.Add(new disheprice { practiceid = 3 });
+            copy.toppingsList.Add(new Toppings { tpid = 5 });
+
+            Assert.Empty(line.orderPractices);
+            Assert.Empty(line.toppingsList);
+        }
+
+        [Fact]
         public void StartUpdate_WithoutUpdateInfo_Throws()
         {
             var ex = Assert.Throws<Exception>(() => ExcuteUpdate.StartUpdate(null, new OgnInfo(), "{}"));
