@@ -71,6 +71,17 @@ namespace PelvaVia.Catering.Stubs
                 paymentMethods.Add(PaymentMethod(pmid, pmtype, pmname));
         }
 
+        /// <summary>Adds a coupon payment method (pmtype 8) of the back office's coupon category bcId (0: of none), listed by bcOrder.</summary>
+        public void AddCouponPaymentMethod(int pmid, string pmname, int bcId, string bcName, int bcOrder)
+        {
+            JObject method = PaymentMethod(pmid, 8, pmname);
+            method["bcId"] = bcId;
+            method["bcName"] = bcName;
+            method["bcOrder"] = bcOrder;
+            lock (sync)
+                paymentMethods.Add(method);
+        }
+
         /// <summary>Adds a practice category (a group of a dish's practices).</summary>
         public void AddPracticeCategory(string name, int selectCount = 0)
         {

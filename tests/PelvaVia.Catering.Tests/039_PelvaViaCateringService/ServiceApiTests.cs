@@ -6,6 +6,7 @@ using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Dishes;
 using PelvaVia.Catering.Service.Operate;
+using PelvaVia.Catering.Service.Payment;
 using PelvaVia.Catering.Service.Table;
 using Xunit;
 
@@ -103,6 +104,21 @@ namespace PelvaVia.Catering.Tests.Service
                 amount = amount,
                 paymentlist = new List<PaymentListItem> { PosSteps.Cash(amount, 0) }
             };
+        }
+
+        [Fact]
+        public void CouponOfNoCategoryGoesUnderTheCouponType()
+        {
+            foreach (string key in new[] { "str_CashClass", "str_djbg_dgtch1", "str_Mobilepayment", "str_CouponType" })
+                System.Windows.Application.Current.AddResource(key, key.Substring(4));
+            // The coupon category 8 is listed first, then a coupon of no category.
+            api.Server.AddCouponPaymentMethod(951, "Voucher", 8, "Vouchers", 0);
+            api.Server.AddCouponPaymentMethod(952, "Coupon", 0, "", 9);
+
+            var groups = new PaymentService().GetPaymentList(false, false);
+
+            Assert.Equal(951, groups.Single(g => g.PaymentTypeId == 8 && g.PaymentParentTypeId == 8).PaymentList.Single().pmid);
+            Assert.Equal(952, groups.Single(g => g.PaymentTypeId == 8 && g.PaymentParentTypeId == 0).PaymentList.Single().pmid);
         }
 
         [Fact]
