@@ -164,6 +164,41 @@ namespace PelvaVia.Catering.Tests.Terminal
         }
 
         [Fact]
+        public void RightTakenAwayHoldsAtTheNextLogin()
+        {
+            api.Server.AddUser("317", "789", "Wang");
+            api.Server.SetRights("317", "Original", "SpotDishes", "ReturnDishesing");
+            TerminalCommon.AllEpUserList = null;
+            TerminalCommon.GetAllEpUserList();
+            HandsetLogin("307", "317", "789");
+
+            api.Server.SetRights("317", "Original", "SpotDishes");
+            HandsetLogin("307", "317", "789");
+            List<string> r;
+            Assert.False(new TC().Exec(new[] { "TC   307", ReturnLine("0311", "00931", "1") }, out r));
+            Assert.Equal(new[] { "TC   307", "无此权限" }, r);
+        }
+
+        [Fact]
+        public void ShortUnknownDishNumberIsNotReturned()
+        {
+            HandsetLogin("308", "311", "123");
+            List<string> r;
+            Assert.False(new TC().Exec(new[] { "TC   308", ReturnLine("0311", "99", "1") }, out r));
+            Assert.Equal("TC   308", r[0]);
+        }
+
+        [Fact]
+        public void OrderWithoutDishLinesIsRefused()
+        {
+            HandsetLogin("309", "311", "123");
+            List<string> r;
+            orderDishes.orderDishesBizContent order;
+            Assert.False(new LSC().Exec(new[] { "LSC  309" }, out r, out order));
+            Assert.Equal(new[] { "没有菜品数据" }, r);
+        }
+
+        [Fact]
         public void DeviceNotLoggedInIsRefused()
         {
             List<string> r;
