@@ -11,8 +11,8 @@ namespace PelvaVia.Catering.Tests.Terminal
     /// The terminal service's start (031 StartWindow): the base stations of this computer's addresses
     /// written to TXT\基站.txt and TXT\点菜机.txt by getBaseStation.CreateBasestationsFileContent,
     /// and the kitchen display's operators made by getKdsUser.CreateKdsUserFileContent (StartWindow's
-    /// CreateYGB writes that content to 员工表.txt through its WPF window). Station 37, handset 3701
-    /// and operator 3790 are this file's.
+    /// CreateYGB writes that content to 员工表.txt through its WPF window). Stations 37 and 38, handsets
+    /// 3701 and 3801, and operator 3790 are this file's.
     /// </summary>
     [Collection("Api")]
     public class TerminalStartTests
@@ -42,6 +42,29 @@ namespace PelvaVia.Catering.Tests.Terminal
             Assert.Equal("3701 37 1 0", File.ReadAllText(dir + "\\点菜机.txt"));
             Assert.Equal("", msg);
             Assert.Contains("3790Chef    1", kdsUsers.Split(new[] { "\r\n" }, StringSplitOptions.None));
+        }
+
+        [Fact]
+        public void StartFailsOnceTheServerStopsAnswering()
+        {
+            api.Server.AddBaseStation("38", 2, "COM4", "127.0.0.2");
+            api.Server.AddHandset("38", "3801");
+            var stations = new getBaseStation.getBaseStationBizContent { computerip = new List<string> { "127.0.0.2" } };
+            string msg;
+            Assert.Equal("0", new getBaseStation().CreateBasestationsFileContent(stations, out msg));
+
+            // Nothing listens on port 1.
+            TerminalCommon.ApiURL = "http://127.0.0.1:1/?";
+            try
+            {
+                Assert.Equal("1", new getBaseStation().CreateBasestationsFileContent(stations, out msg));
+                new getKdsUser().CreateKdsUserFileContent(out msg);
+                Assert.NotEqual("", msg);
+            }
+            finally
+            {
+                TerminalCommon.ApiURL = api.Server.Url + "?";
+            }
         }
     }
 }
