@@ -219,5 +219,22 @@ namespace PelvaVia.Catering.Tests.PrintService
                 }
             }
         }
+
+        [Fact]
+        public void DishSentWithoutRemarkPrintsNoRemarkOfTheDishBefore()
+        {
+            // The order ticket's dishes as the server sends them; the rice comes with its remark null.
+            FrmMain frm = (FrmMain)FormatterServices.GetUninitializedObject(typeof(FrmMain));
+            PrintThread pt = new PrintThread(Station, frm);
+            var keys = new Dictionary<string, string> { { "tablename", "八号桌" }, { "billno", "B1" }, { "infocreatedate", "2026-12-13 11:00:00" }, { "command_var_printernum_t", "厨房" } };
+            List<PrintDishesData> dishes = JsonConvert.DeserializeObject<List<PrintDishesData>>(
+                "[{\"dishesname\":\"红烧肉\",\"count\":1,\"remark\":\"少辣\"},{\"dishesname\":\"米饭\",\"count\":2,\"remark\":null}]");
+            PrintTask task = new PrintTask(1, Guid.NewGuid(), "", 1, DateTime.Now, 1, "1", 1, "", "", 1, "厨房", "", 1, 5);
+            object[] args = { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "template", "点菜单.xml"), 1, dishes, keys, 1, 1, task };
+            var bytes = (List<byte[]>)Call(pt, "CreatePrintBytes", args.Select(a => a.GetType()).Select((t, i) => i == 4 || i == 5 ? t.MakeByRefType() : t).ToArray(), args);
+            string printed = Encoding.Default.GetString(bytes.SelectMany(b => b).ToArray()).Replace("\u001br\0\u001c&\u001c!\0\u001b!\0", "");
+            Assert.Contains("\r\n红烧肉" + new string(' ', 32) + "１\r\n" + new string(' ', 20) + "少辣" + new string(' ', 16) + "\r\n米饭" + new string(' ', 34) + "２\r\n\u001dV\u0001", printed);
+        }
+
     }
 }
