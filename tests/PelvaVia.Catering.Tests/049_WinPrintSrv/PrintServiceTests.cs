@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
@@ -21,6 +23,7 @@ using PrinterSettingsControl;
 using printerdevice = PrinterSettingsControl.printerdevice;
 using WinPrintSrv;
 using Xunit;
+using RegisterSeriale = Common.Utils.RegisterSeriale;
 
 namespace PelvaVia.Catering.Tests.PrintService
 {
@@ -236,5 +239,47 @@ namespace PelvaVia.Catering.Tests.PrintService
             Assert.Contains("\r\n红烧肉" + new string(' ', 32) + "１\r\n" + new string(' ', 20) + "少辣" + new string(' ', 16) + "\r\n米饭" + new string(' ', 34) + "２\r\n\u001dV\u0001", printed);
         }
 
+        [Fact]
+        public void TaskForwardedInTwoSegmentsIsTakenFromTheOtherStation()
+        {
+            // The forwarding listener (NetMessageSrv) of a started service, on a free port.
+            FrmMain frm = (FrmMain)FormatterServices.GetUninitializedObject(typeof(FrmMain));
+            frm.pt = new PrintThread(Station, frm);
+            NetMessageSrv srv = (NetMessageSrv)FormatterServices.GetUninitializedObject(typeof(NetMessageSrv));
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            foreach (var f in new Dictionary<string, object> { { "_parentWin", frm }, { "listerPort", port }, { "msgBuff", new byte[990240] },
+                { "m_LogSW", StreamWriter.Null }, { "WatcherThread", new Thread(() => { }) } })
+                typeof(NetMessageSrv).GetField(f.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(srv, f.Value);
+            srv.NetWatcher();
+            try
+            {
+                // The frame NetMsgClient.ConnectToSrv sends (six digits of length, then the task), arriving in two segments.
+                PrintTask task = new PrintTask(4711, Guid.NewGuid(), "127.0.0.1", 1, DateTime.Now, 1, "1", 1, "{\"tablename\":\"A8\"}", "[{\"dishesname\":\"红烧肉\"}]", 1, "厨房", "", 1, 5);
+                task.PrintData = new List<byte[]>();
+                byte[] data = RegisterSeriale.ToBin(task);
+                byte[] frame = Encoding.Default.GetBytes(data.Length.ToString("000000")).Concat(data).ToArray();
+                using (TcpClient client = new TcpClient("127.0.0.1", port))
+                {
+                    NetworkStream stream = client.GetStream();
+                    stream.Write(frame, 0, frame.Length / 2);
+                    Thread.Sleep(300);
+                    stream.Write(frame, frame.Length / 2, frame.Length - frame.Length / 2);
+                    // The answer, up to the close that follows the task's hand-over to the print thread.
+                    byte[] answer = new byte[10];
+                    int n = 0, k;
+                    while ((k = stream.Read(answer, n, answer.Length - n)) > 0) n += k;
+                    Assert.Equal("OK", Encoding.Default.GetString(answer, 0, n));
+                }
+                // The task waits for the print thread; the same task again is refused.
+                Assert.False(frm.pt.AddReceiveTask(task));
+            }
+            finally
+            {
+                srv.StopWatcher();
+            }
+        }
     }
 }
