@@ -213,7 +213,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 new MsgBox(System.Windows.Application.Current.TryFindResource("str_Systemnote").ToString(), clsApimodelFuCai?.msg,
                 MsgBoxButton.OK)
                 {
-                    Owner = this,
                     ShowInTaskbar = false
                 }.ShowDialog();
                 flag = 0;
@@ -223,7 +222,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             else
             {
                 #region 初始化常用和明细
-                PackDetailList = clsApimodelFuCai.list;
+                PackDetailList = clsApimodelFuCai.list ?? new List<getDishesPackReturnsClass>();
                 if(!PelvaVia.Catering.Commons.Public.GuQingOnOffBool)
                 {
                     // When the GuQing switch is off, rows with guqingflag -2 are removed before

@@ -107,7 +107,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 msgBox.ShowDialog();
                                 return;
                             }
-                            PackDetailList = getDishesPackReturnsApiMode.list;
+                            PackDetailList = getDishesPackReturnsApiMode.list ?? new List<getDishesPackReturnsClass>();
                             if (PackDetailList != null)
                             {
                                 foreach (getDishesPackReturnsClass getDishesPackReturnsClsTmp in PackDetailList)
@@ -119,7 +119,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             }
                             // An item with pdtype 2 marks the set as having interchangeable items,
                             // which routes child edits through the set-detail dialog below.
-                            // PackDetailList is read without a null check here, and is cleared
+                            // A reply without a list leaves PackDetailList empty, and it is cleared
                             // afterwards so the shared field keeps no stale data.
                             if (PackDetailList.Where(o => o.pdtype == 2).Count() > 0)
                             {
@@ -194,11 +194,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                         dishesClass.dishesdns = setRequestsClass.dihsesListKd[i].dishesPrices;
                                                         // Sets with changed or free-choice prices keep the
                                                         // price actually charged on the order line, not the
-                                                        // menu price. Note that dishesdns is the shared
-                                                        // price list from dihsesListKd, so this write also
-                                                        // changes that entry.
+                                                        // menu price. A copy of the price list from
+                                                        // dihsesListKd is written, so that entry is kept.
                                                         if (setRequestsClass.dihsesListKd[i].changepriceflag == 1 || setRequestsClass.dihsesListKd[i].isatwillpack == 1)
                                                         {
+                                                            dishesClass.dishesdns = setRequestsClass.dihsesListKd[i].dishesPrices.Select(p => (MenuDishesPrice)p.Clone()).ToList();
                                                             dishesClass.dishesdns[0].price = alreadyOrderTmp.menuclass.price;
                                                             dishesClass.dishesdns[0].pricea = alreadyOrderTmp.menuclass.pricea;
                                                         }
@@ -384,6 +384,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         dishesClass.dishesdns = setRequestsClass.dihsesListKd[i].dishesPrices;
                         if (setRequestsClass.dihsesListKd[i].changepriceflag == 1 || setRequestsClass.dihsesListKd[i].isatwillpack == 1)
                         {
+                            dishesClass.dishesdns = setRequestsClass.dihsesListKd[i].dishesPrices.Select(p => (MenuDishesPrice)p.Clone()).ToList();
                             dishesClass.dishesdns[0].price = alreadyOrderCon.menuclass.price;
                             dishesClass.dishesdns[0].pricea = alreadyOrderCon.menuclass.pricea;
                         }

@@ -409,11 +409,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                     name7.Visibility = Visibility.Visible;
                                 }
                                 fuControl.txtFuAmount += num11;
+                                // With a returned count this check runs only for the matched item.
+                                if (tcCount != 0.0 && AlreadyOrderCtlEdit.menuclass.count == 0.0)
+                                  child.Visibility = Visibility.Collapsed;
                               }
-                              // With a returned count this check runs for every item in the group
-                              // panel, not only the matched one.
-                              if (tcCount != 0.0 && AlreadyOrderCtlEdit.menuclass.count == 0.0)
-                                child.Visibility = Visibility.Collapsed;
                             }
                           }
                         }
@@ -538,11 +537,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       double num2 = 0.0;
       getDishesPackReturnsList.getDishesPackReturnList = new List<MenuClass>();
       MenuClass menuClass1 = new MenuClass();
-      // A fixed price comes from dishesdns[0].price. Otherwise the typed price is parsed.
+      // A fixed price comes from dishesdns[0].price. Otherwise the typed price is parsed; text
+      // that is not a number stops the confirm.
+      double changPriceTmp;
       if (this.dishesClass.dishesChangpriceFlag == 0)
         dishesEditorFromcls.DisheschangPrice = this.dishesClass.dishesdns[0].price;
+      else if (double.TryParse(this.txtbTckCou.Text, out changPriceTmp))
+        dishesEditorFromcls.DisheschangPrice = changPriceTmp;
       else
-        dishesEditorFromcls.DisheschangPrice = double.Parse(this.txtbTckCou.Text);
+      {
+        Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleaseenterthecorrectunitprice").ToString()).show();
+        return;
+      }
       getDishesPackReturnsList.packageCount = double.Parse(this.txtbEcou.Text);
       for (int index1 = 0; index1 < this.WPPackDetailZhuDishes.Children.Count; ++index1)
       {
@@ -708,7 +714,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       {
         new MsgBox(Application.Current.TryFindResource((object) "str_Systemnote").ToString(), str1, MsgBoxButton.OK)
         {
-          Owner = ((Window) this),
+          Owner = (this.IsLoaded ? (Window) this : (Window) null),
           ShowInTaskbar = false
         }.ShowDialog();
         flag = 0;
