@@ -171,9 +171,9 @@ namespace PelvaVia.Catering.Models
         public object Clone()
         {
             DishesClass dishesClass = (DishesClass)this.MemberwiseClone();
-            // As in Dishes, each list below that is set, even an empty one, is replaced, so adding
-            // to it on one object leaves the other untouched.
-            if (this.dishesDps != null)
+            // As in Dishes, an empty list is not replaced, so an empty list object is shared
+            // between the copy and the source.
+            if (this.dishesDps != null && this.dishesDps.Count > 0)
             {
                 dishesClass.dishesDps = new List<disheprice>();
                 foreach (disheprice dp in this.dishesDps)
@@ -181,7 +181,7 @@ namespace PelvaVia.Catering.Models
                     dishesClass.dishesDps.Add((disheprice)dp.Clone());
                 }
             }
-            if (this.dishesdns != null)
+            if (this.dishesdns != null && this.dishesdns.Count > 0)
             {
                 dishesClass.dishesdns = new List<MenuDishesPrice>();
                 foreach (MenuDishesPrice dn in this.dishesdns)
@@ -189,7 +189,7 @@ namespace PelvaVia.Catering.Models
                     dishesClass.dishesdns.Add((MenuDishesPrice)dn.Clone());
                 }
             }
-            if (this.toppingsList != null)
+            if (this.toppingsList != null && this.toppingsList.Count > 0)
             {
                 dishesClass.toppingsList = new List<Toppings>();
                 foreach (Toppings dn in this.toppingsList) 

@@ -24,9 +24,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 {
                     return lst[0].privilegeList;
                 };
-                // The entry is replaced with the privileges from this login.
+                // GetCacheItem is used with a factory, so the entry of an earlier login is removed
+                // first and the privileges from this login are kept.
                 System.Runtime.Caching.MemoryCache.Default.Remove(string.Format("UserPricilege_{0}", bizContent.loginNo));
-                MemoryCacheHelper.AddCacheItem<List<Privilege>>(string.Format("UserPricilege_{0}", bizContent.loginNo), getNewCacheItem(), new TimeSpan(0, 30, 15));
+                MemoryCacheHelper.GetCacheItem<List<Privilege>>(string.Format("UserPricilege_{0}", bizContent.loginNo), getNewCacheItem, new TimeSpan(0, 30, 15));
             }
 
             return code == "0";

@@ -95,6 +95,16 @@ namespace WinPrintSrv
             t = new Thread(new ThreadStart(PrintInfo));
 
 
+            GetdtPrinter();
+
+            GetdtPrintInfoType();
+        }
+
+        /// <summary>
+        /// Loads this station's printers (operation 11); on a failed call dtPrinter keeps its value.
+        /// </summary>
+        private void GetdtPrinter()
+        {
             DbforprinterServiceClass dbClass = new DbforprinterServiceClass();
             dbClass.operationtype = 11; //取本ip下打印机信息
             dbClass.computerip = computerIP;
@@ -110,8 +120,6 @@ namespace WinPrintSrv
                     parentWin.AddMessage(string.Format("取本ip下打印机信息【{0}】", objDyn.msg), true);
                 }
             }
-
-            GetdtPrintInfoType();
         }
 
 
@@ -157,18 +165,6 @@ namespace WinPrintSrv
                 }
             }
 
-        }
-
-        private void GetdtPrinter()
-        {
-            DbforprinterServiceClass dbClass = new DbforprinterServiceClass();
-            dbClass.operationtype = 11; //取本ip下打印机信息
-            dbClass.computerip = computerIP;
-            DbforprinterServiceEleven objDyn = new PrinterService().GetDbforprinter<DbforprinterServiceEleven>(dbClass);
-            if (objDyn != null && objDyn.code == "0")
-            {
-                dtPrinter = APICommons.JsonToDataTable(objDyn.devices.ToString());
-            }
         }
 
         public void Start()
