@@ -151,7 +151,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                     // resources.
                     WriteLog("FindCard出错" + ex.Message + ex.StackTrace);
                 }));
-                return;
             }
         }
         /// <summary>

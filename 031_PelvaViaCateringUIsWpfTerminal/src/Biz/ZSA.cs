@@ -73,17 +73,17 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             double.TryParse(ZSSL, out dZSSL);
 
             Api.getMenu.DishesListItem dishesListItem = Api.Common.AllDishesList.Where(a => a.mealorderno == CPH).FirstOrDefault();
-            if (dishesListItem == null)
+            if (dishesListItem == null && CPH.Length >= 5)
             {
-                dishesListItem = Api.Common.AllDishesList.Where(a => CPH.Length >= 5 && a.mealorderno == CPH.Substring(1, 4)).FirstOrDefault();
+                dishesListItem = Api.Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(1, 4)).FirstOrDefault();
             }
-            if (dishesListItem == null)
+            if (dishesListItem == null && CPH.Length >= 5)
             {
-                dishesListItem = Api.Common.AllDishesList.Where(a => CPH.Length >= 5 && a.mealorderno == CPH.Substring(2, 3)).FirstOrDefault();
+                dishesListItem = Api.Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(2, 3)).FirstOrDefault();
             }
-            if (dishesListItem == null)
+            if (dishesListItem == null && CPH.Length >= 5)
             {
-                dishesListItem = Api.Common.AllDishesList.Where(a => CPH.Length >= 5 && a.mealorderno == CPH.Substring(3, 2)).FirstOrDefault();
+                dishesListItem = Api.Common.AllDishesList.Where(a => a.mealorderno == CPH.Substring(3, 2)).FirstOrDefault();
             }
 
             string msginfo = string.Empty;
