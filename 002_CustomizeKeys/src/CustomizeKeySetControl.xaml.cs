@@ -496,6 +496,7 @@ namespace CustomizeKeys
                         // closing the prompt any other way keeps the panel open.
                         if (SaveUserQuick(false))
                         {
+                            getfromWindowFlagClass._UserQuickkeys = null;
                             return true;
                         }
                         return false;
@@ -557,6 +558,8 @@ namespace CustomizeKeys
                 Task task = new Task(() =>
                 {
                     bool Flag = false;
+                    bool anyFailed = false;
+                    string failMsg = "";
                     foreach (GetUserQuickKeysReturn GetUserQuickKeysReturnTmp in GetUserQuickKeysCloneList)
                     {
                         try
@@ -577,12 +580,22 @@ namespace CustomizeKeys
                                 {
                                     returnTypeBool = ShortcutkeyClass.SetUserQuickkeys(GetUserQuickKeysReturnTmp.pvno, GetUserQuickKeysReturnTmp.quickkeys, GetUserQuickKeysReturnTmp.keymodifiers, out msg);
                                 }
+                                if (!returnTypeBool && !anyFailed)
+                                {
+                                    anyFailed = true;
+                                    failMsg = msg;
+                                }
                             }
                         }
                         catch (Exception)
                         {
 
                         }
+                    }
+                    if (anyFailed)
+                    {
+                        returnTypeBool = false;
+                        msg = failMsg;
                     }
                     // When nothing differs, the save is treated as a success with a generic
                     // message, so saving with no edits still reports success and still refreshes.
