@@ -20,13 +20,16 @@ namespace ICCardSettingControl
         {
             InitializeComponent();
 
-            // Init runs on every Loaded event, and each run adds the items again. If the control
-            // is unloaded and loaded again, every combo box gets duplicate entries and l7 gets
+            // Init runs on the first Loaded event only, because each run adds the items again. If
+            // it ran again after an unload, every combo box would get duplicate entries and l7
             // extra sector rows.
-            this.Loaded += (s, e) =>
+            RoutedEventHandler onLoaded = null;
+            onLoaded = (s, e) =>
             {
+                this.Loaded -= onLoaded;
                 Init();
             };
+            this.Loaded += onLoaded;
         }
 
 
