@@ -27,7 +27,7 @@ namespace RENMELIA
 		private delegate void DoPayAsync(shopSearchdataReturn shopSearchdataTmp, string btnTag);
 		/// <summary>
 		/// Holds the last store button clicked; its Tag carries the shopSearchdataReturn used for
-		/// registration, and it is never cleared when the list is rebuilt.
+		/// registration, and it is cleared when the list is rebuilt.
 		/// </summary>
 		RadioButton SelectRadioButton;
 		Color colorFF666666 = (Color)ColorConverter.ConvertFromString("#FF666666");
@@ -398,6 +398,7 @@ namespace RENMELIA
 
 							RadioButton rb_tmp = new RadioButton();
 							WPOgn.Children.Clear();
+							SelectRadioButton = null;
 
 							grdImg.Visibility = Visibility.Collapsed;
 							spOgn.Visibility = Visibility.Visible;
@@ -509,6 +510,7 @@ namespace RENMELIA
 						if (shopSearch.list.data != null && shopSearch.list.data.Count > 0)
 						{
 							WPOgn.Children.Clear();
+							SelectRadioButton = null;
 							// Case-sensitive substring match on full name or name spell; an empty
 							// filter matches every store, and a null name would throw.
 							shopSearch.list.data = shopSearch.list.data.Where(s => s.shop_full_name.IndexOf(merchantNo.Text.Trim()) > -1 || s.shop_namespell.IndexOf(merchantNo.Text.Trim()) > -1).ToList();
