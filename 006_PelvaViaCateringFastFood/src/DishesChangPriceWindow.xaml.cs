@@ -175,7 +175,7 @@ namespace PelvaVia.Catering.FastFood
                 {
                     if (txt_input.Text.Length >= 1)
                     {
-                        this.txt_input.Text = txt_input.Text.ToString().Trim().Remove(txt_input.Text.Length - 1);
+                        this.txt_input.Text = txt_input.Text.ToString().Trim().Remove(Math.Max(txt_input.Text.ToString().Trim().Length - 1, 0));
                         this.txt_input.Select(txt_input.Text.Length, 0);
                         return;
                     }

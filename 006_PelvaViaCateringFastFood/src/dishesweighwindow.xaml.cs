@@ -288,13 +288,13 @@ namespace PelvaVia.Catering.FastFood
                     ToastControlsClass.makeText(this.mainWrap, Application.Current.TryFindResource("str_Pleaseenterthecorrectweight").ToString()).show();
                     // A non-numeric entry loses its last character. That edit raises TextChanged
                     // again, so the shortened text is checked in turn.
-                    this.txt_input.Text = this.txt_input.Text.ToString().Trim().Remove(txt_input.Text.Length - 1);
+                    this.txt_input.Text = this.txt_input.Text.ToString().Trim().Remove(Math.Max(txt_input.Text.Trim().Length - 1, 0));
                     return;
                 }
                 // Values that fail the IsMoney3 format lose their last character the same way.
                 if (!ValidateUtil.IsMoney3(this.txt_input.Text.ToString().Trim()) && this.txt_input.Text.Length >= 1)
                 {
-                    this.txt_input.Text = this.txt_input.Text.ToString().Trim().Remove(txt_input.Text.Length - 1);
+                    this.txt_input.Text = this.txt_input.Text.ToString().Trim().Remove(Math.Max(txt_input.Text.Trim().Length - 1, 0));
                     this.txt_input.Select(this.txt_input.Text.Length, 0);
                     return;
                 }
