@@ -59,7 +59,7 @@ namespace PelvaVia.Catering.FastFood.FastFood
             }
 
             //有翻页
-            pageCount = config.data.OrderByDescending(s => s.page).First().page;
+            pageCount = config.data.Any() ? config.data.OrderByDescending(s => s.page).First().page : 1;
             // The extra 30-pixel row below the configured rows holds the pager. It is only added
             // when there is more than one page.
             if (pageCount > 1)
