@@ -36,6 +36,7 @@ namespace PelvaVia.Catering.FastFood.FastFood
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            grid1 = FindName("grid1") as Grid;
             BeginLoadPayment();
         }
 
@@ -317,7 +318,13 @@ namespace PelvaVia.Catering.FastFood.FastFood
         private void EndLoadPayment(IAsyncResult ar)
         {
             LoadPaymentHandler executeSQLDel = ar.AsyncState as LoadPaymentHandler;
-            executeSQLDel.EndInvoke(ar);
+            try
+            {
+                executeSQLDel.EndInvoke(ar);
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private void LoadPayment()
@@ -578,8 +585,8 @@ namespace PelvaVia.Catering.FastFood.FastFood
         {
             try
             {
-                // After unload, grid1 is null, so a later Bind call would fail inside its catch
-                // and leave nothing shown.
+                // After unload, grid1 is null until the control is loaded again, when it is
+                // looked up by name.
                 grid1 = null;
             }
             catch (Exception)
