@@ -1,6 +1,7 @@
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -52,10 +53,9 @@ namespace PelvaVia.Catering.FastFood.FastFoodControl
                         this.dishesno.Visibility = System.Windows.Visibility.Visible;
                     }
                     this.dishesNameBig.Text = dishes.dishesName;
-                    // Only the first unit in dishesdns sets the prices. A non-null but empty list
-                    // throws here, and the catch below swallows the error, leaving the tile partly
-                    // filled.
-                    if (dishes.dishesdns != null)
+                    // Only the first unit in dishesdns sets the prices. An empty list is treated
+                    // like a missing one.
+                    if (dishes.dishesdns != null && dishes.dishesdns.Any())
                     {
                         this.dishesPrice.Text = dishes.dishesdns[0].pricea.ToString("F2");
                         // A special offer outranks the member price. The member line shows only
