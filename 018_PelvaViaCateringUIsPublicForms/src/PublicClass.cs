@@ -1275,6 +1275,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
         public static List<Toppings> setToppingsList(double PackageOrderCount, double PackageOrderStandardCount, List<Toppings> toppingsList, double txtCount)
         {
             int tpidOptemp = 0;
+            HashSet<int> seenTpids = new HashSet<int>();
             var tlistTmp = new List<Toppings>();
             for (int i = 0; i < toppingsList.Count; i++)
             {
@@ -1283,10 +1284,9 @@ namespace PelvaVia.Catering.UIs.PublicForms
             toppingsList.Clear();
             for (int i = 0; i < tlistTmp.Count; i++)
             {
-                // Only a change from the previous tpid starts a new group. Non-adjacent rows with
-                // the same tpid are scaled again, and rows with tpid 0 are skipped because the
-                // tracker starts at 0.
-                if (tlistTmp[i].tpid != tpidOptemp)
+                // Only the first row of each tpid starts a group, wherever its repeats sit, and
+                // rows with tpid 0 are skipped because the tracker starts at 0.
+                if (tlistTmp[i].tpid != tpidOptemp && seenTpids.Add(tlistTmp[i].tpid))
                 {
                     var tpidcount = tlistTmp.Where(t => t.tpid == tlistTmp[i].tpid).ToList().Count();
                     // copies = PackageOrderCount × (sameTpidRows ÷ (txtCount ÷ standardCount)),
@@ -1363,6 +1363,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 return;
             }
             int tpidOptemp = 0;
+            HashSet<int> seenTpids = new HashSet<int>();
             var tlistTmp = new List<Toppings>();
             foreach (var item in mc.toppingsList)
             {
@@ -1373,7 +1374,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
             mc.toppingsList.Clear();
             for (int i = 0; i < tlistTmp.Count; i++)
             {
-                if (tlistTmp[i].tpid != tpidOptemp)
+                if (tlistTmp[i].tpid != tpidOptemp && seenTpids.Add(tlistTmp[i].tpid))
                 {
 
                     var tpidcount = tlistTmp.Where(t => t.tpid == tlistTmp[i].tpid).ToList().Count();

@@ -223,15 +223,14 @@ namespace PelvaVia.Catering.WpfControls
             int toppingsId = 0;
             DishesCon.ToppingDetailControl tppdc;
             List<Toppings> ChildrenToppingsToDelList = new List<Toppings>();
+            HashSet<int> seenTpids = new HashSet<int>();
             if (toppingsListTmp != null)
             {
                 //遍历当前购物车的加菜
                 foreach (Toppings ToppingsTmp in toppingsListTmp)
                 {
-                    // Entries with the same tpid are expected to sit next to each other; only the
-                    // first of each run creates a row, so a repeated tpid further on gives a
-                    // second row.
-                    if (ToppingsTmp.tpid != toppingsId)
+                    // Only the first entry of each tpid creates a row, wherever its repeats sit.
+                    if (ToppingsTmp.tpid != toppingsId && seenTpids.Add(ToppingsTmp.tpid))
                     {
                        
                         // Dishes with a non-zero byDishesId take each topping's free flag from

@@ -316,20 +316,20 @@ namespace PelvaVia.Catering.FastFood.FastFoodControl
 
         /// <summary>
         /// The method shows one detail row per distinct tpid and rebuilds toppingsList on the
-        /// model. Entries with the same tpid are only merged when they are adjacent, because it
-        /// compares against the previous tpid.
+        /// model. Entries with the same tpid are merged wherever they appear in the list.
         /// </summary>
         public void ToppingRefresh(MenuClass MenuClsTmp, List<Toppings> toppingsListTmp)
         {
                 spTopping.Children.Clear();
                 int tpid = 0;
                 List<Toppings> lstT = new List<Toppings>();
+                HashSet<int> seenTpids = new HashSet<int>();
 
             if (toppingsListTmp != null)
             {
                 foreach (Toppings ToppingsTmp in toppingsListTmp)
                 {
-                    if (ToppingsTmp.tpid != tpid)
+                    if (ToppingsTmp.tpid != tpid && seenTpids.Add(ToppingsTmp.tpid))
                     {
                         int tpCount = toppingsListTmp.Where(t => t.tpid == ToppingsTmp.tpid).ToList().Count;
                         if (MenuClsTmp != null)
@@ -370,7 +370,7 @@ namespace PelvaVia.Catering.FastFood.FastFoodControl
                 }
             }
 
-            // The original list is replaced by lstT, where each first-of-run topping is repeated
+            // The original list is replaced by lstT, where each first-seen topping is repeated
             // tpCount times; toppingorders is reset to empty.
             MenuClsTmp.toppingorders = new List<Toppings>();
             MenuClsTmp.toppingsList = new List<Toppings>();

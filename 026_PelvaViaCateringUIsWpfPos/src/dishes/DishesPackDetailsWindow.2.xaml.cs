@@ -707,12 +707,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             //设置toppings
             spToppings.Children.Clear();
             int tpid = 0;
+            HashSet<int> seenTpids = new HashSet<int>();
             foreach (var ToppingsTmp in PackageOrderCtlTmp.menuclass.toppingsList)
             {
-                // Entries with the same tpid are expected to sit next to each other, so one
-                // ToppingDetailControl is added per run. If the same tpid shows up again later in
-                // the list, it gets a second control.
-                if (ToppingsTmp.tpid != tpid)
+                // One ToppingDetailControl is added per tpid, wherever its repeats sit.
+                if (ToppingsTmp.tpid != tpid && seenTpids.Add(ToppingsTmp.tpid))
                 {
                     double toppingCount = PackageOrderCtlTmp.menuclass.toppingsList.Where(t => t.tpid == ToppingsTmp.tpid).ToList().Count;
                     // The ratio between the count box and the standard quantity gives the old
