@@ -25,6 +25,7 @@ namespace PelvaVia.Catering.FastFood.FastFoodControl
         public YouHuiControl(string txtName, double txtAmount, int activityType)
         {
             InitializeComponent();
+            Loaded += YouHuiControl_Loaded;
             TxtbYouHuiName.Text = txtName;
             // Shows the amount with two decimals, rounding as needed: 5 shows as 5.00 and 2.345 as
             // a two-decimal value.
@@ -41,9 +42,15 @@ namespace PelvaVia.Catering.FastFood.FastFoodControl
         /// <param name="e"></param>
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Removes both text blocks from the grid on unload, so the row appears empty if it is
-            // shown again.
+            // Removes both text blocks from the grid on unload; they are added back when the row
+            // is loaded again.
             gdmain.Children.Clear();
+        }
+
+        private void YouHuiControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (!gdmain.Children.Contains(TxtbYouHuiName)) gdmain.Children.Add(TxtbYouHuiName);
+            if (!gdmain.Children.Contains(TxtbAmount)) gdmain.Children.Add(TxtbAmount);
         }
         #endregion
     }
