@@ -163,7 +163,7 @@ namespace PelvaVia.Catering.FastFood
                 ToastControlsClass.makeText(this.mainWrap, Application.Current.TryFindResource("str_Pleaseentertheweight").ToString()).show();
                 return;
             }
-            // This limit is only quoted in the error message: 500000 for 斤 or no unit, 1000 for
+            // The converted amount may not exceed this limit: 500000 for 斤 or no unit, 1000 for
             // 千克, and 1000000 for any other unit.
             int defaultNum = 1000000;
             if (string.IsNullOrEmpty(this.DishesClas.weighdnname))
@@ -184,7 +184,7 @@ namespace PelvaVia.Catering.FastFood
             // Converts the typed value from the scale unit into the dish's unit. Txt_input is
             // whichever box last had focus or text change.
             string amount_str = new OperateService().WeightConvert(string.IsNullOrEmpty(scaleUnit) ? "千克" : scaleUnit, string.IsNullOrEmpty(this.DishesClas.weighdnname) ? "斤" : this.DishesClas.weighdnname, txt_input.Text);
-            if (double.Parse(this.TxtCZcount.Text) > double.Parse(amount_str))
+            if (double.Parse(amount_str) > defaultNum)
             {
                 ToastControlsClass.makeText(this.mainWrap, string.Format(Application.Current.TryFindResource("str_Theweightcannotexceed1000").ToString(), (defaultNum) + (string.IsNullOrEmpty(this.DishesClas.weighdnname) ? "斤" : this.DishesClas.weighdnname))).show();
                 return;
