@@ -55,6 +55,7 @@ namespace DalberexPayAnimatedGIF
             {
                 if (DalberexPay.Properties.Resources.clerdata != null)
                 {
+                    ReleaseBitmap();
                     _bitmap = DalberexPay.Properties.Resources.clerdata;
                     this.Width = _bitmap.Width;
                     this.Height = _bitmap.Height;
@@ -67,6 +68,7 @@ namespace DalberexPayAnimatedGIF
             {
                 if (DalberexPay.Properties.Resources.paywait != null)
                 {
+                    ReleaseBitmap();
                     _bitmap = DalberexPay.Properties.Resources.paywait;
                     this.Width = _bitmap.Width;
                     this.Height = _bitmap.Height;
@@ -79,6 +81,7 @@ namespace DalberexPayAnimatedGIF
             {
                 if (DalberexPay.Properties.Resources.loading != null)
                 {
+                    ReleaseBitmap();
                     _bitmap = DalberexPay.Properties.Resources.loading;
                     this.Width = _bitmap.Width;
                     this.Height = _bitmap.Height;
@@ -91,6 +94,7 @@ namespace DalberexPayAnimatedGIF
             {
                 if (DalberexPay.Properties.Resources.paywait != null)
                 {
+                    ReleaseBitmap();
                     _bitmap = DalberexPay.Properties.Resources.paywait;
                     this.Width = _bitmap.Width;
                     this.Height = _bitmap.Height;
@@ -113,6 +117,15 @@ namespace DalberexPayAnimatedGIF
         public void StopAnimate()
         {
             System.Drawing.ImageAnimator.StopAnimate(this._bitmap, OnFrameChanged);
+        }
+
+        private void ReleaseBitmap()
+        {
+            if (this._bitmap != null)
+            {
+                StopAnimate();
+                this._bitmap.Dispose();
+            }
         }
 
         /// <summary>
