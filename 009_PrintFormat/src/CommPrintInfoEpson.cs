@@ -277,6 +277,7 @@ namespace PrintFormat
                 {
                     RetcomBytes.AddRange(GetLFCR());
                 }
+                isFullRow = false;
             }
             return RetcomBytes.ToArray();
 
@@ -385,6 +386,7 @@ namespace PrintFormat
                 {
                     LinPrintBytes1.AddRange(GetLFCR());
                 }
+                isFullRow = false;
                 // Counts every row that is not ignored, hidden ones included, so a chunk covers 20
                 // template rows rather than 20 printed lines.
                 rstCount++;
@@ -860,6 +862,7 @@ namespace PrintFormat
                     // 50 gives 20 columns. A Chinese normal font has byteLength 2, so maxLength is
                     // 10, and 6 characters get (10 - 6) * 2 = 8 spaces.
                     int byteLength = GetByteLength(aPrintCol);
+                    if (srcStrLen <= maxLength)
                     switch (aPrintCol.Align)
                     {
                         case EnumAlignType.alignLeft:                            
