@@ -233,7 +233,7 @@ namespace PrintFormat
                             else if (pc.SizeOver != EnumSizeOverType.DISCARD && (pc.ThisText.Length - btsPrintLen) > 0)
                             {
                                 //匹配打印出来的个数，如果文字，打印出来的长度与元真正的文字长度不等，则为，多出的文字舍弃掉  只保留和所打印相同个数文字
-                                pc.ThisText = pc.ThisText.Substring(0, pc.ThisText.Length - btsPrintLen);
+                                pc.ThisText = pc.ThisText.Substring(btsPrintLen);
                                 isFullRow = true; 
                             }
                             else
@@ -349,7 +349,7 @@ namespace PrintFormat
                             else if (pc.SizeOver != EnumSizeOverType.DISCARD && (pc.ThisText.Length - btsPrintLen) > 0)
                             {
                                 //匹配打印出来的个数，如果文字，打印出来的长度与元真正的文字长度不等，则为，多出的文字舍弃掉  只保留和所打印相同个数文字
-                                pc.ThisText = pc.ThisText.Substring(0, pc.ThisText.Length - btsPrintLen);
+                                pc.ThisText = pc.ThisText.Substring(btsPrintLen);
                                 isFullRow = true;
                             }
                             else

@@ -212,6 +212,7 @@ namespace PrintFormat
                 if (aRow.Ingore)
                     continue;
                 variantLength = 0;
+                isOverFlow = false;
                 aRowPrintInfo.Clear();
                 tmpTotalColMaxSize = 0;
                 for (int i = 0; i < aRow.ColCount; i++)
@@ -259,7 +260,7 @@ namespace PrintFormat
                             }
                             else if (aCol.SizeOver != EnumSizeOverType.DISCARD && aCol.ThisText.Length - colMsgByteCount > 0)
                             {
-                                aCol.ThisText = aCol.ThisText.Substring(0, aCol.ThisText.Length - colMsgByteCount);
+                                aCol.ThisText = aCol.ThisText.Substring(colMsgByteCount);
                                 isOverFlow = true;
                             }
                             else
@@ -333,6 +334,7 @@ namespace PrintFormat
                 if (aRow.Ingore)
                     continue;
                 variantLength = 0;
+                isOverFlow = false;
                 aRowPrintInfo.Clear();
                 tmpTotalColMaxSize = 0;
                 for (int i = 0; i < aRow.ColCount; i++)
@@ -372,7 +374,7 @@ namespace PrintFormat
                             }
                             else if (aCol.SizeOver != EnumSizeOverType.DISCARD && aCol.ThisText.Length - colMsgByteCount > 0)
                             {
-                                aCol.ThisText = aCol.ThisText.Substring(0, aCol.ThisText.Length - colMsgByteCount);
+                                aCol.ThisText = aCol.ThisText.Substring(colMsgByteCount);
                                 isOverFlow = true;
                             }
                             else
@@ -863,6 +865,7 @@ namespace PrintFormat
                 maxlength = GetPrintableStringLength(aPrintCol.MaxSize, aPrintCol);
                 //2 - Get Source String Length,if sourceLength > MaxLength,Get Three Types to Print
                 int sourceLength = SourceStr.Length;
+                printMessage = SourceStr;
 
                 // This changes the column itself, so once a zero-width CUTSTRING column is seen it
                 // stays DISCARD for later rows and calls.
@@ -905,19 +908,19 @@ namespace PrintFormat
                 switch (aPrintCol.Align)
                 {
                     case EnumAlignType.alignLeft:
-                        printMessage = SourceStr + CommConst.Space((maxlength - sourceLength) * PrintWordLength, " ");
+                        printMessage = printMessage + CommConst.Space((maxlength - sourceLength) * PrintWordLength, " ");
                         break;
                     case EnumAlignType.alignRight:
-                        printMessage = CommConst.Space((maxlength - sourceLength) * PrintWordLength, " ") + SourceStr;
+                        printMessage = CommConst.Space((maxlength - sourceLength) * PrintWordLength, " ") + printMessage;
                         break;
                     case EnumAlignType.alignMIDDLE:
                         // Each side gets half of the padding, rounded down, so 7 spare positions
                         // give 3 on each side.
                         string tmpWord = CommConst.Space((maxlength - sourceLength) * PrintWordLength / 2, " ");
-                        printMessage = tmpWord + SourceStr + tmpWord;
+                        printMessage = tmpWord + printMessage + tmpWord;
                         break;
                     default:
-                        printMessage = SourceStr + CommConst.Space((maxlength - sourceLength) * PrintWordLength, " ");
+                        printMessage = printMessage + CommConst.Space((maxlength - sourceLength) * PrintWordLength, " ");
                         break;
                 }
             }
