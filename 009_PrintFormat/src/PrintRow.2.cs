@@ -221,9 +221,10 @@ namespace PrintFormat
         /// <returns></returns>
         public PrintRow Clone()
         {
-            // The clone gets the current RowType as both RowType and OriginalRowType, because this
-            // constructor sets both from one value.
+            // This constructor sets RowType and OriginalRowType from one value, so the original
+            // type is copied separately afterwards.
             PrintRow clone = new PrintRow(RowType, RowName, Ingore, IsHideCommandLine, HideVariantEmptyLine);
+            clone.mOriginalRowType = this.mOriginalRowType;
             for (int i = 0; i < this.mCols.Count; i++)
             {
                 PrintCol tmpCol = new PrintCol();
