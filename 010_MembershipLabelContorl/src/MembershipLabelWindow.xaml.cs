@@ -121,6 +121,7 @@ namespace MembershipLabelContorl
             userListIndex = 0;
             consumptionCurrentPage = 0;
             consumptionPages = 0;
+            mstrList.Clear();
 
             userListS = (List<UserAccountInfo>)obj[0];
 
