@@ -29,6 +29,7 @@ namespace MembershipLabelContorl
         private int pageCountMembershipTag = 0;    //标签总页数
 
         String MembershipTagTypeID = "";              //标签类型ID
+        private string currentSearchStr = "";         //当前搜索条件
 
         RadioButton rad;
         CheckBox Chbox;
@@ -220,6 +221,7 @@ namespace MembershipLabelContorl
             try
             {
                 
+                currentSearchStr = searchStr;
                 // An empty id means "all categories". A null id, as set when a button has no Tag,
                 // instead matches only tags whose classify_id is null.
                 if (MembershipTagId == "")
@@ -397,8 +399,8 @@ namespace MembershipLabelContorl
             (sender as Image).Source = new BitmapImage(uriLDown);
             try
             {
-                // Next-page wraps to the first page after the last. It reloads without search
-                // text, so paging through search results shows the unfiltered category.
+                // Next-page wraps to the first page after the last. It reloads with the current
+                // search text, so paging through search results keeps the filter.
                 if (pageIndexMembershipTag + 1 < pageCountMembershipTag)
                 {
                     pageIndexMembershipTag++;
@@ -407,7 +409,7 @@ namespace MembershipLabelContorl
                 {
                     pageIndexMembershipTag = 0;
                 }
-                LoadMembershipTag(MembershipTagTypeID, pageIndexMembershipTag,"");
+                LoadMembershipTag(MembershipTagTypeID, pageIndexMembershipTag, currentSearchStr);
             }
             catch (Exception)
             {
@@ -627,7 +629,8 @@ namespace MembershipLabelContorl
                         if (getfromWindowFlagClass.membershipTag.Count > 0)
                         {
                             // Every search restarts at page 0 within the current category.
-                            LoadMembershipTag(MembershipTagTypeID, 0, msgTmp);
+                            pageIndexMembershipTag = 0;
+                            LoadMembershipTag(MembershipTagTypeID, pageIndexMembershipTag, msgTmp);
                         }
                     }
                     else
