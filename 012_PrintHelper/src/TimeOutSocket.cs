@@ -21,7 +21,7 @@ namespace PrintHelper
             // would report success at once.
             TimeoutObject.Reset();
             // Milliseconds to wait for the attempt.
-            int pport = 1000;
+            int pport = timeoutMSec;
 
             string address = Convert.ToString(remoteEndPoint.Address); 
             int port = remoteEndPoint.Port; 
@@ -30,12 +30,20 @@ namespace PrintHelper
             SocketType.Stream, ProtocolType.Tcp);
 
             // 接続開始
-            socket.BeginConnect(address, port, new AsyncCallback(CallBackMethod), socket);
+            IAsyncResult ar = socket.BeginConnect(address, port, new AsyncCallback(CallBackMethod), socket);
 
             // タイムアウトかどうかの判定
             if (TimeoutObject.WaitOne(pport, false))
             {
-                bRet = true;
+                try
+                {
+                    socket.EndConnect(ar);
+                    bRet = true;
+                }
+                catch (SocketException)
+                {
+                    bRet = false;
+                }
             }
             else
             {
@@ -44,8 +52,8 @@ namespace PrintHelper
             // Shutdown requires a connected socket.
             if (socket.Connected) { 
                 socket.Shutdown(SocketShutdown.Both);
-                socket.Close();
             }
+            socket.Close();
             return bRet;
         }
 
