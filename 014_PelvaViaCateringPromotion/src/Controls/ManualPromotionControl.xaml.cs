@@ -313,7 +313,7 @@ namespace PelvaVia.Catering.Promotion.Controls
                     {
                         if(Authorize((ManualPromotionBean)cb.Tag))
                         {
-                            cb.IsChecked = true;
+                            setCheckBoxChecked(cb);
                         }
                         else
                         {
