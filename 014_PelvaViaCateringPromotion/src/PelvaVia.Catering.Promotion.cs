@@ -401,7 +401,7 @@ namespace PelvaVia.Catering.Promotion
             {
                 // Any successful reply whose list is non-empty is cached as JSON text. Every
                 // failure path sets the cache back to "", so the next call retries the request.
-                if (!string.IsNullOrEmpty(resModel.list.ToString()))
+                if (resModel.list != null && !string.IsNullOrEmpty(resModel.list.ToString()))
                 {
                     try
                     {
