@@ -277,11 +277,11 @@ namespace PelvaVia.Catering.Promotion
 					foreach (HighGradeCouponBean bean in highGradeCouponBeanList)
 					{
 						// A coupon is usable when it has no minimum (enable_amount <= 0) or the
-						// spend reaches the minimum. pf.Add throws if two allowed coupons share a
-						// template_id.
+						// spend reaches the minimum. Allowed coupons that share a template_id are
+						// recorded once.
 						if (bean.getEnable_amount() <= 0 || bean.getEnable_amount() <= totalPrice)
 						{
-							pf.Add(bean.getTemplate_id(), 1);
+							pf[bean.getTemplate_id()] = 1;
 						}
 					}
 				}
