@@ -56,7 +56,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						takenNum += useNum;
                         DishesBean promoDish = dishesBean;
                         promoDish.setPromoNum(useNum);
-						dishesBean.setLocalTakenNum(useNum);
+						dishesBean.setLocalTakenNum(dishesBean.getLocalTakenNum() + useNum);
 						// The rule price is in fen, so multiplying by 0.01 gives yuan. Example:
 						// 500 becomes 5.00. It is then clamped to 0 to orgprice, so a unit is
 						// never discounted below zero.
@@ -142,7 +142,21 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						if (promoDishes.Count > 1)
 						{
 							DishesBean lstOne = promoDishes[promoDishes.Count - 1];
-							lstOne.setPromoPrice(lstOne.getPromoPrice().sub(diff));
+							if (lstOne.getPromoNum() > 1.0)
+							{
+								lstOne.setCount(lstOne.getCount() - 1.0);
+								lstOne.setPromoNum(lstOne.getPromoNum() - 1.0);
+								DishesBean lstSplit = (DishesBean)lstOne.Clone();
+								lstSplit.setDishesno($"{Common.getUUID()}|{lstSplit.getDishesno()}");
+								lstSplit.setCount(1.0);
+								lstSplit.setPromoNum(1.0);
+								lstSplit.setPromoPrice(lstSplit.getPromoPrice().sub(diff));
+								allDishes.Add(lstSplit);
+							}
+							else
+							{
+								lstOne.setPromoPrice(lstOne.getPromoPrice().sub(diff));
+							}
 						}
 						else if (takenNum > 1.0)
 						{

@@ -53,7 +53,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						takenNum = takenNum.add(useNum);
 						DishesBean promoDish = dishesBean;
 						promoDish.setPromoNum(useNum);
-						dishesBean.setLocalTakenNum(useNum);
+						dishesBean.setLocalTakenNum(dishesBean.getLocalTakenNum().add(useNum));
 						// Converts the rule price from fen to yuan and clamps it to 0 to orgprice.
 						// It becomes the unit promo price, and orgprice minus it is the unit
 						// discount.
@@ -133,7 +133,21 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						if (promoDishes.Count > 1)
 						{
 							DishesBean lstOne = promoDishes[promoDishes.Count - 1];
-							lstOne.setPromoPrice(lstOne.getPromoPrice().sub(diff));
+							if (lstOne.getPromoNum() > 1.0)
+							{
+								lstOne.setCount(lstOne.getCount() - 1.0);
+								lstOne.setPromoNum(lstOne.getPromoNum() - 1.0);
+								DishesBean lstSplit = (DishesBean)lstOne.Clone();
+								lstSplit.setDishesno($"{Common.getUUID()}|{lstSplit.getDishesno()}");
+								lstSplit.setCount(1.0);
+								lstSplit.setPromoNum(1.0);
+								lstSplit.setPromoPrice(lstSplit.getPromoPrice().sub(diff));
+								allDishes.Add(lstSplit);
+							}
+							else
+							{
+								lstOne.setPromoPrice(lstOne.getPromoPrice().sub(diff));
+							}
 						}
 						else if (takenNum > 1.0)
 						{

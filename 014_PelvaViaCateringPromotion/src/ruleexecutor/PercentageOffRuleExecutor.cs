@@ -39,7 +39,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 							takenNum += useNum;
 							DishesBean promoDish = dishesBean;
 							promoDish.setPromoNum(useNum);
-							dishesBean.setLocalTakenNum(useNum);
+							dishesBean.setLocalTakenNum(dishesBean.getLocalTakenNum() + useNum);
 							NumberRuleDataBean ruleDataBean = ruleData.getRuleData()[0] as NumberRuleDataBean;
 							double promoPrice = dishesBean.getOrgprice().mul(ruleDataBean.getPrice().mul("0.01"));
 							if (promoPrice < 0.0)
