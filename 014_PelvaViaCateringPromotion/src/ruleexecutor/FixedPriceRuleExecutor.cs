@@ -43,8 +43,8 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						{
 							continue;
 						}
-						// This uses the untaken quantity across all dishes, not just this dish.
-						double takenNumTemp = getAllUntakenNum(allDishes);
+						// This uses the untaken quantity of this dish only.
+						double takenNumTemp = getUntakenNum(dishesBean);
 						if (dishesBean.getIsMatched() <= 0.0 || takenNumTemp <= 0.0)
 						{
 							continue;
