@@ -265,9 +265,9 @@ namespace PelvaVia.Catering.Promotion.trigger
             }
             bool in_array = false;
             foreach (String item in array) {
-                // Prefix match: an entry "10" matches dish numbers "10", "101" and "1002", so an
-                // entry matches a whole group of numbers.
-                if (str.StartsWith(item)) {
+                // Exact match, or the number followed by "_" and its unit id: an entry "10"
+                // matches dish numbers "10" and "10_2", not "101" or "1002".
+                if (str.Equals(item) || str.StartsWith(item + "_")) {
                     in_array = true;
                     break;
                 }
