@@ -97,8 +97,10 @@ namespace PelvaVia.Catering.Promotion.trigger
                 {
 
                     dishesItem.setIsMatched(1);
-                    // Add throws if two lines share a dish number.
-                    matchedItems.Add(dishesItem.getDishesno(), dishesUntakenNum);
+                    // Lines that share a dish number are summed under one key.
+                    double existingNum;
+                    matchedItems.TryGetValue(dishesItem.getDishesno(), out existingNum);
+                    matchedItems[dishesItem.getDishesno()] = ArithHelper.add(existingNum, dishesUntakenNum);
                     matchedNum = ArithHelper.add(matchedNum, dishesUntakenNum);
                     // Adds the unit price once per line, not multiplied by the quantity.
                     matchedPrice = ArithHelper.add(matchedPrice, dishesItem.getOrgprice());
