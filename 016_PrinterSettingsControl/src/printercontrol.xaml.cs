@@ -18,6 +18,12 @@ namespace PrinterSettingsControl
         /// null.
         /// </summary>
         public printerdevice printerdevice = new printerdevice();
+
+        /// <summary>
+        /// Children and printer kept while the row is out of the tree, put back on Loaded.
+        /// </summary>
+        private UIElement[] savedChildren;
+        private printerdevice savedPrinterdevice;
         #endregion
 
         #region 构造函数
@@ -39,6 +45,14 @@ namespace PrinterSettingsControl
                 // Any exception in this method, including a missing resource making
                 // TryFindResource return null before ToString, is swallowed and leaves the
                 // remaining labels blank.
+                if (this.printerdevice == null)
+                    this.printerdevice = savedPrinterdevice;
+                if (savedChildren != null && gdMain.Children.Count == 0)
+                {
+                    foreach (UIElement child in savedChildren)
+                        gdMain.Children.Add(child);
+                }
+                savedChildren = null;
                 lblpdno.Content = this.printerdevice.pdno;
                 lblpdname.Content = this.printerdevice.pdname;
 
@@ -115,7 +129,10 @@ namespace PrinterSettingsControl
             try
             {
                 // Clears the row's children and drops the printer reference when the row leaves
-                // the tree.
+                // the tree; Loaded puts both back.
+                savedChildren = new UIElement[gdMain.Children.Count];
+                gdMain.Children.CopyTo(savedChildren, 0);
+                savedPrinterdevice = this.printerdevice;
                 gdMain.Children.Clear();
                 this.printerdevice = null;
             }
