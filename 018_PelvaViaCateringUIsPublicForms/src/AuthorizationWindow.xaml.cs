@@ -205,7 +205,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     data = data.Take(len).ToArray();
-                    if (PublicClass.fingerprintListResponseModel != null && PublicClass.fingerprintListResponseModel.code == "0" && PublicClass.fingerprintListResponseModel.list != null && PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists != null && PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists.Count > 0)
+                    if (PublicClass.fingerprintListResponseModel != null && PublicClass.fingerprintListResponseModel.code == "0" && PublicClass.fingerprintListResponseModel.list != null && PublicClass.fingerprintListResponseModel.list.Any() && PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists != null && PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists.Count > 0)
                     {
                         int i = 0;
                         List<Tuple<int, int>> ef = new List<Tuple<int, int>>();

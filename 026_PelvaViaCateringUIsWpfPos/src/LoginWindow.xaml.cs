@@ -3000,7 +3000,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     }
                     #endregion
                     data = data.Take(len).ToArray();
-                    if (PublicClass.fingerprintListResponseModel != null && PublicClass.fingerprintListResponseModel.code == "0" && PublicClass.fingerprintListResponseModel.list != null && PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists != null && PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists.Count > 0)
+                    if (PublicClass.fingerprintListResponseModel != null && PublicClass.fingerprintListResponseModel.code == "0" && PublicClass.fingerprintListResponseModel.list != null && PublicClass.fingerprintListResponseModel.list.Any() && PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists != null && PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists.Count > 0)
                     {
                         int idx = 0;
                         List<Tuple<int, int>> idList = new List<Tuple<int, int>>();
