@@ -218,14 +218,13 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 MessageTitle = title;
                 this.gdClse.Visibility = System.Windows.Visibility.Visible;
 
-                // The content must contain a full-width comma '，' with at least one character
-                // after it. Otherwise the split or Substring throws, and the empty catch skips the
-                // rest of this setup. Example: "A，B。" shows "A" on the first line and "B" on the
-                // second; text after a second comma is dropped.
+                // The content is split on the full-width comma '，'. Example: "A，B。" shows "A" on
+                // the first line and "B" on the second; text after a second comma is dropped.
+                // Without a comma, or with nothing after it, the second line stays empty.
                 string[] split = content.Split('，');
                 MessageContent = split[0];
                 this.messageContent.Margin = new System.Windows.Thickness(0, -70, 0, 0);
-                this.messageContent2.Text = split[1].Substring(0, split[1].Length - 1);
+                this.messageContent2.Text = split.Length > 1 && split[1].Length > 0 ? split[1].Substring(0, split[1].Length - 1) : "";
                 this.messageContent2.Foreground = new System.Windows.Media.SolidColorBrush((Color)System.Windows.Media.ColorConverter.ConvertFromString("#333333"));
                 this.messageContent2.Visibility = System.Windows.Visibility.Visible;
                 this.messageContent2.Margin = new System.Windows.Thickness(0, -180, 0, 0);
@@ -316,7 +315,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                         string[] split = content.Split('，');
                         MessageContent = split[0];
                         this.messageContent.Margin = new System.Windows.Thickness(0, -70, 0, 0);
-                        this.messageContent2.Text = split[1].Substring(0, split[1].Length - 1);
+                        this.messageContent2.Text = split.Length > 1 && split[1].Length > 0 ? split[1].Substring(0, split[1].Length - 1) : "";
                         this.messageContent2.Foreground = new System.Windows.Media.SolidColorBrush((Color)System.Windows.Media.ColorConverter.ConvertFromString("#333333"));
                         this.messageContent2.Visibility = System.Windows.Visibility.Visible;
                         this.messageContent2.Margin = new System.Windows.Thickness(0, -180, 0, 0);
@@ -428,7 +427,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
         }
         /// <summary>
         /// Public so code can dismiss the shared loading box. It returns false, like Cancel, and
-        /// clears the shared reference.
+        /// clears the shared reference when this is the shared loading box.
         /// </summary>
         public void GdClseMouseDown()
         {
@@ -442,7 +441,6 @@ namespace PelvaVia.Catering.UIs.PublicForms
             }
             try
             {
-                MsgBoxLoading = null;
                 WindowCloseFlushMemory();
             }
             catch (Exception)
@@ -542,10 +540,12 @@ namespace PelvaVia.Catering.UIs.PublicForms
             try
             {
                 UpLoading.StopAnimate();
-                // This clears the shared loading reference even when this window is a different
-                // MsgBox, so closing any MsgBox makes the next MsgBoxErrLoading call build a new
-                // one.
-                MsgBoxLoading = null;
+                // This clears the shared loading reference only when this window is the shared
+                // loading box, so the next MsgBoxErrLoading call then builds a new one.
+                if (MsgBoxLoading == this)
+                {
+                    MsgBoxLoading = null;
+                }
                 this.messageTitle = null;
                 this.bordertitleT = null;
                 this.clse = null;

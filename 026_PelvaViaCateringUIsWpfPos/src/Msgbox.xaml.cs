@@ -24,9 +24,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
             // callers passing those exact strings get it even with isNetworkError left at 0.
             if (isNetworkError == 1 || content == Application.Current.FindResource("str_TheAPIinterfaceisnotrespondingTryingtoreconnect").ToString() || content == Application.Current.FindResource("m_1000").ToString())
             {
-                // Always uses ShowType 1 with flag 1, so content must contain a full-width comma
-                // '，'; otherwise strContent[1] throws and the surrounding catch leaves the window
-                // half set up.
+                // Always uses ShowType 1 with flag 1, so the content is split on the full-width
+                // comma '，' into two lines.
                 MsgBoxNetworkError(title, content, msgboxButton, 1, 1);
             }
             else
@@ -221,14 +220,14 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     if (flag == 1)
                     {
                         // Example: "A，B." gives "A" as the first line, and the second line "B" has
-                        // its last character cut off. Content without '，' throws on strContent[1];
-                        // an empty second part throws in Substring.
+                        // its last character cut off. Content without '，', or with nothing after
+                        // it, leaves the second line empty.
                         string[] strContent = content.Split('，');
                         MessageContent = strContent[0];
                         // The negative margins pull both lines up into the auto rows, so the text
                         // overlaps the icon area by layout design.
                         messageContent.Margin = new Thickness(0,-70,0,0);
-                        messageContent2.Text = strContent[1].Substring(0, strContent[1].Length - 1);
+                        messageContent2.Text = strContent.Length > 1 && strContent[1].Length > 0 ? strContent[1].Substring(0, strContent[1].Length - 1) : "";
                         messageContent2.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#333333"));
                         messageContent2.Visibility = System.Windows.Visibility.Visible;
                         messageContent2.Margin = new Thickness(0, -180, 0, 0);
@@ -355,12 +354,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     gdClse.Visibility = System.Windows.Visibility.Visible;
                     if (flag == 1)
                     {
-                        // Same split rule as above: content needs a '，', and the second part loses
-                        // its last character.
+                        // Same split rule as above: the second part loses its last character.
                         string[] strContent = content.Split('，');
                         MessageContent = strContent[0];
                         messageContent.Margin = new Thickness(0, -70, 0, 0);
-                        messageContent2.Text = strContent[1].Substring(0, strContent[1].Length - 1);
+                        messageContent2.Text = strContent.Length > 1 && strContent[1].Length > 0 ? strContent[1].Substring(0, strContent[1].Length - 1) : "";
                         messageContent2.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#333333"));
                         messageContent2.Visibility = System.Windows.Visibility.Visible;
                         messageContent2.Margin = new Thickness(0, -180, 0, 0);
