@@ -621,11 +621,11 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 if (MenuClsTmp.packageFlag == 1)
                 {
                     getMenuMenuListRes.billdetailedid = MenuClsTmp.packagedetailedid;//票单明细ID
-                    getMenuMenuListRes.billdetailedid = MenuClsTmp.packageitemid;//i套餐明细ID
+                    getMenuMenuListRes.packagedetailedid = MenuClsTmp.packageitemid;//i套餐明细ID
                 }
                 else if (MenuClsTmp.packageZfFlag != 0)
                 {
-                    getMenuMenuListRes.packageitemid = MenuClsTmp.packagedetailedid;//票单明细ID
+                    getMenuMenuListRes.packagedetailedid = MenuClsTmp.packagedetailedid;//票单明细ID
                     getMenuMenuListRes.packageitemid = MenuClsTmp.packageitemid;//m套餐明细ID
                 }
             }
