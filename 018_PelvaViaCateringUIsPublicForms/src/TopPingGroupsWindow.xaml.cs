@@ -182,10 +182,19 @@ namespace PelvaVia.Catering.UIs.PublicForms
         private void EchodisplayRemarks(List<reportcategory> dishSecendListTmp)
         {
             // A held dish is replayed as the synthetic remark with dnid 9999. If dictionaryList
-            // has no such entry, FirstOrDefault adds null to remaksList.
+            // has no such entry, the same hold remark the remark panel builds is added instead.
             if (dishesEditorFromcls.dishesstatus == 1 || MenuClsTaoCcanMingXiTmp.detailStatus == 1)//保留菜
             {
-                remaksList.Add(dictionaryList.Where(o => o.dnid == 9999).FirstOrDefault());
+                Remarks holdRemark = dictionaryList.Where(o => o.dnid == 9999).FirstOrDefault();
+                if (holdRemark == null)
+                {
+                    holdRemark = new Remarks();
+                    holdRemark.dnid = 9999;
+                    holdRemark.dnname = System.Windows.Application.Current.TryFindResource("str_Hold").ToString();//保留菜式；
+                    holdRemark.dnno = "";
+                    holdRemark.remarkid = -1;
+                }
+                remaksList.Add(holdRemark);
             }
             bool dishesFlag = false;
             if (!String.IsNullOrEmpty(MenuClsTaoCcanMingXiTmp.remark))//备注
@@ -264,7 +273,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
             }
             // A unit choice is required only when the dish has more than one unit. With one unit
             // or none, unitList may stay empty.
-            if (dishUnitsList.Count > 1)
+            if (dishUnitsList.Count > 1 && spUnitInfo.Visibility == Visibility.Visible)
             {
                 if (unitList.Count == 0)
                 {
@@ -466,6 +475,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                     }
                     else if (toppinggroupslist[i].selectflag == 1)
                     {
+                        ToppingFlag = false;
                         if (toppingsList.Count > 0)
                         {
                             for (int k = 0; k < toppingsList.Count; k++)
@@ -986,7 +996,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 {
                     // The tile is created inside the category loop and kept only when the group
                     // matches (or the group is 99999). Unmatched tiles are discarded.
-                    for (int x = 0; x < practiceCategoryGroups.Count; x++)
+                    for (int x = 0; x < Math.Max(practiceCategoryGroups.Count, 1); x++)
                     {
                         OthersIng = new IngredientOtherControl(practice[j].practicename, practice[j].price);
                         OthersIng.MouseLeftButtonDown += bdPractice_MouseLeftButtonDown;//做法选中事件
@@ -1009,7 +1019,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                         }
                         // Tile colour comes from the category's backcolor, which must be a colour
                         // string ColorConverter accepts.
-                        if (practice[j].groupid == practiceCategoryGroups[x].groupid)
+                        if (practiceCategoryGroups.Count > 0 && practice[j].groupid == practiceCategoryGroups[x].groupid)
                         {
                             sp_OtherIng.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString(practiceCategoryGroups[x].backcolor));
                             if (practice[j].guqingflag == -2)
@@ -1279,6 +1289,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                                         {
                                             if (toppingList[j].tpid == chosenToppingsList[i].tpid)
                                             {
+                                                toppingsList.Add(toppingList[j]);
                                                 if (toppinggroup.selectflag != 1)
                                                 {
                                                     spcount.Visibility = Visibility.Visible;
@@ -1559,12 +1570,17 @@ namespace PelvaVia.Catering.UIs.PublicForms
                         Remark = new IngredientOtherControl(remarktmp.dnname, 0);
                         Remark.MouseLeftButtonDown += bdRemark_MouseLeftButtonDown;//备注点击切换
                         Remark.TouchDown += bdRemark_MouseLeftButtonDown;//备注点击切换
-                        // A new hold object is built on every load, so selecting it and then
-                        // paging leaves remaksList holding an older instance. Its check mark is
-                        // shown only when matched by dnid.
-                        Remark.Tag = remarktmp;
+                        // A new hold object is built on every load. When remaksList already holds
+                        // a hold remark (dnid 9999), the tile carries that instance and shows its mark.
+                        Remarks heldRemark = remaksList.Where(o => o.dnid == 9999).FirstOrDefault();
+                        Remark.Tag = heldRemark != null ? heldRemark : remarktmp;
                         Border bdOtherIng = Remark.FindName("bdOtherIngredient") as Border;
                         bdOtherIng.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1fae92"));
+                        if (heldRemark != null)
+                        {
+                            Label lblchoose = bdOtherIng.FindName("lblOtherChoice") as Label;
+                            lblchoose.Visibility = Visibility.Visible;
+                        }
                         remarkControlList.Add(Remark);
                     }
                     for (int i = 0; i < remarkgroups.Count; i++)
