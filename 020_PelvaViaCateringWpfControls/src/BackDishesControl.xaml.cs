@@ -130,7 +130,8 @@ namespace PelvaVia.Catering.WpfControls
                     // IS_MONEY allows at most two decimals, so a third decimal digit typed in
                     // fails the check and only that last character is dropped. For example "1.255"
                     // becomes "1.25", and the caret is put back at the end.
-                    txtbTcCount.Text = this.txtbTcCount.Text.ToString().Trim().Remove(this.txtbTcCount.Text.Length - 1);
+                    string trimmedCount = this.txtbTcCount.Text.ToString().Trim();
+                    txtbTcCount.Text = trimmedCount.Remove(Math.Max(trimmedCount.Length - 1, 0));
                     //光标定位在最右侧
                     txtbTcCount.Select(this.txtbTcCount.Text.Length, 0);
                     return;
@@ -213,6 +214,7 @@ namespace PelvaVia.Catering.WpfControls
             if (txtbTcCountCz.Text == "")
             {
                 txtbTcCountCz.Text = "0";
+                txtbTcCountCz.SelectAll();
             }
             if (this.txtbTcCountCz.Text != "." && this.txtbTcCountCz.Text != "" && Patterns.IsNumber(this.txtbTcCountCz.Text.ToString().Trim()))
             {
@@ -220,7 +222,8 @@ namespace PelvaVia.Catering.WpfControls
                 // "1.2345" becomes "1.234".
                 if (!IS_MONEY3(this.txtbTcCountCz.Text.ToString().Trim()))
                 {
-                    txtbTcCountCz.Text = this.txtbTcCountCz.Text.ToString().Trim().Remove(this.txtbTcCountCz.Text.Length - 1);
+                    string trimmedWeight = this.txtbTcCountCz.Text.ToString().Trim();
+                    txtbTcCountCz.Text = trimmedWeight.Remove(Math.Max(trimmedWeight.Length - 1, 0));
                     //光标定位在最右侧
                     txtbTcCountCz.Select(this.txtbTcCountCz.Text.Length, 0);
                     return;

@@ -127,7 +127,7 @@ namespace PelvaVia.Catering.WpfControls
                 // value.
                 if (!IS_MONEY(txtbOutCount.Text.ToString().Trim()))
                 {
-                    txtbOutCount.Text = txtbOutCount.Text.ToString().Trim().Remove(txtbOutCount.Text.Length - 1);
+                    txtbOutCount.Text = txtbOutCount.Text.ToString().Trim().Remove(Math.Max(txtbOutCount.Text.Trim().Length - 1, 0));
                     txtbOutCount.Select(txtbOutCount.Text.Length, 0);
                     return;
                 }
@@ -187,6 +187,7 @@ namespace PelvaVia.Catering.WpfControls
             if (txtbOutCountCz.Text == "")
             {
                 txtbOutCountCz.Text = "0";
+                txtbOutCountCz.SelectAll();
             }
 
             if (txtbOutCountCz.Text != "." && txtbOutCountCz.Text != ""
@@ -196,7 +197,7 @@ namespace PelvaVia.Catering.WpfControls
                 // count.
                 if (!IS_MONEY3(txtbOutCountCz.Text.ToString().Trim()))
                 {
-                    txtbOutCountCz.Text = txtbOutCountCz.Text.ToString().Trim().Remove(txtbOutCountCz.Text.Length - 1);
+                    txtbOutCountCz.Text = txtbOutCountCz.Text.ToString().Trim().Remove(Math.Max(txtbOutCountCz.Text.Trim().Length - 1, 0));
                     txtbOutCountCz.Select(txtbOutCountCz.Text.Length, 0);
                     return;
                 }

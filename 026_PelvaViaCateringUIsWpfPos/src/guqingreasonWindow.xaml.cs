@@ -704,7 +704,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 {
                     if (txt.Text.Length >= 1)
                     {
-                        txt.Text = txt.Text.Trim().Remove(txt.Text.Length - 1);
+                        txt.Text = txt.Text.Trim().Remove(Math.Max(txt.Text.Trim().Length - 1, 0));
                         txt.Select(txt.Text.Length, 0);
                     }
                 }

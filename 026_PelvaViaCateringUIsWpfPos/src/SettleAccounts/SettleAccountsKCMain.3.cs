@@ -628,10 +628,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 if (txtQuantitynoAmountOrderno.Text.Length >= 1)
                 {
-                    // The text is trimmed before Remove, yet the index comes from the untrimmed
-                    // length. With surrounding spaces this can throw, and the empty catch then
-                    // leaves the text unchanged.
-                    txtQuantitynoAmountOrderno.Text = txtQuantitynoAmountOrderno.Text.ToString().Trim().Remove(txtQuantitynoAmountOrderno.Text.Length - 1);
+                    txtQuantitynoAmountOrderno.Text = txtQuantitynoAmountOrderno.Text.ToString().Trim().Remove(Math.Max(txtQuantitynoAmountOrderno.Text.Trim().Length - 1, 0));
                     // Places the caret at the end so that further keypad input appends.
                     txtQuantitynoAmountOrderno.Select(txtQuantitynoAmountOrderno.Text.Length, 0);
                 }

@@ -632,7 +632,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else if (!ValidateUtil.IsMoney2(txtbTckCou.Text.ToString().Trim()) && txtbTckCou.Text.Length >= 1)
                 {
-                    txtbTckCou.Text = txtbTckCou.Text.ToString().Trim().Remove(txtbTckCou.Text.Length - 1);
+                    txtbTckCou.Text = txtbTckCou.Text.ToString().Trim().Remove(Math.Max(txtbTckCou.Text.Trim().Length - 1, 0));
                     txtbTckCou.Select(txtbTckCou.Text.Length, 0);
                     return;
                 }
@@ -654,7 +654,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else if (!ValidateUtil.IsMoney2(txtbCous.Text.ToString().Trim()) && txtbCous.Text.Length >= 1)
                 {
-                    txtbCous.Text = txtbCous.Text.ToString().Trim().Remove(txtbCous.Text.Length - 1);
+                    txtbCous.Text = txtbCous.Text.ToString().Trim().Remove(Math.Max(txtbCous.Text.Trim().Length - 1, 0));
                     txtbCous.Select(txtbCous.Text.Length, 0);
                     return;
                 }
@@ -875,7 +875,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else if (!ValidateUtil.IsMoney3(txtbCzCou.Text.ToString().Trim()) && txtbCzCou.Text.Length >= 1)
                 {
-                    txtbCzCou.Text = txtbCzCou.Text.ToString().Trim().Remove(txtbCzCou.Text.Length - 1);
+                    txtbCzCou.Text = txtbCzCou.Text.ToString().Trim().Remove(Math.Max(txtbCzCou.Text.Trim().Length - 1, 0));
                     txtbCzCou.Select(txtbCzCou.Text.Length, 0);
                     return;
                 }
@@ -894,7 +894,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else if (!ValidateUtil.IsMoney3(txtbCzCoukg.Text.ToString().Trim()) && txtbCzCoukg.Text.Length >= 1)
                 {
-                    txtbCzCoukg.Text = txtbCzCoukg.Text.ToString().Trim().Remove(txtbCzCoukg.Text.Length - 1);
+                    txtbCzCoukg.Text = txtbCzCoukg.Text.ToString().Trim().Remove(Math.Max(txtbCzCoukg.Text.Trim().Length - 1, 0));
                     txtbCzCoukg.Select(txtbCzCoukg.Text.Length, 0);
                     return;
                 }

@@ -2452,7 +2452,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 if (!ValidateUtil.IsMoney2(this.txtbPrice.Text.ToString().Trim()) && this.txtbPrice.Text.Length >= 1)
                 {
-                    this.txtbPrice.Text = this.txtbPrice.Text.ToString().Trim().Remove(this.txtbPrice.Text.Length - 1);
+                    this.txtbPrice.Text = this.txtbPrice.Text.ToString().Trim().Remove(Math.Max(this.txtbPrice.Text.Trim().Length - 1, 0));
                     this.txtbPrice.Select(this.txtbPrice.Text.Length, 0);
                 }
             }
@@ -2563,7 +2563,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else if (!ValidateUtil.IsMoney3(this.txtbTcCouCz.Text.ToString().Trim()) && this.txtbTcCouCz.Text.Length >= 1)
                 {
-                    this.txtbTcCouCz.Text = this.txtbTcCouCz.Text.ToString().Trim().Remove(this.txtbTcCouCz.Text.Length - 1);
+                    this.txtbTcCouCz.Text = this.txtbTcCouCz.Text.ToString().Trim().Remove(Math.Max(this.txtbTcCouCz.Text.Trim().Length - 1, 0));
                     this.txtbTcCouCz.Select(this.txtbTcCouCz.Text.Length, 0);
                     return;
                 }
@@ -3049,7 +3049,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else if (!ValidateUtil.IsMoney3(this.txtbCzCoukg.Text.ToString().Trim()) && this.txtbCzCoukg.Text.Length >= 1)
                 {
-                    this.txtbCzCoukg.Text = this.txtbCzCoukg.Text.ToString().Trim().Remove(this.txtbCzCoukg.Text.Length - 1);
+                    this.txtbCzCoukg.Text = this.txtbCzCoukg.Text.ToString().Trim().Remove(Math.Max(this.txtbCzCoukg.Text.Trim().Length - 1, 0));
                     this.txtbCzCoukg.Select(this.txtbCzCoukg.Text.Length, 0);
                     return;
                 }
@@ -3125,7 +3125,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else if (!ValidateUtil.IsMoney2(this.txtbZSCount.Text.ToString().Trim()) && this.txtbZSCount.Text.Length >= 1)
                 {
-                    this.txtbZSCount.Text = this.txtbZSCount.Text.ToString().Trim().Remove(this.txtbZSCount.Text.Length - 1);
+                    this.txtbZSCount.Text = this.txtbZSCount.Text.ToString().Trim().Remove(Math.Max(this.txtbZSCount.Text.Trim().Length - 1, 0));
                     this.txtbZSCount.Select(this.txtbZSCount.Text.Length, 0);
                     return;
                 }
@@ -3166,7 +3166,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else if (!ValidateUtil.IsMoney3(this.txtbZSCountCz.Text.ToString().Trim()) && this.txtbZSCountCz.Text.Length >= 1)
                 {
-                    this.txtbZSCountCz.Text = this.txtbZSCountCz.Text.ToString().Trim().Remove(this.txtbZSCountCz.Text.Length - 1);
+                    this.txtbZSCountCz.Text = this.txtbZSCountCz.Text.ToString().Trim().Remove(Math.Max(this.txtbZSCountCz.Text.Trim().Length - 1, 0));
                     this.txtbZSCountCz.Select(this.txtbZSCountCz.Text.Length, 0);
                     return;
                 }

@@ -1343,7 +1343,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 {
                     // Trimming one character at a time rejects each extra keystroke, for example a
                     // third decimal place, instead of wiping the whole entry.
-                    this.txtbZSCount.Text = this.txtbZSCount.Text.ToString().Trim().Remove(this.txtbZSCount.Text.Length - 1);
+                    this.txtbZSCount.Text = this.txtbZSCount.Text.ToString().Trim().Remove(Math.Max(this.txtbZSCount.Text.Trim().Length - 1, 0));
                     this.txtbZSCount.Select(this.txtbZSCount.Text.Length, 0);
                     return;
                 }
@@ -1415,7 +1415,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 else if (!ValidateUtil.IsMoney2(this.txtbZkCount.Text.ToString().Trim()) && this.txtbZkCount.Text.Length >= 1)
                 {
-                    this.txtbZkCount.Text = this.txtbZkCount.Text.ToString().Trim().Remove(this.txtbZkCount.Text.Length - 1);
+                    this.txtbZkCount.Text = this.txtbZkCount.Text.ToString().Trim().Remove(Math.Max(this.txtbZkCount.Text.Trim().Length - 1, 0));
                     this.txtbZkCount.Select(this.txtbZkCount.Text.Length, 0);
                     return;
                 }

@@ -770,7 +770,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     // raises TextChanged again until the text is valid.
                     if (!ValidateUtil.IsMoney2(txtbTckCou.Text.ToString().Trim()) && txtbTckCou.Text.Length >= 1)
                     {
-                        txtbTckCou.Text = txtbTckCou.Text.ToString().Trim().Remove(txtbTckCou.Text.Length - 1);
+                        txtbTckCou.Text = txtbTckCou.Text.ToString().Trim().Remove(Math.Max(txtbTckCou.Text.Trim().Length - 1, 0));
                         txtbTckCou.Select(txtbTckCou.Text.Length, 0);
                     }
                 }

@@ -622,9 +622,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
         private void settxtbEcouText(TextBox txtBoxTmp)
         {
-            // Length is taken from the untrimmed text, so with trailing spaces more than the last
-            // typed character may be removed.
-            txtBoxTmp.Text = txtBoxTmp.Text.ToString().Trim().Remove(txtBoxTmp.Text.Length - 1);
+            txtBoxTmp.Text = txtBoxTmp.Text.ToString().Trim().Remove(Math.Max(txtBoxTmp.Text.Trim().Length - 1, 0));
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(delegate
             {
                 System.Windows.Input.Keyboard.Focus(txtBoxTmp);

@@ -1277,7 +1277,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                 if (!ValidateUtil.IsMoney3(txtbCzCou.Text.ToString().Trim()) && txtbCzCou.Text.Length >= 1) {
                     // When the text fails the IsMoney3 format check, the last character is dropped
                     // and the caret is put back at the end.
-                    txtbCzCou.Text = (txtbCzCou.Text.ToString().Trim()).Remove(txtbCzCou.Text.Length - 1);
+                    txtbCzCou.Text = (txtbCzCou.Text.ToString().Trim()).Remove(Math.Max(txtbCzCou.Text.Trim().Length - 1, 0));
                     //光标到插
                     txtbCzCou.Select(txtbCzCou.Text.Length, 0);
                     return;
@@ -1303,7 +1303,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                         return;
                     }
                 } else if (!ValidateUtil.IsMoney2(txtbCous.Text.ToString().Trim()) && txtbCous.Text.Length >= 1) {
-                    txtbCous.Text = (txtbCous.Text.ToString().Trim()).Remove(txtbCous.Text.Length - 1);
+                    txtbCous.Text = (txtbCous.Text.ToString().Trim()).Remove(Math.Max(txtbCous.Text.Trim().Length - 1, 0));
                     //光标到插
                     txtbCous.Select(txtbCous.Text.Length, 0);
                     return;
@@ -1337,7 +1337,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                         return;
                     }
                 } else if (!ValidateUtil.IsMoney2(txtbTckCou.Text.ToString().Trim()) && txtbTckCou.Text.Length >= 1) {
-                    txtbTckCou.Text = (txtbTckCou.Text.ToString().Trim()).Remove(txtbTckCou.Text.Length - 1);
+                    txtbTckCou.Text = (txtbTckCou.Text.ToString().Trim()).Remove(Math.Max(txtbTckCou.Text.Trim().Length - 1, 0));
                     //光标到插
                     txtbTckCou.Select(txtbTckCou.Text.Length, 0);
                     return;
@@ -1581,7 +1581,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                 }
 
                 if (!ValidateUtil.IsMoney3(txtbCzCoukg.Text.ToString().Trim()) && txtbCzCoukg.Text.Length >= 1) {
-                    txtbCzCoukg.Text = (txtbCzCoukg.Text.ToString().Trim()).Remove(txtbCzCoukg.Text.Length - 1);
+                    txtbCzCoukg.Text = (txtbCzCoukg.Text.ToString().Trim()).Remove(Math.Max(txtbCzCoukg.Text.Trim().Length - 1, 0));
                     //光标到插
                     txtbCzCoukg.Select(txtbCzCoukg.Text.Length, 0);
                     return;

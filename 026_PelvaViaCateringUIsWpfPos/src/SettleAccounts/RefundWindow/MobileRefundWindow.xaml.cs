@@ -179,7 +179,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.RefundWindow
                 {
                     // Drops only the last character, so one extra keystroke is undone, e.g.
                     // "12.345" becomes "12.34".
-                    t2.Text = t2.Text.ToString().Trim().Remove(t2.Text.Length - 1);
+                    t2.Text = t2.Text.ToString().Trim().Remove(Math.Max(t2.Text.Trim().Length - 1, 0));
                     t2.Select(t2.Text.Length, 0);
                     return;
                 }

@@ -598,7 +598,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             {
                 Toast.makeText(SpQurey, Application.Current.TryFindResource("str_EnterUpToEightDigits").ToString()).show();
                 //控制禁止输入大于8位
-                textBox.Text = textBox.Text.ToString().Trim().Remove(textBox.Text.Length - 1);
+                textBox.Text = textBox.Text.ToString().Trim().Remove(Math.Max(textBox.Text.Trim().Length - 1, 0));
                 textBox.Select(textBox.Text.Length, 0);
                 return;
             }
