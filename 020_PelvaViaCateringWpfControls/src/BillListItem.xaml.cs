@@ -21,6 +21,7 @@ namespace PelvaVia.Catering.WpfControls
         }
 
        public BillListItem() { 
+            InitializeComponent();
        
        }
 
