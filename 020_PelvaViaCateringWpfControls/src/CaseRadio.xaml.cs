@@ -50,6 +50,17 @@ namespace PelvaVia.Catering.WpfControls
         /// <param name="e"></param>
         public void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            RestoreNamed(ref dishesGuqing, "dishesGuqing");
+            RestoreNamed(ref gdCaseRadio, "gdCaseRadio");
+            RestoreNamed(ref tb_disCount, "tb_disCount");
+            RestoreNamed(ref tb_disName, "tb_disName");
+            RestoreNamed(ref bdRemark, "bdRemark");
+        }
+
+        private void RestoreNamed<T>(ref T field, string name) where T : class
+        {
+            if (field == null)
+                field = FindName(name) as T;
         }
 
         /// <summary>
@@ -192,9 +203,9 @@ namespace PelvaVia.Catering.WpfControls
         {
             try
             {
-                // Drops the references to the named elements when unloaded. After this, any
-                // LoadCase call fails inside its try and the catch swallows the error, so a
-                // reloaded tile is not refilled.
+                // Drops the references to the named elements when unloaded. Until the tile is
+                // loaded again, any LoadCase call fails inside its try and the catch swallows
+                // the error.
                 DishesUnits = null;
                 dishesGuqing = null;
                 gdCaseRadio = null;
