@@ -18,6 +18,7 @@ namespace PelvaVia.Catering.WpfControls
             InitializeComponent();
 
             contentData = data;
+            Loaded += (s, e) => contentData = data;
         
             LoadContent(data);
         }
@@ -106,7 +107,7 @@ namespace PelvaVia.Catering.WpfControls
             if (Click != null)
             {
                 // The sender passed to handlers is the rule data, not the control; after Unloaded
-                // it is null.
+                // it is null until the control is loaded again.
                 Click(contentData, e);
             }
         }
@@ -114,8 +115,8 @@ namespace PelvaVia.Catering.WpfControls
         {
             try
             {
-                // Drops references on unload; the control cannot be reused after being unloaded
-                // and reloaded.
+                // Drops references on unload; the rule data is restored when the control is
+                // loaded again, the labels are not.
                 contentData = null;
                 TxbGift = null;
                 LblPrice = null;
