@@ -40,11 +40,13 @@ namespace PelvaVia.Catering.WpfControls
             if (analyzer.Analyze().Successful)
             {
                 // At most ten candidates are returned, in the analyzer's order.
-                return analyzer.GetAlternates()
+                var alternates = analyzer.GetAlternates()
                                .OfType<AnalysisAlternate>()
                                .Select(x => x.RecognizedString)
                                .Take(10)
                                .ToArray();
+                analyzer.Dispose();
+                return alternates;
             }
             else
             {
