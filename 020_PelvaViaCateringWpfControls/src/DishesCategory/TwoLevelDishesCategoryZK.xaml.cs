@@ -52,7 +52,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCategory
         /// viewHeight 600 gives 444 px, which is 8 entries with 4 px left over. That is 0.5 px
         /// each, below 2, so the remainder plus one entry is spread over 7 gaps: about 8.43 px.
         /// When viewLineCount is 0 or 1, the double division gives infinity or NaN rather than
-        /// throwing.
+        /// throwing, and the spacing falls back to 0.
         /// </summary>
         public void BindData()
         {
@@ -62,6 +62,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCategory
             int viewLineCount = (int)(TAG_H / 55);
             double TAG_H_H = (TAG_H % 55) / viewLineCount;
             double MarginHeight = TAG_H_H < 2 ? (TAG_H % 55 + 55) / (viewLineCount - 1) : TAG_H_H;
+            if (double.IsNaN(MarginHeight) || double.IsInfinity(MarginHeight)) MarginHeight = 0;
 
             this.sv_grid.Children.Clear();
             foreach (var item in this.dishesCategoryList)
