@@ -80,9 +80,8 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                 List<Toppings> list = new List<Toppings>();
                 foreach (var ToppingsTmp in tList)
                 {
-                    // tpid holds only the last tpid handled, so this check compares each entry
-                    // with the previous one only.
-                    if (ToppingsTmp.tpid!=tpid)
+                    // Each tpid is handled once, the first time it appears in tList.
+                    if (ToppingsTmp.tpid!=tpid && !list.Any(t => t.tpid == ToppingsTmp.tpid))
                     {
                         // tList is reduced to per-dish quantities. Each tpid's total count is
                         // divided by the dish count using integer division. For example, with
@@ -407,8 +406,8 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                     {
                                         if (temp.tpid == choiceList[m].tpid)
                                         {
-                                            choiceList.Remove(temp);
-                                            tList.Remove(temp);
+                                            choiceList.RemoveAll(t => t.tpid == temp.tpid);
+                                            tList.RemoveAll(t => t.tpid == temp.tpid);
                                             break;
                                         }
                                     }
