@@ -40,10 +40,12 @@ namespace PelvaVia.Catering.WpfControls
             if (analyzer.Analyze().Successful)
             {
                 // Every alternate is returned, with no cap on the count.
-                return analyzer.GetAlternates()
-                               .OfType<AnalysisAlternate>()
-                               .Select(x => x.RecognizedString)
-                               .ToArray();
+                var result = analyzer.GetAlternates()
+                                     .OfType<AnalysisAlternate>()
+                                     .Select(x => x.RecognizedString)
+                                     .ToArray();
+                analyzer.Dispose();
+                return result;
             }
             else
             {
