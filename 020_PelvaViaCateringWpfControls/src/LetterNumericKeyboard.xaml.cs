@@ -49,8 +49,8 @@ namespace PelvaVia.Catering.WpfControls
             set { _isValidInputText = value; }
         }
         /// <summary>
-        /// Read only when the control loads; changing it later neither adds nor removes the
-        /// text-change handler.
+        /// Read when the control loads and on each key press, which adds or removes the
+        /// text-change handler of the focused text box.
         /// </summary>
         private bool _isValidInputText = true;
 
@@ -141,7 +141,9 @@ namespace PelvaVia.Catering.WpfControls
 
             if (FocusedTextBox != null)
             {
-                FocusedTextBox.TextChanged += new TextChangedEventHandler(FocusedTextBox_TextChanged);
+                FocusedTextBox.TextChanged -= new TextChangedEventHandler(FocusedTextBox_TextChanged);
+                if (_isValidInputText) //验证输入
+                    FocusedTextBox.TextChanged += new TextChangedEventHandler(FocusedTextBox_TextChanged);
                 OnNumClick(sender, e);
             }
         }
