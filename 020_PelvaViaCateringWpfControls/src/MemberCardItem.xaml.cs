@@ -14,6 +14,7 @@ namespace PelvaVia.Catering.WpfControls
     {
         public UserAccountInfo UserInfo;
         private int rechargeOrVip;
+        private UserAccountInfo savedUserInfo;
         /// <summary>
         /// Builds the tile once from the given member; later changes to UserInfo are not shown.
         /// pmCredit and pmBalance must not be null, since their Count is read before anything else.
@@ -35,15 +36,37 @@ namespace PelvaVia.Catering.WpfControls
             this.GotFocus += MemberCardItem_GotFocus;
             this.LostFocus += MemberCardItem_LostFocus;
             this.Unloaded += MemberCardItem_Unloaded; ;
+            this.Loaded += MemberCardItem_Loaded;
+        }
+        /// <summary>
+        /// Puts the named parts and the member back when the tile is loaded again after an unload.
+        /// </summary>
+        private void MemberCardItem_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (savedUserInfo == null)
+                return;
+            this.bdTop = (Border)this.FindName("bdTop");
+            this.grdMain = (Grid)this.FindName("grdMain");
+            this.lblMemBalance = (Label)this.FindName("lblMemBalance");
+            this.lblMemCno = (Label)this.FindName("lblMemCno");
+            this.lblMemCredit = (TextBlock)this.FindName("lblMemCredit");
+            this.lblMemGradeName = (Label)this.FindName("lblMemGradeName");
+            this.LblMemMaxUseSaving = (Label)this.FindName("LblMemMaxUseSaving");
+            this.lbl1 = (TextBlock)this.FindName("lbl1");
+            this.sp1 = (StackPanel)this.FindName("sp1");
+            this.UserInfo = savedUserInfo;
+            savedUserInfo = null;
         }
         /// <summary>
         /// Swaps the named parts for fresh detached objects and UserInfo for an empty one, so any
-        /// code reading UserInfo after unload sees blank data, not the member.
+        /// code reading UserInfo after unload sees blank data, not the member, until it is loaded again.
         /// </summary>
         private void MemberCardItem_Unloaded(object sender, RoutedEventArgs e)
         {
             try
             {
+                if (savedUserInfo == null)
+                    savedUserInfo = this.UserInfo;
                 this.bdTop = new Border();
                 this.grdMain = new Grid();
                 this.lblMemBalance = new Label();

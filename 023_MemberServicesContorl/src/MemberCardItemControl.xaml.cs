@@ -29,6 +29,7 @@ namespace MemberServicesContorl
         /// value shows every card as selectable.
         /// </summary>
         private int rechargeOrVip;
+        private UserAccountInfo savedUserInfo;
         /// <summary>
         /// pmCredit and pmBalance only matter through their Count: an empty list hides the points
         /// text or the usable-saving panel.
@@ -50,17 +51,40 @@ namespace MemberServicesContorl
             this.GotFocus += new RoutedEventHandler(MemberCardItem_GotFocus);
             this.LostFocus += new RoutedEventHandler(MemberCardItem_LostFocus);
             this.Unloaded += new RoutedEventHandler(MemberCardItem_Unloaded);
+            this.Loaded += new RoutedEventHandler(MemberCardItem_Loaded);
+        }
+
+        /// <summary>
+        /// Puts the named fields and the member back when the card is loaded again after an unload.
+        /// </summary>
+        private void MemberCardItem_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (savedUserInfo == null)
+                return;
+            bdTop = (Border)FindName("bdTop");
+            grdMain = (Grid)FindName("grdMain");
+            lblMemBalance = (Label)FindName("lblMemBalance");
+            lblMemCno = (Label)FindName("lblMemCno");
+            lblMemCredit = (TextBlock)FindName("lblMemCredit");
+            lblMemGradeName = (Label)FindName("lblMemGradeName");
+            LblMemMaxUseSaving = (Label)FindName("LblMemMaxUseSaving");
+            lbl1 = (TextBlock)FindName("lbl1");
+            sp1 = (StackPanel)FindName("sp1");
+            UserInfo = savedUserInfo;
+            savedUserInfo = null;
         }
 
 
         /// <summary>
-        /// Swaps the named fields for fresh empty objects once the card leaves the tree; the
-        /// displayed visual tree is not changed by this.
+        /// Swaps the named fields for fresh empty objects once the card leaves the tree, until it
+        /// is loaded again; the displayed visual tree is not changed by this.
         /// </summary>
         private void MemberCardItem_Unloaded(object sender, RoutedEventArgs e)
         {
             try
             {
+                if (savedUserInfo == null)
+                    savedUserInfo = UserInfo;
                 bdTop = new Border();
                 grdMain = new Grid();
                 lblMemBalance = new Label();
