@@ -99,6 +99,7 @@ namespace PelvaVia.Catering.WpfControls
             }
             if (_isValidInputText && FocusedTextBox != null)
             {
+                FocusedTextBox.TextChanged -= new TextChangedEventHandler(FocusedTextBox_TextChanged);
                 FocusedTextBox.TextChanged += new TextChangedEventHandler(FocusedTextBox_TextChanged);
             }
             if (FocusedTextBox != null)
@@ -125,9 +126,12 @@ namespace PelvaVia.Catering.WpfControls
                    OFFSET = SELECTIONSTART;
                    try
                    {
-                       // For a change at offset 0, the last character is dropped. If that throws,
-                       // the first character is dropped instead.
-                       tb.Text = tb.Text.Remove(tb.Text.Length - 1, 1);
+                       // An insertion at offset 0 is dropped; when the whole text was replaced (set
+                       // from outside), the last character is dropped. If that throws, the first
+                       // character is dropped instead.
+                       tb.Text = changes[0].RemovedLength == 0
+                           ? tb.Text.Remove(0, changes[0].AddedLength)
+                           : tb.Text.Remove(tb.Text.Length - 1, 1);
 
                    }
                    catch
@@ -267,7 +271,16 @@ namespace PelvaVia.Catering.WpfControls
                 text += ".";
             }
            
+            if (e.KeyType != CalculatorKeyType.Delete && _isValidInputText && text.Length > 0 && !IS_NUM(text))
+            {
+                return;
+            }
+            FocusedTextBox.TextChanged -= new TextChangedEventHandler(FocusedTextBox_TextChanged);
             FocusedTextBox.Text = text;
+            if (_isValidInputText)
+            {
+                FocusedTextBox.TextChanged += new TextChangedEventHandler(FocusedTextBox_TextChanged);
+            }
             if (e.KeyType == CalculatorKeyType.Delete && text.Length > 0)
             {
                 if (selected.Length > 0)

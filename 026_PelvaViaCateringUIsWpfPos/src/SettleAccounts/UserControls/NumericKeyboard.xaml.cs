@@ -95,6 +95,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             if (ctl.GetType() == typeof(TextBox))
             {
                 FocusedTextBox = ctl as TextBox;
+                FocusedTextBox.TextChanged -= FocusedTextBox_TextChanged;
             }
             else
             {
