@@ -180,31 +180,31 @@ namespace PelvaVia.Catering.WpfControls.PackageDishes
                         remarkstr += menuClass.remarkTemp;
                     }
                 }
-                // Every remark after remarkTemp is appended only if remark or remarkTemp was
-                // non-empty. If both are empty, lblBzs ends up "" and the row collapses below.
-                if (!string.IsNullOrEmpty(menuClass.remarkCL) && remarkstr.Length > 0)
+                // Every remark after remarkTemp is appended when non-empty, with a "；" separator
+                // only if something comes before it.
+                if (!string.IsNullOrEmpty(menuClass.remarkCL))
                 {
-                    remarkstr += "；" + menuClass.remarkCL;
+                    remarkstr += (remarkstr.Length > 0 ? "；" : "") + menuClass.remarkCL;
                 }
-                if (!string.IsNullOrEmpty(menuClass.remarkCLTemp) && remarkstr.Length > 0)
+                if (!string.IsNullOrEmpty(menuClass.remarkCLTemp))
                 {
-                    remarkstr += "；" + menuClass.remarkCLTemp;
+                    remarkstr += (remarkstr.Length > 0 ? "；" : "") + menuClass.remarkCLTemp;
                 }
-                if (!string.IsNullOrEmpty(menuClass.remarkZheng) && remarkstr.Length > 0)
+                if (!string.IsNullOrEmpty(menuClass.remarkZheng))
                 {
-                    remarkstr += "；" + menuClass.remarkZheng;
+                    remarkstr += (remarkstr.Length > 0 ? "；" : "") + menuClass.remarkZheng;
                 }
-                if (!string.IsNullOrEmpty(menuClass.remarkZhengTemp) && remarkstr.Length > 0)
+                if (!string.IsNullOrEmpty(menuClass.remarkZhengTemp))
                 {
-                    remarkstr += "；" + menuClass.remarkZhengTemp;
+                    remarkstr += (remarkstr.Length > 0 ? "；" : "") + menuClass.remarkZhengTemp;
                 }
-                if (!string.IsNullOrEmpty(menuClass.TaoCanRemark) && remarkstr.Length > 0)
+                if (!string.IsNullOrEmpty(menuClass.TaoCanRemark))
                 {
-                    remarkstr += "；" + menuClass.TaoCanRemark;
+                    remarkstr += (remarkstr.Length > 0 ? "；" : "") + menuClass.TaoCanRemark;
                 }
-                if (!string.IsNullOrEmpty(menuClass.TaoCanRemarkTemp) && remarkstr.Length > 0)
+                if (!string.IsNullOrEmpty(menuClass.TaoCanRemarkTemp))
                 {
-                    remarkstr += "；" + menuClass.TaoCanRemarkTemp;
+                    remarkstr += (remarkstr.Length > 0 ? "；" : "") + menuClass.TaoCanRemarkTemp;
                 }
                 lblBzs.Text = remarkstr;
             }
@@ -212,8 +212,7 @@ namespace PelvaVia.Catering.WpfControls.PackageDishes
             {
                 lblBzs.Text = "";
             }
-            // This check is what hides the row in the case above, where the first condition made
-            // it visible but nothing got appended.
+            // This check hides the row whenever no remark text was built.
             if (lblBzs.Text.ToString() == "")
             {
                 spBeiZhu.Visibility = Visibility.Collapsed;
