@@ -14,12 +14,21 @@ namespace PelvaVia.Catering.WpfControls
         public Practice()
         {
             InitializeComponent();
+            Loaded += Practice_Loaded;
         }
 
         public Practice(MenuClass menuClass)
         {
             InitializeComponent();
+            Loaded += Practice_Loaded;
             Practice_Load(menuClass);
+        }
+
+        private void Practice_Loaded(object sender, RoutedEventArgs e)
+        {
+            bdSname = (Border)FindName("bdSname");
+            txtbName = (TextBlock)FindName("txtbName");
+            txtbPrice = (TextBlock)FindName("txtbPrice");
         }
 
         /// <summary>
@@ -61,8 +70,8 @@ namespace PelvaVia.Catering.WpfControls
         {
             try
             {
-                // The named elements are released on unload. Calling Practice_Load afterwards
-                // would throw.
+                // The named elements are released on unload and restored when the control is
+                // loaded again. Calling Practice_Load before that would throw.
                 bdSname = null;
                 txtbName = null;
                 txtbPrice = null;
