@@ -170,12 +170,10 @@ namespace PelvaVia.Catering.WpfControls
                     if (RadSender.IsChecked.Value)
                     {
                         RadSender.IsChecked = false;
-                        this.RadioButton_Unchecked(RadSender, e);
                     }
                     else
                     {
                         RadSender.IsChecked = true;
-                        this.RadioButton_Checked(RadSender, e);
                     }
                 }
             }
