@@ -104,10 +104,9 @@ namespace PelvaVia.Catering.WpfControls
                             {
                                 if (remarkModel.dnname == item)
                                 {
-                                    // A name listed twice maps to the same Remarks object, so Add
-                                    // throws and the catch ends the constructor before groups
-                                    // load.
-                                    CheckRemarksTmp.Add(remarkModel, item1.groupid);
+                                    // A name listed twice maps to the same Remarks object, which
+                                    // is stored once.
+                                    CheckRemarksTmp[remarkModel] = item1.groupid;
                                     remarkexist = true;
                                     break;
                                 }
@@ -139,14 +138,15 @@ namespace PelvaVia.Catering.WpfControls
                 if (list != null)
                 {
                     int remarkTypeCount = list.Count;
-                    // Groups are paged four at a time, rounded up: 9 groups give 9/4 + 1 = 3
-                    // pages.
-                    this.pageCountRemarkType = (remarkTypeCount % 4 == 0
-                            ? remarkTypeCount / 4
-                            : remarkTypeCount / 4 + 1);
+                    // Up to four groups fit on one page. Beyond that, groups are paged three at a
+                    // time, rounded up, leaving row 3 for the paging button: 9 groups give 3 pages.
+                    this.pageCountRemarkType = (remarkTypeCount <= 4 ? 1
+                            : remarkTypeCount % 3 == 0
+                            ? remarkTypeCount / 3
+                            : remarkTypeCount / 3 + 1);
 
                     this.gdRemarkType.Children.Clear();
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < (this.pageCountRemarkType > 1 ? 3 : 4); i++)
                     {
 
                         // Each page starts three groups after the previous one, so page 1 shows
@@ -161,8 +161,8 @@ namespace PelvaVia.Catering.WpfControls
                         Grid.SetRow(rad, i);
                         this.gdRemarkType.Children.Add(rad);
                     }
-                    // With more than one page, the paging button takes row 3, the same row the
-                    // fourth group button uses. Its groupid of -1 matches no real group.
+                    // With more than one page, the paging button takes row 3, which the group
+                    // buttons then leave free. Its groupid of -1 matches no real group.
                     if (this.pageCountRemarkType > 1)
                     {
                         rad = new RadioButton();
