@@ -35,7 +35,7 @@ namespace PelvaVia.Catering.WpfControls
         //提示条
         private ToastControlsClass(FrameworkElement placementTarget,String text, int length, ToastClosedHandler toastClosedCallback) {
             // If the target's parent is not a Panel, construction stops early with popup and timer
-            // left null, and show() on that instance would throw.
+            // left null, and show() on that instance does nothing.
             this.text = text;
             wrap = placementTarget.Parent as Panel;
             if (wrap == null) {
@@ -113,8 +113,8 @@ namespace PelvaVia.Catering.WpfControls
         private readonly static object _lock = new object();
 
         public void show() {
-            if (toast != null) {
-                // Opens this instance's popup, checking only that some toast exists.
+            if (toast != null && popup != null) {
+                // Opens this instance's popup when some toast exists and this one was built.
                 popup.IsOpen = true;
                 timer.Start();
             }
