@@ -150,13 +150,13 @@ namespace HotPot
             }
             else
             {
-                // Without a size choice, the dialog opens on the methods tab if there is more than
+                // Without a size choice, the dialog opens on the methods tab if there is at least
                 // one method, and on the remarks tab otherwise.
                 this.bdUnit.Visibility = Visibility.Collapsed;
                 this.spUnit.Visibility = Visibility.Hidden;
-                // A dish with exactly one method still gets a PracticesControl below, but its tab
-                // is hidden. queding_Click still requires that method to be checked.
-                if (dishesClass.dishesDps.Count > 1)
+                // A dish with exactly one method also shows its tab, since queding_Click still
+                // requires that method to be checked.
+                if (dishesClass.dishesDps.Count >= 1)
                 {
                     this.bdPractice.Visibility = Visibility.Visible;
                     // The handler is called directly with null args; the handlers only touch e
@@ -634,9 +634,9 @@ namespace HotPot
                         foreach (var v in RcRemarkAllControl.CheckRemarksTmp)
                         {
                             // Names are joined with the full-width "；", which is the same
-                            // separator setTxtbQtBzx splits on. ReturnRemark starts as null, not
-                            // "", so the first name is added through the separator branch.
-                            if (this.ReturnRemark == "")
+                            // separator setTxtbQtBzx splits on. ReturnRemark may start as null or
+                            // "", and either way the first name is added without a separator.
+                            if (string.IsNullOrEmpty(this.ReturnRemark))
                             {
                                 this.ReturnRemark += v.Key.dnname;
                             }
@@ -661,7 +661,7 @@ namespace HotPot
                         string[] arr = RemarkAllControl.privateSelectedRemark.Split('；');
                         for (int i = 0; i < arr.Length; i++)
                         {
-                            if (ReturnRemark == "")
+                            if (string.IsNullOrEmpty(ReturnRemark))
                             {
                                 this.ReturnRemark += arr[i].ToString();
                             }
