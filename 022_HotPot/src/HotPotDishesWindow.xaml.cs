@@ -915,7 +915,7 @@ namespace HotPot
                         dishesUnitPracticeWindow.ShowInTaskbar = false;
                         dishesUnitPracticeWindow.Background.Opacity = 0.7;
                         dishesUnitPracticeWindow.Owner = this;
-                        dishesUnitPracticeWindow.ShowDialog();
+                        if (dishesUnitPracticeWindow.ShowDialog() != true) return;
 
                         // A returned unit id of 0 means no unit was picked, and the dish keeps its
                         // original unit and price.
