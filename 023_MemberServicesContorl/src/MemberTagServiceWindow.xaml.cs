@@ -156,7 +156,7 @@ namespace MemberServicesContorl
                     // this gives 20 / 9 + 1 = 3 pages.
                     tradePages = count % (columns - 1) == 0 ? count / (columns - 1) : (count / (columns - 1) + 1);
 
-                    for (int j = 0; j < count; j++)
+                    for (int j = 0; j < count && j < columns - 1; j++)
                     {
                         // The index is offset by the page. On page 1 with 9 per page, column j
                         // shows level j + 9.
@@ -471,6 +471,9 @@ namespace MemberServicesContorl
                 tradeCurrentPage += 1;
             else return;
 
+            memberCurrentPage = 0;
+            memberPages = 0;
+
             // Levels are rebuilt first, so membertypeid points at the first level of the new page
             // before its tags are loaded.
             InitMemberTradeInfo();
@@ -485,6 +488,9 @@ namespace MemberServicesContorl
             if ((tradeCurrentPage - 1) >= 0)
                 tradeCurrentPage -= 1;
             else return;
+
+            memberCurrentPage = 0;
+            memberPages = 0;
 
             // Same order as the next button: rebuild the levels, then load the tags of the newly
             // selected first level.
