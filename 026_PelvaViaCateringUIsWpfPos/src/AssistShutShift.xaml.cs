@@ -31,9 +31,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
     public partial class AssistShutShift : Window
     {
         /// <summary>
-        /// Raised by the OK button after the shift data has been sent, whether or not the server
-        /// accepted it; it is invoked without a null check, so a handler must be attached before OK
-        /// can be pressed.
+        /// Raised by the OK button after the server has accepted the shift data; it is invoked
+        /// without a null check, so a handler must be attached before OK can be pressed.
         /// </summary>
         public delegate void btnMouseDown();
         public event btnMouseDown btnOkMouseDown;
@@ -321,11 +320,16 @@ namespace PelvaVia.Catering.UIs.WpfPos
             ApiModel<ShiftPaymentReturn> shiftPaymentReturn = new ShiftService().ShiftPayment(shiftPaymentRequest, true);
             string msg = shiftPaymentReturn?.msg;
             string code = shiftPaymentReturn?.code;
-            // A failed or missing response is only logged; the window still raises the event and
-            // closes as if the submit had succeeded.
+            // A failed or missing response is logged and the window stays open without raising
+            // the event.
             if (shiftPaymentReturn == null || shiftPaymentReturn?.code != "0")
             {
                 WriteLog(msg);
+                if (!string.IsNullOrEmpty(msg))
+                {
+                    Toast.makeText(gdAssist, msg).show();
+                }
+                return;
             }
             btnOkMouseDown();
             // Setting DialogResult throws when the window was not opened with ShowDialog, which is
