@@ -456,7 +456,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
 
                 AuthorizationRequestsCls.type = 1;
                 AuthorizationRequestsCls.accreditCardNo = txt_swipcard.Text.ToString();
-                AuthorizationRequestsCls.accreditNo = user.epno;
+                AuthorizationRequestsCls.accreditNo = user?.epno;
                 txt_swipcard.Clear();
             }
 
@@ -541,7 +541,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                             {
                                 if (sender?.GetType() != typeof(employees))
                                 {
-                                    AuthorizationRequestsCls.accreditNo = user.epno;
+                                    AuthorizationRequestsCls.accreditNo = user?.epno;
                                 }
                             }
                         }

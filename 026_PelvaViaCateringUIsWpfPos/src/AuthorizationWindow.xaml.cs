@@ -379,7 +379,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     {
                         Webpost(AuthorizationRequestsCls, "accredit", out string code1, out string msg1);
                     }
-                    if (usetype == 1)
+                    if (usetype == 1 && user != null)
                     {
                         // In card mode, accreditNo is filled with the card holder's employee
                         // number, so callers that read AuthorizationRequestsCls see who approved.
