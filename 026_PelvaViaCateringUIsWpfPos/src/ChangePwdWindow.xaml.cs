@@ -294,7 +294,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             if (resMoldel == null)
             {
                 MsgBox msg = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), resMoldel?.msg, MsgBoxButton.OK);
-                msg.Owner = this;
+                msg.Owner = this.Owner;
                 msg.ShowInTaskbar = false;
                 msg.ShowDialog();
                 return false;
@@ -310,7 +310,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 else
                 {
                     MsgBox msg = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), resMoldel?.msg, MsgBoxButton.OK);
-                    msg.Owner = this;
+                    msg.Owner = this.Owner;
                     msg.ShowInTaskbar = false;
                     msg.ShowDialog();
                     //返回错误
