@@ -121,8 +121,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// </summary>
         private void Init()
         {
-            // Rows 17 to 20 of gd_function are the optional deposit and scale rows, so each hidden
-            // pair is taken off the end of the row list. Only the row count shrinks; the hidden
+            // Rows 17 to 20 of gd_function are the optional deposit and scale rows. Hidden deposit
+            // borders first swap rows with the scale borders, so each hidden pair is taken off the
+            // end of the row list. Only the row count shrinks; the hidden
             // borders stay as children but are collapsed, and WPF places any child whose row index
             // is past the end into the last row, where a collapsed border takes no space.
             if (Public.IsOpenDeposit == 0)
@@ -132,6 +133,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 gd_function.RowDefinitions.RemoveAt(gd_function.RowDefinitions.Count - 1);
                 tag17.Visibility = Visibility.Collapsed;
                 tag18.Visibility = Visibility.Collapsed;
+                int row17 = Grid.GetRow(tag17), row18 = Grid.GetRow(tag18);
+                Grid.SetRow(tag17, Grid.GetRow(tag19));
+                Grid.SetRow(tag18, Grid.GetRow(tag20));
+                Grid.SetRow(tag19, row17);
+                Grid.SetRow(tag20, row18);
             }
 
             // The scale rows are hidden unless the first configured scale has brand 1; a null or
