@@ -38,6 +38,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.CustomizeKeys
             cknavigation1.DefaultCheckedIndex = 1;
             cknavigation1.NavChecked += new RoutedEventHandler(cknavigation1_NavChecked);
             SetShortcutsKeyboard += new SetShortcutsKeyboardHandler(showKeyboard);
+            Closed += (s, e) => SetShortcutsKeyboard -= new SetShortcutsKeyboardHandler(showKeyboard);
 
             // Releasing the left button on the back image closes the window.
             imgBack.MouseLeftButtonUp += new MouseButtonEventHandler(imgBack_MouseLeftButtonDown);
