@@ -94,6 +94,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.CustomizeKeys.CKUserControls
             others = new List<ShortcutsModel>();
             var ab = new ShortcutsModel { FuncNo = "1009", KeyName = kkqsyd, lbRemarkName = lbtouchTopKuaiYin };
             touchTopKuaiYin.Tag = ab;
+            others.Add(a);
+            others.Add(ab);
         }
         /// <summary>
         /// 打开自定义快捷键窗口
