@@ -141,6 +141,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                     CloseKeyboards();
                     flag = 1;
                     BindData();
+                    flag = 0;
                     // The Enter key acts on its own only when the unfiltered search returns
                     // exactly one record. It then starts a refund or a forfeit, depending on which
                     // of rb_tyj or rb_fyj is checked. With zero results or several results, only
@@ -286,6 +287,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
             // Each button's tag holds its status code. -1 is all, and 1, 2 and 3 match the status
             // column in BindData.
             depositCheckedValue = int.Parse((sender as RadioButton).Tag.ToString());
+            pageIndex = 1;
             BindData();
         }
         #endregion ## 押金状态
@@ -414,6 +416,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
         private void PeriodClick(object sender, RoutedEventArgs e)
         {
             periodCheckValue = int.Parse((sender as RadioButton).Tag.ToString());
+            pageIndex = 1;
             BindData();
         }
         /// <summary>
