@@ -5,6 +5,7 @@ using PelvaVia.Catering.Models.Requests;
 using PelvaVia.Catering.UIs.WpfPos.SettleAccounts;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
@@ -51,7 +52,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             Close();
         }
 
-        private void EndDayqueding_Click(object sender, RoutedEventArgs e)
+        private async void EndDayqueding_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -76,10 +77,14 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 loginoutstype.isend = 1;
                 loginoutstype.id = Public.id.ToString();
                 string ts = string.Empty;
-                WebPostOut(loginoutstype, "logisticsdayend", 0, out ts);
+                await Task.Run(() => WebPostOut(loginoutstype, "logisticsdayend", 0, out ts));
+                if (!IsLoaded)
+                {
+                    return;
+                }
                 loginoutstype = new logisticsdayendClass();
                 // Anything but a JSON object carrying code and msg throws here or on the next
-                // lines, and the catch only hides the animation.
+                // lines, and the catch hides the animation, shows the error and the buttons again.
                 JObject jounrs = (JObject)JsonConvert.DeserializeObject(ts);
                 string cycode = jounrs["code"].ToString();
                 string msg = jounrs["msg"].ToString();
@@ -114,13 +119,16 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     lbl2.Visibility = Visibility.Hidden;
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
                     GifEndDay.StopAnimate();
                     GifEndDay.Visibility = Visibility.Hidden;
                 }));
+                lbl2.Text = ex.Message;
+                gdEndDayButton.Visibility = Visibility.Visible;
+                WriteLog("EndDayqueding_Click出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
             }
         }
 
