@@ -191,7 +191,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
             // timer or a manual choice.
             this.Dispatcher.Invoke(new Action(() =>
             {
-                if (SuccessedCards.Count() == 0)
+                if (SuccessedCards.Count() == 0 && IsVisible)
                 {
                     LblConfirm_MouseDown(null, null);
                 }
