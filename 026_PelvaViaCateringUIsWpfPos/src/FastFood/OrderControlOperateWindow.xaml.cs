@@ -123,11 +123,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
                 0,
                 "SingleDishesDiscount", 1))
                 {
-                    // The value is deeper than even the supervisor may give. Clearing accreditNos
-                    // keeps a refused value from leaving an authorization number behind.
+                    // The value is deeper than even the supervisor may give. accreditNos keeps
+                    // the number of the option still selected.
                     if (PelvaVia.Catering.Commons.Public.AuthorizationMaxdiscount > discount)
                     {
-                        accreditNos = "";
                         PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(GrdMsgShow, String.Format(Application.Current.TryFindResource("str_Authorizeduserscanissue0discountatmost").ToString(), PelvaVia.Catering.Commons.Public.AuthorizationMaxdiscount)).show();
                         return false;
                     }
@@ -143,19 +142,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
                 }
                 else
                 {
-                    accreditNos = "";
                     return false;
                 }
             }
             else
             {
-                accreditNos = "";
                 // A value equal to the limit passes: 80 against a limit of 80 needs no supervisor.
                 if (PelvaVia.Catering.Commons.Public.maxdiscount > discount)
                 {
                     if (!CheckAuthorizationMaxdiscount(discount))
                         return false;
                 }
+                else
+                    accreditNos = "";
             }
             return true;
         }
@@ -189,7 +188,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
             }
             else
             {
-                // accreditNos keeps the "" the caller set.
+                // accreditNos keeps the number of the option still selected.
                 return false;
             }
             return true;
@@ -246,7 +245,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
                     }
                     else
                     {
-                        accreditNos = "";
                         rb.IsChecked = false;
                         return;
                     }
