@@ -293,13 +293,21 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// </summary>
         public static void GetPlugins()
         {
-            // The folder path is relative to the current working directory, and each file name is
-            // then joined to the base directory, so the two must match for the load to work.
-            foreach (string item in Directory.GetFiles("Plugins"))
+            // The folder is found under the base directory, so the returned file names are
+            // already absolute paths.
+            foreach (string item in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins")))
             {
-                // LoadFile needs an absolute path, and every file in the folder is loaded as an
-                // assembly, so a file that is not an assembly stops the loop with an exception.
-                var assembly = Assembly.LoadFile(AppDomain.CurrentDomain.BaseDirectory + item);
+                // LoadFile needs an absolute path, and every file in the folder is tried as an
+                // assembly; a file that is not an assembly is skipped.
+                Assembly assembly;
+                try
+                {
+                    assembly = Assembly.LoadFile(item);
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
                 var types = assembly.GetExportedTypes();
                 foreach (var type in types)
                 {
