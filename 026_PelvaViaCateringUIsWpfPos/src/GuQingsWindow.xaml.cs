@@ -1584,10 +1584,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     return;
                 }
 
-                // A limited tile opens the dialog in edit mode (4) without a privilege check.
+                // A limited tile opens the dialog in edit mode (4) after the same privilege check as other edits.
                 if (dishesClass.guqingflag == -3)
                 {
-                    if (OpenGuQingReasonWindow(dishesClass, 4, Returns.GuQingReasonFromcls.GuQingTypeFlag) == true)
+                    if ((APICommons.ValidatePrivilege("GuQingSeting") || Authorize(1, "", "", "GuQingSeting", 0)) && OpenGuQingReasonWindow(dishesClass, 4, Returns.GuQingReasonFromcls.GuQingTypeFlag) == true)
                     {
                         DishesNoToSearch.Text = "";
                         getGuqingStateFlagVoid();
@@ -2179,9 +2179,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
                                 if (ValidateUtil.IsNumber(orgno) == true)
                                 {
                                     // barcode and mnemonic are upper-cased here, so a null value
-                                    // in either would throw; only the practice and topping lists
+                                    // in either is read as empty; only the practice and topping lists
                                     // have these fields filled with "" after loading.
-                                    searchDishesInfoList = getSaleOffInfosLists.Where(o => o.dishesno.Contains(orgno) || o.barcode.ToUpper().Contains(orgno.ToUpper()) || o.mnemonic.ToUpper().Contains(orgno.ToUpper())).OrderBy(o => o.dishesno).Take(20).ToList();
+                                    searchDishesInfoList = getSaleOffInfosLists.Where(o => o.dishesno.Contains(orgno) || (o.barcode ?? "").ToUpper().Contains(orgno.ToUpper()) || (o.mnemonic ?? "").ToUpper().Contains(orgno.ToUpper())).OrderBy(o => o.dishesno).Take(20).ToList();
 
                                 }
                                 else if (ValidateUtil.IsHasCHZN(orgno) == true)
@@ -2190,7 +2190,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                                 }
                                 else
                                 {
-                                    searchDishesInfoList = getSaleOffInfosLists.Where(o => o.dishesno.Contains(orgno) || o.mnemonic.ToUpper().Contains(orgno.ToUpper()) || o.barcode.ToUpper().Contains(orgno.ToUpper())).OrderBy(o => o.mnemonic.Length).Take(20).ToList();
+                                    searchDishesInfoList = getSaleOffInfosLists.Where(o => o.dishesno.Contains(orgno) || (o.mnemonic ?? "").ToUpper().Contains(orgno.ToUpper()) || (o.barcode ?? "").ToUpper().Contains(orgno.ToUpper())).OrderBy(o => (o.mnemonic ?? "").Length).Take(20).ToList();
                                 }
 
                                 // Search results always show as page 1 with no category filter.

@@ -196,7 +196,7 @@ namespace FensaZo
                             // page 1 with category 0.
                             if (ValidateUtil.IsNumber(dishesNo))
                             {//菜品编码
-                                searchDishesInfoList = getSaleOffInfosLists.Where(o => o.dishesno.Contains(dishesNo) || o.barcode.ToUpper().Contains(dishesNo.ToUpper()) || o.mnemonic.ToUpper().Contains(dishesNo.ToUpper())).OrderBy(o => o.dishesno).Take(20).ToList();
+                                searchDishesInfoList = getSaleOffInfosLists.Where(o => o.dishesno.Contains(dishesNo) || (o.barcode ?? "").ToUpper().Contains(dishesNo.ToUpper()) || (o.mnemonic ?? "").ToUpper().Contains(dishesNo.ToUpper())).OrderBy(o => o.dishesno).Take(20).ToList();
                             }
                             else //名称
                             if (ValidateUtil.IsHasCHZN(dishesNo))
@@ -205,7 +205,7 @@ namespace FensaZo
                             }
                             else
                             {
-                                searchDishesInfoList = getSaleOffInfosLists.Where(o => o.dishesno.Contains(dishesNo) || o.mnemonic.ToUpper().Contains(dishesNo.ToUpper()) || o.barcode.ToUpper().Contains(dishesNo.ToUpper())).OrderBy(o => o.mnemonic.Length).Take(20).ToList();
+                                searchDishesInfoList = getSaleOffInfosLists.Where(o => o.dishesno.Contains(dishesNo) || (o.mnemonic ?? "").ToUpper().Contains(dishesNo.ToUpper()) || (o.barcode ?? "").ToUpper().Contains(dishesNo.ToUpper())).OrderBy(o => (o.mnemonic ?? "").Length).Take(20).ToList();
                             }
                             LoadGridDishes(searchDishesInfoList, Requests.setRequestsClass.colnumber, Requests.setRequestsClass.dishesPageSize, 1, 0);
                             // Results are passed to LoadGridDishes before this reset, so clearing
