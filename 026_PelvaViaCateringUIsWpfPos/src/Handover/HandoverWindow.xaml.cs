@@ -440,6 +440,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 			this.pageindex++;
 			this.pageText.Content = string.Format("{0}/{1}", this.pageindex + 1, this.pagecount);
 			this.dataGrid1.DataContext = this.HandoverModelList.Skip(this.pageindex * this.pagesize).Take(this.pagesize);
+			if (this.backtype == 1)
+			{
+				this.dataGrid1.UpdateLayout();
+				this.HandoverWindowEnabledSet();
+			}
 		}
 
 		private void imgDownButton_MouseLeftButtonDown(object sender, RoutedEventArgs e)
@@ -457,6 +462,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 			this.pageindex--;
 			this.pageText.Content = string.Format("{0}/{1}", this.pageindex + 1, this.pagecount);
 			this.dataGrid1.DataContext = this.HandoverModelList.Skip(this.pageindex * this.pagesize).Take(this.pagesize);
+			if (this.backtype == 1)
+			{
+				this.dataGrid1.UpdateLayout();
+				this.HandoverWindowEnabledSet();
+			}
 		}
 
 		public void GetData()
@@ -679,7 +689,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 
 		private void txtJZ_TextChanged(object sender, TextChangedEventArgs e)
 		{
-			if (this.dataGrid1.SelectedIndex < 0)
+			if (this.dataGrid1.SelectedIndex < 0 || this.isClickGuanBanImage)
 			{
 				return;
 			}
