@@ -122,14 +122,14 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 // levels are fetched from the server before the plugin loads. If that fetch
                 // returns nothing, an empty-state picture is shown instead and no plugin is
                 // loaded.
-                if (objTemp == null || objTemp[0] == null || ((List<MemberLevel>)objTemp[0]).Count == 0)
+                if (objTemp == null || objTemp.Length == 0 || objTemp[0] == null || ((List<MemberLevel>)objTemp[0]).Count == 0)
                 {
                     MemberLevelModel model = new MemberService().GetQueryMemberLevelOrderNum(true);
                     if (model != null && model.code == "0" && model.list != null && model.list.Count > 0)
                     {
                         // Also reached when obj was passed as an empty array; in that case
-                        // objTemp[0] throws an index error before this point.
-                        if (objTemp == null)
+                        // a one-element array is allocated here.
+                        if (objTemp == null || objTemp.Length == 0)
                             objTemp = new object[1];
                         objTemp[0] = model.list;
                         LoadFunctionPanel();
