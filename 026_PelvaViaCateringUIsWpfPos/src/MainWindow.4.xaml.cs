@@ -102,9 +102,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     {
                         return false;
                     }
-                    // After the retry, any non-null reply counts as success. Its code is not
-                    // checked again.
-                    return true;
+                    // After the retry, only a reply with code "0" counts as success.
+                    return apimodel.code == "0";
                 }
                 else if (apimodel.code == "1100")
                 {
@@ -821,8 +820,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         }
         #endregion
         /// <summary>
-        /// If logging itself throws, this catch calls WriteLog again. When the failure persists,
-        /// the recursion can end in a stack overflow.
+        /// If logging itself throws, the error is written to the debug output instead.
         /// </summary>
         private void WriteLog(string content)
         {
@@ -832,7 +830,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             }
             catch (Exception ex)
             {
-                WriteLog("WriteLog出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
+                System.Diagnostics.Debug.WriteLine("WriteLog出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
             }
         }
         private void rb_openTable_Click(object sender, RoutedEventArgs e)
