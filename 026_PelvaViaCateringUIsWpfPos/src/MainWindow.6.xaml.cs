@@ -434,9 +434,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
             }
             try
             {
-                WeiXinEditOpen();
-                // Called whatever WeiXinEditOpen returns; the dialog's result is ignored here.
-                WeiXOkClickTrue();
+                // Called only when WeiXinEditOpen reports that the dialog was confirmed.
+                if (WeiXinEditOpen())
+                {
+                    WeiXOkClickTrue();
+                }
             }
             catch (Exception ex)
             {
