@@ -47,9 +47,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 //1. 获取全部桌台基本信息 2. 获取当前餐厅设置的桌台区域 平板桌台查询
                 GetTableSelectList = new List<Tables>();
                 // GetSelectLocs holds area ids separated by spaces. The tables from each area are
-                // added to the list one area after another. The Trim call runs before the null
-                // check, so a null value throws and is logged by the catch block.
-                if (Public.GetSelectLocs.Trim() != "" && Public.GetSelectLocs != null)
+                // added to the list one area after another.
+                if (Public.GetSelectLocs != null && Public.GetSelectLocs.Trim() != "")
                 {
                     string[] blidList = Public.GetSelectLocs.Split(' ');
                     List<Tables> tablesList = new List<Tables>();

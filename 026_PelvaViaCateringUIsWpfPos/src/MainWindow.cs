@@ -395,7 +395,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 // GetSelectLocs holds space-separated blid values. An entry that does not parse as
                 // an integer throws inside the query, and the exception is caught and logged
                 // below. An id with no matching area is skipped.
-                if (Public.GetSelectLocs.Trim() != "" && Public.GetSelectLocs != null)
+                if (Public.GetSelectLocs != null && Public.GetSelectLocs.Trim() != "")
                 {
                     string[] locs = Public.GetSelectLocs.Split(' ');
                     for (int i = 0; i < locs.Length; i++)
