@@ -476,7 +476,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         // listed ordering or notice windows, or when no title is known. In any
                         // other window the order is deleted when status refresh is off, the login
                         // window is showing, or an unlock is in progress, and nothing is opened.
-                        if (MainwinDowTitleName.ToLower() != "PosSetMenu".ToLower() && MainwinDowTitleName != "" && MainwinDowTitleName != null && MainwinDowTitleName.ToLower() != "SystemHints".ToLower() && MainwinDowTitleName.ToLower() != "FuPingWindowName".ToLower() && MainwinDowTitleName.ToLower() != "TakeawayOrder".ToLower())
+                        if (MainwinDowTitleName != null && MainwinDowTitleName != "" && MainwinDowTitleName.ToLower() != "PosSetMenu".ToLower() && MainwinDowTitleName.ToLower() != "SystemHints".ToLower() && MainwinDowTitleName.ToLower() != "FuPingWindowName".ToLower() && MainwinDowTitleName.ToLower() != "TakeawayOrder".ToLower())
                         {
                             if (!PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.autoTableStatusStarOrStop || MainwinDowTitleName.ToLower() == "SystemLogin".ToLower() || BasicsStaticInformationClass.DeblockingBool)
                             {
@@ -626,7 +626,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     Dispatcher.BeginInvoke(new System.Action(() =>
                     {
                         #region 当前不在可处理餐盘的界面时不处理
-                        if (MainwinDowTitleName.ToLower() != "PosSetMenu".ToLower() && MainwinDowTitleName != "" && MainwinDowTitleName != null && MainwinDowTitleName.ToLower() != "SystemHints".ToLower() && MainwinDowTitleName.ToLower() != "FuPingWindowName".ToLower() && MainwinDowTitleName.ToLower() != "TakeawayOrder".ToLower())
+                        if (MainwinDowTitleName != null && MainwinDowTitleName != "" && MainwinDowTitleName.ToLower() != "PosSetMenu".ToLower() && MainwinDowTitleName.ToLower() != "SystemHints".ToLower() && MainwinDowTitleName.ToLower() != "FuPingWindowName".ToLower() && MainwinDowTitleName.ToLower() != "TakeawayOrder".ToLower())
                         {
                             if (!PelvaVia.Catering.Models.Returns.getfromWindowFlagClass.autoTableStatusStarOrStop || MainwinDowTitleName.ToLower() == "SystemLogin".ToLower() || BasicsStaticInformationClass.DeblockingBool)
                             {
