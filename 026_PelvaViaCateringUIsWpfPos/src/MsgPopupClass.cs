@@ -51,6 +51,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             MsgPopup.MessageCtl.Width =System.Windows.SystemParameters.PrimaryScreenWidth;
             MsgPopup.myPopup.IsOpen = true;
             // Restart the countdown so each message stays up for the full five seconds.
+            dTimer.Stop();
             dTimer.Start();
         }
 
