@@ -461,8 +461,12 @@ namespace PelvaVia.Catering.UIs.WpfPos
             }
             try
             {
-                // Clears the shared instance so the next MsgBoxErrLoading builds a fresh window.
-                MsgBoxLoading = null;
+                // Clears the shared instance, when this is it, so the next MsgBoxErrLoading builds
+                // a fresh window.
+                if (MsgBoxLoading == this)
+                {
+                    MsgBoxLoading = null;
+                }
                 WindowCloseFlushMemory();
             }
             catch (Exception)
@@ -544,7 +548,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
             try
             {
                 UpLoading.StopAnimate();
-                MsgBoxLoading = null;
+                if (MsgBoxLoading == this)
+                {
+                    MsgBoxLoading = null;
+                }
                 messageTitle = null;
                 bordertitleT = null;
                 clse = null;
