@@ -134,6 +134,7 @@ namespace ScanCodeToConfirmPayment
                 rad = new RadioButton();
                 rad = sender as RadioButton;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= new System.Windows.Input.KeyEventHandler(Rad_Loc_PreviewKeyDown);
                 rad.PreviewKeyDown += new System.Windows.Input.KeyEventHandler(Rad_Loc_PreviewKeyDown);
             }
         }

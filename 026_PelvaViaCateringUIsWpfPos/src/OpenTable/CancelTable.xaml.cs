@@ -147,8 +147,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         }
         /// <summary>
         /// This only applies in full-keyboard mode. Focus moving onto an area also selects it, and
-        /// it attaches the arrow and Enter handler. Because the handler is added on each focus, it
-        /// can end up attached more than once to the same button.
+        /// it attaches the arrow and Enter handler. Any earlier copy is detached first, so the
+        /// handler stays attached only once to each button.
         /// </summary>
         private void Rad_Loc_GotFocus(object sender, RoutedEventArgs e)
         {
@@ -157,6 +157,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 this.rad = new RadioButton();
                 this.rad = sender as RadioButton;
                 this.rad.IsChecked = true;
+                this.rad.PreviewKeyDown -= new KeyEventHandler(Rad_Loc_PreviewKeyDown);
                 this.rad.PreviewKeyDown += new KeyEventHandler(Rad_Loc_PreviewKeyDown);
             }
         }
@@ -342,7 +343,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         /// <summary>
         /// Records the picked table. For a shared table (shareflag not 0), it opens the bill list,
         /// and ztcode becomes the bill-level table number that was chosen. If that dialog is
-        /// cancelled, the button is unchecked and ztcode keeps its previous value.
+        /// cancelled, the button is unchecked and ztcode is cleared.
         /// </summary>
         private void Rad_table_Click(object sender, RoutedEventArgs e)
         {
@@ -393,6 +394,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                         else
                         {
                             this.rad.IsChecked = false;
+                            ztcode = "";
                             return;
                         }
                     }

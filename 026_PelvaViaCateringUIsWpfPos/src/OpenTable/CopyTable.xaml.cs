@@ -152,6 +152,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 rad = sender as RadioButton;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= new KeyEventHandler(Rad_Loc_PreviewKeyDown);
                 rad.PreviewKeyDown += new KeyEventHandler(Rad_Loc_PreviewKeyDown);
             }
         }

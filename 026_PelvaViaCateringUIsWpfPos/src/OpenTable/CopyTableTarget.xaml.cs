@@ -169,6 +169,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 rad = sender as RadioButton;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= Rad_Loc_PreviewKeyDown;
                 rad.PreviewKeyDown += Rad_Loc_PreviewKeyDown;
             }
         }

@@ -179,6 +179,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 rad = (RadioButton)sender;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= Rad_Loc_PreviewKeyDown;
                 rad.PreviewKeyDown += Rad_Loc_PreviewKeyDown;
             }
         }

@@ -424,8 +424,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                             cancelTableDtList.ShowInTaskbar = false;
                             cancelTableDtList.Background.Opacity = 0.7;
                             cancelTableDtList.ShowDialog();
-                            // If the picker is cancelled, the table is unchecked and ztcode keeps
-                            // its earlier value.
+                            // If the picker is cancelled, the table is unchecked and ztcode is
+                            // cleared.
                             if (is_ok)
                             {
                                 continue;
@@ -433,6 +433,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                             else
                             {
                                 rad.IsChecked = false;
+                                ztcode = "";
                                 return;
                             }
                         }

@@ -152,8 +152,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         }
 
         /// <summary>
-        /// Only in full-keyboard mode does focus select an area; the key handler is added again on
-        /// every focus, so it can run several times per key press.
+        /// Only in full-keyboard mode does focus select an area; the key handler is removed before
+        /// it is added, so it runs once per key press.
         /// </summary>
         private void Rad_Loc_GotFocus(object sender, RoutedEventArgs e)
         {
@@ -161,6 +161,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 rad = sender as RadioButton;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= Rad_Loc_PreviewKeyDown;
                 rad.PreviewKeyDown += Rad_Loc_PreviewKeyDown;
             }
         }

@@ -207,11 +207,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         private void Rad_Loc_GotFocus(object sender, RoutedEventArgs e)
         {
             // The Return/Right key handling is attached only on full-keyboard terminals. It is
-            // added on every focus, so repeated focus stacks more handlers on the same button.
+            // removed before it is added, so repeated focus leaves one handler on the button.
             if (Public.isFullKeyboard)
             {
                 rad = sender as RadioButton;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= Rad_Loc_PreviewKeyDown;
                 rad.PreviewKeyDown += Rad_Loc_PreviewKeyDown;
             }
         }
