@@ -418,20 +418,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 checkedTables.Add(checkBox.Content.ToString());
                 checkBox.IsChecked = true;
             }
-            // hrztcode is rebuilt from the boxes now in grd_table. Only ticked boxes on the page
-            // being shown go into this list.
+            // hrztcode is rebuilt from checkedTables, so ticked tables on every page and area go
+            // into this list.
             hrztcode.Clear();
-            foreach (Object items in grd_table.Children)
-            {
-                if (items is CheckBox)
-                {
-                    CheckBox tmp = (CheckBox)items;
-                    if (tmp.IsChecked.Value)
-                    {
-                        hrztcode.Add(tmp.Content.ToString());
-                    }
-                }
-            }
+            hrztcode.AddRange(checkedTables);
         }
 
         /// <summary>
