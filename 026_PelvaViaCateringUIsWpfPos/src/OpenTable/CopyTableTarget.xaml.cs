@@ -184,9 +184,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 if (grd_table.Children.Count > 0)
                 {
-                    rad = grd_table.Children[0] as RadioButton;
-                    rad.IsChecked = true;
-                    rad.Focus();
+                    chk = grd_table.Children[0] as CheckBox;
+                    chk.Focus();
                 }
             }
             else if (e.Key == Key.Right)
@@ -218,6 +217,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             // Switching area always restarts table paging at page 0, and the tag is the area id (0
             // for "All").
             currentLocId = Convert.ToInt32(rad.Tag.ToString());//写选中的营业点ID
+            tablePage_index = 0;
             LoadTables(currentLocId, 0);//加载对应营业点的桌台
         }
 
