@@ -203,7 +203,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 }
 
             }
-            else if (e.Key == Key.Right && Grid.GetColumn(rb) == 6)
+            else if (e.Key == Key.Right && Grid.GetColumn(rb) == 4)
             {
                 // Down and up are called in pairs so the image ends in its normal state after the
                 // page turn.

@@ -200,7 +200,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             }
             else if (e.Key == System.Windows.Input.Key.Right)
             {
-                if (Grid.GetColumn(lastRad) == 6)
+                if (Grid.GetColumn(lastRad) == 4)
                 {
                     Img_Next_MouseDown(null, null);
                     Img_Next_MouseUp(null, null);
@@ -619,6 +619,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 if (list.Count <= 0)
                 {
                     Toast.makeText(gdDishOutTable, Application.Current.TryFindResource("str_Pleaseselectthedishesyouwanttotransfer").ToString()).show();
+                    BillTableUsing(targetcode, "", Public.LoginNo, "", 0);
                     return;
                 }
 
@@ -718,6 +719,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                                         // Type 0 cancels the whole transfer at this point.
                                         if (dishhandletypeClass.dishhandletype == 0)
                                         {
+                                            BillTableUsing(targetcode, "", Public.LoginNo, "", 0);
                                             return;
                                         }
                                         double ssg = 0;
