@@ -412,7 +412,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 				GetBuffetstandardCls = (sender as RadioButton).Tag as GetBuffetstandardClass;
 				if (GetBuffetstandardCls != null)
 				{
-					if (GetBuffetstandardCls.crowdlist != null)
+					if (GetBuffetstandardCls.crowdlist != null && GetBuffetstandardCls.crowdlist.Count > 0)
 					{
 						if (GetBuffetstandardCls.crowdlist.Count > 0)
 						{
@@ -962,6 +962,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 					if ((txtMember.Text.ToString().Trim() == "" || txtMember.Text.ToString().Trim() == null) || !ValidateUtil.IsNumber(txtMember.Text))
 					{
 						Toast.makeText(this.gdOpenTableW, Application.Current.TryFindResource("str_Pleaseenterthenumberofguests").ToString()).show();
+						return false;
 					}
 					else if (Convert.ToDecimal(txtMember.Text.ToString().Trim()) > 20)
 					{
@@ -1125,6 +1126,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 					// Reading a member card starts only when txtMemberNo gains focus and card
 					// finding is enabled.
 					threadFindCard = new Thread(FindICCard);
+					threadFindCard.IsBackground = true;
 					threadFindCard.Start();
 				}
 			}
@@ -1137,6 +1139,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 				else if (tbTmp.Name == "txtMemberNo" && Public.IsStartFindICCard == true)
 				{
 					threadFindCard = new Thread(FindICCard);
+					threadFindCard.IsBackground = true;
 					threadFindCard.Start();
 				}
 			}
@@ -1717,6 +1720,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 
 				gdOpenTableW.Children.Clear();
 
+				if (threadFindCard != null)
+				{
+					getfromWindowFlagClass.setthreaddLogin = false;
+					threadFindCard.Abort();
+				}
 			}
 			catch (Exception)
 			{

@@ -2341,7 +2341,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 GetBuffetstandardCls = ((sender as RadioButton).Tag) as GetBuffetstandardClass;
                 if (GetBuffetstandardCls != null)
                 {
-                    if (GetBuffetstandardCls.crowdlist != null)
+                    if (GetBuffetstandardCls.crowdlist != null && GetBuffetstandardCls.crowdlist.Count > 0)
                     {
                         if (GetBuffetstandardCls.crowdlist.Count > 0)
                         {
