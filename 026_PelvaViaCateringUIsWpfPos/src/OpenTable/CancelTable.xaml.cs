@@ -234,7 +234,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             this.grd_table.Children.Clear();
             if (tableStatusRequestCls != null && tableStatusRequestCls.Count <= 0)
             {
-                tableStatusRequestCls = GetTable();
+                tableStatusRequestCls = GetTable() ?? new List<Models.TableStatusReturnClass>();
             }
             if (tableStatusRequestCls != null && tableStatusRequestCls.Count > 0)
             {

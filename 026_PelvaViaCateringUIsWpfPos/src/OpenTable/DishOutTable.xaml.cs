@@ -254,11 +254,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         public void LoadTables(int locId, int index)
         {
             grd_table.Children.Clear();
-            // Fetches only while the cache is empty. A null cache from a failed fetch is never
-            // retried here.
+            // Fetches only while the cache is empty. A failed fetch leaves it empty, so the next
+            // load retries.
             if (tableStatusRequestCls != null && tableStatusRequestCls.Count <= 0)
             {
-                this.tableStatusRequestCls = GetTable();
+                this.tableStatusRequestCls = GetTable() ?? new List<TableStatusReturnClass>();
                 try
                 {
                     // Takes the source table out so it cannot be picked as the transfer target.

@@ -174,6 +174,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                     rad = new RadioButton();
                     rad = sender as RadioButton;
                     rad.IsChecked = true;
+                    rad.PreviewKeyDown -= Rad_Loc_PreviewKeyDown;
                     rad.PreviewKeyDown += Rad_Loc_PreviewKeyDown;
                 }
             }
@@ -257,7 +258,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 // clears it after each refresh so the next load asks the server again.
                 if (tableStatusRequestCls != null && tableStatusRequestCls.Count <= 0)
                 {
-                    tableStatusRequestCls = GetTable(isBlock);
+                    tableStatusRequestCls = GetTable(isBlock) ?? new List<TableStatusReturnClass>();
                 }
                 if (tableStatusRequestCls != null && tableStatusRequestCls.Count > 0)
                 {

@@ -248,10 +248,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         {
             grd_table.Children.Clear();
             // Statuses are fetched only while the cached list is empty, so changing area or page
-            // reuses the first result. If the fetch gave null, no later call retries.
+            // reuses the first result. If the fetch failed, the empty list is fetched again later.
             if (tableStatusRequestCls != null && tableStatusRequestCls.Count <= 0)
             {
-                tableStatusRequestCls = GetTable();
+                tableStatusRequestCls = GetTable() ?? new List<TableStatusReturnClass>();
             }
             if (tableStatusRequestCls != null && tableStatusRequestCls.Count > 0)
             {
