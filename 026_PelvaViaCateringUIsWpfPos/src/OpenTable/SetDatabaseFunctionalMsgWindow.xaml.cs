@@ -225,13 +225,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                         for (int i = 0; i < v.Length; i++)
                         {
                             string vstr = v[i];
-                            // Any line that contains "--" anywhere is dropped whole, including any
-                            // SQL before the marker. The kept lines are joined with no separator,
-                            // so "SELECT a\r\n-- x\r\nFROM t" becomes "SELECT aFROM t".
-                            if (!vstr.Contains("--"))
+                            // Text from a "--" marker to the end of the line is dropped, and any
+                            // SQL before the marker is kept. The lines are joined with a space,
+                            // so "SELECT a\r\n-- x\r\nFROM t" keeps "SELECT a" and "FROM t" apart.
+                            int commentIndex = vstr.IndexOf("--");
+                            if (commentIndex >= 0)
                             {
-                                sqltext = sqltext + vstr;
+                                vstr = vstr.Substring(0, commentIndex);
                             }
+                            sqltext = sqltext + vstr + " ";
                         }
                         databaseCls.executesql = sqltext.Replace("\r\n", "");
                         this.dataFunctionStart(Application.Current.TryFindResource("str_Executingscriptpleasewait").ToString());
