@@ -337,6 +337,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 			// again.
 			rad_tables = null;
 			currentLocId = Convert.ToInt32(rad.Tag.ToString());
+			tablePage_index = 0;
 			LoadTables(currentLocId, 0);
 		}
 

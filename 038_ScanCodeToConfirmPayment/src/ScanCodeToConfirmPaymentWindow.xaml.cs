@@ -176,8 +176,8 @@ namespace ScanCodeToConfirmPayment
             // Tag holds the area id, and 0 is the "All" button. LoadTables then shows every area,
             // otherwise only tables whose blid matches.
             this.currentLocId = Convert.ToInt32(this.rad.Tag.ToString());
-            // Always starts at table page 0 and does not reset tablePage_index, so the next-page
-            // click continues counting from the earlier value.
+            // Always starts at table page 0, and tablePage_index is reset to match.
+            this.tablePage_index = 0;
             LoadTables(this.currentLocId, 0);
         }
 

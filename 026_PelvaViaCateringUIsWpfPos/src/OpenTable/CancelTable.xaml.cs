@@ -197,6 +197,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             // Tag holds the area id, with 0 meaning all areas. LoadTables reads currentLocId
             // rather than its locId argument, so this field must be set before the call.
             this.currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            this.tablePage_index = 0;
             LoadTables(this.currentLocId, 0);
         }
 

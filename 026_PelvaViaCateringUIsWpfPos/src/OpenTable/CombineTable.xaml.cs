@@ -210,6 +210,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             // Tag holds either 0 for all areas or the area's blid, which becomes the filter for
             // LoadTables.
             currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            tablePage_index = 0;
             LoadTables(currentLocId, 0);
         }
         #endregion

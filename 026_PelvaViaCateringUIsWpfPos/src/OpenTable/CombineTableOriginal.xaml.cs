@@ -227,6 +227,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             // Tag holds the area id, or 0 for "All". Table paging restarts at page 0 for the
             // chosen area.
             currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            tablePage_index = 0;
             LoadTables(currentLocId, 0);
         }
         #endregion

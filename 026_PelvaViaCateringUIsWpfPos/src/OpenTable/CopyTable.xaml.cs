@@ -198,6 +198,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             // Tag is 0 for "All" or an area's blid. Every later LoadTables call filters by this
             // value.
             currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            tablePage_index = 0;
             LoadTables(currentLocId, 0);
         }
         /// <summary>

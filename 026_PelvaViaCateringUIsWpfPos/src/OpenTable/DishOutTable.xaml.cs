@@ -222,6 +222,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             // Tag holds the area id, and 0 stands for "All". Paging starts again at page 0
             // whenever the area changes.
             currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            tablePage_index = 0;
             LoadTables(currentLocId, 0);
         }
 

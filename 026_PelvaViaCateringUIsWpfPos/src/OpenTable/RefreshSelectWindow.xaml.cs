@@ -237,6 +237,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 // The area id comes from the button Tag, and the table grid restarts at page 0 of
                 // that area.
                 currentLocId = Convert.ToInt32(rad.Tag.ToString());
+                tablePage_index = 0;
                 LoadTables(currentLocId, 0);
             }
             catch (Exception ee)

@@ -209,6 +209,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 rad.IsChecked = true;
                 rad.Focus();
                 currentLocId = Convert.ToInt32(rad.Tag.ToString());
+                tablePage_index = 0;
                 LoadTables(currentLocId, 0);
             }));
         }

@@ -254,9 +254,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             rad.IsChecked = true;
             rad.Focus();
             // Tag is 0 for "All" and the area's blid otherwise. LoadTables filters on
-            // currentLocId, not on its locId argument. The table page index is not reset here, but
-            // page 0 is loaded.
+            // currentLocId, not on its locId argument. The table page index restarts at page 0.
             this.currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            this.tablePage_index = 0;
             LoadTables(currentLocId, 0);
         }
         #endregion
