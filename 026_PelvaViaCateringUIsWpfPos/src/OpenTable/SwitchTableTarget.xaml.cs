@@ -234,7 +234,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             else if (e.Key == Key.Right)
             {
                 // Area buttons sit in columns 0 to 4 of grd_loc.
-                if (Grid.GetColumn(rbt) == 6)
+                if (Grid.GetColumn(rbt) == 4)
                 {
                     Img_Next_MouseDown(null, null);
                     Img_Next_MouseUp(null, null);
@@ -282,13 +282,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 // address.
                 share.type = "KT";
                 TableService tableService = new TableService();
-                return tableService.GetTableStatus<TableStatusReturnClass>(share, true);
+                return tableService.GetTableStatus<TableStatusReturnClass>(share, true) ?? new List<TableStatusReturnClass>();
             }
             catch
             {
-                // A null result turns off later loading: LoadTables only fetches again when the
-                // cache is non-null and empty.
-                return null;
+                // An empty result lets LoadTables fetch again on the next load.
+                return new List<TableStatusReturnClass>();
             }
         }
         /// <summary>
@@ -588,6 +587,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             bool success = this.BillTableUsing(this._ztcode, "", Public.LoginNo, "", (int)TableUseType.工牌上锁);
             if (success)
             {
+                try
+                {
                 ChangeTableClass changetable = new ChangeTableClass();
                 string epno = Public.LoginNo;
                 changetable.epno = epno;
@@ -604,9 +605,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                     Close();
                     this._win.Close();
                 }
+                }
+                finally
+                {
                 // The table is unlocked whether the move worked or failed. This runs after the
                 // windows are closed on success.
                 this.BillTableUsing(this._ztcode, "", Public.LoginNo, "", (int)TableUseType.全部解锁);
+                }
 
             }
         }
