@@ -605,6 +605,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 group.Count = group.EditTablesList.Count;
                 radGroup.Content = string.Format(Application.Current.TryFindResource("str_Joinedtable0group1").ToString(), group.GroupId, group.Count);
                 //如果不等于原来的桌子 则锁定换组
+                IsLockGroup = group.EditTablesList.Count != group.TablesList.Count;
                 foreach (var item in group.EditTablesList)
                 {
                     if (!group.TablesList.Exists(o => o.tableno == item.tableno))
