@@ -522,7 +522,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 				// second-to-last child is then the last table on the page. Right on that table
 				// turns the page. The visibility check keeps this from firing when no image is
 				// present.
-				if (rad_table.Content == (grd_table.Children[grd_table.Children.Count - 2] as RadioButton).Content && img_nextTable.Visibility == Visibility.Visible)
+				if (img_nextTable.Visibility == Visibility.Visible && rad_table.Content == (grd_table.Children[grd_table.Children.Count - 2] as RadioButton).Content)
 				{
 					Img_nextTable_MouseDown(null, null);
 					Img_nextTable_MouseUp(null, null);
