@@ -52,7 +52,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.RecognizeControl
 
             if (analyzer.Analyze().Successful)
             {
-                return analyzer.GetAlternates().OfType<AnalysisAlternate>().Select(x => x.RecognizedString).ToArray();
+                string[] alternates = analyzer.GetAlternates().OfType<AnalysisAlternate>().Select(x => x.RecognizedString).ToArray();
+                analyzer.Dispose();
+                return alternates;
             }
             else
             {
