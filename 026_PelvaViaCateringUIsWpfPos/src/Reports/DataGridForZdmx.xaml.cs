@@ -371,8 +371,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                                 z2.LblC1R2.Padding = new Thickness(15, 0, 0, 0);
                                 z2.LblC3R2.Content = singleModel.practiceamount;
                                 // The discount shown on this practice line is taken from the
-                                // header item.
-                                z2.LblC4R2.Content = item.preferentialpractice;
+                                // content item itself.
+                                z2.LblC4R2.Content = singleModel.preferentialpractice;
                             }
                             //备注信息
                             if (string.IsNullOrEmpty(singleModel.remark))
