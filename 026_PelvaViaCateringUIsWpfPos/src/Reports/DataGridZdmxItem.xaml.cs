@@ -12,6 +12,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         public DataGridZdmxItem()
         {
             InitializeComponent();
+            Loaded += DataGridZdmxItem_Loaded;
+        }
+
+        private UIElement[] _removedChildren;
+
+        private void DataGridZdmxItem_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (_removedChildren == null) return;
+            foreach (var child in _removedChildren) gdMain.Children.Add(child);
+            _removedChildren = null;
         }
         /// <summary>
         /// 释放资源
@@ -20,8 +30,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         {
             try
             {
-                // Clearing gdMain removes every cell. If the row is unloaded and then shown again,
-                // it stays empty, since nothing rebuilds it. Exceptions are ignored.
+                // Clearing gdMain removes every cell. The removed cells are kept and added back
+                // when the row is loaded again. Exceptions are ignored.
+                if (_removedChildren == null)
+                {
+                    _removedChildren = new UIElement[gdMain.Children.Count];
+                    gdMain.Children.CopyTo(_removedChildren, 0);
+                }
                 gdMain.Children.Clear();
             }
             catch (Exception)
