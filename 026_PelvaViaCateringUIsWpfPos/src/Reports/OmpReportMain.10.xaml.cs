@@ -490,7 +490,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 bd_tctj.Height = ScreenH - 130; bd_tctj.Visibility = Visibility.Visible;
                 lbl_tjmx.Content = Application.Current.TryFindResource("str_Viewdetails").ToString();
                 // Tag 0 marks the "view details" label as being in summary mode.
-                lbl_tjmx.Tag = 0; lbl_tjmx.Width = 100; lbl_tjmx.Margin = new Thickness(20, 0, 0, 0);
+                lbl_tjmx.Tag = 0; lbl_tjmx.Visibility = Visibility.Visible; lbl_tjmx.Width = 100; lbl_tjmx.Margin = new Thickness(20, 0, 0, 0);
                 img_print.Visibility = Visibility.Visible;
                 queryflag = 6;
 
