@@ -349,9 +349,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 msg = model.msg;
                 code = model.code;
             }
-            // The bill must carry at least one entry with an item list. model.list[0] is indexed
-            // directly, so an empty list throws here.
-            if (model != null && code == "0" && model.list != null && model.list[0].list != null)
+            // The bill must carry at least one entry with an item list. An empty list falls
+            // through to the message below.
+            if (model != null && code == "0" && model.list != null && model.list.Count > 0 && model.list[0].list != null)
             {
                 // Registers the raw JSON as print data of kind 2, so it can be reprinted later.
                 addPrintData(2, model.jsonData);
