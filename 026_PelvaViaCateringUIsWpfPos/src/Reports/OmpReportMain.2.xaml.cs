@@ -461,8 +461,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             SizeChanged += ReportMain_SizeChanged;
 
             // Init reads gd_right.ActualWidth, so it runs only after the content has rendered and
-            // layout sizes exist. The authorised constructor calls Init directly, before
-            // rendering, so zxWidth there may be computed from a width of zero.
+            // layout sizes exist. The authorised constructor defers Init the same way.
             ContentRendered += (s, e) => Init();
             ContentRendered += (cro, cre) =>
             {
@@ -533,14 +532,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             AttachEvents();
             ResizeMode = ResizeMode.NoResize;
             Width = SystemParameters.PrimaryScreenWidth;
-            // is_sq marks that the window was opened through the authorisation path. Here Init
-            // runs in the constructor, so no ContentRendered hook for Init is added.
-            // authorizationRequestsClass is assigned after Init, so Init sees the default
-            // instance.
+            // is_sq marks that the window was opened through the authorisation path. Init runs
+            // after the content has rendered, so layout sizes exist and it sees the passed
+            // authorizationRequestsClass.
             is_sq = 1;
             InitDateTimeToday();
             this.queryflag = 1;
-            Init();
+            ContentRendered += (s, e) => Init();
             this.authorizationRequestsClass = authorizationRequestsClass;
             SizeChanged += ReportMain_SizeChanged;
             ContentRendered += (cro, cre) =>
