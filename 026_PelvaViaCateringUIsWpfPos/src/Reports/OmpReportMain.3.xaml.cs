@@ -476,6 +476,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports {
                             if ((cbItem.Content.ToString() 
                                         == System.Windows.Application.Current.TryFindResource("str_All").ToString())) {
                                 cbItem.IsChecked = false;
+                                return;
                             }
                             else {
                                 int id = (cbItem.Tag as PelvaVia.Catering.Models.payment).pmid;
@@ -770,6 +771,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports {
                         if ((cbItem.Content.ToString() 
                                     == System.Windows.Application.Current.TryFindResource("str_All").ToString())) {
                             cbItem.IsChecked = false;
+                            // The Unchecked handler has now rebuilt the ids and names from every checked box.
+                            return;
                         }
                         else {
                             int id = int.Parse(cbItem.Tag.ToString());

@@ -585,6 +585,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                             if (cb.Content.ToString() == Application.Current.TryFindResource("str_All").ToString())
                             {
                                 cb.IsChecked = false;
+                                return;
                             }
                             else
                             {
