@@ -32,7 +32,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 if (rb_alreadyBill_zdcx.IsChecked == false && rb_history_zdcx.IsChecked == false && rb_notBill_zdcx.IsChecked == false)
                 {
                     PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthebilltypetobequeried").ToString())).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
 
@@ -140,7 +140,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 if (rb_todayYyrb.IsChecked == false && rb_historyYyrb.IsChecked == false)
                 {
                     PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
 
@@ -158,10 +158,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 yyrbreq = new Models.Requests.BusinessDailyRequests();
                 yyrbreq.beginTime = lbl_yyrbTimeStart.Content.ToString();
                 yyrbreq.endTime = lbl_yyrbTimeEnd.Content.ToString();
-                // Today's date replaces the label dates only when the user holds the privilege
-                // directly. If it was granted through the Authorize prompt, the label dates are
-                // kept.
-                if (rb_todayYyrb.IsChecked.Value && APICommons.ValidatePrivilege("TodayDailyBusiness"))
+                // Today's date replaces the label dates for the today report, whether the
+                // privilege is held directly or granted through the Authorize prompt.
+                if (rb_todayYyrb.IsChecked.Value)
                 {
                     yyrbreq.beginTime = DateTime.Today.ToString("yyyy-MM-dd");
                     yyrbreq.endTime = DateTime.Today.ToString("yyyy-MM-dd");
@@ -222,7 +221,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 if (rb_Yj.IsChecked == false && rb_Wj.IsChecked == false)
                 {
                     PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetypetobequeried").ToString())).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
 
@@ -416,7 +415,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 if (rb_todayTcmx.IsChecked == false && rb_historyTcmx.IsChecked == false)
                 {
                     PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
 
@@ -477,7 +476,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 if (rb_todayZcmx.IsChecked == false && rb_historyZcmx.IsChecked == false)
                 {
                     PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
 
@@ -524,7 +523,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 if (rb_todayRecord.IsChecked == false && rb_AllRecord.IsChecked == false)
                 {
                     PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
 
@@ -570,7 +569,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 if (rb_todayChange.IsChecked == false && rb_AllChange.IsChecked == false)
                 {
                     PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
 

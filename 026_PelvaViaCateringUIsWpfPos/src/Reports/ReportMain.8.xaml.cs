@@ -47,7 +47,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     && rb_notBill_zdcx.IsChecked == false)
                 {
                     Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthebilltypetobequeried").ToString()).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
                 if (this.rb_notBill_zdcx.IsChecked == true)
@@ -150,7 +150,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     && rb_historyYyrb.IsChecked == false)
                 {
                     Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
                 if (this.rb_todayYyrb.IsChecked == true)
@@ -227,7 +227,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     && rb_Wj.IsChecked == false)
                 {
                     Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetypetobequeried").ToString()).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
                 if (this.rb_Wj.IsChecked == true)
@@ -438,7 +438,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     && rb_historyTcmx.IsChecked == false)
                 {
                     Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
 
@@ -497,7 +497,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     && rb_historyZcmx.IsChecked == false)
                 {
                     Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
 
@@ -544,7 +544,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     && rb_AllRecord.IsChecked == false)
                 {
                     Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
                 if (this.rb_todayRecord.IsChecked == true)
@@ -588,7 +588,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     && rb_AllChange.IsChecked == false)
                 {
                     Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
-                    e.Handled = true;
+                    if (e != null) e.Handled = true;
                     return;
                 }
                 if (this.rb_todayChange.IsChecked == true)
