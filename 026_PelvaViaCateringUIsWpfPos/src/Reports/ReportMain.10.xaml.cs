@@ -384,6 +384,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 bd_tcmx.Visibility = Visibility.Hidden;
                 bd_tctj.Height = ScreenH - 130;
                 bd_tctj.Visibility = Visibility.Visible;
+                lbl_tjmx.Visibility = Visibility.Visible;
                 lbl_tjmx.Content = Application.Current.TryFindResource("str_Viewdetails").ToString();
                 // The Tag records which view is showing. 0 means the summary is shown and the
                 // label offers the details; the detail views set it to 1.
