@@ -652,6 +652,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             lst_tcmxDishes.Visibility = Visibility.Hidden;
             lst_cpxsDishes.Visibility = Visibility.Hidden;
             this.lbl_timeStart = sender as Label;
+            Label lbl_pairEnd = this.lbl_timeStart.FindName(lbl_timeStart.Name.Replace("Start", "End")) as Label;
+            if (lbl_pairEnd != null)
+                dt_end = Convert.ToDateTime(lbl_pairEnd.Content.ToString());
             // A new Calendar is built and added to gd_right on every click. Earlier ones are only
             // hidden, never removed, so the child count grows with each date pick. The field
             // always refers to the newest one, which the other handlers hide.
@@ -767,9 +770,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// </summary>
         private void cld_starTime_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
         {
-            // dt_start and dt_end are shared by every report's date pair. They are only refreshed
-            // when a calendar date is picked, or by Init_Cpsdxs for hourly dish sales. A
-            // comparison can therefore use a date last picked on another report.
+            // dt_start and dt_end are shared by every report's date pair. dt_end is reloaded from
+            // this report's own end label when its start calendar opens, so the comparison uses
+            // this report's end date.
             dt_start = (DateTime)cld_timeStart.SelectedDate;
             if (dt_start.CompareTo(dt_end) > 0)//开始日期大于结束日期
             {

@@ -81,7 +81,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             is_sq = 1;
             InitDateTimeToday();
             queryflag = 1;
-            Init();
+            ContentRendered += (s, e) => Init();
             this.authorizationRequestsClass = authorizationRequestsClass;
             this.SizeChanged += ReportMain_SizeChanged;
             // The printer check runs on a background task after the first render, so the window
@@ -125,7 +125,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             this.img_back.MouseLeave += Img_back_MouseLeave;
 
             // The filter panels get 77 percent of the right grid's width, e.g. 1000 gives 770.
-            // ActualWidth may still be 0 before layout, which gives a MaxWidth of 0.
+            // Init runs after the content has rendered, so ActualWidth holds the laid-out width.
             double w = this.gd_right.ActualWidth / 100.0 * 77;
             this.wp_cpxsbl.MaxWidth = w;
             this.wp_cpxsdept.MaxWidth = w;
@@ -208,6 +208,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             this.lst_tcmxDishes.Visibility = Visibility.Hidden;
             this.lst_cpxsDishes.Visibility = Visibility.Hidden;
             this.lbl_timeStart = sender as Label;
+            Label lbl_pairEnd = this.FindName(lbl_timeStart.Name.Replace("Start", "End")) as Label;
+            if (lbl_pairEnd != null)
+            {
+                this.dt_end = Convert.ToDateTime(lbl_pairEnd.Content.ToString());
+            }
             cld_timeStart = new System.Windows.Controls.Calendar();
             // The label text must parse as a date. InitDateTimeToday fills every range label with
             // yyyy-MM-dd for this.
