@@ -952,11 +952,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         if (cb.IsChecked.Value)
                         {
                             // Choosing a specific department unchecks "All" first. That raises
-                            // Cb_Dept_Unchecked, which replaces cpxs_cdids before anything is
-                            // added here.
+                            // Cb_Dept_Unchecked, which refills cpxs_cdids from every checked box,
+                            // so both lists are emptied again before this loop adds the boxes.
                             if (cb.Content.ToString() == Application.Current.TryFindResource("str_All").ToString())
                             {
                                 cb.IsChecked = false;
+                                cpxs_cdids = new List<int>();
+                                cpxs_deptnames = "";
                             }
                             else
                             {
