@@ -318,9 +318,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     }
                 }
                 yyrb_ptids = new List<int>();
-                // Both name fields were reset above, so after "+=" yyrb_ptname holds just the
+                // Both name fields are written after the loop, so yyrb_ptname holds just the
                 // "All" text.
-                yyrb_ptname += cb.Content.ToString();
+                yyrb_ptname = cb.Content.ToString();
                 yyrb_ptnames = Application.Current.TryFindResource("str_All").ToString();
             }
             else
