@@ -166,7 +166,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 yyrbreq.endTime = lbl_yyrbTimeEnd.Content.ToString();
 
                 //根据业务类型来判断是今天还是历史
-                if (rb_todayYyrb.IsChecked == true && APICommons.ValidatePrivilege("TodayDailyBusiness"))
+                if (rb_todayYyrb.IsChecked == true)
                 {
                     yyrbreq.beginTime = DateTime.Today.ToString("yyyy-MM-dd");
                     yyrbreq.endTime = DateTime.Today.ToString("yyyy-MM-dd");
