@@ -116,8 +116,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         }
 
         /// <summary>
-        /// Saves one entry per loaded method, in load order. A single empty box aborts the whole
-        /// save and leaves the window open. Otherwise the window closes whether the save succeeded
+        /// Saves one entry per loaded method, in load order. A single empty or non-numeric box aborts
+        /// the whole save and leaves the window open. Otherwise the window closes whether the save succeeded
         /// or failed.
         /// </summary>
         private void btn_ok_Click(object sender, RoutedEventArgs e)
@@ -128,17 +128,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             }
             addPaymentPercentRequest request = new addPaymentPercentRequest();
             List<addPaymentPercent> payList = new List<addPaymentPercent>();
+            if (paymentList == null)
+            {
+                Close();
+                return;
+            }
             foreach (getPaymentPercentReturns apm in paymentList)
             {
                 addPaymentPercent payr = new addPaymentPercent();
                 payr.pmtypeid = apm.pmtypeid;
                 TextBox txt = this.wPayment.FindName("txt" + apm.pmtypeid) as TextBox;
-                if(txt.Text == "")
+                double percent;
+                if(txt.Text == "" || !double.TryParse(txt.Text, out percent))
                 {
                     Toast.makeText(gdSetting, Application.Current.TryFindResource("str_Theratiocannotbeempty").ToString()).show();
                     return;
                 }
-                payr.pmtypepercent = double.Parse(txt.Text);
+                payr.pmtypepercent = percent;
                 payList.Add(payr);
             }
             request.list = payList;
