@@ -123,6 +123,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         {
                             fanjieflag = item.programname;
                         }
+                        break;
                     }
                 }
             }
