@@ -154,11 +154,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     .DeserializeJsonToList<PelvaVia.Catering.Models.ZtBill>(list);
                 if (backSettleAccountMainList != null && backSettleAccountMainList.Count > 0)
                 {
-                    // Only the first ZtBill's billlist is used. If it is empty, listBill keeps
-                    // whatever it held before.
+                    // Only the first ZtBill's billlist is used. If it is empty, listBill is
+                    // cleared.
                     if (backSettleAccountMainList[0].billlist != null && backSettleAccountMainList[0].billlist.Count>0)
                     {
                         this.listBill = backSettleAccountMainList[0].billlist;
+                    }
+                    else
+                    {
+                        this.listBill = new List<PelvaVia.Catering.Models.bill>();
+                        this.bill = null;
                     }
                     // Each fetch restarts at the first page.
                     this.pageIndex = 0;
