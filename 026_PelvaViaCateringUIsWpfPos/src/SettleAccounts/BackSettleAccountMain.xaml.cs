@@ -146,6 +146,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 rad = sender as RadioButton;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= new System.Windows.Input.KeyEventHandler(Rad_Loc_PreviewKeyDown);
                 rad.PreviewKeyDown += new System.Windows.Input.KeyEventHandler(Rad_Loc_PreviewKeyDown);
             }
         }
@@ -189,6 +190,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             // Tag is an int for both All and areas; converting through its string form accepts
             // either.
             currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            tablePage_index = 0;
             LoadTables(currentLocId, 0);
 
         }
