@@ -310,6 +310,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     else
                     {
                         Api.WriteLog("结账-会员交易提交", biz_id + "会员交易提交失败，CRM接口返回失败。" + resultlist.errcode + resultlist.errmsg);
+                        errcode = resultlist.errcode;
                        
                         omsg = resultlist.errmsg;
                     }
@@ -1400,7 +1401,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             if (p.pmtype == 8)
             {
                 // 按照比例获取储值抵付金额
-                dPayMoney += p.storedpay * Convert.ToInt32(p.price / p.originalamount);
+                dPayMoney += Convert.ToInt32(p.storedpay * (p.price / p.originalamount));
             }
             else
             {
