@@ -127,8 +127,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 else
                 {
                     // Other types may not exceed what remains after the deposit, e.g. gratuity 120
-                    // and deposit 20 reject anything over 100.
-                    if (Money > gratuity - yajing)
+                    // and deposit 20 reject anything over 100; in edit mode the full gratuity is the limit.
+                    if (Money > gratuity - (isEdit == 0 ? yajing : 0))
                     {
                         txtTip.Focus();
                         txtTip.SelectAll();
