@@ -160,6 +160,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 					{
 						IS_SETTLE_INGfalse();
 					}
+					else
+					{
+						IS_SETTLE_INGfalse();
+					}
 				}
 				else if (text == "44444")
 				{
