@@ -150,6 +150,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 dishesCla = DishesMethodClass.DishesToDishesClass(JsonModellist[z], null, 1, 0);
                                 if (dishesCla == null)
                                 {
+                                    z++;
                                     continue;
                                 }
                                 // BeginInvoke only queues the cell update. Nothing is shown until
