@@ -338,10 +338,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             }
                             else
                             {
-                                // Allowance exhausted at exactly zero: the whole quantity is still
+                                // Allowance exhausted at zero or below: the whole quantity is still
                                 // added as one line; grdOrderAdd receives the same arguments as in
                                 // the in-limit case.
-                                if (syalreadycountTmp == 0)
+                                if (syalreadycountTmp <= 0)
                                 {
                                     grdOrderAdd(DishesSenderCls, DishesCounti, menuc, packflag, taocanflag, dishesPackageDetailToppingbool, 100, toppingsChoiceList);
                                 }
@@ -349,8 +349,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 {
                                     // Quantity exceeds the allowance: split into two lines.
                                     // Example: allowance 2, tap 5 adds a line of 2 and then a line
-                                    // of 3. A negative allowance also lands here and gives a
-                                    // negative line plus a line larger than the tap.
+                                    // of 3.
                                     grdOrderAdd(DishesSenderCls, syalreadycountTmp, menuc, packflag, taocanflag, dishesPackageDetailToppingbool, 100, toppingsChoiceList);
                                     grdOrderAdd(DishesSenderCls, DishesCounti - syalreadycountTmp, menuc, packflag, taocanflag, dishesPackageDetailToppingbool, 100, toppingsChoiceList);
                                 }
