@@ -502,6 +502,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                                                             // share of residualCount. Subtracting it leaves what
                                                                             // the other offer lines hold.
                                                                             og.MenuCls.count = menuc.limitnum - (residualCount - double.Parse(dishesControlFindTextBlock.Text));
+                                                                            og.LocalCtl();
                                                                         }
                                                                         menuc.specialOffer = 0;
                                                                         menuc.limitnum = 0;
