@@ -797,9 +797,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             try
             {
                 WriteLog("点击员工餐下单时，将各种费用归0");
-                // The cast assumes gdOrder holds no group headers; a GroupControl here throws and
-                // only gets logged.
-                foreach (OrderControl orctl in gdOrder.Children)
+                // Only dish rows are taken; group headers in gdOrder are skipped.
+                foreach (OrderControl orctl in gdOrder.Children.OfType<OrderControl>())
                 {
                     // Toppings are processed before the null check, so it does not guard this
                     // call.
