@@ -99,10 +99,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             // cannot take new remarks from here.
                             if (orderEdit.MenuCls.alreadyorderdishes == 0)
                             {
-                                // FirstOrDefault gives null when no category matches rcId, and
-                                // reading rcRemarkList on it throws. The throw ends in the catch,
-                                // so no remark list loads.
-                                rcRemarkTmpList = (BasicsStaticInformationClass.reportcategoryErJiLists.Where(o => o.rcid == orderEdit.MenuCls.rcId)).FirstOrDefault().rcRemarkList;//备注
+                                // FirstOrDefault gives null when no category matches rcId; the
+                                // list is then null and no remark list loads.
+                                rcRemarkTmpList = (BasicsStaticInformationClass.reportcategoryErJiLists.Where(o => o.rcid == orderEdit.MenuCls.rcId)).FirstOrDefault()?.rcRemarkList;//备注
                                 if (rcRemarkTmpList != null)
                                 {
                                     rcRemarkPage = 1;
@@ -520,10 +519,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     // get an empty list.
                     if (this.orderEdit.MenuCls.alreadyorderdishes == 0 && this.orderEdit.MenuCls.packageFlag == 0)
                     {
-                        // This throws when no category matches rcId, and the outer catch then only
-                        // logs it, so the remark list is not refreshed for that row.
-                        rcRemarkTmpList = (BasicsStaticInformationClass.reportcategoryErJiLists.Where(o => o.rcid == this.orderEdit.MenuCls.rcId)).FirstOrDefault().rcRemarkList;
-                        if (rcRemarkTmpList.Count == 0)
+                        // When no category matches rcId, or the category has no remark list, the
+                        // general remark list is used instead.
+                        rcRemarkTmpList = (BasicsStaticInformationClass.reportcategoryErJiLists.Where(o => o.rcid == this.orderEdit.MenuCls.rcId)).FirstOrDefault()?.rcRemarkList;
+                        if (rcRemarkTmpList == null || rcRemarkTmpList.Count == 0)
                         {
                             rcRemarkTmpList = PublicClass.GetRcRemark(dishesApiClass.RemarkList(), false);
                         }
