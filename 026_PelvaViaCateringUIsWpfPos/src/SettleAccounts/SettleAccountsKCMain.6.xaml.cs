@@ -202,7 +202,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
         /// <summary>
         /// Returns false when the menu for the table cannot be loaded or when any step throws. The
-        /// exception is swallowed without being logged.
+        /// exception is logged.
         /// </summary>
         private bool SettleAccountsMainLoaded(bool reloadDishesCategory = true)
         {
@@ -470,8 +470,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                WriteLog("SettleAccountsMainLoaded出错" + ex.Message + ex.StackTrace + ex.InnerException);
                 return false;
             }
         }
