@@ -43,8 +43,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         private void PayMethod1_CellClick(object sender, EventArgs e) {
             // One handler serves two paths: a Button sender validates and submits the whole
             // checkout, while a RadioButton sender adds the chosen payment method to the bill.
-            // Everything is inside one try, so any exception is only logged and the screen stays
-            // as it was, with no toast shown.
+            // Everything is inside one try, so any exception is logged, a failure toast is shown
+            // and the submit path re-enables its controls.
             try {
 
                 KeyBoards_Close();
@@ -364,8 +364,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         #endregion
 
                         // Building the request relies on TxtbpackingAmount holding a valid number.
-                        // double.Parse throws otherwise, and the outer catch then swallows the
-                        // error and leaves the controls disabled.
+                        // double.Parse throws otherwise, and the outer catch then logs the
+                        // error and re-enables the controls.
                         SetcheckOutPreviewCls(KCType.Tag.ToString(),//业务类型 
                             2,//结账 	                                       
                             SAM_MenuModel.billid, SAM_MenuModel.billno, txtbTablecardnumber.Text.Trim(),//桌台卡号
@@ -1154,6 +1154,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             catch ( Exception ex ) {
                 Api.WriteLog("出错", ex.Message + ex.StackTrace);
+                if ( sender is Button ) {
+                    InitEnabled();
+                }
+                Toast.makeText(mainGrid, Application.Current.TryFindResource("str_Theoperationfailedpleasetryagain").ToString()).show();
             }
         }
         #endregion
