@@ -42,7 +42,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// </summary>
         static void setToppingordersVoid(PelvaVia.Catering.Models.MenuClass MenuClassTmp)//做法拆分（多一份，少一份）//对做法进行分组
         {
-            MenuClassTmp.toppingsList = MenuClassTmp.toppingsList.OrderBy(t => t.tpid).ToList();//按做法编码排序
+            MenuClassTmp.toppingsList = MenuClassTmp.toppingsList?.OrderBy(t => t.tpid).ToList();//按做法编码排序
             MenuClassTmp.toppingorders = new List<PelvaVia.Catering.Models.Toppings>();//订单做法
             Toppings toppingsEditTmp = new Toppings();//订单做法
             // Holds the code of the group being built. A new group starts whenever a topping's
