@@ -595,9 +595,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// </summary>
         private bool CancelAllXmdCoupon()
         {
-            // The result is overwritten for each entry processed, so after the loop it reflects
-            // the last cancellation attempted.
+            // The result is overwritten for each entry processed; any failed cancellation is also
+            // remembered so that the method reports failure overall.
             bool delXmdPayment = true;
+            bool anyXmdFailed = false;
             try
             {
                 CouponCancelRequest cancelRequest = new CouponCancelRequest();
@@ -626,6 +627,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     {
                                         UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(mainGrid, da?.msg).show();
                                         delXmdPayment = false;
+                                        anyXmdFailed = true;
                                     }
                                     // Moves on to the next entry so the GetCancel request below is
                                     // not sent for the same coupon.
@@ -680,6 +682,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             {
                                 UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(mainGrid, msgResult).show();
                                 delXmdPayment = false;
+                                anyXmdFailed = true;
                             }
                             else
                             {
@@ -696,7 +699,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 // Any exception makes the whole operation report failure.
                 delXmdPayment = false;
             }
-            return delXmdPayment;
+            return delXmdPayment && !anyXmdFailed;
         }
        #endregion
     }
