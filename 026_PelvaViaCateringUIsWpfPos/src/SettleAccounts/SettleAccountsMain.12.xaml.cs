@@ -307,6 +307,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 							mainWindow.Activate();
 							mainWindow.Topmost = false;
 						}
+					} else {
+						IS_SETTLE_ING = false;
 					}
 				} else {
 					ShowMessageWindow(msg);
@@ -315,6 +317,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 				}
 			} catch (Exception ex) {
 				this.WriteLog("doSettleAccounts出错" + ex.Message + ex.StackTrace + ex.InnerException);
+				IS_SETTLE_ING = false;
 			}
 			return value;
 		}
