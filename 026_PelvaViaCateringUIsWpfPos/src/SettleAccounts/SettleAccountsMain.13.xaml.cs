@@ -442,6 +442,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 // SelectedValue is expected to hold the method id. Only methods with a short name
                 // (pmnamesp) can be chosen. The choice is sent through the same handler as a
                 // click, using a Label built for the purpose.
+                if ((sender as ListBox).SelectedValue == null) return;
                 int id = int.Parse((sender as ListBox).SelectedValue.ToString());
                 payment pTmp = listPay.Where(o => o.pmnamesp != null && o.pmid == id).FirstOrDefault();
                 if (pTmp != null)
@@ -673,6 +674,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
         }
 
+        private bool syjReverting = false;
+
         private void syj_Checked(object sender, RoutedEventArgs e)
         {
             try
@@ -707,14 +710,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 // The new deposit state is sent only after the screen has been updated. If the
                 // call fails, the box is flipped back and this handler runs again, which undoes
-                // the totals and sends the old state. A reply with no result shows a reminder with
+                // the totals without sending again. A reply with no result shows a reminder with
                 // no message.
+                if (syjReverting) return;
                 ApiModel result = new OperateService().IsNeedCafeterDeposit(SAM_MenuModel.billid, syj.IsChecked.Value ? 1 : 0, true);
                 if (result == null || result.code != "0")
                 {
                     new SimpleReminder(result?.msg, 2).ShowDialog();
-                    syj.IsChecked = !syj.IsChecked;
-                    syj_Checked(sender, e);
+                    syjReverting = true;
+                    try
+                    {
+                        syj.IsChecked = !syj.IsChecked;
+                        syj_Checked(sender, e);
+                    }
+                    finally
+                    {
+                        syjReverting = false;
+                    }
                 }
             }
             catch (Exception ex)
