@@ -88,9 +88,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailed").ToString() + pamp.MobilePayTradeNo + msg);
                     return false;
                 }
-                // Only code "1006" is a hard failure. Any other code, including an empty one from
-                // a null response, is logged as revoked and treated as success.
-                if (code == "1006")
+                // Code "1006", or no response at all, is a hard failure. Any other code is logged
+                // as revoked and treated as success.
+                if (code == "1006" || cancel == null)
                 {
                     Toast.makeText(this.mainGrid, msg).show();
                     WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailed").ToString() + pamp.MobilePayTradeNo + msg);

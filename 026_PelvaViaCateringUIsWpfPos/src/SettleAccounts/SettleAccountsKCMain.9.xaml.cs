@@ -653,9 +653,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 msgResult = cancelResult.msg;
                             }
 
-                            // Only code "44444" is treated as a failure. A "0" with a non-zero
-                            // result, a missing info, or any other code still counts as cancelled
-                            // after its message is shown.
+                            // Code "44444", or no response at all, is treated as a failure. A "0"
+                            // with a non-zero result, a missing info, or any other code still counts
+                            // as cancelled after its message is shown.
                             if (result == "0")
                             {
                                 var cancelModel = cancelResult.info;
@@ -678,7 +678,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     delXmdPayment = true;
                                 }
                             }
-                            else if (result == "44444")
+                            else if (result == "44444" || cancelResult == null)
                             {
                                 UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(mainGrid, msgResult).show();
                                 delXmdPayment = false;

@@ -457,9 +457,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
 		private bool CancelAllXmdCoupon()
 		{
-			// flag is overwritten for each panel, so the returned value reflects the last coupon
-			// processed. A failure on an earlier coupon is only toasted.
+			// flag is overwritten for each panel, so it reflects the last coupon processed.
+			// allCancelled records a failure on any coupon, so the result is false if any failed.
 			bool flag = true;
+			bool allCancelled = true;
 			try
 			{
 				CouponCancelRequest information = new CouponCancelRequest();
@@ -495,6 +496,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 									{
 										Toast.makeText(mainGrid, refundResult?.msg).show();
 										flag = false;
+										allCancelled = false;
 									}
 									continue;
 								}
@@ -512,9 +514,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 								code = cancelResult.code;
 								message = cancelResult.msg;
 							}
-							// Only code 44444 makes a cancel count as failed. A code of 0 with a
-							// nonzero result, and any other code, are toasted but still count as
-							// success.
+							// Code 44444, or no response at all, makes a cancel count as failed. A
+							// code of 0 with a nonzero result, and any other code, are toasted but
+							// still count as success.
 							if (code == "0")
 							{
 								CancelResult cr = cancelResult.info;
@@ -536,10 +538,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 									flag = true;
 								}
 							}
-							else if (code == "44444")
+							else if (code == "44444" || cancelResult == null)
 							{
 								Toast.makeText(mainGrid, message).show();
 								flag = false;
+								allCancelled = false;
 							}
 							else
 							{
@@ -549,7 +552,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 						}
 					}
 				}
-				return flag;
+				return flag && allCancelled;
 			}
 			catch (Exception ex)
 			{
@@ -618,10 +621,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				}
 				else
 				{
-					// Code 1006 is the only non-zero code treated as failure. Any other code,
-					// including an empty one when no response came back, is logged as already
-					// revoked and returns true.
-					if (code == "1006")
+					// Code 1006, or no response at all, is treated as failure. Any other code
+					// is logged as already revoked and returns true.
+					if (code == "1006" || rsp == null)
 					{
 						Toast.makeText(mainGrid, message).show();
 						WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailed").ToString() + pamp.MobilePayTradeNo + message);
