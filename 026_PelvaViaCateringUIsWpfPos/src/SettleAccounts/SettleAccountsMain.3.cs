@@ -281,7 +281,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     {
                         // Pmrp_CloseButtonClick casts its sender to Border, so the element found
                         // here must be a Border for the close to run.
-                        Image closeImage = ((FrameworkElement)textBox.Parent as Grid).FindName("imgCloseButton") as Image;
+                        Border closeImage = ((FrameworkElement)textBox.Parent as Grid).FindName("imgCloseButton") as Border;
                         Pmrp_CloseButtonClick(closeImage, null);
                     }
                 }
@@ -548,7 +548,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     // For any other type, an entry larger than the overpaid amount is cut down to
                     // the excess instead of being removed. For example, 100 paid with 30 overpaid
                     // leaves 70, rounded to 2 decimals with midpoint away from zero.
-                    if (pmrp.PayAmount - dChaoE <= 0.0)
+                    // When nothing is overpaid and nothing is owed, the entry is removed.
+                    if (dChaoE == 0.0 && dShangQianJE >= 0.0)
+                    {
+                        PmrpCloseButtonClick(pmrp);
+                        isCloseClick = true;
+                    }
+                    else if (pmrp.PayAmount - dChaoE <= 0.0)
                     {
                         PmrpCloseButtonClick(pmrp);
                         isCloseClick = true;
@@ -557,13 +563,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     {
                         pmrp.txtCASH.Text = Math.Round(pmrp.PayAmount - dChaoE, 2, MidpointRounding.AwayFromZero).ToString();
                         Pmrp_CashTextChanged(pmrp.txtCASH, null, pmrp);
-                    }
-                    // When nothing is overpaid and nothing is owed, the entry is removed even if
-                    // it was just trimmed above.
-                    if (dChaoE == 0.0 && dShangQianJE >= 0.0)
-                    {
-                        PmrpCloseButtonClick(pmrp);
-                        isCloseClick = true;
                     }
                 }
                 // Saving runs synchronously on the dispatcher, so the payment list is saved before
