@@ -713,6 +713,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         SAM_MenuModel.memberno = FirstCardNo;
                     }
                     // Coupons add up across member payments and are not replaced.
+                    if (e.PaySuccessfulResult.cpqList != null)
                     foreach (PelvaVia.Catering.Models.Requests.couponsusedClass item in e.PaySuccessfulResult.cpqList)
                     {
                         UsedCqpList.Add(item);

@@ -235,6 +235,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     }
 
                     //将优惠券和菜品券的结果赋值为已使用过的券
+                    if (e.PaySuccessfulResult.cpqList != null)
                     foreach (var item in e.PaySuccessfulResult.cpqList)
                     {
                         UsedCqpList.Add(item);
@@ -561,7 +562,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     if ((bool)mdcw.ShowDialog())
                     {
                         PmrpCRMCloseClick(mcprp);
-                        flag = true;
+                        flag = !this.payMethodWrap.Children.Contains(mcprp);
                     }
                     else
                     {
@@ -571,7 +572,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 else
                 {
                     PmrpCRMCloseClick(mcprp);
-                    flag = true;
+                    flag = !this.payMethodWrap.Children.Contains(mcprp);
                 }
                 // When no member panel is left, the member info is cleared and the bill is shown
                 // at non-member prices.
