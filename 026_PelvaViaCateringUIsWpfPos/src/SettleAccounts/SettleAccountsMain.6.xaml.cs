@@ -188,10 +188,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                             // Only products with is_activity 2 and a positive numeric id are kept.
                             // int.Parse throws if an id is not numeric, and it is only reached
-                            // when the products list is non-empty. DealPreviewBizContent itself is
-                            // read here before the null fallback on the next line, so a null value
-                            // fails at this point.
-                            var activityProducts = (jsonBigInterger.DealPreviewBizContent.products == null || jsonBigInterger.DealPreviewBizContent.products.Count == 0)
+                            // when the products list is non-empty. A null DealPreviewBizContent
+                            // gives an empty list here.
+                            var activityProducts = (jsonBigInterger.DealPreviewBizContent == null || jsonBigInterger.DealPreviewBizContent.products == null || jsonBigInterger.DealPreviewBizContent.products.Count == 0)
                                 ? new List<ProductsInfo>() : jsonBigInterger.DealPreviewBizContent.products.Where(item => item.is_activity == 2 && int.Parse(item.id) > 0).ToList();
                             pmrcModelTmp.DealPreviewBizContent = jsonBigInterger.DealPreviewBizContent ?? new DealPreviewRequest();
                             // The product list is rebuilt from the order's dishes, so the
