@@ -140,8 +140,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     CheckdShangQianJE0(Application.Current.TryFindResource("str_ICBCEpaymentissuedsuccessfullyandtheoutstandingamountis0Clicktheconfirmationbuttonautomatically").ToString(), Application.Current.TryFindResource("str_ICBCEpaymentcannotbedirectlysettledandtheoutstandingamountis").ToString(), true);
                 }));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                IsCanBack = true;
+                WriteLog("ICBCPay_PayWindowSuccessful出错" + ex.Message + ex.StackTrace + ex.InnerException);
             }
         }
 

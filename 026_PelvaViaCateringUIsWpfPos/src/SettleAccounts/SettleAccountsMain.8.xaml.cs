@@ -232,8 +232,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                IsCanBack = true;
+                WriteLog("ICBCPay_PayWindowSuccessful出错" + ex.Message + ex.StackTrace + ex.InnerException);
             }
         }
         private void PmrpICBCPay_CloseButtonClick(object sender, EventArgs e)
