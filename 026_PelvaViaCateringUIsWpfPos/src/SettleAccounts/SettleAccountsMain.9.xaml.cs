@@ -218,14 +218,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         if (pmrp2 != null && pmrp2.dporderid != null && pmrp2.dporderid.Length > 0 && pmrp2.PayMethodModel.pmid == PublicClass.Pmid21)
                         {
                             var data = new ShanHuiService().OrderRefund(pmrp2.MobilePayTradeNo, pmrp2.dporderid, SAM_MenuModel.billno, pmrp2.PayAmount.ToString("f2"), true);
-                            // Isok is overwritten on each matching panel, so only the last one
-                            // decides the result; an earlier failure followed by a success returns
-                            // true.
-                            if (data != null && data.code == "0" && data.data.data.refundStatus == 1) //退单成功
-                            {
-                                Isok = true;
-                            }
-                            else
+                            // Any failed matching panel makes the result false, even if a later
+                            // one succeeds.
+                            if (!(data != null && data.code == "0" && data.data.data.refundStatus == 1)) //退单失败
                             {
                                 Isok = false;
                             }
@@ -263,15 +258,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             // A biz_id is sent only when yzorwsh equals CompanyDotId; otherwise it
                             // stays null.
                             var data = new WeiShengHuoCouponService().UseCouponCode(new UseCouponCodeClass { deal_id = pmrp2.dporderid, coupon_code = pmrp2.MobilePayTradeNo, cashier_id = -1, repeal = true, biz_id = Public.yzorwsh == (int)CommonPrices.CompanyDotId ? WindowCommon.GetBizid(SAM_MenuModel.billno) : null }, true);
-                            // As with the ShanHui loop, the last matching panel decides Isok. A
+                            // As with the ShanHui loop, any failed matching panel makes Isok false. A
                             // null list or repeal_result throws, and the catch then returns false.
-                            if (data != null && data.code == "0" && data.list.res.repeal_result.ToUpper() == "SUCCESS") //退单成功
+                            if (!(data != null && data.code == "0" && data.list.res.repeal_result.ToUpper() == "SUCCESS")) //退单失败
                             {
-                                Isok = true;
-                            }
-                            else
-                            {
-
                                 Isok = false;
                             }
                         }
