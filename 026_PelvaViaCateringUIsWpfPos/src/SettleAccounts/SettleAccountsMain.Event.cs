@@ -690,12 +690,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 return;
                             }
                             //先匹配CTrl+
-                            uqkr = APICommons.UserQuickkeys.Where(o => long.Parse(o.pvno) > 1000 && o.keymodifiers.ToLower() == "ctrl" && APICommons.GetKeys(o.quickkeys) == e.Key).FirstOrDefault();
+                            uqkr = APICommons.UserQuickkeys.Where(o => long.Parse(o.pvno) > 1000 && o.keymodifiers != null && o.keymodifiers.ToLower() == "ctrl" && APICommons.GetKeys(o.quickkeys) == e.Key).FirstOrDefault();
                         }
                         else
                         {
                             //匹配全部
-                            uqkr = APICommons.UserQuickkeys.Where(o => long.Parse(o.pvno) > 1000 && (o.keymodifiers.ToLower() == "" || o.keymodifiers == null) && APICommons.GetKeys(o.quickkeys) == e.Key).FirstOrDefault();
+                            uqkr = APICommons.UserQuickkeys.Where(o => long.Parse(o.pvno) > 1000 && (o.keymodifiers == null || o.keymodifiers.ToLower() == "") && APICommons.GetKeys(o.quickkeys) == e.Key).FirstOrDefault();
                         }
 
                         if (uqkr != null)
