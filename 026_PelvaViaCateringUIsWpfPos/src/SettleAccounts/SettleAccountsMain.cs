@@ -477,7 +477,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				else
 				{
 					// getQrpayorderCancel can be null on this branch.
-					PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(this.mainGrid, getQrpayorderCancel.msg, 2000).show();
+					if (getQrpayorderCancel != null)
+					{
+						PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(this.mainGrid, getQrpayorderCancel.msg, 2000).show();
+					}
 				}
 			}
 		}
