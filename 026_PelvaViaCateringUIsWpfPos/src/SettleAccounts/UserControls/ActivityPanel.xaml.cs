@@ -35,6 +35,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            // Named elements are released on unload; look them up again when loaded once more.
+            this.RestoreNamed(ref this.lbl_desc, "lbl_desc");
+            this.RestoreNamed(ref this.lbl_type, "lbl_type");
+            this.RestoreNamed(ref this.chk_isSelect, "chk_isSelect");
+            this.RestoreNamed(ref this.grd_main, "grd_main");
             // Type 6 and type 1 each pick a label from application resources; any other type
             // leaves the label empty.
             if (this.Activity.type == 6) {
@@ -47,6 +52,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 this.lbl_type.Content = Application.Current.TryFindResource("str_Consumercoupon").ToString();  
             }
             this.lbl_desc.Content = this.Activity.name;
+        }
+
+        private void RestoreNamed<T>(ref T field, string name) where T : class
+        {
+            if (field == null)
+            {
+                field = this.FindName(name) as T;
+            }
         }
 
         private void Chk_IsSelect_Checked(object sender, RoutedEventArgs e)
