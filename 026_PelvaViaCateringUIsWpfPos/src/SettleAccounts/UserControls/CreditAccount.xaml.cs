@@ -505,6 +505,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         PaySuccessfulResultInfo paySuccessfulResult = new PaySuccessfulResultInfo();
                         paySuccessfulResult.PaymentType = PaymentType.CreditAccount;
                         paySuccessfulResult.TradeNo = Billno;
+                        paySuccessfulResult.gzBillId = gzBillId;
                         paySuccessfulResult.IsCancel = false;
                         paySuccessfulResult.PayMoney = GzMoney;
                         paySuccessfulResult.GzCustomId = Data.creditid.ToString();
@@ -588,7 +589,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             //限制长度
             if (!bResult && textBox.Text.Length >= 1)
             {
-                textBox.Text = textBox.Text.ToString().Trim().Remove(textBox.Text.Length - 1);
+                string trimmedText = textBox.Text.ToString().Trim();
+                textBox.Text = trimmedText.Length > 0 ? trimmedText.Remove(trimmedText.Length - 1) : "";
                 textBox.Select(textBox.Text.Length, 0);
                 return;
             }
@@ -768,6 +770,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 GrdMutlCustomer.Visibility = Visibility.Collapsed;
                 GrdFaild.Visibility = Visibility.Collapsed;
             });
+            IsStopQuery = false;
             GzDealCommitAsync a = new GzDealCommitAsync(GzDealCommit);
             a.BeginInvoke(request, new AsyncCallback(EndGzDealCommit), a);
 
