@@ -68,11 +68,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
         public static Loading makeLoading(FrameworkElement placementTarget, string text)
         {
-            // A request with different text drops the current instance without closing it, so its
-            // popup stays in the panel's children.
+            // A request with different text closes the current instance before a new one is built;
+            // its popup stays in the panel's children.
             if (loading != null && loading.text != text)
             {
-                loading = null;
+                loading.hide();
             }
             if (loading == null)
             {
