@@ -163,13 +163,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                 storePay = (int)(queryTradeDetail.data.data.dues * 100);
                             // The cashier may have cancelled or timed out during QueryTradeDetail.
                             if (!isNext) return;
+                            bool proceed = false;
                             Dispatcher.Invoke(new Action(() =>
                             {
                                 // The cancel and back labels are disabled before the code is
                                 // marked used, so the cashier cannot back out between marking it
                                 // and returning the result.
-                                LblWaitCancel.IsEnabled = false; LblFailBack.IsEnabled = false;
+                                proceed = isNext;
+                                if (proceed) { LblWaitCancel.IsEnabled = false; LblFailBack.IsEnabled = false; }
                             }));
+                            if (!proceed) return;
                             // This marks the code as used. A false return is treated as the code
                             // already being used.
                             if (new TradeService().SerialnoSet(orderId, false))
