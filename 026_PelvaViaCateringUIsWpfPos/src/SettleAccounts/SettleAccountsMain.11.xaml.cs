@@ -1126,7 +1126,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                                     name = item.dishesname,
                                                     no = item.dishesno,
                                                     num = item.count.ToString("f2"),
-                                                    price = (int)(item.price * 100),
+                                                    price = Convert.ToInt32(item.price * 100),
                                                     is_activity = 2,
                                                     tags = item.remark.Split('；', '/', ';')
                                                 });

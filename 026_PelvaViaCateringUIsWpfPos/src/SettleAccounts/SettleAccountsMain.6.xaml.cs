@@ -238,17 +238,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                         }
                                         else
                                         {
-                                            // The price is converted to integer cents by
-                                            // truncation. For example, 12.345 becomes 1234. The
-                                            // count is formatted with two decimals, so 2 becomes
-                                            // "2.00".
+                                            // The price is converted to integer cents, rounded.
+                                            // The count is formatted with two decimals, so 2
+                                            // becomes "2.00".
                                             pmrcModelTmp.DealPreviewBizContent.products.Add(new ProductsInfo
                                             {
                                                 id = item.dishesid.ToString(),
                                                 name = item.dishesname,
                                                 no = item.dishesno,
                                                 num = item.count.ToString("f2"),
-                                                price = (int)(item.price * 100),
+                                                price = Convert.ToInt32(item.price * 100),
                                                 is_activity = 2,//是否活动(1是0否),
                                                 tags = item.remark.Split(new char[3] { '；', '/', ';' }),//备注
                                             });

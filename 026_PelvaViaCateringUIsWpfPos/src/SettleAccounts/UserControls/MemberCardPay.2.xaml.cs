@@ -297,7 +297,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                     '/',
                                     ';'
                                 }),
-                                price = (int)(getMenuByTableMenuListItem.pricea * 100.0)
+                                price = System.Convert.ToInt32(getMenuByTableMenuListItem.pricea * 100.0)
                             });
                         }
                         else

@@ -430,9 +430,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     if (_olist != null && _olist[0].list.Count > 0)
                     {
                         // Amounts go to the service in cents. Example: consume 88.50 and
-                        // totalconsume 20.00 give 6850. The cast truncates, so float error such as
-                        // 68.4999 becomes 6849.
-                        checkCouponCanuse.consume_amount = (int)((_olist[0].consume - _olist[0].totalconsume) * 100);
+                        // totalconsume 20.00 give 6850, rounded to the nearest cent.
+                        checkCouponCanuse.consume_amount = Convert.ToInt32((_olist[0].consume - _olist[0].totalconsume) * 100);
                         coupons = CheckCouponCanuseProductsList(_olist[0].list);
                     }
                     else

@@ -567,8 +567,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             model.is_activity = 2;
                             model.num = item.count.ToString("f2");
                             model.tags = item.remark.Split('；', '/', ';');
-                            // Unit price in cents, truncated. 12.345 becomes 1234.
-                            model.price = (int)(item.pricea * 100);
+                            // Unit price in cents, rounded.
+                            model.price = Convert.ToInt32(item.pricea * 100);
                             list.Add(model);
                         }
                     }
