@@ -415,9 +415,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 							var j = Math.Round(UsedAlipayprice + UsedCouponsprice + UsedMembercouponsprice + UsedMemberintegralprice + UsedPapercouponsprice + UsedTiktokcouponsprice, 2, MidpointRounding.AwayFromZero);
 							if (j < enableCouponPrice)
 							{
-								// This cap check compares CashForCoupons, while the else branch
-								// adds CashForDishesCouponsEnable.
-								if (pr.PaySuccessfulResultInfo.CashForCoupons > enableCouponPrice - j)
+								// This cap check compares CashForDishesCouponsEnable, the same
+								// amount the else branch adds.
+								if (pr.PaySuccessfulResultInfo.CashForDishesCouponsEnable > enableCouponPrice - j)
 								{
 									UsedMembercouponsprice += enableCouponPrice - j;
 								}
@@ -646,10 +646,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
 		private void SelectedPaymentAddVoid(string PmidTmp)
 		{
-			// Removes every entry that contains the id as a substring, not only exact matches.
-			// With ids "1" and "1001", adding "1" also removes "1001". The entry is then re-added
+			// Removes every entry equal to the id. The entry is then re-added
 			// at the end, so the list holds the id once and in the order it was last used.
-			SelectedPayment.RemoveAll(j => j.Contains(PmidTmp));
+			SelectedPayment.RemoveAll(j => j == PmidTmp);
 			SelectedPayment.Add(PmidTmp);
 		}
 
