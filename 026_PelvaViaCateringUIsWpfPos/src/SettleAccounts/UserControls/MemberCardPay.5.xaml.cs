@@ -126,7 +126,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
                         // This looks up the activity already chosen before this load. Later it
                         // decides whether a prebilled order locks the other offers.
-                        ActivityInfo ac = cardInfo.DiscountList.Find(o => o.activityId == activitys.activityId && o.activityType == activitys.activityType);
+                        ActivityInfo ac = activitys == null ? null : cardInfo.DiscountList.Find(o => o.activityId == activitys.activityId && o.activityType == activitys.activityType);
 
                         InitUse();
 
@@ -422,6 +422,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     }
                     catch (Exception)
                     {
+                        loading.hide();
+                        mainWrap.Focusable = false;
+                        new SimpleReminder(Application.Current.FindResource("str_Theoperationfailedpleasetryagain").ToString(), 2).ShowDialog();
                     }
                 }));
             }
