@@ -843,9 +843,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             bool? d = cmp.ShowDialog();
                             // On confirmation the order discount is cleared (only when it was
                             // pmid-exclusive) and the bill is re-priced on the server before the
-                            // payment proceeds. Declining abandons the click.
+                            // payment proceeds. Declining, or a failed re-price (which restores the
+                            // order fields), abandons the click.
                             if (d.Value)
                             {
+                                var oldDiscountid = statement1.MenuModel.discountid;
+                                var oldDstype = statement1.MenuModel.dstype;
+                                var oldDiscountreason = statement1.MenuModel.discountreason;
+                                var oldProgramid = statement1.MenuModel.programid;
                                 if (_exists)
                                 {
                                     statement1.MenuModel.discountid = -1;
@@ -861,6 +866,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                         SetNewactivity();
                                     }
                                     RefreshSAM_MenuModel(activity);
+                                }
+                                else
+                                {
+                                    statement1.MenuModel.discountid = oldDiscountid;
+                                    statement1.MenuModel.dstype = oldDstype;
+                                    statement1.MenuModel.discountreason = oldDiscountreason;
+                                    statement1.MenuModel.programid = oldProgramid;
+                                    return;
                                 }
                             }
                             else

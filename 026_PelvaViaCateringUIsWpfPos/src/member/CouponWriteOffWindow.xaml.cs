@@ -1553,6 +1553,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 					if(OpenMemberCardPayCheckMutualpmidWindow(isMutualpmid ? mcsp.BillInfo.discountname : "" ,pmsp[0].pmname, payMoney, mcsp.BillInfo.totalconsume.ToString("f2")
 					                                          , dishesPlan: msgTmp))
                     {
+						var oldDiscountid = mcsp.BillInfo.discountid;
+						var oldDstype = mcsp.BillInfo.dstype;
+						var oldDiscountreason = mcsp.BillInfo.discountreason;
+						var oldProgramid = mcsp.BillInfo.programid;
 						if (isMutualpmid)
 						{
 							//取消互斥的折扣
@@ -1573,6 +1577,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 									// method. On the fast-food table it is always cleared.
 									NewActivitys();
 								}
+							}
+							else
+							{
+								mcsp.BillInfo.discountid = oldDiscountid;
+								mcsp.BillInfo.dstype = oldDstype;
+								mcsp.BillInfo.discountreason = oldDiscountreason;
+								mcsp.BillInfo.programid = oldProgramid;
+								return false;
 							}
 						}
 						else

@@ -171,6 +171,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     string curDishName = "";
                     string curDishName2 = "";
                     string mutualMsg;
+                    if (_olist == null)
+                    {
+                        new SimpleReminder(Application.Current.FindResource("member_001").ToString(), 2).ShowDialog();
+                        return false;
+                    }
                     string checkResult = Api.CheckDishesMutual(paymentList[0], _olist[0].benefitList, out cz_Je, out curDishName, out curDishName2, out mutualMsg);
                     bool checkResult2 = Api.CheckMutualpmid(paymentList[0], activitys.mutualpmid);
                     // In count-deduction mode the dish conflict is ignored, so only the activity
@@ -205,6 +210,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
                         if (OpenMemberCardPayCheckMutualpmidWindow(curActityName, paymentList[0].pmname, cz_je_res, _olist[0].totalconsume.ToString("f2"),0, checkResult))
                         {
+                            var oldDiscountid = _olist[0].discountid;
+                            var oldDstype = _olist[0].dstype;
+                            var oldDiscountreason = _olist[0].discountreason;
+                            var oldProgramid = _olist[0].programid;
                             #region 重新刷新菜单，将冲突活动更新为 不使用
                             // falg records whether some discount button was selected. If none was,
                             // the block after the loop applies the same order update without
@@ -234,7 +243,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                                 // The menu and totals are refreshed only after the
                                                 // server accepted the changed order. When
                                                 // billPreVoid fails, the order fields changed above
-                                                // stay changed locally.
+                                                // are restored and the check refuses.
                                                 wp_discountAddNospecialofferVoid(activitys, false, "", checkResult2);
                                                 InitUse();
 
@@ -245,6 +254,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                                     btn.IsChecked = false;
                                                     ((((btn.Parent as WrapPanel).Children[0]) as RadioButton).IsChecked) = true;
                                                 }
+                                        }
+                                        else
+                                        {
+                                            _olist[0].savetype = 0;
+                                            _olist[0].discountid = oldDiscountid;
+                                            _olist[0].dstype = oldDstype;
+                                            _olist[0].discountreason = oldDiscountreason;
+                                            _olist[0].programid = oldProgramid;
+                                            return false;
                                         }
                                         _olist[0].savetype = 0;
                                     }
@@ -278,6 +296,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                         wp_discountAddNospecialofferVoid(activitys, false, "", checkResult2);
                                         InitUse();
                                     }
+                                    else
+                                    {
+                                        _olist[0].savetype = 0;
+                                        _olist[0].discountid = oldDiscountid;
+                                        _olist[0].dstype = oldDstype;
+                                        _olist[0].discountreason = oldDiscountreason;
+                                        _olist[0].programid = oldProgramid;
+                                        return false;
+                                    }
                                     _olist[0].savetype = 0;
                                 }
                                 else
@@ -298,9 +325,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             foreach (MemberCouponControl item in this.wp_couponForDishes.Children)
                             {
                                 // curDishName2 holds template ids each followed by a comma. The
-                                // trailing comma in the match stops one id from matching inside a
+                                // commas on both sides of the match stop one id from matching inside a
                                 // longer id.
-                                if (curDishName2.Contains(item.Coupon.TemplateId+","))
+                                if (("," + curDishName2).Contains("," + item.Coupon.TemplateId + ","))
                                 {
                                     item.txt_count.Text = "0";
                                     item.Tag = "0";
@@ -562,7 +589,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         {
             if (!ValidateUtil.IsMoney2(this.txtUseBalance.Text.ToString().Trim()) && this.txtUseBalance.Text.Length >= 1)
             {
-                this.txtUseBalance.Text = this.txtUseBalance.Text.ToString().Trim().Remove(this.txtUseBalance.Text.Length - 1);
+                this.txtUseBalance.Text = this.txtUseBalance.Text.ToString().Trim().Remove(Math.Max(this.txtUseBalance.Text.Trim().Length - 1, 0));
                 this.txtUseBalance.Select(this.txtUseBalance.Text.Length, 0);
                 return;
             }
@@ -573,7 +600,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             double.TryParse(txtUseBalance.Text.Trim(), out txtValue);
             if (txtValue > tag && this.txtUseBalance.Text.Length >= 1)
             {
-                this.txtUseBalance.Text = this.txtUseBalance.Text.ToString().Trim().Remove(this.txtUseBalance.Text.Length - 1);
+                this.txtUseBalance.Text = this.txtUseBalance.Text.ToString().Trim().Remove(Math.Max(this.txtUseBalance.Text.Trim().Length - 1, 0));
                 this.txtUseBalance.Select(this.txtUseBalance.Text.Length, 0);
                 return;
             }

@@ -211,8 +211,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         {
             updateBool = false;
 
-            // Returns false only when the operator declines the conflict dialog; true otherwise,
-            // with updateBool set when the bill was repriced.
+            // Returns false when the operator declines the conflict dialog or repricing fails; true
+            // otherwise, with updateBool set when the bill was repriced.
             List<payment> meths = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Where(t => t.pmid == pmidTmp).ToList();
             if (meths.Count > 0) {
                 double zfamount;
@@ -238,6 +238,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         discountamount += mcsp.BillInfo.discountamount;
                     }
                     if (new MemberCardPayCheckMutualpmidWindow(purchaserestriction ? mcsp.BillInfo.discountname : "", meths[0].pmname, discountamount, mcsp.BillInfo.totalconsume.ToString("f2"), 0, zfdishids) { Owner = (Parent as Grid).Parent as Window, ShowInTaskbar = false }.ShowDialog() == true) {
+                        var oldDiscountid = mcsp.BillInfo.discountid;
+                        var oldDstype = mcsp.BillInfo.dstype;
+                        var oldDiscountreason = mcsp.BillInfo.discountreason;
+                        var oldProgramid = mcsp.BillInfo.programid;
                         if (purchaserestriction) {
                             // Accepting the dialog drops the conflicting bill discount, then the
                             // bill is repriced before the new total is shown.
@@ -246,8 +250,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             mcsp.BillInfo.discountreason = "";
                         }
                         mcsp.BillInfo.programid = zfdishid;
-                        // updateBool stays false if repricing fails, so the click falls through to
-                        // charging the old amount.
+                        // If repricing fails the bill fields are restored and the check refuses.
                         if (Api.billPreVoid(mcsp.BillInfo)) {
                             Dispatcher.Invoke(new Action(() => {
                                 getMenuByTableModelVoid(Math.Round(uc.group_company.limit / 100.00, 2, MidpointRounding.AwayFromZero));
@@ -256,6 +259,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                 mcsp.BillInfo.mutualpmid = "";
                             }
                             updateBool = true;
+                        } else {
+                            mcsp.BillInfo.discountid = oldDiscountid;
+                            mcsp.BillInfo.dstype = oldDstype;
+                            mcsp.BillInfo.discountreason = oldDiscountreason;
+                            mcsp.BillInfo.programid = oldProgramid;
+                            return false;
                         }
                     } else {
                         return false;

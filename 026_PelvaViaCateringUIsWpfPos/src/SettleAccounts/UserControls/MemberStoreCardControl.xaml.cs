@@ -221,6 +221,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         }
                         if (OpenMemberCardPayCheckMutualpmidWindow(isck ? mcsp.BillInfo.discountname : "", listpaytemp[0].pmname, owePrice, mcsp.BillInfo.totalconsume.ToString("f2"), 0, ck_tip))//弹出积分支付提示
                         {
+                            var oldDiscountid = mcsp.BillInfo.discountid;
+                            var oldDstype = mcsp.BillInfo.dstype;
+                            var oldDiscountreason = mcsp.BillInfo.discountreason;
+                            var oldProgramid = mcsp.BillInfo.programid;
+                            var oldActivityId = activity.activityId;
                             if (isck)
                             {
                                 // Accepting the prompt drops the conflicting discount. An id of -1
@@ -238,8 +243,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                 // restored right after, so the bill keeps its save type.
                                 int savetype_bak = mcsp.BillInfo.savetype;
                                 mcsp.BillInfo.savetype = 0;
-                                Api.billPreVoid(mcsp.BillInfo);//因为互斥导致整单清空,重新选择市场活动重算金额
+                                bool preVoidOk = Api.billPreVoid(mcsp.BillInfo);//因为互斥导致整单清空,重新选择市场活动重算金额
                                 mcsp.BillInfo.savetype = savetype_bak;
+                                if (!preVoidOk)
+                                {
+                                    mcsp.BillInfo.discountid = oldDiscountid;
+                                    mcsp.BillInfo.dstype = oldDstype;
+                                    mcsp.BillInfo.discountreason = oldDiscountreason;
+                                    mcsp.BillInfo.programid = oldProgramid;
+                                    activity.activityId = oldActivityId;
+                                    return false;
+                                }
                             }
 
                             // Recalculate after the bill was reset so that the proposed amount and
