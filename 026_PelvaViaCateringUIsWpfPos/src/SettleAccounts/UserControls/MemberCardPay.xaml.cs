@@ -289,21 +289,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls {
                 string[] productsStr = couponExp.products_ext.Split(',');
                 List<string> ExpandDishes = productsStr.ToList();
                 double ExpandDiscount = 0;
-                // Every early return here also skips the rest of the constructor, so the bill
-                // list, activity, table details, amounts and all event wiring are never set up
-                // when the discount field is malformed or out of range.
-                if (!double.TryParse(productsStr[0], out ExpandDiscount)) return;
-                if (ExpandDiscount < 0 || ExpandDiscount > 1) return;
+                bool expandValid = true;
+                // A malformed or out of range discount field leaves FirstCardCouponExp null, and
+                // the rest of the constructor still runs.
+                if (!double.TryParse(productsStr[0], out ExpandDiscount)) expandValid = false;
+                if (ExpandDiscount < 0 || ExpandDiscount > 1) expandValid = false;
                 // A first field of exactly 1 is a marker: the real discount is in the second field
                 // and the scope is the whole bill. For "1,0.8,a,b" the discount is 0.8, the dishes
                 // are a and b, and expandscope is 1.
                 if (ExpandDiscount == 1)
                 {
-                    // This reads productsStr[1] without a length check, so a products_ext of just
-                    // "1" throws IndexOutOfRangeException instead of returning.
-                    if (!double.TryParse(productsStr[1], out ExpandDiscount)) return;
-                    if (ExpandDiscount < 0 || ExpandDiscount > 1) return;
-                    ExpandDishes.RemoveRange(0, 2);
+                    // A products_ext of just "1" has no second field and is treated as malformed.
+                    if (productsStr.Length < 2 || !double.TryParse(productsStr[1], out ExpandDiscount)) expandValid = false;
+                    if (ExpandDiscount < 0 || ExpandDiscount > 1) expandValid = false;
+                    if (expandValid) ExpandDishes.RemoveRange(0, 2);
                     expandscope = 1;    //1全场都有效
                 }
                 else
@@ -321,6 +320,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls {
                 FirstCardCouponExp.ExpandDiscount = ExpandDiscount;
                 FirstCardCouponExp.ExpandDishes = ExpandDishes;
                 FirstCardCouponExp.expandscope = expandscope;
+                if (!expandValid) FirstCardCouponExp = null;
             }
             list.Add(mcsp.BillInfo);
             // dishesList refers to the bill's own dish list, so changes to it affect the bill as
