@@ -349,7 +349,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             var inputValue = focusedTextBox.Password;
             string oldValue = focusedTextBox.Password;
 
-            if (inputValue.Length < 6)
+            if (inputValue.Length < 6 || e.KeyType != CalculatorKeyType.Num)
             {
                 //输入数字
                 if (e.KeyType == CalculatorKeyType.Num)
