@@ -128,12 +128,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 double ExpandDiscount = 0;
                 double.TryParse(products_ext[0], out ExpandDiscount);
                 if (ExpandDiscount == 1) {
-                    if (!double.TryParse(products_ext[1], out ExpandDiscount)) {
+                    if (products_ext.Length < 2 || !double.TryParse(products_ext[1], out ExpandDiscount)) {
                         // An unreadable or out-of-range rate returns before couponExpand is set,
-                        // leaving the due amount at 0 and sending no discount event.
+                        // leaving the due amount at the bill total and sending no discount event.
+                        dMoney = mcsp.BillInfo.totalconsume;
                         return;
                     }
                     if (ExpandDiscount < 0 || ExpandDiscount > 1) {
+                        dMoney = mcsp.BillInfo.totalconsume;
                         return;
                     }
                     ExpandDishes.RemoveRange(0, 2);
@@ -177,6 +179,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     // The repriced bill replaces BillInfo so the later conflict check and checkout
                     // use the same figures.
                     mcsp.BillInfo = result;
+                } else {
+                    result = mcsp.BillInfo;
                 }
             }
             
@@ -379,7 +383,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 // Amounts go to the member service in integer cents: 123.45 becomes 12345.
                 // Convert.ToInt32 rounds to even on halves, so a value like 0.125 yuan (12.5
                 // cents) becomes 12.
-                d.payment_amount = Convert.ToInt32(amount * 100);
+                d.payment_amount = Convert.ToInt32((Source.IsCollectDeposit == 1 ? amount - Source.depositMoney : amount) * 100);
                 d.consume_amount = Convert.ToInt32(amount * 100);
                 d.shop_id = shop_ids;
                 d.employees = employees;
