@@ -388,7 +388,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     m1Pay = Math.Round(userAccount.balance / 100.0, 2, MidpointRounding.AwayFromZero);
                 }
                 //设置上墙
-                shangqian = myTable.owedamount;
+                shangqian = myTable != null ? myTable.owedamount : source.Money;
 
                 // Proposed amount is the smaller of the owed amount and the cap, and never below
                 // zero. Owed 80 with cap 50 gives 50.00, owed 30 gives 30.00, owed -3 gives 0.00.
