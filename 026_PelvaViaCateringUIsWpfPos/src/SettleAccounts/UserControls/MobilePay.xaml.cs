@@ -1488,7 +1488,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             RebookBool = true;
 
-            BeginRebook(TxtPayTradeNo.Text.Trim().ToString(), PayTypeInfo == 1 ? BillNo : MemberCard, PayTypeInfo, Convert.ToInt32(getPayMoney() * 100), CurrentPaymentType, buluflag);
+            BeginRebook(TxtPayTradeNo.Text.Trim().ToString(), (PayTypeInfo == 1 || PayTypeInfo == 0) ? BillNo : MemberCard, PayTypeInfo, Convert.ToInt32(getPayMoney() * 100), CurrentPaymentType, buluflag);
         }
         private bool getPrePayInfoVoid()
         {
