@@ -103,7 +103,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             if (FocusedTextBox != null)
             {
-                FocusedTextBox.TextChanged += FocusedTextBox_TextChanged;
+                if (_isValidInputText)
+                {
+                    FocusedTextBox.TextChanged += FocusedTextBox_TextChanged;
+                }
 
                 OnNumClick(sender, e);
             }
@@ -113,6 +116,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         private void FocusedTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             var ctl = sender as TextBox;
+            int start = SELECTIONSTART;
             SELECTIONSTART = ctl.SelectionStart;
             TextChange[] arr = new TextChange[e.Changes.Count];
             e.Changes.CopyTo(arr, 0);
@@ -123,12 +127,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             {
                 if (offset == 0)
                 {
-                    // A change at offset 0 is undone by dropping the last character, or the first
-                    // if that fails.
-                    offset = SELECTIONSTART;
+                    // A change at offset 0 is an insertion there or the whole text set by the keypad,
+                    // whose added run is cut out where the keypad recorded it. Otherwise the last
+                    // character is dropped, or the first if that fails.
+                    int added = arr[0].AddedLength - arr[0].RemovedLength;
+                    offset = arr[0].RemovedLength == 0 ? 0 : start;
                     try
                     {
-                        ctl.Text = ctl.Text.Remove(ctl.Text.Length - 1, 1);
+                        ctl.Text = added > 0 && offset + added <= ctl.Text.Length
+                            ? ctl.Text.Remove(offset, added)
+                            : ctl.Text.Remove(ctl.Text.Length - 1, 1);
                     }
                     catch
                     {
@@ -241,6 +249,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             {
                 // The point is always appended at the end, whatever the caret position. A second
                 // point is then rejected by TextChanged validation.
+                SELECTIONSTART = str.Length;
                 str += ".";
             }
             // Setting Text raises TextChanged, which validates the box before the caret is placed.
