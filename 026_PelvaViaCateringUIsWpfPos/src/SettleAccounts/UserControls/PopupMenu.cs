@@ -189,8 +189,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
         private void lbSetQuickKeys_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            // Unlike the other items this does not mark the event handled, so it keeps routing to
+            // Like the other items this marks the event handled, so it stops routing to
             // parent elements.
+            if (e != null)
+            {
+                e.Handled = true;
+            }
             if (this.PopupMenuItemClick != null)
             {
                 this.PopupMenuItemClick(1);
