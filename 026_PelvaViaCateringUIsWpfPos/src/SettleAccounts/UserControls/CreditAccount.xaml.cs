@@ -480,7 +480,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 else if (code == "44444")
                 {
-                    IsStopQuery = false;
+                    continue;
                 }
                 else if (code == "1007")
                 {

@@ -527,7 +527,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 // definite failure.
                 if (code == "44444")
                 {
-                    IsStopQuery = false;
+                    continue;
                 }
                 else
                 {
