@@ -1313,6 +1313,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         /// <param name="countSecondTmp">The count second tmp.</param>
         public void Fun(int countSecondTmp)
         {
+            disTimer.Stop();
             disTimer = new DispatcherTimer();
             disTimer.Interval = new TimeSpan(0, 0, 0, 1);
             disTimer.Tick += new EventHandler(DisTimer_Tick);

@@ -68,6 +68,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls {
                 // Stops the loading animation before the host window is closed. The host is
                 // assumed to be a Window whose content is a Grid holding this control.
                 GifLoad.StopAnimate();
+                disTimer.Stop();
                 ((Parent as Grid).Parent as Window).Close();
             }
         }
@@ -279,7 +280,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls {
             // queried again and no new charge is sent with the scanned code.
             if (IsCashierOrderQuery) {
                 WriteLog("IsCashierOrderQuery=true");
-                PayOrderQuery(TradeNo, out msg, out code);
+                int resumeResult = PayOrderQuery(TradeNo, out msg, out code);
+                if (resumeResult == 0) {
+                    PaySuccess(payMoney);
+                } else if (resumeResult == 2) {
+                    Dispatcher.Invoke(new Action(() => {
+                        GrdFail.Visibility = Visibility.Visible;
+                        SpWait.Visibility = Visibility.Collapsed;
+                        GifLoad.StopAnimate();
+                    }));
+                } else if (resumeResult != 1) {
+                    Dispatcher.Invoke(new Action(() => ReportPayFailure(
+                        string.Format(GetResourceText("str_Paymentfailed01"), code, msg),
+                        GetResourceText("str_Paymentfailedpleaserepay"))));
+                }
                 return;
             }
             int payStatus;
@@ -455,6 +469,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls {
 
         public void Fun() {
             // A new timer and a reset 120-second count are created on every payment attempt.
+            disTimer.Stop();
             disTimer = new DispatcherTimer();
             disTimer.Interval = new TimeSpan(0, 0, 0, 1);
             disTimer.Tick += DisTimer_Tick;
