@@ -103,9 +103,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Utils
         /// <returns></returns>
         public static object FindDataGridTemplateColumnControl(this DataGrid myDataGrid, int columnIndex, int rowIndex, string controlName)
         {
-            // GetCellContent returns null for a row that is not realized; the lookup below then
-            // has no element to search in.
+            // GetCellContent returns null for a row that is not realized; the row is then brought
+            // into view, and null is returned if it still has no content to search in.
             var myCotentPresenter = myDataGrid.Columns[columnIndex].GetCellContent(myDataGrid.Items[rowIndex]);
+            if (myCotentPresenter == null)
+            {
+                //如果找不到则先将指定行可视化
+                myDataGrid.GetRow(rowIndex);
+                myCotentPresenter = myDataGrid.Columns[columnIndex].GetCellContent(myDataGrid.Items[rowIndex]);
+                if (myCotentPresenter == null)
+                {
+                    return null;
+                }
+            }
             var myDataGridTemplateColumn = myDataGrid.Columns[columnIndex] as DataGridTemplateColumn;
             // FindName needs the element the template was applied to, which is why the cell
             // content is passed in.
