@@ -34,20 +34,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
         #region 创建POPUP弹出
         /// <summary>
         /// Every call overwrites the static window and request fields. Later button clicks
-        /// therefore act on the latest request, even though the control was built from the first.
+        /// therefore act on the latest request, and the control is rebuilt from that request.
         /// </summary>
         public static void Show(Window windowFrom, getWaiMaiSectionBackClass WaiMaiSectionBackCls)
         {
             
             WindowFrom = windowFrom;
             getWaiMaiSectionBackCls = WaiMaiSectionBackCls;
-            // The control and its handlers are made only once, so the request passed to the
-            // constructor is the one from the first call.
+            // The control and its handlers are made on every call, so the request passed to the
+            // constructor is the one from the current call.
             if (TakeOutFoodPopupSectionChargeback == null)
             {
                 TakeOutFoodPopupSectionChargeback = new TakeOutFoodPopuSectionChargebackClass();
-                TakeOutFoodPopupSectionChargeback.createTakeOutFoodPopupClass(WaiMaiSectionBackCls);
             }
+            TakeOutFoodPopupSectionChargeback.createTakeOutFoodPopupClass(WaiMaiSectionBackCls);
 
             // A source value not listed here leaves the label showing the previous request's
             // source.
@@ -131,7 +131,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
             details.Click += new RoutedEventHandler(detailsbtn_Click);
             details.TouchDown += new EventHandler<TouchEventArgs>(detailsbtn_Click);
 
-            myPopup1 = new Popup();
+            if (myPopup1 == null) myPopup1 = new Popup();
             myPopup1.AllowsTransparency = true;
             myPopup1.Child = TakeOutFoodPopupSectionChargebackCtl;
             // Anchors the popup 350 pixels from the right edge of the primary screen. For example,
