@@ -43,6 +43,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
                 TakeOutFoodPopup = new TakeOutFoodPopupClass();
                 TakeOutFoodPopup.createTakeOutFoodPopupClass(setwaimaiorderReturnslist);
             }
+            TakeOutFoodPopup.waimaiorderReturnslist = setwaimaiorderReturnslist;
             TakeOutFoodPopup.TakeOutFoodMessageCtl.txtBcount.Text = setwaimaiorderReturnslist.Count.ToString();
             TakeOutFoodPopup.myPopup.StaysOpen = false;
             TakeOutFoodPopup.myPopup.Closed += new EventHandler(myPopup_Closed);
