@@ -168,6 +168,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
             if (e != null) e.Handled = true;
             string waimaiName = takeOutFoodPopupRefuse.takeOutFoodPopupRefuseCtl.lblSourceName.Content.ToString();
             string orderId = takeOutFoodPopupRefuse.takeOutFoodPopupRefuseCtl.waimaiorderReturnslist.orderid;
+            this.deliveryId = -999;
             TakeawayChoiceWindowOpen(waimaiName, orderId, setwaimaiorderReturns.deliveryList);
             setwaimaiorderReturns.isnotificationdelivery = deliveryId;
             PopupIsOpenFalse();
