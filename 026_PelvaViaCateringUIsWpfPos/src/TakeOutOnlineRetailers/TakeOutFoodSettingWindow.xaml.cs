@@ -280,6 +280,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
             PostSetecoconfig(out TakeOutFoodSettingCls, out msg, out code);
             if (code != "0")
             {
+                imgTakeOutNotOpenoff.Visibility = Visibility.Visible;
                 MsgBox msgbox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg,
                 MsgBoxButton.OK);
                 msgbox.Topmost = true;
