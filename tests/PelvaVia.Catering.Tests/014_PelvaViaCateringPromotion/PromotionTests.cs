@@ -84,5 +84,25 @@ namespace PelvaVia.Catering.Tests.Promotion
             Assert.Equal(0, Calc(campaign, 2).summary.promo_discount);
             Assert.Equal(20, Calc(campaign, 2, new List<string> { "7" }).summary.promo_discount);
         }
+
+        [Fact]
+        public void HighGradeCouponRule_ListingOneTemplateTwice_StillApplies()
+        {
+            string campaign = Campaign("percentage_off", PayPercent60,
+                ",\"member\":{\"memberLimit\":\"highGradeCoupon\",\"highGradeCouponList\":[{\"template_id\":\"T1\"},{\"template_id\":\"T1\"}]}");
+            var member = new MemberBean { cno = "m1", coupons = new List<PelvaVia.Catering.Models.HighGradeCouponBean> {
+                new PelvaVia.Catering.Models.HighGradeCouponBean { template_id = "T1", coupon_ids = new[] { "c1" } } } };
+
+            var result = new Calculator(new CalculatorParam
+            {
+                promotionInfo = campaign, sourceList = new List<int> { 0, 2 }, ognInfo = new OgnInfo(), manualPromotionInfo = "",
+                selectedPromotionIds = new List<string>(), memberInfo = member,
+                dishesList = new List<DishesBean> {
+                    new DishesBean { dishesno = "D1_0", dishesname = "d", orgprice = 25, count = 2 },
+                    new DishesBean { dishesno = "E1_0", dishesname = "e", orgprice = 10, count = 1 } }
+            }).calc();
+
+            Assert.Equal(20, result.summary.promo_discount);
+        }
     }
 }
