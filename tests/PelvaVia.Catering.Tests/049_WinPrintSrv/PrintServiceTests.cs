@@ -281,5 +281,17 @@ namespace PelvaVia.Catering.Tests.PrintService
                 srv.StopWatcher();
             }
         }
+
+        [Fact]
+        public void PrinterPortThatRefusesTheConnectionIsNotReachable()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            IPEndPoint ep = (IPEndPoint)listener.LocalEndpoint;
+            Assert.True(TimeOutSocket.Connect(ep, 1000));
+            listener.Stop();
+
+            Assert.False(TimeOutSocket.Connect(ep, 1000));
+        }
     }
 }
