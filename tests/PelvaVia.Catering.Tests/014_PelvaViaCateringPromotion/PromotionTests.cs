@@ -22,13 +22,15 @@ namespace PelvaVia.Catering.Tests.Promotion
         // As PromotionMain.GetKuaiCanPromotion (026's quick-service checkout) calls the engine:
         // dishes keyed dishesno_dnid, channels 0 and 2, no separate manual data.
         static PromotionResult Calc(string campaigns, double d1Count, List<string> selected = null) =>
+            Calc(campaigns, new List<DishesBean> {
+                    new DishesBean { dishesno = "D1_0", dishesname = "d", orgprice = 25, count = d1Count },
+                    new DishesBean { dishesno = "E1_0", dishesname = "e", orgprice = 10, count = 1 } }, selected);
+
+        static PromotionResult Calc(string campaigns, List<DishesBean> dishes, List<string> selected = null) =>
             new Calculator(new CalculatorParam
             {
                 promotionInfo = campaigns, sourceList = new List<int> { 0, 2 }, ognInfo = new OgnInfo(), manualPromotionInfo = "",
-                selectedPromotionIds = selected ?? new List<string>(),
-                dishesList = new List<DishesBean> {
-                    new DishesBean { dishesno = "D1_0", dishesname = "d", orgprice = 25, count = d1Count },
-                    new DishesBean { dishesno = "E1_0", dishesname = "e", orgprice = 10, count = 1 } }
+                selectedPromotionIds = selected ?? new List<string>(), dishesList = dishes
             }).calc();
 
         [Theory]
@@ -44,6 +46,31 @@ namespace PelvaVia.Catering.Tests.Promotion
             Assert.Equal(60 - expected, met.promo_price);
 
             Assert.Equal(0, Calc(Campaign(type, typeData), 1).summary.promo_discount);
+        }
+
+        [Fact]
+        public void Trigger_DoesNotTakeADishWhoseNumberOnlyBeginsWithTheTriggerDish()
+        {
+            var dishes = new List<DishesBean> { new DishesBean { dishesno = "D10_0", dishesname = "d10", orgprice = 25, count = 2 } };
+
+            Assert.Equal(0, Calc(Campaign("percentage_off", PayPercent60), dishes).summary.promo_discount);
+        }
+
+        [Theory]
+        [InlineData("discount_price", "1000")]
+        [InlineData("fixed_price", "3500")]
+        public void SubtotalRule_SpreadsItsTotalOverTheDishesToTheCent(string type, string price)
+        {
+            // 1 × D1 at 25.00 and 2 × E1 at 10.00 come to 35.00 after the rule: 11.67 a unit leaves a cent over.
+            string campaign = Campaign(type, "{\"type\":\"by_subtotal\",\"ruleData\":[{\"price\":\"" + price + "\"}]}").Replace(
+                "{\"data\":[\"D1\"],\"conditions\":{\"type\":\"by_qty\",\"value\":\"2\"}}",
+                "{\"data\":[\"D1\"],\"conditions\":{\"type\":\"by_qty\",\"value\":\"1\"}},{\"data\":[\"E1\"],\"conditions\":{\"type\":\"by_qty\",\"value\":\"2\"}}");
+            var dishes = new List<DishesBean> {
+                new DishesBean { dishesno = "D1_0", dishesname = "d", orgprice = 25, count = 1 },
+                new DishesBean { dishesno = "E1_0", dishesname = "e", orgprice = 10, count = 2 } };
+
+            Assert.Equal(10, Calc(campaign, dishes).summary.promo_discount);
+            Assert.Equal(35, Math.Round(dishes.Sum(d => d.orgprice * d.count), 2));
         }
 
         [Fact]
