@@ -73,6 +73,19 @@ namespace PelvaVia.Catering.Tests.Promotion
             Assert.Equal(35, Math.Round(dishes.Sum(d => d.orgprice * d.count), 2));
         }
 
+        [Theory]
+        [InlineData("percentage_off", PayPercent60, 20)]
+        [InlineData("discount_price", "{\"type\":\"by_qty\",\"ruleData\":[{\"price\":\"300\"}]}", 6)]
+        [InlineData("fixed_price", "{\"type\":\"by_qty\",\"ruleData\":[{\"price\":\"2200\"}]}", 6)]
+        public void PerUnitRule_MatchedByThreeGroups_DiscountsEachUnitOnce(string type, string typeData, double expected)
+        {
+            // Three groups of one D1 each; the order holds two D1.
+            string one = "{\"data\":[\"D1\"],\"conditions\":{\"type\":\"by_qty\",\"value\":\"1\"}}";
+            string campaign = Campaign(type, typeData).Replace(one.Replace("\"1\"}}", "\"2\"}}"), one + "," + one + "," + one);
+
+            Assert.Equal(expected, Calc(campaign, 2).summary.promo_discount);
+        }
+
         [Fact]
         public void IncreaseBuy_OffersAddOnOnlyWhenTriggered()
         {
