@@ -65,5 +65,28 @@ namespace PelvaVia.Catering.Tests.Pos.Start
                 Assert.NotNull(Public.GetPluginByName(name));
             Assert.Equal("CheckTheAmountOfGive.CheckTheAmountOfGiveMain", Public.GetPluginByType("Give").GetType().FullName);
         }
+
+        [Fact]
+        public void GetPluginsSkipsASymbolsFileBesideThePlugins()
+        {
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            string built = Path.GetFullPath(Path.Combine(baseDir, "../../../../026_PelvaViaCateringUIsWpfPos/bin/Debug/Plugins"));
+            string plugins = Path.Combine(baseDir, "Plugins");
+            Directory.CreateDirectory(plugins);
+            foreach (string dll in Directory.GetFiles(built, "*.dll"))
+                File.Copy(dll, Path.Combine(plugins, Path.GetFileName(dll)), true);
+            File.WriteAllText(Path.Combine(plugins, "DayEnd.pdb"), "not an assembly");
+            int before = Public.Pluggers.Count(p => p.Item2 == "DayEndControl");
+            try
+            {
+                Global.GetPlugins();
+            }
+            finally
+            {
+                File.Delete(Path.Combine(plugins, "DayEnd.pdb"));
+            }
+
+            Assert.Equal(before + 1, Public.Pluggers.Count(p => p.Item2 == "DayEndControl"));
+        }
     }
 }
