@@ -165,6 +165,21 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Assert.Single(api.Server.FastFoodPaidBills, b => b.Key == billId);
         }
 
+        // Api.CheckDishesMutual: a member-card payment (pmtype 3) meets a benefit that excludes
+        // Alipay and WeChat (1 and 2); the benefit is listed and its discount counted once.
+        [Fact]
+        public void MemberCardMeetsABenefitExcludingTwoOfItsPaymentsOnce()
+        {
+            var benefits = new List<benefitList> { new benefitList { programid = 7, programname = "Lunch", mutualpmid = "1,2", discountprice = 5, templateid = "T7" } };
+            double money;
+            string pmids, tids, fanjie;
+            string names = PosApi.CheckDishesMutual(new payment { pmid = 30, pmtype = 3 }, benefits, out money, out pmids, out tids, out fanjie);
+            Assert.Equal("【Lunch】", names);
+            Assert.Equal(5, money);
+            Assert.Equal("7", pmids);
+            Assert.Equal("T7,", tids);
+        }
+
         // SettleAccountsKCMain: the promotion plug-in discounts the request, the table card number
         // rides in opentablereq; the staff meal (staffmealflag 0) has every price zeroed.
         [Fact]
