@@ -810,7 +810,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 					}
 					else
 					{
-						this.Dispatcher.BeginInvoke(new Action(() => { Toast.makeText(this.mainWrap, Application.Current.TryFindResource("str_Fastfooddoesnotsupportregisteredmembershipcards").ToString()).show(); }));
+						this.Dispatcher.BeginInvoke(new Action(() => { Toast.makeText(this.mainWrap, Application.Current.TryFindResource("str_Fastfooddoesnotsupportregisteredmembershipcards").ToString()).show(); this.setIsEnabledtrue(); }));
 						return;
                     }
                 }
