@@ -87,6 +87,17 @@ namespace PelvaVia.Catering.Tests.Promotion
         }
 
         [Fact]
+        public void FixedPricePerUnit_TakesNoMoreOfADishThanItHasLeft_WhileAnotherDishHasUnitsLeft()
+        {
+            // Three groups of one D1 and one of E1; the order holds two D1, so the third D1 group finds none left.
+            string one = "{\"data\":[\"D1\"],\"conditions\":{\"type\":\"by_qty\",\"value\":\"1\"}}";
+            string campaign = Campaign("fixed_price", "{\"type\":\"by_qty\",\"ruleData\":[{\"price\":\"2200\"}]}")
+                .Replace(one.Replace("\"1\"}}", "\"2\"}}"), one + "," + one + "," + one + "," + one.Replace("D1", "E1"));
+
+            Assert.Equal(6, Calc(campaign, 2).summary.promo_discount);
+        }
+
+        [Fact]
         public void IncreaseBuy_OffersAddOnOnlyWhenTriggered()
         {
             string campaign = Campaign("increase_buy", "{\"type\":\"any\",\"ruleData\":[{\"key\":\"A\",\"name\":[\"e\"],\"dishes\":[\"E1\"],\"max_num\":\"1\",\"price\":100}]}");
