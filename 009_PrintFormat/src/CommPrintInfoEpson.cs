@@ -233,7 +233,7 @@ namespace PrintFormat
                             else if (pc.SizeOver != EnumSizeOverType.DISCARD && (pc.ThisText.Length - btsPrintLen) > 0)
                             {
                                 //匹配打印出来的个数，如果文字，打印出来的长度与元真正的文字长度不等，则为，多出的文字舍弃掉  只保留和所打印相同个数文字
-                                pc.ThisText = pc.ThisText.Substring(0, pc.ThisText.Length - btsPrintLen);
+                                pc.ThisText = pc.ThisText.Substring(btsPrintLen);
                                 isFullRow = true; 
                             }
                             else
@@ -277,6 +277,7 @@ namespace PrintFormat
                 {
                     RetcomBytes.AddRange(GetLFCR());
                 }
+                isFullRow = false;
             }
             return RetcomBytes.ToArray();
 
@@ -348,7 +349,7 @@ namespace PrintFormat
                             else if (pc.SizeOver != EnumSizeOverType.DISCARD && (pc.ThisText.Length - btsPrintLen) > 0)
                             {
                                 //匹配打印出来的个数，如果文字，打印出来的长度与元真正的文字长度不等，则为，多出的文字舍弃掉  只保留和所打印相同个数文字
-                                pc.ThisText = pc.ThisText.Substring(0, pc.ThisText.Length - btsPrintLen);
+                                pc.ThisText = pc.ThisText.Substring(btsPrintLen);
                                 isFullRow = true;
                             }
                             else
@@ -385,6 +386,7 @@ namespace PrintFormat
                 {
                     LinPrintBytes1.AddRange(GetLFCR());
                 }
+                isFullRow = false;
                 // Counts every row that is not ignored, hidden ones included, so a chunk covers 20
                 // template rows rather than 20 printed lines.
                 rstCount++;
@@ -860,6 +862,7 @@ namespace PrintFormat
                     // 50 gives 20 columns. A Chinese normal font has byteLength 2, so maxLength is
                     // 10, and 6 characters get (10 - 6) * 2 = 8 spaces.
                     int byteLength = GetByteLength(aPrintCol);
+                    if (srcStrLen <= maxLength)
                     switch (aPrintCol.Align)
                     {
                         case EnumAlignType.alignLeft:                            

@@ -181,6 +181,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 rad = sender as RadioButton;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= new KeyEventHandler(Rad_Loc_PreviewKeyDown);
                 rad.PreviewKeyDown += new KeyEventHandler(Rad_Loc_PreviewKeyDown);
             }
         }
@@ -202,7 +203,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 }
 
             }
-            else if (e.Key == Key.Right && Grid.GetColumn(rb) == 6)
+            else if (e.Key == Key.Right && Grid.GetColumn(rb) == 4)
             {
                 // Down and up are called in pairs so the image ends in its normal state after the
                 // page turn.
@@ -226,6 +227,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             // Tag holds the area id, or 0 for "All". Table paging restarts at page 0 for the
             // chosen area.
             currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            tablePage_index = 0;
             LoadTables(currentLocId, 0);
         }
         #endregion
@@ -417,20 +419,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 checkedTables.Add(checkBox.Content.ToString());
                 checkBox.IsChecked = true;
             }
-            // hrztcode is rebuilt from the boxes now in grd_table. Only ticked boxes on the page
-            // being shown go into this list.
+            // hrztcode is rebuilt from checkedTables, so ticked tables on every page and area go
+            // into this list.
             hrztcode.Clear();
-            foreach (Object items in grd_table.Children)
-            {
-                if (items is CheckBox)
-                {
-                    CheckBox tmp = (CheckBox)items;
-                    if (tmp.IsChecked.Value)
-                    {
-                        hrztcode.Add(tmp.Content.ToString());
-                    }
-                }
-            }
+            hrztcode.AddRange(checkedTables);
         }
 
         /// <summary>

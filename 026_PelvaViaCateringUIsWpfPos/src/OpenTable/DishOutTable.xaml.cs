@@ -179,6 +179,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 rad = (RadioButton)sender;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= Rad_Loc_PreviewKeyDown;
                 rad.PreviewKeyDown += Rad_Loc_PreviewKeyDown;
             }
         }
@@ -199,7 +200,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             }
             else if (e.Key == System.Windows.Input.Key.Right)
             {
-                if (Grid.GetColumn(lastRad) == 6)
+                if (Grid.GetColumn(lastRad) == 4)
                 {
                     Img_Next_MouseDown(null, null);
                     Img_Next_MouseUp(null, null);
@@ -221,6 +222,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             // Tag holds the area id, and 0 stands for "All". Paging starts again at page 0
             // whenever the area changes.
             currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            tablePage_index = 0;
             LoadTables(currentLocId, 0);
         }
 
@@ -253,11 +255,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         public void LoadTables(int locId, int index)
         {
             grd_table.Children.Clear();
-            // Fetches only while the cache is empty. A null cache from a failed fetch is never
-            // retried here.
+            // Fetches only while the cache is empty. A failed fetch leaves it empty, so the next
+            // load retries.
             if (tableStatusRequestCls != null && tableStatusRequestCls.Count <= 0)
             {
-                this.tableStatusRequestCls = GetTable();
+                this.tableStatusRequestCls = GetTable() ?? new List<TableStatusReturnClass>();
                 try
                 {
                     // Takes the source table out so it cannot be picked as the transfer target.
@@ -618,6 +620,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 if (list.Count <= 0)
                 {
                     Toast.makeText(gdDishOutTable, Application.Current.TryFindResource("str_Pleaseselectthedishesyouwanttotransfer").ToString()).show();
+                    BillTableUsing(targetcode, "", Public.LoginNo, "", 0);
                     return;
                 }
 
@@ -717,6 +720,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                                         // Type 0 cancels the whole transfer at this point.
                                         if (dishhandletypeClass.dishhandletype == 0)
                                         {
+                                            BillTableUsing(targetcode, "", Public.LoginNo, "", 0);
                                             return;
                                         }
                                         double ssg = 0;

@@ -174,6 +174,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                     rad = new RadioButton();
                     rad = sender as RadioButton;
                     rad.IsChecked = true;
+                    rad.PreviewKeyDown -= Rad_Loc_PreviewKeyDown;
                     rad.PreviewKeyDown += Rad_Loc_PreviewKeyDown;
                 }
             }
@@ -236,6 +237,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 // The area id comes from the button Tag, and the table grid restarts at page 0 of
                 // that area.
                 currentLocId = Convert.ToInt32(rad.Tag.ToString());
+                tablePage_index = 0;
                 LoadTables(currentLocId, 0);
             }
             catch (Exception ee)
@@ -257,7 +259,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 // clears it after each refresh so the next load asks the server again.
                 if (tableStatusRequestCls != null && tableStatusRequestCls.Count <= 0)
                 {
-                    tableStatusRequestCls = GetTable(isBlock);
+                    tableStatusRequestCls = GetTable(isBlock) ?? new List<TableStatusReturnClass>();
                 }
                 if (tableStatusRequestCls != null && tableStatusRequestCls.Count > 0)
                 {
@@ -424,8 +426,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                             cancelTableDtList.ShowInTaskbar = false;
                             cancelTableDtList.Background.Opacity = 0.7;
                             cancelTableDtList.ShowDialog();
-                            // If the picker is cancelled, the table is unchecked and ztcode keeps
-                            // its earlier value.
+                            // If the picker is cancelled, the table is unchecked and ztcode is
+                            // cleared.
                             if (is_ok)
                             {
                                 continue;
@@ -433,6 +435,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                             else
                             {
                                 rad.IsChecked = false;
+                                ztcode = "";
                                 return;
                             }
                         }

@@ -152,8 +152,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         }
 
         /// <summary>
-        /// Only in full-keyboard mode does focus select an area; the key handler is added again on
-        /// every focus, so it can run several times per key press.
+        /// Only in full-keyboard mode does focus select an area; the key handler is removed before
+        /// it is added, so it runs once per key press.
         /// </summary>
         private void Rad_Loc_GotFocus(object sender, RoutedEventArgs e)
         {
@@ -161,6 +161,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 rad = sender as RadioButton;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= Rad_Loc_PreviewKeyDown;
                 rad.PreviewKeyDown += Rad_Loc_PreviewKeyDown;
             }
         }
@@ -208,6 +209,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 rad.IsChecked = true;
                 rad.Focus();
                 currentLocId = Convert.ToInt32(rad.Tag.ToString());
+                tablePage_index = 0;
                 LoadTables(currentLocId, 0);
             }));
         }
@@ -247,10 +249,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         {
             grd_table.Children.Clear();
             // Statuses are fetched only while the cached list is empty, so changing area or page
-            // reuses the first result. If the fetch gave null, no later call retries.
+            // reuses the first result. If the fetch failed, the empty list is fetched again later.
             if (tableStatusRequestCls != null && tableStatusRequestCls.Count <= 0)
             {
-                tableStatusRequestCls = GetTable();
+                tableStatusRequestCls = GetTable() ?? new List<TableStatusReturnClass>();
             }
             if (tableStatusRequestCls != null && tableStatusRequestCls.Count > 0)
             {

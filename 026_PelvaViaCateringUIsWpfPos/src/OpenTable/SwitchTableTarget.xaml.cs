@@ -207,11 +207,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         private void Rad_Loc_GotFocus(object sender, RoutedEventArgs e)
         {
             // The Return/Right key handling is attached only on full-keyboard terminals. It is
-            // added on every focus, so repeated focus stacks more handlers on the same button.
+            // removed before it is added, so repeated focus leaves one handler on the button.
             if (Public.isFullKeyboard)
             {
                 rad = sender as RadioButton;
                 rad.IsChecked = true;
+                rad.PreviewKeyDown -= Rad_Loc_PreviewKeyDown;
                 rad.PreviewKeyDown += Rad_Loc_PreviewKeyDown;
             }
         }
@@ -233,7 +234,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             else if (e.Key == Key.Right)
             {
                 // Area buttons sit in columns 0 to 4 of grd_loc.
-                if (Grid.GetColumn(rbt) == 6)
+                if (Grid.GetColumn(rbt) == 4)
                 {
                     Img_Next_MouseDown(null, null);
                     Img_Next_MouseUp(null, null);
@@ -253,9 +254,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             rad.IsChecked = true;
             rad.Focus();
             // Tag is 0 for "All" and the area's blid otherwise. LoadTables filters on
-            // currentLocId, not on its locId argument. The table page index is not reset here, but
-            // page 0 is loaded.
+            // currentLocId, not on its locId argument. The table page index restarts at page 0.
             this.currentLocId = Convert.ToInt32(rad.Tag.ToString());
+            this.tablePage_index = 0;
             LoadTables(currentLocId, 0);
         }
         #endregion
@@ -281,13 +282,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 // address.
                 share.type = "KT";
                 TableService tableService = new TableService();
-                return tableService.GetTableStatus<TableStatusReturnClass>(share, true);
+                return tableService.GetTableStatus<TableStatusReturnClass>(share, true) ?? new List<TableStatusReturnClass>();
             }
             catch
             {
-                // A null result turns off later loading: LoadTables only fetches again when the
-                // cache is non-null and empty.
-                return null;
+                // An empty result lets LoadTables fetch again on the next load.
+                return new List<TableStatusReturnClass>();
             }
         }
         /// <summary>
@@ -587,6 +587,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             bool success = this.BillTableUsing(this._ztcode, "", Public.LoginNo, "", (int)TableUseType.工牌上锁);
             if (success)
             {
+                try
+                {
                 ChangeTableClass changetable = new ChangeTableClass();
                 string epno = Public.LoginNo;
                 changetable.epno = epno;
@@ -603,9 +605,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                     Close();
                     this._win.Close();
                 }
+                }
+                finally
+                {
                 // The table is unlocked whether the move worked or failed. This runs after the
                 // windows are closed on success.
                 this.BillTableUsing(this._ztcode, "", Public.LoginNo, "", (int)TableUseType.全部解锁);
+                }
 
             }
         }

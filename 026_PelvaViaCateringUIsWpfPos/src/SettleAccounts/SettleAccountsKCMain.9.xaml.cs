@@ -595,9 +595,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// </summary>
         private bool CancelAllXmdCoupon()
         {
-            // The result is overwritten for each entry processed, so after the loop it reflects
-            // the last cancellation attempted.
+            // The result is overwritten for each entry processed; any failed cancellation is also
+            // remembered so that the method reports failure overall.
             bool delXmdPayment = true;
+            bool anyXmdFailed = false;
             try
             {
                 CouponCancelRequest cancelRequest = new CouponCancelRequest();
@@ -626,6 +627,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     {
                                         UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(mainGrid, da?.msg).show();
                                         delXmdPayment = false;
+                                        anyXmdFailed = true;
                                     }
                                     // Moves on to the next entry so the GetCancel request below is
                                     // not sent for the same coupon.
@@ -651,9 +653,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 msgResult = cancelResult.msg;
                             }
 
-                            // Only code "44444" is treated as a failure. A "0" with a non-zero
-                            // result, a missing info, or any other code still counts as cancelled
-                            // after its message is shown.
+                            // Code "44444", or no response at all, is treated as a failure. A "0"
+                            // with a non-zero result, a missing info, or any other code still counts
+                            // as cancelled after its message is shown.
                             if (result == "0")
                             {
                                 var cancelModel = cancelResult.info;
@@ -676,10 +678,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     delXmdPayment = true;
                                 }
                             }
-                            else if (result == "44444")
+                            else if (result == "44444" || cancelResult == null)
                             {
                                 UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(mainGrid, msgResult).show();
                                 delXmdPayment = false;
+                                anyXmdFailed = true;
                             }
                             else
                             {
@@ -696,7 +699,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 // Any exception makes the whole operation report failure.
                 delXmdPayment = false;
             }
-            return delXmdPayment;
+            return delXmdPayment && !anyXmdFailed;
         }
        #endregion
     }

@@ -188,10 +188,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                             // Only products with is_activity 2 and a positive numeric id are kept.
                             // int.Parse throws if an id is not numeric, and it is only reached
-                            // when the products list is non-empty. DealPreviewBizContent itself is
-                            // read here before the null fallback on the next line, so a null value
-                            // fails at this point.
-                            var activityProducts = (jsonBigInterger.DealPreviewBizContent.products == null || jsonBigInterger.DealPreviewBizContent.products.Count == 0)
+                            // when the products list is non-empty. A null DealPreviewBizContent
+                            // gives an empty list here.
+                            var activityProducts = (jsonBigInterger.DealPreviewBizContent == null || jsonBigInterger.DealPreviewBizContent.products == null || jsonBigInterger.DealPreviewBizContent.products.Count == 0)
                                 ? new List<ProductsInfo>() : jsonBigInterger.DealPreviewBizContent.products.Where(item => item.is_activity == 2 && int.Parse(item.id) > 0).ToList();
                             pmrcModelTmp.DealPreviewBizContent = jsonBigInterger.DealPreviewBizContent ?? new DealPreviewRequest();
                             // The product list is rebuilt from the order's dishes, so the
@@ -239,17 +238,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                         }
                                         else
                                         {
-                                            // The price is converted to integer cents by
-                                            // truncation. For example, 12.345 becomes 1234. The
-                                            // count is formatted with two decimals, so 2 becomes
-                                            // "2.00".
+                                            // The price is converted to integer cents, rounded.
+                                            // The count is formatted with two decimals, so 2
+                                            // becomes "2.00".
                                             pmrcModelTmp.DealPreviewBizContent.products.Add(new ProductsInfo
                                             {
                                                 id = item.dishesid.ToString(),
                                                 name = item.dishesname,
                                                 no = item.dishesno,
                                                 num = item.count.ToString("f2"),
-                                                price = (int)(item.price * 100),
+                                                price = Convert.ToInt32(item.price * 100),
                                                 is_activity = 2,//是否活动(1是0否),
                                                 tags = item.remark.Split(new char[3] { '；', '/', ';' }),//备注
                                             });

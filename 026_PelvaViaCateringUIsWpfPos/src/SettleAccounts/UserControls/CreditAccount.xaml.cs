@@ -480,7 +480,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 else if (code == "44444")
                 {
-                    IsStopQuery = false;
+                    continue;
                 }
                 else if (code == "1007")
                 {
@@ -505,6 +505,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         PaySuccessfulResultInfo paySuccessfulResult = new PaySuccessfulResultInfo();
                         paySuccessfulResult.PaymentType = PaymentType.CreditAccount;
                         paySuccessfulResult.TradeNo = Billno;
+                        paySuccessfulResult.gzBillId = gzBillId;
                         paySuccessfulResult.IsCancel = false;
                         paySuccessfulResult.PayMoney = GzMoney;
                         paySuccessfulResult.GzCustomId = Data.creditid.ToString();
@@ -588,7 +589,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             //限制长度
             if (!bResult && textBox.Text.Length >= 1)
             {
-                textBox.Text = textBox.Text.ToString().Trim().Remove(textBox.Text.Length - 1);
+                string trimmedText = textBox.Text.ToString().Trim();
+                textBox.Text = trimmedText.Length > 0 ? trimmedText.Remove(trimmedText.Length - 1) : "";
                 textBox.Select(textBox.Text.Length, 0);
                 return;
             }
@@ -598,7 +600,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             {
                 Toast.makeText(SpQurey, Application.Current.TryFindResource("str_EnterUpToEightDigits").ToString()).show();
                 //控制禁止输入大于8位
-                textBox.Text = textBox.Text.ToString().Trim().Remove(textBox.Text.Length - 1);
+                textBox.Text = textBox.Text.ToString().Trim().Remove(Math.Max(textBox.Text.Trim().Length - 1, 0));
                 textBox.Select(textBox.Text.Length, 0);
                 return;
             }
@@ -768,6 +770,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 GrdMutlCustomer.Visibility = Visibility.Collapsed;
                 GrdFaild.Visibility = Visibility.Collapsed;
             });
+            IsStopQuery = false;
             GzDealCommitAsync a = new GzDealCommitAsync(GzDealCommit);
             a.BeginInvoke(request, new AsyncCallback(EndGzDealCommit), a);
 

@@ -128,12 +128,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 double ExpandDiscount = 0;
                 double.TryParse(products_ext[0], out ExpandDiscount);
                 if (ExpandDiscount == 1) {
-                    if (!double.TryParse(products_ext[1], out ExpandDiscount)) {
+                    if (products_ext.Length < 2 || !double.TryParse(products_ext[1], out ExpandDiscount)) {
                         // An unreadable or out-of-range rate returns before couponExpand is set,
-                        // leaving the due amount at 0 and sending no discount event.
+                        // leaving the due amount at the bill total and sending no discount event.
+                        dMoney = mcsp.BillInfo.totalconsume;
                         return;
                     }
                     if (ExpandDiscount < 0 || ExpandDiscount > 1) {
+                        dMoney = mcsp.BillInfo.totalconsume;
                         return;
                     }
                     ExpandDishes.RemoveRange(0, 2);
@@ -177,6 +179,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     // The repriced bill replaces BillInfo so the later conflict check and checkout
                     // use the same figures.
                     mcsp.BillInfo = result;
+                } else {
+                    result = mcsp.BillInfo;
                 }
             }
             
@@ -211,8 +215,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         {
             updateBool = false;
 
-            // Returns false only when the operator declines the conflict dialog; true otherwise,
-            // with updateBool set when the bill was repriced.
+            // Returns false when the operator declines the conflict dialog or repricing fails; true
+            // otherwise, with updateBool set when the bill was repriced.
             List<payment> meths = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Where(t => t.pmid == pmidTmp).ToList();
             if (meths.Count > 0) {
                 double zfamount;
@@ -238,6 +242,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         discountamount += mcsp.BillInfo.discountamount;
                     }
                     if (new MemberCardPayCheckMutualpmidWindow(purchaserestriction ? mcsp.BillInfo.discountname : "", meths[0].pmname, discountamount, mcsp.BillInfo.totalconsume.ToString("f2"), 0, zfdishids) { Owner = (Parent as Grid).Parent as Window, ShowInTaskbar = false }.ShowDialog() == true) {
+                        var oldDiscountid = mcsp.BillInfo.discountid;
+                        var oldDstype = mcsp.BillInfo.dstype;
+                        var oldDiscountreason = mcsp.BillInfo.discountreason;
+                        var oldProgramid = mcsp.BillInfo.programid;
                         if (purchaserestriction) {
                             // Accepting the dialog drops the conflicting bill discount, then the
                             // bill is repriced before the new total is shown.
@@ -246,8 +254,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             mcsp.BillInfo.discountreason = "";
                         }
                         mcsp.BillInfo.programid = zfdishid;
-                        // updateBool stays false if repricing fails, so the click falls through to
-                        // charging the old amount.
+                        // If repricing fails the bill fields are restored and the check refuses.
                         if (Api.billPreVoid(mcsp.BillInfo)) {
                             Dispatcher.Invoke(new Action(() => {
                                 getMenuByTableModelVoid(Math.Round(uc.group_company.limit / 100.00, 2, MidpointRounding.AwayFromZero));
@@ -256,6 +263,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                 mcsp.BillInfo.mutualpmid = "";
                             }
                             updateBool = true;
+                        } else {
+                            mcsp.BillInfo.discountid = oldDiscountid;
+                            mcsp.BillInfo.dstype = oldDstype;
+                            mcsp.BillInfo.discountreason = oldDiscountreason;
+                            mcsp.BillInfo.programid = oldProgramid;
+                            return false;
                         }
                     } else {
                         return false;
@@ -370,7 +383,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 // Amounts go to the member service in integer cents: 123.45 becomes 12345.
                 // Convert.ToInt32 rounds to even on halves, so a value like 0.125 yuan (12.5
                 // cents) becomes 12.
-                d.payment_amount = Convert.ToInt32(amount * 100);
+                d.payment_amount = Convert.ToInt32((Source.IsCollectDeposit == 1 ? amount - Source.depositMoney : amount) * 100);
                 d.consume_amount = Convert.ToInt32(amount * 100);
                 d.shop_id = shop_ids;
                 d.employees = employees;

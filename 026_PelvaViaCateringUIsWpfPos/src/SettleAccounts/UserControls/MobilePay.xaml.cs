@@ -1313,6 +1313,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         /// <param name="countSecondTmp">The count second tmp.</param>
         public void Fun(int countSecondTmp)
         {
+            disTimer.Stop();
             disTimer = new DispatcherTimer();
             disTimer.Interval = new TimeSpan(0, 0, 0, 1);
             disTimer.Tick += new EventHandler(DisTimer_Tick);
@@ -1488,7 +1489,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             RebookBool = true;
 
-            BeginRebook(TxtPayTradeNo.Text.Trim().ToString(), PayTypeInfo == 1 ? BillNo : MemberCard, PayTypeInfo, Convert.ToInt32(getPayMoney() * 100), CurrentPaymentType, buluflag);
+            BeginRebook(TxtPayTradeNo.Text.Trim().ToString(), (PayTypeInfo == 1 || PayTypeInfo == 0) ? BillNo : MemberCard, PayTypeInfo, Convert.ToInt32(getPayMoney() * 100), CurrentPaymentType, buluflag);
         }
         private bool getPrePayInfoVoid()
         {
