@@ -130,35 +130,23 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 					}
 					if (diff != 0.0)
 					{
-						if (promoDishes.Count > 1)
+						// The last dish absorbs the rounding leftover. When it holds more than one unit,
+						// one unit is split off to carry it, so the leftover is not taken once per unit.
+						DishesBean lstOne = promoDishes[promoDishes.Count - 1];
+						if (lstOne.getPromoNum() > 1.0)
 						{
-							DishesBean lstOne = promoDishes[promoDishes.Count - 1];
-							if (lstOne.getPromoNum() > 1.0)
-							{
-								lstOne.setCount(lstOne.getCount() - 1.0);
-								lstOne.setPromoNum(lstOne.getPromoNum() - 1.0);
-								DishesBean lstSplit = (DishesBean)lstOne.Clone();
-								lstSplit.setDishesno($"{Common.getUUID()}|{lstSplit.getDishesno()}");
-								lstSplit.setCount(1.0);
-								lstSplit.setPromoNum(1.0);
-								lstSplit.setPromoPrice(lstSplit.getPromoPrice().sub(diff));
-								allDishes.Add(lstSplit);
-							}
-							else
-							{
-								lstOne.setPromoPrice(lstOne.getPromoPrice().sub(diff));
-							}
-						}
-						else if (takenNum > 1.0)
-						{
-							promoDishes[0].setCount(promoDishes[0].getCount() - 1.0);
-							promoDishes[0].setPromoNum(promoDishes[0].getPromoNum() - 1.0);
-							DishesBean dish2 = (DishesBean)promoDishes[0].Clone();
+							lstOne.setCount(lstOne.getCount() - 1.0);
+							lstOne.setPromoNum(lstOne.getPromoNum() - 1.0);
+							DishesBean dish2 = (DishesBean)lstOne.Clone();
 							dish2.setDishesno($"{Common.getUUID()}|{dish2.getDishesno()}");
 							dish2.setCount(1.0);
 							dish2.setPromoNum(1.0);
 							dish2.setPromoPrice(dish2.getPromoPrice().sub(diff));
 							allDishes.Add(dish2);
+						}
+						else if (promoDishes.Count > 1)
+						{
+							lstOne.setPromoPrice(lstOne.getPromoPrice().sub(diff));
 						}
 					}
 				}
