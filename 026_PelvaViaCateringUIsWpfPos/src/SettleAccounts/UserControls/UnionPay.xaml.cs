@@ -278,28 +278,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls {
             WriteLog("tradeNo=" + tradeNo + "payMoney=" + payMoney);
             // Set by PayOrderQuery when a trade stays pending. In that case the stored TradeNo is
             // queried again and no new charge is sent with the scanned code.
+            int payStatus;
             if (IsCashierOrderQuery) {
                 WriteLog("IsCashierOrderQuery=true");
-                int resumeResult = PayOrderQuery(TradeNo, out msg, out code);
-                if (resumeResult == 0) {
-                    PaySuccess(payMoney);
-                } else if (resumeResult == 2) {
-                    Dispatcher.Invoke(new Action(() => {
-                        GrdFail.Visibility = Visibility.Visible;
-                        SpWait.Visibility = Visibility.Collapsed;
-                        GifLoad.StopAnimate();
-                    }));
-                } else if (resumeResult != 1) {
-                    Dispatcher.Invoke(new Action(() => ReportPayFailure(
-                        string.Format(GetResourceText("str_Paymentfailed01"), code, msg),
-                        GetResourceText("str_Paymentfailedpleaserepay"))));
-                }
-                return;
+                // The stored trade goes through the pending path below, as if the bank had just
+                // answered it as pending.
+                tradeNo = TradeNo;
+                code = "0";
+                payStatus = 0;
+            } else {
+                // The bank takes the amount in minor units as a string, so 12.5 is sent as "1250". The
+                // product is a double and goes through ToString without rounding.
+                QrcodePay(payCode, tradeNo, (payMoney * 100d).ToString(), out msg, out code, out payStatus);
             }
-            int payStatus;
-            // The bank takes the amount in minor units as a string, so 12.5 is sent as "1250". The
-            // product is a double and goes through ToString without rounding.
-            QrcodePay(payCode, tradeNo, (payMoney * 100d).ToString(), out msg, out code, out payStatus);
             // Code "0" means the request was accepted. A payStatus of 1 is paid at once, 0 is
             // pending and polled, and anything else is reported as failed.
             if (code != "0") {
