@@ -7,7 +7,7 @@ using System.Windows.Media;
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     /// <summary>
-    /// OmpReportMain's view: OmpReportMainView.xaml, whose named elements go to the fields declared in OmpReportMain_1.cs.
+    /// OmpReportMain's view: OmpReportMainView.xaml, whose named elements go to the fields declared in OmpReportMain.ElementsAndEvents.cs.
     /// </summary>
     public partial class OmpReportMain
     {
@@ -267,7 +267,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
         /// <summary>
         /// The row actions of dg_hycz, dg_djbg and dg_dyrz sit in cell templates, which a view loaded without a class never
-        /// connects (IStyleConnector.Connect in OmpReportMain.18.xaml.cs): each grid hands a press on a row element
+        /// connects (IStyleConnector.Connect in OmpReportMain.StyleConnector.cs): each grid hands a press on a row element
         /// to the handler Connect names for it, found by the element's name in the view (the member number's copy
         /// image, ImgCopy, to ImgCopy_MouseDown; the taxpayer id's, ImgCopyNsrsbh, to ImgCopyNsrsbh_MouseDown).
         /// </summary>

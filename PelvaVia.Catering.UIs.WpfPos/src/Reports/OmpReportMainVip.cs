@@ -7,7 +7,7 @@ using System.Windows.Media.Imaging;
 using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.WpfControls;
 
-// The member-service (eVip) helpers and models that OmpReportMain_1.cs (backDish / logsDish) uses
+// The member-service (eVip) helpers and models that OmpReportMain.ElementsAndEvents.cs (backDish / logsDish) uses
 // and that stand nowhere else: only the members that file reads.
 namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {

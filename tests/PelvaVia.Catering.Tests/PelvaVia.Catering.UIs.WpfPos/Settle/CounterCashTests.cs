@@ -33,7 +33,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             api.Server.AddDish("CC1", "Roast duck", 45.90, "Counter cash");
             api.Server.AddDish("CC2", "Tea", 6, "Counter cash");
             Login(api, "3701");
-            // SettleAccountsKCMain.6.xaml.cs:220: the counter's menu.
+            // SettleAccountsKCMain.WindowLoad.cs:220: the counter's menu.
             Assert.True(PublicClass.DishesMenu_Load(FastFoodClass.KCtableNo, "", 1, false, 1));
 
             // 2 × 45.90 + 2 × 6.00 = 103.80, and the grid rebuilt row by row from the preview's lines.
@@ -43,9 +43,9 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Assert.Equal(103.80, bill.totalconsume, 2);
             Assert.Equal("CC1:2:45.9:0,CC2:2:6:0", string.Join(",", grid.Select(r => r.dishesNo + ":" + r.count + ":" + r.price + ":" + r.toppingsList.Count)));
 
-            // The cash checkout (SettleAccountsKCMain.7.xaml.cs:369, previewOrCheckout 2) of the grid's
+            // The cash checkout (SettleAccountsKCMain.PayMethodClick.cs:369, previewOrCheckout 2) of the grid's
             // rows: 110.00 cash on 103.80, its 6.20 change given back on the cash payment, which takes
-            // change (isnochangeflag 1, SettleAccountsKCMain.11.xaml.cs).
+            // change (isnochangeflag 1, SettleAccountsKCMain.PaymentCalculation.cs).
             var checkout = FastFoodOrder(bill.billid, grid.ToArray());
             checkout.billno = bill.billno;
             FastFoodCheckOut(checkout, 103.80, Cash(110, 6.20));

@@ -149,7 +149,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
 
             // SavePayment keeps the window's cash line on the bill.
             Assert.Equal("0", operate.UpdatePaymentList(billId, 1001, new List<PaymentListItem> { Cash(20, 0) }, false).code);
-            // The WeChat pay window closes unpaid: CannelPayment cancels the wallet pmids (SettleAccountsMain.7.xaml.cs), no member panel shown.
+            // The WeChat pay window closes unpaid: CannelPayment cancels the wallet pmids (SettleAccountsMain.PaymentCellClick.cs), no member panel shown.
             Assert.Equal("0", operate.CancelPaymentList(billId, new List<int> { 1, 2, 24, 100004, 100005 }, new List<int>(), "0", false).code);
 
             string msg, code;
