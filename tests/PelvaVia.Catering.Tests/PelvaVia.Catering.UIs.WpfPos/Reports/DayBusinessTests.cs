@@ -9,7 +9,7 @@ using static PelvaVia.Catering.Tests.PosSteps;
 namespace PelvaVia.Catering.Tests.Pos.Reports
 {
     /// <summary>
-    /// Issue 37: the day's business window (TodayBusinessMsgWindow: getManagerInspect, then a shift's
+    /// The day's business window (TodayBusinessMsgWindow: getManagerInspect, then a shift's
     /// details, xiangqing_MouseDown, through 039's ShiftService) after a member charge in a cashier's
     /// shift: the charge shows as recharge and counts in the shift's total received.
     /// </summary>

@@ -12,7 +12,7 @@ using static PelvaVia.Catering.Tests.PosSteps;
 namespace PelvaVia.Catering.Tests.Pos.Reports
 {
     /// <summary>
-    /// Issue 32: a cashier's shift takes a member charge (MemberCharge) and a fast-food checkout
+    /// A cashier's shift takes a member charge (MemberCharge) and a fast-food checkout
     /// (SettleAccountsKCMain through KCFunctionApiClass); the hand-over's book amount
     /// (HandoverWindow, 039's ShiftService) counts both, and the day end's probe (037 DayEndClass,
     /// OperateService) counts the fast-food bill.

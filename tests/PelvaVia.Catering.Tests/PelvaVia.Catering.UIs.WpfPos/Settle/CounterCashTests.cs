@@ -12,7 +12,7 @@ using static PelvaVia.Catering.Tests.PosSteps;
 namespace PelvaVia.Catering.Tests.Pos.Settle
 {
     /// <summary>
-    /// Issue 37: the counter (SettleAccountsKCMain) loads its menu, previews the order and rebuilds
+    /// The counter (SettleAccountsKCMain) loads its menu, previews the order and rebuilds
     /// its grid from the preview (SAM_MenuModelEqualcheckOutPreview → SAM_MenuModelgdOrderAddVoid →
     /// dishesApiClass.getMenuByTableMenuListItemToMenuClass), then checks the grid's rows out in
     /// cash with change; the hand-over's book amount (039's ShiftService) counts the cash less the change.

@@ -14,7 +14,7 @@ using static PelvaVia.Catering.Tests.PosSteps;
 namespace PelvaVia.Catering.Tests.Pos.Settle
 {
     /// <summary>
-    /// Issue 32: the fast-food settle window (SettleAccountsKCMain) giving a dish free and taking a
+    /// The fast-food settle window (SettleAccountsKCMain) giving a dish free and taking a
     /// dish back (setfastFoodFreeOrBackOrOrderClassVoid's request through 039's FastFoodService),
     /// and previewing an order with a repurchased line, found by the POS's BuyAgainBLL from the
     /// repurchase rules the menu call lists (KCFunctionApiClass's preview, isBlock false).

@@ -14,7 +14,7 @@ using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 namespace PelvaVia.Catering.Tests.Pos.Settle
 {
     /// <summary>
-    /// Issues 32 and 37: a member-card payment as SettleAccountsMain and MemberPayValidWindow make it:
+    /// A member-card payment as SettleAccountsMain and MemberPayValidWindow make it:
     /// locked when the card window returns (CRM_PayWindowSuccessful → LockMember, MemberPasswordCheck),
     /// kept on the bill (DealPreviewParameter), then at checkout the lock queried (DoMemberPay),
     /// previewed under the locked biz_id (LoadDealPreview), committed (DoDealCommit) or cancelled

@@ -21,7 +21,7 @@ using PosApi = PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api;
 namespace PelvaVia.Catering.Tests.Pos.Settle
 {
     /// <summary>
-    /// Issue 17: settling bills through the POS's own SettleAccounts.Api and KCFunctionApiClass, with
+    /// Settling bills through the POS's own SettleAccounts.Api and KCFunctionApiClass, with
     /// the requests the settle windows build, against the API stand-in (isBlock false: the blocking
     /// path shows a WPF wait window). Api.PostCheckOut and Api.billPreVoid block always, so the
     /// table's checkout goes through the TableService call PostCheckOut makes.

@@ -7,7 +7,7 @@ using static PelvaVia.Catering.Tests.PosSteps;
 namespace PelvaVia.Catering.Tests.Pos.Tables
 {
     /// <summary>
-    /// Issue 38: a buffet table opened with its meal standard and two crowds, as OpenTableWindow
+    /// A buffet table opened with its meal standard and two crowds, as OpenTableWindow
     /// (choosedishesflag 1) reads the standards and sends them with the table's opening, through
     /// 039's services against the API stand-in (isBlock false). Table and dish "BO…" are this file's.
     /// </summary>

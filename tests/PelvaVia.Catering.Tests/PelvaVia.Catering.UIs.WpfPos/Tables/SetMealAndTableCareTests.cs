@@ -14,7 +14,7 @@ using static PelvaVia.Catering.Tests.PosSteps;
 namespace PelvaVia.Catering.Tests.Pos.Tables
 {
     /// <summary>
-    /// Issue 34: a set meal ordered with its chosen dishes, a table cleared after checkout and a
+    /// A set meal ordered with its chosen dishes, a table cleared after checkout and a
     /// type-0 combine with a free table, through the 039 services and 044 DishesMethodClass with
     /// the requests its windows build (isBlock false), against the API stand-in. Tables and dishes
     /// "SC…" are this file's.

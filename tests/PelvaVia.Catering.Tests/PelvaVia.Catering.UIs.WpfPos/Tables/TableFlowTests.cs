@@ -10,7 +10,7 @@ using static PelvaVia.Catering.Tests.PosSteps;
 namespace PelvaVia.Catering.Tests.Pos.Tables
 {
     /// <summary>
-    /// Issue 16: the table work of the POS's dishes/ and OpenTable/ windows, through the 039 services
+    /// The table work of the POS's dishes/ and OpenTable/ windows, through the 039 services
     /// with the requests those windows build, against the API stand-in (isBlock false: the windows'
     /// blocking path shows a WPF wait window).
     /// </summary>
