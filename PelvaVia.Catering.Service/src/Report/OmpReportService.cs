@@ -28,35 +28,35 @@ namespace PelvaVia.Catering.Service.Report
 		{
 			try
 			{
-				string text = "";
+				string fsidClause = "";
 				if (requestModel.ptids.Count > 0)
 				{
-					text = "in(";
+					fsidClause = "in(";
 					foreach (int ptid in requestModel.ptids)
 					{
-						text = text + ptid.ToString() + ",";
+						fsidClause = fsidClause + ptid.ToString() + ",";
 					}
-					text = text.TrimEnd(',') + ")";
+					fsidClause = fsidClause.TrimEnd(',') + ")";
 				}
-				string text2 = "";
+				string ptidList = "";
 				if (requestModel.ptids.Count > 0)
 				{
-					text2 = "'";
-					foreach (int ptid2 in requestModel.ptids)
+					ptidList = "'";
+					foreach (int ptid in requestModel.ptids)
 					{
-						text2 = text2 + ptid2.ToString() + ",";
+						ptidList = ptidList + ptid.ToString() + ",";
 					}
-					text2 = text2.TrimEnd(',') + "'";
+					ptidList = ptidList.TrimEnd(',') + "'";
 				}
-				string text3 = "";
+				string syidClause = "";
 				if (requestModel.blids.Count > 0)
 				{
-					text3 = "in (";
+					syidClause = "in (";
 					foreach (int blid in requestModel.blids)
 					{
-						text3 = text3 + blid.ToString() + ",";
+						syidClause = syidClause + blid.ToString() + ",";
 					}
-					text3 = text3.TrimEnd(',') + ")";
+					syidClause = syidClause.TrimEnd(',') + ")";
 				}
 				// The date in the file path is today's local date, not the report range.
 				// GetOssUuid and the file fetch use this same captured value, so a request that
@@ -74,9 +74,9 @@ namespace PelvaVia.Catering.Service.Report
 						schema = Public.schema,
 						ognid = "in ('" + Public.ognId + "')",
 						businesstype = ((((int)requestModel.businesstype).ToString() != "-1") ? ("in ('" + ((int)requestModel.businesstype).ToString() + "')") : ""),
-						fsid = text,
-						ptid = text2,
-						syid = text3,
+						fsid = fsidClause,
+						ptid = ptidList,
+						syid = syidClause,
 						start = requestModel.beginTime,
 						end = requestModel.endTime,
 						afterTax = requestModel.IsViewReceiptAmount
@@ -107,52 +107,52 @@ namespace PelvaVia.Catering.Service.Report
 		{
 			try
 			{
-				string text = "";
+				string fsidClause = "";
 				if (requestModel.ptids != null && requestModel.ptids.Count > 0)
 				{
-					text = "in (";
+					fsidClause = "in (";
 					foreach (int ptid in requestModel.ptids)
 					{
-						text = text + ptid.ToString() + ",";
+						fsidClause = fsidClause + ptid.ToString() + ",";
 					}
-					text = text.TrimEnd(',') + ")";
+					fsidClause = fsidClause.TrimEnd(',') + ")";
 				}
-				string text2 = "";
+				string payidClause = "";
 				if (requestModel.pmids != null && requestModel.pmids.Count > 0)
 				{
-					text2 = "in (";
+					payidClause = "in (";
 					foreach (int pmid in requestModel.pmids)
 					{
-						text2 = text2 + pmid.ToString() + ",";
+						payidClause = payidClause + pmid.ToString() + ",";
 					}
-					text2 = text2.TrimEnd(',') + ")";
+					payidClause = payidClause.TrimEnd(',') + ")";
 				}
-				string text3 = "";
+				string syidClause = "";
 				if (requestModel.blids != null && requestModel.blids.Count > 0)
 				{
-					text3 = "in (";
+					syidClause = "in (";
 					foreach (int blid in requestModel.blids)
 					{
-						text3 = text3 + blid.ToString() + ",";
+						syidClause = syidClause + blid.ToString() + ",";
 					}
-					text3 = text3.TrimEnd(',') + ")";
+					syidClause = syidClause.TrimEnd(',') + ")";
 				}
-				string text4 = "";
+				string orderSourceClause = "";
 				// A source of -1 filters on order source ECO and -2 on PZ, CXJ and TZX. A positive
 				// source instead filters tatype through the "in (n)" clause built below. A source
 				// of 0 applies neither filter.
 				if (requestModel.source == -1)
 				{
-					text4 = "in ('ECO')";
+					orderSourceClause = "in ('ECO')";
 				}
 				else if (requestModel.source == -2)
 				{
-					text4 = "in ('PZ','CXJ','TZX')";
+					orderSourceClause = "in ('PZ','CXJ','TZX')";
 				}
-				string text5 = "";
+				string tatypeClause = "";
 				if (requestModel.source > 0)
 				{
-					text5 = "in (" + requestModel.source + ")";
+					tatypeClause = "in (" + requestModel.source + ")";
 				}
 				string date = DateTime.Now.ToString("yyyy-MM-dd");
 				Omp_OssUUID_Report_RequestModel urlModel = new Omp_OssUUID_Report_RequestModel
@@ -170,17 +170,17 @@ namespace PelvaVia.Catering.Service.Report
 						start = ((requestModel.starttime == null) ? DateTime.Now.ToString("yyyy-MM-dd") : requestModel.starttime),
 						end = ((requestModel.endtime == null) ? DateTime.Now.ToString("yyyy-MM-dd") : requestModel.endtime),
 						businesstype = (((int)requestModel.businesstype == -1) ? "" : ("in ('" + ((int)requestModel.businesstype).ToString() + "')")),
-						fsid = text,
+						fsid = fsidClause,
 						billstate = " and COALESCE(b.is_del, 0) not in (1,2,3) ",
 						billno = (string.IsNullOrEmpty(requestModel.billno) ? "" : requestModel.billno.Replace("'", "''")),
-						ordersource = text4,
+						ordersource = orderSourceClause,
 						cashierid = ((requestModel.type == 3) ? "" : (string.IsNullOrEmpty(requestModel.omp_epid) ? "" : ("in('" + requestModel.omp_epid.Replace("'", "''") + "')"))),
 						billconsume = "",
 						memberno = ((!string.IsNullOrEmpty(requestModel.memberno)) ? ("in ('" + requestModel.memberno.Trim().Replace("'", "''") + "')") : ""),
-						payid = text2,
+						payid = payidClause,
 						tableno = ((!string.IsNullOrEmpty(requestModel.tableno)) ? ("in ('" + requestModel.tableno.Trim().Replace("'", "''") + "')") : ""),
-						syid = text3,
-						tatype = text5,
+						syid = syidClause,
+						tatype = tatypeClause,
 						shiftid = ((requestModel.type == 3) ? "" : ((requestModel.shift > 0) ? ("in (" + requestModel.shift + ")") : ""))
 					})
 				};
@@ -205,13 +205,13 @@ namespace PelvaVia.Catering.Service.Report
 		{
 			try
 			{
-				string text = DateTime.Now.ToString("yyyy-MM-dd");
+				string date = DateTime.Now.ToString("yyyy-MM-dd");
 				Omp_OssUUID_Report_RequestModel urlModel = new Omp_OssUUID_Report_RequestModel
 				{
 					method = "ompReport",
 					reportName = "md_ot_billdetail",
 					schema = Public.schema,
-					date = text,
+					date = date,
 					returnType = "json",
 					queryParams = JsonConvert.SerializeObject(new Omp_Zdmx_Report_RequestModel
 					{
@@ -223,7 +223,7 @@ namespace PelvaVia.Catering.Service.Report
 				Omp_OssUUID_Report_ResponseModel ossUuid = ompReportApi.GetOssUuid(urlModel);
 				if (ossUuid != null && ossUuid.code == "0")
 				{
-					return ompReportApi.GetZdmxReport(urlModel.schema + "/" + text + "/" + urlModel.returnType + "/" + ossUuid.result.uuid + "." + urlModel.returnType);
+					return ompReportApi.GetZdmxReport(urlModel.schema + "/" + date + "/" + urlModel.returnType + "/" + ossUuid.result.uuid + "." + urlModel.returnType);
 				}
 				return null;
 			}
@@ -242,55 +242,55 @@ namespace PelvaVia.Catering.Service.Report
 		{
 			try
 			{
-				string text = "";
+				string fsidClause = "";
 				if (requestModel.shifts.Count > 0)
 				{
-					text = "fdi_payptid in(";
+					fsidClause = "fdi_payptid in(";
 					foreach (int shift in requestModel.shifts)
 					{
-						text = text + shift.ToString() + ",";
+						fsidClause = fsidClause + shift.ToString() + ",";
 					}
-					text = text.TrimEnd(',') + ")";
+					fsidClause = fsidClause.TrimEnd(',') + ")";
 				}
-				string text2 = "";
+				string rcidClause = "";
 				if (requestModel.rcids.Count > 0)
 				{
-					text2 = "in(";
+					rcidClause = "in(";
 					foreach (int rcid in requestModel.rcids)
 					{
-						text2 = text2 + rcid.ToString() + ",";
+						rcidClause = rcidClause + rcid.ToString() + ",";
 					}
-					text2 = text2.TrimEnd(',') + ")";
+					rcidClause = rcidClause.TrimEnd(',') + ")";
 				}
-				string text3 = "";
+				string cdidClause = "";
 				if (requestModel.cdids.Count > 0)
 				{
-					text3 = "in(";
+					cdidClause = "in(";
 					foreach (int cdid in requestModel.cdids)
 					{
-						text3 = text3 + cdid.ToString() + ",";
+						cdidClause = cdidClause + cdid.ToString() + ",";
 					}
-					text3 = text3.TrimEnd(',') + ")";
+					cdidClause = cdidClause.TrimEnd(',') + ")";
 				}
-				string text4 = "";
+				string syidClause = "";
 				if (requestModel.blids.Count > 0)
 				{
-					text4 = "in(";
+					syidClause = "in(";
 					foreach (int blid in requestModel.blids)
 					{
-						text4 = text4 + blid.ToString() + ",";
+						syidClause = syidClause + blid.ToString() + ",";
 					}
-					text4 = text4.TrimEnd(',') + ")";
+					syidClause = syidClause.TrimEnd(',') + ")";
 				}
-				string text5 = "";
+				string storeCategoryClause = "";
 				if (requestModel.storecategoryids.Count > 0)
 				{
-					text5 = "in(";
+					storeCategoryClause = "in(";
 					foreach (int storecategoryid in requestModel.storecategoryids)
 					{
-						text5 = text5 + storecategoryid.ToString() + ",";
+						storeCategoryClause = storeCategoryClause + storecategoryid.ToString() + ",";
 					}
-					text5 = text5.TrimEnd(',') + ")";
+					storeCategoryClause = storeCategoryClause.TrimEnd(',') + ")";
 				}
 				string date = DateTime.Now.ToString("yyyy-MM-dd");
 				Omp_OssUUID_Report_RequestModel urlModel = new Omp_OssUUID_Report_RequestModel
@@ -305,12 +305,12 @@ namespace PelvaVia.Catering.Service.Report
 						schema = Public.schema,
 						ognid = "in ('" + Public.ognId + "')",
 						businesstype = ((((int)requestModel.businesstype).ToString() != "-1") ? ("in ('" + ((int)requestModel.businesstype).ToString() + "')") : ""),
-						rcid = text2,
-						fsid = text,
-						cdid = text3,
+						rcid = rcidClause,
+						fsid = fsidClause,
+						cdid = cdidClause,
 						dishesname = ((!string.IsNullOrEmpty(requestModel.mnemonic)) ? ("in ('" + requestModel.mnemonic.Trim().Replace("'", "''") + "')") : ""),
-						syid = text4,
-						storecategoryid = text5,
+						syid = syidClause,
+						storecategoryid = storeCategoryClause,
 						start = requestModel.starttime,
 						end = requestModel.endtime
 					})
