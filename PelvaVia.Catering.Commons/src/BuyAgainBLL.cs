@@ -190,8 +190,7 @@ namespace PelvaVia.Catering.Commons {
             // InvalidOperationException otherwise.
             int buyAgainFavourableType = setRequestsClass.buyagainList.Where(s => s.programid == buyAgainBean.Programid).First().favourabletype;
 
-            Guid guid4 = Guid.NewGuid();
-            string batchId = guid4.ToString("N");
+            string batchId = Guid.NewGuid().ToString("N");
 
             // All eligible originals get one shared BatchId, which is how they are regathered into
             // the pool further down. Lines with id -10086 are skipped here and in every later
@@ -267,8 +266,7 @@ namespace PelvaVia.Catering.Commons {
                         MenuClass tempMenu = (MenuClass)buyAgainDishes.dishe.Clone();
                         tempMenu.toppingsList = ToppingBLL.setListToppings(tempMenu.toppingsList, tempMenu.count, 1);
                         tempMenu.count = 1;
-                        Guid guid3 = Guid.NewGuid();
-                        tempMenu.buyAgainID = guid3.ToString("N");
+                        tempMenu.buyAgainID = Guid.NewGuid().ToString("N");
                         BuyAgainGive.Add(tempMenu);
                         allDishes.Add(tempMenu);
                     }
@@ -287,8 +285,7 @@ namespace PelvaVia.Catering.Commons {
                             {
                                 if (!TuiAllDishesListBool(menu, allDishes.Where(o => o.count < 0).ToList())) {
                                     menu.buyagainflag = 3;
-                                    Guid guid6 = Guid.NewGuid();
-                                    menu.buyAgainID = guid6.ToString("N");
+                                    menu.buyAgainID = Guid.NewGuid().ToString("N");
                                 }
                             }
                         }
@@ -308,8 +305,7 @@ namespace PelvaVia.Catering.Commons {
                 // that is also an original dish goes into the pool and has to be converted out of
                 // it.
                 if (buyAgainBean.buyAgainOriginal.Where(s => s.Dishesid == tempDishesId).Count() == 0) {
-                    Guid guid7 = Guid.NewGuid();
-                    dishes.buyAgainID = guid7.ToString("N");
+                    dishes.buyAgainID = Guid.NewGuid().ToString("N");
                     tempAllDishesList.Add(dishes);
                 }
                 else {
@@ -427,8 +423,7 @@ namespace PelvaVia.Catering.Commons {
                     else {
                         tempOriginalDishesList.RemoveAt(tempIndex);
                     }
-                    Guid guid2 = Guid.NewGuid();
-                    tempOriginalDishes.buyAgainID = guid2.ToString("N");
+                    tempOriginalDishes.buyAgainID = Guid.NewGuid().ToString("N");
                     tempOriginalDishes.buyagainflag = 1;
                     tempOriginalDishes.buyagaindiscount = 100;
                     tempOriginalDishes.buyAgainA = "";
@@ -494,8 +489,7 @@ namespace PelvaVia.Catering.Commons {
                                  && allDish.dishesNo.Equals(buyAgainOriginal.Dishesno) && allDish.dnId==buyAgainOriginal.DnId
                                  && (allDishes.Where(o => o.packagedetailedid == allDish.packagedetailedid && o.packageFlag != 1).ToList() == null || allDishes.Where(o => o.packagedetailedid == allDish.packagedetailedid && o.packageFlag != 1).ToList().Count == 0))
                             {
-                                Guid guid5 = Guid.NewGuid();
-                                allDish.billdetailedid = guid5.ToString("N");
+                                allDish.billdetailedid = Guid.NewGuid().ToString("N");
                                 addPackItem(allDishes, packItem, i, allDish.packagedetailedid, allDish.billdetailedid, (int)allDish.count);
                             }
                         }
