@@ -42,20 +42,20 @@ namespace PelvaVia.Catering.UpdateHelper
             {
                 Directory.CreateDirectory(temppath);
             }
-            string filename=Path.Combine(temppath,"PelvaVia.Catering.Update.exe");
-            string filename2 = Path.Combine(temppath,"Newtonsoft.Json.dll");
-            string filename3=Path.Combine(temppath,"MySql.Data.dll");
+            string updaterExePath=Path.Combine(temppath,"PelvaVia.Catering.Update.exe");
+            string jsonDllPath = Path.Combine(temppath,"Newtonsoft.Json.dll");
+            string mySqlDllPath=Path.Combine(temppath,"MySql.Data.dll");
             // The updater runs from the copy so the original install folder's files are not held
             // open while it updates them.
-            File.Copy(Path.Combine(assemblypath,"PelvaVia.Catering.Update.exe"),filename,true);
-            File.Copy(Path.Combine(assemblypath,"Newtonsoft.Json.dll"), filename2, true);
-            File.Copy(Path.Combine(assemblypath, "MySql.Data.dll"), filename3, true);
+            File.Copy(Path.Combine(assemblypath,"PelvaVia.Catering.Update.exe"),updaterExePath,true);
+            File.Copy(Path.Combine(assemblypath,"Newtonsoft.Json.dll"), jsonDllPath, true);
+            File.Copy(Path.Combine(assemblypath, "MySql.Data.dll"), mySqlDllPath, true);
             // What else the updater loads: this helper (AppUpdateInfo, OgnInfo), the zip library, its settings.
             foreach (string loaded in new[] { "PelvaVia.Catering.UpdateHelper.dll", "ICSharpCode.SharpZipLib.dll", "PelvaVia.Catering.Update.exe.config" })
                 File.Copy(Path.Combine(assemblypath, loaded), Path.Combine(temppath, loaded), true);
-            ProcessStartInfo psi=new ProcessStartInfo(filename);
+            ProcessStartInfo psi=new ProcessStartInfo(updaterExePath);
             psi.UseShellExecute = false;
-            psi.WorkingDirectory = filename.Substring(0, filename.LastIndexOf(Path.DirectorySeparatorChar));
+            psi.WorkingDirectory = updaterExePath.Substring(0, updaterExePath.LastIndexOf(Path.DirectorySeparatorChar));
             // Argument order is positional: update info, folder GUID, store info, display data.
             psi.Arguments = string.Format("{0} {1} {2} {3}",base64str,guidpath,orgbase64str,showbase64str);
             Process.Start(psi);
