@@ -13,7 +13,7 @@ namespace PelvaVia.Catering.BusinessMethodService
     {
         public static bool getSpecialOffer(getMenuByTableMenuListItem getMenuByTableMenuListItemTmp)
         {
-            bool showFreeServingCount = false;
+            bool countsTowardCoupons = false;
             try
             {
                 if (getMenuByTableMenuListItemTmp != null)
@@ -36,7 +36,7 @@ namespace PelvaVia.Catering.BusinessMethodService
             }
             // Returned when the item is null, when no branch matches, or when an exception is
             // swallowed. Callers therefore see false rather than an error.
-            return showFreeServingCount;
+            return countsTowardCoupons;
         }
         /// <summary>
         /// get product pc billing and CPQ billing information
