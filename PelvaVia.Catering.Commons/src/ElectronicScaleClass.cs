@@ -285,14 +285,14 @@ namespace PelvaVia.Catering.Commons
                                         // Takes the first line with exactly four comma fields, for
                                         // example "WN,GS,0.000,kg"; a line containing "ST" counts
                                         // as stable.
-                                        string[] strw = serialdata.Split('\r', '\n');
-                                        for (int i = 0; i < strw.Length; i++)
+                                        string[] lines = serialdata.Split('\r', '\n');
+                                        for (int i = 0; i < lines.Length; i++)
                                         {
-                                            string s1 = strw[i];
-                                            string[] strData = s1.Split(',');
+                                            string line = lines[i];
+                                            string[] strData = line.Split(',');
                                             if (strData.Length == 4)
                                             {//说明返回是  ＷＮ,GS,0.000,kg
-                                                if (s1.IndexOf("ST") > -1)
+                                                if (line.IndexOf("ST") > -1)
                                                 {
                                                     wenDingFlag = true;
                                                 }
@@ -333,11 +333,11 @@ namespace PelvaVia.Catering.Commons
                                         // Splits on "\n\r" and uses only the first record; the
                                         // weight is the first of three fields separated by four
                                         // spaces.
-                                        string[] strw = serialdata.Split(new string[] { "\n\r" }, StringSplitOptions.None);
+                                        string[] records = serialdata.Split(new string[] { "\n\r" }, StringSplitOptions.None);
 
-                                        if (strw != null && strw.Length != 0)
+                                        if (records != null && records.Length != 0)
                                         {
-                                            string[] strWeight = strw[0].Split(new string[] { "    " }, StringSplitOptions.None);
+                                            string[] strWeight = records[0].Split(new string[] { "    " }, StringSplitOptions.None);
                                             if (strWeight.Length == 3)
                                             {
                                                 if (!string.IsNullOrEmpty(strWeight[0].Trim()))
