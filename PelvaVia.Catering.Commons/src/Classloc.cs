@@ -18,8 +18,7 @@ namespace PelvaVia.Catering.Commons
             StringReader sr = new StringReader(json);
             JsonTextReader reader = new JsonTextReader(sr);
             object o = serializer.Deserialize(reader, typeof(T));
-            T t = o as T;
-            return t;
+            return o as T;
         }
     }
 }

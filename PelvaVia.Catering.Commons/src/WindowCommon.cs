@@ -163,8 +163,7 @@ namespace PelvaVia.Catering.Commons
             // Example: method=a&posNo=1&sn=xyz is hashed; the trailing & is trimmed before
             // hashing.
             var content = query.ToString().TrimEnd('&');
-            string md5 = MD5Util.GetMD5_32(content);
-            return md5;
+            return MD5Util.GetMD5_32(content);
         }
 
         /// <summary>

@@ -863,8 +863,7 @@ namespace Pelvavia.Catering.Api.Report
         {
             try
             {
-                var result = this.Get<Omp_OssUUID_Report_ResponseModel>(OmpReportUrl + "/ixletix-reportcenter/data/getUuidForOSSTask.do", requestModel.method, JsonConvert.SerializeObject(requestModel), false, "utf-8", false);
-                return result;
+                return this.Get<Omp_OssUUID_Report_ResponseModel>(OmpReportUrl + "/ixletix-reportcenter/data/getUuidForOSSTask.do", requestModel.method, JsonConvert.SerializeObject(requestModel), false, "utf-8", false);
             }
             catch (Exception ex)
             {

@@ -22,8 +22,7 @@ namespace Pelvavia.Catering.Api.Setting
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { staffmeal = staffmeal }, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { staffmeal = staffmeal }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -38,8 +37,7 @@ namespace Pelvavia.Catering.Api.Setting
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { kyshowcoupon = value }, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { kyshowcoupon = value }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -54,8 +52,7 @@ namespace Pelvavia.Catering.Api.Setting
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { @default = number }, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { @default = number }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -67,8 +64,7 @@ namespace Pelvavia.Catering.Api.Setting
             try
             {
                 // value is sent as chinesePopSet.
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { chinesePopSet = value }, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { chinesePopSet = value }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -81,8 +77,7 @@ namespace Pelvavia.Catering.Api.Setting
             try
             {
                 // The invoice channel is sent as majorChannelswitch.
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { majorChannelswitch = invoiceChannel }, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setSwitchControl", new { majorChannelswitch = invoiceChannel }, "post", isBlock);
             }
             catch (Exception ex)
             {

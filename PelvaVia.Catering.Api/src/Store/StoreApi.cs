@@ -20,8 +20,7 @@ namespace Pelvavia.Catering.Api.Store
             try
             {
                 // No parameters, so an empty object is posted.
-                ApiModel<StoreDisplayClass> result = Get<ApiModel<StoreDisplayClass>>(GetApiUrl(ApiURL, Public.ServerIP), "dish.category.store", new { }, "post", isBlock);
-                return result;
+                return Get<ApiModel<StoreDisplayClass>>(GetApiUrl(ApiURL, Public.ServerIP), "dish.category.store", new { }, "post", isBlock);
             }
             catch (Exception ex)
             {

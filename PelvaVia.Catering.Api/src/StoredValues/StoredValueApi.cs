@@ -23,8 +23,7 @@ namespace Pelvavia.Catering.Api.StoredValues
         {
             try
             {
-                ChargePreviewReturnsModel result = Get<ChargePreviewReturnsModel>(GetApiUrl(ApiURL, Public.ServerIP), "chargePreview", cpr, "post", isBlock);
-                return result;
+                return Get<ChargePreviewReturnsModel>(GetApiUrl(ApiURL, Public.ServerIP), "chargePreview", cpr, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -42,8 +41,7 @@ namespace Pelvavia.Catering.Api.StoredValues
             {
                 // isstorecard defaults to 0 when the caller omits it, and it is always sent, so
                 // the server receives the field even then.
-                ChargeRuleReturnsModel result = Get<ChargeRuleReturnsModel>(GetApiUrl(ApiURL, Public.ServerIP), "chargerule", new { isstorecard = isstorecard }, "post", isBlock);
-                return result;
+                return Get<ChargeRuleReturnsModel>(GetApiUrl(ApiURL, Public.ServerIP), "chargerule", new { isstorecard = isstorecard }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -60,8 +58,7 @@ namespace Pelvavia.Catering.Api.StoredValues
         {
             try
             {
-                ChargereceiptstatReturnClassModel result = Get<ChargereceiptstatReturnClassModel>(GetApiUrl(ApiURL, Public.ServerIP), "chargeReceiptstat", uar, "post", isBlock);
-                return result;
+                return Get<ChargereceiptstatReturnClassModel>(GetApiUrl(ApiURL, Public.ServerIP), "chargeReceiptstat", uar, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -80,8 +77,7 @@ namespace Pelvavia.Catering.Api.StoredValues
             {
                 // Reads the reply as DealCancelResultInfoModel, which carries the outcome of the
                 // batch refund.
-                DealCancelResultInfoModel result = Get<DealCancelResultInfoModel>(GetApiUrl(ApiURL, Public.ServerIP), "chargeReceiptbatch", crbrc, "post", isBlock);
-                return result;
+                return Get<DealCancelResultInfoModel>(GetApiUrl(ApiURL, Public.ServerIP), "chargeReceiptbatch", crbrc, "post", isBlock);
             }
             catch (Exception ex)
             {

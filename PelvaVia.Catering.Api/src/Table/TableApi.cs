@@ -25,8 +25,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "useTable", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "useTable", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -43,8 +42,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                OpenTableModel result = Get<OpenTableModel>(GetApiUrl(ApiURL, Public.ServerIP), "openTable", requestModel, "post", isBlock);
-                return result;
+                return Get<OpenTableModel>(GetApiUrl(ApiURL, Public.ServerIP), "openTable", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -61,8 +59,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "changeTable", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "changeTable", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -79,8 +76,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                MergeTableModel result = Get<MergeTableModel>(GetApiUrl(ApiURL, Public.ServerIP), "mergeTable", requestModel, "post", isBlock);
-                return result;
+                return Get<MergeTableModel>(GetApiUrl(ApiURL, Public.ServerIP), "mergeTable", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -99,8 +95,7 @@ namespace Pelvavia.Catering.Api.Table
             {
                 // The operation name is spelled "cancleTable"; it must match the server's name, so
                 // leave it as it stands.
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "cancleTable", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "cancleTable", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -114,8 +109,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "updateTableBill", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "updateTableBill", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -132,8 +126,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel<getTableOpeationReturnsClass> result = Get<ApiModel<getTableOpeationReturnsClass>>(GetApiUrl(ApiURL, Public.ServerIP), "showTableBill", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel<getTableOpeationReturnsClass>>(GetApiUrl(ApiURL, Public.ServerIP), "showTableBill", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -150,8 +143,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ShareTableModel result = Get<ShareTableModel>(GetApiUrl(ApiURL, Public.ServerIP), "sharestart", requestModel, "post", isBlock);
-                return result;
+                return Get<ShareTableModel>(GetApiUrl(ApiURL, Public.ServerIP), "sharestart", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -167,8 +159,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "billPre", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "billPre", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -187,8 +178,7 @@ namespace Pelvavia.Catering.Api.Table
             {
                 // The reply payload type is chosen by the caller through T, so the same operation
                 // can be read into different shapes.
-                ApiModel<T> result = Get<ApiModel<T>>(GetApiUrl(ApiURL, Public.ServerIP), "sharetablestatus", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel<T>>(GetApiUrl(ApiURL, Public.ServerIP), "sharetablestatus", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -205,8 +195,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "checkOut", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "checkOut", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -223,8 +212,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "joinTable", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "joinTable", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -240,8 +228,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "copyTable", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "copyTable", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -258,8 +245,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "gratuity.save", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "gratuity.save", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -274,8 +260,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel<businessloc> result = Get<ApiModel<businessloc>>(GetApiUrl(ApiURL, Public.ServerIP), "getBusinessLoc", new { }, "post", isBlock);
-                return result;
+                return Get<ApiModel<businessloc>>(GetApiUrl(ApiURL, Public.ServerIP), "getBusinessLoc", new { }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -290,8 +275,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel<Tableslist> result = Get<ApiModel<Tableslist>>(GetApiUrl(ApiURL, Public.ServerIP), "getTableByBlid", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel<Tableslist>>(GetApiUrl(ApiURL, Public.ServerIP), "getTableByBlid", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -305,8 +289,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel<TableStatusReturnClass> result = Get<ApiModel<TableStatusReturnClass>>(GetApiUrl(ApiURL, Public.ServerIP), "tablestatus", new { }, "post", isBlock);
-                return result;
+                return Get<ApiModel<TableStatusReturnClass>>(GetApiUrl(ApiURL, Public.ServerIP), "tablestatus", new { }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -320,8 +303,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                DatabaseOperation result = Get<DatabaseOperation>(GetApiUrl(ApiURL, Public.ServerIP), "database.operation", dbc, "post", isBlock);
-                return result;
+                return Get<DatabaseOperation>(GetApiUrl(ApiURL, Public.ServerIP), "database.operation", dbc, "post", isBlock);
             }
             catch (Exception exception)
             {
@@ -335,8 +317,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "cleanTable", ctc, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "cleanTable", ctc, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -354,8 +335,7 @@ namespace Pelvavia.Catering.Api.Table
             try
             {
                 // This is the only call in the class sent with "get" instead of "post".
-                MaxChangeReturn result = Get<MaxChangeReturn>(GetApiUrl(ApiURL, Public.ServerIP), "maxChange", mcr, "get", isBlock);
-                return result;
+                return Get<MaxChangeReturn>(GetApiUrl(ApiURL, Public.ServerIP), "maxChange", mcr, "get", isBlock);
             }
             catch (Exception ex)
             {
@@ -371,8 +351,7 @@ namespace Pelvavia.Catering.Api.Table
             try
             {
                 // The bill id is sent under the field name billid.
-                MaxChangeReturn result = Get<MaxChangeReturn>(GetApiUrl(ApiURL, Public.ServerIP), "cancelYidingdeposit", new { billid = billid }, "post", isBlock);
-                return result;
+                return Get<MaxChangeReturn>(GetApiUrl(ApiURL, Public.ServerIP), "cancelYidingdeposit", new { billid = billid }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -387,8 +366,7 @@ namespace Pelvavia.Catering.Api.Table
         {
             try
             {
-                ApiModel<OrderTagResponseModel> result = Get<ApiModel<OrderTagResponseModel>>(GetApiUrl(ApiURL, Public.ServerIP), "getOrderTagList", new { }, "post", isBlock);
-                return result;
+                return Get<ApiModel<OrderTagResponseModel>>(GetApiUrl(ApiURL, Public.ServerIP), "getOrderTagList", new { }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -407,8 +385,7 @@ namespace Pelvavia.Catering.Api.Table
             try
             {
                 // The reply is read as MaxChangeReturn, the same way as CancelYidingdeposit.
-                MaxChangeReturn result = Get<MaxChangeReturn>(GetApiUrl(ApiURL, Public.ServerIP), "confirmYidingTables", new { tableNo = tableNo }, "post", isBlock);
-                return result;
+                return Get<MaxChangeReturn>(GetApiUrl(ApiURL, Public.ServerIP), "confirmYidingTables", new { tableNo = tableNo }, "post", isBlock);
             }
             catch (Exception ex)
             {

@@ -28,8 +28,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
             {
                 // The request model is passed as-is; isBlock is forwarded unchanged to Get and
                 // decides nothing here.
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "takeOutFoodBillDeliveryPrint", requestModel, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "takeOutFoodBillDeliveryPrint", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -49,8 +48,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
             {
                 // An empty anonymous object is sent as the body because this operation takes no
                 // parameters.
-                ApiModel<getbackordersReturnsClass> result = Get<ApiModel<getbackordersReturnsClass>>(GetApiUrl(ApiURL, Public.ServerIP), "eco.getBackorder", new { }, "post", isBlock);
-                return result;
+                return Get<ApiModel<getbackordersReturnsClass>>(GetApiUrl(ApiURL, Public.ServerIP), "eco.getBackorder", new { }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -87,8 +85,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
             {
                 // The reply is read as ReceiveEcoOrderModel rather than the generic ApiModel, so
                 // callers get the fields specific to accepting an order.
-                ReceiveEcoOrderModel result = Get<ReceiveEcoOrderModel>(GetApiUrl(ApiURL, Public.ServerIP), "receiveEcoOrder", requestModel, "post", isBlock);
-                return result;
+                return Get<ReceiveEcoOrderModel>(GetApiUrl(ApiURL, Public.ServerIP), "receiveEcoOrder", requestModel, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -138,8 +135,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
             {
                 // Same request type as BillDeliveryPrint but a different operation name, so the
                 // two print paths are told apart only by the operation string.
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "takeOutFoodBillCheckOutPrint", tofpabc, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "takeOutFoodBillCheckOutPrint", tofpabc, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -156,8 +152,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "backEcoOrder", beoc, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "backEcoOrder", beoc, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -175,8 +170,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
             {
                 // Exceptions are caught without binding a variable, so nothing about the failure
                 // is kept.
-                getWaiMaiSectionBackClassModel result = Get<getWaiMaiSectionBackClassModel>(GetApiUrl(ApiURL, Public.ServerIP), "getecopartorder", new { }, "post", isBlock);
-                return result;
+                return Get<getWaiMaiSectionBackClassModel>(GetApiUrl(ApiURL, Public.ServerIP), "getecopartorder", new { }, "post", isBlock);
             }
             catch (Exception)
             {
@@ -193,8 +187,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
             {
                 // Changing the base URL or host here moves the call off the cloud service; both
                 // must stay paired.
-                OrderServiceClassModel result = Get<OrderServiceClassModel>(GetApiUrl(TakeOutFoodApiURL, Public.YunServerIP), "orderService", toosc, "post", isBlock);
-                return result;
+                return Get<OrderServiceClassModel>(GetApiUrl(TakeOutFoodApiURL, Public.YunServerIP), "orderService", toosc, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -210,8 +203,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
             {
                 // The anonymous property name becomes the request field name, so renaming it
                 // changes what the server receives.
-                TakeoutfoodbillModel model = Get<TakeoutfoodbillModel>(GetApiUrl(ApiURL, Public.ServerIP), "getOrderStatus", new { outOrderID = outOrderID }, "post", isBlock);
-                return model;
+                return Get<TakeoutfoodbillModel>(GetApiUrl(ApiURL, Public.ServerIP), "getOrderStatus", new { outOrderID = outOrderID }, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -225,8 +217,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "updateTakeOutBill", reqswmorc, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "updateTakeOutBill", reqswmorc, "post", isBlock);
             }
             catch (Exception ex)
             {
@@ -243,8 +234,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "handleecopartorder", tofsbc, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "handleecopartorder", tofsbc, "post", isBlock);
             }
             catch (Exception)
             {
@@ -264,8 +254,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
             {
                 // Cloud endpoint, the counterpart of UpdateEcoBackOrder, which sends the same
                 // model type to the local server.
-                ApiModel result = Get<ApiModel>(GetApiUrl(TakeOutFoodApiURL, Public.YunServerIP), "updateordernotice", sudonc, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(TakeOutFoodApiURL, Public.YunServerIP), "updateordernotice", sudonc, "post", isBlock);
             }
             catch (Exception)
             {
@@ -280,8 +269,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
         {
             try
             {
-                GetEcoConfigClass result = Get<GetEcoConfigClass>(GetApiUrl(ApiURL, Public.ServerIP), "getecoconfig", togwmoc, "post", isBlock);
-                return result;
+                return Get<GetEcoConfigClass>(GetApiUrl(ApiURL, Public.ServerIP), "getecoconfig", togwmoc, "post", isBlock);
             }
             catch (Exception)
             {
@@ -296,8 +284,7 @@ namespace Pelvavia.Catering.Api.TakeOutFood
         {
             try
             {
-                ApiModel result = Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setecoconfig", tofsc, "post", isBlock);
-                return result;
+                return Get<ApiModel>(GetApiUrl(ApiURL, Public.ServerIP), "setecoconfig", tofsc, "post", isBlock);
             }
             catch (Exception)
             {

@@ -1169,8 +1169,7 @@ namespace PelvaVia.Catering.Models.Returns
         public new object Clone()
         {
 
-            setPayMentItem result = (setPayMentItem)this.MemberwiseClone();
-            return result;
+            return (setPayMentItem)this.MemberwiseClone();
         }
     }
 

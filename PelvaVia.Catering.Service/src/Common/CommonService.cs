@@ -227,8 +227,7 @@ namespace PelvaVia.Catering.Service.Common
         {
             try
             {
-                ApiModel apiModel = commonApi.RequestSocketBroadcast(msg,isBlock);
-                return apiModel;
+                return commonApi.RequestSocketBroadcast(msg,isBlock);
             }
             catch
             {

@@ -23,8 +23,7 @@ namespace PelvaVia.Catering.Service.Offspring
             try
             {
                 // Defaults to non-blocking so it can be polled without waiting.
-                TimeoutReminderClassModel results = offspringApi.TickMsgget(isBlock);
-                return results;
+                return offspringApi.TickMsgget(isBlock);
             }
             catch
             {
@@ -41,8 +40,7 @@ namespace PelvaVia.Catering.Service.Offspring
             try
             {
                 // Stopping a reminder defaults to blocking, unlike the fetch above.
-                ApiModel results = offspringApi.TickMsgstop(trc, isBlock);
-                return results;
+                return offspringApi.TickMsgstop(trc, isBlock);
             }
             catch
             {

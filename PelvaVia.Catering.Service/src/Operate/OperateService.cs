@@ -37,8 +37,7 @@ namespace PelvaVia.Catering.Service.Operate
             // null, so callers can read its fields without a null check.
             try
             {
-                getLoginModel results = operateApi.GetLoginModel(lrc, isBlock);
-                return results;
+                return operateApi.GetLoginModel(lrc, isBlock);
             }
             catch
             {
@@ -56,8 +55,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel results = operateApi.GetChangePwd(cpr, isBlock);
-                return results;
+                return operateApi.GetChangePwd(cpr, isBlock);
             }
             catch
             {
@@ -74,8 +72,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel results = operateApi.GetPreviewlistPrint(ppc, isBlock);
-                return results;
+                return operateApi.GetPreviewlistPrint(ppc, isBlock);
             }
             catch
             {
@@ -93,8 +90,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                LogisticsdayendModel results = operateApi.GetLogisticsdayend(ldec, isBlock);
-                return results;
+                return operateApi.GetLogisticsdayend(ldec, isBlock);
             }
             catch
             {
@@ -110,8 +106,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.GetUserValidate(uvr, isBlock);
-                return results;
+                return operateApi.GetUserValidate(uvr, isBlock);
             }
             catch
             {
@@ -127,8 +122,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel results = operateApi.GetUserModeSetting(umsc, isBlock);
-                return results;
+                return operateApi.GetUserModeSetting(umsc, isBlock);
             }
             catch
             {
@@ -146,8 +140,7 @@ namespace PelvaVia.Catering.Service.Operate
             // exception.
             try
             {
-                ApiModel results = operateApi.GetBillShiftPrint(hrc, isBlock);
-                return results;
+                return operateApi.GetBillShiftPrint(hrc, isBlock);
             }
             catch
             {
@@ -162,8 +155,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel results = operateApi.GetBillShiftPrint(bspr, isBlock);
-                return results;
+                return operateApi.GetBillShiftPrint(bspr, isBlock);
             }
             catch
             {
@@ -178,8 +170,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                getMenuByTableMenuList results = operateApi.GetPrintDishesSummary(pdsc, isBlock);
-                return results;
+                return operateApi.GetPrintDishesSummary(pdsc, isBlock);
             }
             catch
             {
@@ -195,8 +186,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel results = operateApi.GetAddWithDrawMoney(rbc, isBlock);
-                return results;
+                return operateApi.GetAddWithDrawMoney(rbc, isBlock);
             }
             catch
             {
@@ -216,8 +206,7 @@ namespace PelvaVia.Catering.Service.Operate
                 // switch: 1 when on, 0 when off. The flag is always applied before the request is
                 // sent.
                 bpr.printRemarkType = Commons.Public.PrintdishnotesonbillOnOffBool ? 1 : 0;
-                ApiModel results = operateApi.GetBillPrint(bpr, isBlock);
-                return results;
+                return operateApi.GetBillPrint(bpr, isBlock);
             }
             catch
             {
@@ -232,8 +221,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel results = operateApi.GetSetSellOf(sor, isBlock);
-                return results;
+                return operateApi.GetSetSellOf(sor, isBlock);
             }
             catch
             {
@@ -251,8 +239,7 @@ namespace PelvaVia.Catering.Service.Operate
             // loads without waiting on the call.
             try
             {
-                LanguageAPIClassModel results = operateApi.LanguageJsonfile(lfc, isBlock);
-                return results;
+                return operateApi.LanguageJsonfile(lfc, isBlock);
             }
             catch
             {
@@ -285,8 +272,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.CompareDBFromMerchant(isBlock);
-                return results;
+                return operateApi.CompareDBFromMerchant(isBlock);
             }
             catch
             {
@@ -298,8 +284,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.CompareDBToMerchant(isBlock);
-                return results;
+                return operateApi.CompareDBToMerchant(isBlock);
             }
             catch
             {
@@ -316,8 +301,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel results = operateApi.OpenCashBox(ocbrc, isBlock);
-                return results;
+                return operateApi.OpenCashBox(ocbrc, isBlock);
             }
             catch
             {
@@ -333,8 +317,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                BasestationsModel list = operateApi.BaseStation(pc, isBlock);
-                return list;
+                return operateApi.BaseStation(pc, isBlock);
             }
             catch
             {
@@ -349,8 +332,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                LicenseInfoReturn list = operateApi.LicenseInfo(isBlock);
-                return list;
+                return operateApi.LicenseInfo(isBlock);
             }
             catch
             {
@@ -367,8 +349,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.GetDeleteUserQuickkeys(duqkr, isBlock);
-                return results;
+                return operateApi.GetDeleteUserQuickkeys(duqkr, isBlock);
             }
             catch
             {
@@ -384,8 +365,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.GetSetUserQuickkeys(suqkr, isBlock);
-                return results;
+                return operateApi.GetSetUserQuickkeys(suqkr, isBlock);
             }
             catch
             {
@@ -400,8 +380,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.GetUserQuickkeys(guqkr, isBlock);
-                return results;
+                return operateApi.GetUserQuickkeys(guqkr, isBlock);
             }
             catch
             {
@@ -418,8 +397,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                AutoUpdateReturn results = operateApi.GetAutoUpdate(isBlock);
-                return results;
+                return operateApi.GetAutoUpdate(isBlock);
             }
             catch
             {
@@ -436,8 +414,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel<WeatherModel> results = operateApi.GetWeatherList(isBlock);
-                return results;
+                return operateApi.GetWeatherList(isBlock);
             }
             catch
             {
@@ -455,8 +432,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.InvoiceSplit(invoiceSplit, isBlock);
-                return results;
+                return operateApi.InvoiceSplit(invoiceSplit, isBlock);
             }
             catch
             {
@@ -474,8 +450,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.GetNavigationBar(isBlock);
-                return results;
+                return operateApi.GetNavigationBar(isBlock);
             }
             catch
             {
@@ -493,8 +468,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.SetNavigationBar(requestModel, isBlock);
-                return results;
+                return operateApi.SetNavigationBar(requestModel, isBlock);
             }
             catch
             {
@@ -603,8 +577,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                DepositRecordModel recordModel = operateApi.GetCafeteriaDeposit(requestModel, isBlock);
-                return recordModel;
+                return operateApi.GetCafeteriaDeposit(requestModel, isBlock);
             }
             catch
             {
@@ -621,8 +594,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel results = operateApi.HandleDeposit(requestModel, isBlock);
-                return results;
+                return operateApi.HandleDeposit(requestModel, isBlock);
             }
             catch (Exception ex)
             {
@@ -642,8 +614,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                ApiModel results = operateApi.PrintCafeteriaDeposit(requestModel, isBlock);
-                return results;
+                return operateApi.PrintCafeteriaDeposit(requestModel, isBlock);
             }
             catch
             {
@@ -662,8 +633,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.HandleChangeAmount(billId, handleChangeAmount, smallChangeReason, isBlock);
-                return results;
+                return operateApi.HandleChangeAmount(billId, handleChangeAmount, smallChangeReason, isBlock);
             }
             catch (Exception ex)
             {
@@ -686,8 +656,7 @@ namespace PelvaVia.Catering.Service.Operate
             {
                 // handleType is 1 for a deposit refund and 2 for deposit handling, per the
                 // parameter docs.
-                var results = operateApi.CanHandleDeposit(handleType, depositNo, isBlock);
-                return results;
+                return operateApi.CanHandleDeposit(handleType, depositNo, isBlock);
             }
             catch (Exception ex)
             {
@@ -710,8 +679,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.CancelPaymentList(billId, pmidList, memberPmidList, memberGrade, isBlock);
-                return results;
+                return operateApi.CancelPaymentList(billId, pmidList, memberPmidList, memberGrade, isBlock);
             }
             catch
             {
@@ -729,8 +697,7 @@ namespace PelvaVia.Catering.Service.Operate
         {
             try
             {
-                var results = operateApi.RecoverCafeteriaDepositStatus(billId, isBlock);
-                return results;
+                return operateApi.RecoverCafeteriaDepositStatus(billId, isBlock);
             }
             catch
             {
@@ -753,8 +720,7 @@ namespace PelvaVia.Catering.Service.Operate
                 // The anonymous object's property names billid and isNeedDeposit become the
                 // request field names.
                 CommonApi commonApi = new CommonApi();
-                var results = commonApi.RequestAPI<ApiModel>(new { billid, isNeedDeposit }, "isNeedCafeterDeposit", isBlock);
-                return results;
+                return commonApi.RequestAPI<ApiModel>(new { billid, isNeedDeposit }, "isNeedCafeterDeposit", isBlock);
             }
             catch
             {

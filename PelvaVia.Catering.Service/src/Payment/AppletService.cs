@@ -20,8 +20,7 @@ namespace PelvaVia.Catering.Service.Payment
             {
                 // The refund payload is an untyped object passed on as-is; its shape is fixed by
                 // AppletApi, not here.
-                var results = appletApi.OmpRefund(requestData, isBlock);
-                return results;
+                return appletApi.OmpRefund(requestData, isBlock);
             }
             catch
             {

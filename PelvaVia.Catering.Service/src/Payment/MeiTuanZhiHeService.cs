@@ -25,8 +25,7 @@ namespace PelvaVia.Catering.Service.Payment
             {
                 // Null means the cancel call threw, so the order's cancel state is unknown rather
                 // than known to have failed.
-                qrpayordercancelReturnsClass results = meiTuanZhiHeApi.GetQrpayorderCancel(QrPayOrderCancelReq, isBlock);
-                return results;
+                return meiTuanZhiHeApi.GetQrpayorderCancel(QrPayOrderCancelReq, isBlock);
             }
             catch
             {

@@ -23,8 +23,7 @@ namespace PelvaVia.Catering.Service.Payment
             {
                 // billId defaults to "", so a lookup by order number alone still sends an empty
                 // billid.
-                getPrePayInfoClass results = PrePayInfoApi.GetPrePayInfo(new getPrePayInfoRequestsClass() { orderNo = orderNo, billid = billId }, isBlock);
-                return results;
+                return PrePayInfoApi.GetPrePayInfo(new getPrePayInfoRequestsClass() { orderNo = orderNo, billid = billId }, isBlock);
             }
             catch
             {
@@ -41,8 +40,7 @@ namespace PelvaVia.Catering.Service.Payment
             try
             {
                 // The delete request sets only orderNo; billid is left unset.
-                ApiModel results = PrePayInfoApi.DelPrePayInfo(new getPrePayInfoRequestsClass() { orderNo = orderNo }, isBlock);
-                return results;
+                return PrePayInfoApi.DelPrePayInfo(new getPrePayInfoRequestsClass() { orderNo = orderNo }, isBlock);
             }
             catch
             {

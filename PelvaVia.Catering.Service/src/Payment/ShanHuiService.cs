@@ -24,8 +24,7 @@ namespace PelvaVia.Catering.Service.Payment
         {
             try
             {
-                ShanHuiModel<OrderQueryModel> results = shanHuiGateway.GetOrder(orderId, isBlock);
-                return results;
+                return shanHuiGateway.GetOrder(orderId, isBlock);
             }
             catch
             {
@@ -42,8 +41,7 @@ namespace PelvaVia.Catering.Service.Payment
             try
             {
                 // dealPrice is passed on as a string, with no parsing or validation here.
-                ShanHuiModel<OrderConfirmModel> results = shanHuiGateway.OrderConfirm(orderId, eOrderId, billNo, dealPrice, isBlock);
-                return results;
+                return shanHuiGateway.OrderConfirm(orderId, eOrderId, billNo, dealPrice, isBlock);
             }
             catch
             {
@@ -62,8 +60,7 @@ namespace PelvaVia.Catering.Service.Payment
             {
                 // A null refund result means the call threw, not that the refund was rejected; the
                 // refund state then has to be checked again, for example with QueryTradeDetail.
-                var results = shanHuiGateway.OrderRefund(serialNo, orderId, billNo, dealPrice, isBlock);
-                return results;
+                return shanHuiGateway.OrderRefund(serialNo, orderId, billNo, dealPrice, isBlock);
             }
             catch
             {
@@ -79,8 +76,7 @@ namespace PelvaVia.Catering.Service.Payment
         {
             try
             {
-                ShanHuiModel<QueryTradeDetail> results = shanHuiGateway.QueryTradeDetail(dpOrderCode, isBlock);
-                return results;
+                return shanHuiGateway.QueryTradeDetail(dpOrderCode, isBlock);
             }
             catch
             {

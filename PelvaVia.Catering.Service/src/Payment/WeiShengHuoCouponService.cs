@@ -24,8 +24,7 @@ namespace PelvaVia.Catering.Service.Payment
             try
             {
                 // A null result does not show whether the coupon was redeemed.
-                GatewayModel<UseCouponModel> results = weiShengHuoCouponApi.UseCouponCode(requestModel, isBlock);
-                return results;
+                return weiShengHuoCouponApi.UseCouponCode(requestModel, isBlock);
             }
             catch
             {

@@ -30,8 +30,7 @@ namespace PelvaVia.Catering.Service.Print
             {
                 // The printer type and paper size described above travel inside ept; the result is
                 // null on any exception.
-                GetExceptionalPrintersClassModel results = printApi.ExceptionalPrinters(ept, isBlock);
-                return results;
+                return printApi.ExceptionalPrinters(ept, isBlock);
             }
             catch
             {
@@ -49,8 +48,7 @@ namespace PelvaVia.Catering.Service.Print
         {
             try
             {
-                ApiModel results = printApi.Reprinting(rc, isBlock);
-                return results;
+                return printApi.Reprinting(rc, isBlock);
             }
             catch
             {
@@ -69,8 +67,7 @@ namespace PelvaVia.Catering.Service.Print
             {
                 // Takes the same request type as GetReprinting but calls the check endpoint for
                 // reprinting takeout orders to the kitchen.
-                ApiModel results = printApi.Reprintinginfo(model, isBlock);
-                return results;
+                return printApi.Reprintinginfo(model, isBlock);
             }
             catch
             {
@@ -86,8 +83,7 @@ namespace PelvaVia.Catering.Service.Print
         {
             try
             {
-                ApiModel results = printApi.ExceptionprintReceive(rep, isBlock);
-                return results;
+                return printApi.ExceptionprintReceive(rep, isBlock);
             }
             catch
             {
@@ -104,8 +100,7 @@ namespace PelvaVia.Catering.Service.Print
             try
             {
                 // Member payment print. Null means the call threw, not that printing was skipped.
-                ApiModel results = printApi.PrintCityPayment(pcpr, isBlock);
-                return results;
+                return printApi.PrintCityPayment(pcpr, isBlock);
             }
             catch
             {
@@ -123,8 +118,7 @@ namespace PelvaVia.Catering.Service.Print
         {
             try
             {
-                ApiModel results = printApi.PrintCityPaymentCancel(mrc, isBlock);
-                return results;
+                return printApi.PrintCityPaymentCancel(mrc, isBlock);
             }
             catch
             {
@@ -142,8 +136,7 @@ namespace PelvaVia.Catering.Service.Print
         {
             try
             {
-                ApiModel results = printApi.CustomerPrint(cpc, isBlock);
-                return results;
+                return printApi.CustomerPrint(cpc, isBlock);
             }
             catch
             {
@@ -160,8 +153,7 @@ namespace PelvaVia.Catering.Service.Print
         {
             try
             {
-                ApiModel results = printApi.SellOffPrint(sor, isBlock);
-                return results;
+                return printApi.SellOffPrint(sor, isBlock);
             }
             catch
             {
@@ -180,8 +172,7 @@ namespace PelvaVia.Catering.Service.Print
             {
                 // Sends the printer ids in one call; callers have to check the ApiModel to see
                 // whether the deletion succeeded.
-                ApiModel results = printApi.DeleteExceptionalPrinters(idlist, isBlock);
-                return results;
+                return printApi.DeleteExceptionalPrinters(idlist, isBlock);
             }
             catch
             {

@@ -23,8 +23,7 @@ namespace PelvaVia.Catering.Service.Print
             try
             {
                 // dataType is passed straight through to the API without a range check.
-                ExceptionalPrinterModel epm = printerApi.GetExceptionalPrinters(dataType, isBlock);
-                return epm;
+                return printerApi.GetExceptionalPrinters(dataType, isBlock);
             }
             catch
             {
@@ -40,8 +39,7 @@ namespace PelvaVia.Catering.Service.Print
         {
             try
             {
-                PrinterdeviceModel list = printerApi.GetPrinter(pc, isBlock);
-                return list;
+                return printerApi.GetPrinter(pc, isBlock);
             }
             catch
             {
