@@ -62,7 +62,7 @@ namespace PelvaVia.Catering.Commons
                 // An empty CharacterSet reads as UTF-8. An unknown one makes GetEncoding throw,
                 // and the call ends in the general catch with the default result.
                 Encoding encoding = string.IsNullOrEmpty(rsp.CharacterSet) ? Encoding.UTF8 : Encoding.GetEncoding(rsp.CharacterSet);
-                var rr = GetResponseAsString(rsp, encoding);
+                var responseText = GetResponseAsString(rsp, encoding);
                 if (rsp != null)
                 {
                     rsp.Close();
@@ -73,7 +73,7 @@ namespace PelvaVia.Catering.Commons
                 }
                 rsp = null;
                 request = null;
-                return rr;
+                return responseText;
             }
             catch (WebException ex)//访问超时确认接口
             {

@@ -171,7 +171,7 @@ namespace PelvaVia.Catering.Commons
                 HttpWebResponse rsp = (HttpWebResponse)request.GetResponse();
 
                 Encoding encoding = Encoding.GetEncoding(string.IsNullOrEmpty(rsp.CharacterSet) ? charset : rsp.CharacterSet);
-                var rr = GetResponseAsString(rsp, encoding);
+                var responseText = GetResponseAsString(rsp, encoding);
                 if (rsp != null)
                 {
                     rsp.Close();
@@ -182,7 +182,7 @@ namespace PelvaVia.Catering.Commons
                 }
                 rsp = null;
                 request = null;
-                return rr;
+                return responseText;
             }
             catch (WebException ex)//访问超时确认接口
             {
