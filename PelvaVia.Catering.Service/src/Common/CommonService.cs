@@ -71,14 +71,14 @@ namespace PelvaVia.Catering.Service.Common
                 }
 
                 //5.主板序列号
-                ManagementClass bd = new ManagementClass("Win32_BaseBoard");
-                foreach (ManagementObject mo in bd.GetInstances())
+                ManagementClass myBoard = new ManagementClass("Win32_BaseBoard");
+                foreach (ManagementObject mo in myBoard.GetInstances())
                 {
                     p.Add(mo.Properties["SerialNumber"].Value.ToString());
                 }
 
                 //6、mac地址
-                string madAddr = "";
+                string macAddress = "";
                 ManagementClass mac = new ManagementClass("Win32_NetworkAdapterConfiguration");
                 foreach (ManagementObject mo in mac.GetInstances())
                 {
@@ -86,11 +86,11 @@ namespace PelvaVia.Catering.Service.Common
                     // string is added.
                     if ((bool)mo["IPEnabled"] == true)
                     {
-                        madAddr = mo["MacAddress"].ToString();
+                        macAddress = mo["MacAddress"].ToString();
                         break;
                     }
                 }
-                p.Add(madAddr);
+                p.Add(macAddress);
 
                 return p;
             }
@@ -140,11 +140,11 @@ namespace PelvaVia.Catering.Service.Common
         {
             try
             {
-                Configuration cfa = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
                 // A key that is not already in appSettings throws, and the method returns -1. Keys
                 // are never added here.
-                cfa.AppSettings.Settings[key].Value = value;
-                cfa.Save();
+                config.AppSettings.Settings[key].Value = value;
+                config.Save();
                 // The refresh makes later ConfigurationManager.AppSettings reads see the saved
                 // value.
                 ConfigurationManager.RefreshSection("appSettings");
@@ -160,7 +160,7 @@ namespace PelvaVia.Catering.Service.Common
         /// <returns></returns>
         public long GetHardDiskSpace(string str_HardDiskName)
         {
-            long totalSize = 0;
+            long freeSpaceMb = 0;
 
             // Expects a bare drive letter such as "C", which becomes "C:\\" to match
             // DriveInfo.Name.
@@ -172,10 +172,10 @@ namespace PelvaVia.Catering.Service.Common
                 if (drive.Name == str_HardDiskName)
                 {
                     // Free space, not total size, is reported, in MiB. An unmatched drive gives 0.
-                    totalSize = drive.TotalFreeSpace / (1024 * 1024);
+                    freeSpaceMb = drive.TotalFreeSpace / (1024 * 1024);
                 }
             }
-            return totalSize;
+            return freeSpaceMb;
         }
         public OnLineModel OnLine(Boolean isBlock = false)
         {
