@@ -187,7 +187,7 @@ namespace PelvaVia.Catering.Service.Common
                     Public.IsConnectedApi = true;
                     // A successful ping also sets the global till type that drives the fast-food
                     // branches elsewhere. A failure leaves the type unchanged.
-                    Public.backgroundType = (int)result.schemaOMP;
+                    Public.backgroundType = result.schemaOMP;
                 }
                 else
                 {
