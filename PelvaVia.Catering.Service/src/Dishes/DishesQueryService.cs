@@ -187,7 +187,7 @@ namespace PelvaVia.Catering.Service.Dishes
                                             - discount_amount,
                                         2, MidpointRounding.AwayFromZero);
             //抹零
-            double _tmp = MenuByTableModelTmp.totalconsume;
+            double totalBeforeRounding = MenuByTableModelTmp.totalconsume;
             // Rounding mode comes from a global setting. An unknown value leaves the 2-place total
             // as it is.
             switch (Public.chineseFoodJejdValue)
@@ -219,7 +219,7 @@ namespace PelvaVia.Catering.Service.Dishes
             }
             // changeamount holds the rounding difference. Example: 12.37 rounded up to 13 gives
             // -0.63.
-            MenuByTableModelTmp.changeamount = Math.Round(_tmp - MenuByTableModelTmp.totalconsume, 2, MidpointRounding.AwayFromZero);
+            MenuByTableModelTmp.changeamount = Math.Round(totalBeforeRounding - MenuByTableModelTmp.totalconsume, 2, MidpointRounding.AwayFromZero);
 
         }
         #endregion
