@@ -161,7 +161,7 @@ namespace PelvaVia.Catering.Commons
                     Byte snr_size = 0;
                     UInt32 snr = 0;
 
-                    bool boolresult = false;
+                    bool usingDefaultKey = false;
                     // Tries at most twice: first with the configured key, then once more with the
                     // default key if authentication fails.
                     while (true)
@@ -217,7 +217,7 @@ namespace PelvaVia.Catering.Commons
 
                         Byte[] rd_pass = new byte[17];
                         Byte[] pass = new Byte[7];
-                        if (!boolresult)
+                        if (!usingDefaultKey)
                         {
                             rd_pass = System.Text.Encoding.ASCII.GetBytes(ReadCardDeviceCls.password);
                         }
@@ -253,11 +253,11 @@ namespace PelvaVia.Catering.Commons
                                 Setrfinit(ReadCardDeviceCls);
                             }
 
-                            if (boolresult)
+                            if (usingDefaultKey)
                             {
                                 return false;
                             }
-                            boolresult = true;
+                            usingDefaultKey = true;
                         }
                         else
                         {
