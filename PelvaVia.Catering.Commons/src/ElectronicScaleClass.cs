@@ -21,7 +21,7 @@ namespace PelvaVia.Catering.Commons
             // device path, and unknown combinations also return empty without opening anything.
             try
             {
-                string ReadCardErrMsg = "";
+                string scaleErrMsg = "";
                 switch (getElectronicScaleCls.electronicscalebrand)
                 {
                     case 1:
@@ -42,9 +42,9 @@ namespace PelvaVia.Catering.Commons
 
                                     // The error key here is the scale type, which is 1 on this
                                     // path, so ErrorMsg maps it through its key-1 table.
-                                    ReadCardErr = new Dictionary<int, int>();
-                                    ReadCardErr.Add(getElectronicScaleCls.electronicscaletype, 1);
-                                    ReadCardErrMsg = ErrorMsg(ReadCardErr);
+                                    scaleErr = new Dictionary<int, int>();
+                                    scaleErr.Add(getElectronicScaleCls.electronicscaletype, 1);
+                                    scaleErrMsg = ErrorMsg(scaleErr);
                                     Public.ElectronicScaleDev = 0;
                                     ElectronicScale.commonDingJian.destoryComm();
                                 }
@@ -59,7 +59,7 @@ namespace PelvaVia.Catering.Commons
                                 else
                                 {
                                     Public.ElectronicScaleDev = 0;
-                                    ReadCardErrMsg = ErrorMsg(new Dictionary<int, int>() { { 1, 1 } });
+                                    scaleErrMsg = ErrorMsg(new Dictionary<int, int>() { { 1, 1 } });
                                 }
                                 break;
                             default:
@@ -71,12 +71,12 @@ namespace PelvaVia.Catering.Commons
                         switch (getElectronicScaleCls.electronicscaletype)
                         {
                             case 3://台式 
-                                ReadCardErrMsg = "";
+                                scaleErrMsg = "";
                                 // The serial port is shared through ComPortClass; an open port is
                                 // reused as it is and only a missing or closed one is rebuilt.
                                 if (ComPortClass.serialPort == null)
                                 {
-                                    ComPortClass.ComPort("com" + getElectronicScaleCls.porttype, getElectronicScaleCls.portbaudrate, out ReadCardErrMsg);
+                                    ComPortClass.ComPort("com" + getElectronicScaleCls.porttype, getElectronicScaleCls.portbaudrate, out scaleErrMsg);
                                 }
                                 else if (!ComPortClass.serialPort.IsOpen)
                                 {
@@ -90,11 +90,11 @@ namespace PelvaVia.Catering.Commons
                                     catch
                                     { }
 
-                                    ComPortClass.ComPort("com" + getElectronicScaleCls.porttype, getElectronicScaleCls.portbaudrate, out ReadCardErrMsg);
+                                    ComPortClass.ComPort("com" + getElectronicScaleCls.porttype, getElectronicScaleCls.portbaudrate, out scaleErrMsg);
                                 }
                                 // ComPort reports failure only through its message, so an empty
                                 // message is taken as success.
-                                if (string.IsNullOrEmpty(ReadCardErrMsg))
+                                if (string.IsNullOrEmpty(scaleErrMsg))
                                 {
                                     Public.ElectronicScaleDev = 1;
                                     WebUtils.WriteLog("电子称初始化建宇-TCS-15", "初始化成功");
@@ -102,7 +102,7 @@ namespace PelvaVia.Catering.Commons
                                 }
                                 else
                                 {
-                                    WebUtils.WriteLog("电子称初始化建宇-TCS-15", "初始化失败" + ReadCardErrMsg);
+                                    WebUtils.WriteLog("电子称初始化建宇-TCS-15", "初始化失败" + scaleErrMsg);
                                     Public.ElectronicScaleDev = 0;
                                 }
                                 break;
@@ -114,10 +114,10 @@ namespace PelvaVia.Catering.Commons
                         switch (getElectronicScaleCls.electronicscaletype)
                         {
                             case 4://ACS-15
-                                ReadCardErrMsg = "";
+                                scaleErrMsg = "";
                                 if (ComPortClass.serialPort == null)
                                 {
-                                    ComPortClass.ComPort("com" + getElectronicScaleCls.porttype, getElectronicScaleCls.portbaudrate, out ReadCardErrMsg);
+                                    ComPortClass.ComPort("com" + getElectronicScaleCls.porttype, getElectronicScaleCls.portbaudrate, out scaleErrMsg);
                                 }
                                 else if (!ComPortClass.serialPort.IsOpen)
                                 {
@@ -129,16 +129,16 @@ namespace PelvaVia.Catering.Commons
                                     catch
                                     { }
 
-                                    ComPortClass.ComPort("com" + getElectronicScaleCls.porttype, getElectronicScaleCls.portbaudrate, out ReadCardErrMsg);
+                                    ComPortClass.ComPort("com" + getElectronicScaleCls.porttype, getElectronicScaleCls.portbaudrate, out scaleErrMsg);
                                 }
-                                if (string.IsNullOrEmpty(ReadCardErrMsg))
+                                if (string.IsNullOrEmpty(scaleErrMsg))
                                 {
                                     Public.ElectronicScaleDev = 1;
                                     WebUtils.WriteLog("电子称初始化大华-ACS-15Ab", "初始化成功");
                                 }
                                 else
                                 {
-                                    WebUtils.WriteLog("电子称初始化大华-ACS-15Ab", "初始化失败" + ReadCardErrMsg);
+                                    WebUtils.WriteLog("电子称初始化大华-ACS-15Ab", "初始化失败" + scaleErrMsg);
                                     Public.ElectronicScaleDev = 0;
                                 }
                                 break;
@@ -152,7 +152,7 @@ namespace PelvaVia.Catering.Commons
 
                 // The caught exception's message is returned in place of a code, so callers cannot
                 // tell it apart from an ordinary failure message.
-                return ReadCardErrMsg;
+                return scaleErrMsg;
             }
             catch (Exception ex)
             {
@@ -408,16 +408,16 @@ namespace PelvaVia.Catering.Commons
             {
             }
         }
-        private Dictionary<int, int> ReadCardErr;
+        private Dictionary<int, int> scaleErr;
         /// <summary>
         /// 当返回负数时错误显示
         /// </summary>
-        /// <param name="ReadCardErr"></param>
+        /// <param name="scaleErr"></param>
         /// <returns></returns>
-        private string ErrorMsg(Dictionary<int, int> ReadCardErr)
+        private string ErrorMsg(Dictionary<int, int> scaleErr)
         {
-            string ReadCardErrMsg = "";
-            foreach (KeyValuePair<int, int> kvp in ReadCardErr)
+            string scaleErrMsg = "";
+            foreach (KeyValuePair<int, int> kvp in scaleErr)
             {
                 switch (kvp.Key)
                 {
@@ -426,61 +426,61 @@ namespace PelvaVia.Catering.Commons
                         switch (kvp.Value)
                         {
                             case 1:
-                                ReadCardErrMsg = "打开串口失败!";
+                                scaleErrMsg = "打开串口失败!";
                                 break;
                             case 2:
-                                ReadCardErrMsg = "关闭串口失败!";
+                                scaleErrMsg = "关闭串口失败!";
                                 break;
                             case 3:
-                                ReadCardErrMsg = "设置单价成功!";
+                                scaleErrMsg = "设置单价成功!";
                                 break;
                             case 4:
-                                ReadCardErrMsg = "设置单价失败!";
+                                scaleErrMsg = "设置单价失败!";
                                 break;
                             case 5:
-                                ReadCardErrMsg = "去皮成功!";
+                                scaleErrMsg = "去皮成功!";
                                 break;
                             case 6:
-                                ReadCardErrMsg = "去皮失败!";
+                                scaleErrMsg = "去皮失败!";
                                 break;
                             case 7:
-                                ReadCardErrMsg = "清零成功!";
+                                scaleErrMsg = "清零成功!";
                                 break;
                             case 8:
-                                ReadCardErrMsg = "清零失败!";
+                                scaleErrMsg = "清零失败!";
                                 break;
                             case 9:
-                                ReadCardErrMsg = "下载成功";
+                                scaleErrMsg = "下载成功";
                                 break;
                             case 10:
-                                ReadCardErrMsg = "下载失败";
+                                scaleErrMsg = "下载失败";
                                 break;
                             case 11:
-                                ReadCardErrMsg = "上传成功";
+                                scaleErrMsg = "上传成功";
                                 break;
                             case 12:
-                                ReadCardErrMsg = "上传失败";
+                                scaleErrMsg = "上传失败";
                                 break;
                             case 13:
-                                ReadCardErrMsg = "重量溢出或没有开机归零";
+                                scaleErrMsg = "重量溢出或没有开机归零";
                                 break;
                             case 14:
-                                ReadCardErrMsg = "获取重量失败";
+                                scaleErrMsg = "获取重量失败";
                                 break;
                             default:
-                                ReadCardErrMsg = "其他错误，请重试";
+                                scaleErrMsg = "其他错误，请重试";
                                 break;
                         }
                         break;
 
                     default:
-                        ReadCardErrMsg = "";
+                        scaleErrMsg = "";
                         break;
                 }
                 // Leaves after the first entry, so later entries are never read.
                 break;
             }
-            return ReadCardErrMsg;
+            return scaleErrMsg;
         }
         /// <summary>
         /// 电子称去皮
