@@ -923,7 +923,7 @@ namespace PelvaVia.Catering.Commons
         {
             // This mirrors getToppingList: it is true exactly when that method would return a
             // non-empty list, and it stops at the first match.
-            bool getMethodBool = false;
+            bool hasTopping = false;
             switch (Public.backgroundType)
             {
                 case 1:
@@ -934,7 +934,7 @@ namespace PelvaVia.Catering.Commons
                         {
                             if (DishesTpidTmp != null && setRequestsClass.toppingslist.Where(o => o.ismaterial == 1 && o.tpid == DishesTpidTmp.tpid).Count() > 0)
                             {
-                                getMethodBool = true;
+                                hasTopping = true;
                                 break;
                             }
                         }
@@ -943,11 +943,11 @@ namespace PelvaVia.Catering.Commons
                 default:
                     if (tpids != null && tpids.Count > 0)
                     {
-                        getMethodBool = true;
+                        hasTopping = true;
                     }
                     break;
             }
-            return getMethodBool;
+            return hasTopping;
         }
         /// <summary>
         ///
