@@ -100,13 +100,13 @@ namespace BackCheckout
                 // The local bill cache file is removed as soon as the server accepts the reversal,
                 // whatever the individual refunds later do.
                 DeletePayments(orderNo);
-                string empty = "";
+                string paymentListJson = "";
                 if (jObject["paymentlist"] != null)
                 {
-                    empty = jObject["paymentlist"].ToString();
+                    paymentListJson = jObject["paymentlist"].ToString();
                 }
 
-                if (!string.IsNullOrEmpty(empty))
+                if (!string.IsNullOrEmpty(paymentListJson))
                 {
                     string serialnoStrOld = "";
                     var serialnoStrOldNew = "";
@@ -117,7 +117,7 @@ namespace BackCheckout
                     // Sorting by serialno puts member payments that share one serialno next to
                     // each other. The member branch depends on that to cancel each member deal
                     // only once.
-                    List<PaymentListItem> list = Enumerable.ToList(Enumerable.OrderBy(JsonConvert.DeserializeObject<List<PaymentListItem>>(empty, jsonSerializerSettings), (PaymentListItem o) => o.serialno));
+                    List<PaymentListItem> list = Enumerable.ToList(Enumerable.OrderBy(JsonConvert.DeserializeObject<List<PaymentListItem>>(paymentListJson, jsonSerializerSettings), (PaymentListItem o) => o.serialno));
                     foreach (PaymentListItem item in list)
                     {
                        
@@ -145,14 +145,14 @@ namespace BackCheckout
                             // failure.
                             if (gatewayModel != null && gatewayModel.code == "0" && gatewayModel.list.res.repeal_result.ToUpper() == "SUCCESS")
                             {
-                                List<insertRefundRecorditem> list2 = new List<insertRefundRecorditem>();
-                                list2.Add(new insertRefundRecorditem
+                                List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                                refundRecords.Add(new insertRefundRecorditem
                                 {
                                     amount = item.price,
                                     pmid = item.pmid,
                                     pmtype = item.pmtype
                                 });
-                                PostinsertRefundRecord(list2, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
+                                PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
                                 continue;
                             }
 
@@ -193,29 +193,29 @@ namespace BackCheckout
 
                                 continue;
                             }
-                            List<insertRefundRecorditem> list3 = new List<insertRefundRecorditem>();
+                            List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
                             // Builds one refund record for every positive-priced row of this
                             // member deal, so that a split member payment is logged in full. Rows
                             // with a price of zero or less are left out.
-                            foreach (PaymentListItem item2 in list.Where((PaymentListItem o) => o.pmtype == 2 && !string.IsNullOrEmpty(item.memberno) && o.serialno == serialnoStrOld && o.price > 0.0).ToList())
+                            foreach (PaymentListItem dealRow in list.Where((PaymentListItem o) => o.pmtype == 2 && !string.IsNullOrEmpty(item.memberno) && o.serialno == serialnoStrOld && o.price > 0.0).ToList())
                             {
-                                list3.Add(new insertRefundRecorditem
+                                refundRecords.Add(new insertRefundRecorditem
                                 {
-                                    amount = item2.price,
-                                    pmid = item2.pmid,
-                                    pmtype = item2.pmtype
+                                    amount = dealRow.price,
+                                    pmid = dealRow.pmid,
+                                    pmtype = dealRow.pmtype
                                 });
                             }
 
                             // Nothing is posted when every row of the deal had a price of zero or
                             // less.
-                            if (list3.Count > 0)
+                            if (refundRecords.Count > 0)
                             {
-                                PostinsertRefundRecord(list3, orderNo, 1, "", "", "", item.membername, item.memberno, item.memberphone, item.membergrade, serialnoStrOld, "");
+                                PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", item.membername, item.memberno, item.memberphone, item.membergrade, serialnoStrOld, "");
                             }
                             continue;
                         }
-                        bool flag;
+                        bool refunded;
                         if (item.pmtype == 3)
                         {
                             string msg4, code4, resultCode4, recallCode;
@@ -234,7 +234,7 @@ namespace BackCheckout
                                     // The payment's own serialno serves as both the trade number
                                     // and the refund request number. A repeated refund of the same
                                     // payment therefore reuses the same request number.
-                                    flag = AlipayRefund(new AlipayRefundRequest
+                                    refunded = AlipayRefund(new AlipayRefundRequest
                                     {
                                         pay_type_info = 1,
                                         out_trade_no = item.serialno,
@@ -242,23 +242,23 @@ namespace BackCheckout
                                         out_request_no = item.serialno,
                                         refund_amount = item.price
                                     }, out msg4, out code4, out resultCode4, out recallCode, out receiptAmount);
-                                    WriteLog(string.Format(Application.Current.TryFindResource("str_Alipaytransactioncanceled01").ToString(), flag ? Application.Current.TryFindResource("str_Succeeded") : Application.Current.TryFindResource("str_Failed"), msg4));
+                                    WriteLog(string.Format(Application.Current.TryFindResource("str_Alipaytransactioncanceled01").ToString(), refunded ? Application.Current.TryFindResource("str_Succeeded") : Application.Current.TryFindResource("str_Failed"), msg4));
                                 }
                                 else
                                 {
-                                    flag = PayRefund(item.serialno, item.price, refundRequestNo, item.price, orderNo, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), out msg4, out code4, out resultCode4, out recallCode, out receiptAmount);
+                                    refunded = PayRefund(item.serialno, item.price, refundRequestNo, item.price, orderNo, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), out msg4, out code4, out resultCode4, out recallCode, out receiptAmount);
                                     // A failed direct refund may still be in progress. The polling
                                     // that follows can turn it into a success, and only then is a
                                     // refund recorded.
-                                    if (!flag)
+                                    if (!refunded)
                                     {
-                                        CenterPayRefundQueryVoid(item.serialno, refundRequestNo, item.price, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), ref flag, ref msg4, ref code4, ref resultCode4, ref recallCode, ref receiptAmount);
+                                        CenterPayRefundQueryVoid(item.serialno, refundRequestNo, item.price, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), ref refunded, ref msg4, ref code4, ref resultCode4, ref recallCode, ref receiptAmount);
                                     }
                                 }
 
                                 // A failure lists a back office by pmid: 1 goes to the Alipay back
                                 // end and 9 to the Meituan one.
-                                if (!flag)
+                                if (!refunded)
                                 {
                                     if (item.pmid == 1 && !pmname.Contains(Application.Current.TryFindResource("str_AlipayBackEnd").ToString()))
                                     {
@@ -272,15 +272,15 @@ namespace BackCheckout
                                     WriteLog(Application.Current.TryFindResource("str_Alipayrefundfailed").ToString() + msg4);
                                     continue;
                                 }
-                                List<insertRefundRecorditem> list4 = new List<insertRefundRecorditem>();
-                                list4.Add(new insertRefundRecorditem
+                                List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                                refundRecords.Add(new insertRefundRecorditem
                                 {
                                     amount = item.price,
                                     pmid = item.pmid,
                                     pmtype = item.pmtype,
                                     passages = item.passages
                                 });
-                                PostinsertRefundRecord(list4, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
+                                PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
                                 continue;
                             }
                             if (item.pmid == 2 || item.pmid == 10)
@@ -297,7 +297,7 @@ namespace BackCheckout
                                         num += item.deposit_amount;
                                     }
 
-                                    flag = WeixinPayRefund(new WeixinPayRefundRequest
+                                    refunded = WeixinPayRefund(new WeixinPayRefundRequest
                                     {
                                         pay_type_info = 1,
                                         out_bill_no = orderNo,
@@ -306,20 +306,20 @@ namespace BackCheckout
                                         refund_fee = Convert.ToInt32(item.price * 100.0),
                                         total_fee = Convert.ToInt32(num * 100.0)
                                     }, out msg4, out code4, out resultCode4, out recallCode, out receiptAmount);
-                                    WriteLog(string.Format(Application.Current.TryFindResource("str_WeChatpaymenttransactioncanceled01").ToString(), flag ? Application.Current.TryFindResource("str_Succeeded") : Application.Current.TryFindResource("str_Failed"), msg4));
+                                    WriteLog(string.Format(Application.Current.TryFindResource("str_WeChatpaymenttransactioncanceled01").ToString(), refunded ? Application.Current.TryFindResource("str_Succeeded") : Application.Current.TryFindResource("str_Failed"), msg4));
                                 }
                                 else
                                 {
-                                    flag = PayRefund(item.serialno, item.price, refundRequestNo, item.price, orderNo, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), out msg4, out code4, out resultCode4, out recallCode, out receiptAmount);
-                                    if (!flag)
+                                    refunded = PayRefund(item.serialno, item.price, refundRequestNo, item.price, orderNo, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), out msg4, out code4, out resultCode4, out recallCode, out receiptAmount);
+                                    if (!refunded)
                                     {
-                                        CenterPayRefundQueryVoid(item.serialno, refundRequestNo, item.price, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), ref flag, ref msg4, ref code4, ref recallCode, ref recallCode, ref receiptAmount);
+                                        CenterPayRefundQueryVoid(item.serialno, refundRequestNo, item.price, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), ref refunded, ref msg4, ref code4, ref recallCode, ref recallCode, ref receiptAmount);
                                     }
                                 }
 
                                 // pmid 2 failures go to the WeChat back end, and pmid 10 failures
                                 // go to the Meituan one.
-                                if (!flag)
+                                if (!refunded)
                                 {
                                     if (item.pmid == 2 && !pmname.Contains(Application.Current.TryFindResource("str_WeChatpaymentBackEnd").ToString()))
                                     {
@@ -333,25 +333,25 @@ namespace BackCheckout
                                     WriteLog(Application.Current.TryFindResource("str_WeChatpaymentrefundfailed").ToString() + msg4);
                                     continue;
                                 }
-                                List<insertRefundRecorditem> list5 = new List<insertRefundRecorditem>();
-                                list5.Add(new insertRefundRecorditem
+                                List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                                refundRecords.Add(new insertRefundRecorditem
                                 {
                                     amount = item.price,
                                     pmid = item.pmid,
                                     pmtype = item.pmtype,
                                     passages = item.passages
                                 });
-                                PostinsertRefundRecord(list5, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
+                                PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
                             }
                             else if (item.pmid == 24 || item.pmid == 100004 || item.pmid == 100005 || item.pmid == 100006 || item.pmid == 100007)
                             {
-                                flag = PayRefund(item.serialno, item.price, refundRequestNo, item.price, orderNo, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), out msg4, out code4, out resultCode4, out recallCode, out receiptAmount);
-                                if (!flag)
+                                refunded = PayRefund(item.serialno, item.price, refundRequestNo, item.price, orderNo, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), out msg4, out code4, out resultCode4, out recallCode, out receiptAmount);
+                                if (!refunded)
                                 {
-                                    CenterPayRefundQueryVoid(item.serialno, refundRequestNo, item.price, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), ref flag, ref msg4, ref code4, ref recallCode, ref recallCode, ref receiptAmount);
+                                    CenterPayRefundQueryVoid(item.serialno, refundRequestNo, item.price, 1, PaymentHelper.GetPmidPaymentType(new payment { pmid = item.pmid }), ref refunded, ref msg4, ref code4, ref recallCode, ref recallCode, ref receiptAmount);
                                 }
 
-                                if (!flag)
+                                if (!refunded)
                                 {
                                     switch (item.pmid)
                                     {
@@ -385,15 +385,15 @@ namespace BackCheckout
                                     WriteLog(Application.Current.TryFindResource("str_Refundfailed").ToString() + msg4);
                                     continue;
                                 }
-                                List<insertRefundRecorditem> list6 = new List<insertRefundRecorditem>();
-                                list6.Add(new insertRefundRecorditem
+                                List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                                refundRecords.Add(new insertRefundRecorditem
                                 {
                                     amount = item.price,
                                     pmid = item.pmid,
                                     pmtype = item.pmtype,
                                     passages = item.passages
                                 });
-                                PostinsertRefundRecord(list6, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
+                                PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
                             }
                             // A pmtype 3 payment whose pmid matches none of the branches is
                             // skipped. No refund and no record are made for it.
@@ -413,14 +413,14 @@ namespace BackCheckout
                                 // dialog instead of adding a back-office label.
                                 if (shanHuiModel != null && shanHuiModel.code == "0" && shanHuiModel.data.data.refundStatus == 1)
                                 {
-                                    List<insertRefundRecorditem> list7 = new List<insertRefundRecorditem>();
-                                    list7.Add(new insertRefundRecorditem
+                                    List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                                    refundRecords.Add(new insertRefundRecorditem
                                     {
                                         amount = item.price,
                                         pmid = item.pmid,
                                         pmtype = item.pmtype
                                     });
-                                    PostinsertRefundRecord(list7, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
+                                    PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
                                 }
                                 else
                                 {
@@ -449,14 +449,14 @@ namespace BackCheckout
                                     
                                     continue;
                                 }
-                                List<insertRefundRecorditem> list8 = new List<insertRefundRecorditem>();
-                                list8.Add(new insertRefundRecorditem
+                                List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                                refundRecords.Add(new insertRefundRecorditem
                                 {
                                     amount = item.price,
                                     pmid = item.pmid,
                                     pmtype = item.pmtype
                                 });
-                                PostinsertRefundRecord(list8, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
+                                PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
                                 continue;
                             }
                             if (item.pmid == PublicClass.Pmid26)
@@ -466,14 +466,14 @@ namespace BackCheckout
                                 ApiModel apiModel = PublicClass.LoadTiktokRefundpayFunctionPanel(item.couponId, item.serialid, item.dporderid);
                                 if (!string.IsNullOrEmpty(apiModel.code) && apiModel.code == "0")
                                 {
-                                    List<insertRefundRecorditem> list9 = new List<insertRefundRecorditem>();
-                                    list9.Add(new insertRefundRecorditem
+                                    List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                                    refundRecords.Add(new insertRefundRecorditem
                                     {
                                         amount = item.price,
                                         pmid = item.pmid,
                                         pmtype = item.pmtype
                                     });
-                                    PostinsertRefundRecord(list9, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
+                                    PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
                                 }
                                 else
                                 {
@@ -512,8 +512,8 @@ namespace BackCheckout
                                 WriteLog(Application.Current.TryFindResource("str_Creditaccountrefundfailed").ToString() + msg);
                                 continue;
                             }
-                            List<insertRefundRecorditem> list10 = new List<insertRefundRecorditem>();
-                            list10.Add(new insertRefundRecorditem
+                            List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                            refundRecords.Add(new insertRefundRecorditem
                             {
                                 amount = item.price,
                                 pmid = item.pmid,
@@ -521,7 +521,7 @@ namespace BackCheckout
                             });
                             // The credit company, customer and phone go into the record, and the
                             // bill number stands in as the serialno.
-                            PostinsertRefundRecord(list10, orderNo, 1, item.gzcompany, item.gzcustom, item.gzphone, "", "", "", "", orderNo, "");
+                            PostinsertRefundRecord(refundRecords, orderNo, 1, item.gzcompany, item.gzcustom, item.gzphone, "", "", "", "", orderNo, "");
                             continue;
                         }
                         if (item.pmtype == 7)
@@ -549,14 +549,14 @@ namespace BackCheckout
                                     WriteLog(Application.Current.TryFindResource("str_ICBCEpaymentrefundfailed").ToString() + msg6);
                                     continue;
                                 }
-                                List<insertRefundRecorditem> list11 = new List<insertRefundRecorditem>();
-                                list11.Add(new insertRefundRecorditem
+                                List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                                refundRecords.Add(new insertRefundRecorditem
                                 {
                                     amount = item.price,
                                     pmid = item.pmid,
                                     pmtype = item.pmtype
                                 });
-                                PostinsertRefundRecord(list11, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
+                                PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", "", "", "", item.serialno, "");
                             }
                             else
                             {
@@ -619,8 +619,8 @@ namespace BackCheckout
                                 WriteLog(Application.Current.TryFindResource("str_Instantchargeconsumptionrefundfailed").ToString() + msg);
                                 continue;
                             }
-                            List<insertRefundRecorditem> list12 = new List<insertRefundRecorditem>();
-                            list12.Add(new insertRefundRecorditem
+                            List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                            refundRecords.Add(new insertRefundRecorditem
                             {
                                 amount = item.price,
                                 pmid = item.pmid,
@@ -628,7 +628,7 @@ namespace BackCheckout
                             });
                             // The card-consumption record carries the member number along with the
                             // serialno.
-                            PostinsertRefundRecord(list12, orderNo, 1, "", "", "", "", item.memberno, "", "", item.serialno, "");
+                            PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", item.memberno, "", "", item.serialno, "");
                             continue;
                         }
 
@@ -636,14 +636,14 @@ namespace BackCheckout
                         // without any external call.
                         if (item.pmtype != 2 && item.pmtype != 3 && item.pmtype != 4 && item.pmtype != 6 && item.pmtype != 7 && item.pmtype != 13)
                         {
-                            List<insertRefundRecorditem> list13 = new List<insertRefundRecorditem>();
-                            list13.Add(new insertRefundRecorditem
+                            List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
+                            refundRecords.Add(new insertRefundRecorditem
                             {
                                 amount = item.price,
                                 pmid = item.pmid,
                                 pmtype = item.pmtype
                             });
-                            PostinsertRefundRecord(list13, orderNo, 1, "", "", "", "", "", "", "", "", "");
+                            PostinsertRefundRecord(refundRecords, orderNo, 1, "", "", "", "", "", "", "", "", "");
                         }
                     }
 
@@ -680,18 +680,18 @@ namespace BackCheckout
 
             try
             {
-                string text = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-                content = $"{DateTime.Now.ToString("HH:mm:ss.fff")} {text} {Public.LoginNo} {module}{content}\r\n";
-                string text2 = AppDomain.CurrentDomain.BaseDirectory + "log\\" + $"{DateTime.Now.Year}{DateTime.Now.Month.ToString().PadLeft(2, '0')}\\{DateTime.Now.Day.ToString().PadLeft(2, '0')}\\";
-                if (!Directory.Exists(text2))
+                string version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                content = $"{DateTime.Now.ToString("HH:mm:ss.fff")} {version} {Public.LoginNo} {module}{content}\r\n";
+                string logPath = AppDomain.CurrentDomain.BaseDirectory + "log\\" + $"{DateTime.Now.Year}{DateTime.Now.Month.ToString().PadLeft(2, '0')}\\{DateTime.Now.Day.ToString().PadLeft(2, '0')}\\";
+                if (!Directory.Exists(logPath))
                 {
-                    Directory.CreateDirectory(text2);
+                    Directory.CreateDirectory(logPath);
                 }
 
-                text2 += $"{DateTime.Now.ToString("yyyyMMddHH")}.txt";
+                logPath += $"{DateTime.Now.ToString("yyyyMMddHH")}.txt";
                 // FileShare.ReadWrite lets other writers append to the same hourly file at the
                 // same time.
-                using (FileStream fileStream = new FileStream(text2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite, 1024))
+                using (FileStream fileStream = new FileStream(logPath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite, 1024))
                 {
                     byte[] bytes = Encoding.UTF8.GetBytes(content);
                     fileStream.Write(bytes, 0, bytes.Length);
@@ -769,7 +769,7 @@ namespace BackCheckout
                 appPayInAdvanceOrder = appPayInAdvanceOrder,
                 closeaccountsrefunt = Public.closeaccountsrefuntBool
             };
-            string text = string.Empty;
+            string responseJson = string.Empty;
             msg = "";
             code = "";
             GetMenuByTableClassModelList fastFoodCounterCheckoutV = new FastFoodService().GetfastFoodCounterCheckoutV2(bizContent, true);
@@ -779,7 +779,7 @@ namespace BackCheckout
                 code = fastFoodCounterCheckoutV.code;
                 // The whole response is serialized again, so CancellationpaymentVoid can read
                 // code, msg and paymentlist from it.
-                text = JsonConvert.SerializeObject(fastFoodCounterCheckoutV);
+                responseJson = JsonConvert.SerializeObject(fastFoodCounterCheckoutV);
             }
 
             if (Enumerable.Contains(codeArray, code))
@@ -799,7 +799,7 @@ namespace BackCheckout
                         List<string> pmname = new List<string>();
                         bool InvoiceWrong = false;
                         string msg2 = "";
-                        if (CancellationpaymentVoid(foodlist.Count > 0 ? foodlist[0].billno : billno, text, out pmname, out InvoiceWrong, out msg2))
+                        if (CancellationpaymentVoid(foodlist.Count > 0 ? foodlist[0].billno : billno, responseJson, out pmname, out InvoiceWrong, out msg2))
                         {
                             // The dialog appears when something needs manual handling, or when the
                             // code did not mark the invoice as wrong. Code "0" leaves pmname empty
@@ -998,22 +998,22 @@ namespace BackCheckout
                     ognno = Public.OgnNo,
                     billno = billno
                 };
-                string empty = "";
-                string empty2 = "";
+                string cancelMsg = "";
+                string cancelCode = "";
                 ApiModel gzDealCancel = new TradeService().GetGzDealCancel(bizContent, true);
                 if (gzDealCancel != null)
                 {
-                    empty2 = gzDealCancel.code;
-                    empty = gzDealCancel.msg;
+                    cancelCode = gzDealCancel.code;
+                    cancelMsg = gzDealCancel.msg;
                 }
 
-                if (empty2 == "1000")
+                if (cancelCode == "1000")
                 {
                     WriteLog("挂账", "挂账撤销成功");
                     return true;
                 }
 
-                WriteLog("挂账", "挂账撤销不成功" + billno + "," + empty);
+                WriteLog("挂账", "挂账撤销不成功" + billno + "," + cancelMsg);
                 return false;
             }
             catch (Exception ex)
@@ -1029,15 +1029,15 @@ namespace BackCheckout
         /// </summary>
         private void PmnameAdd(List<string> pmname, string msg)
         {
-            string text = Application.Current.TryFindResource("str_MicrolifeBackEnd").ToString();
+            string backEndLabel = Application.Current.TryFindResource("str_MicrolifeBackEnd").ToString();
             if (Public.yzorwsh == 3)
             {
-                text = Application.Current.TryFindResource("str_Pinzhimembermanagement").ToString();
+                backEndLabel = Application.Current.TryFindResource("str_Pinzhimembermanagement").ToString();
             }
 
-            if (!pmname.Contains(text))
+            if (!pmname.Contains(backEndLabel))
             {
-                pmname.Add(text);
+                pmname.Add(backEndLabel);
             }
 
             WriteLog(string.Format(Application.Current.TryFindResource("str_Memberconsumptionrefundfailed0").ToString(), msg));
@@ -1051,10 +1051,10 @@ namespace BackCheckout
         {
             try
             {
-                string text = AppDomain.CurrentDomain.BaseDirectory + $"log\\bill\\{orderNo}.bill";
-                if (File.Exists(text))
+                string billCachePath = AppDomain.CurrentDomain.BaseDirectory + $"log\\bill\\{orderNo}.bill";
+                if (File.Exists(billCachePath))
                 {
-                    File.Delete(text);
+                    File.Delete(billCachePath);
                 }
             }
             catch (Exception)
@@ -1094,21 +1094,21 @@ namespace BackCheckout
                 insertRefundRecordClass.epno = Public.LoginNo;
                 if (insertRefundRecordClass.list.Count > 0)
                 {
-                    string empty = "";
-                    string empty2 = "";
+                    string recordCode = "";
+                    string recordMsg = "";
                     ApiModel insertRefundRecords = new FastFoodService().GetInsertRefundRecords(insertRefundRecordClass, true);
                     if (insertRefundRecords != null)
                     {
-                        empty = insertRefundRecords.code;
-                        empty2 = insertRefundRecords.msg;
+                        recordCode = insertRefundRecords.code;
+                        recordMsg = insertRefundRecords.msg;
                     }
 
-                    if (empty == "0")
+                    if (recordCode == "0")
                     {
                         return true;
                     }
 
-                    WriteLog("setinsertRefundRecordClass出错:" + empty2);
+                    WriteLog("setinsertRefundRecordClass出错:" + recordMsg);
                     return false;
                 }
 
@@ -1223,7 +1223,7 @@ namespace BackCheckout
             {
                 msg = "";
                 code = "";
-                string text = "-1";
+                string returnCode = "-1";
                 ICBCPayModel qrcodeReject = new TradeService().GetQrcodeReject(request, true);
                 if (qrcodeReject != null)
                 {
@@ -1231,11 +1231,11 @@ namespace BackCheckout
                     code = qrcodeReject.code;
                     if (qrcodeReject.icbcpay != null && qrcodeReject.icbcpay.return_code != null)
                     {
-                        text = qrcodeReject.icbcpay.return_code;
+                        returnCode = qrcodeReject.icbcpay.return_code;
                     }
                 }
 
-                return text == "0";
+                return returnCode == "0";
             }
             catch (Exception ex)
             {
