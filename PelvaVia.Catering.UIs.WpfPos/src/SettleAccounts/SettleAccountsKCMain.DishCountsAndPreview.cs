@@ -429,14 +429,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             {
                                 var myDishesClsTmp = myMenuListTmp[i];
                                 bool jump = false;
-                                foreach (var item2 in myListTmp)
+                                foreach (var keptDish in myListTmp)
                                 {
                                     // Two rows of the same dish count as one kind only if the
                                     // changed name, dnId, remark, practices and toppings all
                                     // match; any difference makes it a new kind.
-                                    if (myDishesClsTmp.changDishesName == item2.changDishesName && myDishesClsTmp.dnId == item2.dnId
-                                    && myDishesClsTmp.remark == item2.remark && dishesApiClass.CheckEntity(myDishesClsTmp.orderPractices, item2.orderPractices)
-                                    && dishesApiClass.CheckEntityToppingsNew(myDishesClsTmp.toppingsList, item2.toppingsList, false))
+                                    if (myDishesClsTmp.changDishesName == keptDish.changDishesName && myDishesClsTmp.dnId == keptDish.dnId
+                                    && myDishesClsTmp.remark == keptDish.remark && dishesApiClass.CheckEntity(myDishesClsTmp.orderPractices, keptDish.orderPractices)
+                                    && dishesApiClass.CheckEntityToppingsNew(myDishesClsTmp.toppingsList, keptDish.toppingsList, false))
                                     {
                                         jump = true;
                                         break;

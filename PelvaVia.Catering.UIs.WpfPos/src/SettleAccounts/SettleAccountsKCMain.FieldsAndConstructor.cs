@@ -176,10 +176,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 foreach (var item in setRequestsClass.dihsesListKd)
                 {
-                    foreach (var item1 in item.dishesPrices)
+                    foreach (var dishPrice in item.dishesPrices)
                     {
-                        item1.specialOffer = 0;
-                        item1.limitnum = 0;
+                        dishPrice.specialOffer = 0;
+                        dishPrice.limitnum = 0;
                     }
                 }
             }

@@ -323,8 +323,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             if (pmrp.PayMethodModel.pmtype == 6)
                             {
                                 string billnoorTradeNo = SAM_MenuModel.paylines >= 1 ? SAM_MenuModel.billno : pmrp.MobilePayTradeNo;
-                                bool flag1 = Api.GzDealCancel(billnoorTradeNo);
-                                if (!flag1)
+                                bool cancelled = Api.GzDealCancel(billnoorTradeNo);
+                                if (!cancelled)
                                 {
                                     flag = false;
                                 }

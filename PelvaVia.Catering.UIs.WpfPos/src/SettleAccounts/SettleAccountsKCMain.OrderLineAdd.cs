@@ -148,11 +148,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 {
                     double packageCount = 0;
                     double reduceCount = 0;
-                    foreach (MenuClass item2 in gdOrderList)
+                    foreach (MenuClass orderLine in gdOrderList)
                     {
-                        if (DishesSenderCls.dishesId == item2.byDishesId && item2.freeflag == 1)
+                        if (DishesSenderCls.dishesId == orderLine.byDishesId && orderLine.freeflag == 1)
                         {
-                            packageCount += item2.count;
+                            packageCount += orderLine.count;
                         }
                     }
                     // Only the excess is removed, starting from the last line. With 5 free given

@@ -759,8 +759,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         }
         private bool orderEditToppingVoid(MenuClass menuClass, rcRemarkAndTopping rcRemarkAndTopping)
         {
-            bool flag = false;
-            bool flag2 = false;
+            bool groupAlreadyUsed = false;
+            bool canAddTopping = false;
             try
             {
                 #region 临时停售
@@ -796,7 +796,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 #endregion
                 // Group limits: selectflag 1 allows one topping from the group per dish;
-                // selectflag 0 allows up to selectcount; any other flag applies selectcount only
+                // selectflag 0 allows up to selectcount; any other groupAlreadyUsed applies selectcount only
                 // when it is positive. The check runs only when the dish already holds a topping
                 // from the same group.
                 if (menuClass.toppingsList.Count > 0)
@@ -805,11 +805,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     {
                         if (rcRemarkAndTopping.toppinggroupid == menuClass.toppingsList[i].remarkid)
                         {
-                            flag = true;
+                            groupAlreadyUsed = true;
                             break;
                         }
                     }
-                    if (flag)
+                    if (groupAlreadyUsed)
                     {
                         int toppingNumber = menuClass.toppingsList.Where(t => t.remarkid == rcRemarkAndTopping.toppinggroupid).Count();
                         // FirstOrDefault gives null when the group is unknown. The exception is
@@ -824,7 +824,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             }
                             else
                             {
-                                flag2 = true;
+                                canAddTopping = true;
                             }
                         }
                         else if (toppinggroup.selectflag == 0)
@@ -836,7 +836,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             }
                             else
                             {
-                                flag2 = true;
+                                canAddTopping = true;
                             }
                         }
                         else
@@ -850,25 +850,25 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 }
                                 else
                                 {
-                                    flag2 = true;
+                                    canAddTopping = true;
                                 }
                             }
                             else
                             {
-                                flag2 = true;
+                                canAddTopping = true;
                             }
                         }
                     }
                     else
                     {
-                        flag2 = true;
+                        canAddTopping = true;
                     }
                 }
                 else
                 {
-                    flag2 = true;
+                    canAddTopping = true;
                 }
-                if (flag2)
+                if (canAddTopping)
                 {
                     //-->正常情况不计重菜品:数量>=1的整数 计重菜品数量长度为1
                     int count = 0;
@@ -892,7 +892,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     //加配料时候排序
                     menuClass.toppingsList = menuClass.toppingsList.OrderBy(t => t.tpid).ToList();
                 }
-                // true also covers the case where flag2 stays false, although every branch that
+                // true also covers the case where canAddTopping stays false, although every branch that
                 // reaches here sets it.
                 return true;
             }

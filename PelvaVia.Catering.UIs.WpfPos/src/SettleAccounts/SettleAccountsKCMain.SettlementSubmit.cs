@@ -73,12 +73,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				// member balance having been charged.
 				if (model.checkoutreq.memberlist != null && Enumerable.Count<CheckOutMemberListItem>(model.checkoutreq.memberlist) > 0 || Enumerable.Count<PaymentListItem>(Enumerable.Where<PaymentListItem>(model.checkoutreq.paymentlist, (PaymentListItem m) => m.pmtype == PublicClass.MEMBERE_TYPE_ID && m.price > 0.0 && m.fanjieflag == 0 && !string.IsNullOrEmpty(m.memberno))) > 0)
 				{
-					double num = 0.0;
+					double memberAmountUsed = 0.0;
 					if (model.checkoutreq.memberlist != null && Enumerable.Count<CheckOutMemberListItem>(model.checkoutreq.memberlist) > 0)
 					{
 						foreach (CheckOutMemberListItem current in model.checkoutreq.memberlist)
 						{
-							num += current.cashConsume + current.coinConsume + current.storeConsume + current.couponconsume;
+							memberAmountUsed += current.cashConsume + current.coinConsume + current.storeConsume + current.couponconsume;
 						}
 					}
 					if (model.checkoutreq.paymentlist != null && Enumerable.Count<PaymentListItem>(model.checkoutreq.paymentlist) > 0)
@@ -87,11 +87,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 						{
 							if (paymentListItem.pmtype == PublicClass.MEMBERE_TYPE_ID)
 							{
-								num += paymentListItem.price;
+								memberAmountUsed += paymentListItem.price;
 							}
 						}
 					}
-					if (num > 0.0 && !this.IsMemberPayDealCommitSuccess)
+					if (memberAmountUsed > 0.0 && !this.IsMemberPayDealCommitSuccess)
 					{
 						Toast.makeText(mainGrid, Application.Current.TryFindResource("str_ThememberamountwasusedbutwasnotdeductedfromtheCRMinterfaceandthecheckoutwasterminated").ToString()).show();
 						SettleAccountsKCMain.WriteLog(Application.Current.TryFindResource("str_ThememberamountwasusedbutwasnotdeductedfromtheCRMinterfaceandthecheckoutwasterminated").ToString());
@@ -495,7 +495,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				StackPanel stackPanel = sender as StackPanel;
 				// Fallback kind, used to restore the label if reloading fails. Tag "1" switches to
 				// kind 3 and any other tag to kind 1.
-				int num = ((sender as StackPanel).Tag.ToString() == "3") ? 3 : 1;
+				int fallbackKind = ((sender as StackPanel).Tag.ToString() == "3") ? 3 : 1;
 				if (stackPanel.Tag.ToString() == "1")
 				{
 					this.settxtbKCTypeName(3);
@@ -511,7 +511,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				}
 				else
 				{
-					this.settxtbKCTypeName(num);
+					this.settxtbKCTypeName(fallbackKind);
 				}
 			}
 			catch (Exception)
@@ -553,11 +553,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				// for the paging buttons. On a 4x3 grid that is 12-3 = 9 categories per page, so
 				// 20 categories make 3 pages. A grid of exactly three cells would give zero and
 				// divide by zero on the next line, so -1 is used in its place.
-				int num = columnDefinitions * rowDefinitions - 3 == 0 ? -1 : (columnDefinitions * rowDefinitions - 3);
+				int categoriesPerPage = columnDefinitions * rowDefinitions - 3 == 0 ? -1 : (columnDefinitions * rowDefinitions - 3);
 				int count = JsonModellist.Count;
 				// Rounds up, so any remainder gets its own page. An empty list gives 0 pages,
 				// which is then raised to 1.
-				this.reportcategoryPages = ((count % num == 0) ? (count / num) : (count / num + 1));
+				this.reportcategoryPages = ((count % categoriesPerPage == 0) ? (count / categoriesPerPage) : (count / categoriesPerPage + 1));
 				if (this.reportcategoryPages == 0)
 				{
 					this.reportcategoryPages = 1;
@@ -566,7 +566,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				{
 					// Index of the first category on this page. Page 2 of a 9-per-page grid starts
 					// at item 9.
-					int num2 = (currentPage - 1) * num;
+					int categoryIndex = (currentPage - 1) * categoriesPerPage;
 					for (int i = 0; i < rowDefinitions; i++)
 					{
 						for (int j = 0; j < columnDefinitions; j++)
@@ -581,16 +581,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 							else
 							{
 								// Stops the bottom row before its last two cells. The count of
-								// slots reached stays at cells-3, matching num.
+								// slots reached stays at cells-3, matching categoriesPerPage.
 								if (i == rowDefinitions - 1 && j == columnDefinitions - 2)
 								{
 									break;
 								}
-								if (num2 < count)
+								if (categoryIndex < count)
 								{
 									this.rad = (this.grdreportcategory.FindName("rad_" + i.ToString() + "_" + j.ToString()) as RadioButton);
-									this.rad.Content = JsonModellist[num2].rcname;
-									this.rad.Tag = JsonModellist[num2].rcid + "," + JsonModellist[num2].classType;
+									this.rad.Content = JsonModellist[categoryIndex].rcname;
+									this.rad.Tag = JsonModellist[categoryIndex].rcid + "," + JsonModellist[categoryIndex].classType;
 									this.rad.IsChecked = new bool?(false);
 									if (i > 0)
 									{
@@ -598,11 +598,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 									}
 									(this.rad.Template.FindName("Count", this.rad) as TextBlock).SetBinding(TextBlock.TextProperty, new Binding("Count")
 									{
-										Source = Enumerable.FirstOrDefault<GetDishesTypeCountClass>(Enumerable.Where<GetDishesTypeCountClass>(this.GetDishesTypeCountListCls, (GetDishesTypeCountClass s) => s.RcId == JsonModellist[num2].rcid))
+										Source = Enumerable.FirstOrDefault<GetDishesTypeCountClass>(Enumerable.Where<GetDishesTypeCountClass>(this.GetDishesTypeCountListCls, (GetDishesTypeCountClass s) => s.RcId == JsonModellist[categoryIndex].rcid))
 									});
 									(this.rad.Template.FindName("bddishe", this.rad) as Border).SetBinding(UIElement.VisibilityProperty, new Binding("IsView")
 									{
-										Source = Enumerable.FirstOrDefault<GetDishesTypeCountClass>(Enumerable.Where<GetDishesTypeCountClass>(this.GetDishesTypeCountListCls, (GetDishesTypeCountClass s) => s.RcId == JsonModellist[num2].rcid))
+										Source = Enumerable.FirstOrDefault<GetDishesTypeCountClass>(Enumerable.Where<GetDishesTypeCountClass>(this.GetDishesTypeCountListCls, (GetDishesTypeCountClass s) => s.RcId == JsonModellist[categoryIndex].rcid))
 									});
 								}
 								else
@@ -617,14 +617,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 								}
 								// Counts only the cells that were filled or blanked. Cell 0_0 does
 								// not advance the list index.
-								num2++;
+								categoryIndex++;
 							}
 						}
 					}
 					// The trailing button area is shown only when every category fits on page 1.
 					if (currentPage == 1)
 					{
-						if (count <= num)
+						if (count <= categoriesPerPage)
 						{
 							this.grdReportCategoryLastOneVisibility(true);
 						}

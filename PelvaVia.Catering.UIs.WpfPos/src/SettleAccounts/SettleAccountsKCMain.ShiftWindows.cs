@@ -192,13 +192,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 			// A dish counts as reversed only if some row's backbilldetailedid equals its
 			// billdetailedid; the first ordered, non-reversal row without such a row makes this
 			// false.
-			var result = SAM_MenuModel.list.Where(s => s.alreadyorderdishes == 1 && s.backbilldetailedid == "");
+			var orderedRows = SAM_MenuModel.list.Where(s => s.alreadyorderdishes == 1 && s.backbilldetailedid == "");
 			// Reversal rows are the ones carrying a non-empty backbilldetailedid pointing back at
 			// the original dish.
-			var result1 = SAM_MenuModel.list.Where(s => s.backbilldetailedid != "");
-			foreach (var item in result)
+			var reversalRows = SAM_MenuModel.list.Where(s => s.backbilldetailedid != "");
+			foreach (var item in orderedRows)
 			{
-				if (result1.Where(s => s.backbilldetailedid == item.billdetailedid).Count() == 0)
+				if (reversalRows.Where(s => s.backbilldetailedid == item.billdetailedid).Count() == 0)
 				{
 					return false;
 				}
