@@ -259,11 +259,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     }
                 }
 
-                foreach (var item in pmids)
+                foreach (var pmid in pmids)
                 {
-                    foreach (var item1 in pmids_all)
+                    foreach (var paidPmid in pmids_all)
                     {
-                        if (item == item1)
+                        if (pmid == paidPmid)
                         {
                             return true;//有第三方扫码支付存在退款要等退款
                         }

@@ -405,22 +405,22 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         textBox.Text = textBox.Text.Remove(textBox.Text.Length - 1);
                         textBox.Select(textBox.Text.Length, 0);
                     }
-                    double result = 0.0;
-                    double.TryParse(textBox.Text.Trim(), out result);
-                    pmrp.PayAmount = result;
-                    pmrp.originalamount = result;
+                    double amount = 0.0;
+                    double.TryParse(textBox.Text.Trim(), out amount);
+                    pmrp.PayAmount = amount;
+                    pmrp.originalamount = amount;
                 }
                 else
                 {
-                    double result2 = 0.0;
+                    double receiptsAmount = 0.0;
                     if (txtReceipts.Text.Trim().Length > 0)
                     {
-                        double.TryParse(txtReceipts.Text.Trim(), out result2);
+                        double.TryParse(txtReceipts.Text.Trim(), out receiptsAmount);
                     }
-                    double result3 = 0.0;
-                    double.TryParse(textBox.Text.Trim(), out result3);
-                    pmrp.PayAmount = result3;
-                    pmrp.originalamount = result3;
+                    double amount = 0.0;
+                    double.TryParse(textBox.Text.Trim(), out amount);
+                    pmrp.PayAmount = amount;
+                    pmrp.originalamount = amount;
                 }
                 // The stored-pay share is recomputed from the new amount before Change
                 // recalculates the totals.
@@ -692,21 +692,21 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// </summary>
         private void PostUpdatePaymentList()
         {
-            string text = "";
-            string text2 = "";
+            string msg = "";
+            string code = "";
             List<PaymentListItem> paymentListItems = GetCheckOutPaymentList(false, true).ToList();
             UpdateDeposit(paymentListItems);
             ApiModel apiModel = new OperateService().UpdatePaymentList(SAM_MenuModel.billid, Public.LoginId, paymentListItems, true);
             if (apiModel != null)
             {
-                text = apiModel.msg;
-                text2 = apiModel.code;
+                msg = apiModel.msg;
+                code = apiModel.code;
             }
             // An empty code, which includes a null response, is also treated as failure and shows
             // the toast.
-            if (text2 != "0")
+            if (code != "0")
             {
-                Toast.makeText(mainGrid, text).show();
+                Toast.makeText(mainGrid, msg).show();
             }
         }
 

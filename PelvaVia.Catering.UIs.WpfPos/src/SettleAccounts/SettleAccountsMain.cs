@@ -318,9 +318,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 									{
 										// A null dporderid and an empty one are treated as the
 										// same, so either form matches.
-										string text = string.IsNullOrEmpty(payMethodResultPanel.dporderid) ? "" : payMethodResultPanel.dporderid;
-										string text2 = string.IsNullOrEmpty(OnPaymentListItemList[i].dporderid) ? "" : OnPaymentListItemList[i].dporderid;
-										if (payMethodResultPanel.PayMethodModel.pmid == OnPaymentListItemList[i].pmid && payMethodResultPanel.PayMethodModel.pmtype == OnPaymentListItemList[i].pmtype && payMethodResultPanel.MobilePayTradeNo == OnPaymentListItemList[i].serialno && payMethodResultPanel.PayAmount == OnPaymentListItemList[i].price && payMethodResultPanel.CouponId == OnPaymentListItemList[i].couponId && payMethodResultPanel.payremark == OnPaymentListItemList[i].payremark && text == text2)
+										string panelDporderid = string.IsNullOrEmpty(payMethodResultPanel.dporderid) ? "" : payMethodResultPanel.dporderid;
+										string listDporderid = string.IsNullOrEmpty(OnPaymentListItemList[i].dporderid) ? "" : OnPaymentListItemList[i].dporderid;
+										if (payMethodResultPanel.PayMethodModel.pmid == OnPaymentListItemList[i].pmid && payMethodResultPanel.PayMethodModel.pmtype == OnPaymentListItemList[i].pmtype && payMethodResultPanel.MobilePayTradeNo == OnPaymentListItemList[i].serialno && payMethodResultPanel.PayAmount == OnPaymentListItemList[i].price && payMethodResultPanel.CouponId == OnPaymentListItemList[i].couponId && payMethodResultPanel.payremark == OnPaymentListItemList[i].payremark && panelDporderid == listDporderid)
 										{
 											if (payMethodResultPanel.PayMethodModel.pmtype == PelvaVia.Catering.UIs.PublicForms.PublicClass.MEMBERE_TYPE_ID)
 											{
