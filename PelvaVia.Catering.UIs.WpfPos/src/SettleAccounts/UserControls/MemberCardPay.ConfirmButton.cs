@@ -87,15 +87,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                     // A DIY-denomination dish voucher deducts a percentage of the
                                     // dish price. Example: Pricea 40 with discountRate 80 deducts
                                     // 40 × (1 − 0.8) = 8.
-                                    double num = current.DisheInfo.Pricea * (1.0 - current.discountRate * 0.01);
-                                    CouponsDishesMoney += num;
-                                    CouponsDishesMoneyForCrm += num;
+                                    double deduction = current.DisheInfo.Pricea * (1.0 - current.discountRate * 0.01);
+                                    CouponsDishesMoney += deduction;
+                                    CouponsDishesMoneyForCrm += deduction;
                                     // Only dishes whose EnableCouponPriceFlag is 0 count toward
                                     // the enable-money total. That total is reported separately as
                                     // CashForDishesCouponsEnable.
                                     if (current.DisheInfo.EnableCouponPriceFlag == 0)
                                     {
-                                        CouponsDisheeEnableMoney += num;
+                                        CouponsDisheeEnableMoney += deduction;
                                     }
                                 }
                                 else
@@ -182,7 +182,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     // the fast-food check below reads it.
                     this.cpqLit = new List<PelvaVia.Catering.Models.Requests.couponsusedClass>();
                     this.cpqLit.AddRange(co);
-                    double num2 = this.RefreshMenu(activityInfo, this.memberpricetype, out this._olist, true);
+                    double refreshedTotal = this.RefreshMenu(activityInfo, this.memberpricetype, out this._olist, true);
                     // On the fast-food table, if any vouchers are in play, the refreshed menu is
                     // copied into the shared checkout preview request and the menu is refreshed a
                     // second time. The second total then reflects that request.
@@ -198,9 +198,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             dishes.dishesApiClass.StaticcheckOutPreviewCls.orderdishesreq = new PelvaVia.Catering.Models.Requests.disheslistClass();
                         }
                         dishes.dishesApiClass.StaticcheckOutPreviewCls.orderdishesreq.dishesList = list;
-                        num2 = this.RefreshMenu(activityInfo, this.memberpricetype, out this._olist, true);
+                        refreshedTotal = this.RefreshMenu(activityInfo, this.memberpricetype, out this._olist, true);
                     }
-                    this.TotalConsume = num2;
+                    this.TotalConsume = refreshedTotal;
                     this.BillInfoSetexpandsaleAndchangeamount(this._olist);
                     this.InitUse();
                     List<PelvaVia.Catering.Models.Returns.ActivityInfo> mainlist = new List<PelvaVia.Catering.Models.Returns.ActivityInfo>();
@@ -374,22 +374,22 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             if (this.OnPaySuccessful != null)
             {
-                double num3;
+                double useBalance;
                 // An empty or unparsable balance or points field is treated as 0, because a failed
                 // TryParse leaves the value at 0.
-                double.TryParse(this.txtUseBalance.Text.Trim(), out num3);
-                double num4;
-                double.TryParse(this.txtUseCredit.Text.Trim(), out num4);
+                double.TryParse(this.txtUseBalance.Text.Trim(), out useBalance);
+                double useCredit;
+                double.TryParse(this.txtUseCredit.Text.Trim(), out useCredit);
                 // PayMoney is everything the card covers: balance, points, cash vouchers and dish
                 // vouchers, rounded to cents with halves away from zero.
-                this.PayMoney = System.Math.Round(num3 + num4 + this.CouponsCashMoney + this.CouponsDishesMoney, 2, System.MidpointRounding.AwayFromZero);
+                this.PayMoney = System.Math.Round(useBalance + useCredit + this.CouponsCashMoney + this.CouponsDishesMoney, 2, System.MidpointRounding.AwayFromZero);
                 // The overage check applies only when balance or points are entered and the card
                 // has IsLimitMoney of 0. Both sides are rounded to cents before comparing, so
                 // float noise cannot trip it. Example: balance 50 + points 0 + cash vouchers 20 +
                 // dish vouchers 0 gives PayMoney 70. With dNoConsume 0, TotalConsume 80 and
                 // ChangeAmount 15, the outstanding amount is 65, so 70 > 65 shows the toast and
                 // nothing is paid.
-                if ((num3 > 0.0 || num4 > 0.0) && System.Math.Round(this.PayMoney - this.dNoConsume, 2, System.MidpointRounding.AwayFromZero) > System.Math.Round(this.TotalConsume - this.ChangeAmount, 2, System.MidpointRounding.AwayFromZero) && this.Source.IsLimitMoney == 0)
+                if ((useBalance > 0.0 || useCredit > 0.0) && System.Math.Round(this.PayMoney - this.dNoConsume, 2, System.MidpointRounding.AwayFromZero) > System.Math.Round(this.TotalConsume - this.ChangeAmount, 2, System.MidpointRounding.AwayFromZero) && this.Source.IsLimitMoney == 0)
                 {
                     Toast.makeText(this.mainWrap, System.Windows.Application.Current.TryFindResource("str_Thepaymentamountcannotbegreaterthantheoutstandingamount").ToString()).show();
                 }
@@ -417,8 +417,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     dealPreviewRequest.gift_coupons_ids = this.CouponsForDishesSelectIds.ToArray();
                     dealPreviewRequest.shop_id = this.WshShopId;
                     // The balance is sent in cents. Example: 45.5 becomes 4550.
-                    dealPreviewRequest.sub_balance = System.Convert.ToInt32(num3 * 100.0);
-                    dealPreviewRequest.sub_credit = System.Convert.ToInt32(num4);
+                    dealPreviewRequest.sub_balance = System.Convert.ToInt32(useBalance * 100.0);
+                    dealPreviewRequest.sub_credit = System.Convert.ToInt32(useCredit);
                     dealPreviewRequest.products = this.products;
                     if (!string.IsNullOrEmpty(this.TableName))
                     {
@@ -439,14 +439,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     paySuccessfulResultInfo.ChargeReturnCredit = this.UserAccount.charge_return_credit;
                     paySuccessfulResultInfo.MemberName = this.UserAccount.name;
                     paySuccessfulResultInfo.MemberPhone = this.MemberPhone;
-                    paySuccessfulResultInfo.CashForBalance = num3;
+                    paySuccessfulResultInfo.CashForBalance = useBalance;
                     paySuccessfulResultInfo.CashForCoupons = this.CouponsCashMoney;
                     paySuccessfulResultInfo.CashForCouponsStoredPay = this.CouponsCashMoneySale_money;
                     paySuccessfulResultInfo.CashForDishesCoupons = this.CouponsDishesMoney;
                     paySuccessfulResultInfo.CashForDishesCouponsStoredPay = this.CouponsDishesMoneySale_money;
                     paySuccessfulResultInfo.AcCashForDishesCoupons = this.CouponsDishesMoneyForCrm;
                     paySuccessfulResultInfo.CashForDishesCouponsEnable = this.CouponsDisheeEnableMoney;
-                    paySuccessfulResultInfo.CashForCredit = num4;
+                    paySuccessfulResultInfo.CashForCredit = useCredit;
                     paySuccessfulResultInfo.MemberFavorable = this.MemberFavorable;
                     paySuccessfulResultInfo.DealPreviewBizContent = dealPreviewRequest;
                     paySuccessfulResultInfo.MemberGradeName = ((this.UserAccount != null) ? this.UserAccount.grade_name : "");
@@ -477,17 +477,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         {
                             if (current.IsDiyDeno)
                             {
-                                double num5 = current.DisheInfo.Pricea * (1.0 - current.discountRate * 0.01);
-                                memberModel_Coupon.dishesCouponMoneyForCrm = num5;
-                                memberModel_Coupon.dishesCouponMoney = num5;
+                                double dishDeduction = current.DisheInfo.Pricea * (1.0 - current.discountRate * 0.01);
+                                memberModel_Coupon.dishesCouponMoneyForCrm = dishDeduction;
+                                memberModel_Coupon.dishesCouponMoney = dishDeduction;
                             }
                             else
                             {
                                 if (current.DisheInfo.Pricea > (double)current.AcDenomination)
                                 {
-                                    double num5 = (double)current.AcDenomination;
-                                    memberModel_Coupon.dishesCouponMoneyForCrm = num5;
-                                    memberModel_Coupon.dishesCouponMoney = num5;
+                                    double dishDeduction = (double)current.AcDenomination;
+                                    memberModel_Coupon.dishesCouponMoneyForCrm = dishDeduction;
+                                    memberModel_Coupon.dishesCouponMoney = dishDeduction;
                                 }
                                 else
                                 {

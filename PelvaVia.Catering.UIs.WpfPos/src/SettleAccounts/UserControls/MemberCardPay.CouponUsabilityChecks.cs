@@ -309,41 +309,41 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                 {
                     if (dishess.toppings != null)
                     {
-                        double num = 0.0;
+                        double toppingsAmount = 0.0;
                         foreach (Toppings topping in dishess.toppings)
                         {
                             // The topping amount is computed against the dish count, so the result
                             // is treated as a per-unit figure.
-                            num += WindowCommon.getTpreceivableamount(topping, dishess.count, false);
+                            toppingsAmount += WindowCommon.getTpreceivableamount(topping, dishess.count, false);
                         }
 
-                        checkCouponCanuseProductsModel.price += Convert.ToInt32(num * 100.0);
+                        checkCouponCanuseProductsModel.price += Convert.ToInt32(toppingsAmount * 100.0);
                     }
                 }
                 else
                 {
-                    double num2 = 0.0;
-                    foreach (getMenuByTableMenuListItem item2 in (from a in dishesListTmp
+                    double subItemsAmount = 0.0;
+                    foreach (getMenuByTableMenuListItem subItem in (from a in dishesListTmp
                                                                   where a.packagezfflag != 0 && a.packageitemid == dishess.billdetailedid
                                                                   select a).ToList())
                     {
-                        if (item2.rpjiajiaamount > 0.0)
+                        if (subItem.rpjiajiaamount > 0.0)
                         {
                             // A sub-item's markup covers the whole package quantity, so it is
                             // divided by the package count to get a per-unit value. For example,
                             // 6.00 over 3 packages adds 2.00.
-                            num2 += item2.rpjiajiaamount / dishess.count;
+                            subItemsAmount += subItem.rpjiajiaamount / dishess.count;
                         }
 
-                        if (item2.toppings != null && item2.toppings.Count > 0)
+                        if (subItem.toppings != null && subItem.toppings.Count > 0)
                         {
-                            double num3 = 0.0;
-                            foreach (Toppings topping2 in item2.toppings)
+                            double subToppingsAmount = 0.0;
+                            foreach (Toppings topping2 in subItem.toppings)
                             {
-                                num3 += WindowCommon.getTpreceivableamount(topping2, dishess.count, false);
+                                subToppingsAmount += WindowCommon.getTpreceivableamount(topping2, dishess.count, false);
                             }
 
-                            num2 += num3;
+                            subItemsAmount += subToppingsAmount;
                         }
                     }
 
@@ -351,15 +351,15 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                     // spellfooddetailedid is set on both the package and the sub-item.
                     if (!string.IsNullOrEmpty(dishess.spellfooddetailedid))
                     {
-                        foreach (getMenuByTableMenuListItem item3 in (from a in dishesListTmp
+                        foreach (getMenuByTableMenuListItem subItem in (from a in dishesListTmp
                                                                       where a.packagezfflag != 0 && a.packageitemid == dishess.billdetailedid && !string.IsNullOrEmpty(a.spellfooddetailedid) && a.orderPractices.Count > 0
                                                                       select a).ToList())
                         {
-                            num2 += item3.orderPractices.Sum((disheprice c) => c.practiceamount);
+                            subItemsAmount += subItem.orderPractices.Sum((disheprice c) => c.practiceamount);
                         }
                     }
 
-                    checkCouponCanuseProductsModel.price += Convert.ToInt32(num2 * 100.0);
+                    checkCouponCanuseProductsModel.price += Convert.ToInt32(subItemsAmount * 100.0);
                 }
 
                 // The cast truncates, so a fractional count below 1 (such as 0.5) gives 0 and the
@@ -613,34 +613,34 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                 }
             }
 
-            List<int> list2 = new List<int>();
+            List<int> usedPmids = new List<int>();
             // double.Parse on non-numeric text throws, which lands in the catch as not usable.
             if (!string.IsNullOrEmpty(txtUseCredit.Text) && double.Parse(txtUseCredit.Text) > 0.0)
             {
-                list2.Add(1001);
+                usedPmids.Add(1001);
             }
 
             if (!string.IsNullOrEmpty(txtUseBalance.Text) && double.Parse(txtUseBalance.Text) > 0.0)
             {
-                list2.Add(1003);
+                usedPmids.Add(1003);
             }
 
             if ((from s in UsedCouponList
                  where s.CouponType == 1
                  select s).Count() > 0)
             {
-                list2.Add(1002);
+                usedPmids.Add(1002);
             }
 
             if ((from s in UsedCouponList
                  where s.CouponType == 2
                  select s).Count() > 0)
             {
-                list2.Add(802);
+                usedPmids.Add(802);
             }
 
             // _olist[0] must exist; an empty order list throws and returns false.
-            ApiModel<string> apiModel = new MemberService().ValidateCouponused(_olist[0].billid, list, list2, true);
+            ApiModel<string> apiModel = new MemberService().ValidateCouponused(_olist[0].billid, list, usedPmids, true);
             if (apiModel != null && apiModel.code == "0")
             {
                 return true;

@@ -195,17 +195,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             lbl_consume.Content = Source.IsCollectDeposit == 1 ? (money - Source.depositMoney).ToString("0.00") : money.ToString("0.00");
             employees.Add(new Employee() {emp_avatar=result.useepphoto,emp_code = result.useepno,emp_name=result.useepname,emp_role = 1 });
             products = new List<ProductsInfo>();
-            foreach (getMenuByTableMenuListItem list1 in result.list) {
+            foreach (getMenuByTableMenuListItem menuItem in result.list) {
                 // Package parent rows and plain dishes are sent; package sub-items are left out
                 // unless ismealmark is 2, so they are not counted twice.
-                if (list1.packagezfflag <= 0 || list1.ismealmark == 2) {
+                if (menuItem.packagezfflag <= 0 || menuItem.ismealmark == 2) {
                     ProductsInfo product = new ProductsInfo();
-                    product.id = list1.dishesid.ToString();
-                    product.name = list1.dishesname;
-                    product.no = list1.dishesno;
-                    product.num = list1.count.ToString();
+                    product.id = menuItem.dishesid.ToString();
+                    product.name = menuItem.dishesname;
+                    product.no = menuItem.dishesno;
+                    product.num = menuItem.count.ToString();
                     // Unit price in cents, e.g. 38.5 becomes 3850.
-                    product.price = Convert.ToInt32(list1.pricea * 100);
+                    product.price = Convert.ToInt32(menuItem.pricea * 100);
                     product.is_activity = 2;
                     products.Add(product);
                 }

@@ -1091,9 +1091,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 {
                     isPayReverseSuccess = false;
                     System.Threading.Thread.Sleep(5000);
-                    string str8;
-                    string str9 = string.Empty;
-                    if (this.iPay.PayRefund(tradeNo, Paytotalfee, this.iPay is PayCenter ? PelvaVia.Catering.UIs.PublicForms.PublicClass.CreateTradeNo(CurrentPaymentType, BillNo.Substring(BillNo.Length - 3, 3)) : tradeNo, Paytotalfee, BillNo, payTypeInfo, currentPaymentType, out msg, out code, out str8, out str9, out this.receipt_amount, false))
+                    string resultCode;
+                    string recall = string.Empty;
+                    if (this.iPay.PayRefund(tradeNo, Paytotalfee, this.iPay is PayCenter ? PelvaVia.Catering.UIs.PublicForms.PublicClass.CreateTradeNo(CurrentPaymentType, BillNo.Substring(BillNo.Length - 3, 3)) : tradeNo, Paytotalfee, BillNo, payTypeInfo, currentPaymentType, out msg, out code, out resultCode, out recall, out this.receipt_amount, false))
                     {
                         WriteLog(string.Format(Application.Current.TryFindResource("str_Revoked0timesandrevokedsuccessfully").ToString(), b + 1));
                         msg = Application.Current.TryFindResource("str_Paymentcancellationwassuccessful").ToString();
@@ -1107,7 +1107,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             isPayReverseShow = true;
                             break;
                         }
-                        else if (str9 == "N")
+                        else if (recall == "N")
                         {
                             break;
                         }
