@@ -294,7 +294,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         private delegate void delegateLoadBillInfo(List<BillDetailInfo> billInfo);
         private void LoadBillInfo(List<BillDetailInfo> billInfo)
         {
-            List<BillInfoBind> list1 = new List<BillInfoBind>();
+            List<BillInfoBind> billRows = new List<BillInfoBind>();
             BillInfoBind bind;
             foreach (BillDetailInfo bi in billInfo)
             {
@@ -311,11 +311,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 bind.value3 = bi.sendtime.ToString("HH:mm:ss");
                 bind.value4 = bi.useepname;
-                list1.Add(bind);
+                billRows.Add(bind);
             }
-            dgBillInfo.DataContext = list1;
+            dgBillInfo.DataContext = billRows;
             bind = new BillInfoBind();
-            list1=new List<BillInfoBind>();
+            billRows=new List<BillInfoBind>();
         }
         private void btn_ok_Click(object sender, RoutedEventArgs e)
         {

@@ -756,12 +756,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         Selection GetSelection(PasswordBox pb)
         {
             Selection selection = new Selection();
-            object obj = pb.GetType().GetProperty("Selection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pb, null);
-            object obj2 = obj.GetType().BaseType.GetField("_textSegments", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
-            object obj3 = (from object o in (System.Collections.IEnumerable)obj2 select o).FirstOrDefault();
-            object ostart = obj3.GetType().GetProperty("Start", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj3, null);
+            object selectionObject = pb.GetType().GetProperty("Selection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pb, null);
+            object textSegments = selectionObject.GetType().BaseType.GetField("_textSegments", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(selectionObject);
+            object firstSegment = (from object o in (System.Collections.IEnumerable)textSegments select o).FirstOrDefault();
+            object ostart = firstSegment.GetType().GetProperty("Start", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(firstSegment, null);
             selection.start = (int)ostart.GetType().GetProperty("Offset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ostart, null);
-            object oend = obj3.GetType().GetProperty("End", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj3, null);
+            object oend = firstSegment.GetType().GetProperty("End", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(firstSegment, null);
             selection.length = ((int)ostart.GetType().GetProperty("Offset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(oend, null)) - selection.start;
             return selection;
         }
@@ -1546,7 +1546,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         commitAll = true;
                         Api.WriteLog("结账-会员交易提交", string.Format("bizid：{0}，cno：{1}，交易提交成功。", item.biz_id, item.cno));
 
-                        foreach (var item2 in Parms.PaySuccessfulResultInfoList)
+                        foreach (var resultInfo in Parms.PaySuccessfulResultInfoList)
                         {
                             int yzorwsh = Public.yzorwsh;
 
@@ -1555,18 +1555,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             // or QR number together with the same biz_id.
                             if (yzorwsh == 7)
                             {
-                                if ((item2.CardNumber == item.cno|| item2.MemQcNo == item.cno) && item2.DealPreviewBizContent.biz_id == item.biz_id)
+                                if ((resultInfo.CardNumber == item.cno|| resultInfo.MemQcNo == item.cno) && resultInfo.DealPreviewBizContent.biz_id == item.biz_id)
                                 {
-                                    SetPaySuccessfulResultInfo(stored_pay, stored_sale_pay, credit, balance, item2);
+                                    SetPaySuccessfulResultInfo(stored_pay, stored_sale_pay, credit, balance, resultInfo);
                                 }
                             }
                             else
                             {
-                                if (item2.CardNumber == item.cno|| item2.MemQcNo == item.cno)
+                                if (resultInfo.CardNumber == item.cno|| resultInfo.MemQcNo == item.cno)
                                 {
-                                    if (item2.DealPreviewBizContent.biz_id == item.biz_id)
+                                    if (resultInfo.DealPreviewBizContent.biz_id == item.biz_id)
                                     {
-                                        SetPaySuccessfulResultInfo(stored_pay, stored_sale_pay, credit, balance, item2);
+                                        SetPaySuccessfulResultInfo(stored_pay, stored_sale_pay, credit, balance, resultInfo);
                                     }
                                 }
 
@@ -1606,13 +1606,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                             {
                                                 chargeReceiptstat(item, Convert.ToInt32(stored_sale_pay), out omsg, out shop_total, out errorcodetmp);
                                             }
-                                            foreach (var item2 in Parms.PaySuccessfulResultInfoList)
+                                            foreach (var resultInfo in Parms.PaySuccessfulResultInfoList)
                                             {
-                                                if(item2.CardNumber == item.cno|| item2.MemQcNo == item.cno)
+                                                if(resultInfo.CardNumber == item.cno|| resultInfo.MemQcNo == item.cno)
                                                 {
-                                                    if (item2.DealPreviewBizContent.biz_id == item.biz_id)
+                                                    if (resultInfo.DealPreviewBizContent.biz_id == item.biz_id)
                                                     {
-                                                        item2.invoiceprice = shop_total;
+                                                        resultInfo.invoiceprice = shop_total;
                                                     }
                                                 }
                                             }
@@ -1622,13 +1622,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     case 7:
                                         if (Convert.ToInt32(stored_pay) > 0)
                                         {
-                                            foreach (var item2 in Parms.PaySuccessfulResultInfoList)
+                                            foreach (var resultInfo in Parms.PaySuccessfulResultInfoList)
                                             {
-                                                if (item2.CardNumber == item.cno || item2.MemQcNo == item.cno)
+                                                if (resultInfo.CardNumber == item.cno || resultInfo.MemQcNo == item.cno)
                                                 {
-                                                    if (item2.DealPreviewBizContent.biz_id == item.biz_id)
+                                                    if (resultInfo.DealPreviewBizContent.biz_id == item.biz_id)
                                                     {
-                                                        item2.invoiceprice = Convert.ToInt32(stored_sale_pay);
+                                                        resultInfo.invoiceprice = Convert.ToInt32(stored_sale_pay);
                                                     }
                                                 }
                                             }
@@ -1638,13 +1638,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             }
                             else
                             {
-                                foreach (var item2 in Parms.PaySuccessfulResultInfoList)
+                                foreach (var resultInfo in Parms.PaySuccessfulResultInfoList)
                                 {
-                                    if (item2.CardNumber == item.cno|| item2.MemQcNo == item.cno)
+                                    if (resultInfo.CardNumber == item.cno|| resultInfo.MemQcNo == item.cno)
                                     {
-                                        if (item2.DealPreviewBizContent.biz_id == item.biz_id)
+                                        if (resultInfo.DealPreviewBizContent.biz_id == item.biz_id)
                                         {
-                                            item2.invoiceprice = 0;
+                                            resultInfo.invoiceprice = 0;
                                         }
                                     }
                                 }
