@@ -180,7 +180,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                     // The tapped row itself is left alone here; ChangeToppingColor decides its
                     // state below.
-                    if ((object)DataGridChildSelectedItem != (object)cl)
+                    if (DataGridChildSelectedItem != cl)
                     {
                         Grid menuclItemEditGrid = (cl).FindName("orderEditGrid") as Grid;
                         if (cl.MenuCls.packageZfFlag == 0 && cl.MenuCls.packageFlag == 0)
@@ -292,7 +292,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 // topping-and-remark selection always refers to one dish.
                 if (beizhuList.Count > 0)
                 {
-                    if (beizhuList[0] != (object)ordercontrol)
+                    if (beizhuList[0] != ordercontrol)
                     {
                         beizhuList.Clear();
                     }
@@ -327,7 +327,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                     OrderControl cl = gdOrder.Children[i] as OrderControl;
 
-                    if ((object)DataGridChildSelectedItem != (object)cl)
+                    if (DataGridChildSelectedItem != cl)
                     {
                         Grid menuclItemEditGrid = (cl).FindName("orderEditGrid") as Grid;
                         if (cl.MenuCls.packageZfFlag == 0 && cl.MenuCls.packageFlag == 0)
@@ -422,7 +422,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 if (toppingsList.Count > 0)
                 {
                     Grid grdOrderTirem = ((toppingsList[0].Parent as StackPanel).Parent as Grid);
-                    if ((grdOrderTirem.Parent) != (object)ordercontrol)
+                    if (grdOrderTirem.Parent != ordercontrol)
                     {
                         toppingsList.Clear();
                     }
@@ -485,7 +485,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         continue;
                     }
                     OrderControl cl = gdOrder.Children[i] as OrderControl;
-                    if ((object)orderEdit != (object)cl)
+                    if (orderEdit != cl)
                     {
                         Grid menuclItemEditGrid = (cl).FindName("orderEditGrid") as Grid;
                         AllNone(menuclItemEditGrid);
@@ -588,7 +588,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     if (cl.MenuCls.packageFlag == 1 && cl.MenuCls.packagedetailedid == orderEdit.MenuCls.packagedetailedid)
                     {
                         Grid menuclItemEditGrid = (cl).FindName("orderEditGrid") as Grid;
-                        if ((object)menuclItemEditGrid != null)
+                        if (menuclItemEditGrid != null)
                         {
                             menuclItemEditGrid.Background = new SolidColorBrush(colorf2f385);
                         }
@@ -612,7 +612,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     if (cl.MenuCls.packageZfFlag != 0 && cl.MenuCls.packagedetailedid == orderEdit.MenuCls.packagedetailedid)
                     {
                         Grid menuclItemEditGrid = (cl).FindName("orderEditGrid") as Grid;
-                        if ((object)menuclItemEditGrid != null)
+                        if (menuclItemEditGrid != null)
                         {
                             menuclItemEditGrid.Background = new SolidColorBrush(colorf2f385);
                         }
@@ -689,7 +689,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     if (item is PayMethodResultPanel)
                     {
                         PayMethodResultPanel DataGridChildEditGrid = item as PayMethodResultPanel;
-                        if ((object)DataGridChildEditGrid == null)
+                        if (DataGridChildEditGrid == null)
                         {
                             continue;
                         }
@@ -705,7 +705,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         if (item is MemberCardPayResultPanel)
                         {
                             MemberCardPayResultPanel DataGridChildEditGrid = item as MemberCardPayResultPanel;
-                            if ((object)DataGridChildEditGrid != null)
+                            if (DataGridChildEditGrid != null)
                             {
                                 Grid menuclItemEditGrid = DataGridChildEditGrid.FindName("gdmain") as Grid;
                                 if (menuclItemEditGrid.Background.ToString() == colorf2f385.ToString())
@@ -725,10 +725,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     if (sender is PayMethodResultPanel)
                     {
                         PayMethodResultPanel DataGridChildEditGrid = sender as PayMethodResultPanel;
-                        if ((object)DataGridChildEditGrid != null)
+                        if (DataGridChildEditGrid != null)
                         {
                             Grid menuclItemEditGrid = (DataGridChildEditGrid).FindName("gdmain") as Grid;
-                            if ((object)menuclItemEditGrid != null)
+                            if (menuclItemEditGrid != null)
                             {
                                 PayMethodSelection = DataGridChildEditGrid;
                                 menuclItemEditGrid.Background = new SolidColorBrush(colorf2f385);
@@ -743,10 +743,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         if (sender is MemberCardPayResultPanel)
                         {
                             MemberCardPayResultPanel DataGridChildEditGrid = sender as MemberCardPayResultPanel;
-                            if ((object)DataGridChildEditGrid != null)
+                            if (DataGridChildEditGrid != null)
                             {
                                 Grid menuclItemEditGrid = (DataGridChildEditGrid).FindName("gdmain") as Grid;
-                                if ((object)menuclItemEditGrid != null)
+                                if (menuclItemEditGrid != null)
                                 {
                                     PayMethodSelection = DataGridChildEditGrid;
                                     menuclItemEditGrid.Background = new SolidColorBrush(colorf2f385);
