@@ -105,19 +105,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                     // voucher, CouponsDishesMoney takes the price but the CRM
                                     // total still takes the full denomination. Example: dish 25,
                                     // voucher 30 adds 25 locally and 30 for CRM.
-                                    if (current.DisheInfo.Pricea > (double)current.AcDenomination)
+                                    if (current.DisheInfo.Pricea > current.AcDenomination)
                                     {
-                                        CouponsDishesMoney += (double)current.AcDenomination;
-                                        CouponsDishesMoneyForCrm += (double)current.AcDenomination;
+                                        CouponsDishesMoney += current.AcDenomination;
+                                        CouponsDishesMoneyForCrm += current.AcDenomination;
                                         if (current.DisheInfo.EnableCouponPriceFlag == 0)
                                         {
-                                            CouponsDisheeEnableMoney += (double)current.AcDenomination;
+                                            CouponsDisheeEnableMoney += current.AcDenomination;
                                         }
                                     }
                                     else
                                     {
                                         CouponsDishesMoney += current.DisheInfo.Pricea;
-                                        CouponsDishesMoneyForCrm += (double)current.AcDenomination;
+                                        CouponsDishesMoneyForCrm += current.AcDenomination;
                                         if (current.DisheInfo.EnableCouponPriceFlag == 0)
                                         {
                                             CouponsDisheeEnableMoney += current.DisheInfo.Pricea;
@@ -340,7 +340,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                         {
                                             memberCouponModel.CouponId
                                         },
-                                        price = (memberCouponModel.IsDiyDeno ? System.Convert.ToInt32(memberCouponModel.DisheInfo.Pricea * (1.0 - memberCouponModel.discountRate * 0.01) * 100.0) : System.Convert.ToInt32((double)memberCouponModel.AcDenomination * 100.0))
+                                        price = (memberCouponModel.IsDiyDeno ? System.Convert.ToInt32(memberCouponModel.DisheInfo.Pricea * (1.0 - memberCouponModel.discountRate * 0.01) * 100.0) : System.Convert.ToInt32(memberCouponModel.AcDenomination * 100.0))
                                     });
                                 }
                                 j++;
@@ -460,7 +460,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     foreach (PelvaVia.Catering.Models.Member.MemberCouponModel current in this.UsedCouponList)
                     {
                         PelvaVia.Catering.Models.Member.MemberModel_Coupon memberModel_Coupon = new PelvaVia.Catering.Models.Member.MemberModel_Coupon();
-                        memberModel_Coupon.deno = (double)current.AcDenomination;
+                        memberModel_Coupon.deno = current.AcDenomination;
                         memberModel_Coupon.enable_amount = (double)current.EnableAmount;
                         memberModel_Coupon.couponId = current.CouponId;
                         memberModel_Coupon.title = current.CouponsTitle;
@@ -483,16 +483,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             }
                             else
                             {
-                                if (current.DisheInfo.Pricea > (double)current.AcDenomination)
+                                if (current.DisheInfo.Pricea > current.AcDenomination)
                                 {
-                                    double dishDeduction = (double)current.AcDenomination;
+                                    double dishDeduction = current.AcDenomination;
                                     memberModel_Coupon.dishesCouponMoneyForCrm = dishDeduction;
                                     memberModel_Coupon.dishesCouponMoney = dishDeduction;
                                 }
                                 else
                                 {
                                     memberModel_Coupon.dishesCouponMoney = current.DisheInfo.Pricea;
-                                    memberModel_Coupon.dishesCouponMoneyForCrm = (double)current.AcDenomination;
+                                    memberModel_Coupon.dishesCouponMoneyForCrm = current.AcDenomination;
                                 }
                             }
                         }
