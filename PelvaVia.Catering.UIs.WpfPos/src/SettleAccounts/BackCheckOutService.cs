@@ -127,7 +127,7 @@ namespace BackCheckout
                         
                         // A group-buy coupon with no member attached is repealed through the
                         // coupon service. A biz_id is sent only when yzorwsh is 7.
-                        if (item.pmtype == 2 && string.IsNullOrEmpty(item.memberno))
+                        if (item.pmtype == PublicClass.MEMBERE_TYPE_ID && string.IsNullOrEmpty(item.memberno))
                         {
                             // Remembering this serialno stops a following member row with the same
                             // serialno from being cancelled again.
@@ -167,7 +167,7 @@ namespace BackCheckout
                         // Member consumption is cancelled once per serialno. Rows whose serialno
                         // matches the one just handled are skipped, because the first row already
                         // recorded them.
-                        if ((item.pmtype == 2 && !string.IsNullOrEmpty(item.memberno)) && serialnoStrOldNew != serialnoStrOld)
+                        if ((item.pmtype == PublicClass.MEMBERE_TYPE_ID && !string.IsNullOrEmpty(item.memberno)) && serialnoStrOldNew != serialnoStrOld)
                         {
                             serialnoStrOld = serialnoStrOldNew;
                             string gatewayPhone = "";
@@ -197,7 +197,7 @@ namespace BackCheckout
                             // Builds one refund record for every positive-priced row of this
                             // member deal, so that a split member payment is logged in full. Rows
                             // with a price of zero or less are left out.
-                            foreach (PaymentListItem dealRow in list.Where((PaymentListItem o) => o.pmtype == 2 && !string.IsNullOrEmpty(item.memberno) && o.serialno == serialnoStrOld && o.price > 0.0).ToList())
+                            foreach (PaymentListItem dealRow in list.Where((PaymentListItem o) => o.pmtype == PublicClass.MEMBERE_TYPE_ID && !string.IsNullOrEmpty(item.memberno) && o.serialno == serialnoStrOld && o.price > 0.0).ToList())
                             {
                                 refundRecords.Add(new insertRefundRecorditem
                                 {
@@ -216,7 +216,7 @@ namespace BackCheckout
                             continue;
                         }
                         bool refunded;
-                        if (item.pmtype == 3)
+                        if (item.pmtype == PublicClass.MOBILE_TYPE_ID)
                         {
                             string msg4, code4, resultCode4, recallCode;
                             double receiptAmount = 0.0;
@@ -399,7 +399,7 @@ namespace BackCheckout
                             // skipped. No refund and no record are made for it.
                             continue;
                         }
-                        if (item.pmtype == 4)
+                        if (item.pmtype == PublicClass.QITAQUAN_TYPE_ID)
                         {
                             // pmtype 4 is a group-buy voucher. It is routed by pmid to ShanHui,
                             // the new Meituan coupon service or Tiktok. Any other pmid is reported
@@ -498,7 +498,7 @@ namespace BackCheckout
                             WriteLog("团购券撤销失败，不是新美大、不是抖音、不是闪惠");
                             continue;
                         }
-                        if (item.pmtype == 6)
+                        if (item.pmtype == PublicClass.GZXF_TYPE_ID)
                         {
                             // A credit-account cancel works on the whole bill, not on this payment
                             // row. Several credit rows on one bill each send the same cancel.
@@ -524,7 +524,7 @@ namespace BackCheckout
                             PostinsertRefundRecord(refundRecords, orderNo, 1, item.gzcompany, item.gzcustom, item.gzphone, "", "", "", "", orderNo, "");
                             continue;
                         }
-                        if (item.pmtype == 7)
+                        if (item.pmtype == PublicClass.BANK_TYPE_ID)
                         {
                             // pmtype 7 pmid 11 is an ICBC QR refund. pmid 22 and 23 open a refund
                             // window. Any other pmid is skipped with nothing recorded.
@@ -603,7 +603,7 @@ namespace BackCheckout
 
                             continue;
                         }
-                        if (item.pmtype == 13)
+                        if (item.pmtype == PublicClass.KUAICHONG_TYPE_ID)
                         {
                             // The same msg output that is shown for the bill reversal is
                             // overwritten here with the card service message, and later branches
@@ -634,7 +634,7 @@ namespace BackCheckout
 
                         // Payment types with no refund channel (for example cash) get a record
                         // without any external call.
-                        if (item.pmtype != 2 && item.pmtype != 3 && item.pmtype != 4 && item.pmtype != 6 && item.pmtype != 7 && item.pmtype != 13)
+                        if (item.pmtype != PublicClass.MEMBERE_TYPE_ID && item.pmtype != PublicClass.MOBILE_TYPE_ID && item.pmtype != PublicClass.QITAQUAN_TYPE_ID && item.pmtype != PublicClass.GZXF_TYPE_ID && item.pmtype != PublicClass.BANK_TYPE_ID && item.pmtype != PublicClass.KUAICHONG_TYPE_ID)
                         {
                             List<insertRefundRecorditem> refundRecords = new List<insertRefundRecorditem>();
                             refundRecords.Add(new insertRefundRecorditem
@@ -1073,7 +1073,7 @@ namespace BackCheckout
             {
                 insertRefundRecordClass insertRefundRecordClass = new insertRefundRecordClass();
                 insertRefundRecordClass.list = new List<insertRefundRecorditem>();
-                insertRefundRecordClass.list = Enumerable.ToList(Enumerable.Where(RefundRecorditemlist, (insertRefundRecorditem o) => o.pmtype == 2 || o.pmtype == 3 || o.pmtype == 4 || o.pmtype == 6 || o.pmtype == 7 || o.pmtype == 13));
+                insertRefundRecordClass.list = Enumerable.ToList(Enumerable.Where(RefundRecorditemlist, (insertRefundRecorditem o) => o.pmtype == PublicClass.MEMBERE_TYPE_ID || o.pmtype == PublicClass.MOBILE_TYPE_ID || o.pmtype == PublicClass.QITAQUAN_TYPE_ID || o.pmtype == PublicClass.GZXF_TYPE_ID || o.pmtype == PublicClass.BANK_TYPE_ID || o.pmtype == PublicClass.KUAICHONG_TYPE_ID));
                 for (int num = insertRefundRecordClass.list.Count - 1; num >= 0; num--)
                 {
                     insertRefundRecorditem insertRefundRecorditem = insertRefundRecordClass.list[num];
