@@ -74,7 +74,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         PayMethodResultPanel pmrp2 = Children as PayMethodResultPanel;
                         // Only panels that carry a non-empty trade number and have pmtype 3 are
                         // cancelled; every other payment panel is left as it is.
-                        if (pmrp2 != null && pmrp2.MobilePayTradeNo != null && pmrp2.MobilePayTradeNo.Length > 0 && pmrp2.PayMethodModel.pmtype == 3)
+                        if (pmrp2 != null && pmrp2.MobilePayTradeNo != null && pmrp2.MobilePayTradeNo.Length > 0 && pmrp2.PayMethodModel.pmtype == PublicClass.MOBILE_TYPE_ID)
                         {
                             // The refund request number is made from the bill number's last three
                             // characters, so a bill number shorter than three characters throws
@@ -253,7 +253,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         PayMethodResultPanel pmrp2 = Children as PayMethodResultPanel;
                         // Coupon redemptions are the panels with pmtype 2 and a dporderid. Each
                         // one is undone by calling UseCouponCode with repeal set to true.
-                        if (pmrp2 != null && pmrp2.dporderid != null && pmrp2.dporderid.Length > 0 && pmrp2.PayMethodModel.pmtype == 2)
+                        if (pmrp2 != null && pmrp2.dporderid != null && pmrp2.dporderid.Length > 0 && pmrp2.PayMethodModel.pmtype == PublicClass.MEMBERE_TYPE_ID)
                         {
                             // A biz_id is sent only when yzorwsh equals CompanyDotId; otherwise it
                             // stays null.
@@ -545,7 +545,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         // Credit-account panels are those with pmtype 6 and a non-null trade
                         // number. Each one cancels by bill number, so several such panels send the
                         // same cancel more than once.
-                        if (pmrp2 != null && pmrp2.MobilePayTradeNo != null && pmrp2.PayMethodModel.pmtype == 6)
+                        if (pmrp2 != null && pmrp2.MobilePayTradeNo != null && pmrp2.PayMethodModel.pmtype == PublicClass.GZXF_TYPE_ID)
                         {
                             if (!Api.GzDealCancel(SAM_MenuModel.billno))
                             {

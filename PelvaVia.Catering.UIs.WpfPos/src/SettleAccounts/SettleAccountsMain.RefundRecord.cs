@@ -543,7 +543,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 {
                     // Types 3, 4, 6, 7 and 13 are the ones for which PostinsertRefundRecordVoid
                     // writes extra refund details. One such payment is enough to return true.
-                    if (paymentListTmp[i].pmtype == 3 || paymentListTmp[i].pmtype == 4 || paymentListTmp[i].pmtype == 6 || paymentListTmp[i].pmtype == 7 || paymentListTmp[i].pmtype == 13)
+                    if (paymentListTmp[i].pmtype == PublicClass.MOBILE_TYPE_ID || paymentListTmp[i].pmtype == PublicClass.QITAQUAN_TYPE_ID || paymentListTmp[i].pmtype == PublicClass.GZXF_TYPE_ID || paymentListTmp[i].pmtype == PublicClass.BANK_TYPE_ID || paymentListTmp[i].pmtype == PublicClass.KUAICHONG_TYPE_ID)
                     {
                         returnV = true;
                         break;
@@ -611,7 +611,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 case "5001":
 
-                    payMethodModelTmp = returnList.Where(o => o.pmtype == 1).OrderBy(t => t.order).ToList();
+                    payMethodModelTmp = returnList.Where(o => o.pmtype == PublicClass.CASH_PAYMENT_TYPE_ID).OrderBy(t => t.order).ToList();
                     if (payMethodModelTmp != null && payMethodModelTmp.Count > 0)
                     {
                         btnSelected.Content = payMethodModelTmp[0].pmname;
@@ -620,7 +620,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                     break;
                 case "5002":
-                    payMethodModelTmp = returnList.Where(o => o.pmtype == 3).OrderBy(t => t.order).ToList();
+                    payMethodModelTmp = returnList.Where(o => o.pmtype == PublicClass.MOBILE_TYPE_ID).OrderBy(t => t.order).ToList();
                     if (payMethodModelTmp != null && payMethodModelTmp.Count > 0)
                     {
                         // For 5002 the method is renamed to the mobile payment label and given the
@@ -632,7 +632,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     }
                     break;
                 case "5003":
-                    payMethodModelTmp = returnList.Where(o => o.pmtype == 4).OrderBy(t => t.order).ToList();
+                    payMethodModelTmp = returnList.Where(o => o.pmtype == PublicClass.QITAQUAN_TYPE_ID).OrderBy(t => t.order).ToList();
                     if (payMethodModelTmp != null && payMethodModelTmp.Count > 0)
                     {
                         btnSelected.Content = payMethodModelTmp[0].pmname;

@@ -133,7 +133,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.RefundWindow
                 // If any voucher-type or member-type payment is present, the buttons offer refund
                 // or check out instead of cancel or confirm.
                 if (this.PaymentListItemList.Where(o => o.pmtype == PublicClass.QITAQUAN_TYPE_ID && (o.pmid == PublicClass.Pmid7 || o.pmid == PublicClass.Pmid26)
-                    || o.pmtype == PublicClass.DAIJINQUAN_TYPE_ID || o.pmtype == 2).Count() > 0)
+                    || o.pmtype == PublicClass.DAIJINQUAN_TYPE_ID || o.pmtype == PublicClass.MEMBERE_TYPE_ID).Count() > 0)
                 {
                     SetBtnContent();
                 }
@@ -156,7 +156,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.RefundWindow
                 RefundPaymentControl refundPaymentControl;
                 // Member rows that share a serial number are shown as one control. Only the first
                 // row of each serial number creates it, and later rows are skipped.
-                if (item.pmtype == 2 && !string.IsNullOrEmpty(item.memberno))
+                if (item.pmtype == PublicClass.MEMBERE_TYPE_ID && !string.IsNullOrEmpty(item.memberno))
                 {
                     serialnoStr = item.serialno;
                     if (serialnoStr != serialnoStrOld)
@@ -165,7 +165,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.RefundWindow
                         // The filter tests item.memberno, the outer loop variable, rather than
                         // o.memberno, so any grouped row with the same serial number and a
                         // positive price is included.
-                        List<PaymentListItem> PaymentListSubItem = this.PaymentListItemList.Where(o => o.pmtype == 2 && !string.IsNullOrEmpty(item.memberno) && o.serialno == serialnoStrOld && o.price > 0).ToList();
+                        List<PaymentListItem> PaymentListSubItem = this.PaymentListItemList.Where(o => o.pmtype == PublicClass.MEMBERE_TYPE_ID && !string.IsNullOrEmpty(item.memberno) && o.serialno == serialnoStrOld && o.price > 0).ToList();
                         refundPaymentControl = new RefundPaymentControl(item, PaymentListSubItem);
                     }
                     else
@@ -469,11 +469,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.RefundWindow
             // Closing is refused while any coupon-type payment is no larger than the surplus,
             // since it could be removed outright. For type 8 its original amount is compared
             // rather than its price.
-            if (checkOutPaymentList.Where(o => o.pmtype == 4 || o.pmtype == 8 || (o.pmid == PublicClass.Pmid1002 && string.IsNullOrEmpty(o.memberno))).Count() > QuanCount && dChaoEAdddNoConsume > 0)
+            if (checkOutPaymentList.Where(o => o.pmtype == PublicClass.QITAQUAN_TYPE_ID || o.pmtype == PublicClass.DAIJINQUAN_TYPE_ID || (o.pmid == PublicClass.Pmid1002 && string.IsNullOrEmpty(o.memberno))).Count() > QuanCount && dChaoEAdddNoConsume > 0)
             {
-                foreach (var item in checkOutPaymentList.Where(o => o.pmtype == 4 || o.pmtype == 8 || (o.pmid == PublicClass.Pmid1002 && string.IsNullOrEmpty(o.memberno))).ToList())
+                foreach (var item in checkOutPaymentList.Where(o => o.pmtype == PublicClass.QITAQUAN_TYPE_ID || o.pmtype == PublicClass.DAIJINQUAN_TYPE_ID || (o.pmid == PublicClass.Pmid1002 && string.IsNullOrEmpty(o.memberno))).ToList())
                 {
-                    if ((item.pmtype == 8 ? item.originalamount : item.price) <= dChaoEAdddNoConsume)
+                    if ((item.pmtype == PublicClass.DAIJINQUAN_TYPE_ID ? item.originalamount : item.price) <= dChaoEAdddNoConsume)
                     {
                         Toast.makeText(gdBackSettleAccountDetail, Application.Current.TryFindResource("str_Thereareredundantcouponsintheorderpleasecancelbeforeclosing").ToString()).show();
                         return false;
