@@ -489,8 +489,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             if (res != null && res.list != null)
             {
 
-                ResultInfoResNotList<DealPreviewReturn> resInfo = new ResultInfoResNotList<DealPreviewReturn>() { errcode = res.list.errcode, errmsg = res.list.errmsg, res = res.list.res };
-                return resInfo;
+                return new ResultInfoResNotList<DealPreviewReturn>() { errcode = res.list.errcode, errmsg = res.list.errmsg, res = res.list.res };
             }
             // Null means the service gave no response body; callers must check errcode on a
             // non-null result.

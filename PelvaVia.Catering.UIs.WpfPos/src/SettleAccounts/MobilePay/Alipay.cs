@@ -156,8 +156,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.MobilePay
                 refund_amount = System.Convert.ToInt32(refundfee)
             };
             // The result codes are returned untranslated, unlike the other Alipay calls.
-            bool result = Api.AlipayRefund(alireq, out msg, out code, out resultCode, out recall, out receipt_amount, isBlock);
-            return result;
+            return Api.AlipayRefund(alireq, out msg, out code, out resultCode, out recall, out receipt_amount, isBlock);
         }
 
         /// <summary>
