@@ -221,8 +221,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// </summary>
         private void ChangeToppingColor(Color color, OrderControl ordercontrol, Grid grdOrderc, KCToppingDetailControl kCToppingDetailControl)
         {
-            // flag ends true only when the tapped control is already in toppingsList.
-            bool flag = false;
+            // alreadySelected ends true only when the tapped control is already in toppingsList.
+            bool alreadySelected = false;
 
             // A selected row loses its whole-row highlight once one of its toppings is picked, so
             // only the individual toppings stay marked. Set-meal rows fall back from eee442 to
@@ -250,18 +250,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     {
                         if (kCToppingDetailControl == toppingsList[i])
                         {
-                            flag = true;
+                            alreadySelected = true;
                             break;
                         }
                         else
                         {
-                            flag = false;
+                            alreadySelected = false;
                         }
                     }
 
                     // A second tap on a topping that is already selected toggles it off. Remarks
                     // of the same row in beizhuList are kept.
-                    if (flag == true)//已选中，取消状态
+                    if (alreadySelected == true)//已选中，取消状态
                     {
                         kCToppingDetailControl.Background = null;
                         toppingsList.Remove(kCToppingDetailControl);

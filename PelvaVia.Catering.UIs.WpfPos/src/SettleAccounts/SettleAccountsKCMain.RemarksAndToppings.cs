@@ -135,7 +135,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 remarkList = new List<rcRemarkAndTopping>();
                 //将备注和配料类型及相关备注配料，备注和配料整理
-                bool flag = false;
+                bool groupListed = false;
                 // Only the first item of each remarkid becomes a group button. A remarkid of 0
                 // with tpid 0 is a loose remark; entries with a non-zero tpid are skipped here and
                 // added in the topping pass below.
@@ -162,15 +162,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             {
                                 if (typeListRT[j].remarkid == tmprcRemarkAndToppingList[i].remarkid)
                                 {
-                                    flag = true;
+                                    groupListed = true;
                                     break;
                                 }
                             }
-                            if (!flag)
+                            if (!groupListed)
                             {
                                 typeListRT.Add(tmprcRemarkAndToppingList[i]);
                             }
-                            flag = false;
+                            groupListed = false;
                         }
                         else
                         {

@@ -364,12 +364,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 		/// </summary>
 		private bool CarryoversValid()
 		{
-			bool flag = true;
+			bool valid = true;
 			try
 			{
 				if (Api.CarryoversFlag() == 1)
 				{
-					flag = false;
+					valid = false;
 					SettleAccountsKCMain.WriteLog("打开验证结转时间窗口");
 					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.TryFindResource("str_Thecarrieddowntimehaspassedpleaseclosetheshiftandstartagain").ToString(), MsgBoxButton.OK, MsgBoxImage.None);
 					msgBox.Owner = this;
@@ -377,7 +377,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 					if (msgBox.ShowDialog().Value)
 					{
 						this.OpenHandoverWindow();
-						flag = true;
+						valid = true;
 					}
 				}
 			}
@@ -390,9 +390,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 					ex.StackTrace,
 					ex.InnerException
 				}));
-				flag = false;
+				valid = false;
 			}
-			return flag;
+			return valid;
 		}
 
 		private static void WriteLog(string content)

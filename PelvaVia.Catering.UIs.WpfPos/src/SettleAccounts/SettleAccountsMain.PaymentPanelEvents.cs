@@ -668,14 +668,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             else
             {
-                bool flag = false;
+                bool isMemberCardPanel = false;
                 // When a member card panel takes the position, focus and the payment alert are
                 // left as they are.
                 if (payMethodWrap.Children[num] is PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel)
                 {
-                    flag = true;
+                    isMemberCardPanel = true;
                 }
-                if (!flag)
+                if (!isMemberCardPanel)
                 {
                     base.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)delegate
                     {
