@@ -274,7 +274,7 @@ namespace PelvaVia.Catering.Stubs
                             grant = UserName(l.User), certigier = UserName(l.User), remark = l.Remark ?? "", givereason = l.Remark ?? ""
                         }).ToList();
                         report = given
-                            ? (object)new { table1 = new { Detail_Collection = rows } }
+                            ? new { table1 = new { Detail_Collection = rows } }
                             : new { Table1 = new { Detail_Collection = rows } };
                         break;
                     case "md_in_2_tchz":

@@ -134,7 +134,7 @@ namespace PelvaVia.Catering.Stubs
             {
                 var shift = FindShift(biz);
                 if (shift == null || shift.EpNo != (string)biz["epno"])
-                    return (object)new { code = "1501", msg = "no shift " + biz["billshiftid"] + " of " + biz["epno"] };
+                    return new { code = "1501", msg = "no shift " + biz["billshiftid"] + " of " + biz["epno"] };
                 return new
                 {
                     code = "0",
@@ -149,7 +149,7 @@ namespace PelvaVia.Catering.Stubs
             {
                 var shift = FindShift(biz);
                 if (shift == null || shift.Closed != null || shift.EpNo != (string)biz["epno"])
-                    return (object)new { code = "1501", msg = "no open shift " + biz["billshiftid"] + " of " + biz["epno"] };
+                    return new { code = "1501", msg = "no open shift " + biz["billshiftid"] + " of " + biz["epno"] };
                 shift.Closed = DateTime.Now;
                 shift.Counted = biz["paymentdetails"];
                 bool fresh;
@@ -216,7 +216,7 @@ namespace PelvaVia.Catering.Stubs
             {
                 var shift = FindShift(biz);
                 if (shift == null || shift.EpNo != (string)biz["epno"])
-                    return (object)new { code = "1501", msg = "no shift " + biz["billshiftid"] + " of " + biz["epno"] };
+                    return new { code = "1501", msg = "no shift " + biz["billshiftid"] + " of " + biz["epno"] };
                 var paid = SettledIn(shift);
                 var charged = ChargesIn(shift);
                 var refunded = RefundedIn(shift);

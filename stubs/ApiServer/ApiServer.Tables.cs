@@ -197,7 +197,7 @@ namespace PelvaVia.Catering.Stubs
             });
 
             Handle("discountScheme", biz => OpenBill(biz, "tableno") == null
-                ? (object)new { code = "2001", msg = "table " + biz["tableno"] + " is not open" }
+                ? new { code = "2001", msg = "table " + biz["tableno"] + " is not open" }
                 : TerminalList(Rows("discountScheme")));
 
             Handle("buffet.tablebill.query", biz =>

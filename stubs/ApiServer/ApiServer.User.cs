@@ -130,7 +130,7 @@ namespace PelvaVia.Catering.Stubs
                     : Check((string)biz["accreditNo"], (string)biz["accreditPwd"], null);
                 List<string> held;
                 if (user == null)
-                    return (object)new { code = "0402", msg = "wrong authoriser, password or card" };
+                    return new { code = "0402", msg = "wrong authoriser, password or card" };
                 if (!rights.TryGetValue(user.No, out held) || !held.Contains((string)biz["pvno"]))
                     return new { code = "0403", msg = user.No + " may not authorise " + biz["pvno"] };
                 return new { code = "0", msg = "", discountceiling = user.MaxDiscount, singlegivelimit = user.SingleGiveLimit, ordergivelimit = user.OrderGiveLimit, accreditNo = user.No };
