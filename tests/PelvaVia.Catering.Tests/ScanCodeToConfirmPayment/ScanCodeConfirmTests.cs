@@ -22,12 +22,12 @@ namespace PelvaVia.Catering.Tests.ScanCodeToConfirmPayment
         public void ConfirmsAScanCodePaymentOnce()
         {
             api.Server.AddScanPayment("S38", "B38");
-            var api38 = new InterfaceApi();
+            var interfaceApi = new InterfaceApi();
 
-            var first = api38.payConfirm(new payConfirmClass { tableNo = "S38", billNo = "B38" }, false);
-            var again = api38.payConfirm(new payConfirmClass { tableNo = "S38", billNo = "B38" }, false);
-            var confirmed = api38.payConfirmTableList<TableStatusReturnClass>(new payConfirmTableClass { isConfirmed = true }, false).list;
-            var waiting = api38.payConfirmTableList<TableStatusReturnClass>(new payConfirmTableClass { isConfirmed = false }, false).list;
+            var first = interfaceApi.payConfirm(new payConfirmClass { tableNo = "S38", billNo = "B38" }, false);
+            var again = interfaceApi.payConfirm(new payConfirmClass { tableNo = "S38", billNo = "B38" }, false);
+            var confirmed = interfaceApi.payConfirmTableList<TableStatusReturnClass>(new payConfirmTableClass { isConfirmed = true }, false).list;
+            var waiting = interfaceApi.payConfirmTableList<TableStatusReturnClass>(new payConfirmTableClass { isConfirmed = false }, false).list;
 
             Assert.Equal("0", first.code);
             Assert.NotEqual("0", again.code);
