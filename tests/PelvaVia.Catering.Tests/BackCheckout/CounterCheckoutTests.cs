@@ -6,6 +6,7 @@ using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.Table;
 using PelvaVia.Catering.Service.Trade;
 using PelvaVia.Catering.Service.upgrade;
+using PelvaVia.Catering.UIs.PublicForms;
 using Xunit;
 
 namespace PelvaVia.Catering.Tests.BackCheckout
@@ -46,7 +47,7 @@ namespace PelvaVia.Catering.Tests.BackCheckout
             PosSteps.Order("BC1", PosSteps.Line("BC01", 2));
 
             var notSettled = CounterCheckout(opened.billid);
-            PosSteps.CheckOut("BC1", "1001", 6, PosSteps.Cash(4, 0), new PaymentListItem { pmid = 2, pmtype = 3, pmname = "wechat", price = 2, serialno = "WX-BC1" });
+            PosSteps.CheckOut("BC1", "1001", 6, PosSteps.Cash(4, 0), new PaymentListItem { pmid = 2, pmtype = PublicClass.MOBILE_TYPE_ID, pmname = "wechat", price = 2, serialno = "WX-BC1" });
             Assert.Contains("Back checkout", TableNames("Back"));
             var reopened = CounterCheckout(opened.billid);
             var again = CounterCheckout(opened.billid);

@@ -55,7 +55,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             Assert.Equal(PublicClass.Cash_Pmid, row.pmid);
             Assert.Equal(25, row.amount);
 
-            var counted = new List<PaymentDetailsListItem> { new PaymentDetailsListItem { pmid = PublicClass.Cash_Pmid, pmname = "cash", pmtype = 1, chackamount = 24 } };
+            var counted = new List<PaymentDetailsListItem> { new PaymentDetailsListItem { pmid = PublicClass.Cash_Pmid, pmname = "cash", pmtype = PublicClass.CASH_PAYMENT_TYPE_ID, chackamount = 24 } };
             var request = new ShiftPaymentRequest { billshiftid = PosApi.billshiftid, epno = Public.LoginNo, shift = PosApi.shift, paymentdetails = counted, type = 0 };
             string msg, code;
             List<ShiftPaymentReturn> next;
@@ -67,7 +67,7 @@ namespace PelvaVia.Catering.Tests.Pos.Reports
             {
                 epno = Public.LoginNo,
                 billshiftid = PosApi.oldbillshiftid,
-                paymentdetails = new List<paymentdetailsListItemForShiftPrint> { new paymentdetailsListItemForShiftPrint { pmid = PublicClass.Cash_Pmid, chackamount = 24, pmtype = 1 } }
+                paymentdetails = new List<paymentdetailsListItemForShiftPrint> { new paymentdetailsListItemForShiftPrint { pmid = PublicClass.Cash_Pmid, chackamount = 24, pmtype = PublicClass.CASH_PAYMENT_TYPE_ID } }
             }, false);
 
             Assert.Equal("0", printed.code);

@@ -87,7 +87,7 @@ namespace PelvaVia.Catering.Tests.Pos.Settle
             Order("ST3", Line("SD1", 2), Line("SD2", 1));
             BasicsStaticInformationClass.PaymentListsForSettleAccounts = new BasicDataService().GetPayment(new getPaymentRequest { type = "1" }, false, false).list;
 
-            var alipay = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Find(p => p.pmtype == 3 && p.pmid == 1);
+            var alipay = BasicsStaticInformationClass.PaymentListsForSettleAccounts.Find(p => p.pmtype == PublicClass.MOBILE_TYPE_ID && p.pmid == 1);
             var line = new PaymentListItem { pmid = alipay.pmid, pmtype = alipay.pmtype, pmname = alipay.pmname, price = 45, originalamount = 45, serialno = "ST-ALI1701" };
             Assert.Equal("0", new OperateService().UpdatePaymentList(billId, Public.LoginId, new List<PaymentListItem> { line }, false).code);
             CheckOut("ST3", Public.LoginNo, 45, line);
