@@ -142,36 +142,36 @@ namespace PelvaVia.Catering.NumPointKeyboard.Keyboard
 
 		private static void SetCommandBinding()
 		{
-			CommandBinding value = new CommandBinding(Cmd1, RunCommand);
-			CommandBinding value2 = new CommandBinding(Cmd2, RunCommand);
-			CommandBinding value3 = new CommandBinding(Cmd3, RunCommand);
-			CommandBinding value4 = new CommandBinding(Cmd4, RunCommand);
-			CommandBinding value5 = new CommandBinding(Cmd5, RunCommand);
-			CommandBinding value6 = new CommandBinding(Cmd6, RunCommand);
-			CommandBinding value7 = new CommandBinding(Cmd7, RunCommand);
-			CommandBinding value8 = new CommandBinding(Cmd8, RunCommand);
-			CommandBinding value9 = new CommandBinding(Cmd9, RunCommand);
-			CommandBinding value10 = new CommandBinding(Cmd0, RunCommand);
-			CommandBinding value11 = new CommandBinding(Cmd00, RunCommand);
-			CommandBinding value12 = new CommandBinding(CmdBackspace, RunCommand);
-			CommandBinding value13 = new CommandBinding(CmdGreaterThan, RunCommand);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value2);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value3);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value4);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value5);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value6);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value7);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value8);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value9);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value10);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value11);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value12);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value13);
-			CommandBinding value14 = new CommandBinding(CmdEnter, RunCommand);
-			CommandBinding value15 = new CommandBinding(CmdClear, RunCommand);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value14);
-			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), value15);
+			CommandBinding cb1 = new CommandBinding(Cmd1, RunCommand);
+			CommandBinding cb2 = new CommandBinding(Cmd2, RunCommand);
+			CommandBinding cb3 = new CommandBinding(Cmd3, RunCommand);
+			CommandBinding cb4 = new CommandBinding(Cmd4, RunCommand);
+			CommandBinding cb5 = new CommandBinding(Cmd5, RunCommand);
+			CommandBinding cb6 = new CommandBinding(Cmd6, RunCommand);
+			CommandBinding cb7 = new CommandBinding(Cmd7, RunCommand);
+			CommandBinding cb8 = new CommandBinding(Cmd8, RunCommand);
+			CommandBinding cb9 = new CommandBinding(Cmd9, RunCommand);
+			CommandBinding cb0 = new CommandBinding(Cmd0, RunCommand);
+			CommandBinding cb00 = new CommandBinding(Cmd00, RunCommand);
+			CommandBinding cbBackspace = new CommandBinding(CmdBackspace, RunCommand);
+			CommandBinding cbGreaterThan = new CommandBinding(CmdGreaterThan, RunCommand);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb1);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb2);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb3);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb4);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb5);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb6);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb7);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb8);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb9);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb0);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cb00);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cbBackspace);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cbGreaterThan);
+			CommandBinding cbEnter = new CommandBinding(CmdEnter, RunCommand);
+			CommandBinding cbClear = new CommandBinding(CmdClear, RunCommand);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cbEnter);
+			CommandManager.RegisterClassCommandBinding(typeof(NumPointKeyboard), cbClear);
 		}
 
 		/// <summary>
@@ -381,25 +381,25 @@ namespace PelvaVia.Catering.NumPointKeyboard.Keyboard
 			// The keypad is placed 3 px below the bottom-left corner of the field, in screen
 			// coordinates.
 			Point point = new Point(0.0, _CurrentControl.ActualHeight + 3.0);
-			Point point2 = _CurrentControl.PointToScreen(point);
+			Point screenPoint = _CurrentControl.PointToScreen(point);
 			PresentationSource source = PresentationSource.FromVisual(_CurrentControl);
 			if (source != null && source.CompositionTarget != null)
 			{
-				point2 = source.CompositionTarget.TransformFromDevice.Transform(point2);
+				screenPoint = source.CompositionTarget.TransformFromDevice.Transform(screenPoint);
 			}
 			// Keeps the keypad from running past the right edge of the screen. For example, with
 			// width 340, X 1800 and screen width 1920, it overflows by 220, so Left becomes 1580.
-			if (WidthTouchKeyboard + point2.X > SystemParameters.VirtualScreenWidth)
+			if (WidthTouchKeyboard + screenPoint.X > SystemParameters.VirtualScreenWidth)
 			{
-				double num = WidthTouchKeyboard + point2.X - SystemParameters.VirtualScreenWidth;
-				_InstanceObject.Left = point2.X - num;
+				double overflow = WidthTouchKeyboard + screenPoint.X - SystemParameters.VirtualScreenWidth;
+				_InstanceObject.Left = screenPoint.X - overflow;
 			}
 			else
 			{
 				// Keeps the keypad at least 1 px from the left edge.
-				_InstanceObject.Left = ((!(point2.X > 1.0)) ? 1.0 : point2.X);
+				_InstanceObject.Left = ((!(screenPoint.X > 1.0)) ? 1.0 : screenPoint.X);
 			}
-			_InstanceObject.Top = point2.Y;
+			_InstanceObject.Top = screenPoint.Y;
 			// Showing the window can take focus, so the field is focused again to keep the keys
 			// editing it.
 			_InstanceObject.Show();
@@ -519,10 +519,10 @@ namespace PelvaVia.Catering.NumPointKeyboard.Keyboard
 					{
 						// Deletes the selection, or else the one character before the caret. For
 						// example, "1234" with the caret at 3 becomes "124" with the caret at 2.
-						int num = ((textBox.SelectedText.Length > 0) ? textBox.SelectionStart : (textBox.SelectionStart - 1));
-						textBox.Text = textBox.Text.Substring(0, num) + textBox.Text.Substring(textBox.SelectionStart + textBox.SelectedText.Length);
+						int deleteStart = ((textBox.SelectedText.Length > 0) ? textBox.SelectionStart : (textBox.SelectionStart - 1));
+						textBox.Text = textBox.Text.Substring(0, deleteStart) + textBox.Text.Substring(textBox.SelectionStart + textBox.SelectedText.Length);
 						textBox.Focus();
-						textBox.Select(num, 0);
+						textBox.Select(deleteStart, 0);
 					}
 					break;
 				}
