@@ -13,12 +13,12 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             getSessionbl.SessionblListItem item;
             arr[0].Substring(0, 4).Trim();
             string deviceno = arr[0].Substring(5, 3).Trim();
-            string str3 = null;
-            if (!base.Valid(deviceno, out item, out str3))
+            string msg = null;
+            if (!base.Valid(deviceno, out item, out msg))
             {
                 msgarr.Clear();
                 msgarr.Add(arr[0]);
-                msgarr.Add(str3);
+                msgarr.Add(msg);
                 return false;
             }
             if (item == null)
@@ -30,15 +30,15 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             }
             bool flag = false;
             Common.WriteLog(item.userno, "BFZT", string.Join("\r\n", arr));
-            string str4 = null;
-            string str5 = null;
-            List<tablestatus.tableStatusRequestClass> list2 = new tablestatus().get(out str5, out str4);
+            string code = null;
+            string statusMsg = null;
+            List<tablestatus.tableStatusRequestClass> tables = new tablestatus().get(out statusMsg, out code);
             List<string> collection = new List<string>();
-            if (list2.Count<tablestatus.tableStatusRequestClass>() != 0)
+            if (tables.Count<tablestatus.tableStatusRequestClass>() != 0)
             {
-                foreach (tablestatus.tableStatusRequestClass class2 in list2)
+                foreach (tablestatus.tableStatusRequestClass table in tables)
                 {
-                    collection.Add(Common.StringPadRightChar(class2.tableno, 4, ' ') + " " + Common.StringPadRightChar(class2.tablestatus.ToString(), 2, '0'));
+                    collection.Add(Common.StringPadRightChar(table.tableno, 4, ' ') + " " + Common.StringPadRightChar(table.tablestatus.ToString(), 2, '0'));
                 }
             }
             msgarr.Clear();

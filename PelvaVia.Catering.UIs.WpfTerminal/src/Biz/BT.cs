@@ -31,13 +31,13 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 return false;
             }
             string tableno = PelvaVia.Catering.UIs.WpfTerminal.Api.Common.GetServerTableNo(arr[1].Substring(0, 4).Trim());
-            string str3 = PelvaVia.Catering.UIs.WpfTerminal.Api.Common.GetServerTableNo(arr[1].Substring(8, 7).Trim());
+            string mergeIntoTableNo = PelvaVia.Catering.UIs.WpfTerminal.Api.Common.GetServerTableNo(arr[1].Substring(8, 7).Trim());
             List<string> mergetablenolist = new List<string> {
                 tableno
             };
             int isplot = 1;
-            string str5 = null;
-            bool flag = new mergeTable().post(new mergeTable.mergeTableBizContent { epno = item.userno, tableno = str3, mergetablenolist = mergetablenolist, isplot = isplot }, out msg, out str5);
+            string code = null;
+            bool flag = new mergeTable().post(new mergeTable.mergeTableBizContent { epno = item.userno, tableno = mergeIntoTableNo, mergetablenolist = mergetablenolist, isplot = isplot }, out msg, out code);
             msgarr.Add(msg);
             return flag;
         }

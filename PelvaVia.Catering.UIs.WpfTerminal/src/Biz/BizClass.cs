@@ -9,8 +9,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
         public bool Valid(string deviceno, out getSessionbl.SessionblListItem item, out string msg)
         {
             item = null;
-            string str;
-            List<getSessionbl.SessionblListItem> list = new getSessionbl().get(new getSessionbl.getSessionblBizContent { deviceno = deviceno }, out msg, out str);
+            string code;
+            List<getSessionbl.SessionblListItem> list = new getSessionbl().get(new getSessionbl.getSessionblBizContent { deviceno = deviceno }, out msg, out code);
             if (list.Count <= 0)
             {
                 msg = "该工号已在其他设备登录，请重新登录";

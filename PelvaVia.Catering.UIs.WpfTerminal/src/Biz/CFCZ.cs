@@ -12,9 +12,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             string[] strArray = arr[1].Split(new char[] { '#' });
             string billdetailedId = strArray[0].Trim();
             double czCount = (strArray[1].Trim() == "") ? 0.0 : double.Parse(strArray[1].Trim());
-            string str2 = null;
-            string str3 = null;
-            bool flag = new weighingDishes().post(new weighingDishes.weighingDishesRequestsClass { billdetailedId = billdetailedId, czCount = czCount }, out str2, out str3);
+            string msg = null;
+            string code = null;
+            bool flag = new weighingDishes().post(new weighingDishes.weighingDishesRequestsClass { billdetailedId = billdetailedId, czCount = czCount }, out msg, out code);
             msgarr.Clear();
             msgarr.Add(arr[0]);
             if (flag)

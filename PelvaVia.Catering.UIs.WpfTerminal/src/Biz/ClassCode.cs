@@ -48,10 +48,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 bc.value = price.ToString(); ;
             }
 
-            string ErrMsg;
-            string xiaoshououtofcounttype;
+            string code;
+            string msg;
             bool successfalg;
-            successfalg = (new PelvaVia.Catering.UIs.WpfTerminal.Api.setSellOf()).post(bc, out xiaoshououtofcounttype, out ErrMsg);
+            successfalg = (new PelvaVia.Catering.UIs.WpfTerminal.Api.setSellOf()).post(bc, out msg, out code);
 
             msgarr.Clear();
             msgarr.Add(arr[0]);
@@ -118,7 +118,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
 
             if (tableNo.Trim().Length > 0)
             {
-                var rmsg = "";
+                var code = "";
                 var ids = new List<string>();
 
                 var menuCategory = Common.getMClist;
@@ -158,7 +158,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                         list = ids,
                         tableNo = tableNo,
                         type = 1
-                    }, out msg, out rmsg);
+                    }, out msg, out code);
                 }
                 else
                 {
@@ -236,7 +236,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 var dishesno = arr[1].Substring(8, 5).Trim();
                 if (dishesno.Trim().Length > 0)
                 {
-                    var rmsg = "";
+                    var code = "";
 
                     var dishesInfo = Common.GetAllDishesList()
                                             .Where(o => o.mealorderno == dishesno)
@@ -268,7 +268,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                             list = ids,
                             tableNo = tableNo,
                             type = 2,
-                        }, out msg, out rmsg);
+                        }, out msg, out code);
                     }
                     else
                     {
@@ -338,13 +338,13 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
 
             Common.WriteLog(epInfo.userno, "CT", string.Join("\r\n", arr));
 
-            string ErrMsg;
+            string code;
 
             var successfalg = (new PelvaVia.Catering.UIs.WpfTerminal.Api.cancleTable()).post(new cancleTable.RemoveTableClass()
             {
                 epno = epInfo.userno,
                 tableno = tableNo
-            }, out msg, out ErrMsg);
+            }, out msg, out code);
 
 
             msgarr.Clear();

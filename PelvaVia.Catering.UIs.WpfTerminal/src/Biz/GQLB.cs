@@ -34,9 +34,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             }
 
             string errmsg = "";
-            string msgbox = "";
+            string code = "";
             // Any error text from the query is ignored; only the returned list decides the reply.
-            List<getSellOffDishes.getSellOffDishesListItem> dt = new getSellOffDishes().get(out errmsg, out msgbox);
+            List<getSellOffDishes.getSellOffDishesListItem> dt = new getSellOffDishes().get(out errmsg, out code);
             List<string> messages = new List<string>();
             if (dt.Count() == 0)
             {

@@ -52,8 +52,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             bc.changetableno = newTableNo;
             bc.isplot = isplot;
 
-            string msgbox;
-            bool isSuccess = api.post(bc, out msg, out msgbox);
+            string code;
+            bool isSuccess = api.post(bc, out msg, out code);
 
             // The success reply carries only the server message, without the echoed header.
             msgarr.Add(msg);

@@ -79,8 +79,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             bc.message = "";
             bc.usingtype = 1;
             bc.devicetype = 3; //终端
-            string msgbox;
-            bool isSuccess = api.post(bc, out msg, out msgbox);
+            string code;
+            bool isSuccess = api.post(bc, out msg, out code);
 
             msgarr.Add(msg);
             return isSuccess;
