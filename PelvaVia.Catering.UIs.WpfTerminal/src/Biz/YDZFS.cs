@@ -61,7 +61,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             }
             bool flag = false;
             Common.WriteLog(sUserResult.userno, "WJZ1", string.Join("\r\n", arr));
-            string msg2;
+            string code;
             string ptname = string.Empty;
             string tradeStatus = string.Empty;
             // The period id and today's date pick which bill of the table is read; both phases
@@ -71,8 +71,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             {
                 // useflag 2 locks the table for the first phase. Every exit after a successful
                 // lock posts useflag 0 to release it again.
-                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 2 }, out msg, out msg2);
-                Common.WriteLog(sUserResult.userno, "YDZFS_桌台占用code" + msg2 + "msg" + msg, "");
+                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 2 }, out msg, out code);
+                Common.WriteLog(sUserResult.userno, "YDZFS_桌台占用code" + code + "msg" + msg, "");
                 if (!flag)
                 {
                     msgarr.Clear();
@@ -80,12 +80,12 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     msgarr.Add("账单占用失败!");
                     return false;
                 }
-                List<getMenuByTable.getMenuByTableModel> menuList = new getMenuByTable().get(new getMenuByTable.getMenuByTableBizContent { ptid = periodTimeId, time = DateTime.Now.ToString("yyyy-MM-dd"), tableno = tableno, epno = sUserResult.userno }, out msg, out msg2);
-                Common.WriteLog(sUserResult.userno, "YDZFS_getMenuByTableModelcode" + msg2 + "msg" + msg, "");
+                List<getMenuByTable.getMenuByTableModel> menuList = new getMenuByTable().get(new getMenuByTable.getMenuByTableBizContent { ptid = periodTimeId, time = DateTime.Now.ToString("yyyy-MM-dd"), tableno = tableno, epno = sUserResult.userno }, out msg, out code);
+                Common.WriteLog(sUserResult.userno, "YDZFS_getMenuByTableModelcode" + code + "msg" + msg, "");
                 if (menuList.Count <= 0)
                 {
-                    flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out msg2);
-                    Common.WriteLog(sUserResult.userno, "YDZFS_CheckTableCoursescode" + msg2 + "msg无账单数据", "");
+                    flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
+                    Common.WriteLog(sUserResult.userno, "YDZFS_CheckTableCoursescode" + code + "msg无账单数据", "");
                     msgarr.Clear();
                     msgarr.Add(arr[0]);
                     // An empty bill still answers "Y", with the table padded to 7 chars and an
@@ -101,8 +101,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 if (msg != "")
                 {
                     string dishMsg = msg;
-                    flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out msg2);
-                    Common.WriteLog(sUserResult.userno, "YDZFS_CheckTableCoursescode" + msg2 + "msg" + msg, "");
+                    flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
+                    Common.WriteLog(sUserResult.userno, "YDZFS_CheckTableCoursescode" + code + "msg" + msg, "");
                     msgarr.Clear();
                     msgarr.Add(arr[0]);
                     msgarr.Add("N" + dishMsg);
@@ -122,8 +122,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                         out_trade_no = Common.SubstringByte(tradeNo, 0, 0x18),
                         total_fee = (int)Math.Round(menu.totalconsume * 100.0)
                     };
-                    flag = new unifiedorder().post(content, payType, out msg, out msg2, out ptname);
-                    Common.WriteLog(sUserResult.userno, "YDZFS_XJWXZFB1PayBizContentcode" + msg2 + "msg" + msg + ptname, "");
+                    flag = new unifiedorder().post(content, payType, out msg, out code, out ptname);
+                    Common.WriteLog(sUserResult.userno, "YDZFS_XJWXZFB1PayBizContentcode" + code + "msg" + msg + ptname, "");
                 }
                 else if (payType == "ZJZ1")
                 {
@@ -133,8 +133,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                         out_trade_no = Common.SubstringByte(tradeNo, 0, 0x18),
                         total_fee = menu.totalconsume
                     };
-                    flag = new precreateTrade().post(content2, payType, out msg, out msg2, out ptname);
-                    Common.WriteLog(sUserResult.userno, "YDZFS_ZFB1PayBizContentcode" + msg2 + "msg" + msg + ptname, "");
+                    flag = new precreateTrade().post(content2, payType, out msg, out code, out ptname);
+                    Common.WriteLog(sUserResult.userno, "YDZFS_ZFB1PayBizContentcode" + code + "msg" + msg + ptname, "");
                 }
                 // GDR1.txt keeps one line per machine: the 3-char machine number followed by the
                 // trade number. Any older lines for this machine are dropped, so the next read
@@ -153,13 +153,13 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                         }
                     }
                 }
-                // This line is written even when the trade request failed (msg2 not "0"). The
+                // This line is written even when the trade request failed (code not "0"). The
                 // reply below then starts with "N".
                 deviceLines.Add(tmpMachineNo + tradeNo);
                 this.SetDeviceFeedback(deviceLines.ToArray(), 1);
                 msgarr.Clear();
                 msgarr.Add(arr[0]);
-                if (msg2 == "0")
+                if (code == "0")
                 {
                     // The reply shows the table padded to 7 chars and the amount cut or padded to
                     // 8 chars, followed by ptname.
@@ -171,8 +171,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 }
                 // The first phase always ends by unlocking the table. The stored trade record is
                 // what the second phase relies on instead of the lock.
-                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = Common.GetIPv4(), useflag = 0 }, out msg, out msg2);
-                Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClass解除占用code" + msg2 + "msg" + msg, "");
+                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = Common.GetIPv4(), useflag = 0 }, out msg, out code);
+                Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClass解除占用code" + code + "msg" + msg, "");
             }
             else
             {
@@ -183,11 +183,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     msgarr.Add("暂不支持输支付码支付!");
                     return false;
                 }
-                List<getMenuByTable.getMenuByTableModel> list2 = new getMenuByTable().get(new getMenuByTable.getMenuByTableBizContent { ptid = periodTimeId, time = DateTime.Now.ToString("yyyy-MM-dd"), tableno = tableno, epno = sUserResult.userno }, out msg, out msg2);
-                Common.WriteLog(sUserResult.userno, "YDZFS_getMenuByTablecode" + msg2 + "msg" + msg, "");
-                if (list2.Count <= 0)
+                List<getMenuByTable.getMenuByTableModel> menuList = new getMenuByTable().get(new getMenuByTable.getMenuByTableBizContent { ptid = periodTimeId, time = DateTime.Now.ToString("yyyy-MM-dd"), tableno = tableno, epno = sUserResult.userno }, out msg, out code);
+                Common.WriteLog(sUserResult.userno, "YDZFS_getMenuByTablecode" + code + "msg" + msg, "");
+                if (menuList.Count <= 0)
                 {
-                    Common.WriteLog(sUserResult.userno, "YDZFS_getMenuByTablecode" + msg2 + "msg无账单数据!", "");
+                    Common.WriteLog(sUserResult.userno, "YDZFS_getMenuByTablecode" + code + "msg无账单数据!", "");
                     msgarr.Clear();
                     msgarr.Add(arr[0]);
                     msgarr.Add("无账单数据!");
@@ -215,14 +215,14 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     }
                 }
                 menu = new getMenuByTable.getMenuByTableModel();
-                menu = list2[0];
-                Common.WriteLog(sUserResult.userno, "YDZFSGetOutTradeNo" + "Billno:" + menu.billno + "GetOutTradeNo" + "Totalconsume:" + menu.totalconsume.ToString() + "code" + msg2 + "msg" + msg, "");
+                menu = menuList[0];
+                Common.WriteLog(sUserResult.userno, "YDZFSGetOutTradeNo" + "Billno:" + menu.billno + "GetOutTradeNo" + "Totalconsume:" + menu.totalconsume.ToString() + "code" + code + "msg" + msg, "");
                 // This check runs before the table is locked for checkout. The bill number and
                 // total must both equal the values saved when the trade was created; otherwise the
                 // amount paid may not match the bill.
                 if (!((savedBillNo == Common.StringPadRightChar(menu.billno, 15, '0')) && (savedTotal == menu.totalconsume)))
                 {
-                    Common.WriteLog(sUserResult.userno, "YDZFS_getmenubytablecode" + msg2 + "msg桌台结账占用失败，请重试！", "");
+                    Common.WriteLog(sUserResult.userno, "YDZFS_getmenubytablecode" + code + "msg桌台结账占用失败，请重试！", "");
                     msgarr.Clear();
                     msgarr.Add(arr[0]);
                     msgarr.Add("消费发生变化，请到收银台处理账单!");
@@ -248,11 +248,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 }
                 // useflag 3 locks the table for checkout. Later failures after this point return
                 // before the useflag 0 post at the end of this branch.
-                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 3 }, out msg, out msg2);
-                Common.WriteLog(sUserResult.userno, "YDZFSBillTableUsingRequestsClass结账占用code" + msg2 + "msg" + msg, "");
+                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 3 }, out msg, out code);
+                Common.WriteLog(sUserResult.userno, "YDZFSBillTableUsingRequestsClass结账占用code" + code + "msg" + msg, "");
                 if (!flag)
                 {
-                    Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClasscode" + msg2 + "msg桌台结账占用失败，请重试！", "");
+                    Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClasscode" + code + "msg桌台结账占用失败，请重试！", "");
                     msgarr.Clear();
                     msgarr.Add(arr[0]);
                     msgarr.Add(tableno + "桌台结账占用失败，请重试！");
@@ -260,23 +260,23 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 }
                 if (payType == "ZJZ2")
                 {
-                    flag = new queryTrade().post(new queryTrade.ZFB2PayBizContent { out_trade_no = outTradeNo }, payType, out msg, out msg2, out tradeStatus);
-                    Common.WriteLog(sUserResult.userno, "YDZFS_ZFB_ZFB2PayBizContentcode" + msg2 + "msg" + msg + tradeStatus, "");
+                    flag = new queryTrade().post(new queryTrade.ZFB2PayBizContent { out_trade_no = outTradeNo }, payType, out msg, out code, out tradeStatus);
+                    Common.WriteLog(sUserResult.userno, "YDZFS_ZFB_ZFB2PayBizContentcode" + code + "msg" + msg + tradeStatus, "");
                 }
                 else if (payType == "WJZ2")
                 {
-                    flag = new payOrderquery().post(new payOrderquery.XJWXZFB2PayBizContent { out_trade_no = outTradeNo }, payType, out msg, out msg2, out tradeStatus);
-                    Common.WriteLog(sUserResult.userno, "YDZFS_WX_XJWXZFB2PayBizContentcode" + msg2 + "msg" + msg + tradeStatus, "");
+                    flag = new payOrderquery().post(new payOrderquery.XJWXZFB2PayBizContent { out_trade_no = outTradeNo }, payType, out msg, out code, out tradeStatus);
+                    Common.WriteLog(sUserResult.userno, "YDZFS_WX_XJWXZFB2PayBizContentcode" + code + "msg" + msg + tradeStatus, "");
                 }
                 else
                 {
                     // Cash has no remote trade to query, so it is marked as confirmed directly.
-                    msg2 = "0";
+                    code = "0";
                     tradeStatus = "success";
                 }
                 msgarr.Clear();
                 msgarr.Add(arr[0]);
-                if (msg2 != "0")
+                if (code != "0")
                 {
                     Common.WriteLog(sUserResult.userno, "YDZFS_支付宝或微信支付确认code" + tradeStatus + "msg本次查询失败，请用使查支付结果功能再次查询支付状态！！", "");
                     msgarr.Add("本次查询失败，请用使查支付结果功能再次查询支付状态！！");
@@ -308,20 +308,20 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     serialno = "",
                     tableno = tableno,
                     paymentlist = paymentList
-                }, out msg, out msg2);
-                Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + msg2 + "msg" + msg, "");
+                }, out msg, out code);
+                Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + code + "msg" + msg, "");
                 if (flag)
                 {
                     msgarr.Add(tableno + "桌台支付成功。");
-                    Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + msg2 + "msg" + tableno + "桌台支付成功。", "");
+                    Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + code + "msg" + tableno + "桌台支付成功。", "");
                 }
                 else
                 {
                     msgarr.Add(tableno + "桌台结账失败,请重试！");
-                    Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + msg2 + "msg" + tableno + "桌台结账失败,请重试！", "");
+                    Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + code + "msg" + tableno + "桌台结账失败,请重试！", "");
                 }
-                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out msg2);
-                Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClass解除占用code" + msg2 + "msg" + tableno + "桌台结账失败,请重试！", "");
+                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
+                Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClass解除占用code" + code + "msg" + tableno + "桌台结账失败,请重试！", "");
                 // The returned flag is the result of the unlock post, not the result of the
                 // checkout.
                 return flag;

@@ -41,7 +41,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
                 }
                 HttpWebResponse response = (HttpWebResponse) webRequest.GetResponse();
                 Encoding encoding = Encoding.GetEncoding(string.IsNullOrEmpty(response.CharacterSet) ? charset : response.CharacterSet);
-                string str2 = this.GetResponseAsString(response, encoding);
+                string responseText = this.GetResponseAsString(response, encoding);
                 if (response != null)
                 {
                     response.Close();
@@ -52,7 +52,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
                 }
                 response = null;
                 webRequest = null;
-                return str2;
+                return responseText;
             }
             catch (Exception)
             {
@@ -95,7 +95,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
             {
                 HttpWebResponse response = (HttpWebResponse) webRequest.GetResponse();
                 Encoding encoding = Encoding.GetEncoding(string.IsNullOrEmpty(response.CharacterSet) ? charset : response.CharacterSet);
-                string str = this.GetResponseAsString(response, encoding);
+                string responseText = this.GetResponseAsString(response, encoding);
                 if (webRequest != null)
                 {
                     webRequest.Abort();
@@ -106,7 +106,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
                 }
                 webRequest = null;
                 response = null;
-                return str;
+                return responseText;
             }
             catch (Exception)
             {
@@ -193,8 +193,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
             foreach (KeyValuePair<string, string> pair in parameters)
             {
                 string key = pair.Key;
-                string str2 = pair.Value;
-                if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(str2))
+                string value = pair.Value;
+                if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(value))
                 {
                     if (flag)
                     {
@@ -202,7 +202,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
                     }
                     builder.Append(key);
                     builder.Append("=");
-                    builder.Append(HttpUtility.UrlEncode(str2, Encoding.GetEncoding(charset)));
+                    builder.Append(HttpUtility.UrlEncode(value, Encoding.GetEncoding(charset)));
                     flag = true;
                 }
             }
