@@ -57,25 +57,25 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 List<getMenu.DishesListItem> dishesListModel = new List<DishesListItem>();
                 foreach (var item in menuList)
                 {
-                    foreach (var item2 in item.dishesList)
+                    foreach (var dish in item.dishesList)
                     {
                         // A dish is kept once per pair of dishesid and mealorderno; the same dish
                         // may appear under several menus in the response, and only its first
                         // occurrence, with that menu's prices and practices, is written.
-                        if (dishesListModel.Where(o=>o.dishesid == item2.dishesid && o.mealorderno == item2.mealorderno).Count() <= 0) // 过滤掉重复菜品
+                        if (dishesListModel.Where(o=>o.dishesid == dish.dishesid && o.mealorderno == dish.mealorderno).Count() <= 0) // 过滤掉重复菜品
                         {
-                            if (item2.packflag == 1) // 套餐
+                            if (dish.packflag == 1) // 套餐
                             {
                                 // A set meal with no detail rows in the package cache is left out
                                 // of every file, since the terminal could not expand it.
-                                if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.GetAllPackageInfoList().Where(a => a.Package.dishesid == item2.dishesid).Count() > 0) // 该套餐有设置明细
+                                if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.GetAllPackageInfoList().Where(a => a.Package.dishesid == dish.dishesid).Count() > 0) // 该套餐有设置明细
                                 {
-                                    dishesListModel.Add(item2);
+                                    dishesListModel.Add(dish);
                                 }
                             }
                             else
                             {
-                                dishesListModel.Add(item2);
+                                dishesListModel.Add(dish);
                             }
                         }
                     }
@@ -92,20 +92,20 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
 
                         if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
                         {
-                            foreach (var item22 in item.prices)
+                            foreach (var priceItem in item.prices)
                             {
                                 sbContent2.Append(Common.StringPadLeftChar(item.mealorderno, 5, '0'));
                                 // The price-name number is padded to 3 digits and its first
                                 // character dropped, so "7" becomes "07" and "1234" becomes "234";
                                 // the field is always 2 characters for inputs up to 3 digits.
-                                sbContent2.Append(Common.StringPadLeftChar(item22.dnno, 3, '0').Substring(1));
-                                sbContent2.Append(Common.StringPadLeftChar(item22.price.ToString("0.00"), 9));
-                                sbContent2.Append(Common.StringPadRightChar(item22.dnname, 4));
+                                sbContent2.Append(Common.StringPadLeftChar(priceItem.dnno, 3, '0').Substring(1));
+                                sbContent2.Append(Common.StringPadLeftChar(priceItem.price.ToString("0.00"), 9));
+                                sbContent2.Append(Common.StringPadRightChar(priceItem.dnname, 4));
                                 // The member price column is blank when it equals the retail
                                 // price, so the terminal shows one price only.
-                                if (item22.price != item22.memberprice)
+                                if (priceItem.price != priceItem.memberprice)
                                 {
-                                    sbContent2.Append(Common.StringPadLeftChar(item22.memberprice.ToString("0.00"), 9));
+                                    sbContent2.Append(Common.StringPadLeftChar(priceItem.memberprice.ToString("0.00"), 9));
                                 }
                                 else
                                 {
@@ -133,23 +133,23 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     StringBuilder sbPractices = new StringBuilder();
                     if (item.practices != null)
                     {
-                        foreach (var item2 in item.practices)
+                        foreach (var practice in item.practices)
                         {
                             // Practices for which CheckPracticeNo returns true are skipped in both
                             // the dish line and the practice file.
-                            if (!Common.CheckPracticeNo(item2.practiceno))
+                            if (!Common.CheckPracticeNo(practice.practiceno))
                             {
                                 string sPracticeNo = "";
                                 // The practice number is cut or zero-filled to exactly 3
                                 // characters: "12345" gives "345", "7" gives "007". The dish line
                                 // packs up to 15 of these into its 45-character field.
-                                if (item2.practiceno.Length > 3)
+                                if (practice.practiceno.Length > 3)
                                 {
-                                    sPracticeNo = item2.practiceno.Substring(item2.practiceno.Length - 3);
+                                    sPracticeNo = practice.practiceno.Substring(practice.practiceno.Length - 3);
                                 }
                                 else
                                 {
-                                    sPracticeNo = Common.StringPadLeftChar(item2.practiceno, 3, '0');
+                                    sPracticeNo = Common.StringPadLeftChar(practice.practiceno, 3, '0');
                                 }
                                 sbPractices.Append(sPracticeNo);
 
@@ -157,8 +157,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                                 {
                                     sbContent4.Append(Common.StringPadLeftChar(item.mealorderno, 5, '0'));
                                     sbContent4.Append(sPracticeNo);
-                                    sbContent4.Append(Common.StringPadLeftChar(item2.price.ToString("0.00"), 9));
-                                    sbContent4.Append(Common.StringPadLeftChar(item2.practicetype.ToString(), 2));
+                                    sbContent4.Append(Common.StringPadLeftChar(practice.price.ToString("0.00"), 9));
+                                    sbContent4.Append(Common.StringPadLeftChar(practice.practicetype.ToString(), 2));
                                     sbContent4.Append("\r\n");
                                 }
                             }
