@@ -386,8 +386,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
 
         static bool isNum(char c)
         {
-            var result = Regex.IsMatch(c.ToString(), @"^\d+$");
-            return result;
+            return Regex.IsMatch(c.ToString(), @"^\d+$");
         }
         /// <summary>
         /// 取输入卡的加密编号，从000-999
@@ -487,8 +486,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         {
             string msg;
             string code;
-            var dl1 = new login().GetUserPrivilege(GetLoginBizContent(sessionbl), out msg, out code);
-            return dl1;
+            return new login().GetUserPrivilege(GetLoginBizContent(sessionbl), out msg, out code);
         }
 
         /// <summary>
@@ -825,8 +823,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 return false;
             }
             // Whole-string match of exactly len digits; a null str throws.
-            var result = Regex.IsMatch(str, @"^\d{" + len + "}$");
-            return result;
+            return Regex.IsMatch(str, @"^\d{" + len + "}$");
         }
 
         /// <summary>

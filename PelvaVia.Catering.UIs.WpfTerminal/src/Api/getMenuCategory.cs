@@ -21,8 +21,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
     {
         public List<MenuCategoryListItem> get(out string msg, out string code)
         {
-            List<MenuCategoryListItem> output = GetApi<MenuCategoryListItem>(out msg, out code);
-            return output;
+            return GetApi<MenuCategoryListItem>(out msg, out code);
         }
         public List<MenuCategoryListItem> lists = new List<MenuCategoryListItem>();
 

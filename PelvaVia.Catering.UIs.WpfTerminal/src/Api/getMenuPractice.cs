@@ -16,8 +16,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
 
         public List<getMenuPracticeListItem> get(out string msg, out string code)
         {
-            List<getMenuPracticeListItem> output = GetApi<getMenuPracticeListItem>(out msg, out code);
-            return output;
+            return GetApi<getMenuPracticeListItem>(out msg, out code);
         }
 
         /// <summary>

@@ -16,8 +16,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
     {
         public List<PackageDetailItem> get(getPackageDetailBizContent bizContent, out string msg, out string code)
         {
-            List<PackageDetailItem> output = GetApi<PackageDetailItem>(bizContent, out msg, out code);
-            return output;
+            return GetApi<PackageDetailItem>(bizContent, out msg, out code);
         }
 
         /// <summary>
