@@ -119,10 +119,10 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                
                 if (toppinggroupsList != null)
                 {
-                    int num = toppinggroupsList.Count;//备注类型总数量
+                    int groupCount = toppinggroupsList.Count;//备注类型总数量
                     // This rounds up to whole pages of six groups. For example, 13 groups give 13
                     // / 6 + 1 = 3 pages, and 12 groups give 2 pages.
-                    pageCountType = num % 6 == 0 ? num / 6 : num / 6 + 1;//备注类型总页数
+                    pageCountType = groupCount % 6 == 0 ? groupCount / 6 : groupCount / 6 + 1;//备注类型总页数
                     gdIngredientType.Children.Clear();
                     // Rows 0 to 5 hold the current page's groups. The XAML defines a seventh row,
                     // and row 6 is kept for the next-page image.
@@ -130,7 +130,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                     {
                         // On the last page the loop stops early. For example, page 2 of 13 groups
                         // shows only index 12.
-                        if ((i + page_Index * 6) >= num)
+                        if ((i + page_Index * 6) >= groupCount)
                         {
                             break;
                         }
@@ -162,10 +162,10 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                     }
                     rad = null;
                     //触发选中事件
-                    var obj = gdIngredientType.Children[0] as RadioButton;
-                    if (obj != null)
+                    var firstGroupButton = gdIngredientType.Children[0] as RadioButton;
+                    if (firstGroupButton != null)
                     {
-                        obj.IsChecked = true;
+                        firstGroupButton.IsChecked = true;
                     }
                 }
             }
@@ -436,12 +436,12 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                     }
                 } 
 
-                int num = toppingsList.Count;//备注总数量
+                int toppingCount = toppingsList.Count;//备注总数量
                 // This rounds up to pages of eight add-ons. For example, 10 add-ons give 2 pages.
                 // The first page shows indices 0 to 7 and the second shows indices 8 to 15.
-                pageCountIngredient = num % 8 == 0 ? num / 8 : num / 8 + 1;//备注总页数
+                pageCountIngredient = toppingCount % 8 == 0 ? toppingCount / 8 : toppingCount / 8 + 1;//备注总页数
                 //每页加载8个备注内容
-                if (num > 0)
+                if (toppingCount > 0)
                 {
                     int jj;
                     // A 3×3 walk covers cells (0,0) to (2,2). Cell (2,2) is skipped by the break,
@@ -453,7 +453,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                             // jj maps a cell to an index in the whole list. For example, on page
                             // 1, cell (1,0) gives 1*3 + 0 + 8 = 11.
                             jj = i * 3 + j + pageIndex*8;
-                            if (jj < num)
+                            if (jj < toppingCount)
                             {
                                 if (i == 2 && j == 2)
                                 {
@@ -616,12 +616,12 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                 if (lTopping[0].tpid == temp.tpid)
                                                 {
                                                     TextBlock txtJian = controlList[i].FindName("txtbEcou") as TextBlock;
-                                                    int num = Convert.ToInt32(txtJian.Text);
+                                                    int count = Convert.ToInt32(txtJian.Text);
                                                     // A counter that would reach zero hides the tile's
                                                     // counter and greys its border. A higher count just
                                                     // goes down by one and turns the plus button green
                                                     // again.
-                                                    if (num - 1 == 0)
+                                                    if (count - 1 == 0)
                                                     {
                                                         StackPanel sp2 = controlList[i].FindName("SPcount") as StackPanel;
                                                         sp2.Visibility = System.Windows.Visibility.Hidden;
@@ -633,7 +633,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                     {
                                                         TextBlock txtbjia = controlList[i].FindName("txtbJia") as TextBlock;
                                                         txtbjia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1fae92"));
-                                                        txtJian.Text = (num - 1).ToString();
+                                                        txtJian.Text = (count - 1).ToString();
                                                     }
                                                     break;
                                                 }
@@ -655,8 +655,8 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                     if (lTopping[0].tpid == temp.tpid)
                                                     {
                                                         TextBlock txtJian = controlList[i].FindName("txtbEcou") as TextBlock;
-                                                        int num = Convert.ToInt32(txtJian.Text);
-                                                        if (num - 1 == 0)
+                                                        int count = Convert.ToInt32(txtJian.Text);
+                                                        if (count - 1 == 0)
                                                         {
                                                             StackPanel sp2 = controlList[i].FindName("SPcount") as StackPanel;
                                                             sp2.Visibility = System.Windows.Visibility.Hidden;
@@ -668,7 +668,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                         {
                                                             TextBlock txtbjia = controlList[i].FindName("txtbJia") as TextBlock;
                                                             txtbjia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1fae92"));
-                                                            txtJian.Text = (num - 1).ToString();
+                                                            txtJian.Text = (count - 1).ToString();
                                                         }
                                                         break;
                                                     }
@@ -743,9 +743,9 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                 TextBlock txtJ = spt.FindName("txtbEcou") as TextBlock;
                 if (txtJ != null)
                 {
-                    int num = Convert.ToInt32(txtJ.Text);
+                    int count = Convert.ToInt32(txtJ.Text);
                     // When the last unit is removed, the tile is deselected instead of showing 0.
-                    if (num - 1 == 0)
+                    if (count - 1 == 0)
                     {
                         Border ucGrid = sp.FindName("bdIngredient") as Border;
                         ucGrid.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#dcdcdc"));
@@ -754,7 +754,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                     else
                     {
                         txtJia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1fae92"));
-                        txtJ.Text = (num - 1).ToString();
+                        txtJ.Text = (count - 1).ToString();
                     }
                     if (tList.Count > 0)
                     {
@@ -798,7 +798,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                 TextBlock txtJ = sss.FindName("txtbEcou") as TextBlock;
                 if (txtJ != null)
                 {
-                    int num = Convert.ToInt32(txtJ.Text);
+                    int count = Convert.ToInt32(txtJ.Text);
                     Toppings model = (Toppings)txtJia.Tag;
                     if (tList.Count > 0)
                     {
@@ -824,13 +824,13 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                     // When only this add-on is chosen, its count can rise up to
                                     // selectcount and no higher. The plus button greys when the
                                     // count reaches the limit.
-                                    if (num + 1 <= toppinggroups.selectcount)
+                                    if (count + 1 <= toppinggroups.selectcount)
                                     {
-                                        if (num + 1 == toppinggroups.selectcount)
+                                        if (count + 1 == toppinggroups.selectcount)
                                         {
                                             txtJia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#dddddd"));
                                         }
-                                        txtJ.Text = (num + 1).ToString();
+                                        txtJ.Text = (count + 1).ToString();
                                         tList.Add(model);
                                     }
                                 }
@@ -858,8 +858,8 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                     tList.Remove(lTopping[0]);
                                                     TextBlock txtJian = controlList[j].FindName("txtbEcou") as TextBlock;
                                                     TextBlock txtbjia = controlList[j].FindName("txtbJia") as TextBlock;
-                                                    int num2 = Convert.ToInt32(txtJian.Text);
-                                                    if (num2 - 1 == 0)
+                                                    int otherCount = Convert.ToInt32(txtJian.Text);
+                                                    if (otherCount - 1 == 0)
                                                     {
                                                         StackPanel sp2 = controlList[j].FindName("SPcount") as StackPanel;
                                                         sp2.Visibility = System.Windows.Visibility.Hidden;
@@ -869,7 +869,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                     }
                                                     else
                                                     {
-                                                        txtJian.Text = (num2 - 1).ToString();
+                                                        txtJian.Text = (otherCount - 1).ToString();
                                                         txtbjia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1fae92"));
                                                     }
                                                     break;
@@ -884,8 +884,8 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                         if (topp.tpid == temp2.tpid)
                                                         {
                                                             TextBlock txtJian2 = controlList[i].FindName("txtbEcou") as TextBlock;
-                                                            int num3 = Convert.ToInt32(txtJian2.Text);
-                                                            if (num3 - 1 == 0)
+                                                            int otherCount = Convert.ToInt32(txtJian2.Text);
+                                                            if (otherCount - 1 == 0)
                                                             {
                                                                 StackPanel sp3 = controlList[i].FindName("SPcount") as StackPanel;
                                                                 sp3.Visibility = System.Windows.Visibility.Hidden;
@@ -895,7 +895,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                             }
                                                             else
                                                             {
-                                                                txtJian2.Text = (num3 - 1).ToString();
+                                                                txtJian2.Text = (otherCount - 1).ToString();
                                                             }
                                                             break;
                                                         }
@@ -904,7 +904,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                 }
                                             }
                                         }
-                                        txtJ.Text = (num + 1).ToString();
+                                        txtJ.Text = (count + 1).ToString();
                                         if (Convert.ToInt32(txtJ.Text) == toppinggroups.selectcount)
                                         {
                                             txtJia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#dddddd"));
@@ -912,7 +912,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                     }
                                     else
                                     {
-                                        txtJ.Text = (num + 1).ToString();
+                                        txtJ.Text = (count + 1).ToString();
                                         if (Convert.ToInt32(txtJ.Text) == toppinggroups.selectcount)
                                         {
                                             txtJia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#dddddd"));
@@ -929,13 +929,13 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                 {
                                     if (isSelect)
                                     {
-                                        if (num + 1 <= toppinggroups.selectcount)
+                                        if (count + 1 <= toppinggroups.selectcount)
                                         {
-                                            if (num + 1 == toppinggroups.selectcount)
+                                            if (count + 1 == toppinggroups.selectcount)
                                             {
                                                 txtJia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#dddddd"));
                                             }
-                                            txtJ.Text = (num + 1).ToString();
+                                            txtJ.Text = (count + 1).ToString();
                                             tList.Add(model);
                                         }
                                     }
@@ -957,8 +957,8 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                         tList.Remove(lTopping[0]);
                                                         TextBlock txtJian = controlList[j].FindName("txtbEcou") as TextBlock;
                                                         TextBlock txtbjia = controlList[j].FindName("txtbJia") as TextBlock;
-                                                        int num2 = Convert.ToInt32(txtJian.Text);
-                                                        if (num2 - 1 == 0)
+                                                        int otherCount = Convert.ToInt32(txtJian.Text);
+                                                        if (otherCount - 1 == 0)
                                                         {
                                                             StackPanel sp2 = controlList[j].FindName("SPcount") as StackPanel;
                                                             sp2.Visibility = System.Windows.Visibility.Hidden;
@@ -968,7 +968,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                         }
                                                         else
                                                         {
-                                                            txtJian.Text = (num2 - 1).ToString();
+                                                            txtJian.Text = (otherCount - 1).ToString();
                                                             txtbjia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1fae92"));
                                                         }
                                                         break;
@@ -983,8 +983,8 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                             if (topp.tpid == temp2.tpid)
                                                             {
                                                                 TextBlock txtJian2 = controlList[i].FindName("txtbEcou") as TextBlock;
-                                                                int num3 = Convert.ToInt32(txtJian2.Text);
-                                                                if (num3 - 1 == 0)
+                                                                int otherCount = Convert.ToInt32(txtJian2.Text);
+                                                                if (otherCount - 1 == 0)
                                                                 {
                                                                     StackPanel sp3 = controlList[i].FindName("SPcount") as StackPanel;
                                                                     sp3.Visibility = System.Windows.Visibility.Hidden;
@@ -994,7 +994,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                                 }
                                                                 else
                                                                 {
-                                                                    txtJian2.Text = (num3 - 1).ToString();
+                                                                    txtJian2.Text = (otherCount - 1).ToString();
                                                                 }
                                                                 break;
                                                             }
@@ -1003,7 +1003,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                                     }
                                                 }
                                             }
-                                            txtJ.Text = (num + 1).ToString();
+                                            txtJ.Text = (count + 1).ToString();
                                             if (Convert.ToInt32(txtJ.Text) == toppinggroups.selectcount)
                                             {
                                                 txtJia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#dddddd"));
@@ -1011,7 +1011,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                         }
                                         else
                                         {
-                                            txtJ.Text = (num + 1).ToString();
+                                            txtJ.Text = (count + 1).ToString();
                                             if (Convert.ToInt32(txtJ.Text) == toppinggroups.selectcount)
                                             {
                                                 txtJia.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#dddddd"));
@@ -1024,7 +1024,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                                 {
                                     // An optional group with selectcount of 1 or less is
                                     // incremented with no limit check.
-                                    txtJ.Text = (num + 1).ToString();
+                                    txtJ.Text = (count + 1).ToString();
                                     tList.Add(model);
                                 }
                             }
