@@ -57,41 +57,41 @@ namespace PelvaVia.Catering.WpfControls
         /// </summary>
         public void AddItem(FinalStatementModel fbinfo, int billtype)
         {
-            StatementItem item1 = new StatementItem(fbinfo.Text1, fbinfo.Text2, fbinfo.Text3);
+            StatementItem row = new StatementItem(fbinfo.Text1, fbinfo.Text2, fbinfo.Text3);
             if (billtype == 1)
             {
                 //在线订餐小票
-                item1.lb1.FontSize = 14;
-                item1.lb2.FontSize = 14;
-                item1.lb3.FontSize = 14;
-                item1.lb1.Padding = new Thickness(5, 5, 0, 5);
-                item1.lb2.Padding = new Thickness(0, 5, 0, 5);
-                item1.lb3.Padding = new Thickness(0, 5, 5, 5);
+                row.lb1.FontSize = 14;
+                row.lb2.FontSize = 14;
+                row.lb3.FontSize = 14;
+                row.lb1.Padding = new Thickness(5, 5, 0, 5);
+                row.lb2.Padding = new Thickness(0, 5, 0, 5);
+                row.lb3.Padding = new Thickness(0, 5, 5, 5);
 
                 // For billtype 1, lb3 moves into column 1 and spans columns 1–2. The middle and
                 // right texts then share that space.
-                Grid.SetColumn(item1.lb1, 0);
-                Grid.SetColumn(item1.lb3, 1);
-                Grid.SetColumnSpan(item1.lb3, 2);
+                Grid.SetColumn(row.lb1, 0);
+                Grid.SetColumn(row.lb3, 1);
+                Grid.SetColumnSpan(row.lb3, 2);
             }
 
             // The row is added to the panel before drawLine runs, because drawLine measures the
             // row's position inside itemPanel.
-            this.itemPanel.Children.Add(item1);
+            this.itemPanel.Children.Add(row);
             // The -2 top margin pulls each row up slightly so consecutive rows sit close together.
-            item1.Margin = new Thickness(0, -2, 0, 0);
+            row.Margin = new Thickness(0, -2, 0, 0);
             // Zero or a negative ColumnSpan leaves the StatementItem's default span unchanged.
             if (fbinfo.ColumnSpan > 0)
             {
-                item1.ColumnSpan = fbinfo.ColumnSpan;
+                row.ColumnSpan = fbinfo.ColumnSpan;
             }
             if (fbinfo.IsLine)
             {
-                this.drawLine(item1);
+                this.drawLine(row);
             }
-            item1.IsBold = fbinfo.IsBold;
-            item1.IsTxtRow = fbinfo.IsTxtRow;
-            item1.ForegroundString = fbinfo.ForegroundString;
+            row.IsBold = fbinfo.IsBold;
+            row.IsTxtRow = fbinfo.IsTxtRow;
+            row.ForegroundString = fbinfo.ForegroundString;
 
         }
 

@@ -61,10 +61,10 @@ namespace PelvaVia.Catering.WpfControls
                 }
                 // Text is the raw Tag, so the delete key reports "del" and the point key reports
                 // ".".
-                CalculatorArgs e2 = new CalculatorArgs(text, type);
+                CalculatorArgs args = new CalculatorArgs(text, type);
                 if (NumClick != null)
                 {
-                    NumClick(this, e2);
+                    NumClick(this, args);
                 }
             }
         }

@@ -59,10 +59,10 @@ namespace PelvaVia.Catering.WpfControls
                 {
                     type = CalculatorKeyType.Point;
                 }
-                CalculatorArgs e2 = new CalculatorArgs(text, type);
+                CalculatorArgs args = new CalculatorArgs(text, type);
                 if (NumClick != null)
                 {
-                    NumClick(this, e2);
+                    NumClick(this, args);
                 }
             }
         }

@@ -94,19 +94,19 @@ namespace PelvaVia.Catering.WpfControls
                     foreach (var item in ArrySelectedRemark)
                     {
                         remarkexist = false;
-                        foreach (var item1 in dishSecend.remarkgroups)
+                        foreach (var remarkGroup in dishSecend.remarkgroups)
                         {
                             remarkexist = false;
                             // Each saved name takes the first remark with that dnname, searching
                             // groups in order. The group id is stored as the value so
                             // single-choice groups can later clear their own entries.
-                            foreach (var remarkModel in item1.remarks)
+                            foreach (var remarkModel in remarkGroup.remarks)
                             {
                                 if (remarkModel.dnname == item)
                                 {
                                     // A name listed twice maps to the same Remarks object, which
                                     // is stored once.
-                                    CheckRemarksTmp[remarkModel] = item1.groupid;
+                                    CheckRemarksTmp[remarkModel] = remarkGroup.groupid;
                                     remarkexist = true;
                                     break;
                                 }
