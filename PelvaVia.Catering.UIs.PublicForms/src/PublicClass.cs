@@ -178,11 +178,11 @@ namespace PelvaVia.Catering.UIs.PublicForms
             string str = "";
             // Weights for the check digit, one per position of the 22-digit body; the 19-digit
             // body uses only the first 19.
-            int[] list = new int[] { 7, 9, 10, 5, 8, 4, 2, 1, 6, 3, 7, 9, 10, 5, 8, 4, 2, 3, 5, 8, 3, 1 };
+            int[] weights = new int[] { 7, 9, 10, 5, 8, 4, 2, 1, 6, 3, 7, 9, 10, 5, 8, 4, 2, 3, 5, 8, 3, 1 };
             // Maps the weighted sum modulo 11 to the check digit. Every entry is one digit, so the
             // finished number is always one character longer than the body: 23, or 20 for
             // AllinPayYunLU.
-            int[] list2 = new int[] { 1, 0, 9, 9, 8, 7, 6, 5, 4, 3, 2 };
+            int[] checkDigits = new int[] { 1, 0, 9, 9, 8, 7, 6, 5, 4, 3, 2 };
 
             // A two-digit channel prefix. getPaymentType and CheckTradeNo read the same prefixes
             // back, so all three tables must change together. A type not listed leaves the prefix
@@ -269,13 +269,13 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 long Count = 0;
                 for (int i = 0; i < str.Length; i++)
                 {
-                    Count = Count + (long.Parse(str.Substring(i, 1)) * list[i]);
+                    Count = Count + (long.Parse(str.Substring(i, 1)) * weights[i]);
                 }
-                // Example: a weighted sum of 100 gives 100 % 11 = 1, and list2[1] = 0, so "0" is
+                // Example: a weighted sum of 100 gives 100 % 11 = 1, and checkDigits[1] = 0, so "0" is
                 // appended.
                 long h = Count % 11;
 
-                TradeNo = str + list2[h];
+                TradeNo = str + checkDigits[h];
             }
 
 
@@ -339,19 +339,19 @@ namespace PelvaVia.Catering.UIs.PublicForms
             {
                 return bBool = false;
             }
-            int[] list = new int[] { 7, 9, 10, 5, 8, 4, 2, 1, 6, 3, 7, 9, 10, 5, 8, 4, 2, 3, 5, 8, 3, 1 };
-            int[] list2 = new int[] { 1, 0, 9, 9, 8, 7, 6, 5, 4, 3, 2 };
+            int[] weights = new int[] { 7, 9, 10, 5, 8, 4, 2, 1, 6, 3, 7, 9, 10, 5, 8, 4, 2, 3, 5, 8, 3, 1 };
+            int[] checkDigits = new int[] { 1, 0, 9, 9, 8, 7, 6, 5, 4, 3, 2 };
 
-            // Despite the name, this holds the 13-digit millisecond timestamp at positions 2 to
+            // This holds the 13-digit millisecond timestamp at positions 2 to
             // 14.
-            string payType = tradeNo.Substring(2, 13);
+            string timestampText = tradeNo.Substring(2, 13);
 
-            string total_fee = "";
+            string body = "";
             string billNoTail = "";
             if (paymentType == Models.PaymentType.AllinPayYunLU)
             {
                 // The body without its check digit. The checksum below is computed over it.
-                total_fee = tradeNo.Substring(0, 19);
+                body = tradeNo.Substring(0, 19);
 
                 // The three bill digits sit right after "1": positions 16 to 18 here and 19 to 21
                 // in the longer form. They follow the timestamp in YunLU because that form has no
@@ -360,13 +360,13 @@ namespace PelvaVia.Catering.UIs.PublicForms
             }
             else
             {
-                total_fee = tradeNo.Substring(0, 22);
+                body = tradeNo.Substring(0, 22);
                 billNoTail = tradeNo.Substring(19, 3);
             }
 
 
             // Always 13 digits at this point because the length was checked, so it fits in a long.
-            long time = long.Parse(payType);
+            long time = long.Parse(timestampText);
 
 
             DateTime startTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
@@ -403,15 +403,15 @@ namespace PelvaVia.Catering.UIs.PublicForms
             }
 
             long Counte = 0;
-            for (int i = 0; i < total_fee.Length; i++)
+            for (int i = 0; i < body.Length; i++)
             {
-                Counte = Counte + (long.Parse(total_fee.Substring(i, 1)) * list[i]);
+                Counte = Counte + (long.Parse(body.Substring(i, 1)) * weights[i]);
             }
             long h = Counte % 11;
 
 
             // Recomputes the check digit exactly as CreateTradeNo does.
-            if (int.Parse(tradeNo.Substring(tradeNo.Length - 1)) == list2[h])
+            if (int.Parse(tradeNo.Substring(tradeNo.Length - 1)) == checkDigits[h])
             {
                 bBool = true;
             }
