@@ -127,19 +127,19 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                     switch (e.Args[2].Trim())
                     {
                         case "1":
-                            Common.DCJ_VERSION = "BL09";
+                            Common.DCJ_VERSION = Common.DCJ_VERSION_BL09;
                             break;
 
                         case "2":
-                            Common.DCJ_VERSION = "BL11";
+                            Common.DCJ_VERSION = Common.DCJ_VERSION_BL11;
                             break;
 
                         case "3":
-                            Common.DCJ_VERSION = "BL09J";
+                            Common.DCJ_VERSION = Common.DCJ_VERSION_BL09_J;
                             break;
 
                         case "4":
-                            Common.DCJ_VERSION = "BL09_MeiShiKouDai_1_3";
+                            Common.DCJ_VERSION = Common.DCJ_VERSION_BL09_MSKD_1_3;
                             break;
                     }
                 }

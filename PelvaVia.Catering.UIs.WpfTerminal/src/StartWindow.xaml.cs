@@ -1125,11 +1125,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
         }
         private void ExecBootWX()
         {
-            if (Common.DCJ_VERSION == "BL09J")
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_J)
             {
                 closeProc("WXbl-09j");
             }
-            else if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            else if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
             {
                 closeProc("WXbl-09MSKD");
             }
@@ -1143,11 +1143,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
             IntPtr hwnd = hwndSource.Handle;
             ProcessStartInfo si = new ProcessStartInfo();
             //打开文件目录
-            if (Common.DCJ_VERSION == "BL09J")
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_J)
             {
                 si.FileName = WXPath + "\\WXbl-09j.exe";
             }
-            else if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            else if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
             {
                 si.FileName = WXPath + "\\WXbl-09MSKD.exe";
             }
@@ -1390,7 +1390,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                     {
                         // Both BL09 variants read plain text. Every other terminal expects each
                         // line DES-encrypted.
-                        if (Common.DCJ_VERSION == "BL09J" || Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_J || Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             streamDCB.WriteLine(str[i]);
                         }
@@ -1852,7 +1852,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
             string _errMsg;
             string _errMsgale, _errMsgspe, _errMsgfla;
             string fileContent = new getMenu().CreateDishesFileContent(out _errMsg, out _errMsgale, out _errMsgspe, out _errMsgfla);
-            if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
             {
                 CreateTxtFile("临时菜品表", _errMsg);
                 CreateTxtFile("时价菜品表", _errMsgale);
@@ -1893,7 +1893,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
 
             if (msg.Length == 0)
             {
-                if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                     CreateTxtFile("包房分组内容表", cblocation);
 
                 return CreateTxtFile("包房名称表", content);
@@ -1946,7 +1946,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
 
             if (msg.Length == 0)
             {
-                if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                     return CreateTxtFile("理由表", content);
                 else
                     return CreateTxtFile("退菜理由表", content);
@@ -2012,7 +2012,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
             CreateTCLY(out errorMsgReson);
             CreateTC(out errorMsgTC);
 
-            if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
             {
                 CreateDishesFatherCategory(out haohuaofenzu);
                 CreateDishesFatherAndsecondCategory(out haohuaofenzu_content);
@@ -2043,7 +2043,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                 sb.Append("生成菜品类别表成功！\r\n");
             }
 
-            if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
             {
                 if (haohuaofenzu.Length > 0)
                 {
@@ -2121,7 +2121,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
 
             if (errorMsgReson.Length > 0)
             {
-                if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                     sb.Append("生成理由表失败\r\n");
                 else
                     sb.Append("生成退菜理由表失败\r\n");

@@ -71,16 +71,16 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         switch (basestations[0].basestationtype)
                         {
                             case 1:
-                                Common.DCJ_VERSION = "BL09";
+                                Common.DCJ_VERSION = Common.DCJ_VERSION_BL09;
                                 break;
                             case 2:
-                                Common.DCJ_VERSION = "BL11";
+                                Common.DCJ_VERSION = Common.DCJ_VERSION_BL11;
                                 break;
                             case 3:
-                                Common.DCJ_VERSION = "BL09J";
+                                Common.DCJ_VERSION = Common.DCJ_VERSION_BL09_J;
                                 break;
                             case 4:
-                                Common.DCJ_VERSION = "BL09_MeiShiKouDai_1_3";
+                                Common.DCJ_VERSION = Common.DCJ_VERSION_BL09_MSKD_1_3;
                                 break;
                         }
                         Common.DCJ_PrePrintOrCustomerFlag = basestations[0].printcustomerorrecoverflag.ToString().Trim();

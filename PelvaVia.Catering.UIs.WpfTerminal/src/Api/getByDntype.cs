@@ -121,7 +121,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
 
             // Only this exact version string gets the extended row layout; all other versions use
             // the short layout in the else branch.
-            if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
             {
                 if (dntype == 3)       //客户要求
                 {

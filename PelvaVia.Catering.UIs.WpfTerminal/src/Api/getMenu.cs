@@ -90,7 +90,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         // only reach the price file in the BL09 layout.
                         pricesModel = item.prices[0];
 
-                        if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             foreach (var priceItem in item.prices)
                             {
@@ -153,7 +153,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                                 }
                                 sbPractices.Append(sPracticeNo);
 
-                                if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                                if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION_BL09_MSKD_1_3)
                                 {
                                     sbContent4.Append(Common.StringPadLeftChar(item.mealorderno, 5, '0'));
                                     sbContent4.Append(sPracticeNo);
@@ -165,7 +165,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         }
                     }
 
-                    if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                    if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION_BL09_MSKD_1_3)
                     {
                         // In the BL09 layout a dish whose name may be changed goes only to the
                         // category-name file, not to the dish file.
@@ -302,7 +302,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         Common.WriteLog("DO_API", item.mealorderno+"是套餐", "与其它套餐后两位编后重复" + Environment.NewLine);
                         continue;
                     }
-                    if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                    if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                     {
                         // In the BL09 layout the value packs name and first price as "name;price",
                         // split again in CreatePackageFileContent; with no price rows the price
@@ -400,7 +400,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             StringBuilder sbContent = new StringBuilder();//套餐数据
             if (dicPackageList.Count() > 0)
             {
-                if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                if (PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION == PelvaVia.Catering.UIs.WpfTerminal.Api.Common.DCJ_VERSION_BL09_MSKD_1_3)
                 {
                     foreach (var item in dicPackageList)
                     {

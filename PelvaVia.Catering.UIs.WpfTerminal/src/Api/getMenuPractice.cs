@@ -129,7 +129,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     sb.Append(Common.StringPadRightChar(item.mnemonic.bSubstring(0, 4), 4, ' '));
                     // This terminal version expects extra trailing columns on each line, filled
                     // here with fixed placeholder values.
-                    if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                    if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                     {
                         sb.Append("01");
                         sb.Append(Common.StringPadRightChar("0", 2));

@@ -279,7 +279,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             {
                 // This device model gets its own layout: every detail item is written, optional
                 // dishes included, with the add-on amount as price and two trailing " 0" fields.
-                if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                 {
                     foreach (getMenu.DishesListItem package in packages)
                     {

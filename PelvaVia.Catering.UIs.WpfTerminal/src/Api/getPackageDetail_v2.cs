@@ -84,7 +84,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             // packages is dereferenced without a null check, unlike in GetAllPackageInfoList.
             if (packages.Count() > 0)
             {
-                if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                 {
                     foreach (getMenu.DishesListItem package in packages)
                     {

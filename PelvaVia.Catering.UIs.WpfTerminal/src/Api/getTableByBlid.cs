@@ -83,7 +83,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 // In this device format, table numbers are padded with spaces on the right and
                 // followed by a padded name. The second file pairs a 2-digit zero-padded blid with
                 // the table number.
-                if(Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                if(Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                 {
                     sb1.Append(Common.StringPadLeftChar(item.blid.ToString(), 2, '0'));
                     // Numbers longer than 4 keep their last 4 characters, e.g. "A10023" becomes

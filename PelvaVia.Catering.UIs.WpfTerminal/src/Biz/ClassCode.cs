@@ -190,7 +190,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             msgarr = new List<string>();
             Api.getSessionbl.SessionblListItem epInfo = null;
 
-            if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3" && arr.Count() > 2)
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3 && arr.Count() > 2)
             {
                 msgarr.Clear();
                 msgarr.Add(arr[0]);

@@ -78,7 +78,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             {
                 info.FACTORY_NO = string.Format("{0}{1}{2}", Common.SubstringByte(arr[1], 8, 4), Common.SubstringByte(arr[1], 46, 4), Common.SubstringByte(arr[1], 51, 2).Trim());
             }
-            else if (Common.DCJ_VERSION == "BL11")
+            else if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL11)
             {
                 info.FACTORY_NO = string.Empty;
             }

@@ -67,7 +67,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             string responsestring;
             // This branch batches every line after the header into a single back-office request.
             // All other versions read only arr[1].
-            if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
             {
                 // This check is always true once arr[0] has been read. With only a header line, an
                 // empty list is still posted.
@@ -87,7 +87,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                         {
                             thsl = Common.SubstringByte(arr[i], 19, 4).Trim();
                         }
-                        else if (Common.DCJ_VERSION == "BL11")
+                        else if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL11)
                         {
                             thsl = Common.SubstringByte(arr[i], 19, 8).Trim();
                         }
@@ -202,7 +202,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 {
                     thsl = Common.SubstringByte(arr[1], 19, 8).Trim();
                 }
-                else if (Common.DCJ_VERSION == "BL11")
+                else if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL11)
                 {
                     thsl = Common.SubstringByte(arr[1], 19, 8).Trim();
                 }

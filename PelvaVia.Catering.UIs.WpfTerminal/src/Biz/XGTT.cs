@@ -32,7 +32,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
 
             // The privilege is checked only for this version. Every other version lets any
             // logged-in user make the change.
-            if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
             {
                 if (!Common.ValidateUserPrivilege("ModifiedWaiter", userItem))
                 {

@@ -37,7 +37,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 return false;
             }
             String _tableno = "";
-            if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+            if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
             {
                 // This model sends the whole second field as the table number. Only trailing
                 // padding is trimmed.
@@ -67,7 +67,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             if (model.Count > 0)
             {
                 var item = model[0];
-                if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                 {
                     // Header row for this model: table (padded to 10), table count (3), people
                     // (7), then the bill number and the consumption total. The total therefore
@@ -98,7 +98,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 {
                     var row_edit = "";
                     var row_no_edit = "";
-                    if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                    if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                     {
                         // row_edit is built once from the fixed "AAAAA" placeholder. It prefixes
                         // practice, topping and fee rows, which carry no order number.
@@ -107,7 +107,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     foreach (var itemm in item.list)
                     {
                         row_no_edit = "";
-                        if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             // row_no_edit is rebuilt for each item from its mealorderno, padded to
                             // 5. For example, mealorderno 12 gives "12   " followed by the fixed
@@ -124,7 +124,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                             {
                                 if (itemm.practicename == "")
                                 {
-                                    if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                                    if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                                     {
                                         // The narrow layout uses columns of 10, 3 and 7, giving a
                                         // 20-character row. The name includes count and unit in
@@ -163,7 +163,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                                         amount = itemm.practiceamount * itemm.czcount;
                                     }
 
-                                    if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                                    if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                                     {
                                         // The wide layout uses three 20-wide columns separated by
                                         // single spaces. The name is cut by SubstringByte, which
@@ -221,7 +221,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                                         }
                                     }
                                 }
-                                if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                                if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                                 {
                                     tempList.Add(row_no_edit + String.Format("{0} {1} {2}",
                                         Common.StringPadRightChar(Commons.bSubstringClass.bSubstring(itemm.dishesname, 0, 20), 20),
@@ -252,7 +252,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                                         countee = itemm.czcount;
                                         amount = itemm.practiceamount * itemm.czcount;
                                     }
-                                    if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                                    if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                                     {
                                         tempList.Add(row_edit + String.Format("{0} {1} {2}",
                                             Common.StringPadRightChar(Common.SubstringByte("做法:" + itemm.practicename, 0, 20), 20),
@@ -281,7 +281,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                                         double pricee = 0;
                                         double topping_quantity = tO.count;
                                         pricee = tO.pricea * tO.count;
-                                        if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                                         {
                                             tempList.Add(row_edit + String.Format("{0} {1} {2}",
                                                 Common.StringPadRightChar(Commons.bSubstringClass.bSubstring(tO.tpname, 0, 20), 20),
@@ -311,7 +311,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     // otherwise show a blank value.
                     if (item.packing > 0)
                     {
-                        if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             tempList.Add(row_edit + String.Format("{0} {1} {2}",
                                 Common.StringPadRightChar("包装费", 20),
@@ -330,7 +330,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     }
                     if (item.teaamount > 0)
                     {
-                        if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             tempList.Add(row_edit + String.Format("{0} {1} {2}",
                                 Common.StringPadRightChar(item.teaname, 20),
@@ -349,7 +349,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     }
                     if (item.serviceamount > 0/*服务费*/)
                     {
-                        if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             tempList.Add(row_edit + String.Format("{0} {1} {2}",
                                 Common.StringPadRightChar("服务费", 20),
@@ -368,7 +368,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     }
                     // The narrow layout places the consumption total after the fees and before the
                     // reductions. The wide layout already shows it in the header.
-                    if (Common.DCJ_VERSION != "BL09_MeiShiKouDai_1_3")
+                    if (Common.DCJ_VERSION != Common.DCJ_VERSION_BL09_MSKD_1_3)
                     {
                         tempList.Add(String.Format("{0}{1}{2}",
                             Common.StringPadRightChar("消费合计", 13),
@@ -378,7 +378,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     }
                     if (item.freeamount > 0)
                     {
-                        if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             tempList.Add(row_edit + String.Format("{0} {1} {2}",
                                 Common.StringPadRightChar("赠送", 20),
@@ -397,7 +397,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     }
                     if (item.discountscheme > 0)
                     {
-                        if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             tempList.Add(row_edit + String.Format("{0} {1} {2}",
                                 Common.StringPadRightChar("单品折扣", 20),
@@ -418,7 +418,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     // label column width.
                     if (item.discountamount > 0)
                     {
-                        if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             tempList.Add(row_edit + String.Format("{0} {1} {2}",
                                 Common.StringPadRightChar(String.IsNullOrEmpty(item.discountname) ? "折扣" : Common.SubstringByte(item.discountname, 0, 20), 20),
@@ -437,7 +437,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     }
                     if (item.changeamount > 0)
                     {
-                        if (Common.DCJ_VERSION == "BL09_MeiShiKouDai_1_3")
+                        if (Common.DCJ_VERSION == Common.DCJ_VERSION_BL09_MSKD_1_3)
                         {
                             tempList.Add(row_edit + String.Format("{0} {1} {2}",
                                 Common.StringPadRightChar("抹零", 20),

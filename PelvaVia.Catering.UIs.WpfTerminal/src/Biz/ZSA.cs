@@ -57,7 +57,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             {
                 ZSSL = Api.Common.SubstringByte(arr[1], 19, 8).Trim();     //数量8  2020年11月23日 星期一
             }
-            else if (Api.Common.DCJ_VERSION == "BL11")
+            else if (Api.Common.DCJ_VERSION == Api.Common.DCJ_VERSION_BL11)
             {
                 ZSSL = Api.Common.SubstringByte(arr[1], 19, 8).Trim();     //数量8  2020年11月23日 星期一
             }
