@@ -158,7 +158,7 @@ namespace PelvaVia.Catering.Update
             this.Loaded += MainWindow_Loaded;
         }
 
-        private void MainWindow_Loaded(object sender1, RoutedEventArgs e1)
+        private void MainWindow_Loaded(object sender, RoutedEventArgs e)
         {
             if (aui != null && aui.AppList != null && aui.AppList.Count() > 0 && !string.IsNullOrWhiteSpace(aui.ApiUpgradeGetUrl))
             {
