@@ -1069,7 +1069,7 @@ namespace PelvaVia.Catering.Update
 
         private bool showMsg(string msg)
         {
-            return (bool)this.Dispatcher.Invoke(new Func<bool>(() =>
+            return this.Dispatcher.Invoke(new Func<bool>(() =>
             {
                 return false;
             }));

@@ -45,7 +45,7 @@ namespace PelvaVia.Catering.WpfControls
             contentName.FontSize = contentFontSize;
             // contentColor must parse as a WPF colour string; an invalid value throws from the
             // constructor, unlike the setters below, which only log.
-            contentName.Foreground = (Brush)new SolidColorBrush(
+            contentName.Foreground = new SolidColorBrush(
                 (System.Windows.Media.Color)ColorConverter.ConvertFromString(contentColor));
         }
 
@@ -94,7 +94,7 @@ namespace PelvaVia.Catering.WpfControls
             try
             {
                 // An unparsable colour is logged and the previous background stays.
-                borderName.Background = (Brush)new SolidColorBrush(
+                borderName.Background = new SolidColorBrush(
                     (System.Windows.Media.Color)ColorConverter.ConvertFromString(colorValue));
             }
             catch (Exception ex)
@@ -115,7 +115,7 @@ namespace PelvaVia.Catering.WpfControls
                 borderName.BorderThickness = new Thickness(borderThickness);
                 // The thickness is applied before the colour is parsed, so a bad colour leaves the
                 // new thickness with the old brush.
-                borderName.BorderBrush = (Brush)new SolidColorBrush((System.Windows.Media.Color)
+                borderName.BorderBrush = new SolidColorBrush((System.Windows.Media.Color)
                     ColorConverter.ConvertFromString(BorderBrushColor));
             }
             catch (Exception ex)
