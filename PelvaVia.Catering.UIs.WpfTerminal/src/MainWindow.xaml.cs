@@ -550,7 +550,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
         {
             System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();//获取进程数组;
             String strProName = "";
-            bool flag = false;
+            bool closedAny = false;
             ArrayList al = new ArrayList();
             foreach (Process ps in processes)
             {
@@ -563,10 +563,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                     // process is then killed.
                     if (!ps.CloseMainWindow())//调用方法关闭进程;
                         ps.Kill();
-                    flag = true;
+                    closedAny = true;
                 }
             }
-            return flag;
+            return closedAny;
         }
 
         private void cacheUserList()

@@ -155,10 +155,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
                     responseStream = exception.Response.GetResponseStream();
                 }
                 reader = new StreamReader(responseStream, encoding);
-                int num = -1;
-                while ((num = reader.Read()) > -1)
+                int charCode = -1;
+                while ((charCode = reader.Read()) > -1)
                 {
-                    char ch = (char) num;
+                    char ch = (char) charCode;
                     if (ch != '\0')
                     {
                         builder.Append(ch);
@@ -189,21 +189,21 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Utils
         public static string BuildQuery(IDictionary<string, string> parameters, string charset)
         {
             StringBuilder builder = new StringBuilder();
-            bool flag = false;
+            bool hasParam = false;
             foreach (KeyValuePair<string, string> pair in parameters)
             {
                 string key = pair.Key;
                 string value = pair.Value;
                 if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(value))
                 {
-                    if (flag)
+                    if (hasParam)
                     {
                         builder.Append("&");
                     }
                     builder.Append(key);
                     builder.Append("=");
                     builder.Append(HttpUtility.UrlEncode(value, Encoding.GetEncoding(charset)));
-                    flag = true;
+                    hasParam = true;
                 }
             }
             return builder.ToString();
