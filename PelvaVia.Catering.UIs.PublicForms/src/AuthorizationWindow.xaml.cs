@@ -147,14 +147,14 @@ namespace PelvaVia.Catering.UIs.PublicForms
                                     if (checkTheAmountOfGiveControl != null)
                                     {
                                         object sender1 = para[0];
-                                        OrderDishesListClasss e1 = para[1] as OrderDishesListClasss;
-                                        e1.ordergivelimit = returns.ordergivelimit;
-                                        e1.singlegivelimit = returns.singlegivelimit;
-                                        e1.GiveBool = false;//默认通过
-                                        e1.GiveMsg = "";//默认通过
-                                        checkTheAmountOfGiveControl.Register(new object[] { sender1, e1 });//注册事件触发的窗体对象
+                                        OrderDishesListClasss orderDish = para[1] as OrderDishesListClasss;
+                                        orderDish.ordergivelimit = returns.ordergivelimit;
+                                        orderDish.singlegivelimit = returns.singlegivelimit;
+                                        orderDish.GiveBool = false;//默认通过
+                                        orderDish.GiveMsg = "";//默认通过
+                                        checkTheAmountOfGiveControl.Register(new object[] { sender1, orderDish });//注册事件触发的窗体对象
                                         checkTheAmountOfGiveControl.Execute("checkGive");//调用插件
-                                        if (e1.GiveBool)
+                                        if (orderDish.GiveBool)
                                         {
                                             return;
                                         }
@@ -513,14 +513,14 @@ namespace PelvaVia.Catering.UIs.PublicForms
                             if (checkTheAmountOfGiveControl != null)
                             {
                                 object sender1 = para[0];
-                                OrderDishesListClasss e1 = para[1] as OrderDishesListClasss;
-                                e1.ordergivelimit = returns.ordergivelimit;
-                                e1.singlegivelimit = returns.singlegivelimit;
-                                e1.GiveBool=false;//默认通过
-                                e1.GiveMsg = "";//默认通过
-                                checkTheAmountOfGiveControl.Register(new object[] { sender1,e1 });//注册事件触发的窗体对象
+                                OrderDishesListClasss orderDish = para[1] as OrderDishesListClasss;
+                                orderDish.ordergivelimit = returns.ordergivelimit;
+                                orderDish.singlegivelimit = returns.singlegivelimit;
+                                orderDish.GiveBool=false;//默认通过
+                                orderDish.GiveMsg = "";//默认通过
+                                checkTheAmountOfGiveControl.Register(new object[] { sender1,orderDish });//注册事件触发的窗体对象
                                 checkTheAmountOfGiveControl.Execute("checkGive");//调用插件
-                                if (e1.GiveBool)
+                                if (orderDish.GiveBool)
                                 {
                                     new SimpleReminder(System.Windows.Application.Current.FindResource("str_Youdonothaveauthoritytooperate").ToString(), 3).ShowDialog();
                                     return ;

@@ -1354,7 +1354,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                         ingredientControlList.Add(IngredientTmp);
                     }
 
-                    bool flag = false;
+                    bool isSoldOut = false;
                     List<Toppingselloffs> toppingselloffs = setRequestsClass.toppingselloffsList;
                     // Sold-out marking runs after tiles are built. A sold-out topping loses its
                     // handlers and counter, and one copy is taken out of the current selection.
@@ -1381,7 +1381,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                                     Spcount.Visibility = Visibility.Collapsed;
                                     lblchoose.Visibility = Visibility.Collapsed;
                                     dishesGuqing.Visibility = Visibility.Visible;
-                                    flag = true;
+                                    isSoldOut = true;
                                     if (toppingsList.Count > 0)
                                     {
                                         for (int m = 0; m < toppingsList.Count; m++)
@@ -1399,13 +1399,13 @@ namespace PelvaVia.Catering.UIs.PublicForms
                                 }
                                 else
                                 {
-                                    flag = false;
+                                    isSoldOut = false;
                                 }
                             }
 
                             // Tiles not sold out get their group colour again, along with their
                             // sold-out text hidden.
-                            if (!flag)
+                            if (!isSoldOut)
                             {
                                 for (int m = 0; m < toppinggroupslist.Count; m++)
                                 {
@@ -1613,7 +1613,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 {
                     // Without remark groups, every dictionary remark is shown, coloured by its
                     // remark type or by the default green.
-                    bool flag = false;
+                    bool hasTypeColor = false;
                     for (int i = 0; i < dictionaryList.Count; i++)
                     {
                         Remark = new IngredientOtherControl(dictionaryList[i].dnname, 0);
@@ -1626,12 +1626,12 @@ namespace PelvaVia.Catering.UIs.PublicForms
                             if (dictionaryList[i].remarkid == remarkTypeList[j].remarkid)
                             {
                                 bdOtherIng.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString(remarkTypeList[j].backcolor));
-                                flag = true;
+                                hasTypeColor = true;
                                 break;
                             }
-                            flag = false;
+                            hasTypeColor = false;
                         }
-                        if (!flag)
+                        if (!hasTypeColor)
                         {
                             bdOtherIng.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1fae92"));
                         }
