@@ -1997,7 +1997,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
         {
             StringBuilder sb = new StringBuilder();
             //菜品
-            var c1 = CreateDishes();
+            var dishesCreated = CreateDishes();
             string errorMsgCategory, errorMsgTable, errorMsgCous, errorMsgReson, errorMsgTC, errorMsgYGB;
             string haohuaofenzu = "";
             string haohuaofenzu_content = "";
@@ -2022,7 +2022,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                 CreateQiCaiStatus(out haohuaqicai);
                 CreateKHYQLB(out haohuakehuyaoqiulb);
             }
-            if (c1 == true)
+            if (dishesCreated == true)
             {
                 sb.Append("生成菜品表成功!\r\n");
             }
