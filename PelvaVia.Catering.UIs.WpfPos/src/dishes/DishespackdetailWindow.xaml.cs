@@ -107,10 +107,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       requestsClass.pdid = dishesClass.dishesId;
       requestsClass.tableno = this.tableno;
       requestsClass.sellflag = sellflag;
-      int flag1;
+      int loadOk;
       // The request fills PackDetailList, and packDetailLoad reads it, so it must run first.
-      this.Webpost((object) requestsClass, "getPackageDetail", out flag1);
-      if (flag1 == 1)
+      this.Webpost((object) requestsClass, "getPackageDetail", out loadOk);
+      if (loadOk == 1)
       {
         this.packDetailLoad(dishesClass.packageitemid, dishesClass.packagedetailedid, dishesClass.sendtime, tcCount);
         flag = 1;
@@ -145,7 +145,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           this.txtTcNum.Text = tcCount.ToString();
         }
       }
-      int num1 = 0;
+      int fixedItemCount = 0;
       for (int index1 = 0; index1 < this.PackDetailList.Count; ++index1)
       {
         MenuClass menuClass = new MenuClass();
@@ -212,7 +212,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         // rows form the side groups below.
         if (this.PackDetailList[index1].pdtype == 1)
         {
-          ++num1;
+          ++fixedItemCount;
           if (this.PackDetailCtl.FindName("SPcount") is StackPanel name)
             name.Visibility = Visibility.Collapsed;
           this.WPPackDetailZhuDishes.Children.Add((UIElement) this.PackDetailCtl);
@@ -220,12 +220,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       }
       // With no fixed items the main-dish tab is removed, so the side-dish tabs start at index 0,
       // in step with the header Tags.
-      if (num1 == 0)
+      if (fixedItemCount == 0)
         this.SPanelDetail.Items.Clear();
-      int num2 = 0;
-      int num3 = 0;
-      int num4 = 0;
-      double num5 = 0.0;
+      int groupCount = 0;
+      int groupRpdid = 0;
+      int nextRpdid = 0;
+      double totalSurcharge = 0.0;
       for (int index3 = 0; index3 < this.PackDetailList.Count; ++index3)
       {
         if (this.PackDetailList[index3].pdtype != 1)
@@ -241,27 +241,27 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           }
           if (flag)
           {
-            // num3 holds the group being built. The first new group sets it while num4 is still 0,
-            // and each later new group is copied in through num4. Either way a tab is built for
+            // groupRpdid holds the group being built. The first new group sets it while nextRpdid is still 0,
+            // and each later new group is copied in through nextRpdid. Either way a tab is built for
             // every first occurrence.
-            if (num2 == 0)
+            if (groupCount == 0)
             {
-              num3 = this.PackDetailList[index3].rpdid;
-              ++num2;
+              groupRpdid = this.PackDetailList[index3].rpdid;
+              ++groupCount;
             }
             else
-              num4 = this.PackDetailList[index3].rpdid;
-            if (num3 != num4)
+              nextRpdid = this.PackDetailList[index3].rpdid;
+            if (groupRpdid != nextRpdid)
             {
-              if (num3 != num4 && num4 != 0)
+              if (groupRpdid != nextRpdid && nextRpdid != 0)
               {
-                ++num2;
-                num3 = num4;
+                ++groupCount;
+                groupRpdid = nextRpdid;
               }
               TabItem TabItemF = new TabItem();
               // Each group control gets the whole list plus its rpdid, along with the current
               // package count used for its required totals.
-              DishespackdetailFuControl fuControl = new DishespackdetailFuControl(this.PackDetailList, num3, this.PackDetailList[index3].rpdname, itemid, detailitemid, double.Parse(this.txtbEcou.Text), (Window) this);
+              DishespackdetailFuControl fuControl = new DishespackdetailFuControl(this.PackDetailList, groupRpdid, this.PackDetailList[index3].rpdname, itemid, detailitemid, double.Parse(this.txtbEcou.Text), (Window) this);
               StackPanel fuPanel = fuControl.FindName("txtBkFu") as StackPanel;
               TabItemF.Header = fuPanel.Tag;
               TabItemF.FontSize = 20.0;
@@ -288,9 +288,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     // with their counts. This uses only rows for this group and this package
                     // detail. The rows are OrderEdit when gdOrderFlag is 0 and OrderControl
                     // otherwise.
-                    if (MenuClsTmp != null && MenuClsTmp.packageZfFlag == 2 && (MenuClsTmp.rpdid == num3 && MenuClsTmp.packagedetailedid == detailitemid))
+                    if (MenuClsTmp != null && MenuClsTmp.packageZfFlag == 2 && (MenuClsTmp.rpdid == groupRpdid && MenuClsTmp.packagedetailedid == detailitemid))
                     {
-                      double num6 = 0.0;
+                      double groupSurcharge = 0.0;
                       if (fuControl.FindName("txtBkFu") is StackPanel name1)
                       {
                         if (name1.FindName("WPPackDetailFuDishes") is WrapPanel name2)
@@ -307,13 +307,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                   // The surcharge is the count times rpjiajiaAmount. For example,
                                   // 2 at 3.00 adds 6.00. The count panel is shown only for counts
                                   // of 1 or more.
-                                  num6 += child.menuclass.count * child.menuclass.rpjiajiaAmount;
+                                  groupSurcharge += child.menuclass.count * child.menuclass.rpjiajiaAmount;
                                 }
                                 else
                                 {
                                   child.menuclass.count = MenuClsTmp.count;
                                   child.menuclass.czCount = MenuClsTmp.czCount;
-                                  num6 += child.menuclass.count * child.menuclass.rpjiajiaAmount;
+                                  groupSurcharge += child.menuclass.count * child.menuclass.rpjiajiaAmount;
                                 }
                                 if (child.FindName("SPcount") is StackPanel name3 && name3.FindName("txtbEcou") is TextBlock name4)
                                 {
@@ -321,7 +321,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                   if (double.Parse(name4.Text) >= 1.0)
                                     name3.Visibility = Visibility.Visible;
                                 }
-                                fuControl.txtFuAmount += num6;
+                                fuControl.txtFuAmount += groupSurcharge;
                               }
                             }
                           }
@@ -337,13 +337,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
               else
               {
                 this.txtbBz.Visibility = Visibility.Hidden;
-                double num6 = 0.0;
+                double matchedItemCount = 0.0;
                 for (int dt = 0; dt < this.gdAlreadyOrder.Children.Count; ++dt)
                 {
                   AlreadyOrderControl AlreadyOrderCtlEdit = this.gdAlreadyOrder.Children[dt] as AlreadyOrderControl;
                   if (AlreadyOrderCtlEdit.menuclass.packageZfFlag == 2)
                   {
-                    int num7 = 0;
+                    int alreadyCounted = 0;
                     for (int es = 0; es < dt; ++es)
                     {
                       AlreadyOrderControl child = this.gdAlreadyOrder.Children[es] as AlreadyOrderControl;
@@ -352,38 +352,38 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                       // is not summed twice.
                       if (AlreadyOrderCtlEdit.menuclass.dishesNo == child.menuclass.dishesNo && AlreadyOrderCtlEdit.menuclass.dnId == child.menuclass.dnId && (AlreadyOrderCtlEdit.menuclass.practiceId == child.menuclass.practiceId && AlreadyOrderCtlEdit.menuclass.packageZfFlag == child.menuclass.packageZfFlag) && (AlreadyOrderCtlEdit.menuclass.rpdid == child.menuclass.rpdid && AlreadyOrderCtlEdit.menuclass.packageitemid == child.menuclass.packageitemid))
                       {
-                        num7 = 1;
+                        alreadyCounted = 1;
                         break;
                       }
                     }
-                    if (num7 != 1)
+                    if (alreadyCounted != 1)
                     {
                       // The net count of a sent side item adds the positive order rows (d1), the
                       // negative return rows for the same dish, unit, practice, group and package
                       // item (d2), and the negative rows booked against bill rows that returned
-                      // this package item (num8). For example, 2 ordered, 1 returned directly and
+                      // this package item (packageReturnCount). For example, 2 ordered, 1 returned directly and
                       // 0 returned through the package gives 2 + (-1) + 0 = 1.
                       double d1 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId.ToString() && o.count > 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
                       double d2 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId.ToString() && o.count < 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
                       List<getMenuByTableMenuListItem> orderDishesListTuiTmp = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.backbilldetailedid == AlreadyOrderCtlEdit.menuclass.packageitemid && o.count < 0.0).ToList<getMenuByTableMenuListItem>();
-                      double num8 = 0.0;
+                      double packageReturnCount = 0.0;
                       for (int Itui = 0; Itui < orderDishesListTuiTmp.Count; ++Itui)
                       {
-                        double num9 = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == orderDishesListTuiTmp[Itui].billdetailedid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId.ToString() && o.count < 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
-                        num8 += num9;
+                        double returnCount = setRequestsClass.tableInfoList[0].orderDishesList.Where<getMenuByTableMenuListItem>(o => o.packagezfflag == 2 && o.dishesid == AlreadyOrderCtlEdit.menuclass.dishesId && o.rpdid == AlreadyOrderCtlEdit.menuclass.rpdid && o.packageitemid == orderDishesListTuiTmp[Itui].billdetailedid && o.dnid == AlreadyOrderCtlEdit.menuclass.dnId && o.practiceid == AlreadyOrderCtlEdit.menuclass.practiceId.ToString() && o.count < 0.0).Sum<getMenuByTableMenuListItem>(oo => oo.count);
+                        packageReturnCount += returnCount;
                       }
-                      double num10 = d1 + d2 + num8;
-                      if (AlreadyOrderCtlEdit != null && AlreadyOrderCtlEdit.menuclass.packageZfFlag == 2 && AlreadyOrderCtlEdit.menuclass.rpdid == num3)
+                      double netCount = d1 + d2 + packageReturnCount;
+                      if (AlreadyOrderCtlEdit != null && AlreadyOrderCtlEdit.menuclass.packageZfFlag == 2 && AlreadyOrderCtlEdit.menuclass.rpdid == groupRpdid)
                       {
                         // Only in return mode, the mandatory-rule text (Tag "2") is rewritten with
                         // the number of matched items and rpdcount times tcCount.
                         if (tcCount != 0.0)
                         {
-                          ++num6;
+                          ++matchedItemCount;
                           if (fuControl.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
-                            name.Text = string.Format(Application.Current.TryFindResource((object) "str_Withdrawrulesmandatory0kindschoose1").ToString(), (object) num6, (object) (fuControl.rpdcount * tcCount));
+                            name.Text = string.Format(Application.Current.TryFindResource((object) "str_Withdrawrulesmandatory0kindschoose1").ToString(), (object) matchedItemCount, (object) (fuControl.rpdcount * tcCount));
                         }
-                        double num11 = 0.0;
+                        double sentSurcharge = 0.0;
                         if (fuControl.FindName("txtBkFu") is StackPanel name5 && name5.FindName("WPPackDetailFuDishes") is WrapPanel name6)
                         {
                           for (int index5 = 0; index5 < name6.Children.Count; ++index5)
@@ -394,13 +394,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                               {
                                 if (child.menuclass.isNoWeighing == 0)
                                 {
-                                  child.menuclass.count = num10;
-                                  num11 += child.menuclass.count * child.menuclass.rpjiajiaAmount;
+                                  child.menuclass.count = netCount;
+                                  sentSurcharge += child.menuclass.count * child.menuclass.rpjiajiaAmount;
                                 }
                                 else
                                 {
-                                  child.menuclass.count = num10;
-                                  num11 += child.menuclass.count * child.menuclass.rpjiajiaAmount;
+                                  child.menuclass.count = netCount;
+                                  sentSurcharge += child.menuclass.count * child.menuclass.rpjiajiaAmount;
                                 }
                                 if (child.FindName("SPcount") is StackPanel name7 && name7.FindName("txtbEcou") is TextBlock name8)
                                 {
@@ -408,7 +408,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                   if (double.Parse(name8.Text) >= 1.0)
                                     name7.Visibility = Visibility.Visible;
                                 }
-                                fuControl.txtFuAmount += num11;
+                                fuControl.txtFuAmount += sentSurcharge;
                                 // With a returned count this check runs only for the matched item.
                                 if (tcCount != 0.0 && AlreadyOrderCtlEdit.menuclass.count == 0.0)
                                   child.Visibility = Visibility.Collapsed;
@@ -455,9 +455,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 TabItemF.Content = (object) fuControl;
                 this.SPanelDetail.Items.Add((object) TabItemF);
               }
-              // num5 totals the surcharges of all groups. In return mode the total shown is forced
+              // totalSurcharge totals the surcharges of all groups. In return mode the total shown is forced
               // to 0.00.
-              num5 += fuControl.txtFuAmount;
+              totalSurcharge += fuControl.txtFuAmount;
             }
           }
         }
@@ -465,7 +465,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       if (tcCount != 0.0)
         this.addPrice.Text = "0.00";
       else
-        this.addPrice.Text = num5.ToString("F2");
+        this.addPrice.Text = totalSurcharge.ToString("F2");
       // Both this handler and the txt_MouseDown handler from the XAML run when the page arrow is
       // clicked. The XAML one was attached first, so it runs first.
       this.border6.MouseLeftButtonUp += new MouseButtonEventHandler(this.txtNextPage_MouseDown);
@@ -479,16 +479,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       this.txt_MouseDown((object) parent3, (MouseButtonEventArgs) null);
       // The number of header pages is the tab count divided by 5 and rounded up. For example, 7
       // tabs give 2 pages, with 2 headers on the last.
-      int num12 = this.SPanelDetail.Items.Count % 5 == 0 ? this.SPanelDetail.Items.Count / 5 : this.SPanelDetail.Items.Count / 5 + 1;
-      if (num12 > 1)
+      int pageCount = this.SPanelDetail.Items.Count % 5 == 0 ? this.SPanelDetail.Items.Count / 5 : this.SPanelDetail.Items.Count / 5 + 1;
+      if (pageCount > 1)
         this.border6.Visibility = Visibility.Visible;
       else
         this.border6.Visibility = Visibility.Hidden;
-      int num13 = this.SPanelDetail.Items.Count % 5;
+      int lastPageTabCount = this.SPanelDetail.Items.Count % 5;
       // currentPage is only changed by the page arrow, so at load this branch fills up to five
       // headers and returns after the fifth. With no tabs, the page count is 0, the else branch
       // runs, and it shows nothing.
-      if (this.currentPage <= num12)
+      if (this.currentPage <= pageCount)
       {
         for (int index = 1; index <= this.SPanelDetail.Items.Count; ++index)
         {
@@ -505,7 +505,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       }
       else
       {
-        for (int index = 1; index <= num13; ++index)
+        for (int index = 1; index <= lastPageTabCount; ++index)
         {
           Border name = this.border1.FindName("border" + index.ToString()) as Border;
           TabItem tabItem2 = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
@@ -530,9 +530,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
     /// </summary>
     private void queding_Click(object sender, RoutedEventArgs e)
     {
-      bool flag1 = false;
-      bool flag2 = false;
-      bool flag3 = false;
+      bool anyDishChosen = false;
+      bool hasFixedItems = false;
+      bool hasCountedSideItems = false;
       double num1 = 0.0;
       double num2 = 0.0;
       getDishesPackReturnsList.getDishesPackReturnList = new List<MenuClass>();
@@ -555,24 +555,24 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         if (this.WPPackDetailZhuDishes.Children[index1] is PackDetailControl child)
         {
           MenuClass menuClass2 = child.menuclass;
-          // In return mode, fixed counts go into num1 and flag2 marks that fixed items exist.
+          // In return mode, fixed counts go into num1 and hasFixedItems marks that fixed items exist.
           if (this.dishesClass.sendtime != "")
           {
-            flag2 = true;
+            hasFixedItems = true;
             num1 += child.menuclass.count;
           }
           getDishesPackReturnsList.getDishesPackReturnList.Add(menuClass2);
-          if (!flag1)
-            flag1 = true;
+          if (!anyDishChosen)
+            anyDishChosen = true;
         }
       }
       for (int index1 = 0; index1 < this.SPanelDetail.Items.Count; ++index1)
       {
         if (this.SPanelDetail.Items[index1] is TabItem tabItem && tabItem.Content is DishespackdetailFuControl content && content.FindName("WPPackDetailFuDishes") is WrapPanel name)
         {
-          double num3 = 0.0;
-          double num4 = 0.0;
-          int num5 = 0;
+          double chosenCount = 0.0;
+          double requiredCount = 0.0;
+          int itemTabIndex = 0;
           for (int index2 = 0; index2 < name.Children.Count; ++index2)
           {
             if (name.Children[index2] is PackDetailControl child)
@@ -580,12 +580,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
               // The required count is the item's Tag times the package count, and the last item's
               // Tag sets it. For example, Tag 2 with 3 packages requires 6. Items whose TabIndex
               // is 1 are left out of the counted total.
-              num4 = double.Parse(child.Tag.ToString()) * double.Parse(this.txtbEcou.Text);
-              num5 = child.TabIndex;
-              if (num5 != 1)
+              requiredCount = double.Parse(child.Tag.ToString()) * double.Parse(this.txtbEcou.Text);
+              itemTabIndex = child.TabIndex;
+              if (itemTabIndex != 1)
               {
-                flag3 = true;
-                num3 += child.menuclass.count;
+                hasCountedSideItems = true;
+                chosenCount += child.menuclass.count;
               }
               if (this.dishesClass.sendtime != "")
               {
@@ -601,13 +601,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           }
           // A group with no items gives 0 == 0 and passes. Any other mismatch stops confirmation
           // before the result list is complete.
-          if (num4 != num3)
+          if (requiredCount != chosenCount)
           {
             Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleasechoosethesidedishesthatmustbeselected").ToString()).show();
             return;
           }
-          if (num4 == num3 && num4 > 0.0 && !flag1)
-            flag1 = true;
+          if (requiredCount == chosenCount && requiredCount > 0.0 && !anyDishChosen)
+            anyDishChosen = true;
           for (int index2 = 0; index2 < name.Children.Count; ++index2)
           {
             if (name.Children[index2] is PackDetailControl child)
@@ -617,15 +617,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
               if (this.dishesClass.sendtime != "" && child.TabIndex == 1)
                 num2 += child.menuclass.count;
               getDishesPackReturnsList.getDishesPackReturnList.Add(menuClass2);
-              if (!flag1 && menuClass2.count > 0.0)
-                flag1 = true;
+              if (!anyDishChosen && menuClass2.count > 0.0)
+                anyDishChosen = true;
             }
           }
         }
       }
-      if (!flag1)
+      if (!anyDishChosen)
         Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleasechooseadish").ToString()).show();
-      else if (this.dishesClass.sendtime != "" && !flag2 && (!flag3 && num1 == num2))
+      else if (this.dishesClass.sendtime != "" && !hasFixedItems && (!hasCountedSideItems && num1 == num2))
         Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Youcantreturnwholedisheswhenyouwithdrawpartofsetmenu").ToString()).show();
       else
       {
@@ -688,11 +688,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       string response = this.webUtils.DoPost(APICommons.GetApiUrl(), this.paramsMap, "UTF-8");
       this.paramsMap = (IDictionary<string, string>) null;
       JObject jobject = (JObject) JsonConvert.DeserializeObject(response);
-      string str1 = ((object) jobject["msg"]).ToString();
-      string str2 = ((object) jobject["code"]).ToString();
+      string msg = ((object) jobject["msg"]).ToString();
+      string code = ((object) jobject["code"]).ToString();
       // Only code "0" counts as success. Any other code shows the server message and returns flag
       // 0 with PackDetailList unchanged.
-      if (str2 == "0")
+      if (code == "0")
       {
         string v = ((object) jobject["list"]).ToString();
         this.PackDetailList = Classloc.DeserializeJsonToList<getDishesPackReturnsClass>(v);
@@ -712,7 +712,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       }
       else
       {
-        new MsgBox(Application.Current.TryFindResource((object) "str_Systemnote").ToString(), str1, MsgBoxButton.OK)
+        new MsgBox(Application.Current.TryFindResource((object) "str_Systemnote").ToString(), msg, MsgBoxButton.OK)
         {
           Owner = (this.IsLoaded ? (Window) this : (Window) null),
           ShowInTaskbar = false
@@ -775,20 +775,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           // Typed digits replace the selection. The caret moves on by 2 for "00" and by 1
           // otherwise.
           this.se.Text = this.se.Text.Substring(0, selectionStart) + num + this.se.Text.Substring(selectionStart + this.se.SelectedText.Length);
-          int num1 = !num.Equals("00") ? selectionStart + 1 : selectionStart + 2;
+          int caretPosition = !num.Equals("00") ? selectionStart + 1 : selectionStart + 2;
           this.se.Focus();
-          this.se.Select(num1, 0);
+          this.se.Select(caretPosition, 0);
           break;
         case CalculatorKeyType.Delete:
           selectionStart = this.se.SelectionStart;
           // Backspace deletes the selection if there is one, otherwise the character before the
           // caret. At position 0 with no selection it does nothing.
-          int num2 = this.se.SelectedText.Length > 0 ? selectionStart : selectionStart - 1;
+          int deleteStart = this.se.SelectedText.Length > 0 ? selectionStart : selectionStart - 1;
           if (selectionStart == 0 && this.se.SelectedText.Length <= 0)
             break;
-          this.se.Text = this.se.Text.Substring(0, num2) + this.se.Text.Substring(selectionStart + this.se.SelectedText.Length);
+          this.se.Text = this.se.Text.Substring(0, deleteStart) + this.se.Text.Substring(selectionStart + this.se.SelectedText.Length);
           this.se.Focus();
-          this.se.Select(num2, 0);
+          this.se.Select(deleteStart, 0);
           break;
         case CalculatorKeyType.DeleteAll:
           this.se.Text = "";
