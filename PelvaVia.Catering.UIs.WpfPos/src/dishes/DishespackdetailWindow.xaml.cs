@@ -84,7 +84,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       this.tableno = tableNo;
       // This is reset on every open so that a delete from an earlier dialog is not seen again.
       dishespackdetailfromcls.statusflag = 0;
-      this.lblDishesName.Content = (object) dishesClass.dishesName;
+      this.lblDishesName.Content = dishesClass.dishesName;
       // This needs at least one entry in dishesdns. When the price is fixed, the focus and change
       // handlers are removed, so the calculator never opens and no format toast appears. The price
       // is still shown with two decimals.
@@ -109,7 +109,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       requestsClass.sellflag = sellflag;
       int loadOk;
       // The request fills PackDetailList, and packDetailLoad reads it, so it must run first.
-      this.Webpost((object) requestsClass, "getPackageDetail", out loadOk);
+      this.Webpost(requestsClass, "getPackageDetail", out loadOk);
       if (loadOk == 1)
       {
         this.packDetailLoad(dishesClass.packageitemid, dishesClass.packagedetailedid, dishesClass.sendtime, tcCount);
@@ -215,7 +215,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           ++fixedItemCount;
           if (this.PackDetailCtl.FindName("SPcount") is StackPanel name)
             name.Visibility = Visibility.Collapsed;
-          this.WPPackDetailZhuDishes.Children.Add((UIElement) this.PackDetailCtl);
+          this.WPPackDetailZhuDishes.Children.Add(this.PackDetailCtl);
         }
       }
       // With no fixed items the main-dish tab is removed, so the side-dish tabs start at index 0,
@@ -261,7 +261,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
               TabItem TabItemF = new TabItem();
               // Each group control gets the whole list plus its rpdid, along with the current
               // package count used for its required totals.
-              DishespackdetailFuControl fuControl = new DishespackdetailFuControl(this.PackDetailList, groupRpdid, this.PackDetailList[index3].rpdname, itemid, detailitemid, double.Parse(this.txtbEcou.Text), (Window) this);
+              DishespackdetailFuControl fuControl = new DishespackdetailFuControl(this.PackDetailList, groupRpdid, this.PackDetailList[index3].rpdname, itemid, detailitemid, double.Parse(this.txtbEcou.Text), this);
               StackPanel fuPanel = fuControl.FindName("txtBkFu") as StackPanel;
               TabItemF.Header = fuPanel.Tag;
               TabItemF.FontSize = 20.0;
@@ -269,7 +269,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
               {
                 if (this.gdOrder.Children.Count > 0)
                 {
-                  MenuClass MenuClsTmp = (MenuClass) null;
+                  MenuClass MenuClsTmp = null;
                   for (int orderIndex = 0; orderIndex < this.gdOrder.Children.Count; ++orderIndex)
                   {
                     if (this.gdOrderFlag == 0)
@@ -331,8 +331,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     }
                   }
                 }
-                TabItemF.Content = (object) fuControl;
-                this.SPanelDetail.Items.Add((object) TabItemF);
+                TabItemF.Content = fuControl;
+                this.SPanelDetail.Items.Add(TabItemF);
               }
               else
               {
@@ -381,7 +381,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         {
                           ++matchedItemCount;
                           if (fuControl.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
-                            name.Text = string.Format(Application.Current.TryFindResource((object) "str_Withdrawrulesmandatory0kindschoose1").ToString(), (object) matchedItemCount, (object) (fuControl.rpdcount * tcCount));
+                            name.Text = string.Format(Application.Current.TryFindResource("str_Withdrawrulesmandatory0kindschoose1").ToString(), matchedItemCount, fuControl.rpdcount * tcCount);
                         }
                         double sentSurcharge = 0.0;
                         if (fuControl.FindName("txtBkFu") is StackPanel name5 && name5.FindName("WPPackDetailFuDishes") is WrapPanel name6)
@@ -449,11 +449,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                       }
                     }
                     if (fuControl.FindName("txtBkFuType") is TextBlock name12 && !string.IsNullOrEmpty(name12.Tag.ToString()) && name12.Tag.ToString() == "2")
-                      name12.Text = string.Format(Application.Current.TryFindResource((object) "str_Withdrawrulesmandatory0kindschoose1").ToString(), (object) index1, (object) (fuControl.rpdcount * tcCount));
+                      name12.Text = string.Format(Application.Current.TryFindResource("str_Withdrawrulesmandatory0kindschoose1").ToString(), index1, fuControl.rpdcount * tcCount);
                   }
                 }
-                TabItemF.Content = (object) fuControl;
-                this.SPanelDetail.Items.Add((object) TabItemF);
+                TabItemF.Content = fuControl;
+                this.SPanelDetail.Items.Add(TabItemF);
               }
               // totalSurcharge totals the surcharges of all groups. In return mode the total shown is forced
               // to 0.00.
@@ -476,7 +476,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         parent3.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
       parent3.BorderThickness = new Thickness(1.0, 1.0, 1.0, 0.0);
       // This selects the first tab, because its header's Tag is 0 and currentPage is still 1.
-      this.txt_MouseDown((object) parent3, (MouseButtonEventArgs) null);
+      this.txt_MouseDown(parent3, (MouseButtonEventArgs) null);
       // The number of header pages is the tab count divided by 5 and rounded up. For example, 7
       // tabs give 2 pages, with 2 headers on the last.
       int pageCount = this.SPanelDetail.Items.Count % 5 == 0 ? this.SPanelDetail.Items.Count / 5 : this.SPanelDetail.Items.Count / 5 + 1;
@@ -546,7 +546,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         dishesEditorFromcls.DisheschangPrice = changPriceTmp;
       else
       {
-        Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleaseenterthecorrectunitprice").ToString()).show();
+        Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Pleaseenterthecorrectunitprice").ToString()).show();
         return;
       }
       getDishesPackReturnsList.packageCount = double.Parse(this.txtbEcou.Text);
@@ -603,7 +603,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           // before the result list is complete.
           if (requiredCount != chosenCount)
           {
-            Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleasechoosethesidedishesthatmustbeselected").ToString()).show();
+            Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Pleasechoosethesidedishesthatmustbeselected").ToString()).show();
             return;
           }
           if (requiredCount == chosenCount && requiredCount > 0.0 && !anyDishChosen)
@@ -624,9 +624,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         }
       }
       if (!anyDishChosen)
-        Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleasechooseadish").ToString()).show();
+        Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Pleasechooseadish").ToString()).show();
       else if (this.dishesClass.sendtime != "" && !hasFixedItems && (!hasCountedSideItems && num1 == num2))
-        Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Youcantreturnwholedisheswhenyouwithdrawpartofsetmenu").ToString()).show();
+        Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Youcantreturnwholedisheswhenyouwithdrawpartofsetmenu").ToString()).show();
       else
       {
         this.DialogResult = new bool?(true);
@@ -639,7 +639,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
     private void txtbBz_MouseDown(object sender, MouseButtonEventArgs e) => new PackRemark(this.dishesClass, true)
     {
-      Owner = ((Window) this),
+      Owner = this,
       Background = {
         Opacity = 0.7
       }
@@ -663,10 +663,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       else
         this.txtbEcou.Text = (double.Parse(this.txtbEcou.Text) - 1.0).ToString();
       // Mandatory-rule texts are refreshed with rpdcount times the new package count.
-      foreach (TabItem spanelDetailItem in (IEnumerable) this.SPanelDetail.Items)
+      foreach (TabItem spanelDetailItem in this.SPanelDetail.Items)
       {
         if (spanelDetailItem.Content is DishespackdetailFuControl content && content.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
-          name.Text = string.Format(Application.Current.TryFindResource((object) "str_Clickrulemandatory0kindofselection1").ToString(), (object) content.rpdtypecount.ToString(), (object) (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
+          name.Text = string.Format(Application.Current.TryFindResource("str_Clickrulemandatory0kindofselection1").ToString(), content.rpdtypecount.ToString(), (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
       }
     }
 
@@ -674,27 +674,27 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
     {
       string str = this.txtbEcou.Text.ToString();
       this.txtbEcou.Text = (double.Parse(str) + 1.0).ToString();
-      foreach (TabItem spanelDetailItem in (IEnumerable) this.SPanelDetail.Items)
+      foreach (TabItem spanelDetailItem in this.SPanelDetail.Items)
       {
         if (spanelDetailItem.Content is DishespackdetailFuControl content && content.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
-          name.Text = string.Format(Application.Current.TryFindResource((object) "str_Clickrulemandatory0kindofselection1").ToString(), (object) content.rpdtypecount.ToString(), (object) (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
+          name.Text = string.Format(Application.Current.TryFindResource("str_Clickrulemandatory0kindofselection1").ToString(), content.rpdtypecount.ToString(), (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
       }
     }
 
     private void Webpost(object objecttype, string methodtype, out int flag)
     {
-      this.paramsMap = (IDictionary<string, string>) new Dictionary<string, string>();
+      this.paramsMap = new Dictionary<string, string>();
       this.paramsMap = APICommons.CreateParamsMap(methodtype, JsonConvert.SerializeObject(objecttype, new JsonSerializerSettings()));
       string response = this.webUtils.DoPost(APICommons.GetApiUrl(), this.paramsMap, "UTF-8");
-      this.paramsMap = (IDictionary<string, string>) null;
+      this.paramsMap = null;
       JObject jobject = (JObject) JsonConvert.DeserializeObject(response);
-      string msg = ((object) jobject["msg"]).ToString();
-      string code = ((object) jobject["code"]).ToString();
+      string msg = jobject["msg"].ToString();
+      string code = jobject["code"].ToString();
       // Only code "0" counts as success. Any other code shows the server message and returns flag
       // 0 with PackDetailList unchanged.
       if (code == "0")
       {
-        string v = ((object) jobject["list"]).ToString();
+        string v = jobject["list"].ToString();
         this.PackDetailList = Classloc.DeserializeJsonToList<getDishesPackReturnsClass>(v);
         if (this.PackDetailList != null)
         {
@@ -712,7 +712,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       }
       else
       {
-        new MsgBox(Application.Current.TryFindResource((object) "str_Systemnote").ToString(), msg, MsgBoxButton.OK)
+        new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK)
         {
           Owner = (this.IsLoaded ? (Window) this : (Window) null),
           ShowInTaskbar = false
@@ -747,7 +747,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       // kept.
       if (string.IsNullOrEmpty(this.txtbTckCou.Text.ToString().Trim()) || Patterns.IsNumber(this.txtbTckCou.Text.ToString().Trim()))
         return;
-      Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleaseenterthecorrectunitprice").ToString()).show();
+      Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Pleaseenterthecorrectunitprice").ToString()).show();
     }
 
     private void txtbTckCou_LostFocus(object sender, RoutedEventArgs e)
@@ -827,7 +827,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
     {
       if (Patterns.IsFloat(this.se.Text))
         return true;
-      Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleaseenterthenumber").ToString()).show();
+      Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Pleaseenterthenumber").ToString()).show();
       return false;
     }
 
@@ -849,7 +849,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
     {
       if (Patterns.IsNumber(e.Text))
         return;
-      Toast.makeText((FrameworkElement) this.gdDishespackdetail, Application.Current.TryFindResource((object) "str_Pleaseenterthecorrectformat").ToString()).show();
+      Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Pleaseenterthecorrectformat").ToString()).show();
       e.Handled = true;
     }
 
