@@ -303,8 +303,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
             this.Dispatcher.Invoke(new System.Action(() =>
                 {
-                    bool flag = false;
-                    bool flag2 = false;
+                    bool hasOneLevelPanel = false;
+                    bool hasTwoLevelPanel = false;
                     // The one-level category plugin is shown only when all categories are visible;
                     // the two-level plugin then receives the kitchen categories instead of the
                     // report categories.
@@ -320,7 +320,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 						dishesOneLevelCategoryCountList
 					});
                             oneLevelDishesCategory.Children.Add(OneLevelCatagoryPlugin.GetContentControl());
-                            flag = true;
+                            hasOneLevelPanel = true;
                         }
                     }
 
@@ -346,23 +346,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 						});
                         }
                         twoLevelDishesCategory.Children.Add(plugin.GetContentControl());
-                        flag2 = true;
+                        hasTwoLevelPanel = true;
                     }
                     // The grid margins depend on which category panels were added: top space only
                     // with the one-level panel, right space only with the two-level panel.
-                    if (!flag2 && !flag)
+                    if (!hasTwoLevelPanel && !hasOneLevelPanel)
                     {
                         grdDishes.Margin = new Thickness(0.0, 0.0, 0.0, 17.0);
                     }
-                    else if (flag && !flag2)
+                    else if (hasOneLevelPanel && !hasTwoLevelPanel)
                     {
                         grdDishes.Margin = new Thickness(0.0, 10.0, 0.0, 17.0);
                     }
-                    else if (!flag && flag2)
+                    else if (!hasOneLevelPanel && hasTwoLevelPanel)
                     {
                         grdDishes.Margin = new Thickness(0.0, 0.0, 5.0, 17.0);
                     }
-                    else if (flag && flag2)
+                    else if (hasOneLevelPanel && hasTwoLevelPanel)
                     {
                         oneLevelDishesCategory.Margin = new Thickness(0.0, 0.0, 5.0, 0.0);
                         grdDishes.Margin = new Thickness(0.0, 10.0, 5.0, 17.0);
