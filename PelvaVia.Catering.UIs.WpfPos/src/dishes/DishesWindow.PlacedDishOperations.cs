@@ -427,14 +427,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         menuc.toppingsList = new List<Toppings>();
                         if (packageFuCan[j].toppings.Count > 0)
                         {
-                            int j0 = 0;
+                            int lastTpid = 0;
                             List<Toppings> setToppingList = new List<Toppings>();
                             foreach (Toppings toppingsC in packageFuCan[j].toppings)
                             {
                                 // Only the first entry of each topping id is expanded, so repeated
                                 // ids must sit next to each other. A tpid equal to 0 is never
-                                // added, because j0 starts at 0.
-                                if (toppingsC.tpid != j0)
+                                // added, because lastTpid starts at 0.
+                                if (toppingsC.tpid != lastTpid)
                                 {
                                     // Each topping entry's count is the total across all units of
                                     // the item, so dividing by the item's count gives the number
@@ -445,7 +445,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                     {
                                         setToppingList.Add(toppingsC);
                                     }
-                                    j0 = toppingsC.tpid;
+                                    lastTpid = toppingsC.tpid;
                                 }
                             }
                             menuc.toppingsList = setToppingList;
