@@ -352,11 +352,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     // With no dish there is nothing to pick from, so this counts as a cancel.
                     return false;
                 }
-                int result4 = 0;
-                DishesPackDetailsWindow duw = new DishesPackDetailsWindow(dishescontrolCls, deskClass.strTableNo, BzFlag, gdAlreadyOrder, gdOrder, 0, out result4, packageCounts, isAdd, sellflag, true, 1, editName);
-                // The window reports through result4 whether it can be shown. The dialog opens
+                int canShow = 0;
+                DishesPackDetailsWindow duw = new DishesPackDetailsWindow(dishescontrolCls, deskClass.strTableNo, BzFlag, gdAlreadyOrder, gdOrder, 0, out canShow, packageCounts, isAdd, sellflag, true, 1, editName);
+                // The window reports through canShow whether it can be shown. The dialog opens
                 // only when the value is 1.
-                if (result4 == 1)
+                if (canShow == 1)
                 {
                     duw.Owner = this;
                     duw.ShowInTaskbar = false;
