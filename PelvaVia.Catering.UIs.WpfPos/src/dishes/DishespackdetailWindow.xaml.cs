@@ -338,15 +338,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
               {
                 this.txtbBz.Visibility = Visibility.Hidden;
                 double matchedItemCount = 0.0;
-                for (int dt = 0; dt < this.gdAlreadyOrder.Children.Count; ++dt)
+                for (int orderedIndex = 0; orderedIndex < this.gdAlreadyOrder.Children.Count; ++orderedIndex)
                 {
-                  AlreadyOrderControl AlreadyOrderCtlEdit = this.gdAlreadyOrder.Children[dt] as AlreadyOrderControl;
+                  AlreadyOrderControl AlreadyOrderCtlEdit = this.gdAlreadyOrder.Children[orderedIndex] as AlreadyOrderControl;
                   if (AlreadyOrderCtlEdit.menuclass.packageZfFlag == 2)
                   {
                     int alreadyCounted = 0;
-                    for (int es = 0; es < dt; ++es)
+                    for (int earlierIndex = 0; earlierIndex < orderedIndex; ++earlierIndex)
                     {
-                      AlreadyOrderControl child = this.gdAlreadyOrder.Children[es] as AlreadyOrderControl;
+                      AlreadyOrderControl child = this.gdAlreadyOrder.Children[earlierIndex] as AlreadyOrderControl;
                       // Only the first of several already-ordered rows with the same dish number,
                       // unit, practice, flag, group and package item is processed, so the same key
                       // is not summed twice.
@@ -422,21 +422,21 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 // In return mode each side item keeps its net sent count in Uid, and its shown and
                 // model count drop to 0, so staff enter only the quantity to return. Items with
-                // nothing left are hidden, and index1 counts the ones that can still be returned.
+                // nothing left are hidden, and returnableCount counts the ones that can still be returned.
                 if (tcCount != 0.0)
                 {
-                  if (fuPanel.FindName("WPPackDetailFuDishes") is WrapPanel name9)
+                  if (fuPanel.FindName("WPPackDetailFuDishes") is WrapPanel fuDishesPanel)
                   {
-                    int index1 = 0;
-                    for (int index2 = 0; index2 < name9.Children.Count; ++index2)
+                    int returnableCount = 0;
+                    for (int index2 = 0; index2 < fuDishesPanel.Children.Count; ++index2)
                     {
-                      if (name9.Children[index2] is PackDetailControl child)
+                      if (fuDishesPanel.Children[index2] is PackDetailControl child)
                       {
-                        StackPanel name10 = child.FindName("SPcount") as StackPanel;
-                        TextBlock name11 = name10.FindName("txtbEcou") as TextBlock;
+                        StackPanel countPanel = child.FindName("SPcount") as StackPanel;
+                        TextBlock countText = countPanel.FindName("txtbEcou") as TextBlock;
                         child.Uid = child.menuclass.count.ToString();
-                        name11.Text = "0";
-                        name10.Visibility = Visibility.Collapsed;
+                        countText.Text = "0";
+                        countPanel.Visibility = Visibility.Collapsed;
                         if (child.menuclass.count == 0.0)
                         {
                           child.Visibility = Visibility.Collapsed;
@@ -444,12 +444,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         else
                         {
                           child.menuclass.count = 0.0;
-                          ++index1;
+                          ++returnableCount;
                         }
                       }
                     }
-                    if (fuControl.FindName("txtBkFuType") is TextBlock name12 && !string.IsNullOrEmpty(name12.Tag.ToString()) && name12.Tag.ToString() == "2")
-                      name12.Text = string.Format(Application.Current.TryFindResource("str_Withdrawrulesmandatory0kindschoose1").ToString(), index1, fuControl.rpdcount * tcCount);
+                    if (fuControl.FindName("txtBkFuType") is TextBlock ruleText && !string.IsNullOrEmpty(ruleText.Tag.ToString()) && ruleText.Tag.ToString() == "2")
+                      ruleText.Text = string.Format(Application.Current.TryFindResource("str_Withdrawrulesmandatory0kindschoose1").ToString(), returnableCount, fuControl.rpdcount * tcCount);
                   }
                 }
                 TabItemF.Content = fuControl;
@@ -471,12 +471,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       this.border6.MouseLeftButtonUp += new MouseButtonEventHandler(this.txtNextPage_MouseDown);
       BrushConverter brushConverter = new BrushConverter();
       this.txt01.Foreground = (Brush) brushConverter.ConvertFromString("#20ae92");
-      Border parent3 = this.txt01.Parent as Border;
-      if (parent3 != null)
-        parent3.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
-      parent3.BorderThickness = new Thickness(1.0, 1.0, 1.0, 0.0);
+      Border firstHeaderBorder = this.txt01.Parent as Border;
+      if (firstHeaderBorder != null)
+        firstHeaderBorder.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
+      firstHeaderBorder.BorderThickness = new Thickness(1.0, 1.0, 1.0, 0.0);
       // This selects the first tab, because its header's Tag is 0 and currentPage is still 1.
-      this.txt_MouseDown(parent3, (MouseButtonEventArgs) null);
+      this.txt_MouseDown(firstHeaderBorder, (MouseButtonEventArgs) null);
       // The number of header pages is the tab count divided by 5 and rounded up. For example, 7
       // tabs give 2 pages, with 2 headers on the last.
       int pageCount = this.SPanelDetail.Items.Count % 5 == 0 ? this.SPanelDetail.Items.Count / 5 : this.SPanelDetail.Items.Count / 5 + 1;
@@ -863,32 +863,32 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         if (this.txt01.FindName("txt0" + index.ToString()) is TextBlock name)
         {
           name.Foreground = (Brush) brushConverter.ConvertFromString("#999999");
-          if (name.Parent is Border parent6)
+          if (name.Parent is Border headerBorder)
           {
-            parent6.Background = (Brush) brushConverter.ConvertFromString("#f7f7f7");
-            parent6.BorderThickness = new Thickness(1.0, 1.0, 1.0, 1.0);
+            headerBorder.Background = (Brush) brushConverter.ConvertFromString("#f7f7f7");
+            headerBorder.BorderThickness = new Thickness(1.0, 1.0, 1.0, 1.0);
           }
         }
       }
       if (!(sender is Border border))
         return;
-      TextBlock child1 = border.Child as TextBlock;
-      if (child1 != null)
-        child1.Foreground = (Brush) brushConverter.ConvertFromString("#20ae92");
-      if (child1.Parent is Border parent7)
+      TextBlock clickedText = border.Child as TextBlock;
+      if (clickedText != null)
+        clickedText.Foreground = (Brush) brushConverter.ConvertFromString("#20ae92");
+      if (clickedText.Parent is Border clickedBorder)
       {
-        parent7.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
-        parent7.BorderThickness = new Thickness(1.0, 1.0, 1.0, 0.0);
+        clickedBorder.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
+        clickedBorder.BorderThickness = new Thickness(1.0, 1.0, 1.0, 0.0);
       }
       // The tab index is the header's Tag plus five per earlier page. For example, Tag 3 on page 2
       // selects tab 8.
-      this.SPanelDetail.SelectedIndex = int.Parse(child1.Tag.ToString()) + (this.currentPage - 1) * 5;
+      this.SPanelDetail.SelectedIndex = int.Parse(clickedText.Tag.ToString()) + (this.currentPage - 1) * 5;
     }
 
     private void txtNextPage_MouseDown(object sender, MouseButtonEventArgs e)
     {
-      int num = this.SPanelDetail.Items.Count % 5 == 0 ? this.SPanelDetail.Items.Count / 5 : this.SPanelDetail.Items.Count / 5 + 1;
-      if (this.currentPage < num)
+      int pageCount = this.SPanelDetail.Items.Count % 5 == 0 ? this.SPanelDetail.Items.Count / 5 : this.SPanelDetail.Items.Count / 5 + 1;
+      if (this.currentPage < pageCount)
         ++this.currentPage;
       else
         this.currentPage = 1;
@@ -901,7 +901,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       // The last page shows the remainder of tabs over 5, or all five when the count divides
       // exactly. For example, 12 tabs give 3 pages and 2 headers on the last.
       int itemCount = this.SPanelDetail.Items.Count % 5;
-      if (this.currentPage == num)
+      if (this.currentPage == pageCount)
       {
         if (itemCount == 0)
           itemCount = 5;
@@ -932,9 +932,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           name.Foreground = (Brush) brushConverter.ConvertFromString("#999999");
       }
       this.txt01.Foreground = (Brush) brushConverter.ConvertFromString("#20ae92");
-      if (!(this.txt01.Parent is Border parent10))
+      if (!(this.txt01.Parent is Border firstHeaderBorder))
         return;
-      parent10.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
+      firstHeaderBorder.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
     }
   }
 }
