@@ -69,10 +69,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     {
                         // printFlags is the same for every row, 1 when the table has at least one
                         // print line and 0 otherwise.
-                        int tmp = 0;
+                        int printFlag = 0;
                         if (setRequestsClass.tableInfoList[0].printlines >= 1)
                         {
-                            tmp = 1;
+                            printFlag = 1;
                         }
 
                         for (int i = 1; i <= dishesCount; i++)
@@ -154,7 +154,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             this.menuc.backbilldetailedid = JsonModellist[i - 1].backbilldetailedid;
                             this.menuc.serviceFlag = JsonModellist[i - 1].serviceflag;
                             this.menuc.takeawayPrice = JsonModellist[i - 1].takeawayprice;
-                            this.menuc.printFlags = tmp;
+                            this.menuc.printFlags = printFlag;
                             this.menuc.menuid = JsonModellist[i - 1].menuid;
                             this.menuc.rpdid = JsonModellist[i - 1].rpdid;
                             this.menuc.dandiscountflag = JsonModellist[i - 1].dandiscountflag;
@@ -335,8 +335,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             // Each row is merged with later duplicates only when no earlier row
                             // matches it, so the first occurrence of an identical dish carries the
                             // summed quantities and later ones add no row of their own.
-                            int c = 0;
-                            int d = 0;
+                            int laterMatched = 0;
+                            int earlierMatched = 0;
                             // The backward scan compares the same fields as the forward merge:
                             // renamed dishes are matched on the changed name and byDishesId,
                             // the others on byDishesId. A row this scan skips has been folded
@@ -354,7 +354,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                         && this.menuc.changDishesName == JsonModellist[j].dishesname
                                         && this.menuc.byDishesId == JsonModellist[j].byDishesId)
                                     {
-                                        d = 1;
+                                        earlierMatched = 1;
                                         break;
                                     }
                                 }
@@ -368,12 +368,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                         && this.menuc.pricea == JsonModellist[j].pricea
                                         && this.menuc.byDishesId == JsonModellist[j].byDishesId)
                                     {
-                                        d = 1;
+                                        earlierMatched = 1;
                                         break;
                                     }
                                 }
                             }
-                            if (d == 0)
+                            if (earlierMatched == 0)
                             {
                                 // The forward scan adds the count, czcount and rpjiajiaamount of
                                 // every later match into this row. For example, rows with counts
@@ -390,7 +390,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                             && this.menuc.changDishesName == JsonModellist[j].dishesname
                                             && this.menuc.byDishesId == JsonModellist[j].byDishesId)
                                         {
-                                            c = 1;
+                                            laterMatched = 1;
                                             this.menuc.count += JsonModellist[j].count;
                                             this.menuc.czCount += JsonModellist[j].czcount;
                                             this.menuc.rpjiajiaAmount += JsonModellist[j].rpjiajiaamount;
@@ -405,7 +405,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                             && this.menuc.packageZfFlag == JsonModellist[j].packagezfflag && this.menuc.pricea == JsonModellist[j].pricea
                                             && this.menuc.byDishesId == JsonModellist[j].byDishesId)
                                         {
-                                            c = 1;
+                                            laterMatched = 1;
                                             this.menuc.count += JsonModellist[j].count;
                                             this.menuc.czCount += JsonModellist[j].czcount;
                                             this.menuc.rpjiajiaAmount += JsonModellist[j].rpjiajiaamount;
@@ -414,7 +414,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                     // The merged row is only added when the scan reaches the last
                                     // item, so it is added once per group even when several later
                                     // rows matched.
-                                    if (c == 1 && j == dishesCount - 1)
+                                    if (laterMatched == 1 && j == dishesCount - 1)
                                     {
                                         this.gdAlreadyOrder.RowDefinitions.Add(new RowDefinition());
                                         this.alreadyOrderCrl = new AlreadyOrderControl(this.menuc);
@@ -437,7 +437,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 }
                                 // No later row matched, so the dish appears once, with its own
                                 // quantities.
-                                if (c == 0)
+                                if (laterMatched == 0)
                                 {
                                     this.gdAlreadyOrder.RowDefinitions.Add(new RowDefinition());
                                     this.alreadyOrderCrl = new AlreadyOrderControl(this.menuc);
