@@ -440,16 +440,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// </summary>
         private void LoadGridReportDishesControl(List<getMenuByTableMenuListItem> JsonModellist, int typeFlag)
         {
-            int ok = 0;
+            int dishCount = 0;
             List<getMenuByTableMenuListItem> qcjsons = new List<getMenuByTableMenuListItem>();
             if (typeFlag == 1)
             {
                 gdWPQcDanPinReportQoi.Children.Clear();
                 qcjsons = JsonModellist.Where(t => t.detailstatus == 1).ToList();
-                ok = qcjsons.Count;
+                dishCount = qcjsons.Count;
                 // Also uses 15 per page. For example, 15 dishes give exactly 1 page, and 16 give
                 // 2.
-                qcPageCount = ok % 15 == 0 ? ok / 15 : ok / 15 + 1;
+                qcPageCount = dishCount % 15 == 0 ? dishCount / 15 : dishCount / 15 + 1;
             }
             else if (typeFlag == 2)
             {
@@ -466,23 +466,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         ccjsons.Add(qcjsons[i]);
                     }
                 }
-                ok = ccjsons.Count;
-                ccPageCount = ok % 15 == 0 ? ok / 15 : ok / 15 + 1;
+                dishCount = ccjsons.Count;
+                ccPageCount = dishCount % 15 == 0 ? dishCount / 15 : dishCount / 15 + 1;
                 qcjsons = ccjsons;
             }
             CuiQiControl queDingButton = null;
             RemarkClass remarkClass;
-            if (ok > 0)
+            if (dishCount > 0)
             {
                 // Same rounded page count as the side count above, but kept here for the arrow
                 // check.
-                pageCountUser = ok % 15 == 0 ? ok / 15 : ok / 15 + 1;
+                pageCountUser = dishCount % 15 == 0 ? dishCount / 15 : dishCount / 15 + 1;
                 for (int R = 0; R < 4; R++)
                 {
                     for (int L = 0; L < 4; L++)
                     {
 
-                        if (R * 4 + L + pageIndexUser * 15 < ok)
+                        if (R * 4 + L + pageIndexUser * 15 < dishCount)
                         {
                             if (R == 3 && L == 3)
                             {
@@ -610,7 +610,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             if (QcDanPin.IsChecked.Value)
             {
                 // The page index is saved and restored around the tile toggling.
-                int ok = qcPageIndex;
+                int savedPageIndex = qcPageIndex;
                 for (int i = 1; i <= gdWPQcDanPinReportQoi.Children.Count; i++)
                 {
                     var receptionButton = gdWPQcDanPinReportQoi.Children[i - 1] as CuiQiControl;
@@ -632,7 +632,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         billDetailedIDList.Add(item.billdetailedid);
                     }
                 }
-                qcPageIndex = ok;
+                qcPageIndex = savedPageIndex;
             }
             else if (QcCaiLei.IsChecked.Value)
             {
@@ -752,7 +752,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
             if (CcDanPin.IsChecked.Value)
             {
-                int ok = ccPageIndex;
+                int savedPageIndex = ccPageIndex;
                 for (int i = 1; i <= gdWPCcDanPinReportQoi.Children.Count; i++)
                 {
                     var receptionButton = gdWPCcDanPinReportQoi.Children[i - 1] as CuiQiControl;
@@ -780,7 +780,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         billDetailedIDList.Add(item.billdetailedid);
                     }
                 }
-                ccPageIndex = ok;
+                ccPageIndex = savedPageIndex;
             }
             else if (CcCaiLei.IsChecked.Value)
             {
@@ -902,16 +902,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                         }
                                         else
                                         {
-                                            int dw2 = 0;
+                                            int alreadyAdded = 0;
                                             for (int a = 0; a < ccDishesList.Count; a++)
                                             {
                                                 if (BasicsStaticInformationClass.reportcategoryErJiLists[b].rcid.ToString() == ccDishesList[a].ToString())
                                                 {
-                                                    dw2 = 1;
+                                                    alreadyAdded = 1;
                                                     break;
                                                 }
                                             }
-                                            if (dw2 == 0)
+                                            if (alreadyAdded == 0)
                                             {
                                                 ccDishesList.Add(BasicsStaticInformationClass.reportcategoryErJiLists[b].rcid.ToString());
                                             }
