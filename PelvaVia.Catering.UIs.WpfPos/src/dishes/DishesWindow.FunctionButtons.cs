@@ -90,16 +90,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                     }
                                                     else//当存在相同的菜是删除
                                                     {
-                                                        int t = 0;
+                                                        int alreadyAdded = 0;
                                                         for (int y = 0; y < List.Count; y++)//遍历当前集合数据
                                                         {
                                                             if (BasicsStaticInformationClass.reportcategoryLists[i].rcid.ToString() == List[y].ToString())//新添加的菜在之前加载的到数据相比是否相同
                                                             {
-                                                                t = 1;
+                                                                alreadyAdded = 1;
                                                                 break;
                                                             }
                                                         }
-                                                        if (t == 0)//不相同
+                                                        if (alreadyAdded == 0)//不相同
                                                         {
                                                             List.Add(BasicsStaticInformationClass.reportcategoryLists[i].rcid.ToString());//将部门类别ID赛入集合
                                                         }
@@ -327,16 +327,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
             else
             {
-                int a = 0;
+                int fatherAlreadyListed = 0;
                 for (int z = 1; z <= list.Count; z++) //循环OrderReportcategoryList集合
                 {
                     if (BasicsStaticInformationClass.reportcategoryLists[ii].fatherid == list[z - 1].fatherid)//判断点菜对应的fatherid是否相同 相同则不再添加
                     {
-                        a = 1;
+                        fatherAlreadyListed = 1;
                         break;
                     }
                 }
-                if (a == 0)
+                if (fatherAlreadyListed == 0)
                 {
                     // This branch copies every field except autooutlibrary, so an entry added
                     // after the first keeps its default value for that field.
