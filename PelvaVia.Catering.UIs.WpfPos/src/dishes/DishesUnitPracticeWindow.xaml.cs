@@ -291,13 +291,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         //加载RcRemarkControl
         private void LoadGridRemarkRcControl(List<reportcategory> dishSecendListTmp, string remarks, string remarktemps, int statusFlag)
         {
-            bool aa = false;
+            bool showDengJiao = false;
             // The last RcRemarksControl argument is true only in mode 0.
             if (chineseOrFastFood == 0)
             {
-                aa = true;
+                showDengJiao = true;
             }
-            RcRemarksControl remarkwrap = new RcRemarksControl(dishSecendListTmp, remarks, statusFlag, aa);
+            RcRemarksControl remarkwrap = new RcRemarksControl(dishSecendListTmp, remarks, statusFlag, showDengJiao);
             spRcRemark.Children.Add(remarkwrap);
 
             setTxtbQtBzx(remarktemps);
