@@ -81,8 +81,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 setBillintclicked.is_clickedYJ = 1;
                 WriteLog("PreBillbtn按下事件" + deskClass.strTableNo);
 
-                bool b = APICommons.ValidatePrivilege("PreCheckingOuting");
-                if (b)
+                bool hasPrivilege = APICommons.ValidatePrivilege("PreCheckingOuting");
+                if (hasPrivilege)
                 {
                     DoOpenPreBill();
                 }
@@ -816,8 +816,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             try
             {
                 WriteLog("messageSet按下事件");
-                bool b = APICommons.ValidatePrivilege("TableOperation");
-                if (b)
+                bool hasPrivilege = APICommons.ValidatePrivilege("TableOperation");
+                if (hasPrivilege)
                 {
                     bool checkCount = false;
                     //退菜列表长度>0
