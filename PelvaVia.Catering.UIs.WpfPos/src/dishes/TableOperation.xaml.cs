@@ -712,8 +712,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             {
                 // After authorisation, the authorising number is stored under whichever fee unit
                 // the label currently shows, yuan or percent.
-                bool b = Authorize(1, "ModifyServiceCharge");
-                if (b)
+                bool authorized = Authorize(1, "ModifyServiceCharge");
+                if (authorized)
                 {
                     string lbl_servicename = lbl_service.Content.ToString();
                     if (!string.IsNullOrEmpty(lbl_servicename) && lbl_servicename == Application.Current.TryFindResource("str_Yuan").ToString())
@@ -785,8 +785,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
             else
             {
-                bool b = Authorize(1, "ModifyTeaFee");
-                if (b)
+                bool authorized = Authorize(1, "ModifyTeaFee");
+                if (authorized)
                 {
                     teaaccredit = AuthorizationReturnsCls.accreditNo;
                     txt_Input = (sender as TextBox);
@@ -1449,8 +1449,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 return false;
                             }
                         }
-                        bool b = Authorize(2, "freefoodDelete");
-                        if (b)
+                        bool authorized = Authorize(2, "freefoodDelete");
+                        if (authorized)
                         {
                             if (posbuffetTablebillEdit(renqunRemak, AuthorizationReturnsCls.accreditNo))
                             {
@@ -1885,12 +1885,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             aw.ShowInTaskbar = false;
             aw.Background.Opacity = 0.7;
             // If the dialog closes without a result, .Value throws.
-            bool b = aw.ShowDialog().Value;
+            bool authorized = aw.ShowDialog().Value;
 
             // The authorisation result is replaced after every dialog, so accreditNo must be read
             // right after Authorize returns.
             this.AuthorizationReturnsCls = aw.AuthorizationRequestsCls;
-            return b;
+            return authorized;
         }
 
         #region txt_Tea
