@@ -528,17 +528,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// </summary>
         private bool Authorizations(int iAccreditType, string tablenos, string ibillbackdetailed, string privilegeno, int iAccreditbillType)
         {
-            PublicForms.AuthorizationWindow window1 = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
-            window1.Owner = this;
-            window1.ShowInTaskbar = false;
-            window1.Background.Opacity = 0.7;
-            bool b = window1.ShowDialog().Value;
-            this.AuthorizationReturnsCls = window1.AuthorizationRequestsCls;
+            PublicForms.AuthorizationWindow authorizationWindow = new PublicForms.AuthorizationWindow(iAccreditType, tablenos, ibillbackdetailed, privilegeno, iAccreditbillType, Application.Current.TryFindResource("str_Authorizedoperation").ToString());
+            authorizationWindow.Owner = this;
+            authorizationWindow.ShowInTaskbar = false;
+            authorizationWindow.Background.Opacity = 0.7;
+            bool authorized = authorizationWindow.ShowDialog().Value;
+            this.AuthorizationReturnsCls = authorizationWindow.AuthorizationRequestsCls;
             if (AuthorizationReturnsOneCls == null)
             {
                 AuthorizationReturnsOneCls = AuthorizationReturnsCls;
             }
-            return b;
+            return authorized;
         }
 
         private DishesOperateService dishesOperateService = new DishesOperateService();
