@@ -182,13 +182,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 {
 
                     dishesEditorFromcls.remark = "";
-                    bool b = false;
+                    bool wasChecked = false;
                     // The checked state is read before every cell is cleared. Clicking the reason
                     // that is already selected therefore toggles it off and leaves no reason
                     // chosen.
                     if (_AppCode.Control.ContentViewControlService.IsChecked(_this))
                     {
-                        b = true;
+                        wasChecked = true;
                     }
 
                     for (int i = 0; i < this.WPgdZs.Children.Count; i++)
@@ -201,7 +201,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         _AppCode.Control.ContentViewControlService.UnCheck(WPgdZs.Children[i] as ContentViewControl);
                     }
 
-                    if (b)
+                    if (wasChecked)
                     {
                         xzly = "";
                         return;
@@ -313,12 +313,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             if (_this != null)
             {
                 dishesEditorFromcls.remark = "";
-                bool b = false;
+                bool wasChecked = false;
                 // Clicking the selected reason again clears the selection. The state is read
                 // before the loop unchecks every cell.
                 if (_AppCode.Control.ContentViewControlService.IsChecked(_this))
                 {
-                    b = true;
+                    wasChecked = true;
                 }
                 for (int i = 0; i < this.discountReason.Children.Count; i++)
                 {
@@ -330,7 +330,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     _AppCode.Control.ContentViewControlService.UnCheck(discountReason.Children[i] as ContentViewControl);
                 }
 
-                if (b)
+                if (wasChecked)
                 {
                     zkly = "";
                     return;
