@@ -595,8 +595,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 DengJiaoFlag = DengJiaosFlag;
                 remarkTemporary = remarksTmp;
             });
-            var result = packRemarksWindow.ShowDialog().Value;
-            return result;
+            return packRemarksWindow.ShowDialog().Value;
         }
 
         private void txtbJian_MouseDown(object sender, RoutedEventArgs e)

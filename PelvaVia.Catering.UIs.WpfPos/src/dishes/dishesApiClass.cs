@@ -65,8 +65,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             model.epno = epno;
             model.languageid = languageid;
             model.usermode = usermode;
-            var response = new OperateService().GetUserModeSettingService(model, true);
-            return response;
+            return new OperateService().GetUserModeSettingService(model, true);
         }
 
         // 备注清除
