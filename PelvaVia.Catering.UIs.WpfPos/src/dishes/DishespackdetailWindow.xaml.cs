@@ -291,13 +291,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     if (MenuClsTmp != null && MenuClsTmp.packageZfFlag == 2 && (MenuClsTmp.rpdid == groupRpdid && MenuClsTmp.packagedetailedid == detailitemid))
                     {
                       double groupSurcharge = 0.0;
-                      if (fuControl.FindName("txtBkFu") is StackPanel name1)
+                      if (fuControl.FindName("txtBkFu") is StackPanel fuStack)
                       {
-                        if (name1.FindName("WPPackDetailFuDishes") is WrapPanel name2)
+                        if (fuStack.FindName("WPPackDetailFuDishes") is WrapPanel fuDishesWrap)
                         {
-                          for (int index5 = 0; index5 < name2.Children.Count; ++index5)
+                          for (int index5 = 0; index5 < fuDishesWrap.Children.Count; ++index5)
                           {
-                            if (name2.Children[index5] is PackDetailControl child)
+                            if (fuDishesWrap.Children[index5] is PackDetailControl child)
                             {
                               if (MenuClsTmp.dishesId == child.menuclass.dishesId && MenuClsTmp.dnId == child.menuclass.dnId)
                               {
@@ -315,11 +315,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                   child.menuclass.czCount = MenuClsTmp.czCount;
                                   groupSurcharge += child.menuclass.count * child.menuclass.rpjiajiaAmount;
                                 }
-                                if (child.FindName("SPcount") is StackPanel name3 && name3.FindName("txtbEcou") is TextBlock name4)
+                                if (child.FindName("SPcount") is StackPanel countStack && countStack.FindName("txtbEcou") is TextBlock countBlock)
                                 {
-                                  name4.Text = child.menuclass.count.ToString();
-                                  if (double.Parse(name4.Text) >= 1.0)
-                                    name3.Visibility = Visibility.Visible;
+                                  countBlock.Text = child.menuclass.count.ToString();
+                                  if (double.Parse(countBlock.Text) >= 1.0)
+                                    countStack.Visibility = Visibility.Visible;
                                 }
                                 fuControl.txtFuAmount += groupSurcharge;
                               }
@@ -384,11 +384,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             name.Text = string.Format(Application.Current.TryFindResource("str_Withdrawrulesmandatory0kindschoose1").ToString(), matchedItemCount, fuControl.rpdcount * tcCount);
                         }
                         double sentSurcharge = 0.0;
-                        if (fuControl.FindName("txtBkFu") is StackPanel name5 && name5.FindName("WPPackDetailFuDishes") is WrapPanel name6)
+                        if (fuControl.FindName("txtBkFu") is StackPanel sentFuStack && sentFuStack.FindName("WPPackDetailFuDishes") is WrapPanel sentFuDishesWrap)
                         {
-                          for (int index5 = 0; index5 < name6.Children.Count; ++index5)
+                          for (int index5 = 0; index5 < sentFuDishesWrap.Children.Count; ++index5)
                           {
-                            if (name6.Children[index5] is PackDetailControl child)
+                            if (sentFuDishesWrap.Children[index5] is PackDetailControl child)
                             {
                               if (AlreadyOrderCtlEdit.menuclass.dishesId == child.menuclass.dishesId && AlreadyOrderCtlEdit.menuclass.dnId == child.menuclass.dnId && (AlreadyOrderCtlEdit.menuclass.practiceId == child.menuclass.practiceId && AlreadyOrderCtlEdit.menuclass.packageitemid == child.menuclass.packageitemid))
                               {
@@ -402,11 +402,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                   child.menuclass.count = netCount;
                                   sentSurcharge += child.menuclass.count * child.menuclass.rpjiajiaAmount;
                                 }
-                                if (child.FindName("SPcount") is StackPanel name7 && name7.FindName("txtbEcou") is TextBlock name8)
+                                if (child.FindName("SPcount") is StackPanel sentCountStack && sentCountStack.FindName("txtbEcou") is TextBlock sentCountBlock)
                                 {
-                                  name8.Text = child.menuclass.count.ToString();
-                                  if (double.Parse(name8.Text) >= 1.0)
-                                    name7.Visibility = Visibility.Visible;
+                                  sentCountBlock.Text = child.menuclass.count.ToString();
+                                  if (double.Parse(sentCountBlock.Text) >= 1.0)
+                                    sentCountStack.Visibility = Visibility.Visible;
                                 }
                                 fuControl.txtFuAmount += sentSurcharge;
                                 // With a returned count this check runs only for the matched item.
@@ -495,9 +495,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           // FindName searches the window's name scope, so border1 can look up any of the five
           // header borders by name.
           Border name = this.border1.FindName("border" + index.ToString()) as Border;
-          TabItem tabItem1 = (TabItem) this.SPanelDetail.Items[index - 1];
-          if (name.Child is TextBlock child1)
-            child1.Text = tabItem1.Header.ToString();
+          TabItem tabItem = (TabItem) this.SPanelDetail.Items[index - 1];
+          if (name.Child is TextBlock headerText)
+            headerText.Text = tabItem.Header.ToString();
           name.Visibility = Visibility.Visible;
           if (index == 5)
             return;
@@ -508,9 +508,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         for (int index = 1; index <= lastPageTabCount; ++index)
         {
           Border name = this.border1.FindName("border" + index.ToString()) as Border;
-          TabItem tabItem2 = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
-          if (name.Child is TextBlock child2)
-            child2.Text = tabItem2.Header.ToString();
+          TabItem tabItem = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
+          if (name.Child is TextBlock headerText)
+            headerText.Text = tabItem.Header.ToString();
           name.Visibility = Visibility.Visible;
         }
       }
@@ -554,14 +554,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       {
         if (this.WPPackDetailZhuDishes.Children[index1] is PackDetailControl child)
         {
-          MenuClass menuClass2 = child.menuclass;
+          MenuClass itemMenu = child.menuclass;
           // In return mode, fixed counts go into num1 and hasFixedItems marks that fixed items exist.
           if (this.dishesClass.sendtime != "")
           {
             hasFixedItems = true;
             num1 += child.menuclass.count;
           }
-          getDishesPackReturnsList.getDishesPackReturnList.Add(menuClass2);
+          getDishesPackReturnsList.getDishesPackReturnList.Add(itemMenu);
           if (!anyDishChosen)
             anyDishChosen = true;
         }
@@ -612,12 +612,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           {
             if (name.Children[index2] is PackDetailControl child)
             {
-              MenuClass menuClass2 = child.menuclass;
+              MenuClass itemMenu = child.menuclass;
               // In return mode num2 totals the counts of TabIndex 1 items.
               if (this.dishesClass.sendtime != "" && child.TabIndex == 1)
                 num2 += child.menuclass.count;
-              getDishesPackReturnsList.getDishesPackReturnList.Add(menuClass2);
-              if (!anyDishChosen && menuClass2.count > 0.0)
+              getDishesPackReturnsList.getDishesPackReturnList.Add(itemMenu);
+              if (!anyDishChosen && itemMenu.count > 0.0)
                 anyDishChosen = true;
             }
           }
@@ -920,8 +920,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
           Border name = this.border1.FindName("border" + index.ToString()) as Border;
           TabItem tabItem = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
-          TextBlock child2 = name.Child as TextBlock;
-          child2.Text = tabItem.Header.ToString();
+          TextBlock headerText = name.Child as TextBlock;
+          headerText.Text = tabItem.Header.ToString();
           name.Visibility = Visibility.Visible;
         }
       }
