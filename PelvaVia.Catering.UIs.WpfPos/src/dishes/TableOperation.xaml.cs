@@ -2195,7 +2195,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
             try
             {
-                bool flag = false;
+                bool currentPackageShown = false;
                 WpCanbiao.Children.Clear();
                 WpRenqun.Children.Clear();
                 int count = list.Count;
@@ -2242,7 +2242,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     if (getBuffetstandardCls.dishesid == buffettablebillqueryCls[0].mealmarkid)
                     {
                         GetBuffetstandardCls = getBuffetstandardCls;
-                        flag = true;
+                        currentPackageShown = true;
                         rad.IsChecked = true;
                     }
                     else
@@ -2253,7 +2253,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 // If the table's current package is not on this page, the first one is checked so
                 // that Rad_Checked always loads some crowd list.
-                if (!flag)
+                if (!currentPackageShown)
                 {
                     if (WpCanbiao.Children.Count > 0)
                     {
