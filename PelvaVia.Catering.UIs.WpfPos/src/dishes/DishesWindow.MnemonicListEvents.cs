@@ -199,10 +199,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 MnemonicDishesControl ddd = sender as MnemonicDishesControl;
                 if (ddd != null)
                 {
-                    var b = ddd.FindName("MnemonicDishesGrid") as Grid;
+                    var mnemonicGrid = ddd.FindName("MnemonicDishesGrid") as Grid;
                     // colorf2f2f2 marks the highlighted row; MouseDown relies on this colour to
                     // find which rows to reset.
-                    b.Background = new SolidColorBrush(colorf2f2f2); ;
+                    mnemonicGrid.Background = new SolidColorBrush(colorf2f2f2); ;
                 }
             }
             catch (Exception ex)

@@ -135,8 +135,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             // This must run before the dialog opens, because the dialog reads
                             // spellfoodDetailList.
                             GetSpellfoodDetail(alreadyOrderCon.menuclass.spellfooddetailedid, alreadyOrderCon.menuclass);
-                            bool flag = dishesOperation(lblFtNo.Tag.ToString(), lblFtName.Tag.ToString(), alreadyOrderCon.menuclass);
-                            if (flag)
+                            bool confirmed = dishesOperation(lblFtNo.Tag.ToString(), lblFtName.Tag.ToString(), alreadyOrderCon.menuclass);
+                            if (confirmed)
                             {
                                 // Follow-up returns of the set-menu items happen only after the
                                 // dialog has been confirmed.
