@@ -1360,15 +1360,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             try
             {
 
-                bool flag = false;
+                bool anyTopping = false;
 
                 // This returns true only when both lists are empty. Any topping on either side
                 // means not equal, whatever the contents.
                 if ((list1 != null && list1.Count > 0) || (list2 != null && list2.Count > 0))
                 {
-                    flag = true;
+                    anyTopping = true;
                 }
-                if (flag)
+                if (anyTopping)
                 {
                     return false;
                 }
