@@ -1857,9 +1857,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
             au.Background.Opacity = 0.7;
             // The owner is set so that the authorisation window stays above this modal editor. It
             // keeps the returned authoriser, which may be null.
-            bool flag = au.ShowDialog().Value;
+            bool authorized = au.ShowDialog().Value;
             AuthorizationReturnsCls = au.AuthorizationRequestsCls;
-            return flag;
+            return authorized;
         }
 
         /// <summary>
