@@ -177,9 +177,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             {
                 // Unlike MouseEnter this does not check for null; a sender that is not a
                 // MnemonicDishesControl throws and is only logged.
-                var ddd = sender as MnemonicDishesControl;
-                var btit = ddd.FindName("MnemonicDishesGrid") as Grid;
-                btit.Background = new SolidColorBrush(colorWhite);
+                var mnemonicDish = sender as MnemonicDishesControl;
+                var mnemonicGrid = mnemonicDish.FindName("MnemonicDishesGrid") as Grid;
+                mnemonicGrid.Background = new SolidColorBrush(colorWhite);
 
             }
             catch (Exception ex)
@@ -196,10 +196,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
             try
             {
-                MnemonicDishesControl ddd = sender as MnemonicDishesControl;
-                if (ddd != null)
+                MnemonicDishesControl mnemonicDish = sender as MnemonicDishesControl;
+                if (mnemonicDish != null)
                 {
-                    var mnemonicGrid = ddd.FindName("MnemonicDishesGrid") as Grid;
+                    var mnemonicGrid = mnemonicDish.FindName("MnemonicDishesGrid") as Grid;
                     // colorf2f2f2 marks the highlighted row; MouseDown relies on this colour to
                     // find which rows to reset.
                     mnemonicGrid.Background = new SolidColorBrush(colorf2f2f2); ;
@@ -226,8 +226,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         
             try
             {
-                MnemonicDishesControl ddd = sender as MnemonicDishesControl;
-                if (ddd != null)
+                MnemonicDishesControl mnemonicDish = sender as MnemonicDishesControl;
+                if (mnemonicDish != null)
                 {
                     //首先恢复所有控件的原始背景色
                     for (int i = 0; i < gdDishes.Children.Count; i++)
@@ -240,8 +240,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         }
                     }
                     //选中的菜改变为浅灰色
-                    MnemonicDishesCtl_MouseEnter(ddd, null);
-                    ddd.Focus();
+                    MnemonicDishesCtl_MouseEnter(mnemonicDish, null);
+                    mnemonicDish.Focus();
                 }
             }
             catch (Exception ex)
