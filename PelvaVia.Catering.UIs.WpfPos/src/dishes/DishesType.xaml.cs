@@ -623,11 +623,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 // Tiles on other pages are not built, so every release dish is added from the
                 // data, skipping ids already present.
-                List<getMenuByTableMenuListItem> dqsd = jsonModellistDishes.Where(t => t.detailstatus == 1).ToList();
-                foreach (var item in dqsd)
+                List<getMenuByTableMenuListItem> releaseDishes = jsonModellistDishes.Where(t => t.detailstatus == 1).ToList();
+                foreach (var item in releaseDishes)
                 {
-                    var dj = billDetailedIDList.Where(s => s == item.billdetailedid).Count();
-                    if (dj == 0)
+                    var matchCount = billDetailedIDList.Where(s => s == item.billdetailedid).Count();
+                    if (matchCount == 0)
                     {
                         billDetailedIDList.Add(item.billdetailedid);
                     }
@@ -649,17 +649,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 List<getMenuByTableMenuListItem> json = jsonModellistDishes.Where(t => t.detailstatus == 1).ToList();
                 // Groups the release dishes by (rcid, rcfid) to get one entry per category, stored
                 // in the same "rcid,fatherid" form the tiles use.
-                var dqsd = from t in json
+                var releaseCategories = from t in json
                            group t by new
                            {
                                t.rcid,
                                t.rcfid
                            } into g
                            select g.Key;
-                foreach (var item in dqsd)
+                foreach (var item in releaseCategories)
                 {
-                    var dj = rcidList.Where(s => s == item.rcid + "," + item.rcfid).Count();
-                    if (dj == 0)
+                    var matchCount = rcidList.Where(s => s == item.rcid + "," + item.rcfid).Count();
+                    if (matchCount == 0)
                     {
                         rcidList.Add(item.rcid + "," + item.rcfid);
                     }
@@ -774,8 +774,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 foreach (var item in json)
                 {
-                    var dj = billDetailedIDList.Where(s => s == item.billdetailedid).Count();
-                    if (dj == 0)
+                    var matchCount = billDetailedIDList.Where(s => s == item.billdetailedid).Count();
+                    if (matchCount == 0)
                     {
                         billDetailedIDList.Add(item.billdetailedid);
                     }
@@ -794,17 +794,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 }
                 // Here CheckSpellfood is not applied, so categories come from all non-held dishes.
                 List<getMenuByTableMenuListItem> json = jsonModellistDishes.Where(t => t.detailstatus != 1).ToList();
-                var dqsd = from t in json
+                var releaseCategories = from t in json
                            group t by new
                            {
                                t.rcid,
                                t.rcfid
                            } into g
                            select g.Key;
-                foreach (var item in dqsd)
+                foreach (var item in releaseCategories)
                 {
-                    var dj = rcidList.Where(s => s == item.rcid + "," + item.rcfid).Count();
-                    if (dj == 0)
+                    var matchCount = rcidList.Where(s => s == item.rcid + "," + item.rcfid).Count();
+                    if (matchCount == 0)
                     {
                         rcidList.Add(item.rcid + "," + item.rcfid);
                     }
