@@ -184,18 +184,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                     // Negative counts are added as they are, so a return line
                                     // lowers the badges.
                                     temp.Count += getMenuByTableMenuItemTmp.count;
-                                    var tt = dishesTwoLevelCategoryCountList.Where(s => s.RcId == temp.RcId).FirstOrDefault();
-                                    if (tt != null)
+                                    var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == temp.RcId).FirstOrDefault();
+                                    if (twoLevelCount != null)
                                     {
-                                        tt.Count += getMenuByTableMenuItemTmp.count;
+                                        twoLevelCount.Count += getMenuByTableMenuItemTmp.count;
                                         // The first-level category is found through the
                                         // second-level category's ParentId. If the second-level
                                         // category is not found, the first level is not updated
                                         // either.
-                                        var ttt = dishesOneLevelCategoryCountList.Where(s => s.RcId == tt.ParentId).FirstOrDefault();
-                                        if (ttt != null)
+                                        var oneLevelCount = dishesOneLevelCategoryCountList.Where(s => s.RcId == twoLevelCount.ParentId).FirstOrDefault();
+                                        if (oneLevelCount != null)
                                         {
-                                            ttt.Count += getMenuByTableMenuItemTmp.count;
+                                            oneLevelCount.Count += getMenuByTableMenuItemTmp.count;
                                         }
                                     }
                                 }
@@ -231,14 +231,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                             }
                                         }
                                     }
-                                    var tt = dishesTwoLevelCategoryCountList.Where(s => s.RcId == tempRcId).FirstOrDefault();
-                                    if (tt != null)
+                                    var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == tempRcId).FirstOrDefault();
+                                    if (twoLevelCount != null)
                                     {
-                                        tt.Count += getMenuByTableMenuItemTmp.count;
-                                        var ttt = dishesOneLevelCategoryCountList.Where(s => s.RcId == tt.ParentId).FirstOrDefault();
-                                        if (ttt != null)
+                                        twoLevelCount.Count += getMenuByTableMenuItemTmp.count;
+                                        var oneLevelCount = dishesOneLevelCategoryCountList.Where(s => s.RcId == twoLevelCount.ParentId).FirstOrDefault();
+                                        if (oneLevelCount != null)
                                         {
-                                            ttt.Count += getMenuByTableMenuItemTmp.count;
+                                            oneLevelCount.Count += getMenuByTableMenuItemTmp.count;
                                         }
                                     }
                                 }
@@ -282,14 +282,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                         }
                                     }
                                 }
-                                var tt = dishesTwoLevelCategoryCountList.Where(s => s.RcId == tempRcId).FirstOrDefault();
-                                if (tt != null)
+                                var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == tempRcId).FirstOrDefault();
+                                if (twoLevelCount != null)
                                 {
-                                    tt.Count += OrderEditTmp.menuclass.count;
-                                    var ttt = dishesOneLevelCategoryCountList.Where(s => s.RcId == tt.ParentId).FirstOrDefault();
-                                    if (ttt != null)
+                                    twoLevelCount.Count += OrderEditTmp.menuclass.count;
+                                    var oneLevelCount = dishesOneLevelCategoryCountList.Where(s => s.RcId == twoLevelCount.ParentId).FirstOrDefault();
+                                    if (oneLevelCount != null)
                                     {
-                                        ttt.Count += OrderEditTmp.menuclass.count;
+                                        oneLevelCount.Count += OrderEditTmp.menuclass.count;
                                     }
                                 }
                             }
@@ -304,14 +304,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 if (temp != null)
                                 {
                                     temp.Count += OrderEditTmp.menuclass.count;
-                                    var tt = dishesTwoLevelCategoryCountList.Where(s => s.RcId == temp.RcId).FirstOrDefault();
-                                    if (tt != null)
+                                    var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == temp.RcId).FirstOrDefault();
+                                    if (twoLevelCount != null)
                                     {
-                                        tt.Count += OrderEditTmp.menuclass.count;
-                                        var ttt = dishesOneLevelCategoryCountList.Where(s => s.RcId == tt.ParentId).FirstOrDefault();
-                                        if (ttt != null)
+                                        twoLevelCount.Count += OrderEditTmp.menuclass.count;
+                                        var oneLevelCount = dishesOneLevelCategoryCountList.Where(s => s.RcId == twoLevelCount.ParentId).FirstOrDefault();
+                                        if (oneLevelCount != null)
                                         {
-                                            ttt.Count += OrderEditTmp.menuclass.count;
+                                            oneLevelCount.Count += OrderEditTmp.menuclass.count;
                                         }
                                     }
                                 }
