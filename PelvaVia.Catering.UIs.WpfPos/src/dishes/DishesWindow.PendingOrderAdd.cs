@@ -434,8 +434,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
             TextBox txtb = sender as TextBox;
             // Assumes the box sits inside a StackPanel inside a Grid inside the OrderEdit. A
             // change to the row template breaks this cast chain.
-            var nn = ((txtb.Parent as StackPanel).Parent as Grid).Parent as OrderEdit;
-            MenuClass menuc1 = nn.menuclass;
+            var editedRow = ((txtb.Parent as StackPanel).Parent as Grid).Parent as OrderEdit;
+            MenuClass menuc1 = editedRow.menuclass;
             if (menuc1 == null) {
                 return;
             }
@@ -448,7 +448,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
             Double.TryParse(txtb.Text.Trim(), out count);
             // An empty, unparsable or zero entry is treated as a count of 1.
             dishesEditorFromcls.count = count == 0 ? 1 : count;
-            orderEditRemarkMouseDown(nn, menuc1, menuc1.orderPractices, DishesMethodClass.setToppingListTmp(menuc1.toppingsList.Distinct().ToList()));
+            orderEditRemarkMouseDown(editedRow, menuc1, menuc1.orderPractices, DishesMethodClass.setToppingListTmp(menuc1.toppingsList.Distinct().ToList()));
 
             dishesApiClass.ClsdishesEditorremark();
             // Gift lines are not themselves checked for buy-and-gift changes. Only their source

@@ -197,15 +197,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // spellfoodDetailedList, and all other dishes go into the dish list.
                 for (int i = 0; i < this.gdOrder.Children.Count; i++)
                 {
-                    OrderEdit dd = this.gdOrder.Children[i] as OrderEdit;
-                    if (dd != null)
+                    OrderEdit pendingRow = this.gdOrder.Children[i] as OrderEdit;
+                    if (pendingRow != null)
                     {
-                        if (dd.menuclass.Spellfood != null)
+                        if (pendingRow.menuclass.Spellfood != null)
                         {
-                            spellfoodDetailedList.Add(dd.menuclass.Spellfood);
+                            spellfoodDetailedList.Add(pendingRow.menuclass.Spellfood);
                         }
                         else
-                            MenuClassListTmp.Add(dd.menuclass);
+                            MenuClassListTmp.Add(pendingRow.menuclass);
                     }
                 }
 
@@ -595,10 +595,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             List<MenuClass> MenuClassListTmp = new List<MenuClass>();
             for (int i = 0; i < this.gdOrder.Children.Count; i++)
             {
-                OrderEdit dd = this.gdOrder.Children[i] as OrderEdit;
-                if (dd != null)
+                OrderEdit pendingRow = this.gdOrder.Children[i] as OrderEdit;
+                if (pendingRow != null)
                 {
-                    MenuClassListTmp.Add(dd.menuclass);
+                    MenuClassListTmp.Add(pendingRow.menuclass);
                 }
             }
             return MenuClassListTmp;
