@@ -1149,11 +1149,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                                            && o.byDishesId == dishesId).ToList();
                             for (int i = 0; i < SamorderDishesMenuclassList_temp.Count; i++)
                             {
-                                MenuClass kk = SamorderDishesMenuclassList_temp[i];
-                                if (kk.count <= buyGiveCount)
+                                MenuClass sameDish = SamorderDishesMenuclassList_temp[i];
+                                if (sameDish.count <= buyGiveCount)
                                 {
                                     //进行删除
-                                    buyGiveCount = buyGiveCount - kk.count;
+                                    buyGiveCount = buyGiveCount - sameDish.count;
                                 }
                             }
                             //赠菜数量符合要求（不能赠送）
