@@ -562,10 +562,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             dishesEditorFromcls.dishesstatus = 0;
                         }
 
-                        int qq = 0;
+                        int pickedCount = 0;
                         foreach (Remarkgroups aa in childAgen.dishSecend.remarkgroups)
                         {
-                            qq = 0;
+                            pickedCount = 0;
                             // selectflag 0 needs exactly selectcount picks in the group, for
                             // example 2 means neither 1 nor 3. selectflag 1 needs exactly one. Any
                             // other value is not checked.
@@ -575,10 +575,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 {
                                     if (bb.Value == aa.groupid)
                                     {
-                                        qq++;
+                                        pickedCount++;
                                     }
                                 }
-                                if (qq != aa.selectcount)
+                                if (pickedCount != aa.selectcount)
                                 {
                                     SettleAccounts.UserControls.Toast.makeText(spPractice, string.Format(Application.Current.TryFindResource("str_Pleaseselectremark").ToString(), aa.remarktypename)).show();
                                     return;
@@ -590,10 +590,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 {
                                     if (bb.Value == aa.groupid)
                                     {
-                                        qq++;
+                                        pickedCount++;
                                     }
                                 }
-                                if (qq != 1)
+                                if (pickedCount != 1)
                                 {
                                     SettleAccounts.UserControls.Toast.makeText(spPractice, string.Format(Application.Current.TryFindResource("str_Pleaseselectremark").ToString(), aa.remarktypename)).show();
                                     return;
