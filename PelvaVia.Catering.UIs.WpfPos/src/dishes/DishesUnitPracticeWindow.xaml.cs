@@ -455,7 +455,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             SettleAccounts.UserControls.Toast.makeText(spPractice, string.Format(Application.Current.TryFindResource("str_Pleasechoosethemethodbeforeyouconfirmit1").ToString())).show();
                             return;
                         }
-                        int p = 0;
+                        int practicePickCount = 0;
                         // Only groups used by this dish are checked, and only those with
                         // choiceflag 1 are required.
                         if (dishesClass.dishesDps.Where(oo => oo.groupid != 0).Count() > 0)//做法组大于0
@@ -464,21 +464,21 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             {
                                 if (dishesClass.dishesDps.Where(oo => oo.groupid == practiceCategoryClsTmp.groupid).Count() > 0)//判断该做法是否在菜品的做法列表里面存在
                                 {
-                                    p = 0;
+                                    practicePickCount = 0;
                                     if (practiceCategoryClsTmp.choiceflag == 1)//1的话做法必选
                                     {
                                         // Single choice needs at least one pick in the group. This
                                         // check does not cap the count.
                                         if (practiceCategoryClsTmp.choicetype == 0)//单选
                                         {
-                                            foreach (var aa in pra.CheckpracticeTmp)
+                                            foreach (var checkedPractice in pra.CheckpracticeTmp)
                                             {
-                                                if (aa.Value == practiceCategoryClsTmp.groupid)
+                                                if (checkedPractice.Value == practiceCategoryClsTmp.groupid)
                                                 {
-                                                    p += 1;
+                                                    practicePickCount += 1;
                                                 }
                                             }
-                                            if (p >= 1)
+                                            if (practicePickCount >= 1)
                                             {
                                                 continue;
                                             }
@@ -490,15 +490,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                         }
                                         else//多选
                                         {
-                                            foreach (var aa in pra.CheckpracticeTmp)
+                                            foreach (var checkedPractice in pra.CheckpracticeTmp)
                                             {
-                                                if (aa.Value == practiceCategoryClsTmp.groupid)
+                                                if (checkedPractice.Value == practiceCategoryClsTmp.groupid)
                                                 {
-                                                    p += 1;
+                                                    practicePickCount += 1;
                                                 }
                                             }
 
-                                            if (p < 1)
+                                            if (practicePickCount < 1)
                                             {
                                                 SettleAccounts.UserControls.Toast.makeText(spPractice, string.Format(Application.Current.TryFindResource("str_Pleasechoosethemethodbeforeyouconfirmit").ToString(), practiceCategoryClsTmp.practicetypename)).show();
                                                 return;
@@ -510,7 +510,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                 // rejected.
                                                 if (practiceCategoryClsTmp.selectcount > 0)
                                                 {
-                                                    if (p > practiceCategoryClsTmp.selectcount)
+                                                    if (practicePickCount > practiceCategoryClsTmp.selectcount)
                                                     {
                                                         SettleAccounts.UserControls.Toast.makeText(spPractice, string.Format(Application.Current.TryFindResource("Practiceisnotallowedtoexceed").ToString(), practiceCategoryClsTmp.practicetypename, practiceCategoryClsTmp.selectcount)).show();
                                                         return;
@@ -563,56 +563,56 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         }
 
                         int pickedCount = 0;
-                        foreach (Remarkgroups aa in childAgen.dishSecend.remarkgroups)
+                        foreach (Remarkgroups remarkGroup in childAgen.dishSecend.remarkgroups)
                         {
                             pickedCount = 0;
                             // selectflag 0 needs exactly selectcount picks in the group, for
                             // example 2 means neither 1 nor 3. selectflag 1 needs exactly one. Any
                             // other value is not checked.
-                            if (aa.selectflag == 0)
+                            if (remarkGroup.selectflag == 0)
                             {
-                                foreach (var bb in childAgen.CheckRemarksTmp)
+                                foreach (var checkedRemark in childAgen.CheckRemarksTmp)
                                 {
-                                    if (bb.Value == aa.groupid)
+                                    if (checkedRemark.Value == remarkGroup.groupid)
                                     {
                                         pickedCount++;
                                     }
                                 }
-                                if (pickedCount != aa.selectcount)
+                                if (pickedCount != remarkGroup.selectcount)
                                 {
-                                    SettleAccounts.UserControls.Toast.makeText(spPractice, string.Format(Application.Current.TryFindResource("str_Pleaseselectremark").ToString(), aa.remarktypename)).show();
+                                    SettleAccounts.UserControls.Toast.makeText(spPractice, string.Format(Application.Current.TryFindResource("str_Pleaseselectremark").ToString(), remarkGroup.remarktypename)).show();
                                     return;
                                 }
                             }
-                            else if (aa.selectflag == 1)
+                            else if (remarkGroup.selectflag == 1)
                             {
-                                foreach (var bb in childAgen.CheckRemarksTmp)
+                                foreach (var checkedRemark in childAgen.CheckRemarksTmp)
                                 {
-                                    if (bb.Value == aa.groupid)
+                                    if (checkedRemark.Value == remarkGroup.groupid)
                                     {
                                         pickedCount++;
                                     }
                                 }
                                 if (pickedCount != 1)
                                 {
-                                    SettleAccounts.UserControls.Toast.makeText(spPractice, string.Format(Application.Current.TryFindResource("str_Pleaseselectremark").ToString(), aa.remarktypename)).show();
+                                    SettleAccounts.UserControls.Toast.makeText(spPractice, string.Format(Application.Current.TryFindResource("str_Pleaseselectremark").ToString(), remarkGroup.remarktypename)).show();
                                     return;
                                 }
                             }
                         }
 
-                        foreach (var bb in childAgen.CheckRemarksTmp)
+                        foreach (var checkedRemark in childAgen.CheckRemarksTmp)
                         {
                             // Names are appended to the existing dishesEditorFromcls.remark,
                             // joined with '；'. An empty remark takes the first name with no
                             // leading separator.
                             if (dishesEditorFromcls.remark == "")
                             {
-                                dishesEditorFromcls.remark += bb.Key.dnname;
+                                dishesEditorFromcls.remark += checkedRemark.Key.dnname;
                             }
                             else
                             {
-                                dishesEditorFromcls.remark = dishesEditorFromcls.remark + "；" + bb.Key.dnname;
+                                dishesEditorFromcls.remark = dishesEditorFromcls.remark + "；" + checkedRemark.Key.dnname;
                             }
                         }
 
