@@ -144,10 +144,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 				// Ceiling division: 19 rows at 9 per page gives 3 pages. With no rows both figures
 				// are 0, so the label reads "0/0".
 				this.pagecount = ((this.count % this.pagesize != 0) ? (this.count / this.pagesize + 1) : (this.count / this.pagesize));
-				int num = ((this.count == 0) ? 0 : (this.pageindex + 1));
+				int currentPage = ((this.count == 0) ? 0 : (this.pageindex + 1));
 				this.pageText.Content = string.Format("{0}/{1}", new object[]
 				{
-					num,
+					currentPage,
 					this.pagecount
 				});
 				this.dataGrid1.DataContext = this.HandoverModelList.Take(this.pagesize);
@@ -337,9 +337,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 			{
 				e.Handled = true;
 			}
-			bool flag = true;
+			bool allAmountsFilled = true;
 			this.pl = new List<PaymentDetailsListItem>();
-			int num = 0;
+			int openType = 0;
 			this.pl.Clear();
 			foreach (HandoverModel handoverModel in this.HandoverModelList)
 			{
@@ -347,7 +347,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 				// is submitted and the cashier is asked to fill in the amounts.
 				if (handoverModel.chackamount < 0.0)
 				{
-					flag = false;
+					allAmountsFilled = false;
 					break;
 				}
 				this.pl.Add(new PaymentDetailsListItem
@@ -359,7 +359,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 					pmtype = handoverModel.pmtype
 				});
 			}
-			if (!flag)
+			if (!allAmountsFilled)
 			{
 				Toast.makeText(this.dataGrid1, Application.Current.TryFindResource("str_Pleasefillintheamountofthetransaction").ToString()).show();
 			}
@@ -372,13 +372,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 				// HandoverMsg together with the blind-count flag.
 				if (this.HandOver == HandOverType.AcrossAShift)
 				{
-					num = 1;
+					openType = 1;
 				}
 				else
 				{
-					num = 0;
+					openType = 0;
 				}
-				HandoverMsg handoverMsg = new HandoverMsg(this.pl, num, this.IS_MANG);
+				HandoverMsg handoverMsg = new HandoverMsg(this.pl, openType, this.IS_MANG);
 				handoverMsg.OnSuccessed += delegate(bool sucess)
 				{
 					// After a successful close, input is locked and reprint is offered.
@@ -471,7 +471,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 
 		public void GetData()
 		{
-			int num = 0;
+			int rowNumber = 0;
 			this.list = new List<HandoverModel>();
 			this.HandoverModelList = new ObservableCollection<HandoverModel>();
 			BookAmountModel bookAmount = new ShiftService().GetBookAmount(new GetBookAmountRequst
@@ -529,7 +529,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 			// visible rows only.
 			foreach (HandoverModel handoverModel2 in this.HandoverModelList)
 			{
-				handoverModel2.orderid = ++num;
+				handoverModel2.orderid = ++rowNumber;
 			}
 		}
 
@@ -551,22 +551,22 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 			double primaryScreenHeight = SystemParameters.PrimaryScreenHeight;
 			double primaryScreenWidth = SystemParameters.PrimaryScreenWidth;
 			System.Windows.Point point = textBox.TranslatePoint(new System.Windows.Point(0.0, 0.0), textBox.Parent as UIElement);
-			double num = point.Y + textBox.ActualHeight + 2.0;
-			double num2 = point.X + textBox.ActualWidth + 2.0;
-			double num3 = this.calJinE.ActualWidth - textBox.ActualWidth;
+			double top = point.Y + textBox.ActualHeight + 2.0;
+			double left = point.X + textBox.ActualWidth + 2.0;
+			double widthOverhang = this.calJinE.ActualWidth - textBox.ActualWidth;
 			// If the keypad would come within 60 pixels of the screen bottom, it opens above the
 			// box instead of below it.
-			if (num + this.calJinE.ActualHeight > primaryScreenHeight - 60.0)
+			if (top + this.calJinE.ActualHeight > primaryScreenHeight - 60.0)
 			{
-				num = point.Y - 2.0 - this.calJinE.ActualHeight;
+				top = point.Y - 2.0 - this.calJinE.ActualHeight;
 			}
 			// Near the right edge, the keypad is shifted left so that its right edge lines up with
 			// the box's right edge.
-			if (num2 + this.calJinE.ActualWidth > primaryScreenWidth - 60.0)
+			if (left + this.calJinE.ActualWidth > primaryScreenWidth - 60.0)
 			{
-				num2 = point.X - num3;
+				left = point.X - widthOverhang;
 			}
-			this.calJinE.Margin = new Thickness(num2, num, 0.0, 0.0);
+			this.calJinE.Margin = new Thickness(left, top, 0.0, 0.0);
 		}
 
 		private void calJinE_NumClick(object sender, CalculatorArgs e)
@@ -717,20 +717,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 			{
 				textBlock = (DataGridHelper.GetCell(this.dataGrid1, this.dataGrid1.SelectedIndex, 2).Content as TextBlock);
 			}
-			string text = ((textBlock != null) ? textBlock.Text : "0");
-			string text2 = textBox.Text.Trim();
+			string bookAmountText = ((textBlock != null) ? textBlock.Text : "0");
+			string countedText = textBox.Text.Trim();
 			// An emptied box stores -1 back into the model, so clearing a value makes the row
 			// count as unfilled again when the shift is closed.
-			if (text2.Length == 0)
+			if (countedText.Length == 0)
 			{
-				text2 = "-1";
+				countedText = "-1";
 			}
-			double num;
-			if (double.TryParse(text2, out num))
+			double countedAmount;
+			if (double.TryParse(countedText, out countedAmount))
 			{
-				double num2 = 0.0;
-				double.TryParse(text, out num2);
-				num2 = Math.Abs(num2);
+				double bookAmount = 0.0;
+				double.TryParse(bookAmountText, out bookAmount);
+				bookAmount = Math.Abs(bookAmount);
 				TextBlock textBlock2 = null;
 				if (DataGridHelper.GetCell(this.dataGrid1, this.dataGrid1.SelectedIndex, 4) != null)
 				{
@@ -741,12 +741,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 					// Difference = counted - |book|, but never below -|book|. For book 120:
 					// counted 100 gives -20.00, and the -1 sentinel gives -121, which is clamped
 					// to -120.00.
-					textBlock2.Text = ((num - num2 < 0.0 - num2) ? (0.0 - num2) : (num - num2)).ToString("0.00");
+					textBlock2.Text = ((countedAmount - bookAmount < 0.0 - bookAmount) ? (0.0 - bookAmount) : (countedAmount - bookAmount)).ToString("0.00");
 				}
 				// SelectedIndex is relative to the current page. Adding the page offset maps it to
 				// the full list: row 2 on page 2 (index 1) is item 11.
 				int index = this.dataGrid1.SelectedIndex + this.pageindex * this.pagesize;
-				this.HandoverModelList[index].chackamount = num;
+				this.HandoverModelList[index].chackamount = countedAmount;
 			}
 		}
 

@@ -465,7 +465,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 			}
 			try
 			{
-				bool flag = false;
+				bool canAccept = false;
 				// An overdue shift carry-over is offered a handover before the order is processed.
 				CarryoversFlag();
 				if (APICommons.ValidatePrivilege("Single"))
@@ -491,18 +491,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 						};
 						if (takeMealWindow.ShowDialog().Value)
 						{
-							flag = true;
+							canAccept = true;
 						}
 						else
 						{
-							flag = false;
+							canAccept = false;
 						}
 					}
 					else
 					{
-						flag = true;
+						canAccept = true;
 					}
-					if (flag)
+					if (canAccept)
 					{
 						if (TakeOutFoodApiClass.AcceptbtnClickOrderService(setwaimaiorderReturnsCls, "19", 0, 1, 0, getfromWindowFlagClass.minutes))
 						{
@@ -820,33 +820,33 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 				txtDistributionType.Text = Application.Current.TryFindResource("str_SelfDistribution").ToString();
 			}
 			gditems.Children.Clear();
-			string text = "";
-			List<setwaimaiorderitemsReturnsClass> list = new List<setwaimaiorderitemsReturnsClass>();
+			string currentPackId = "";
+			List<setwaimaiorderitemsReturnsClass> feeItems = new List<setwaimaiorderitemsReturnsClass>();
 			// Items are sorted by packid and then regrouped so package contents and toppings
 			// follow their parent line.
-			List<setwaimaiorderitemsReturnsClass> list2 = OrderByDishList(newTakeOutFoodlistControl.setwaimaiorderReturnsCls.items.OrderBy((setwaimaiorderitemsReturnsClass t) => t.packid).ToList());
-			for (int i = 0; i < list2.Count; i++)
+			List<setwaimaiorderitemsReturnsClass> sortedItems = OrderByDishList(newTakeOutFoodlistControl.setwaimaiorderReturnsCls.items.OrderBy((setwaimaiorderitemsReturnsClass t) => t.packid).ToList());
+			for (int i = 0; i < sortedItems.Count; i++)
 			{
 				setwaimaiorderitemsReturnsClass setwaimaiorderitemsReturnsClass = new setwaimaiorderitemsReturnsClass();
-				setwaimaiorderitemsReturnsClass = list2[i];
+				setwaimaiorderitemsReturnsClass = sortedItems[i];
 				// Fee lines are set aside and appended after all dishes, so they always render
 				// last.
 				if (setwaimaiorderitemsReturnsClass.itemname.Equals("外送费") || setwaimaiorderitemsReturnsClass.itemname.Equals("配送费") || setwaimaiorderitemsReturnsClass.itemname.Equals("餐盒费") || setwaimaiorderitemsReturnsClass.itemname.Equals("胶袋费") || setwaimaiorderitemsReturnsClass.itemname.Equals("节日服务费"))
 				{
-					list.Add(setwaimaiorderitemsReturnsClass);
+					feeItems.Add(setwaimaiorderitemsReturnsClass);
 					continue;
 				}
 				gditems.RowDefinitions.Add(new RowDefinition());
 				// Only the first line of each packid shows the package header; consecutive lines
 				// sharing it hide it.
-				if (text.Equals(setwaimaiorderitemsReturnsClass.packid))
+				if (currentPackId.Equals(setwaimaiorderitemsReturnsClass.packid))
 				{
-					itemsCtl = new itemsControl(setwaimaiorderitemsReturnsClass, IssShow: false, text);
+					itemsCtl = new itemsControl(setwaimaiorderitemsReturnsClass, IssShow: false, currentPackId);
 				}
 				else
 				{
-					text = setwaimaiorderitemsReturnsClass.packid;
-					itemsCtl = new itemsControl(setwaimaiorderitemsReturnsClass, IssShow: true, text);
+					currentPackId = setwaimaiorderitemsReturnsClass.packid;
+					itemsCtl = new itemsControl(setwaimaiorderitemsReturnsClass, IssShow: true, currentPackId);
 				}
 				Grid.SetColumn(itemsCtl, 0);
 				Grid.SetRow(itemsCtl, dishesListYRow);
@@ -860,12 +860,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 					dishesListYRow++;
 				}
 			}
-			if (list.Count > 0)
+			if (feeItems.Count > 0)
 			{
-				for (int j = 0; j < list.Count; j++)
+				for (int j = 0; j < feeItems.Count; j++)
 				{
 					gditems.RowDefinitions.Add(new RowDefinition());
-					itemsCtl = new itemsControl(list[j], IssShow: false, text);
+					itemsCtl = new itemsControl(feeItems[j], IssShow: false, currentPackId);
 					Grid.SetColumn(itemsCtl, 0);
 					Grid.SetRow(itemsCtl, dishesListYRow);
 					gditems.Children.Add(itemsCtl);
@@ -901,19 +901,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 		private void LoadTakeOutFoodRecordList(List<setwaimaiorderReturnsClass> JsonModellist)
 		{
 			gdTakeOutFoodRecordList.Children.Clear();
-			double num = 0.0;
+			double totalAmount = 0.0;
 			int count = JsonModellist.Count;
 			pageCount = JsonModellist.Count();
 			if (count > 0)
 			{
-				num = JsonModellist.Sum((setwaimaiorderReturnsClass o) => o.total);
+				totalAmount = JsonModellist.Sum((setwaimaiorderReturnsClass o) => o.total);
 				// One order per page: pageNum is an index into the filtered list, not a page of
 				// several rows. For example, 7 orders give pageCount 7, and pageNum 2 shows the
 				// third order as "3/7".
-				List<setwaimaiorderReturnsClass> list = JsonModellist.Skip(pageNum).Take(1).ToList();
+				List<setwaimaiorderReturnsClass> pageOrders = JsonModellist.Skip(pageNum).Take(1).ToList();
 				txtBSumCount.Text = count.ToString();
-				txtBSumAmount.Text = num.ToString("F2");
-				foreach (setwaimaiorderReturnsClass item in list)
+				txtBSumAmount.Text = totalAmount.ToString("F2");
+				foreach (setwaimaiorderReturnsClass item in pageOrders)
 				{
 					setwaimaiorderReturnsClass setwaimaiorderReturnsClass = new setwaimaiorderReturnsClass();
 					setwaimaiorderReturnsClass = item;
@@ -1072,25 +1072,25 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 					getfromWindowFlagClass.ECOErrNum = 0;
 					if (takeoutfoodbillModel.list != null && takeoutfoodbillModel.list.Count > 0)
 					{
-						string text = "";
-						text = takeoutfoodbillModel.list[0].riderinformationname;
-						string text2 = "";
-						text2 = takeoutfoodbillModel.list[0].riderinformationtel;
+						string riderName = "";
+						riderName = takeoutfoodbillModel.list[0].riderinformationname;
+						string riderTel = "";
+						riderTel = takeoutfoodbillModel.list[0].riderinformationtel;
 						Label label = takeOutFoodlistRecordCtl.FindName("LblriderInformation") as Label;
 						TextBlock textBlock = takeOutFoodlistRecordCtl.FindName("riderinformationname") as TextBlock;
 						if (textBlock != null)
 						{
-							textBlock.Text = text;
-							takeOutFoodlistRecordCtl.getwaimaiorderReturnsCls.riderinformationname = text;
+							textBlock.Text = riderName;
+							takeOutFoodlistRecordCtl.getwaimaiorderReturnsCls.riderinformationname = riderName;
 						}
 						TextBlock textBlock2 = takeOutFoodlistRecordCtl.FindName("riderinformationtel") as TextBlock;
 						if (textBlock2 != null)
 						{
-							textBlock2.Text = text2;
-							takeOutFoodlistRecordCtl.getwaimaiorderReturnsCls.riderinformationtel = text2;
+							textBlock2.Text = riderTel;
+							takeOutFoodlistRecordCtl.getwaimaiorderReturnsCls.riderinformationtel = riderTel;
 						}
 						// The order is saved back only when some rider detail came back.
-						if (text != "" || text2 != "")
+						if (riderName != "" || riderTel != "")
 						{
 							label.Visibility = Visibility.Visible;
 							textBlock.Visibility = Visibility.Visible;
@@ -1297,9 +1297,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 					{
 						deliveryId = deliveryID;
 					};
-					bool? flag = takeawayWindow.ShowDialog();
+					bool? dialogResult = takeawayWindow.ShowDialog();
 					bool flag2 = false;
-					if (flag.GetValueOrDefault() == flag2 && flag.HasValue)
+					if (dialogResult.GetValueOrDefault() == flag2 && dialogResult.HasValue)
 					{
 						return;
 					}
@@ -1356,9 +1356,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 				{
 					deliveryId = deliveryID;
 				};
-				bool? flag = takeawayWindow.ShowDialog();
+				bool? dialogResult = takeawayWindow.ShowDialog();
 				bool flag2 = false;
-				if (flag.GetValueOrDefault() == flag2 && flag.HasValue)
+				if (dialogResult.GetValueOrDefault() == flag2 && dialogResult.HasValue)
 				{
 					setisClickBoolFalse();
 					return;
@@ -1458,75 +1458,75 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 			}
 		}
 
-		private List<setwaimaiorderitemsReturnsClass> OrderByDishList(List<setwaimaiorderitemsReturnsClass> list)
+		private List<setwaimaiorderitemsReturnsClass> OrderByDishList(List<setwaimaiorderitemsReturnsClass> items)
 		{
-			List<setwaimaiorderitemsReturnsClass> list2 = new List<setwaimaiorderitemsReturnsClass>();
-			List<setwaimaiorderitemsReturnsClass> list3 = new List<setwaimaiorderitemsReturnsClass>();
-			for (int i = 0; i < list.Count; i++)
+			List<setwaimaiorderitemsReturnsClass> orderedItems = new List<setwaimaiorderitemsReturnsClass>();
+			List<setwaimaiorderitemsReturnsClass> topLevelItems = new List<setwaimaiorderitemsReturnsClass>();
+			for (int i = 0; i < items.Count; i++)
 			{
 				// The first pass keeps only top-level items, those with no packageitemid. Each
 				// topping is expanded into its own cloned line with the topping's count, price and
 				// name.
-				if (!(string.IsNullOrEmpty(list[i].packageitemid) ? true : false))
+				if (!(string.IsNullOrEmpty(items[i].packageitemid) ? true : false))
 				{
 					continue;
 				}
-				list3.Add(list[i]);
-				if (list[i].toppings == null || list[i].toppings.Count <= 0)
+				topLevelItems.Add(items[i]);
+				if (items[i].toppings == null || items[i].toppings.Count <= 0)
 				{
 					continue;
 				}
-				foreach (setwaimaiorderitemsReturnsClass_toppings topping in list[i].toppings)
+				foreach (setwaimaiorderitemsReturnsClass_toppings topping in items[i].toppings)
 				{
-					setwaimaiorderitemsReturnsClass setwaimaiorderitemsReturnsClass = list[i].clone();
+					setwaimaiorderitemsReturnsClass setwaimaiorderitemsReturnsClass = items[i].clone();
 					setwaimaiorderitemsReturnsClass.itemcount = topping.count;
 					setwaimaiorderitemsReturnsClass.price = topping.addprice;
 					setwaimaiorderitemsReturnsClass.itemname = topping.tpname;
 					setwaimaiorderitemsReturnsClass.istoppings = 1;
-					list3.Add(setwaimaiorderitemsReturnsClass);
+					topLevelItems.Add(setwaimaiorderitemsReturnsClass);
 				}
 			}
-			for (int j = 0; j < list3.Count; j++)
+			for (int j = 0; j < topLevelItems.Count; j++)
 			{
-				list2.Add(list3[j]);
-				for (int k = 0; k < list.Count; k++)
+				orderedItems.Add(topLevelItems[j]);
+				for (int k = 0; k < items.Count; k++)
 				{
 					// The second pass puts each package's child items, and their toppings,
 					// straight after the parent whose tofbdid matches. Children with a zero or
 					// negative count are dropped.
-					if (CheckStr1AndStr2(list3[j].tofbdid, list[k].packageitemid) && list[k].itemcount > 0.0)
+					if (CheckStr1AndStr2(topLevelItems[j].tofbdid, items[k].packageitemid) && items[k].itemcount > 0.0)
 					{
-						list2.Add(list[k]);
-						if (list[k].toppings == null || list[k].toppings.Count <= 0)
+						orderedItems.Add(items[k]);
+						if (items[k].toppings == null || items[k].toppings.Count <= 0)
 						{
 							continue;
 						}
-						foreach (setwaimaiorderitemsReturnsClass_toppings topping2 in list[k].toppings)
+						foreach (setwaimaiorderitemsReturnsClass_toppings topping2 in items[k].toppings)
 						{
-							setwaimaiorderitemsReturnsClass setwaimaiorderitemsReturnsClass2 = list[k].clone();
+							setwaimaiorderitemsReturnsClass setwaimaiorderitemsReturnsClass2 = items[k].clone();
 							setwaimaiorderitemsReturnsClass2.istoppings = 1;
 							setwaimaiorderitemsReturnsClass2.itemcount = topping2.count;
 							// Child toppings set markupprice, while top-level toppings set price.
 							setwaimaiorderitemsReturnsClass2.markupprice = topping2.addprice;
 							setwaimaiorderitemsReturnsClass2.itemname = topping2.tpname;
-							list2.Add(setwaimaiorderitemsReturnsClass2);
+							orderedItems.Add(setwaimaiorderitemsReturnsClass2);
 						}
 					}
 				}
 			}
-			return list2;
+			return orderedItems;
 		}
 
 		private bool CheckStr1AndStr2(string str1, string str2)
 		{
 			try
 			{
-				string text = "";
-				string text2 = "";
+				string first = "";
+				string second = "";
 				// null and empty are treated as equal here, so two blank ids match.
-				text = ((!string.IsNullOrEmpty(str1)) ? str1 : "");
-				text2 = ((!string.IsNullOrEmpty(str2)) ? str2 : "");
-				if (!(text == text2))
+				first = ((!string.IsNullOrEmpty(str1)) ? str1 : "");
+				second = ((!string.IsNullOrEmpty(str2)) ? str2 : "");
+				if (!(first == second))
 				{
 					return false;
 				}
@@ -1552,30 +1552,30 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 				}
 				dishesListYRow = 0;
 				gdRecorditems.Children.Clear();
-				string text = "";
+				string currentPackId = "";
 				setwaimaiorderitemsReturnsClass setwaimaiorderitemsReturnsClass = new setwaimaiorderitemsReturnsClass();
-				List<setwaimaiorderitemsReturnsClass> list = new List<setwaimaiorderitemsReturnsClass>();
-				List<setwaimaiorderitemsReturnsClass> list2 = OrderByDishList(takeOutFoodlistRecordCtl.getwaimaiorderReturnsCls.items.OrderBy((setwaimaiorderitemsReturnsClass t) => t.packid).ToList());
-				for (int i = 0; i < list2.Count; i++)
+				List<setwaimaiorderitemsReturnsClass> feeItems = new List<setwaimaiorderitemsReturnsClass>();
+				List<setwaimaiorderitemsReturnsClass> sortedItems = OrderByDishList(takeOutFoodlistRecordCtl.getwaimaiorderReturnsCls.items.OrderBy((setwaimaiorderitemsReturnsClass t) => t.packid).ToList());
+				for (int i = 0; i < sortedItems.Count; i++)
 				{
 					setwaimaiorderitemsReturnsClass = new setwaimaiorderitemsReturnsClass();
-					setwaimaiorderitemsReturnsClass = list2[i];
+					setwaimaiorderitemsReturnsClass = sortedItems[i];
 					// The record view treats a shorter set of names as fees than the new-order
 					// view. The other fees stay among the dishes.
 					if (setwaimaiorderitemsReturnsClass.itemname.Equals("外送费") || setwaimaiorderitemsReturnsClass.itemname.Equals("配送费") || setwaimaiorderitemsReturnsClass.itemname.Equals("餐盒费"))
 					{
-						list.Add(setwaimaiorderitemsReturnsClass);
+						feeItems.Add(setwaimaiorderitemsReturnsClass);
 						continue;
 					}
 					gdRecorditems.RowDefinitions.Add(new RowDefinition());
-					if (text.Equals(setwaimaiorderitemsReturnsClass.packid))
+					if (currentPackId.Equals(setwaimaiorderitemsReturnsClass.packid))
 					{
-						itemsCtl = new itemsControl(setwaimaiorderitemsReturnsClass, IssShow: false, text);
+						itemsCtl = new itemsControl(setwaimaiorderitemsReturnsClass, IssShow: false, currentPackId);
 					}
 					else
 					{
-						text = setwaimaiorderitemsReturnsClass.packid;
-						itemsCtl = new itemsControl(setwaimaiorderitemsReturnsClass, IssShow: true, text);
+						currentPackId = setwaimaiorderitemsReturnsClass.packid;
+						itemsCtl = new itemsControl(setwaimaiorderitemsReturnsClass, IssShow: true, currentPackId);
 					}
 					Grid.SetColumn(itemsCtl, 0);
 					Grid.SetRow(itemsCtl, dishesListYRow);
@@ -1589,12 +1589,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 						dishesListYRow++;
 					}
 				}
-				if (list.Count > 0)
+				if (feeItems.Count > 0)
 				{
-					for (int j = 0; j < list.Count; j++)
+					for (int j = 0; j < feeItems.Count; j++)
 					{
 						gdRecorditems.RowDefinitions.Add(new RowDefinition());
-						itemsCtl = new itemsControl(list[j], IssShow: false, text);
+						itemsCtl = new itemsControl(feeItems[j], IssShow: false, currentPackId);
 						Grid.SetColumn(itemsCtl, 0);
 						Grid.SetRow(itemsCtl, dishesListYRow);
 						gdRecorditems.Children.Add(itemsCtl);
@@ -1724,9 +1724,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 
 		private bool OpenTakeOutFoodSetting()
 		{
-			bool flag = false;
-			TakeOutFoodSettingWindow takeOutFoodSettingWindow = new TakeOutFoodSettingWindow(this, out flag);
-			if (flag)
+			bool configLoaded = false;
+			TakeOutFoodSettingWindow takeOutFoodSettingWindow = new TakeOutFoodSettingWindow(this, out configLoaded);
+			if (configLoaded)
 			{
 				takeOutFoodSettingWindow.Background.Opacity = 0.7;
 				takeOutFoodSettingWindow.Owner = this;
