@@ -253,7 +253,7 @@ namespace PelvaVia.Catering.WpfControls.Infrastructure
                     tb.Foreground = new SolidColorBrush(color09bb05);
                 }
             }
-            else if (ShortcutMenu.CurrentShortcutMenuWindow == 6)
+            else if (ShortcutMenu.CurrentShortcutMenuWindow == ShortcutMenu.BusinessShortcutMenuWindow.HandoverWindow)
             {
                 var navJiaobun = navList.Where(s => s.Tag.ToString() == "6").FirstOrDefault();
                 if (navJiaobun != null)
@@ -286,7 +286,7 @@ namespace PelvaVia.Catering.WpfControls.Infrastructure
                     tb.Foreground = new SolidColorBrush(color09bb05);
                 }
             }
-            else if (ShortcutMenu.CurrentShortcutMenuWindow == 9)
+            else if (ShortcutMenu.CurrentShortcutMenuWindow == (int)ShortcutMenu.WindowName.ReportsWin)
             {
                 var navReport = navList.Where(s => s.Tag.ToString() == "9").FirstOrDefault();
                 if (navReport != null)
@@ -799,7 +799,7 @@ namespace PelvaVia.Catering.WpfControls.Infrastructure
                     }
                     else if (tag == "6")
                     {
-                        if (ShortcutMenu.CurrentShortcutMenuWindow != 6)
+                        if (ShortcutMenu.CurrentShortcutMenuWindow != ShortcutMenu.BusinessShortcutMenuWindow.HandoverWindow)
                         {
                             if (ChangeMenu != null)
                             {
@@ -885,7 +885,7 @@ namespace PelvaVia.Catering.WpfControls.Infrastructure
                     }
                     else if (tag == "9")
                     {
-                        if (ShortcutMenu.CurrentShortcutMenuWindow != 9)
+                        if (ShortcutMenu.CurrentShortcutMenuWindow != (int)ShortcutMenu.WindowName.ReportsWin)
                         {
                             if (ChangeMenu != null)
                             {
