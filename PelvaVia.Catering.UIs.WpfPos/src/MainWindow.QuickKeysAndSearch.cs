@@ -186,7 +186,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
             try
             {
-                bool flag = false;
+                bool found = false;
                 tables = new Tables();
                 // The loop runs from 1 to Count and reads index i - 1, which covers every element
                 // once. If the list is empty, nothing matches.
@@ -195,11 +195,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     if (TableNoToSearch.Text == BasicsStaticInformationClass.tableList[0].list[i - 1].tableno || TableNoToSearch.Text == BasicsStaticInformationClass.tableList[0].list[i - 1].tablecardid)
                     {
                         tables = BasicsStaticInformationClass.tableList[0].list[i - 1];
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
-                return flag;
+                return found;
             }
             catch (Exception ex)
             {

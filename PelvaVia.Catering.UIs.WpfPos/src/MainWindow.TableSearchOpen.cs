@@ -185,9 +185,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
 				this.Binding(30, this.tableCurentPage - 1);
 				this.focus.Focus();
 			}
-			catch (Exception e2)
+			catch (Exception ex)
 			{
-				WriteLog("left_MouseDown出错:" + e2.Source + e2.InnerException + e2.Message + e2.StackTrace);
+				WriteLog("left_MouseDown出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
 			}
 		}
 
@@ -212,9 +212,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
 				this.Binding(30, this.tableCurentPage + 1);
 				this.focus.Focus();
 			}
-			catch (Exception e2)
+			catch (Exception ex)
 			{
-				WriteLog("right_Click出错:" + e2.Source + e2.InnerException + e2.Message + e2.StackTrace);
+				WriteLog("right_Click出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
 			}
 		}
 
@@ -280,9 +280,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
 					}
 				}
 			}
-			catch (Exception e2)
+			catch (Exception ex)
 			{
-				WriteLog("num_calculator_NumClick出错:" + e2.Source + e2.InnerException + e2.Message + e2.StackTrace);
+				WriteLog("num_calculator_NumClick出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
 			}
 		}
 
@@ -292,9 +292,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
 			{
 				this.SearchTable();
 			}
-			catch (Exception e2)
+			catch (Exception ex)
 			{
-				WriteLog("num_calculator_SubmitClick出错:" + e2.Source + e2.InnerException + e2.Message + e2.StackTrace);
+				WriteLog("num_calculator_SubmitClick出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
 			}
 		}
 
@@ -326,9 +326,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
 				this.num_calculator.Visibility = Visibility.Hidden;
 				this.focus.Focus();
 			}
-			catch (Exception e2)
+			catch (Exception ex)
 			{
-				WriteLog("num_calculator_CloseClick出错:" + e2.Source + e2.InnerException + e2.Message + e2.StackTrace);
+				WriteLog("num_calculator_CloseClick出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
 			}
 		}
 
@@ -629,21 +629,21 @@ namespace PelvaVia.Catering.UIs.WpfPos
 										{
 											displayTableList.Add(string.Format("【{0}-{1}】", this.deskCls.strTableNo, this.deskCls.strTableName));
 										}
-										foreach (JoinTablesInfo item2 in this.deskCls.jointables)
+										foreach (JoinTablesInfo joinedTable in this.deskCls.jointables)
 										{
 											// Only tables in the same group are merged, and the
 											// current table is left out because it is the merge
 											// target.
-											if (item2.groupno == this.deskCls.groupno && item2.tableno != this.deskCls.strTableNo)
+											if (joinedTable.groupno == this.deskCls.groupno && joinedTable.tableno != this.deskCls.strTableNo)
 											{
-												tableNoList.Add(item2.tableno);
-												if (string.IsNullOrEmpty(item2.tablename))
+												tableNoList.Add(joinedTable.tableno);
+												if (string.IsNullOrEmpty(joinedTable.tablename))
 												{
-													displayTableList.Add(string.Format("【{0}】", item2.tableno));
+													displayTableList.Add(string.Format("【{0}】", joinedTable.tableno));
 												}
 												else
 												{
-													displayTableList.Add(string.Format("【{0}-{1}】", item2.tableno, item2.tablename));
+													displayTableList.Add(string.Format("【{0}-{1}】", joinedTable.tableno, joinedTable.tablename));
 												}
 											}
 										}
@@ -780,18 +780,18 @@ namespace PelvaVia.Catering.UIs.WpfPos
 											{
 												displayTableList2.Add(string.Format("【{0}-{1}】", this.deskCls.strTableNo, this.deskCls.strTableName));
 											}
-											foreach (JoinTablesInfo item3 in this.deskCls.jointables)
+											foreach (JoinTablesInfo joinedTable in this.deskCls.jointables)
 											{
-												if (item3.groupno == this.deskCls.groupno && item3.tableno != this.deskCls.strTableNo)
+												if (joinedTable.groupno == this.deskCls.groupno && joinedTable.tableno != this.deskCls.strTableNo)
 												{
-													tableNoList2.Add(item3.tableno);
-													if (string.IsNullOrEmpty(item3.tablename))
+													tableNoList2.Add(joinedTable.tableno);
+													if (string.IsNullOrEmpty(joinedTable.tablename))
 													{
-														displayTableList2.Add(string.Format("【{0}】", item3.tableno));
+														displayTableList2.Add(string.Format("【{0}】", joinedTable.tableno));
 													}
 													else
 													{
-														displayTableList2.Add(string.Format("【{0}-{1}】", item3.tableno, item3.tablename));
+														displayTableList2.Add(string.Format("【{0}-{1}】", joinedTable.tableno, joinedTable.tablename));
 													}
 												}
 											}

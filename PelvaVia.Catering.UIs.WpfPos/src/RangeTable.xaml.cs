@@ -205,10 +205,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
 				openTableWindow.Background.Opacity = 0.2;
 				openTableWindow.ShowInTaskbar = false;
 				desk = deskClass;
-				bool? num = openTableWindow.ShowDialog();
+				bool? dialogResult = openTableWindow.ShowDialog();
 				// A dialog closed without a result gives null here. Value then throws, the catch
 				// returns false, and the desk is set to null.
-				return num.Value;
+				return dialogResult.Value;
 			}
 			catch (Exception)
 			{
@@ -236,8 +236,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
 			int count = listLoc.Count;
 			// There are six area buttons per page because column 0 always holds the "all" button.
 			// Worked example: 13 areas give 13/6 = 2 with remainder 1, so 3 pages.
-			int num = ((count % 6 != 0) ? (count / 6 + 1) : (count / 6));
-			locPage_count = num;
+			int pageCount = ((count % 6 != 0) ? (count / 6 + 1) : (count / 6));
+			locPage_count = pageCount;
 			if (count > 6)
 			{
 				img_nextLoc.Visibility = Visibility.Visible;
@@ -313,10 +313,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
 			else if (e.Key == Key.Right)
 			{
 				int column = Grid.GetColumn(radioButton);
-				int num = grd_loc.Children.Count - 1;
+				int lastColumn = grd_loc.Children.Count - 1;
 				// Right on the last area button on the page moves to the next area page. That page
 				// wraps back to the first after the last one.
-				if (column == num)
+				if (column == lastColumn)
 				{
 					Img_Next_MouseDown(null, null);
 					Img_Next_MouseUp(null, null);
@@ -390,17 +390,17 @@ namespace PelvaVia.Catering.UIs.WpfPos
 		private void LoadTables(int locId, int index)
 		{
 			grd_table.Children.Clear();
-			List<ShareTableStatusReturns> list = new List<ShareTableStatusReturns>();
+			List<ShareTableStatusReturns> allTables = new List<ShareTableStatusReturns>();
 			// The table status is fetched from the server again on every area change and every
 			// page turn, so the grid shows current occupancy. A failed call yields null, and the
 			// grid is then left empty.
-			list = GetTable();
-			if (list == null || list.Count <= 0)
+			allTables = GetTable();
+			if (allTables == null || allTables.Count <= 0)
 			{
 				return;
 			}
-			List<ShareTableStatusReturns> list2 = new List<ShareTableStatusReturns>();
-			foreach (ShareTableStatusReturns item in list)
+			List<ShareTableStatusReturns> shownTables = new List<ShareTableStatusReturns>();
+			foreach (ShareTableStatusReturns item in allTables)
 			{
 				if (item.tablestatus == 0)
 				{
@@ -419,7 +419,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 					shareTableStatusReturns.status = item.status;
 					shareTableStatusReturns.tablename = item.tablename;
 					shareTableStatusReturns.blid = item.blid;
-					list2.Add(shareTableStatusReturns);
+					shownTables.Add(shareTableStatusReturns);
 				}
 				else if (item.blid == currentLocId)
 				{
@@ -431,15 +431,15 @@ namespace PelvaVia.Catering.UIs.WpfPos
 					shareTableStatusReturns2.status = item.status;
 					shareTableStatusReturns2.tablename = item.tablename;
 					shareTableStatusReturns2.blid = item.blid;
-					list2.Add(shareTableStatusReturns2);
+					shownTables.Add(shareTableStatusReturns2);
 				}
 			}
-			int count = list2.Count;
+			int count = shownTables.Count;
 			// Each table page holds 34 tables: the 5x7 grid has 35 cells, and the bottom-right
 			// cell (row 4, column 6) is kept for the next-page image. Worked example: 70 tables
 			// give 70/34 = 2 with remainder 2, so 3 pages.
-			int num = ((count % 34 != 0) ? (count / 34 + 1) : (count / 34));
-			tablePage_count = num;
+			int pageCount = ((count % 34 != 0) ? (count / 34 + 1) : (count / 34));
+			tablePage_count = pageCount;
 			for (int i = 0; i < 5; i++)
 			{
 				for (int j = 0; j < 7; j++)
@@ -457,13 +457,13 @@ namespace PelvaVia.Catering.UIs.WpfPos
 						break;
 					}
 					rad_table = new RadioButton();
-					rad_table.Content = list2[i * 7 + j + index * 34].tableno;
-					rad_table.Tag = list2[i * 7 + j + index * 34].tableid;
+					rad_table.Content = shownTables[i * 7 + j + index * 34].tableno;
+					rad_table.Tag = shownTables[i * 7 + j + index * 34].tableid;
 					rad_table.Uid = (i * 7 + j + index * 34).ToString();
 					rad_table.GotFocus += Rad_table_GotFocus;
 					rad_table.Checked += Rad_table_Checked;
 					rad_table.TouchDown += Rad_table_Checked;
-					if (list2[i * 7 + j + index * 34].tablestatus == 1)
+					if (shownTables[i * 7 + j + index * 34].tablestatus == 1)
 					{
 						rad_table.Style = (Style)FindResource("rad_tableInUse");
 					}
@@ -474,17 +474,17 @@ namespace PelvaVia.Catering.UIs.WpfPos
 					// When a table has no name, its number is shown as the name and the secondary
 					// number is left blank, so the number does not appear twice. These fields feed
 					// the DataContext bindings of the table button style.
-					if (list2[i * 7 + j + index * 34].tablename == "" || list2[i * 7 + j + index * 34].tablename == null)
+					if (shownTables[i * 7 + j + index * 34].tablename == "" || shownTables[i * 7 + j + index * 34].tablename == null)
 					{
-						list2[i * 7 + j + index * 34].tablenames = list2[i * 7 + j + index * 34].tableno;
-						list2[i * 7 + j + index * 34].tablenos = "";
+						shownTables[i * 7 + j + index * 34].tablenames = shownTables[i * 7 + j + index * 34].tableno;
+						shownTables[i * 7 + j + index * 34].tablenos = "";
 					}
 					else
 					{
-						list2[i * 7 + j + index * 34].tablenames = list2[i * 7 + j + index * 34].tablename;
-						list2[i * 7 + j + index * 34].tablenos = list2[i * 7 + j + index * 34].tableno;
+						shownTables[i * 7 + j + index * 34].tablenames = shownTables[i * 7 + j + index * 34].tablename;
+						shownTables[i * 7 + j + index * 34].tablenos = shownTables[i * 7 + j + index * 34].tableno;
 					}
-					rad_table.DataContext = list2[i * 7 + j + index * 34];
+					rad_table.DataContext = shownTables[i * 7 + j + index * 34];
 					grd_table.Children.Add(rad_table);
 					Grid.SetColumn(rad_table, j);
 					Grid.SetRow(rad_table, i);

@@ -313,7 +313,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
             if (e != null)
                 e.Handled = true;
-            list1 = new List<getMenuByTableMenuListItem>();
+            tableMenuList = new List<getMenuByTableMenuListItem>();
             var requestClass = new PelvaVia.Catering.Models.Requests.printDishesSummaryClass
             {
                 tableno = tableno,
@@ -333,10 +333,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
             // reply, an empty list is shown.
             if (errMsg == "0")
             {
-                list1 = req.list;
+                tableMenuList = req.list;
             }
 
-            RangedTableAllOperat rangedTableAllOperat = new RangedTableAllOperat(list1, tableno)
+            RangedTableAllOperat rangedTableAllOperat = new RangedTableAllOperat(tableMenuList, tableno)
             {
                 Owner = this,
                 Background = { Opacity = 0.1 },
@@ -346,6 +346,6 @@ namespace PelvaVia.Catering.UIs.WpfPos
             // closes.
             rangedTableAllOperat.ShowDialog();
         }
-        private List<getMenuByTableMenuListItem> list1 = new List<getMenuByTableMenuListItem>();
+        private List<getMenuByTableMenuListItem> tableMenuList = new List<getMenuByTableMenuListItem>();
     }
 }

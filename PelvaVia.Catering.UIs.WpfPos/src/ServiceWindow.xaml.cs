@@ -1432,34 +1432,34 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         Public.BLType = basestationsList[0].basestationtype;
                         Public.BLPrePrintOrCustomerFlag = basestationsList[0].printcustomerorrecoverflag;
                         Public.KdsStartup = basestationsList[0].kdsstartup;
-                        string text = "";
+                        string basestationText = "";
 
-                        string text1 = "";
+                        string orderDeviceText = "";
                         for (int i = 0; i < basestationsList.Count; i++)
                         {
-                            text = text + basestationsList[i].basestationno + " " + basestationsList[i].port + "\r\n";
+                            basestationText = basestationText + basestationsList[i].basestationno + " " + basestationsList[i].port + "\r\n";
 
                             List<mealorder> mealorderlist = basestationsList[i].mealorderlist;
                             for (int j = 0; j < mealorderlist.Count; j++)
                             {
                                 if (Public.BLType == 3 || Public.BLType == 4)
                                 {
-                                    text1 = text1 + mealorderlist[j].basestationdeviceno + " " + mealorderlist[j].basestationno + "\r\n";
+                                    orderDeviceText = orderDeviceText + mealorderlist[j].basestationdeviceno + " " + mealorderlist[j].basestationno + "\r\n";
                                 }
                                 else
                                 {
-                                    text1 = text1 + mealorderlist[j].basestationdeviceno + " " + mealorderlist[j].basestationno + " " + mealorderlist[j].zdtype + " " + mealorderlist[j].kdsparameters + "\r\n";
+                                    orderDeviceText = orderDeviceText + mealorderlist[j].basestationdeviceno + " " + mealorderlist[j].basestationno + " " + mealorderlist[j].zdtype + " " + mealorderlist[j].kdsparameters + "\r\n";
                                 }
                             }
                         }
 
-                        if (text != "" && text1 != "")
+                        if (basestationText != "" && orderDeviceText != "")
                         {
                             try
                             {
                                 FileUtil.CreateAndWriteText(TxtFilePath + "\\酒店名称.txt", Public.OgnName.TrimEnd('\r', '\n'));
-                                FileUtil.CreateAndWriteText(TxtFilePath + "\\基站.txt", text.TrimEnd('\r', '\n'));
-                                FileUtil.CreateAndWriteText(TxtFilePath + "\\点菜机.txt", text1.TrimEnd('\r', '\n'));
+                                FileUtil.CreateAndWriteText(TxtFilePath + "\\基站.txt", basestationText.TrimEnd('\r', '\n'));
+                                FileUtil.CreateAndWriteText(TxtFilePath + "\\点菜机.txt", orderDeviceText.TrimEnd('\r', '\n'));
 
 
                                 Public.StartTerminal = true;
@@ -1545,13 +1545,13 @@ namespace PelvaVia.Catering.UIs.WpfPos
             {
                 CallingDeviceTimer.Stop();
                 CallingDeviceTimer.Enabled = false;
-                String str1 = CallingGetDataClass.GetData();
-                if (str1.Length > 0)
+                String response = CallingGetDataClass.GetData();
+                if (response.Length > 0)
                 {
-                    Api.WriteLog("ServiceWindow", "tablecall.query接口返回" + str1);
+                    Api.WriteLog("ServiceWindow", "tablecall.query接口返回" + response);
                     JsonSerializerSettings jsetting = new JsonSerializerSettings();
                     jsetting.NullValueHandling = NullValueHandling.Ignore;//若使用Newtonsoft.Json解析，则作此设置即可
-                    JObject jo = (JObject)JsonConvert.DeserializeObject(str1, jsetting);
+                    JObject jo = (JObject)JsonConvert.DeserializeObject(response, jsetting);
                     if (jo.Property("code") != null)
                     {
                         if (jo["code"].ToString() == "0")
@@ -1609,7 +1609,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                             }
                             else
                             {
-                                Api.WriteLog("ServiceWindow", "tablecall.query接口返回1" + str1);
+                                Api.WriteLog("ServiceWindow", "tablecall.query接口返回1" + response);
                             }
                         }
                         else
@@ -1619,10 +1619,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
                                 new SimpleReminder(jo["msg"].ToString()).Show();
                             }));
 
-                            Api.WriteLog("ServiceWindow", "tablecall.query接口返回" + str1);
+                            Api.WriteLog("ServiceWindow", "tablecall.query接口返回" + response);
                         }
                     }
-                    str1 = "";
+                    response = "";
                 }
                 if (CallingDeviceTimer.Enabled == false)
                 {

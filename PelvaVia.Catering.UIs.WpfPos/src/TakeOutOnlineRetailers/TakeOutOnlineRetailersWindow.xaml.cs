@@ -451,9 +451,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 					Toast.makeText(TakeOutFoodRecord, Application.Current.TryFindResource("str_Youdonothaveauthoritytooperate").ToString()).show();
 				}
 			}
-			catch (Exception e2)
+			catch (Exception ex)
 			{
-				Api.WriteLog(Application.Current.TryFindResource("str_Takeoutecommerceorder").ToString(), "Rejectbtn_Click出错:" + e2.Source + e2.InnerException + e2.Message + e2.StackTrace);
+				Api.WriteLog(Application.Current.TryFindResource("str_Takeoutecommerceorder").ToString(), "Rejectbtn_Click出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
 			}
 		}
 
@@ -531,9 +531,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 					Toast.makeText(TakeOutFoodRecord, Application.Current.TryFindResource("str_Youdonothaveauthoritytooperate").ToString()).show();
 				}
 			}
-			catch (Exception e2)
+			catch (Exception ex)
 			{
-				Api.WriteLog(Application.Current.TryFindResource("str_Takeoutecommerceorder").ToString(), "Acceptbtn_Click出错:" + e2.Source + e2.InnerException + e2.Message + e2.StackTrace);
+				Api.WriteLog(Application.Current.TryFindResource("str_Takeoutecommerceorder").ToString(), "Acceptbtn_Click出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
 			}
 		}
 

@@ -92,40 +92,40 @@ namespace PelvaVia.Catering.UIs.WpfPos.CustomizeKeys.CKUserControls
             #region 基础功能
             // Rows are matched on pvno. The first match wins, and a missing one leaves the key
             // empty, which shows the prompt.
-            var obj1 = userkeys.Where(o => o.pvno == "3001").FirstOrDefault();
-            if (obj1 != null)
+            var userKey3001 = userkeys.Where(o => o.pvno == "3001").FirstOrDefault();
+            if (userKey3001 != null)
             {
-                key3001 = obj1.quickkeys;
+                key3001 = userKey3001.quickkeys;
             }
-            var obj2 = userkeys.Where(o => o.pvno == "3002").FirstOrDefault();
-            if (obj2 != null)
+            var userKey3002 = userkeys.Where(o => o.pvno == "3002").FirstOrDefault();
+            if (userKey3002 != null)
             {
-                key3002 = obj2.quickkeys;
+                key3002 = userKey3002.quickkeys;
             }
-            var obj3 = userkeys.Where(o => o.pvno == "3003").FirstOrDefault();
-            if (obj3 != null)
+            var userKey3003 = userkeys.Where(o => o.pvno == "3003").FirstOrDefault();
+            if (userKey3003 != null)
             {
-                key3003 = obj3.quickkeys;
+                key3003 = userKey3003.quickkeys;
             }
-            var obj4 = userkeys.Where(o => o.pvno == "3004").FirstOrDefault();
-            if (obj4 != null)
+            var userKey3004 = userkeys.Where(o => o.pvno == "3004").FirstOrDefault();
+            if (userKey3004 != null)
             {
-                key3004 = obj4.quickkeys;
+                key3004 = userKey3004.quickkeys;
             }
-            var obj5 = userkeys.Where(o => o.pvno == "3005").FirstOrDefault();
-            if (obj5 != null)
+            var userKey3005 = userkeys.Where(o => o.pvno == "3005").FirstOrDefault();
+            if (userKey3005 != null)
             {
-                key3005 = obj5.quickkeys;
+                key3005 = userKey3005.quickkeys;
             }
-            var obj6 = userkeys.Where(o => o.pvno == "3006").FirstOrDefault();
-            if (obj6 != null)
+            var userKey3006 = userkeys.Where(o => o.pvno == "3006").FirstOrDefault();
+            if (userKey3006 != null)
             {
-                key3006 = obj6.quickkeys;
+                key3006 = userKey3006.quickkeys;
             }
-            var obj7 = userkeys.Where(o => o.pvno == "3007").FirstOrDefault();
-            if (obj7 != null)
+            var userKey3007 = userkeys.Where(o => o.pvno == "3007").FirstOrDefault();
+            if (userKey3007 != null)
             {
-                key3007 = obj7.quickkeys;
+                key3007 = userKey3007.quickkeys;
             }
 
             ck3001CQ.Content =cks(key3001);
