@@ -3154,7 +3154,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     // A key replaces the selection at the caret. "00" advances the caret by 2. For
                     // example, "85" with the caret at 1 and key "0" gives "805" with the caret at
                     // 2.
-                    tb_omp_discount.Text = tb_omp_discount.Text.Substring(0, (int)SelectionStart) + keyContent + tb_omp_discount.Text.Substring((int)SelectionStart + tb_omp_discount.SelectedText.Length);
+                    tb_omp_discount.Text = tb_omp_discount.Text.Substring(0, SelectionStart) + keyContent + tb_omp_discount.Text.Substring(SelectionStart + tb_omp_discount.SelectedText.Length);
                     if (keyContent.Equals("00"))
                     {
                         SelectionStart += 2;
@@ -3163,7 +3163,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     {
                         SelectionStart += 1;
                     }
-                    tb_omp_discount.Select((int)SelectionStart, 0);
+                    tb_omp_discount.Select(SelectionStart, 0);
                     break;
                 case CalculatorKeyType.Delete:
                     SelectionStart = tb_omp_discount.SelectionStart;
@@ -3172,7 +3172,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     int leftTmp = tb_omp_discount.SelectedText.Length > 0 ? SelectionStart : SelectionStart - 1;
                     if (SelectionStart != 0 || tb_omp_discount.SelectedText.Length > 0)
                     {
-                        tb_omp_discount.Text = tb_omp_discount.Text.Substring(0, leftTmp) + tb_omp_discount.Text.Substring((int)SelectionStart + tb_omp_discount.SelectedText.Length);
+                        tb_omp_discount.Text = tb_omp_discount.Text.Substring(0, leftTmp) + tb_omp_discount.Text.Substring(SelectionStart + tb_omp_discount.SelectedText.Length);
                         tb_omp_discount.Focus();//获取焦点
                         tb_omp_discount.Select(leftTmp, 0);
                     }

@@ -120,7 +120,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.RecognizeControl
                 // Sending the text as a composition makes the box insert it through normal text
                 // input at the caret, instead of replacing Text.
                 System.Windows.Input.TextComposition text = new System.Windows.Input.TextComposition(System.Windows.Input.InputManager.Current, this._Output,
-                    (string)charactor);
+                    charactor);
                 System.Windows.Input.TextCompositionManager.StartComposition(text);
                 // Clears the canvas and candidates so the next character starts fresh.
                 Clear();
