@@ -1923,7 +1923,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 PaymentListItem _PaymentListItem_27 = new PaymentListItem();
                 _PaymentListItem_27.pmid = PublicClass.Pmid27;
                 _PaymentListItem_27.price = mcprpPaySuccessfulResultInfo.CashForBalance;
-                _PaymentListItem_27.pmtype = (int)TYPE_ID;
+                _PaymentListItem_27.pmtype = TYPE_ID;
                 _PaymentListItem_27.membergrade = mcprpPaySuccessfulResultInfo.MemberGradeName;
                 _PaymentListItem_27.membername = mcprpPaySuccessfulResultInfo.MemberName;
                 if (Public.yzorwsh == 7)
@@ -1971,7 +1971,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 PaymentListItem _PaymentListItem_1001 = new PaymentListItem();
                 _PaymentListItem_1001.pmid = PublicClass.Pmid1001;
                 _PaymentListItem_1001.price = mcprpPaySuccessfulResultInfo.CashForCredit;
-                _PaymentListItem_1001.pmtype = (int)TYPE_ID;
+                _PaymentListItem_1001.pmtype = TYPE_ID;
                 _PaymentListItem_1001.membergrade = mcprpPaySuccessfulResultInfo.MemberGradeName;
                 _PaymentListItem_1001.membername = mcprpPaySuccessfulResultInfo.MemberName;
                 if (Public.yzorwsh == 7)
@@ -2022,7 +2022,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 PaymentListItem _PaymentListItem_1002 = new PaymentListItem();
                 _PaymentListItem_1002.pmid = PublicClass.Pmid1002;
                 _PaymentListItem_1002.price = mcprpPaySuccessfulResultInfo.CashForCoupons;
-                _PaymentListItem_1002.pmtype = (int)TYPE_ID;
+                _PaymentListItem_1002.pmtype = TYPE_ID;
                 _PaymentListItem_1002.membergrade = mcprpPaySuccessfulResultInfo.MemberGradeName;
                 _PaymentListItem_1002.membername = mcprpPaySuccessfulResultInfo.MemberName;
                 _PaymentListItem_1002.memberphone = mcprpPaySuccessfulResultInfo.MemberPhone;
@@ -2052,7 +2052,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 PaymentListItem _PaymentListItem_802 = new PaymentListItem();
                 _PaymentListItem_802.pmid = PublicClass.Pmid802;
                 _PaymentListItem_802.price = mcprpPaySuccessfulResultInfo.CashForDishesCoupons;
-                _PaymentListItem_802.pmtype = (int)TYPE_ID;
+                _PaymentListItem_802.pmtype = TYPE_ID;
                 _PaymentListItem_802.membergrade = mcprpPaySuccessfulResultInfo.MemberGradeName;
                 _PaymentListItem_802.memberphone = mcprpPaySuccessfulResultInfo.MemberPhone;
                 _PaymentListItem_802.membername = mcprpPaySuccessfulResultInfo.MemberName;
@@ -2082,7 +2082,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 PaymentListItem _PaymentListItem_1003 = new PaymentListItem();
                 _PaymentListItem_1003.pmid = PublicClass.Pmid1003;
                 _PaymentListItem_1003.price = mcprpPaySuccessfulResultInfo.CashForBalance;
-                _PaymentListItem_1003.pmtype = (int)TYPE_ID;
+                _PaymentListItem_1003.pmtype = TYPE_ID;
                 _PaymentListItem_1003.membergrade = mcprpPaySuccessfulResultInfo.MemberGradeName;
                 _PaymentListItem_1003.membername = mcprpPaySuccessfulResultInfo.MemberName;
                 if (Public.yzorwsh == 7)
@@ -2128,7 +2128,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     PaymentListItem _PaymentListItem_801 = new PaymentListItem();
                     _PaymentListItem_801.pmid = PublicClass.Pmid801;
                     _PaymentListItem_801.price = mcprpPaySuccessfulResultInfo.CashForGuaZhang;
-                    _PaymentListItem_801.pmtype = (int)TYPE_ID;
+                    _PaymentListItem_801.pmtype = TYPE_ID;
                     _PaymentListItem_801.membergrade = mcprpPaySuccessfulResultInfo.MemberGradeName;
                     _PaymentListItem_801.membername = mcprpPaySuccessfulResultInfo.MemberName;
                     if (Public.yzorwsh == 7)
