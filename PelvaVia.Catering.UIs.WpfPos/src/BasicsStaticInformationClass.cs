@@ -1133,8 +1133,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
             try
             {
-                OnLineModel entityTmp = new CommonService().OnLine(false);
-                return entityTmp;
+                return new CommonService().OnLine(false);
             }
             catch (Exception)
             {

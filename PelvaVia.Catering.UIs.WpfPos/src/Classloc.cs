@@ -15,8 +15,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             StringReader sr = new StringReader(json);
             JsonTextReader reader = new JsonTextReader(sr);
             object o = serializer.Deserialize(reader, typeof(T));
-            T t = o as T;
-            return t;
+            return o as T;
         }
 
         /// <summary>
@@ -28,8 +27,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             StringReader sr = new StringReader(json);
             JsonTextReader reader = new JsonTextReader(sr);
             object o = serializer.Deserialize(reader, typeof(List<T>));
-            List<T> list = o as List<T>;
-            return list;
+            return o as List<T>;
         }
 
 
@@ -37,8 +35,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// json 字符串按匿名类型转换成对象
         /// </summary>
         public static T DeserializeAnonymousType<T>(string json, T anonymousTypeObject) {
-            T t = JsonConvert.DeserializeAnonymousType(json, anonymousTypeObject);
-            return t;
+            return JsonConvert.DeserializeAnonymousType(json, anonymousTypeObject);
         }
 
     }

@@ -2052,8 +2052,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 guQingReason.Background.Opacity = 0.7;
                 guQingReason.Owner = this;
                 guQingReason.ShowInTaskbar = false;
-                Boolean bResult = guQingReason.ShowDialog().Value == true;
-                return bResult;
+                return guQingReason.ShowDialog().Value == true;
             }
             catch (Exception)
             {
@@ -2428,8 +2427,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 GuQingRelieveWin.Background.Opacity = 0.7;
                 GuQingRelieveWin.Owner = this;
                 GuQingRelieveWin.ShowInTaskbar = false;
-                Boolean bResult = GuQingRelieveWin.ShowDialog().Value == true;
-                return bResult;
+                return GuQingRelieveWin.ShowDialog().Value == true;
             }
             catch (Exception)
             {
