@@ -1298,8 +1298,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 						deliveryId = deliveryID;
 					};
 					bool? dialogResult = takeawayWindow.ShowDialog();
-					bool flag2 = false;
-					if (dialogResult.GetValueOrDefault() == flag2 && dialogResult.HasValue)
+					if (dialogResult == false)
 					{
 						return;
 					}
@@ -1357,8 +1356,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 					deliveryId = deliveryID;
 				};
 				bool? dialogResult = takeawayWindow.ShowDialog();
-				bool flag2 = false;
-				if (dialogResult.GetValueOrDefault() == flag2 && dialogResult.HasValue)
+				if (dialogResult == false)
 				{
 					setisClickBoolFalse();
 					return;
