@@ -239,35 +239,35 @@ namespace PelvaVia.Catering.UIs.WpfPos
 					case CalculatorKeyType.Num:
 					case CalculatorKeyType.Point:
 					{
-						int neFood2SetCount = this.TableNoToSearch.SelectionStart;
+						int caretIndex = this.TableNoToSearch.SelectionStart;
 						// Typed text replaces the current selection, or is inserted at the caret.
 						// For example, text "12" with the caret at 1 and key "5" gives "152", and
 						// the caret moves to 2.
-						this.TableNoToSearch.Text = this.TableNoToSearch.Text.Substring(0, neFood2SetCount) + num + this.TableNoToSearch.Text.Substring(neFood2SetCount + this.TableNoToSearch.SelectedText.Length);
+						this.TableNoToSearch.Text = this.TableNoToSearch.Text.Substring(0, caretIndex) + num + this.TableNoToSearch.Text.Substring(caretIndex + this.TableNoToSearch.SelectedText.Length);
 						// "00" puts two characters in, so the caret has to step past both.
 						if (num.Equals("00"))
 						{
-							neFood2SetCount += 2;
+							caretIndex += 2;
 						}
 						else
 						{
-							neFood2SetCount++;
+							caretIndex++;
 						}
 						this.TableNoToSearch.Focus();
-						this.TableNoToSearch.Select(neFood2SetCount, 0);
+						this.TableNoToSearch.Select(caretIndex, 0);
 						break;
 					}
 					case CalculatorKeyType.Delete:
 					{
-						int neFood2SetCount = this.TableNoToSearch.SelectionStart;
+						int caretIndex = this.TableNoToSearch.SelectionStart;
 						// With a selection, delete removes it and the caret stays at its start.
 						// With no selection, it removes the one character before the caret.
-						int selectionStart = (this.TableNoToSearch.SelectedText.Length > 0) ? neFood2SetCount : (neFood2SetCount - 1);
+						int selectionStart = (this.TableNoToSearch.SelectedText.Length > 0) ? caretIndex : (caretIndex - 1);
 						// A caret at 0 with nothing selected has nothing before it to delete.
 						// Without this check, Substring(0, -1) would throw.
-						if (neFood2SetCount != 0 || this.TableNoToSearch.SelectedText.Length > 0)
+						if (caretIndex != 0 || this.TableNoToSearch.SelectedText.Length > 0)
 						{
-							this.TableNoToSearch.Text = this.TableNoToSearch.Text.Substring(0, selectionStart) + this.TableNoToSearch.Text.Substring(neFood2SetCount + this.TableNoToSearch.SelectedText.Length);
+							this.TableNoToSearch.Text = this.TableNoToSearch.Text.Substring(0, selectionStart) + this.TableNoToSearch.Text.Substring(caretIndex + this.TableNoToSearch.SelectedText.Length);
 							this.TableNoToSearch.Focus();
 							this.TableNoToSearch.Select(selectionStart, 0);
 						}
