@@ -337,172 +337,172 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                     plugger.Register(this);
                 }
                 //菜品类别显示配置
-                IPlugger plugger5 = Public.GetPluginByName("DishesCategoryVisableControl");
-                if (plugger5 != null)
+                IPlugger dishesCategoryVisablePlugger = Public.GetPluginByName("DishesCategoryVisableControl");
+                if (dishesCategoryVisablePlugger != null)
                 {
-                    sv_wrap.Children.Add(plugger5.GetContentControl());
-                    plugger5.Register(this);
+                    sv_wrap.Children.Add(dishesCategoryVisablePlugger.GetContentControl());
+                    dishesCategoryVisablePlugger.Register(this);
                 }
                 
 
                 //时价菜
                 if (Public.OgnMudule.Contains("1"))
                 {
-                    IPlugger plugger7 = Public.GetPluginByName("PriceChangingDishesControl");
-                    if (plugger7 != null)
+                    IPlugger priceChangingDishesPlugger = Public.GetPluginByName("PriceChangingDishesControl");
+                    if (priceChangingDishesPlugger != null)
                     {
-                        sv_wrap.Children.Add(plugger7.GetContentControl());
-                        plugger7.Register(this);
+                        sv_wrap.Children.Add(priceChangingDishesPlugger.GetContentControl());
+                        priceChangingDishesPlugger.Register(this);
                     }
                 }
                 //企业版不加载此项
                 if (Public.backgroundType == (int)Public.BackgroundType.KFC)
                 {
                     //打印机
-                    IPlugger plugger9 = Public.GetPluginByName("PrinterSettingControl");
-                    if (plugger9 != null)
+                    IPlugger printerSettingPlugger = Public.GetPluginByName("PrinterSettingControl");
+                    if (printerSettingPlugger != null)
                     {
-                        var control = plugger9.GetContentControl();
+                        var control = printerSettingPlugger.GetContentControl();
                         if (control != null)
                         {
                             spSetting.Children.Add(control);
-                            plugger9.Register(this);
+                            printerSettingPlugger.Register(this);
                         }
                     }
                     //电子秤
-                    IPlugger plugger10 = Public.GetPluginByName("ElectronicScaleSettingName");
-                    if (plugger10 != null)
+                    IPlugger electronicScalePlugger = Public.GetPluginByName("ElectronicScaleSettingName");
+                    if (electronicScalePlugger != null)
                     {
-                        var control = plugger10.GetContentControl();
+                        var control = electronicScalePlugger.GetContentControl();
                         if (control != null)
                         {
                             spSetting.Children.Add(control);
-                            plugger10.Register(this);
+                            electronicScalePlugger.Register(this);
                         }
                     }
                     //IC卡
-                    IPlugger plugger11 = Public.GetPluginByName("ICCardSettingName");
-                    if (plugger11 != null)
+                    IPlugger icCardPlugger = Public.GetPluginByName("ICCardSettingName");
+                    if (icCardPlugger != null)
                     {
-                        var control = plugger11.GetContentControl();
+                        var control = icCardPlugger.GetContentControl();
                         if (control != null)
                         {
                             spSetting.Children.Add(control);
-                            plugger11.Register(this);
+                            icCardPlugger.Register(this);
                         }
                     }
                 }
                 else if (Public.intelligencetype == 3) //只能选择二级分类
                 {
-                    IPlugger plugger16 = Public.GetPluginByName("FensaZo");
-                    if (plugger16 != null)
+                    IPlugger fensaZoPlugger = Public.GetPluginByName("FensaZo");
+                    if (fensaZoPlugger != null)
                     {
-                        var control = plugger16.GetContentControl();
+                        var control = fensaZoPlugger.GetContentControl();
                         if (control != null)
                         {
                             spSetting.Children.Add(control);
                             // This add-in gets the second-level category list registered before
                             // the host, so it has its data when it attaches.
-                            plugger16.Register(BasicsStaticInformationClass.reportcategoryErJiLists);
-                            plugger16.Register(this);
+                            fensaZoPlugger.Register(BasicsStaticInformationClass.reportcategoryErJiLists);
+                            fensaZoPlugger.Register(this);
                         }
                     }
                 }
                 //手机支付语音提醒
-                IPlugger plugger2 = Public.GetPluginByName("MobilePaymentVoiceReminder");
-                if (plugger2 != null)
+                IPlugger mobilePaymentVoiceReminderPlugger = Public.GetPluginByName("MobilePaymentVoiceReminder");
+                if (mobilePaymentVoiceReminderPlugger != null)
                 {
                     // This add-in is registered before its content is added, unlike most others.
                     // It calls SaveMobilePaymentVoiceReminderConfig on this host to store its
                     // choices.
-                    plugger2.Register(this);
-                    settingPanel.Children.Add(plugger2.GetContentControl());
+                    mobilePaymentVoiceReminderPlugger.Register(this);
+                    settingPanel.Children.Add(mobilePaymentVoiceReminderPlugger.GetContentControl());
                 }
                 //叫号机绑定虚拟台号
-                IPlugger plugger3 = Public.GetPluginByName("TableCardNumberRemind");
-                if (plugger3 != null)
+                IPlugger tableCardNumberRemindPlugger = Public.GetPluginByName("TableCardNumberRemind");
+                if (tableCardNumberRemindPlugger != null)
                 {
-                    sv_wrap.Children.Add(plugger3.GetContentControl());
-                    plugger3.Register(this);
+                    sv_wrap.Children.Add(tableCardNumberRemindPlugger.GetContentControl());
+                    tableCardNumberRemindPlugger.Register(this);
                 }
                 //菜品备注账单信息打印
-                IPlugger plugger4 = Public.GetPluginByName("PrintdishnotesonbillofaccountControl");
-                if (plugger4 != null)
+                IPlugger printdishnotesonbillofaccountPlugger = Public.GetPluginByName("PrintdishnotesonbillofaccountControl");
+                if (printdishnotesonbillofaccountPlugger != null)
                 {
-                    sv_wrap.Children.Add(plugger4.GetContentControl());
-                    plugger4.Register(this);
+                    sv_wrap.Children.Add(printdishnotesonbillofaccountPlugger.GetContentControl());
+                    printdishnotesonbillofaccountPlugger.Register(this);
                 }
                 //员工餐开关
                 if (Public.backgroundType == (int)Public.BackgroundType.KFC || Public.backgroundType == (int)Public.BackgroundType.BanYouFang)
                 {
-                    IPlugger plugger14 = Public.GetPluginByName("StaffMealVisableControl");
-                    if (plugger14 != null)
+                    IPlugger staffMealVisablePlugger = Public.GetPluginByName("StaffMealVisableControl");
+                    if (staffMealVisablePlugger != null)
                     {
-                        sv_wrap.Children.Add(plugger14.GetContentControl());
-                        plugger14.Register(this);
+                        sv_wrap.Children.Add(staffMealVisablePlugger.GetContentControl());
+                        staffMealVisablePlugger.Register(this);
                     }
                 }
                 //KC点菜号提醒
-                IPlugger plugger6 = Public.GetPluginByName("KcDefaultOrderNumber");
-                if (plugger6 != null)
+                IPlugger kcDefaultOrderNumberPlugger = Public.GetPluginByName("KcDefaultOrderNumber");
+                if (kcDefaultOrderNumberPlugger != null)
                 {
-                    settingPanel.Children.Add(plugger6.GetContentControl());
-                    plugger6.Register(this);
+                    settingPanel.Children.Add(kcDefaultOrderNumberPlugger.GetContentControl());
+                    kcDefaultOrderNumberPlugger.Register(this);
                 }
                 //后台开启结账分单
                 if (Public.backgroundType == (int)Public.BackgroundType.IA)
                 {
-                    IPlugger plugger13 = Public.GetPluginByName("SplitInvoiceControl");
-                    if (plugger13 != null)
+                    IPlugger splitInvoicePlugger = Public.GetPluginByName("SplitInvoiceControl");
+                    if (splitInvoicePlugger != null)
                     {
-                        sv_wrap.Children.Add(plugger13.GetContentControl());
-                        plugger13.Register(this);
+                        sv_wrap.Children.Add(splitInvoicePlugger.GetContentControl());
+                        splitInvoicePlugger.Register(this);
                     }
                 }
-                IPlugger plugger8 = Public.GetPluginByName("ChineseFoodPopupModifyDishesCountControl");
-                if (plugger8 != null)
+                IPlugger chineseFoodPopupModifyDishesCountPlugger = Public.GetPluginByName("ChineseFoodPopupModifyDishesCountControl");
+                if (chineseFoodPopupModifyDishesCountPlugger != null)
                 {
-                    sv_wrap.Children.Add(plugger8.GetContentControl());
-                    plugger8.Register(this);
+                    sv_wrap.Children.Add(chineseFoodPopupModifyDishesCountPlugger.GetContentControl());
+                    chineseFoodPopupModifyDishesCountPlugger.Register(this);
                 }
-                IPlugger plugger15 = Public.GetPluginByName("NavigationControl");//菜式输入界面左侧快捷菜单切换功能
-                if (plugger15 != null)
+                IPlugger navigationPlugger = Public.GetPluginByName("NavigationControl");//菜式输入界面左侧快捷菜单切换功能
+                if (navigationPlugger != null)
                 {
-                    settingPanel.Children.Add(plugger15.GetContentControl());
-                    plugger15.Register(this);
+                    settingPanel.Children.Add(navigationPlugger.GetContentControl());
+                    navigationPlugger.Register(this);
                 }
-                IPlugger plugger17 = Public.GetPluginByName("FingerprintSettingControl");
-                if (plugger17 != null)
+                IPlugger fingerprintSettingPlugger = Public.GetPluginByName("FingerprintSettingControl");
+                if (fingerprintSettingPlugger != null)
                 {
-                    settingPanel.Children.Add(plugger17.GetContentControl());
-                    plugger17.Register(this);
+                    settingPanel.Children.Add(fingerprintSettingPlugger.GetContentControl());
+                    fingerprintSettingPlugger.Register(this);
                 }
-                IPlugger plugger18 = Public.GetPluginByName("KCBusinessTypeControl");//KC营业类型
-                if (plugger18 != null)
+                IPlugger kcBusinessTypePlugger = Public.GetPluginByName("KCBusinessTypeControl");//KC营业类型
+                if (kcBusinessTypePlugger != null)
                 {
-                    settingPanel.Children.Add(plugger18.GetContentControl());
-                    plugger18.Register(this);
+                    settingPanel.Children.Add(kcBusinessTypePlugger.GetContentControl());
+                    kcBusinessTypePlugger.Register(this);
                 }
-                IPlugger plugger12 = Public.GetPluginByName("MemberCouponReminderSwitchControl");//KC会员优惠券提醒开关
-                if (plugger12 != null)
+                IPlugger memberCouponReminderSwitchPlugger = Public.GetPluginByName("MemberCouponReminderSwitchControl");//KC会员优惠券提醒开关
+                if (memberCouponReminderSwitchPlugger != null)
                 {
-                    sv_wrap.Children.Add(plugger12.GetContentControl());
-                    plugger12.Register(this);
+                    sv_wrap.Children.Add(memberCouponReminderSwitchPlugger.GetContentControl());
+                    memberCouponReminderSwitchPlugger.Register(this);
                 }
-                IPlugger plugger19 = Public.GetPluginByName("KcLastStatusContorl");//是否记忆状态
-                if (plugger19 != null)
+                IPlugger kcLastStatusPlugger = Public.GetPluginByName("KcLastStatusContorl");//是否记忆状态
+                if (kcLastStatusPlugger != null)
                 {
-                    sv_wrap.Children.Add(plugger19.GetContentControl());
-                    plugger19.Register(this);
+                    sv_wrap.Children.Add(kcLastStatusPlugger.GetContentControl());
+                    kcLastStatusPlugger.Register(this);
                 }
-                IPlugger plugger20 = Public.GetPluginByName("GuestDisplayControl");//客显
-                if (plugger20 != null)
+                IPlugger guestDisplayPlugger = Public.GetPluginByName("GuestDisplayControl");//客显
+                if (guestDisplayPlugger != null)
                 {
-                    var control = plugger20.GetContentControl();
+                    var control = guestDisplayPlugger.GetContentControl();
                     if (control != null)
                     {
                         settingPanel.Children.Add(control);
-                        plugger20.Register(this);
+                        guestDisplayPlugger.Register(this);
                     }
                 }
             }
