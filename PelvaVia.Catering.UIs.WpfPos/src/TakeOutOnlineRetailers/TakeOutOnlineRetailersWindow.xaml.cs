@@ -562,8 +562,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 			takeOutFoodgetBillClass.orderSource = orderSource;
 			takeOutFoodgetBillClass.orderStatus = orderStatus;
 			takeOutFoodgetBillClass.payType = payType;
-			TakeOutFoodgetBillClass takeOutFoodgetBillClass2 = takeOutFoodgetBillClass;
-			TakeOutBillModel model = takeOutFoodService.GetTakeOutBill(takeOutFoodgetBillClass2);
+			TakeOutBillModel model = takeOutFoodService.GetTakeOutBill(takeOutFoodgetBillClass);
 			base.Dispatcher.Invoke(new Action(delegate
 			{
 				if (model != null)
@@ -640,8 +639,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 			takeOutFoodgetBillClass.orderSource = orderSource;
 			takeOutFoodgetBillClass.orderStatus = orderStatus;
 			takeOutFoodgetBillClass.payType = payType;
-			TakeOutFoodgetBillClass takeOutFoodgetBillClass2 = takeOutFoodgetBillClass;
-			TakeOutBillModel takeOutBillModel = takeOutFoodService.GetTakeOutBill(takeOutFoodgetBillClass2);
+			TakeOutBillModel takeOutBillModel = takeOutFoodService.GetTakeOutBill(takeOutFoodgetBillClass);
 			if (takeOutBillModel != null)
 			{
 				string msg = takeOutBillModel.msg;
