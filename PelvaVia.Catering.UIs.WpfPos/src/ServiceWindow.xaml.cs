@@ -598,7 +598,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     case "thirdpartycancellationofdelivery":
                     case "comparefail":
                     case "shiftpayment":
-                        bool tempFlag = false;
+                        bool loginOrLockShown = false;
                         this.Dispatcher.Invoke(new Action(() =>
                         {
                             Window currentwindow;
@@ -607,11 +607,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
                             {
                                 if (currentwindow.Name.ToLower() == "SystemLogin".ToLower() || BasicsStaticInformationClass.DeblockingBool)
                                 {
-                                    tempFlag = true;
+                                    loginOrLockShown = true;
                                 }
                             }
                         }));
-                        if (tempFlag)
+                        if (loginOrLockShown)
                         {
                             return;
                         }
@@ -710,17 +710,17 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         break;
                     //微信扫码点餐
                     case "weixorder.receive":
-                        bool tempFlag1 = false;
+                        bool posInUse = false;
                         this.Dispatcher.Invoke(new Action(() =>
                         {
                             Window currentwindow;
                             currentwindow = Global.GetCurrentWindow();
                             if (currentwindow.Name.ToLower() != "SystemLogin".ToLower() && !BasicsStaticInformationClass.DeblockingBool)
                             {
-                                tempFlag1 = true;
+                                posInUse = true;
                             }
                         }));
-                        if (!tempFlag1)
+                        if (!posInUse)
                         {
                             return;
                         }
