@@ -1490,7 +1490,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 					// The second pass puts each package's child items, and their toppings,
 					// straight after the parent whose tofbdid matches. Children with a zero or
 					// negative count are dropped.
-					if (CheckStr1AndStr2(topLevelItems[j].tofbdid, items[k].packageitemid) && items[k].itemcount > 0.0)
+					if (EqualOrBothEmpty(topLevelItems[j].tofbdid, items[k].packageitemid) && items[k].itemcount > 0.0)
 					{
 						orderedItems.Add(items[k]);
 						if (items[k].toppings == null || items[k].toppings.Count <= 0)
@@ -1513,7 +1513,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 			return orderedItems;
 		}
 
-		private bool CheckStr1AndStr2(string str1, string str2)
+		private bool EqualOrBothEmpty(string str1, string str2)
 		{
 			try
 			{
