@@ -680,7 +680,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         }
                     //在线支付
                     default:
-                        if (PaymentListsForSettleAccounts.Where(o => o.pmid == PmidTmp).FirstOrDefault().pmtype == 3)
+                        if (PaymentListsForSettleAccounts.Where(o => o.pmid == PmidTmp).FirstOrDefault().pmtype == PublicClass.MOBILE_TYPE_ID)
                         {
                             PayChannel = getPayChannelVoid(getfromWindowFlagClass.PayChannel.ToString().ToLower(), "paymentchannel-center");
                         }
@@ -2309,7 +2309,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             {
                 insertRefundRecordClass _insertRefundRecordClass = new insertRefundRecordClass();
                 _insertRefundRecordClass.list = new List<insertRefundRecorditem>();
-                _insertRefundRecordClass.list = RefundRecorditemlist.Where(o => o.pmtype == 2 || o.pmtype == 3 || o.pmtype == 4 || o.pmtype == 6 || o.pmtype == 7 || o.pmtype == 13).ToList();
+                _insertRefundRecordClass.list = RefundRecorditemlist.Where(o => o.pmtype == PublicClass.MEMBERE_TYPE_ID || o.pmtype == PublicClass.MOBILE_TYPE_ID || o.pmtype == PublicClass.QITAQUAN_TYPE_ID || o.pmtype == PublicClass.GZXF_TYPE_ID || o.pmtype == PublicClass.BANK_TYPE_ID || o.pmtype == PublicClass.KUAICHONG_TYPE_ID).ToList();
                 insertRefundRecorditem _insertRefundRecorditem = new insertRefundRecorditem();
                 for (int i = _insertRefundRecordClass.list.Count - 1; i >= 0; i--)
                 {

@@ -947,7 +947,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                             // A deposit paid with pmtype 3 also needs a mobile refund once the
                             // server accepts the deposit. The whole paid amount is deposit_amount
                             // plus payment_amount, and the refund is deposit_amount.
-                            if (depositModel.pmtype == 3)
+                            if (depositModel.pmtype == PublicForms.PublicClass.MOBILE_TYPE_ID)
                             {
                                 MobilPayRefundWindow window = new MobilPayRefundWindow(new Models.payment
                                 {
@@ -1124,7 +1124,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                             // After a forfeit, a mobile refund runs only when something is left.
                             // For example, a deposit of 100.00 with 30.00 forfeited refunds 70.00,
                             // while a forfeit of 100.00 refunds nothing.
-                            if (depositModel.pmtype == 3 && (depositModel.deposit_amount - depositForfeiture.Money) > 0)
+                            if (depositModel.pmtype == PublicForms.PublicClass.MOBILE_TYPE_ID && (depositModel.deposit_amount - depositForfeiture.Money) > 0)
                             {
                                 MobilPayRefundWindow window = new MobilPayRefundWindow(new Models.payment
                                 {
