@@ -319,7 +319,7 @@ namespace PelvaVia.Catering.WpfControls.Infrastructure
                     tb.Foreground = new SolidColorBrush(color09bb05);
                 }
             }
-            else if (ShortcutMenu.CurrentShortcutMenuWindow == 12)
+            else if (ShortcutMenu.CurrentShortcutMenuWindow == (int)Public.MenuWindow.ModeSettings)
             {
                 // Screen 12 is the settings image in the XAML, not an item in navList, so only its
                 // icon changes and there is no text colour to set.
@@ -1256,7 +1256,7 @@ namespace PelvaVia.Catering.WpfControls.Infrastructure
             {
                 // Settings is screen 12. It uses the same rule as the list items: it does nothing
                 // when already current, and it obeys the ChangeMenu veto.
-                if (ShortcutMenu.CurrentShortcutMenuWindow != 12)
+                if (ShortcutMenu.CurrentShortcutMenuWindow != (int)Public.MenuWindow.ModeSettings)
                 {
                     if (ChangeMenu != null)
                     {
