@@ -54,45 +54,39 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			lbl_tjmx.Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
 			// An empty selection is shown as "All". Otherwise the names were built with a trailing
 			// comma, and that comma is cut off here.
-			bool flag = this.zdcx_blnames == "";
-			if (flag)
+			if (this.zdcx_blnames == "")
 			{
 				this.zdcx_blnames = Application.Current.TryFindResource("str_All").ToString();
 			}
 			else
 			{
-				bool flag2 = this.zdcx_blnames.EndsWith(",");
-				if (flag2)
+				if (this.zdcx_blnames.EndsWith(","))
 				{
 					this.zdcx_blnames = this.zdcx_blnames.Remove(this.zdcx_blnames.Length - 1);
 				}
 			}
 			// Payment method names follow the same rule: empty means "All", and a trailing comma
 			// is cut off.
-			bool flag3 = this.zdcx_pmnames == "";
-			if (flag3)
+			if (this.zdcx_pmnames == "")
 			{
 				this.zdcx_pmnames = Application.Current.TryFindResource("str_All").ToString();
 			}
 			else
 			{
-				bool flag4 = this.zdcx_pmnames.EndsWith(",");
-				if (flag4)
+				if (this.zdcx_pmnames.EndsWith(","))
 				{
 					this.zdcx_pmnames = this.zdcx_pmnames.Remove(this.zdcx_pmnames.Length - 1);
 				}
 			}
 			// Only these three type and committype pairs set a new description. Any other pair
 			// keeps the previous zdcx_desc.
-			bool flag5 = req.type == 0 && req.committype == 2;
-			if (flag5)
+			if (req.type == 0 && req.committype == 2)
 			{
 				this.zdcx_desc = string.Format(Application.Current.TryFindResource("str_UnpaidBill1BillOperationDistrict0Businesstype2").ToString(), this.zdcx_blnames, this.zdcx_zdsource, this.zdcx_businesstype);
 			}
 			else
 			{
-				bool flag6 = req.type == 1 && req.committype == 1;
-				if (flag6)
+				if (req.type == 1 && req.committype == 1)
 				{
 					this.zdcx_desc = string.Format(Application.Current.TryFindResource("str_Paidonduty2BillPaymentmethod0Operationdistrict1Businesstype3").ToString(), new object[]
 					{
@@ -104,8 +98,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 				else
 				{
-					bool flag7 = req.type == 3 && req.committype == 1;
-					if (flag7)
+					if (req.type == 3 && req.committype == 1)
 					{
 						this.zdcx_desc = string.Format(Application.Current.TryFindResource("str_0to14BillPaymentMethod2OperationDistrict3BusinessType5").ToString(), new object[]
 						{
@@ -120,8 +113,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 			}
 			// queryflag 3 shows the dish sales description instead of the bill query one.
-			bool flag8 = this.queryflag == 3;
-			if (flag8)
+			if (this.queryflag == 3)
 			{
 				this.lbl_desc.Text = this.cpxs_desc;
 			}
@@ -142,8 +134,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				this.brb.tableno = current.tableno;
 				this.brb.price = current.price;
 				this.brb.totalcollection = current.totalcollection;
-				bool flag9 = current.invoiceflag == 1;
-				if (flag9)
+				if (current.invoiceflag == 1)
 				{
 					this.brb.invoiceflag = Application.Current.TryFindResource("str_Yes").ToString();
 				}
@@ -159,16 +150,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				num3 += current.totalcollection;
 				// The payment names are joined with commas, and the last comma is removed. Bills
 				// without payments keep payment unset.
-				bool flag10 = current.paymentList != null && current.paymentList.Count > 0;
-				if (flag10)
+				if (current.paymentList != null && current.paymentList.Count > 0)
 				{
 					foreach (BillReportPayment current2 in current.paymentList)
 					{
 						var tmp = this.brb;
 						tmp.payment = tmp.payment + current2.pmname + ",";
 					}
-					bool flag11 = this.brb.payment.EndsWith(",");
-					if (flag11)
+					if (this.brb.payment.EndsWith(","))
 					{
 						this.brb.payment = this.brb.payment.Remove(this.brb.payment.Length - 1);
 					}
@@ -201,8 +190,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			this.sp_hj.Children.Add(this.l5);
 			this.sp_hj.Children.Add(this.l6);
 			// The extra red notice is added only for committype 1 listings.
-			bool flag12 = req.committype == 1;
-			if (flag12)
+			if (req.committype == 1)
 			{
 				Label element = new Label
 				{
@@ -240,8 +228,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			// Input is capped at 50 characters by dropping the last character of the trimmed text.
 			// Pasting more than 51 characters leaves the box longer than 50 until the next change.
 			string text = this.txt_billno.Text.Trim();
-			bool flag = text.Length > 50;
-			if (flag)
+			if (text.Length > 50)
 			{
 				this.txt_billno.Text = text.Remove(text.Length - 1);
 			}
@@ -250,8 +237,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 		private void txt_vipno_TextChanged(object sender, TextChangedEventArgs e)
 		{
 			string text = this.txt_vipno.Text.Trim();
-			bool flag = text.Length > 50;
-			if (flag)
+			if (text.Length > 50)
 			{
 				this.txt_vipno.Text = text.Remove(text.Length - 1);
 			}
@@ -291,22 +277,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			pageWaiting._Show();
 			base.Dispatcher.Invoke(new Action(delegate
 			{
-				bool flag = model2 != null;
-				if (flag)
+				if (model2 != null)
 				{
 					msg = model2.msg;
 					code = model2.code;
 				}
 				// Any code other than "0" shows the service message as an error. This includes a
 				// missing model, where the message is empty.
-				bool flag2 = code == "0";
-				if (flag2)
+				if (code == "0")
 				{
 					#region 营业日报
 					// When the list is null, the earlier this.lists is reused. LoadBusinessIncome
 					// then indexes it at [0].
-					bool flag3 = model2.list != null;
-					if (flag3)
+					if (model2.list != null)
 					{
 						this.lists = model2.list;
 					}
@@ -340,11 +323,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			sp_hj.Children.Clear();
 			// Each filter name list follows the same rule: empty shows "All", and otherwise the
 			// trailing comma is removed.
-			bool flag = this.yyrb_blnames != "";
-			if (flag)
+			if (this.yyrb_blnames != "")
 			{
-				bool flag2 = this.yyrb_blnames.EndsWith(",");
-				if (flag2)
+				if (this.yyrb_blnames.EndsWith(","))
 				{
 					this.yyrb_blnames = this.yyrb_blnames.Remove(this.yyrb_blnames.Length - 1);
 				}
@@ -353,11 +334,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			{
 				this.yyrb_blnames = Application.Current.TryFindResource("str_All").ToString();
 			}
-			bool flag3 = this.yyrb_ptnames != "";
-			if (flag3)
+			if (this.yyrb_ptnames != "")
 			{
-				bool flag4 = this.yyrb_ptnames.EndsWith(",");
-				if (flag4)
+				if (this.yyrb_ptnames.EndsWith(","))
 				{
 					this.yyrb_ptnames = this.yyrb_ptnames.Remove(this.yyrb_ptnames.Length - 1);
 				}
@@ -366,11 +345,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			{
 				this.yyrb_ptnames = Application.Current.TryFindResource("str_All").ToString();
 			}
-			bool flag5 = this.yyrb_ctnames != "";
-			if (flag5)
+			if (this.yyrb_ctnames != "")
 			{
-				bool flag6 = this.yyrb_ctnames.EndsWith(",");
-				if (flag6)
+				if (this.yyrb_ctnames.EndsWith(","))
 				{
 					this.yyrb_ctnames = this.yyrb_ctnames.Remove(this.yyrb_ctnames.Length - 1);
 				}
@@ -379,12 +356,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			{
 				this.yyrb_ctnames = Application.Current.TryFindResource("str_All").ToString();
 			}
-			bool flag7 = req.searchType == 0;
-			if (flag7)
+			if (req.searchType == 0)
 			{
 				// When shiftflag is 1 or more, the shift-type names are added to the description.
-				bool flag8 = Public.shiftflag >= 1;
-				if (flag8)
+				if (Public.shiftflag >= 1)
 				{
 					this.lbl_desc.Text = string.Format(Application.Current.TryFindResource("str_CurrentDayOperationDistrict0Meal1_ClassType").ToString(), this.yyrb_blnames, this.yyrb_ptnames, this.yyrb_ctnames);
 				}
@@ -395,11 +370,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			}
 			else
 			{
-				bool flag9 = req.searchType == 1;
-				if (flag9)
+				if (req.searchType == 1)
 				{
-					bool flag10 = Public.shiftflag >= 1;
-					if (flag10)
+					if (Public.shiftflag >= 1)
 					{
 						this.lbl_desc.Text = string.Format(Application.Current.TryFindResource("str_0to1OperationDistrict2Meal3_ClassType").ToString(), new object[]
 						{
@@ -425,8 +398,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			// A negative table count stops the report after the description is set, so the grid
 			// and the page counter keep their earlier contents. Both listBusiness and its list4
 			// must have at least one element here.
-			bool flag11 = listBusiness[0].list4[0].tablesCount < 0;
-			if (flag11)
+			if (listBusiness[0].list4[0].tablesCount < 0)
 			{
 				return;
 			}
@@ -436,8 +408,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			this.list1b = new List<BusinessIncomeBean1>();
 			this.list2b = new List<BusinessIncomeBean1>();
 			this.list3b = new List<BusinessIncomeBean1>();
-			bool flag12 = this.list1 != null && this.list1.Count > 0;
-			if (flag12)
+			if (this.list1 != null && this.list1.Count > 0)
 			{
 				double num = 0.0;
 				double num2 = 0.0;
@@ -446,8 +417,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				{
 					// The comparison is on the formatted string, so only amounts that are exactly
 					// "0.00" are dropped.
-					bool flag13 = this.list1[i].amount != "0.00";
-					if (flag13)
+					if (this.list1[i].amount != "0.00")
 					{
 						this.list1b.Add(this.list1[i]);
 					}
@@ -462,8 +432,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				// correction is a whole hundredth.
 				num2 = Convert.ToDouble(num2.ToString("f2"));
 				num3 = Convert.ToDouble(num3.ToString("f2"));
-				bool flag14 = this.list1b.Count > 1;
-				if (flag14)
+				if (this.list1b.Count > 1)
 				{
 					// Rounded percentages may not add up to exactly 100, so the remainder is put
 					// on the last row. For example, rows of 33.33, 33.33 and 33.33 add up to
@@ -476,8 +445,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 				// The summary row is added only when the percentages add up to more than zero, so
 				// an income list made only of zero rows gets no total.
-				bool flag15 = num2 > 0.0;
-				if (flag15)
+				if (num2 > 0.0)
 				{
 					this.list1b.Add(new BusinessIncomeBean1
 					{
@@ -489,16 +457,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 			}
 			List<BusinessIncomeBean1> list = listBusiness[0].list2;
-			bool flag16 = list != null && list.Count > 0;
-			if (flag16)
+			if (list != null && list.Count > 0)
 			{
 				double num6 = 0.0;
 				double num7 = 0.0;
 				for (int k = 0; k < list.Count; k++)
 				{
 					// Discount and receipt rows are kept only if they were used at least once.
-					bool flag17 = list[k].frequency != 0;
-					if (flag17)
+					if (list[k].frequency != 0)
 					{
 						this.list2b.Add(list[k]);
 					}
@@ -509,8 +475,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					num7 += this.list2b[l].percent;
 				}
 				num7 = Convert.ToDouble(num7.ToString("f2"));
-				bool flag18 = this.list2b.Count > 1;
-				if (flag18)
+				if (this.list2b.Count > 1)
 				{
 					// The remainder is put on the last row, as for income, so the discount
 					// percentages add up to 100.
@@ -519,8 +484,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					double value2 = num8 + num9;
 					this.list2b[this.list2b.Count - 1].percent = Convert.ToDouble(value2.ToString("f2"));
 				}
-				bool flag19 = num7 > 0.0;
-				if (flag19)
+				if (num7 > 0.0)
 				{
 					this.list2b.Add(new BusinessIncomeBean1
 					{
@@ -531,15 +495,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 			}
 			List<BusinessIncomeBean1> list2 = listBusiness[0].list3;
-			bool flag20 = list2 != null && list2.Count > 0;
-			if (flag20)
+			if (list2 != null && list2.Count > 0)
 			{
 				double num10 = 0.0;
 				double num11 = 0.0;
 				for (int m = 0; m < list2.Count; m++)
 				{
-					bool flag21 = list2[m].frequency != 0;
-					if (flag21)
+					if (list2[m].frequency != 0)
 					{
 						this.list3b.Add(list2[m]);
 					}
@@ -550,8 +512,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					num11 += this.list3b[n].percent;
 				}
 				num11 = Convert.ToDouble(num11.ToString("f2"));
-				bool flag22 = this.list3b.Count > 1;
-				if (flag22)
+				if (this.list3b.Count > 1)
 				{
 					// The remainder is put on the last row so the receipt percentages add up to
 					// 100. This row is rounded to three decimals, while the others use two.
@@ -560,8 +521,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					double value3 = num12 + num13;
 					this.list3b[this.list3b.Count - 1].percent = Convert.ToDouble(value3.ToString("f3"));
 				}
-				bool flag23 = num11 > 0.0;
-				if (flag23)
+				if (num11 > 0.0)
 				{
 					this.list3b.Add(new BusinessIncomeBean1
 					{
@@ -571,8 +531,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					});
 				}
 			}
-			bool flag24 = this.list1b != null && this.list1b.Count > 0;
-			if (flag24)
+			if (this.list1b != null && this.list1b.Count > 0)
 			{
 				foreach (BusinessIncomeBean1 current in this.list1b)
 				{
@@ -586,8 +545,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					});
 				}
 			}
-			bool flag25 = this.list2b != null && this.list2b.Count > 0;
-			if (flag25)
+			if (this.list2b != null && this.list2b.Count > 0)
 			{
 				foreach (BusinessIncomeBean1 current2 in this.list2b)
 				{
@@ -601,8 +559,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					});
 				}
 			}
-			bool flag26 = this.list3b != null && this.list3b.Count > 0;
-			if (flag26)
+			if (this.list3b != null && this.list3b.Count > 0)
 			{
 				foreach (BusinessIncomeBean1 current3 in this.list3b)
 				{
@@ -616,8 +573,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					});
 				}
 			}
-			bool flag27 = listBusiness[0].list5 != null && listBusiness[0].list5.Count > 0;
-			if (flag27)
+			if (listBusiness[0].list5 != null && listBusiness[0].list5.Count > 0)
 			{
 				foreach (BusinessIncomeBean1 current4 in listBusiness[0].list5)
 				{
@@ -631,8 +587,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					});
 				}
 			}
-			bool flag28 = listBusiness[0].list6 != null && listBusiness[0].list6.Count > 0;
-			if (flag28)
+			if (listBusiness[0].list6 != null && listBusiness[0].list6.Count > 0)
 			{
 				foreach (BusinessIncomeBean1 current5 in listBusiness[0].list6)
 				{
@@ -647,8 +602,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 			}
 			List<BusinessIncomeBean2> list3 = listBusiness[0].list4;
-			bool flag29 = list3 != null && list3.Count > 0;
-			if (flag29)
+			if (list3 != null && list3.Count > 0)
 			{
 				foreach (BusinessIncomeBean2 current6 in list3)
 				{
@@ -682,8 +636,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			// text, with case ignored. Summary rows have no meaningful count.
 			for (int num14 = 0; num14 < this.bind.Count; num14++)
 			{
-				bool flag30 = this.bind[num14].value1.ToLower().Contains(Application.Current.TryFindResource("str_Summary").ToString().ToLower());
-				if (flag30)
+				if (this.bind[num14].value1.ToLower().Contains(Application.Current.TryFindResource("str_Summary").ToString().ToLower()))
 				{
 					this.bind[num14].value2 = "";
 				}
@@ -736,17 +689,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				string code = (model != null) ? model.code : null;
 				// The list is not checked for null before Count, so a success reply must carry a
 				// list.
-				bool flag = model != null && code == "0";
-				if (flag)
+				if (model != null && code == "0")
 				{
 					List<getReports> list = model.list;
-					bool flag3 = list.Count > 0;
-					if (flag3)
+					if (list.Count > 0)
 					{
 						// committype 1 shows the sales report. Every other value shows the
 						// returned-and-given dish view.
-						bool flag4 = req.committype == 1;
-						if (flag4)
+						if (req.committype == 1)
 						{
 							this.LoadSaleReport(list, req);
 						}
