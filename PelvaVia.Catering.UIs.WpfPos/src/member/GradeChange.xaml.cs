@@ -414,8 +414,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             else
             {
                 AuthorizationRequestsClass OutModel;
-                bool flag = AuthorizationsAuthorizations((int)PublicForms.AuthorizationWindow.AuthorizationParameterType.Authorization, "", "", "Freeupgrade", out OutModel, 0);
-                if (flag)
+                if (AuthorizationsAuthorizations((int)PublicForms.AuthorizationWindow.AuthorizationParameterType.Authorization, "", "", "Freeupgrade", out OutModel, 0))
                 {
                     AddMemberShipLevelChg(OutModel);
                 }
