@@ -122,19 +122,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				this.lbl_desc.Text = this.zdcx_desc;
 			}
 			this.list_zdcx = new List<billReportBind>();
-			double num = 0.0;
-			double num2 = 0.0;
-			double num3 = 0.0;
+			double totalConsumeAmount = 0.0;
+			double totalConsume = 0.0;
+			double totalCollection = 0.0;
 			// The totals cover all rows, not only the shown page.
-			foreach (getBillReports current in report)
+			foreach (getBillReports bill in report)
 			{
 				this.brb = new billReportBind();
-				this.brb.paytime = current.paytime;
-				this.brb.billno = current.billno;
-				this.brb.tableno = current.tableno;
-				this.brb.price = current.price;
-				this.brb.totalcollection = current.totalcollection;
-				if (current.invoiceflag == 1)
+				this.brb.paytime = bill.paytime;
+				this.brb.billno = bill.billno;
+				this.brb.tableno = bill.tableno;
+				this.brb.price = bill.price;
+				this.brb.totalcollection = bill.totalcollection;
+				if (bill.invoiceflag == 1)
 				{
 					this.brb.invoiceflag = Application.Current.TryFindResource("str_Yes").ToString();
 				}
@@ -142,20 +142,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				{
 					this.brb.invoiceflag = Application.Current.TryFindResource("str_No").ToString();
 				}
-				this.brb.consumeamount = current.consumeamount;
-				num += current.consumeamount;
-				this.brb.consume = current.consume;
-				num2 += current.consume;
-				this.brb.excellent = current.excellent;
-				num3 += current.totalcollection;
+				this.brb.consumeamount = bill.consumeamount;
+				totalConsumeAmount += bill.consumeamount;
+				this.brb.consume = bill.consume;
+				totalConsume += bill.consume;
+				this.brb.excellent = bill.excellent;
+				totalCollection += bill.totalcollection;
 				// The payment names are joined with commas, and the last comma is removed. Bills
 				// without payments keep payment unset.
-				if (current.paymentList != null && current.paymentList.Count > 0)
+				if (bill.paymentList != null && bill.paymentList.Count > 0)
 				{
-					foreach (BillReportPayment current2 in current.paymentList)
+					foreach (BillReportPayment payment in bill.paymentList)
 					{
 						var tmp = this.brb;
-						tmp.payment = tmp.payment + current2.pmname + ",";
+						tmp.payment = tmp.payment + payment.pmname + ",";
 					}
 					if (this.brb.payment.EndsWith(","))
 					{
@@ -171,7 +171,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			this.l1.Margin = new Thickness(10.0, 0.0, 0.0, 0.0);
 			this.l1.Foreground = this.brush333333;
 			this.l2 = new Label();
-			this.l2.Content = num.ToString("F2");
+			this.l2.Content = totalConsumeAmount.ToString("F2");
 			this.l2.FontSize = 22.0;
 			this.l2.Margin = new Thickness(5.0, 0.0, 0.0, 0.0);
 			this.l2.Foreground = this.brush333333;
@@ -181,7 +181,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			this.l5.Margin = new Thickness(10.0, 0.0, 0.0, 0.0);
 			this.l5.Foreground = this.brush333333;
 			this.l6 = new Label();
-			this.l6.Content = num3.ToString("F2");
+			this.l6.Content = totalCollection.ToString("F2");
 			this.l6.FontSize = 22.0;
 			this.l6.Margin = new Thickness(5.0, 0.0, 0.0, 0.0);
 			this.l6.Foreground = this.brush333333;
@@ -204,18 +204,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			this.count_zdcx = this.list_zdcx.Count;
 			// Each grid row takes 60 units of the border height, and the page size is the number
 			// of whole rows that fit.
-			double num4 = this.bd_zdcx.Height / 60.0;
+			double rowsThatFit = this.bd_zdcx.Height / 60.0;
 			this.dg_zdcx.Height = this.bd_zdcx.Height;
-			this.pagesize_zdcx = Convert.ToInt32(Math.Floor(num4));
+			this.pagesize_zdcx = Convert.ToInt32(Math.Floor(rowsThatFit));
 			// The page counter shows "0/0" when there are no rows. Otherwise it shows the 1-based
 			// current page.
-			int num5 = (this.count_zdcx == 0) ? 0 : (this.pageindex_zdcx + 1);
+			int shownPage = (this.count_zdcx == 0) ? 0 : (this.pageindex_zdcx + 1);
 			// Page count is the ceiling of rows over page size. For example, a height of 730 gives
 			// 730 / 60 = 12.17, so the page size is 12, and 25 rows give 25 / 12 = 2 with
 			// remainder 1, so 3 pages. The page size must be at least 1, which means the border
 			// must be at least 60 high.
 			this.pagecount_zdcx = ((this.count_zdcx % this.pagesize_zdcx == 0) ? (this.count_zdcx / this.pagesize_zdcx) : (this.count_zdcx / this.pagesize_zdcx + 1));
-			this.lbl_pageShow.Content = string.Format("{0}/{1}", num5, this.pagecount_zdcx);
+			this.lbl_pageShow.Content = string.Format("{0}/{1}", shownPage, this.pagecount_zdcx);
 			// The current page index is kept rather than reset, so re-loading the bill list stays
 			// on the same page. The index must stay below the page count, or the grid comes up
 			// empty.
@@ -247,7 +247,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 		{
 			string msg = "";
 			string code = "";
-			BusinessDailyReturnsModel model2 = null;
+			BusinessDailyReturnsModel model = null;
 			IPageWaiting pageWaiting = new PageWaitingService().CreateReportPageWaiting();
 			bool flags = true;
 			// Closing the wait dialog by hand clears flags, so the worker does not close it a
@@ -255,7 +255,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			pageWaiting.CloseEvent += delegate(object s, EventArgs e)
 			{
 				flags = false;
-				model2 = new BusinessDailyReturnsModel
+				model = new BusinessDailyReturnsModel
 				{
 					code = "-1",
 					msg = Application.Current.FindResource("str_Thequeryresultisempty").ToString()
@@ -263,7 +263,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			};
 			Task.Factory.StartNew(delegate
 			{
-				model2 = this.reportService.GetBusinessIncome(businessReq, false);
+				model = this.reportService.GetBusinessIncome(businessReq, false);
 				base.Dispatcher.Invoke(new Action(delegate
 				{
 					if (flags && pageWaiting != null)
@@ -277,10 +277,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			pageWaiting._Show();
 			base.Dispatcher.Invoke(new Action(delegate
 			{
-				if (model2 != null)
+				if (model != null)
 				{
-					msg = model2.msg;
-					code = model2.code;
+					msg = model.msg;
+					code = model.code;
 				}
 				// Any code other than "0" shows the service message as an error. This includes a
 				// missing model, where the message is empty.
@@ -289,9 +289,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 					#region 营业日报
 					// When the list is null, the earlier this.lists is reused. LoadBusinessIncome
 					// then indexes it at [0].
-					if (model2.list != null)
+					if (model.list != null)
 					{
-						this.lists = model2.list;
+						this.lists = model.list;
 					}
 					this.LoadBusinessIncome(this.lists, businessReq);
 					#endregion
@@ -410,9 +410,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			this.list3b = new List<BusinessIncomeBean1>();
 			if (this.list1 != null && this.list1.Count > 0)
 			{
-				double num = 0.0;
-				double num2 = 0.0;
-				double num3 = 0.0;
+				double incomeAmount = 0.0;
+				double incomePercent = 0.0;
+				double incomePriceDiff = 0.0;
 				for (int i = 0; i < this.list1.Count; i++)
 				{
 					// The comparison is on the formatted string, so only amounts that are exactly
@@ -424,209 +424,209 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 				for (int j = 0; j < this.list1b.Count; j++)
 				{
-					num += Convert.ToDouble(this.list1b[j].amount);
-					num2 += this.list1b[j].percent;
-					num3 += Convert.ToDouble(this.list1b[j].pricediff);
+					incomeAmount += Convert.ToDouble(this.list1b[j].amount);
+					incomePercent += this.list1b[j].percent;
+					incomePriceDiff += Convert.ToDouble(this.list1b[j].pricediff);
 				}
 				// The sums are rounded to two decimals before the remainder is worked out, so the
 				// correction is a whole hundredth.
-				num2 = Convert.ToDouble(num2.ToString("f2"));
-				num3 = Convert.ToDouble(num3.ToString("f2"));
+				incomePercent = Convert.ToDouble(incomePercent.ToString("f2"));
+				incomePriceDiff = Convert.ToDouble(incomePriceDiff.ToString("f2"));
 				if (this.list1b.Count > 1)
 				{
 					// Rounded percentages may not add up to exactly 100, so the remainder is put
 					// on the last row. For example, rows of 33.33, 33.33 and 33.33 add up to
 					// 99.99, so the last row becomes 33.34. With only one row, its percentage is
 					// left as it is.
-					double num4 = 100.0 - num2;
-					double num5 = this.list1b[this.list1b.Count - 1].percent;
-					double value = num4 + num5;
-					this.list1b[this.list1b.Count - 1].percent = Convert.ToDouble(value.ToString("f2"));
+					double missingIncomePercent = 100.0 - incomePercent;
+					double lastIncomePercent = this.list1b[this.list1b.Count - 1].percent;
+					double correctedIncomePercent = missingIncomePercent + lastIncomePercent;
+					this.list1b[this.list1b.Count - 1].percent = Convert.ToDouble(correctedIncomePercent.ToString("f2"));
 				}
 				// The summary row is added only when the percentages add up to more than zero, so
 				// an income list made only of zero rows gets no total.
-				if (num2 > 0.0)
+				if (incomePercent > 0.0)
 				{
 					this.list1b.Add(new BusinessIncomeBean1
 					{
 						project = Application.Current.TryFindResource("str_Incomesummary").ToString(),
-						amount = num.ToString(),
+						amount = incomeAmount.ToString(),
 						percent = 100.0,
-						pricediff = num3.ToString("f2")
+						pricediff = incomePriceDiff.ToString("f2")
 					});
 				}
 			}
-			List<BusinessIncomeBean1> list = listBusiness[0].list2;
-			if (list != null && list.Count > 0)
+			List<BusinessIncomeBean1> discountList = listBusiness[0].list2;
+			if (discountList != null && discountList.Count > 0)
 			{
-				double num6 = 0.0;
-				double num7 = 0.0;
-				for (int k = 0; k < list.Count; k++)
+				double discountAmount = 0.0;
+				double discountPercent = 0.0;
+				for (int k = 0; k < discountList.Count; k++)
 				{
 					// Discount and receipt rows are kept only if they were used at least once.
-					if (list[k].frequency != 0)
+					if (discountList[k].frequency != 0)
 					{
-						this.list2b.Add(list[k]);
+						this.list2b.Add(discountList[k]);
 					}
 				}
 				for (int l = 0; l < this.list2b.Count; l++)
 				{
-					num6 += Convert.ToDouble(this.list2b[l].amount);
-					num7 += this.list2b[l].percent;
+					discountAmount += Convert.ToDouble(this.list2b[l].amount);
+					discountPercent += this.list2b[l].percent;
 				}
-				num7 = Convert.ToDouble(num7.ToString("f2"));
+				discountPercent = Convert.ToDouble(discountPercent.ToString("f2"));
 				if (this.list2b.Count > 1)
 				{
 					// The remainder is put on the last row, as for income, so the discount
 					// percentages add up to 100.
-					double num8 = 100.0 - num7;
-					double num9 = this.list2b[this.list2b.Count - 1].percent;
-					double value2 = num8 + num9;
-					this.list2b[this.list2b.Count - 1].percent = Convert.ToDouble(value2.ToString("f2"));
+					double missingDiscountPercent = 100.0 - discountPercent;
+					double lastDiscountPercent = this.list2b[this.list2b.Count - 1].percent;
+					double correctedDiscountPercent = missingDiscountPercent + lastDiscountPercent;
+					this.list2b[this.list2b.Count - 1].percent = Convert.ToDouble(correctedDiscountPercent.ToString("f2"));
 				}
-				if (num7 > 0.0)
+				if (discountPercent > 0.0)
 				{
 					this.list2b.Add(new BusinessIncomeBean1
 					{
 						project = Application.Current.TryFindResource("str_Discountsummary").ToString(),
-						amount = num6.ToString(),
+						amount = discountAmount.ToString(),
 						percent = 100.0
 					});
 				}
 			}
-			List<BusinessIncomeBean1> list2 = listBusiness[0].list3;
-			if (list2 != null && list2.Count > 0)
+			List<BusinessIncomeBean1> receivedList = listBusiness[0].list3;
+			if (receivedList != null && receivedList.Count > 0)
 			{
-				double num10 = 0.0;
-				double num11 = 0.0;
-				for (int m = 0; m < list2.Count; m++)
+				double receivedAmount = 0.0;
+				double receivedPercent = 0.0;
+				for (int m = 0; m < receivedList.Count; m++)
 				{
-					if (list2[m].frequency != 0)
+					if (receivedList[m].frequency != 0)
 					{
-						this.list3b.Add(list2[m]);
+						this.list3b.Add(receivedList[m]);
 					}
 				}
 				for (int n = 0; n < this.list3b.Count; n++)
 				{
-					num10 += Convert.ToDouble(this.list3b[n].amount);
-					num11 += this.list3b[n].percent;
+					receivedAmount += Convert.ToDouble(this.list3b[n].amount);
+					receivedPercent += this.list3b[n].percent;
 				}
-				num11 = Convert.ToDouble(num11.ToString("f2"));
+				receivedPercent = Convert.ToDouble(receivedPercent.ToString("f2"));
 				if (this.list3b.Count > 1)
 				{
 					// The remainder is put on the last row so the receipt percentages add up to
 					// 100. This row is rounded to three decimals, while the others use two.
-					double num12 = 100.0 - num11;
-					double num13 = this.list3b[this.list3b.Count - 1].percent;
-					double value3 = num12 + num13;
-					this.list3b[this.list3b.Count - 1].percent = Convert.ToDouble(value3.ToString("f3"));
+					double missingReceivedPercent = 100.0 - receivedPercent;
+					double lastReceivedPercent = this.list3b[this.list3b.Count - 1].percent;
+					double correctedReceivedPercent = missingReceivedPercent + lastReceivedPercent;
+					this.list3b[this.list3b.Count - 1].percent = Convert.ToDouble(correctedReceivedPercent.ToString("f3"));
 				}
-				if (num11 > 0.0)
+				if (receivedPercent > 0.0)
 				{
 					this.list3b.Add(new BusinessIncomeBean1
 					{
 						project = Application.Current.TryFindResource("str_Receivedsummary").ToString(),
-						amount = num10.ToString(),
+						amount = receivedAmount.ToString(),
 						percent = 100.0
 					});
 				}
 			}
 			if (this.list1b != null && this.list1b.Count > 0)
 			{
-				foreach (BusinessIncomeBean1 current in this.list1b)
+				foreach (BusinessIncomeBean1 income in this.list1b)
 				{
 					this.bind.Add(new yyrbBind
 					{
-						value1 = current.project,
+						value1 = income.project,
 						value2 = "",
-						value3 = current.amount,
-						value4 = current.percent + "%",
-						value5 = current.pricediff
+						value3 = income.amount,
+						value4 = income.percent + "%",
+						value5 = income.pricediff
 					});
 				}
 			}
 			if (this.list2b != null && this.list2b.Count > 0)
 			{
-				foreach (BusinessIncomeBean1 current2 in this.list2b)
+				foreach (BusinessIncomeBean1 discount in this.list2b)
 				{
 					this.bind.Add(new yyrbBind
 					{
-						value1 = current2.project,
-						value2 = current2.frequency.ToString(),
-						value3 = current2.amount,
-						value4 = current2.percent + "%",
+						value1 = discount.project,
+						value2 = discount.frequency.ToString(),
+						value3 = discount.amount,
+						value4 = discount.percent + "%",
 						value5 = ""
 					});
 				}
 			}
 			if (this.list3b != null && this.list3b.Count > 0)
 			{
-				foreach (BusinessIncomeBean1 current3 in this.list3b)
+				foreach (BusinessIncomeBean1 received in this.list3b)
 				{
 					this.bind.Add(new yyrbBind
 					{
-						value1 = current3.project,
-						value2 = current3.frequency.ToString(),
-						value3 = current3.amount,
-						value4 = current3.percent + "%",
+						value1 = received.project,
+						value2 = received.frequency.ToString(),
+						value3 = received.amount,
+						value4 = received.percent + "%",
 						value5 = ""
 					});
 				}
 			}
 			if (listBusiness[0].list5 != null && listBusiness[0].list5.Count > 0)
 			{
-				foreach (BusinessIncomeBean1 current4 in listBusiness[0].list5)
+				foreach (BusinessIncomeBean1 row in listBusiness[0].list5)
 				{
 					this.bind.Add(new yyrbBind
 					{
-						value1 = current4.project,
-						value2 = current4.frequency.ToString(),
-						value3 = current4.amount,
-						value4 = current4.percent + "%",
+						value1 = row.project,
+						value2 = row.frequency.ToString(),
+						value3 = row.amount,
+						value4 = row.percent + "%",
 						value5 = ""
 					});
 				}
 			}
 			if (listBusiness[0].list6 != null && listBusiness[0].list6.Count > 0)
 			{
-				foreach (BusinessIncomeBean1 current5 in listBusiness[0].list6)
+				foreach (BusinessIncomeBean1 row in listBusiness[0].list6)
 				{
 					this.bind.Add(new yyrbBind
 					{
-						value1 = current5.project,
-						value2 = current5.frequency.ToString(),
-						value3 = current5.amount,
-						value4 = current5.percent + "%",
+						value1 = row.project,
+						value2 = row.frequency.ToString(),
+						value3 = row.amount,
+						value4 = row.percent + "%",
 						value5 = ""
 					});
 				}
 			}
-			List<BusinessIncomeBean2> list3 = listBusiness[0].list4;
-			if (list3 != null && list3.Count > 0)
+			List<BusinessIncomeBean2> storeIndicators = listBusiness[0].list4;
+			if (storeIndicators != null && storeIndicators.Count > 0)
 			{
-				foreach (BusinessIncomeBean2 current6 in list3)
+				foreach (BusinessIncomeBean2 indicators in storeIndicators)
 				{
 					this.bind.Add(new yyrbBind
 					{
-						value1 = string.Format(Application.Current.TryFindResource("str_Opentablenumber0table").ToString(), current6.tablesCount),
-						value2 = string.Format(Application.Current.TryFindResource("str_Openingrate0%").ToString(), current6.tablesPercent),
-						value3 = string.Format(Application.Current.TryFindResource("str_Pertableconsumptionis0yuan").ToString(), current6.tablesAverage),
-						value4 = string.Format(Application.Current.TryFindResource("str_Pertablereceivedamount0yuan").ToString(), current6.tablesReal),
+						value1 = string.Format(Application.Current.TryFindResource("str_Opentablenumber0table").ToString(), indicators.tablesCount),
+						value2 = string.Format(Application.Current.TryFindResource("str_Openingrate0%").ToString(), indicators.tablesPercent),
+						value3 = string.Format(Application.Current.TryFindResource("str_Pertableconsumptionis0yuan").ToString(), indicators.tablesAverage),
+						value4 = string.Format(Application.Current.TryFindResource("str_Pertablereceivedamount0yuan").ToString(), indicators.tablesReal),
 						value5 = ""
 					});
 					this.bind.Add(new yyrbBind
 					{
-						value1 = string.Format(Application.Current.TryFindResource("str_Numberofguests0").ToString(), current6.membersCount),
-						value2 = string.Format(Application.Current.TryFindResource("str_Occupancyrate0%").ToString(), current6.membersPercent),
-						value3 = string.Format(Application.Current.TryFindResource("str_Percapitaconsumption0yuan").ToString(), current6.membersAverage),
-						value4 = string.Format(Application.Current.TryFindResource("str_Percapitareceivedamount0yuan").ToString(), current6.membersReal),
+						value1 = string.Format(Application.Current.TryFindResource("str_Numberofguests0").ToString(), indicators.membersCount),
+						value2 = string.Format(Application.Current.TryFindResource("str_Occupancyrate0%").ToString(), indicators.membersPercent),
+						value3 = string.Format(Application.Current.TryFindResource("str_Percapitaconsumption0yuan").ToString(), indicators.membersAverage),
+						value4 = string.Format(Application.Current.TryFindResource("str_Percapitareceivedamount0yuan").ToString(), indicators.membersReal),
 						value5 = ""
 					});
 					this.bind.Add(new yyrbBind
 					{
-						value1 = Application.Current.TryFindResource("m_202108260930").ToString() + current6.payliness,
-						value2 = Application.Current.TryFindResource("str_Amountofwithdrawdishes1").ToString() + ((string.IsNullOrEmpty(current6.backDishesAmount)) ? "0.00" : current6.backDishesAmount) + Application.Current.FindResource("str_Yuan").ToString(),
-						value3 = Application.Current.TryFindResource("m_202202211028").ToString() + current6.billsCount,
+						value1 = Application.Current.TryFindResource("m_202108260930").ToString() + indicators.payliness,
+						value2 = Application.Current.TryFindResource("str_Amountofwithdrawdishes1").ToString() + ((string.IsNullOrEmpty(indicators.backDishesAmount)) ? "0.00" : indicators.backDishesAmount) + Application.Current.FindResource("str_Yuan").ToString(),
+						value3 = Application.Current.TryFindResource("m_202202211028").ToString() + indicators.billsCount,
 						value4 = "",
 						value5 = ""
 					});
@@ -634,11 +634,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			}
 			// The count column is blanked for any row whose label contains the localized "Summary"
 			// text, with case ignored. Summary rows have no meaningful count.
-			for (int num14 = 0; num14 < this.bind.Count; num14++)
+			for (int rowIndex = 0; rowIndex < this.bind.Count; rowIndex++)
 			{
-				if (this.bind[num14].value1.ToLower().Contains(Application.Current.TryFindResource("str_Summary").ToString().ToLower()))
+				if (this.bind[rowIndex].value1.ToLower().Contains(Application.Current.TryFindResource("str_Summary").ToString().ToLower()))
 				{
-					this.bind[num14].value2 = "";
+					this.bind[rowIndex].value2 = "";
 				}
 			}
 			this.list_yyrb = new List<yyrbBind>();
@@ -647,11 +647,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			// page taken directly.
 			this.pageindex_yyrb = 0;
 			this.count_yyrb = this.bind.Count;
-			double num15 = this.bd_yyrb.Height / 60.0;
-			this.pagesize_yyrb = Convert.ToInt32(Math.Floor(num15));
-			int num16 = (this.count_yyrb == 0) ? 0 : (this.pageindex_yyrb + 1);
+			double rowsThatFit = this.bd_yyrb.Height / 60.0;
+			this.pagesize_yyrb = Convert.ToInt32(Math.Floor(rowsThatFit));
+			int shownPage = (this.count_yyrb == 0) ? 0 : (this.pageindex_yyrb + 1);
 			this.pagecount_yyrb = ((this.count_yyrb % this.pagesize_yyrb == 0) ? (this.count_yyrb / this.pagesize_yyrb) : (this.count_yyrb / this.pagesize_yyrb + 1));
-			this.lbl_pageShow.Content = string.Format("{0}/{1}", num16, this.pagecount_yyrb);
+			this.lbl_pageShow.Content = string.Format("{0}/{1}", shownPage, this.pagecount_yyrb);
 			this.dg_yyrb.DataContext = this.bind.Take(this.pagesize_yyrb);
 			#endregion
 		}
@@ -685,7 +685,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			pageWaiting._Show();
 			base.Dispatcher.Invoke(new Action(delegate
 			{
-				string msg2 = (model != null) ? model.msg : null;
+				string msg = (model != null) ? model.msg : null;
 				string code = (model != null) ? model.code : null;
 				// The list is not checked for null before Count, so a success reply must carry a
 				// list.
@@ -712,7 +712,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				}
 				else
 				{
-					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg2, MsgBoxButton.OK, MsgBoxImage.Error)
+					MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.Error)
 					{
 						Owner = this,
 						ShowInTaskbar = false
