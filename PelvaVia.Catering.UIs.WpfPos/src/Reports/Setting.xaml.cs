@@ -42,15 +42,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         private void getPaymentPercent()
         {
             string code = "";
-            GetPaymentPercentReturnsModel list = aBAccountService.GetPaymenttypePercent(true);
-            if (list != null)
+            GetPaymentPercentReturnsModel model = aBAccountService.GetPaymenttypePercent(true);
+            if (model != null)
             {
-                string msg = list.msg;
-                code = list.code;
+                string msg = model.msg;
+                code = model.code;
             }
             if (code == "0")
             {
-                this.paymentList = list.list;
+                this.paymentList = model.list;
                 Loadpayment(paymentList);
             }
         }
@@ -67,39 +67,39 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 Grid grid = new Grid();
                 grid.Width = 275;
                 grid.Height = 40;
-                TextBlock text1 = new TextBlock();
-                text1.Text = apm.pmtypename;
-                text1.FontSize = 18;
-                text1.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#666666"));
-                text1.VerticalAlignment = VerticalAlignment.Center;
-                text1.Margin = new Thickness(20,0,0,0);
-                TextBox text2 = new TextBox();
+                TextBlock nameLabel = new TextBlock();
+                nameLabel.Text = apm.pmtypename;
+                nameLabel.FontSize = 18;
+                nameLabel.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#666666"));
+                nameLabel.VerticalAlignment = VerticalAlignment.Center;
+                nameLabel.Margin = new Thickness(20,0,0,0);
+                TextBox percentBox = new TextBox();
                 // btn_ok_Click finds the box again by this exact "txt" + pmtypeid name, so the two
                 // must stay in step.
-                text2.Name = "txt" + apm.pmtypeid;
-                text2.Text = apm.pmtypepercent.ToString();
-                text2.FontSize = 18;
-                text2.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#666666"));
-                text2.VerticalAlignment = VerticalAlignment.Center;
-                text2.HorizontalAlignment = HorizontalAlignment.Right;
-                text2.Width = 70;
-                text2.TextAlignment = TextAlignment.Center;
-                text2.Margin = new Thickness(0, 0, 50, 0);
+                percentBox.Name = "txt" + apm.pmtypeid;
+                percentBox.Text = apm.pmtypepercent.ToString();
+                percentBox.FontSize = 18;
+                percentBox.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#666666"));
+                percentBox.VerticalAlignment = VerticalAlignment.Center;
+                percentBox.HorizontalAlignment = HorizontalAlignment.Right;
+                percentBox.Width = 70;
+                percentBox.TextAlignment = TextAlignment.Center;
+                percentBox.Margin = new Thickness(0, 0, 50, 0);
                 // Remembers which box the on-screen calculator types into.
-                text2.GotFocus += Txt_GotFocus;
-                TextBlock text3 = new TextBlock();
-                text3.Text = "%";
-                text3.FontSize = 18;
-                text3.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#666666"));
-                text3.VerticalAlignment = VerticalAlignment.Center;
-                text3.HorizontalAlignment = HorizontalAlignment.Right;
-                text3.Margin = new Thickness(0,0,20,0);
-                grid.Children.Add(text1);
-                grid.Children.Add(text2);
-                grid.Children.Add(text3);
+                percentBox.GotFocus += Txt_GotFocus;
+                TextBlock percentSign = new TextBlock();
+                percentSign.Text = "%";
+                percentSign.FontSize = 18;
+                percentSign.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#666666"));
+                percentSign.VerticalAlignment = VerticalAlignment.Center;
+                percentSign.HorizontalAlignment = HorizontalAlignment.Right;
+                percentSign.Margin = new Thickness(0,0,20,0);
+                grid.Children.Add(nameLabel);
+                grid.Children.Add(percentBox);
+                grid.Children.Add(percentSign);
                 // Registering in wPayment's name scope is what lets wPayment.FindName resolve the
                 // box later.
-                this.wPayment.RegisterName(text2.Name, text2);
+                this.wPayment.RegisterName(percentBox.Name, percentBox);
                 this.wPayment.Children.Add(grid);
             }
         }
