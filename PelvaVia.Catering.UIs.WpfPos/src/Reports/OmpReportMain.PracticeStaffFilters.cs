@@ -119,9 +119,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {
                     if (chb is CheckBox)
                     {
-                        CheckBox dr1 = chb as CheckBox;
-                        if (dr1.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
-                            dr1.IsChecked = false;
+                        CheckBox box = chb as CheckBox;
+                        if (box.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
+                            box.IsChecked = false;
                     }
                 }
                 yyrbct_stid = new List<int>();
@@ -134,17 +134,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             {
                 if (chb is CheckBox)
                 {
-                    CheckBox dr1 = chb as CheckBox;
-                    if (dr1.IsChecked.Value)
+                    CheckBox box = chb as CheckBox;
+                    if (box.IsChecked.Value)
                     {
-                        if (dr1.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
+                        if (box.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
                         {
-                            int id = int.Parse(dr1.Tag.ToString());
+                            int id = int.Parse(box.Tag.ToString());
                             yyrbct_stid.Add(id);
-                            yyrb_ctnames += dr1.Content.ToString() + ",";
+                            yyrb_ctnames += box.Content.ToString() + ",";
                         }
                         else
-                            dr1.IsChecked = false;
+                            box.IsChecked = false;
                     }
                 }
             }
@@ -184,9 +184,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {
                     if (chb is CheckBox)
                     {
-                        CheckBox dr1 = chb as CheckBox;
-                        if (dr1.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
-                            dr1.IsChecked = false;
+                        CheckBox box = chb as CheckBox;
+                        if (box.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
+                            box.IsChecked = false;
                     }
                 }
                 cpxs_ctnames = Application.Current.TryFindResource("str_All").ToString();
@@ -197,17 +197,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             {
                 if (chb is CheckBox)
                 {
-                    CheckBox dr1 = chb as CheckBox;
-                    if (dr1.IsChecked.Value)
+                    CheckBox box = chb as CheckBox;
+                    if (box.IsChecked.Value)
                     {
-                        if (dr1.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
+                        if (box.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
                         {
-                            int id = int.Parse(dr1.Tag.ToString());
+                            int id = int.Parse(box.Tag.ToString());
                             cpxsct_stid.Add(id);
-                            cpxs_ctnames += dr1.Content.ToString() + ",";
+                            cpxs_ctnames += box.Content.ToString() + ",";
                         }
                         else
-                            dr1.IsChecked = false;
+                            box.IsChecked = false;
                     }
                 }
             }
@@ -244,9 +244,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {
                     if (chb is CheckBox)
                     {
-                        CheckBox dr1 = chb as CheckBox;
-                        if (dr1.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
-                            dr1.IsChecked = false;
+                        CheckBox box = chb as CheckBox;
+                        if (box.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
+                            box.IsChecked = false;
                     }
                 }
                 cpxs_ptnames = Application.Current.TryFindResource("str_All").ToString();
@@ -257,17 +257,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             {
                 if (chb is CheckBox)
                 {
-                    CheckBox dr1 = chb as CheckBox;
-                    if (dr1.IsChecked.Value)
+                    CheckBox box = chb as CheckBox;
+                    if (box.IsChecked.Value)
                     {
-                        if (dr1.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
+                        if (box.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
                         {
-                            int id = int.Parse(dr1.Tag.ToString());
+                            int id = int.Parse(box.Tag.ToString());
                             cpxs_shifts.Add(id);
-                            cpxs_ptnames += dr1.Content.ToString() + ",";
+                            cpxs_ptnames += box.Content.ToString() + ",";
                         }
                         else
-                            dr1.IsChecked = false;
+                            box.IsChecked = false;
                     }
                 }
             }
@@ -297,9 +297,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {
                     if (chb is CheckBox)
                     {
-                        CheckBox dr1 = chb as CheckBox;
-                        if (dr1.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
-                            dr1.IsChecked = false;
+                        CheckBox box = chb as CheckBox;
+                        if (box.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
+                            box.IsChecked = false;
                     }
                 }
                 yyrb_ptids = new List<int>();
@@ -313,18 +313,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             {
                 if (chb is CheckBox)
                 {
-                    CheckBox dr1 = chb as CheckBox;
-                    if (dr1.IsChecked.Value)
+                    CheckBox box = chb as CheckBox;
+                    if (box.IsChecked.Value)
                     {
-                        if (dr1.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
+                        if (box.Content.ToString() != Application.Current.TryFindResource("str_All").ToString())
                         {
-                            int id = int.Parse(dr1.Tag.ToString());
+                            int id = int.Parse(box.Tag.ToString());
                             yyrb_ptids.Add(id);
-                            yyrb_ptname += dr1.Content.ToString() + ",";
-                            yyrb_ptnames += dr1.Content.ToString() + ",";
+                            yyrb_ptname += box.Content.ToString() + ",";
+                            yyrb_ptnames += box.Content.ToString() + ",";
                         }
                         else
-                            dr1.IsChecked = false;
+                            box.IsChecked = false;
                     }
                 }
             }
@@ -436,9 +436,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {
                     if (chb is CheckBox)
                     {
-                        CheckBox dr1 = chb as CheckBox;
-                        if (System.Convert.ToInt32(dr1.Tag) != 0)
-                            dr1.IsChecked = false;
+                        CheckBox box = chb as CheckBox;
+                        if (System.Convert.ToInt32(box.Tag) != 0)
+                            box.IsChecked = false;
                     }
                 }
                 cpxs_practiceid = new List<int>();
@@ -450,17 +450,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {
                     if (chb is CheckBox)
                     {
-                        CheckBox dr1 = chb as CheckBox;
-                        if (dr1.IsChecked.Value)
+                        CheckBox box = chb as CheckBox;
+                        if (box.IsChecked.Value)
                         {
-                            if (System.Convert.ToInt32(dr1.Tag) != 0)
+                            if (System.Convert.ToInt32(box.Tag) != 0)
                             {
-                                int id = int.Parse(dr1.Tag.ToString());
+                                int id = int.Parse(box.Tag.ToString());
                                 cpxs_practiceid.Add(id);
-                                cpxs_practicenames += dr1.Content.ToString() + ",";
+                                cpxs_practicenames += box.Content.ToString() + ",";
                             }
                             else
-                                dr1.IsChecked = false;
+                                box.IsChecked = false;
                         }
                     }
                 }
@@ -622,9 +622,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {
                     if (chb is CheckBox)
                     {
-                        CheckBox dr1 = chb as CheckBox;
-                        if (System.Convert.ToInt32(dr1.Tag) != 0)
-                            dr1.IsChecked = false;
+                        CheckBox box = chb as CheckBox;
+                        if (System.Convert.ToInt32(box.Tag) != 0)
+                            box.IsChecked = false;
                     }
                 }
                 cpxs_shopshowid = new List<int>();
@@ -636,17 +636,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {
                     if (chb is CheckBox)
                     {
-                        CheckBox dr1 = chb as CheckBox;
-                        if (dr1.IsChecked.Value)
+                        CheckBox box = chb as CheckBox;
+                        if (box.IsChecked.Value)
                         {
-                            if (System.Convert.ToInt32(dr1.Tag) != 0)
+                            if (System.Convert.ToInt32(box.Tag) != 0)
                             {
-                                int id = int.Parse(dr1.Tag.ToString());
+                                int id = int.Parse(box.Tag.ToString());
                                 cpxs_shopshowid.Add(id);
-                                cpxs_shopshownames += dr1.Content.ToString() + ",";
+                                cpxs_shopshownames += box.Content.ToString() + ",";
                             }
                             else
-                                dr1.IsChecked = false;
+                                box.IsChecked = false;
                         }
                     }
                 }
