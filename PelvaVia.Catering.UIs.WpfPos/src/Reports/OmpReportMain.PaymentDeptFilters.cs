@@ -89,7 +89,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports {
                 this.listBl = null;
                 this.listPe = null;
                 this.list = null;
-                this.list2 = null;
+                this.periodTimes = null;
                 this.em = null;
                 this.listZCLY = null;
                 this.d = null;

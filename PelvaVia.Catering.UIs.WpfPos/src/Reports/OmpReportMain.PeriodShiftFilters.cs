@@ -389,43 +389,43 @@ public partial class OmpReportMain : Window
 	private void LoadPeriodTime()
 	{
 		list = ApigetPeriodTime();
-		list2 = new List<PeriodTimeListItem>();
+		periodTimes = new List<PeriodTimeListItem>();
 		if (list != null && list.Count() > 0)
 		{
 			GetPeriodTimeReturn getPeriodTimeReturn = list[0];
-			list2.Add(new PeriodTimeListItem
+			periodTimes.Add(new PeriodTimeListItem
 			{
 				ptid = getPeriodTimeReturn.ptid,
 				ptname = getPeriodTimeReturn.ptname
 			});
-			list2.Add(new PeriodTimeListItem
+			periodTimes.Add(new PeriodTimeListItem
 			{
 				ptid = getPeriodTimeReturn.ptid2,
 				ptname = getPeriodTimeReturn.ptname2
 			});
-			list2.Add(new PeriodTimeListItem
+			periodTimes.Add(new PeriodTimeListItem
 			{
 				ptid = getPeriodTimeReturn.ptid3,
 				ptname = getPeriodTimeReturn.ptname3
 			});
-			list2.Add(new PeriodTimeListItem
+			periodTimes.Add(new PeriodTimeListItem
 			{
 				ptid = getPeriodTimeReturn.ptid4,
 				ptname = getPeriodTimeReturn.ptname4
 			});
-			list2.Add(new PeriodTimeListItem
+			periodTimes.Add(new PeriodTimeListItem
 			{
 				ptid = getPeriodTimeReturn.ptid5,
 				ptname = getPeriodTimeReturn.ptname5
 			});
 		}
-		if (list2 != null)
+		if (periodTimes != null)
 		{
-			list2.Insert(0, new PeriodTimeListItem
+			periodTimes.Insert(0, new PeriodTimeListItem
 			{
 				ptname = Application.Current.TryFindResource("str_All").ToString()
 			});
-			foreach (PeriodTimeListItem item in list2)
+			foreach (PeriodTimeListItem item in periodTimes)
 			{
 				CheckBox checkBox = new CheckBox();
 				checkBox.Content = item.ptname;

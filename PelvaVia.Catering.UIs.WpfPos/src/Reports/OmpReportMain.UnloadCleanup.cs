@@ -58,7 +58,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 listBl = null;              //记录餐厅
                 listPe = null;             //记录时段
                 list = null;         //用于时段查询条件填充
-                list2 = null;
+                periodTimes = null;
                 listPrinterInfo = null;    //打印机列表
                 listDTA = null;                //单据类型
                 em = null;                  //用于记录责任人

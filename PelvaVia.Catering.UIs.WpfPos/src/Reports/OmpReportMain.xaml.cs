@@ -51,7 +51,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         List<businessloc> listBl = new List<businessloc>();
         List<GetPeriodTimeReturn> listPe = new List<GetPeriodTimeReturn>();
         List<GetPeriodTimeReturn> list = new List<GetPeriodTimeReturn>();
-        List<PeriodTimeListItem> list2 = new List<PeriodTimeListItem>();
+        List<PeriodTimeListItem> periodTimes = new List<PeriodTimeListItem>();
         List<PrinterInfo> listPrinterInfo = new List<PrinterInfo>();
         /// <summary>
         /// The lists declared without an initializer stay null until first assigned, so they must

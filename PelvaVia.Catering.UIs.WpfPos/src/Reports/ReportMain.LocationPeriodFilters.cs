@@ -23,7 +23,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// <summary>
         /// 菜品销售统计、菜品销售班次统计时间段数据
         /// </summary>
-        List<PeriodTimeListItem> list2;
+        List<PeriodTimeListItem> periodTimes;
 
         #region 交班打印zd
 
@@ -556,26 +556,26 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         void LoadPeriodTime()
         {
             list = ApigetPeriodTime();
-            // list2 is never null after this line, so the block below always runs. The "All" box
+            // periodTimes is never null after this line, so the block below always runs. The "All" box
             // is added to each period panel even when the period fetch fails.
-            this.list2 = new List<PeriodTimeListItem>();
+            this.periodTimes = new List<PeriodTimeListItem>();
             if (list != null && list.Count() > 0)
             {
                 // Only the first record is read. Its five fixed slots, ptid to ptid5 with their
                 // names, each become one item, whether or not a slot is filled. Each panel then
                 // shows "All" plus five boxes.
                 GetPeriodTimeReturn pt = list[0];
-                 this.list2.Add(new PeriodTimeListItem() { ptid = pt.ptid, ptname = pt.ptname });
-                 this.list2.Add(new PeriodTimeListItem() { ptid = pt.ptid2, ptname = pt.ptname2 });
-                 this.list2.Add(new PeriodTimeListItem() { ptid = pt.ptid3, ptname = pt.ptname3 });
-                 this.list2.Add(new PeriodTimeListItem() { ptid = pt.ptid4, ptname = pt.ptname4 });
-                 this.list2.Add(new PeriodTimeListItem() { ptid = pt.ptid5, ptname = pt.ptname5 });
+                 this.periodTimes.Add(new PeriodTimeListItem() { ptid = pt.ptid, ptname = pt.ptname });
+                 this.periodTimes.Add(new PeriodTimeListItem() { ptid = pt.ptid2, ptname = pt.ptname2 });
+                 this.periodTimes.Add(new PeriodTimeListItem() { ptid = pt.ptid3, ptname = pt.ptname3 });
+                 this.periodTimes.Add(new PeriodTimeListItem() { ptid = pt.ptid4, ptname = pt.ptname4 });
+                 this.periodTimes.Add(new PeriodTimeListItem() { ptid = pt.ptid5, ptname = pt.ptname5 });
             }
-            if (this.list2 != null)
+            if (this.periodTimes != null)
             {
                 // The "All" item has no ptid set, so its Tag is the type's default value.
-                this.list2.Insert(0, new PeriodTimeListItem() { ptname = Application.Current.TryFindResource("str_All").ToString() }) ;
-                foreach (PeriodTimeListItem timetask in this.list2)
+                this.periodTimes.Insert(0, new PeriodTimeListItem() { ptname = Application.Current.TryFindResource("str_All").ToString() }) ;
+                foreach (PeriodTimeListItem timetask in this.periodTimes)
                 {
                     // Each period gets three separate boxes, one for each of the three panels,
                     // because a WPF element can have only one parent.

@@ -120,7 +120,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 listBl = null;
                 listPe = null;
                 list = null;
-                list2 = null;
+                periodTimes = null;
                 em = null;
                 listZCLY = null;
                 d = null;

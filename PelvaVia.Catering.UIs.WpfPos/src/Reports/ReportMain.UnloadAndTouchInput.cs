@@ -52,7 +52,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports {
                 listBl = null;//门店
                 listPe = null;
                 list = null;
-                list2 = null;
+                periodTimes = null;
                 listPrinterInfo = null;
                 listDTA = null;
                 em = null;//服务员
