@@ -214,8 +214,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 shareTableStatusRequest.computerip = Public.LocalIpV4HostIP;
                 shareTableStatusRequest.type = "CT";
                 TableService tableService = new TableService();
-                var data = tableService.GetTableStatus<TableStatusReturnClass>(shareTableStatusRequest, true);
-                return data;
+                return tableService.GetTableStatus<TableStatusReturnClass>(shareTableStatusRequest, true);
             }
             catch
             {

@@ -826,8 +826,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 req.computerip = Public.LocalIpV4HostIP;
                 req.type = "LT";
                 TableService newTableService = new TableService();
-                List<TableStatusReturnClass> list = newTableService.GetTableStatus<TableStatusReturnClass>(req, true);
-                return list;
+                return newTableService.GetTableStatus<TableStatusReturnClass>(req, true);
             }
             catch
             {

@@ -274,8 +274,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             anth.Background.Opacity = 0.7;
             // Cancelling the authorization dialog makes ShowDialog return false, so the revoke is
             // skipped.
-            bool result = anth.ShowDialog().Value;
-            return result;
+            return anth.ShowDialog().Value;
         }
 
         //取消成功回调
