@@ -1064,22 +1064,22 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 							mealmarkdishesClsTmpNew(true);
 							mealmarkdishesClsTmp.dishesid = gbClassTmp.dishesid;
 							mealmarkdishesClsTmp.dishesname = gbClassTmp.dishesname;
-							foreach (CrowdControl item1 in WpRenqun.Children)
+							foreach (CrowdControl crowdControl in WpRenqun.Children)
 							{
 								crowdTmp = new PelvaVia.Catering.Models.Requests.crowd();
-								if (item1 != null)
+								if (crowdControl != null)
 								{
-									TextBlock txtbTmp = item1.FindName("txtbCout") as TextBlock;
+									TextBlock txtbTmp = crowdControl.FindName("txtbCout") as TextBlock;
 									if (txtbTmp != null)
 									{
 										if ((txtbTmp.Text.ToString().Length > 0) && (txtbTmp.Text.ToString().Trim() != "0"))
 										{
 											crowdTmp.count = int.Parse(txtbTmp.Text.ToString());
 											totalAmount += crowdTmp.count;
-											crowdTmp.crowdid = item1.crowd.crowdid;
-											crowdTmp.memberprice = item1.crowd.memberprice;
-											crowdTmp.peoplename = item1.crowd.peoplename;
-											crowdTmp.price = item1.crowd.price;
+											crowdTmp.crowdid = crowdControl.crowd.crowdid;
+											crowdTmp.memberprice = crowdControl.crowd.memberprice;
+											crowdTmp.peoplename = crowdControl.crowd.peoplename;
+											crowdTmp.price = crowdControl.crowd.price;
 											mealmarkdishesClsTmp.crowdlist.Add(crowdTmp);
 										}
 									}

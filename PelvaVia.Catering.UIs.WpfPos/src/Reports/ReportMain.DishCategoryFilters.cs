@@ -639,15 +639,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
                     }
                 }
-                foreach (int item in rc)
+                foreach (int parentId in rc)
                 {
-                    foreach (reportcategory item2 in listCaiLei)
+                    foreach (reportcategory category in listCaiLei)
                     {
-                        if (item2.fatherid == item)
+                        if (category.fatherid == parentId)
                         {
                             CheckBox cb1 = new CheckBox();
-                            cb1.Content = item2.rcname;
-                            cb1.Tag = item2.rcid;
+                            cb1.Content = category.rcname;
+                            cb1.Tag = category.rcid;
                             cb1.Checked += cb_secondType_Checked;
                             cb1.Unchecked += cb_secondType_Unchecked;
                             cb1.TouchDown += Cb_secondType_TouchDown;
@@ -768,15 +768,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         }
                     }
                 }
-                foreach (int item in rc)//添加选中的菜品对应子菜品类型下下的二级类型
+                foreach (int parentId in rc)//添加选中的菜品对应子菜品类型下下的二级类型
                 {
-                    foreach (reportcategory item2 in listCaiLei)
+                    foreach (reportcategory category in listCaiLei)
                     {
-                        if (item2.fatherid == item)
+                        if (category.fatherid == parentId)
                         {
                             CheckBox cb1 = new CheckBox();
-                            cb1.Content = item2.rcname;
-                            cb1.Tag = item2.rcid;//父级类型
+                            cb1.Content = category.rcname;
+                            cb1.Tag = category.rcid;//父级类型
                             cb1.Checked += cb_secondType_Checked;
                             cb1.Unchecked += cb_secondType_Unchecked;
                             cb1.TouchDown += Cb_secondType_TouchDown;

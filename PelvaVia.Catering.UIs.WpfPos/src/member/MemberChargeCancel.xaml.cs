@@ -373,11 +373,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                     memberRecharge.storeop = Math.Round(info.balance / 100.00, 2);
                 }
                 memberRecharge.isstorecard = Public.OpenSshStoreCard;
-                ApiModel result2 = new PrintService().GetPrintCityPaymentCancel(memberRecharge, true);
-                if (result2 != null)
+                ApiModel printResult = new PrintService().GetPrintCityPaymentCancel(memberRecharge, true);
+                if (printResult != null)
                 {
-                    msg = result2.msg;
-                    code = result2.code;
+                    msg = printResult.msg;
+                    code = printResult.code;
                 }
                 // The message box appears even if printing returned nothing; it then shows the
                 // balance lookup's message.

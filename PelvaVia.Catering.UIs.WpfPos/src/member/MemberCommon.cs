@@ -176,7 +176,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             try
             {
                 List<UserAccountInfo> userInfos = new List<UserAccountInfo>();
-                UserStore result1 = new UserStore();
+                UserStore store = new UserStore();
                 UserAccountReq userReq = new UserAccountReq();
                 userReq.cno = cno;
                 userReq.isstorecard = isstorecard;
@@ -202,12 +202,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                             {
                                 // Entries are appended with ";" as the separator, so the text ends
                                 // in one. It stays null when there are no coupons.
-                                result1.cashop = result1.cashop + item.title + " " + item.coupon_ids.Count() + "张;";
+                                store.cashop = store.cashop + item.title + " " + item.coupon_ids.Count() + "张;";
                             }
                         }
-                        result1.coinop = userInfos[0].credit;
-                        result1.storeop = Math.Round(((Convert.ToDouble(userInfos[0].balance)) / 100), 2);
-                        return result1;
+                        store.coinop = userInfos[0].credit;
+                        store.storeop = Math.Round(((Convert.ToDouble(userInfos[0].balance)) / 100), 2);
+                        return store;
                     }
                     else
                     {
