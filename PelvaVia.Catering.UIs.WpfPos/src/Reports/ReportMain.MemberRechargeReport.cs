@@ -169,7 +169,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         {
             // When yzorwsh is 2 or 7, the two record borders are hidden. For any other value they
             // are shown.
-            if (((int)Public.yzorwsh == 2 ) || ((int)Public.yzorwsh == 7))
+            if ((Public.yzorwsh == 2 ) || (Public.yzorwsh == 7))
             {
                 this.bd_djbgjl.Visibility = Visibility.Collapsed;
                 this.bd_hyczjl.Visibility = Visibility.Collapsed;

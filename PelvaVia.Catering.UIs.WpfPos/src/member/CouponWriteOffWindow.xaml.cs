@@ -299,7 +299,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 								// cents. Dish coupons test the whole-bill amount; vouchers test
 								// the member coupon-payable amount. For example, enable_amount
 								// 5000 against 49.99 gives 4999 and is refused.
-								if (model.list.res.enable_amount > ((int)model.list.res.coupon_type == (int)PelvaVia.Catering.WpfControls.VerificationCouponsClass.CouponsCategoryClass.dishs ? TotalConsumeTmp : membercouponsprice) * 100)
+								if (model.list.res.enable_amount > (model.list.res.coupon_type == (int)PelvaVia.Catering.WpfControls.VerificationCouponsClass.CouponsCategoryClass.dishs ? TotalConsumeTmp : membercouponsprice) * 100)
 								{
 									strMsg = Application.Current.TryFindResource("str_Theenabledamountisnotmet").ToString();
 									return;
@@ -312,7 +312,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                                 // example, 85.50 gives 8550 / 2000 = 4.275, floored to 4. max_use
                                 // then becomes the smaller of that and any configured limit, so 0
                                 // (no limit) is replaced by 4.
-                                mubntmp = Convert.ToInt32(Math.Floor(((int)model.list.res.coupon_type == (int)PelvaVia.Catering.WpfControls.VerificationCouponsClass.CouponsCategoryClass.dishs ? TotalConsumeTmp : membercouponsprice) * 100 / model.list.res.enable_amount));
+                                mubntmp = Convert.ToInt32(Math.Floor((model.list.res.coupon_type == (int)PelvaVia.Catering.WpfControls.VerificationCouponsClass.CouponsCategoryClass.dishs ? TotalConsumeTmp : membercouponsprice) * 100 / model.list.res.enable_amount));
 								if (mubntmp > 0)
 								{
 									if (model.list.res.max_use == 0)
@@ -1176,7 +1176,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 				else
 				{
 					//判断能抵扣究竟是菜品的价格，还是优惠券面额的大小（取小的那一个）
-					if (dishesinfo[0].Pricea > (double)model.list.res.coupon_amount)
+					if (dishesinfo[0].Pricea > model.list.res.coupon_amount)
 					{
 						//菜品金额大于优惠券金额，按优惠券面额抵扣
 					}

@@ -576,7 +576,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 // or a negative balance is shown as "0".
                 if (balance > 0)
                 {
-                    cU = ((double)balance / 100).ToString("f2");
+                    cU = (balance / 100).ToString("f2");
                 }
                 txtMemYc.Text = cU;
                 //会员可用储值元
