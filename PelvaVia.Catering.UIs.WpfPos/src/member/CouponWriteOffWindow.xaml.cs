@@ -391,8 +391,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 								else if(paymethodWrapR1 is FastFood.FastFoodControl.PayMethodResultPanel)
 								{	
 									FastFood.FastFoodControl.PayMethodResultPanel pmrp = paymethodWrapR1 as FastFood.FastFoodControl.PayMethodResultPanel;
-									if (pmrp.PayMethodModel.pmid != 1002
-									   && pmrp.PayMethodModel.pmid != 802 )
+									if (pmrp.PayMethodModel.pmid != PublicClass.Pmid1002
+									   && pmrp.PayMethodModel.pmid != PublicClass.Pmid802 )
 									{
 										continue;
 									}
@@ -518,7 +518,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 								else if(paymethodWrapR1 is FastFood.FastFoodControl.PayMethodResultPanel)
 								{
 									FastFood.FastFoodControl.PayMethodResultPanel pmrp = paymethodWrapR1 as FastFood.FastFoodControl.PayMethodResultPanel;
-									if (pmrp.PayMethodModel.pmid == 1002 || pmrp.PayMethodModel.pmid == 802)
+									if (pmrp.PayMethodModel.pmid == PublicClass.Pmid1002 || pmrp.PayMethodModel.pmid == PublicClass.Pmid802)
 									{
 										if(model.list.res.limit_mix_coupon != null)
 										{
@@ -683,7 +683,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 								else if(paymethodWrapR1 is FastFood.FastFoodControl.PayMethodResultPanel)
 								{
 									FastFood.FastFoodControl.PayMethodResultPanel pmrp = paymethodWrapR1 as FastFood.FastFoodControl.PayMethodResultPanel;
-									if (pmrp.PayMethodModel.pmid == 1002 || pmrp.PayMethodModel.pmid == 802)
+									if (pmrp.PayMethodModel.pmid == PublicClass.Pmid1002 || pmrp.PayMethodModel.pmid == PublicClass.Pmid802)
 									{
 										if(model.list.res.limit_mix_coupon != null)
 										{
