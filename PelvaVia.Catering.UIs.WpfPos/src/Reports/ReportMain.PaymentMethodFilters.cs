@@ -447,19 +447,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 pmname = Application.Current.TryFindResource("str_All").ToString(),
                 pmtype = 1
             });
-            foreach (var sadsad in listPaymentForHycz)
+            foreach (var pm in listPaymentForHycz)
             {
                 // Only payment types 7, 1, 3 and 12 are offered for this report, and pmids 17 to
                 // 20 inclusive are left out. For example, a type-1 method with pmid 18 is skipped.
-                if (sadsad.pmtype == 7 || sadsad.pmtype == 1 || sadsad.pmtype == 3 || sadsad.pmtype == 12)
+                if (pm.pmtype == 7 || pm.pmtype == 1 || pm.pmtype == 3 || pm.pmtype == 12)
                 {
-                    if (sadsad.pmid < 17 || sadsad.pmid > 20)
+                    if (pm.pmid < 17 || pm.pmid > 20)
                     {
                         var cb19 = new System.Windows.Controls.CheckBox();
-                        cb19.Content = sadsad.pmname;
+                        cb19.Content = pm.pmname;
                         // Unlike the general payment panel, Tag holds the whole payment object,
                         // and the handlers read pmid from it.
-                        cb19.Tag = sadsad;
+                        cb19.Tag = pm;
                         cb19.Uid = "0";
                         cb19.Style = (Style)FindResource("cb_styleReport");
                         cb19.Checked += Cb_pmhycz_Checked;
@@ -621,17 +621,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 pmtype = 1,
                 pmid = -666
             });
-            foreach (var ss in listPaymentForDjbg)
+            foreach (var pm in listPaymentForDjbg)
             {
                 // This uses the same type and pmid filter as the recharge panel: types 7, 1, 3 and
                 // 12, excluding pmids 17 to 20.
-                if (ss.pmtype == 7 || ss.pmtype == 1 || ss.pmtype == 3 || ss.pmtype == 12)
+                if (pm.pmtype == 7 || pm.pmtype == 1 || pm.pmtype == 3 || pm.pmtype == 12)
                 {
-                    if (ss.pmid < 17 || ss.pmid > 20)
+                    if (pm.pmid < 17 || pm.pmid > 20)
                     {
                         var cb23 = new System.Windows.Controls.CheckBox();
-                        cb23.Content = ss.pmname;
-                        cb23.Tag = ss;
+                        cb23.Content = pm.pmname;
+                        cb23.Tag = pm;
                         cb23.Uid = "0";
                         cb23.Style = (Style)FindResource("cb_styleReport");
                         cb23.Checked += Cb_pmdjbg_Checked;
