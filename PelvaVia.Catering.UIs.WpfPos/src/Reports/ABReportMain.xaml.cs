@@ -34,7 +34,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// False while the bill tab is shown and true on the daily-report tab. The shared paging
         /// arrows use it to decide which list to page.
         /// </summary>
-        bool flag = false;
+        bool dailyTabShown = false;
         /// <summary>
         /// These stay true until the first load in GetTodayData finishes, so the "empty result"
         /// toast is suppressed on opening and shown only for later queries.
@@ -156,7 +156,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
             // Swaps in the pressed image; MouseUp restores the normal one.
             img_up.Source = new BitmapImage(new Uri("pack://application:,,,/PelvaVia.Catering.Images;component/Reports/up-on.png"));
-            if (flag == false)
+            if (dailyTabShown == false)
             {
                 // This stops on the first page. The shown index is one-based, so page 0 displays
                 // as "1/n".
@@ -190,7 +190,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
             img_down.Source = new BitmapImage(new Uri("pack://application:,,,/PelvaVia.Catering.Images;component/Reports/down.png"));
 
-            if (flag == false)
+            if (dailyTabShown == false)
             {
                 // This stops on the last page. It also covers an empty list, where pagecount is 0.
                 if (pageindex_zdcx + 1 >= pagecount_zdcx)
@@ -457,7 +457,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             txtyyrb.Foreground = brush999999;
 
 
-            flag = false;
+            dailyTabShown = false;
             bd_zdcx.Visibility = Visibility.Visible;
             bd_yyrb.Visibility = Visibility.Hidden;
 
@@ -500,7 +500,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             bdyyrb.Background = brush377790;
             txtyyrb.Foreground = new SolidColorBrush(Colors.White);
 
-            flag = true;
+            dailyTabShown = true;
             bd_zdcx.Visibility = Visibility.Hidden;
             bd_yyrb.Visibility = Visibility.Visible;
 
