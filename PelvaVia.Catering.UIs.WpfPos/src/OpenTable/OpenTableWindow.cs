@@ -1057,8 +1057,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 				{
 					if (item != null)
 					{
-						bool flag = (bool)item.IsChecked;
-						if (flag)
+						if ((bool)item.IsChecked)
 						{
 							GetBuffetstandardClass gbClassTmp = item.Tag as GetBuffetstandardClass;
 							mealmarkdishesClsTmpNew(true);
