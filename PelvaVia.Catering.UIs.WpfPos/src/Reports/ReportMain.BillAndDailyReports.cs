@@ -154,8 +154,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				{
 					foreach (BillReportPayment payment in bill.paymentList)
 					{
-						var tmp = this.brb;
-						tmp.payment = tmp.payment + payment.pmname + ",";
+						this.brb.payment = this.brb.payment + payment.pmname + ",";
 					}
 					if (this.brb.payment.EndsWith(","))
 					{
