@@ -248,12 +248,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			string code = "";
 			BusinessDailyReturnsModel model = null;
 			IPageWaiting pageWaiting = new PageWaitingService().CreateReportPageWaiting();
-			bool flags = true;
-			// Closing the wait dialog by hand clears flags, so the worker does not close it a
+			bool isContinue = true;
+			// Closing the wait dialog by hand clears isContinue, so the worker does not close it a
 			// second time. It also sets the result to an "empty result" error.
 			pageWaiting.CloseEvent += delegate(object s, EventArgs e)
 			{
-				flags = false;
+				isContinue = false;
 				model = new BusinessDailyReturnsModel
 				{
 					code = "-1",
@@ -265,7 +265,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				model = this.reportService.GetBusinessIncome(businessReq, false);
 				base.Dispatcher.Invoke(new Action(delegate
 				{
-					if (flags && pageWaiting != null)
+					if (isContinue && pageWaiting != null)
 					{
 						pageWaiting._Close();
 					}
@@ -659,11 +659,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 		{
 			ApiModel<getReports> model = null;
 			IPageWaiting pageWaiting = new PageWaitingService().CreateReportPageWaiting();
-			bool flags = true;
+			bool isContinue = true;
 			// Closing the dialog by hand sets an error result, which ends in the error box below.
 			pageWaiting.CloseEvent += delegate(object s, EventArgs e)
 			{
-				flags = false;
+				isContinue = false;
 				model = new ApiModel<getReports>
 				{
 					code = "-1",
@@ -675,7 +675,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				model = this.reportService.GetSaleReport(req, false);
 				base.Dispatcher.Invoke(new Action(delegate
 				{
-					if (flags && pageWaiting != null)
+					if (isContinue && pageWaiting != null)
 					{
 						pageWaiting._Close();
 					}
