@@ -714,7 +714,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                                 Label lbl_00 = new Label()
                                 {
                                     Content = backDishModel.dishname,
-                                    FontSize = Convert.ToDouble(152 * GlobalVariable.Rates),
+                                    FontSize = 152 * GlobalVariable.Rates,
                                     Foreground = ImgConverHelper.ChangeBrush("000000"),
                                     Width = 95
                                 };
@@ -722,7 +722,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                                 Label lbl_visit = new Label()
                                 {
                                     Content = String.Format("{0:F}", ls_srrti_Tag_lsbackDish.visit),
-                                    FontSize = Convert.ToDouble(152 * GlobalVariable.Rates),
+                                    FontSize = 152 * GlobalVariable.Rates,
                                     Foreground = ImgConverHelper.ChangeBrush("000000"),
                                     Width = 93,
                                     Margin = new Thickness(1, 1, 56, 1),
@@ -757,14 +757,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                                 Label lbl_00 = new Label()
                                 {
                                     Content = ls_backDish.dishname,
-                                    FontSize = Convert.ToDouble(152 * GlobalVariable.Rates),
+                                    FontSize = 152 * GlobalVariable.Rates,
                                     Foreground = ImgConverHelper.ChangeBrush("000000"),
                                     Width = 100
                                 };
                                 Label lbl_visit = new Label()
                                 {
                                     Content = ls_backDish.visit,
-                                    FontSize = Convert.ToDouble(152 * GlobalVariable.Rates),
+                                    FontSize = 152 * GlobalVariable.Rates,
                                     Foreground = ImgConverHelper.ChangeBrush("000000"),
                                     Width = 108,
                                     Margin = new Thickness(1, 1, 56, 1),
@@ -889,14 +889,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                                 Label lbl_00 = new Label()
                                 {
                                     Content = logsDishModel.dishname,
-                                    FontSize = Convert.ToDouble(152 * GlobalVariable.Rates),
+                                    FontSize = 152 * GlobalVariable.Rates,
                                     Foreground = ImgConverHelper.ChangeBrush("000000"),
                                     Width = 95
                                 };
                                 Label lbl_visit = new Label()
                                 {
                                     Content = String.Format("{0:F}", ls_srrti_Tag_lsbackDish.sl),
-                                    FontSize = Convert.ToDouble(152 * GlobalVariable.Rates),
+                                    FontSize = 152 * GlobalVariable.Rates,
                                     Foreground = ImgConverHelper.ChangeBrush("000000"),
                                     Width = 93,
                                     Margin = new Thickness(1, 1, 56, 1),
@@ -934,14 +934,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                                 Label lbl_00 = new Label()
                                 {
                                     Content = logsDishModel.dishname,
-                                    FontSize = Convert.ToDouble(152 * GlobalVariable.Rates),
+                                    FontSize = 152 * GlobalVariable.Rates,
                                     Foreground = ImgConverHelper.ChangeBrush("000000"),
                                     Width = 100
                                 };
                                 Label lbl_visit = new Label()
                                 {
                                     Content = ls_srrti_Tag_lsbackDish.sl,
-                                    FontSize = Convert.ToDouble(152 * GlobalVariable.Rates),
+                                    FontSize = 152 * GlobalVariable.Rates,
                                     Foreground = ImgConverHelper.ChangeBrush("000000"),
                                     Width = 108,
                                     Margin = new Thickness(1, 1, 56, 1),

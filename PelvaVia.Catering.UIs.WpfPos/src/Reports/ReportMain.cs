@@ -171,7 +171,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             // 60, rounded down. For example, ScreenH 1080 gives a height of 950 and a page size of
             // 15.
             double ths = bd_djbg.Height / 60;
-            pagesize_djbg = Convert.ToInt32(Math.Floor(Convert.ToDouble(ths)));
+            pagesize_djbg = Convert.ToInt32(Math.Floor(ths));
             // The page label reads "0/0" when there are no rows, otherwise "1/n", because paging
             // always restarts at the first page.
             int c = count_djbg == 0 ? 0 : pageindex_djbg + 1;
@@ -377,7 +377,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             // Same paging as the level-change report: 60 pixels per row, page size rounded down,
             // and page count by ceiling division.
             double ths = bd_dyrz.Height / 60;
-            pagesize_dyrz = Convert.ToInt32(Math.Floor(Convert.ToDouble(ths)));
+            pagesize_dyrz = Convert.ToInt32(Math.Floor(ths));
             int c = count_dyrz == 0 ? 0 : pageindex_dyrz + 1;
             pagecount_dyrz = (this.count_dyrz % pagesize_dyrz == 0 ? this.count_dyrz / pagesize_dyrz : this.count_dyrz / pagesize_dyrz + 1);
             lbl_pageShow.Content = string.Format("{0}/{1}", c, pagecount_dyrz);
