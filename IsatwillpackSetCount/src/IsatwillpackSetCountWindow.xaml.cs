@@ -107,36 +107,36 @@ namespace IsatwillpackSetCount
 
         private void Calculator1_NumClick(object sender, CalculatorArgs e)
         {
-            int num1;
+            int caret;
             string s = e.Num;
             if (string.IsNullOrEmpty(s)) return;
             switch (e.KeyType)
             {
                 case CalculatorKeyType.Num:
                 case CalculatorKeyType.Point:
-                    num1 = txtValue.SelectionStart;
+                    caret = txtValue.SelectionStart;
                     // The key text replaces the current selection, or is inserted at the caret
                     // when nothing is selected; the validation in TxtValue_TextChanged then runs
                     // on the result.
-                    txtValue.Text = txtValue.Text.Substring(0, num1) + s + txtValue.Text.Substring(num1 + txtValue.SelectedText.Length);
+                    txtValue.Text = txtValue.Text.Substring(0, caret) + s + txtValue.Text.Substring(caret + txtValue.SelectedText.Length);
                     // The "00" key inserts two characters, so the caret moves by two.
                     if (s == "00")
-                        num1 += 2;
+                        caret += 2;
                     else
-                        num1++;
+                        caret++;
                     txtValue.Focus();
-                    txtValue.Select(num1, 0);
+                    txtValue.Select(caret, 0);
                     break;
                 case CalculatorKeyType.Delete:
-                    num1 = txtValue.SelectionStart;
+                    caret = txtValue.SelectionStart;
                     // With a selection, only the selection is removed; otherwise the character
                     // before the caret is, and nothing happens at position 0.
-                    int num2 = txtValue.SelectedText.Length > 0 ? num1 : num1 - 1;
-                    if (num1 > 0 || txtValue.SelectedText.Length > 0)
+                    int deleteFrom = txtValue.SelectedText.Length > 0 ? caret : caret - 1;
+                    if (caret > 0 || txtValue.SelectedText.Length > 0)
                     {
-                        txtValue.Text = txtValue.Text.Substring(0, num2) + txtValue.Text.Substring(num1 + txtValue.SelectedText.Length);
+                        txtValue.Text = txtValue.Text.Substring(0, deleteFrom) + txtValue.Text.Substring(caret + txtValue.SelectedText.Length);
                         txtValue.Focus();
-                        txtValue.Select(num2, 0);
+                        txtValue.Select(deleteFrom, 0);
                     }
                     break;
                 case CalculatorKeyType.DeleteAll:
