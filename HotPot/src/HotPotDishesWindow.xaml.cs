@@ -299,7 +299,7 @@ namespace HotPot
         /// <param name="e"></param>
         void lbMoreClick(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -380,7 +380,7 @@ namespace HotPot
         /// <param name="e"></param>
         private void quxiao_Click(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -400,7 +400,7 @@ namespace HotPot
         /// <param name="e"></param>
         private void queding_Click(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -559,7 +559,7 @@ namespace HotPot
         /// <param name="e"></param>
         private void txtbBz_MouseDown(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -807,7 +807,7 @@ namespace HotPot
 
         private void btnUp_Click(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -819,7 +819,7 @@ namespace HotPot
 
         private void btnDown_Click(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -837,7 +837,7 @@ namespace HotPot
         /// <param name="e"></param>
         void DishesCtl_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -1310,7 +1310,7 @@ namespace HotPot
         /// <param name="e"></param>
         void OrderEdit_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -1383,7 +1383,7 @@ namespace HotPot
         /// <param name="e"></param>
         void OrderEditTxtbJia_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -1431,7 +1431,7 @@ namespace HotPot
         /// <param name="e"></param>
         void OrderEditTxtbJian_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }
@@ -1586,7 +1586,7 @@ namespace HotPot
         /// <param name="e"></param>
         static void PreviewMouseDownVoid(object sender, RoutedEventArgs e)
         {
-            if ((object)e != null)
+            if (e != null)
             {
                 e.Handled = true;
             }

@@ -179,7 +179,7 @@ namespace HotPot
                                 }
                                 else
                                 {
-                                    weightCount = ((double)Convert.ToDouble(unitno) / (double)num) * 2;
+                                    weightCount = (Convert.ToDouble(unitno) / (double)num) * 2;
                                 }
                             }
                             else
@@ -274,13 +274,11 @@ namespace HotPot
                 DictionaryModel apimodel = new BasicDataService().GetDictionaryData(get, isBlock: true);
                 if (apimodel != null && apimodel.code == "0")
                     return new Tuple<List<dictionary>, List<dictionaryTypeClass>>(apimodel.list, apimodel.remarkTypeList);
-                // The cast to object keeps the concatenation working when msg is null, which
-                // writes an empty message.
-                this.WriteLog("hotpotService,", "RemarkLoad出错:" + (object)apimodel?.msg);
+                this.WriteLog("hotpotService,", "RemarkLoad出错:" + apimodel?.msg);
             }
             catch (Exception e)
             {
-                this.WriteLog("hotpotService,", "RemarkLoad出错:" + e.Source + (object)e.InnerException + e.Message + e.StackTrace);
+                this.WriteLog("hotpotService,", "RemarkLoad出错:" + e.Source + e.InnerException + e.Message + e.StackTrace);
             }
             return new Tuple<List<dictionary>, List<dictionaryTypeClass>>(new List<dictionary>(), new List<dictionaryTypeClass>());
         }
