@@ -605,8 +605,7 @@ namespace HotPot
                 DengJiaoFlag = dengJiaosFlag;
                 remarkTemporary = remarksTmp;
             };
-            bool rs = dishesPackRemarksWindow.ShowDialog().Value;
-            return rs;
+            return dishesPackRemarksWindow.ShowDialog().Value;
         }
 
 

@@ -27,8 +27,7 @@ namespace MemberDealMutual
                 // Posts the request to the "dealMutual" endpoint. Any exception is caught and
                 // turned into a null result, so callers must handle null instead of catching
                 // errors.
-                GatewayModel<MemberDealMutualRule> results = Get<GatewayModel<MemberDealMutualRule>>(posGetOperatorInfoUrl, "dealMutual", pms, "post", isBlock, "utf-8", false, false);
-                return results;
+                return Get<GatewayModel<MemberDealMutualRule>>(posGetOperatorInfoUrl, "dealMutual", pms, "post", isBlock, "utf-8", false, false);
             }
             catch
             {

@@ -25,8 +25,7 @@ namespace MobilePayAndMember
                 string APIUrl = GetApiUrl(ApiURL, Public.ServerIP);
                 // The action name and the "post" verb pick the provider; isBlock is passed through
                 // unchanged to Get.
-                PayCenterClassModel models = Get<PayCenterClassModel>(APIUrl, "payCenterAuthcodetoopenid", atr, "post", isBlock);
-                return models;
+                return Get<PayCenterClassModel>(APIUrl, "payCenterAuthcodetoopenid", atr, "post", isBlock);
             }
             catch
             {
@@ -48,8 +47,7 @@ namespace MobilePayAndMember
                 string APIUrl = GetApiUrl(ApiURL, Public.ServerIP);
                 // This provider answers with openid and sub_openid as direct fields of the reply,
                 // not inside a bizData string.
-                WXClassModel wmodels = Get<WXClassModel>(APIUrl, "wx.authcodetoopenid", atr, "post", isBlock);
-                return wmodels;
+                return Get<WXClassModel>(APIUrl, "wx.authcodetoopenid", atr, "post", isBlock);
             }
             catch
             {

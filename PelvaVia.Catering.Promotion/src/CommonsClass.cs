@@ -102,8 +102,7 @@ namespace PelvaVia.Catering.Promotion
             if (!string.IsNullOrEmpty(jsonStr))
             {
                 object result = string.Empty;
-                JObject obj = (JObject)JsonConvert.DeserializeObject(jsonStr);
-                return obj;
+                return (JObject)JsonConvert.DeserializeObject(jsonStr);
             }
             return null;
         }

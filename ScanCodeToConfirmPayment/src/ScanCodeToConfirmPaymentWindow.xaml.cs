@@ -192,8 +192,7 @@ namespace ScanCodeToConfirmPayment
                 payConfirmTableClass payConfirmTableState_test = new payConfirmTableClass();
                 payConfirmTableState_test.isConfirmed = isConfirmedTmp;
 
-                List<TableStatusReturnClass> result = new InterfaceService().GetPayConfirmTableList<TableStatusReturnClass>(payConfirmTableState_test);
-                return result;
+                return new InterfaceService().GetPayConfirmTableList<TableStatusReturnClass>(payConfirmTableState_test);
             }
             catch
             {

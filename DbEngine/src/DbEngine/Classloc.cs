@@ -12,8 +12,7 @@ namespace DbEngine
             JsonSerializer serializer = new JsonSerializer(); ;
             StringReader sr = new StringReader(json);
             object o = serializer.Deserialize(new JsonTextReader(sr), typeof(T));
-            T t = o as T;
-            return t;
+            return o as T;
         }
 
         public static List<T> DeserializeJsonToList<T>(string json) where T : class
@@ -21,14 +20,12 @@ namespace DbEngine
             JsonSerializer serializer = new JsonSerializer();
             StringReader sr = new StringReader(json);
             object o = serializer.Deserialize(new JsonTextReader(sr), typeof(List<T>));
-            List<T> list = o as List<T>;
-            return list;
+            return o as List<T>;
         }
 
         public static T DeserializeAnonymousType<T>(string json, T anonymousTypeObject)
         {
-            T t = JsonConvert.DeserializeAnonymousType(json, anonymousTypeObject);
-            return t;
+            return JsonConvert.DeserializeAnonymousType(json, anonymousTypeObject);
         }
     }
 }

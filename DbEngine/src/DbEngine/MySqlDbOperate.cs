@@ -150,8 +150,7 @@ namespace DbEngine
                 // Going through ToString accepts any numeric type the server returns, e.g. a COUNT
                 // of 12 gives 12. DBNull gives an empty string, which fails to convert and yields
                 // 0, as does a value above Int32.MaxValue.
-                int cnt = Convert.ToInt32(obj.ToString());
-                return cnt;
+                return Convert.ToInt32(obj.ToString());
             }
             catch
             {

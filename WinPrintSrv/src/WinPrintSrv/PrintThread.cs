@@ -1161,8 +1161,7 @@ namespace WinPrintSrv
         /// <returns></returns>
         private bool CanPrintData(string aDishTypeFilter, string aDishNo, string aDishSortField)
         {
-            bool bRet = true;
-            return bRet;
+            return true;
         }
         /// <summary>
         /// 主菜式是否有明细菜品可以打印
@@ -1204,8 +1203,7 @@ namespace WinPrintSrv
 
         private string GetDishTypeIDFromDishNo(string dishNo, string aDishSortField)
         {
-            string tmpID = string.Empty;
-            return tmpID;
+            return string.Empty;
         }
 
         /// <summary>
