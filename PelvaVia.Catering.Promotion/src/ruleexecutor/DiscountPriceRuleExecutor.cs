@@ -30,7 +30,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 			List<DishesBean> promoDishes = new List<DishesBean>();
 			// Any rule type other than the two handled here leaves every total at zero and returns
 			// an empty promo list.
-			if (ruleData.getType().Equals("by_qty"))
+			if (ruleData.getType().Equals(EXEC_TYPE_PER))
 			{
 				string dishesno;
 				foreach (Dictionary<string, double> dictionary in matchedInfo.getMatchedItems())
@@ -87,7 +87,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 					}
 				}
 			}
-			else if (ruleData.getType().Equals("by_subtotal"))
+			else if (ruleData.getType().Equals(EXEC_TYPE_TOTAL))
 			{
 				string dishesno;
 				double orgPrice = 0.0;

@@ -28,7 +28,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 			double promoTotalPrice = 0.0;
 			double takenNum = 0.0;
 			List<DishesBean> promoDishes = new List<DishesBean>();
-			if (ruleData.getType().Equals("by_qty"))
+			if (ruleData.getType().Equals(EXEC_TYPE_PER))
 			{
 				string dishesno;
 				foreach (Dictionary<string, double> dictionary in matchedInfo.getMatchedItems())
@@ -78,7 +78,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 					}
 				}
 			}
-			else if (ruleData.getType().Equals("by_subtotal"))
+			else if (ruleData.getType().Equals(EXEC_TYPE_TOTAL))
 			{
 				string dishesno;
 				double orgPrice = 0.0;

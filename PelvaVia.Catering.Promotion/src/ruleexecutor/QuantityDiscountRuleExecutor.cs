@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PelvaVia.Catering.Promotion.bean;
 using PelvaVia.Catering.Promotion.bean.ruledata;
+using PelvaVia.Catering.Promotion.trigger;
 using PelvaVia.Catering.Promotion.utils;
 namespace PelvaVia.Catering.Promotion.ruleexecutor
 {
@@ -122,7 +123,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 			{
 				NumberRuleDataBean item = rule as NumberRuleDataBean;
 				double promoNumPerRule = double.Parse(item.getNum());
-				if ((promoDishes.Count > 0 || promoDiscountPrice > 0.0) && promotionInfo.getTrigger_mode() != 3)
+				if ((promoDishes.Count > 0 || promoDiscountPrice > 0.0) && promotionInfo.getTrigger_mode() != TriggerConst.MODE_REPEAT_BY_PROMOTION)
 				{
 					break;
 				}
@@ -144,7 +145,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 							break;
 						}
 					}
-					if (flagCanEnoughTimes == 0.0 || ((promoDishes.Count > 0 || promoDiscountPrice > 0.0) && promotionInfo.getTrigger_mode() != 3))
+					if (flagCanEnoughTimes == 0.0 || ((promoDishes.Count > 0 || promoDiscountPrice > 0.0) && promotionInfo.getTrigger_mode() != TriggerConst.MODE_REPEAT_BY_PROMOTION))
 					{
 						break;
 					}
@@ -201,7 +202,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 							takenNum += _takenNum;
 							switch (ruleData.getType())
 							{
-								case "fixed_price":
+								case EXEC_TYPE_FIXED_PRICE:
 									{
 										DishesBean fixedDish = promoDate;
 										double fixedPrice = ((promoDiscountPriceAfterRule >= bean.getOrgprice()) ? bean.getOrgprice() : promoDiscountPriceAfterRule);
@@ -211,7 +212,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 										promoDate.setPromoDiscount(bean.getOrgprice().ToString().mul($"{_takenNum}").sub(promoDate.getPromoPrice()));
 										break;
 									}
-								case "discount_price":
+								case EXEC_TYPE_DISCOUNT_PRICE:
 									{
 										// A discount_price amount is taken off the whole slice,
 										// not per unit, and is capped at the slice's original
@@ -225,7 +226,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 										promoDate.setPromoDiscount(promoDiscountPriceAfterRule);
 										break;
 									}
-								case "percentage_off":
+								case EXEC_TYPE_PERCENTAGE_OFF:
 									promoDate.setPromoPrice(bean.getOrgprice().ToString().mul($"{_takenNum}").mul(item.getPrice().mul("0.01")));
 									promoDate.setPromoDiscount(bean.getOrgprice().ToString().mul($"{_takenNum}").sub(promoDate.getPromoPrice()));
 									break;

@@ -12,15 +12,15 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 			string type = promotionInfo.getType();
 			switch (type)
 			{
-				case "amount_discount":
+				case RuleExecutorKeys.EXEC_AMOUNT_DISCOUNT:
 					return new QuantityDiscountRuleExecutor<T>(promotionInfo);
-				case "fixed_price":
+				case RuleExecutorKeys.EXEC_FIXED_PRICE:
 					return new FixedPriceRuleExecutor<T>(promotionInfo);
-				case "percentage_off":
+				case RuleExecutorKeys.EXEC_PERCENTAGE_OFF:
 					return new PercentageOffRuleExecutor<T>(promotionInfo);
-				case "discount_price":
+				case RuleExecutorKeys.EXEC_DISCOUNT_PRICE:
 					return new DiscountPriceRuleExecutor<T>(promotionInfo);
-				case "increase_buy":
+				case RuleExecutorKeys.EXEC_INCREASE_BUY:
 					return new IncreaseBuyRuleExecutor<T>(promotionInfo);
 				default:
 					// Unknown types throw instead of returning null.
