@@ -275,25 +275,25 @@ namespace BackCheckout
                 logModelResult = JsonConvert.SerializeObject(result);
             }
             WriteLog("接口返回信息" + logModelResult);
-            bool flag = false;
+            bool succeeded = false;
 
             // A non-zero code that appears in codeArray still counts as success, so the window
             // closes; any other non-zero code counts as failure.
             if (((ApiModel)result).code != "0" && BackCheckOutService.codeArray.Contains(((ApiModel)result).code))
             {
-                flag = true;
+                succeeded = true;
             }
             else if (((ApiModel)result).code != "0")
             {
-                flag = false;
+                succeeded = false;
             }
             else if (((ApiModel)result).code == "0")
             {
-                flag = true;
+                succeeded = true;
             }
 
 
-            // With refunds enabled, the void step runs after the checkout whatever flag is, and
+            // With refunds enabled, the void step runs after the checkout whatever succeeded is, and
             // its messages are shown before any failure reminder.
             if (Public.closeaccountsrefuntBool == 1)
             {
@@ -342,12 +342,12 @@ namespace BackCheckout
 
             // On failure the server's message is shown, and returning false keeps the reason
             // dialog open.
-            if (flag == false)
+            if (succeeded == false)
             {
                 Window MsgWindow1 = new SimpleReminder(((ApiModel)result)?.msg, 3);
                 MsgWindow1.ShowDialog();
             }
-            return flag;
+            return succeeded;
         }
         #endregion
         #region 授权

@@ -64,7 +64,7 @@ namespace HotPot
         /// <returns></returns>
         public bool CheckBarcodeBool(string barcode)
         {
-            var flag = false;
+            var isHotPotBarcode = false;
             // Only 13-digit codes starting 20 to 29 are accepted. Characters after the prefix are
             // not checked to be digits.
             if (barcode.Length == 13)
@@ -82,11 +82,11 @@ namespace HotPot
                     case "27":
                     case "28":
                     case "29":
-                        flag = true;
+                        isHotPotBarcode = true;
                         break;
                 }
             }
-            return flag;
+            return isHotPotBarcode;
         }
         #endregion
 

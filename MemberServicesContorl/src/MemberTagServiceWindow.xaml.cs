@@ -338,7 +338,7 @@ namespace MemberServicesContorl
             // The text's Tag carries the card number used for the account lookup.
             string cardNo = ((TextBlock)sender).Tag.ToString();
 
-            bool flag=false;
+            bool accountChosen=false;
             UserAccountInfo userinfo = null;
 
             try
@@ -362,20 +362,20 @@ namespace MemberServicesContorl
                     emss.Topmost = true;
                     emss.ShowInTaskbar = false;
 
-                    // flag is set only when the selection dialog returns true. userinfo comes from
+                    // accountChosen is set only when the selection dialog returns true. userinfo comes from
                     // MemberSelectEvent, which fires before the dialog closes.
                     if ((bool)emss.ShowDialog())
                     {
-                        flag = true;
+                        accountChosen = true;
                     }
                 }
                 else
                 {
-                    flag = true;
+                    accountChosen = true;
                     userinfo = myMemInfo[0];
                 }
 
-                if (flag)
+                if (accountChosen)
                 {
                     // The list is reduced to the single chosen account before it is handed to the
                     // label plugin.

@@ -537,18 +537,18 @@ namespace PelvaVia.Catering.FastFood
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
             if (e != null) e.Handled = true;
-            bool flag = false;
+            bool anyDishCounted = false;
             // Confirm needs at least one dish with a count above 0. Otherwise a toast is shown and
             // the dialog stays open.
             foreach (var item in BuyAgainShowCls.selectDishes)
             {
                 if (item.dishe.count > 0)
                 {
-                    flag = true;
+                    anyDishCounted = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!anyDishCounted)
             {
                 ToastControlsClass.makeText(SVDiscount, Application.Current.TryFindResource("str_Pleasechooseadish1").ToString()).show();
                 return;
