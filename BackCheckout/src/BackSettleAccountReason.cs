@@ -279,15 +279,15 @@ namespace BackCheckout
 
             // A non-zero code that appears in codeArray still counts as success, so the window
             // closes; any other non-zero code counts as failure.
-            if (((ApiModel)result).code != "0" && BackCheckOutService.codeArray.Contains(((ApiModel)result).code))
+            if (result.code != "0" && BackCheckOutService.codeArray.Contains(result.code))
             {
                 succeeded = true;
             }
-            else if (((ApiModel)result).code != "0")
+            else if (result.code != "0")
             {
                 succeeded = false;
             }
-            else if (((ApiModel)result).code == "0")
+            else if (result.code == "0")
             {
                 succeeded = true;
             }
@@ -332,7 +332,7 @@ namespace BackCheckout
                 bool reflag = false;
                 // Without refunds, getCodeAddPmname fills listMsg from the response code, and its
                 // return value decides whether the detail dialog is needed.
-                reflag = new BackCheckOutService().getCodeAddPmname(listMsg, reflag, ((ApiModel)result).code);
+                reflag = new BackCheckOutService().getCodeAddPmname(listMsg, reflag, result.code);
                 if (listMsg.Count > 0 || reflag == false)
                 {
                     new BackSettleAccountMsg(listMsg, reflag) { Topmost = true, ShowInTaskbar = false }.ShowDialog();
@@ -344,7 +344,7 @@ namespace BackCheckout
             // dialog open.
             if (succeeded == false)
             {
-                Window MsgWindow1 = new SimpleReminder(((ApiModel)result)?.msg, 3);
+                Window MsgWindow1 = new SimpleReminder(result?.msg, 3);
                 MsgWindow1.ShowDialog();
             }
             return succeeded;
