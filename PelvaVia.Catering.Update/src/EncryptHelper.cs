@@ -11,7 +11,7 @@ namespace PelvaVia.Catering.Update
     public static class EncryptHelper
     {
         /// <summary>
-        /// Key shared with whatever writes jdbc.properties; the first commit names none, so this is a
+        /// Key shared with whatever writes jdbc.properties; the code names none, so this is a
         /// placeholder that both sides set alike.
         /// </summary>
         private const string DesKey = "CHANGEME";

@@ -1,5 +1,5 @@
 // Stands for the driver of the table-calling device (呼叫器 / pager, brands and types set in the
-// back office: getCallingDeviceClass), whose serial protocol is not in the first commit. The
+// back office: getCallingDeviceClass), whose serial protocol is not shipped with this code. The
 // device sits on the one serial port PelvaVia.Catering.Commons.ComPortClass opens; this stand-in
 // checks that port and records each table it was asked to call.
 using PelvaVia.Catering.Models.Returns;

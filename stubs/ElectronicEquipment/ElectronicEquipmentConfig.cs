@@ -1,4 +1,4 @@
-// Stand-in for the settings holder of the device library ElectronicEquipment (not in the first commit):
+// Stand-in for the settings holder of the device library ElectronicEquipment (not shipped with this code):
 // the POS sets the devices' settings here at start (ServiceWindow: customer display from the GuestDisplay
 // app setting; BasicsStaticInformationClass: the fingerprint reader the server assigns to this till, which
 // it reads back). No device is attached, so the device services read none of them.
