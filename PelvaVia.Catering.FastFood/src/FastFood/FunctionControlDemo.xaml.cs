@@ -265,7 +265,7 @@ namespace PelvaVia.Catering.FastFood.FastFood
             {
                 return;
             }
-            List<Label> list = new List<Label>();
+            List<Label> newLabels = new List<Label>();
             foreach (var lb in selectLabel)
             {
                 // Split returns null for a single cell. For a merged cell it adds data for the
@@ -298,13 +298,13 @@ namespace PelvaVia.Catering.FastFood.FastFood
                             // already added. Both match the removal below, so both are dropped if
                             // they fall inside the rectangle.
                             configDataTemp.data.Add(getDefaultConfigData(pageIndex, item.row, item.col));
-                            list.Add(newLb);
+                            newLabels.Add(newLb);
                         }
                     }
                 }
             }
             // Selecting the new labels makes sure the removal pass below can see them.
-            foreach (var lb in list)
+            foreach (var lb in newLabels)
             {
                 SelectLabelBorder(lb);
             }
@@ -372,11 +372,11 @@ namespace PelvaVia.Catering.FastFood.FastFood
         {
             // The file path is fixed under the app base directory. WriteAllText throws if the
             // Config/User folder does not exist.
-            string str = Newtonsoft.Json.JsonConvert.SerializeObject(configDataTemp);
-            System.IO.File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "/Config/User/FunctionControlConfig.json", str);
+            string configJson = Newtonsoft.Json.JsonConvert.SerializeObject(configDataTemp);
+            System.IO.File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "/Config/User/FunctionControlConfig.json", configJson);
             // Reading back from the JSON gives Public its own copy, so later edits to
             // configDataTemp do not leak into it before the next Save.
-            Public.functionContolConfig = Newtonsoft.Json.JsonConvert.DeserializeObject<FunctionControlConfigViewModel>(str);
+            Public.functionContolConfig = Newtonsoft.Json.JsonConvert.DeserializeObject<FunctionControlConfigViewModel>(configJson);
             // This always returns 1. A write failure shows up as an exception, not as 0.
             return 1;
         }
@@ -709,10 +709,10 @@ namespace PelvaVia.Catering.FastFood.FastFood
                 pageIndex = 1;
             }
             gdMain.Children.Clear();
-            var list = configDataTemp.data.Where(s => s.page == pageIndex).ToList();
-            if (list != null && list.Count > 0)
+            var pageItems = configDataTemp.data.Where(s => s.page == pageIndex).ToList();
+            if (pageItems != null && pageItems.Count > 0)
             {
-                foreach (var item in list)
+                foreach (var item in pageItems)
                 {
                     string viewName = "";
                     if (string.IsNullOrEmpty(item.viewName))
@@ -773,7 +773,7 @@ namespace PelvaVia.Catering.FastFood.FastFood
                     Grid.SetColumnSpan(lb, item.colSpan);
                 }
                 // The pager is built only when the current page has at least one cell, because it
-                // sits inside the list check.
+                // sits inside the pageItems check.
                 if (configDataTemp.page > 1)
                 {
                     //上一页下一页按钮
