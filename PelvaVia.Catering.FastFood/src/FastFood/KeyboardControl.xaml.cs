@@ -66,10 +66,10 @@ namespace PelvaVia.Catering.FastFood.FastFood
                 }
 
                 string tag = label.Tag.ToString();
-                int num=0;
+                int digit=0;
                 // Any tag that does not match one of the checks is reported as a Num key.
                 CalculatorKeyType keyType = CalculatorKeyType.Num;
-                if (int.TryParse(tag, out num))
+                if (int.TryParse(tag, out digit))
                 {
                     keyType = CalculatorKeyType.Num;
                 }

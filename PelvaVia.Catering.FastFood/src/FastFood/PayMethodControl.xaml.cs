@@ -187,7 +187,7 @@ namespace PelvaVia.Catering.FastFood.FastFood
             }
         }
 
-        private void payMentAddVoid(int lbIndex, int i, int j, bool flag)
+        private void payMentAddVoid(int lbIndex, int i, int j, bool hasPayment)
         {
 
 
@@ -200,7 +200,7 @@ namespace PelvaVia.Catering.FastFood.FastFood
             {
                 rad.PreviewKeyDown += LbMore_PreviewKeyDown;
             }
-            if (flag)
+            if (hasPayment)
             {
                 rad.Content = paylist[lbIndex].pmname;
                 rad.Tag = paylist[lbIndex];

@@ -250,8 +250,8 @@ namespace PelvaVia.Catering.FastFood.FastFoodControl
         /// <param name="lbIndex"></param>
         /// <param name="i"></param>
         /// <param name="j"></param>
-        /// <param name="flag"></param>
-        private void payMentAddVoid(int lbIndex, int i, int j, bool flag)
+        /// <param name="hasPayment"></param>
+        private void payMentAddVoid(int lbIndex, int i, int j, bool hasPayment)
         {
             try
             {
@@ -264,7 +264,7 @@ namespace PelvaVia.Catering.FastFood.FastFoodControl
                     rad.PreviewKeyDown += Rad_PreviewKeyDown;
                 }
                 rad.Style = (Style)this.FindResource("rabtn_KCPayMentStyle");
-                if (flag)
+                if (hasPayment)
                 {
                     rad.Content = paylist[lbIndex].pmname;
                     rad.Tag = paylist[lbIndex];
