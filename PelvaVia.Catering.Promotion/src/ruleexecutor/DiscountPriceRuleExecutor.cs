@@ -60,7 +60,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						// The rule price is in fen, so multiplying by 0.01 gives yuan. Example:
 						// 500 becomes 5.00. It is then clamped to 0 to orgprice, so a unit is
 						// never discounted below zero.
-						double ruleDiscountPrice = ((object)ruleData.getRuleData()[0] as NumberRuleDataBean).getPrice().mul("0.01");
+						double ruleDiscountPrice = (ruleData.getRuleData()[0] as NumberRuleDataBean).getPrice().mul("0.01");
 						if (ruleDiscountPrice > dishesBean.getOrgprice())
 						{
 							ruleDiscountPrice = dishesBean.getOrgprice();
@@ -119,7 +119,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
                 // One discount applies per matched set. Example: 1000 fen with matchedTimes 2
                 // gives 20.00 off. It is capped at the matched subtotal, so the promo total never
                 // goes negative.
-                promoDiscountPrice = ((object)ruleData.getRuleData()[0] as NumberRuleDataBean).getPrice().mul("0.01");
+                promoDiscountPrice = (ruleData.getRuleData()[0] as NumberRuleDataBean).getPrice().mul("0.01");
                 promoDiscountPrice = promoDiscountPrice.mul(matchedInfo.getMatchedTimes());
 				if (promoDiscountPrice > orgPrice)
 				{

@@ -57,7 +57,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						// Converts the rule price from fen to yuan and clamps it to 0 to orgprice.
 						// It becomes the unit promo price, and orgprice minus it is the unit
 						// discount.
-						double ruleDiscountPrice = double.Parse(((object)ruleData.getRuleData()[0] as NumberRuleDataBean).getPrice()).mul(0.01);
+						double ruleDiscountPrice = double.Parse((ruleData.getRuleData()[0] as NumberRuleDataBean).getPrice()).mul(0.01);
 						if (ruleDiscountPrice < 0.0)
 						{
 							ruleDiscountPrice = 0.0;
@@ -110,7 +110,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 				// The fixed price applies per matched set and is capped at the matched subtotal.
 				// Example: 3000 fen times 2 sets is 60.00, and with a subtotal of 50.00 it stays
 				// 50.00.
-				promoTotalPrice = ((object)ruleData.getRuleData()[0] as NumberRuleDataBean).getPrice().mul("0.01");
+				promoTotalPrice = (ruleData.getRuleData()[0] as NumberRuleDataBean).getPrice().mul("0.01");
 				promoTotalPrice = promoTotalPrice.mul(matchedInfo.getMatchedTimes());
 				if (promoTotalPrice > orgPrice)
 				{

@@ -60,7 +60,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 			result.setPromoTotalPrice(promoTotalPrice);
 			result.setPromoDiscountPrice(promoDiscountPrice);
 			result.setDesc(promotionInfo.getRule_name() + "(加价购)");
-			result.setPlus((object)ruleData.getRuleData() as List<IncreaseBuyRuleDataBean>);
+			result.setPlus(ruleData.getRuleData() as List<IncreaseBuyRuleDataBean>);
 			result.setPlus_num(matchedInfo.getMatchedTimes());
 			return result;
 		}

@@ -60,7 +60,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 
 			foreach (T item in ruleData.getRuleData())
 			{
-				if ((object)item is NumberRuleDataBean)
+				if (item is NumberRuleDataBean)
 				{
 					NumberRuleDataBean r = item as NumberRuleDataBean;
 					if (takenNum >= double.Parse(r.getNum()))
