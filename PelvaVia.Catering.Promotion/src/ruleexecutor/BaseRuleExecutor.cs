@@ -42,9 +42,9 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
             }
             // Caps at the matched quantity instead of the full count, and never returns less than
             // 0. For a matched 3 with 1 taken, it gives 2.
-            double num = matchedCount - dishesBean.getTakenNum() - dishesBean.getLocalTakenNum();
-            num = num > 0 ? num : 0;
-            return num;
+            double untakenNum = matchedCount - dishesBean.getTakenNum() - dishesBean.getLocalTakenNum();
+            untakenNum = untakenNum > 0 ? untakenNum : 0;
+            return untakenNum;
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 					foreach (KeyValuePair<string, double> pair in dictionary)
 					{
 						dishesno = pair.Key;
-						double num = pair.Value;
+						double matchedNum = pair.Value;
 
 						DishesBean dishesBean = getDishesItemByDishesNo(allDishes, dishesno);
 						if (dishesBean == null)
@@ -52,7 +52,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						}
 						// Takes the smaller of the matched quantity and what is still untaken on
 						// the dish. Example: 3 matched, 2 untaken, so 2 units are used.
-						double useNum = ((takenNumTemp > num) ? num : takenNumTemp);
+						double useNum = ((takenNumTemp > matchedNum) ? matchedNum : takenNumTemp);
 						takenNum += useNum;
                         DishesBean promoDish = dishesBean;
                         promoDish.setPromoNum(useNum);
@@ -96,7 +96,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 					foreach (KeyValuePair<string, double> pair in dictionary)
 					{
 						dishesno = pair.Key;
-						double num = pair.Value;
+						double matchedNum = pair.Value;
 						DishesBean dishesBean = getDishesItemByDishesNo(allDishes, dishesno);
 						if (dishesBean == null)
 						{
@@ -107,7 +107,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						{
 							continue;
 						}
-						double useNum = ((takenNumTemp > num) ? num : takenNumTemp);
+						double useNum = ((takenNumTemp > matchedNum) ? matchedNum : takenNumTemp);
 						orgPrice = orgPrice.add(dishesBean.getOrgprice().mul(useNum));
 						DishesBean promoDish = dishesBean;
 						takenNum += useNum;

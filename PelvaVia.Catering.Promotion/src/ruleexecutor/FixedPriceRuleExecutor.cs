@@ -36,7 +36,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 					foreach (KeyValuePair<string, double> pair in dictionary)
 					{
 						dishesno = pair.Key;
-						double num = pair.Value;
+						double matchedNum = pair.Value;
 
 						DishesBean dishesBean = getDishesItemByDishesNo(allDishes, dishesno);
 						if (dishesBean == null)
@@ -49,7 +49,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						{
 							continue;
 						}
-						double useNum = ((takenNumTemp > num) ? num : takenNumTemp);
+						double useNum = ((takenNumTemp > matchedNum) ? matchedNum : takenNumTemp);
 						takenNum = takenNum.add(useNum);
 						DishesBean promoDish = dishesBean;
 						promoDish.setPromoNum(useNum);
@@ -87,7 +87,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 					foreach (KeyValuePair<string, double> pair in dictionary)
 					{
 						dishesno = pair.Key;
-						double num = pair.Value;
+						double matchedNum = pair.Value;
 						DishesBean dishesBean = getDishesItemByDishesNo(allDishes, dishesno);
 						if (dishesBean == null)
 						{
@@ -98,7 +98,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 						{
 							continue;
 						}
-						double useNum = ((takenNumTemp > num) ? num : takenNumTemp);
+						double useNum = ((takenNumTemp > matchedNum) ? matchedNum : takenNumTemp);
 						orgPrice = orgPrice.add(dishesBean.getOrgprice().mul(useNum));
 						DishesBean promoDish = dishesBean;
 						takenNum += useNum;

@@ -32,14 +32,14 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 				foreach (KeyValuePair<string, double> pair in dictionary)
 				{
 					string dishesno = pair.Key;
-					double num = pair.Value;
+					double matchedNum = pair.Value;
 					DishesBean bean = getDishesItemByDishesNo(allDishes, dishesno);
 					if (bean != null)
 					{
 						double takenNumTemp = getUntakenNum(bean);
 						if (!(bean.getIsMatched() <= 0.0) && !(takenNumTemp <= 0.0))
 						{
-							double useNum = ((takenNumTemp > num) ? num : takenNumTemp);
+							double useNum = ((takenNumTemp > matchedNum) ? matchedNum : takenNumTemp);
 							DishesBean dishesBean = bean;
 							takenNum = takenNum.add(useNum);
 							// Marks the dish's whole untaken quantity as taken, not just useNum,

@@ -28,14 +28,14 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 				foreach (KeyValuePair<string, double> pair in dictionary)
 				{
 					string dishesno = pair.Key;
-					double num = pair.Value;
+					double matchedNum = pair.Value;
 					DishesBean dishesBean = getDishesItemByDishesNo(allDishes, dishesno);
 					if (dishesBean != null)
 					{
 						double takenNumTemp = getUntakenNum(dishesBean);
 						if (!(dishesBean.getIsMatched() <= 0.0) && !(takenNumTemp <= 0.0))
 						{
-							double useNum = ((takenNumTemp > num) ? num : takenNumTemp);
+							double useNum = ((takenNumTemp > matchedNum) ? matchedNum : takenNumTemp);
 							takenNum += useNum;
 							DishesBean promoDish = dishesBean;
 							promoDish.setPromoNum(useNum);

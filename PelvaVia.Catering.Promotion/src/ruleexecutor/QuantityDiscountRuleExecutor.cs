@@ -167,7 +167,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 								break;
 							}
 							string _dishno = pair.Key;
-							double num = pair.Value;
+							double matchedNum = pair.Value;
 							DishesBean bean = getDishesItemByDishesNo(allDishes, _dishno);
 							// The clone holds this slice's price and quantity. The original bean
 							// keeps a running promoNum, so the quantity still free is count minus
@@ -192,7 +192,7 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 							// Takes only what is still needed to fill the tier, limited by the
 							// units still free. Example: tier 3, 2 already matched, 5 on the line,
 							// so 1 is taken.
-							double _takenNum = ((num > promoNumPerRule - hasMatched) ? (promoNumPerRule - hasMatched) : num);
+							double _takenNum = ((matchedNum > promoNumPerRule - hasMatched) ? (promoNumPerRule - hasMatched) : matchedNum);
 							if (_takenNum > remainNum)
 							{
 								_takenNum = remainNum;
