@@ -268,7 +268,7 @@ namespace PelvaVia.Catering.Promotion
 
 		protected Boolean checkUserAuthentication(List<HighGradeCouponBean> highGradeCouponBeanList, List<HighGradeCouponBean> coupons, Boolean isCheck, double totalPrice)
 		{
-			Boolean flag = false;
+			Boolean hasUsableCoupon = false;
 			if (coupons != null && coupons.Count > 0)
 			{
 				Dictionary<string, int> pf = new Dictionary<string, int>();
@@ -300,14 +300,14 @@ namespace PelvaVia.Catering.Promotion
 								{
 									coupon.setUse_coupon_ids_count(coupon.getUse_coupon_ids_count() + 1);
 								}
-								flag = true;
+								hasUsableCoupon = true;
 								break;
 							}
 						}
 					}
 				}
 			}
-			return flag;
+			return hasUsableCoupon;
 		}
 
 		private string getErrorMsg()
