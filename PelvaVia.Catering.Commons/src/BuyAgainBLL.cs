@@ -566,14 +566,14 @@ namespace PelvaVia.Catering.Commons {
 
         //判断菜品是否有退菜
         private static bool TuiAllDishesListBool(MenuClass MenuClsTmp, List<MenuClass> tempTuiAllDishesList) {
-            Boolean flag = false;
+            Boolean hasBackDish = false;
             foreach (MenuClass tempTuiAllDish in tempTuiAllDishesList) {
                 if (MenuClsTmp.billdetailedid == tempTuiAllDish.backbilldetailedid) {
-                    flag = true;
-                    return flag;
+                    hasBackDish = true;
+                    return hasBackDish;
                 }
             }
-            return flag;
+            return hasBackDish;
         }
 
         //删除order中的退菜
@@ -784,8 +784,8 @@ namespace PelvaVia.Catering.Commons {
             {
                 if (dishesMenu.buyAgainID != null && dishesMenu.buyAgainID.Equals(buyAgainIdB))
                 {
-                    foreach (string str in dishesMenu.buyAgainA.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-                        if (!"".Equals(str)) tempList.Add(str);
+                    foreach (string buyAId in dishesMenu.buyAgainA.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                        if (!"".Equals(buyAId)) tempList.Add(buyAId);
                 }
             }
             return new BuyAgainAB(tempList, buyAgainIdB);
