@@ -390,17 +390,17 @@ namespace PelvaVia.Catering.Commons
         /// <returns></returns>
         public static List<Toppings> setToppingListTmp(List<Toppings> ToppingLisTmp)
         {
-            List<Toppings> list = new List<Toppings>();
+            List<Toppings> toppingCopies = new List<Toppings>();
             if (ToppingLisTmp != null)
             {
                 foreach (Toppings s in ToppingLisTmp)
                 {
                     // A null list gives an empty list, and every element is cloned rather than
                     // shared.
-                    list.Add((Toppings)s.Clone());
+                    toppingCopies.Add((Toppings)s.Clone());
                 }
             }
-            return list;
+            return toppingCopies;
         }
         /// <summary>
         /// 

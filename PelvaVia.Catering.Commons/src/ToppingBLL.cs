@@ -13,7 +13,7 @@ namespace PelvaVia.Catering.Commons
         /// </summary>
         public static List<Toppings> setListToppings(List<Toppings> ToppingList, double dishesCount, double EditCount)
         {
-            List<Toppings> list = new List<Toppings>();
+            List<Toppings> expandedToppings = new List<Toppings>();
             int lastTpid = 0;
             HashSet<int> expandedTpids = new HashSet<int>();
             List<Toppings> tlistTmp = new List<Toppings>();
@@ -36,13 +36,13 @@ namespace PelvaVia.Catering.Commons
                     // EditCount 3 give 4.5, so 5 copies.
                     for (int i = 0; (double)i < count; i++)
                     {
-                        list.Add(tlistTmp[index]);
+                        expandedToppings.Add(tlistTmp[index]);
                     }
                     lastTpid = tlistTmp[index].tpid;
                 }
                 index++;
             }
-            return (from t in list
+            return (from t in expandedToppings
             orderby t.order, t.tpno
             select t).ToList<Toppings>();
         }
