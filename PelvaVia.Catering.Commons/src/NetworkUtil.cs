@@ -16,21 +16,21 @@ namespace PelvaVia.Catering.Commons
         /// </summary>
         public static List<string> GetLocalIpV4HostIPList()
         {
-            List<string> list = new List<string>();
+            List<string> addresses = new List<string>();
             try
             {
                 foreach (IPAddress ip in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
                 {
                     if (ip.AddressFamily == AddressFamily.InterNetwork)
                     {
-                        list.Add(ip.ToString());
+                        addresses.Add(ip.ToString());
                     }
                 }
             }
             catch
             {
             }
-            return list;
+            return addresses;
         }
 
         /// <summary>
@@ -89,8 +89,8 @@ namespace PelvaVia.Catering.Commons
             catch
             {
             }
-            List<string> list = GetLocalIpV4HostIPList();
-            return list.Count > 0 ? list[0] : "";
+            List<string> hostAddresses = GetLocalIpV4HostIPList();
+            return hostAddresses.Count > 0 ? hostAddresses[0] : "";
         }
 
         /// <summary>

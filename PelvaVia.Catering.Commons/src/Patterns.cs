@@ -20,27 +20,27 @@ namespace PelvaVia.Catering.Commons
             Random random = new Random();
 
             //生成一个随机数   
-            int num = random.Next();
+            int randomNumber = random.Next();
 
             //把随机数转换为字符串   
-            string str = num.ToString();
+            string randomStr = randomNumber.ToString();
 
             //如果生成的随机数长度小于要求的长度，那么就在随机数的前面补0，补足长度  
-            if (str.Length > length)
+            if (randomStr.Length > length)
             {
-                // Keeps the leading digits: length 6 with num 1234567890 gives "123456".
-                str = str.Substring(0, length);
+                // Keeps the leading digits: length 6 with randomNumber 1234567890 gives "123456".
+                randomStr = randomStr.Substring(0, length);
             }
-            else if (str.Length < length)
+            else if (randomStr.Length < length)
             {
-                // Adds one "0" in front per missing character: length 6 with num 123 gives
+                // Adds one "0" in front per missing character: length 6 with randomNumber 123 gives
                 // "000123".
-                for (int i = length - str.Length; i > 0; i--)
+                for (int i = length - randomStr.Length; i > 0; i--)
                 {
-                    str = str.Insert(0, "0");
+                    randomStr = randomStr.Insert(0, "0");
                 }
             }
-            return str;
+            return randomStr;
         }
 
 
