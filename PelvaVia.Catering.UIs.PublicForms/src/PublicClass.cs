@@ -71,7 +71,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
         /// <returns></returns>
         public static List<Models.Remarks> GetRemark(List<dictionary> dlist)
         {
-            List<Models.Remarks> list = new List<Models.Remarks>();
+            List<Models.Remarks> remarkList = new List<Models.Remarks>();
             Models.Remarks Remarks = new Models.Remarks();
             for (int i = 0; i < dlist.Count; i++)
             {
@@ -80,9 +80,9 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 Remarks.dnname = dlist[i].dnname;
                 Remarks.dnno = dlist[i].dnno;
                 Remarks.remarkid = dlist[i].remarkid;
-                list.Add(Remarks);
+                remarkList.Add(Remarks);
             }
-            return list;
+            return remarkList;
         }
         #endregion
         #region 配菜分类备注
@@ -92,7 +92,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
         /// </summary>
         public static List<rcRemark> GetRcRemark(List<dictionary> dlist, bool DengJiaoBool)
         {
-            List<rcRemark> list = new List<rcRemark>();
+            List<rcRemark> remarkList = new List<rcRemark>();
             rcRemark Remarks = new rcRemark();
             for (int i = 0; i < dlist.Count; i++)
             {
@@ -103,10 +103,10 @@ namespace PelvaVia.Catering.UIs.PublicForms
                     Remarks.dnname = dlist[i].dnname;
                     Remarks.dnno = dlist[i].dnno;
                     Remarks.remarkid = 0;
-                    list.Add(Remarks);
+                    remarkList.Add(Remarks);
                 }
             }
-            return list;
+            return remarkList;
         }
         #endregion
 
@@ -175,7 +175,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
 
             string TradeNo = "";
             TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-            string str = "";
+            string tradeNoBody = "";
             // Weights for the check digit, one per position of the 22-digit body; the 19-digit
             // body uses only the first 19.
             int[] weights = new int[] { 7, 9, 10, 5, 8, 4, 2, 1, 6, 3, 7, 9, 10, 5, 8, 4, 2, 3, 5, 8, 3, 1 };
@@ -251,31 +251,31 @@ namespace PelvaVia.Catering.UIs.PublicForms
             if (payType == Models.PaymentType.AllinPayYunLU)
             {
                 // AllinPayYunLU omits the random part: 2 + 13 + 1 + 3 = 19 digits.
-                str = payType2 + Convert.ToInt64(ts.TotalSeconds * 1000).ToString() + "1" + billNo;
+                tradeNoBody = payType2 + Convert.ToInt64(ts.TotalSeconds * 1000).ToString() + "1" + billNo;
                 sq = "^\\d{19}$";
             }
             else
             {
                 // Next(100, 999) excludes 999, so the random part is always three digits from 100
                 // to 998.
-                str = payType2 + Convert.ToInt64(ts.TotalSeconds * 1000).ToString() + new Random().Next(100, 999).ToString() + "1" + billNo;
+                tradeNoBody = payType2 + Convert.ToInt64(ts.TotalSeconds * 1000).ToString() + new Random().Next(100, 999).ToString() + "1" + billNo;
             }
 
             System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(sq);
             // If the body is not all digits or has the wrong length, TradeNo stays "". Callers
             // must treat an empty result as failure.
-            if (reg.IsMatch(str))
+            if (reg.IsMatch(tradeNoBody))
             {
                 long Count = 0;
-                for (int i = 0; i < str.Length; i++)
+                for (int i = 0; i < tradeNoBody.Length; i++)
                 {
-                    Count = Count + (long.Parse(str.Substring(i, 1)) * weights[i]);
+                    Count = Count + (long.Parse(tradeNoBody.Substring(i, 1)) * weights[i]);
                 }
                 // Example: a weighted sum of 100 gives 100 % 11 = 1, and checkDigits[1] = 0, so "0" is
                 // appended.
                 long h = Count % 11;
 
-                TradeNo = str + checkDigits[h];
+                TradeNo = tradeNoBody + checkDigits[h];
             }
 
 
@@ -371,11 +371,11 @@ namespace PelvaVia.Catering.UIs.PublicForms
 
             DateTime startTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             //转换为当前时区时间，东八区的话就是北京时间 
-            DateTime dt = startTime.AddMilliseconds(time).ToLocalTime();
+            DateTime createdTime = startTime.AddMilliseconds(time).ToLocalTime();
 
 
             //判断支付时间小于本机时间
-            if (dt > DateTime.Now)
+            if (createdTime > DateTime.Now)
             {
                 return bBool = false;
             }
@@ -385,7 +385,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
             {
                 // billTime is parsed with the current culture. A trade number created before the
                 // bill was opened is rejected.
-                if (dt < DateTime.Parse(billTime))
+                if (createdTime < DateTime.Parse(billTime))
                 {
                     return bBool = false;
                 }
