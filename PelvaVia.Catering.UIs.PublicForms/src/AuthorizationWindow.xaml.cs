@@ -270,8 +270,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 tbname = authorizationNo;
             }
 
-            string num;
-            num = e.Num;
+            string num = e.Num;
             if (string.IsNullOrEmpty(num))
             {
                 return;
@@ -626,8 +625,8 @@ namespace PelvaVia.Catering.UIs.PublicForms
                 TextBox txt = sender as TextBox;
 
                 //记录键盘输入时间
-                var dt = DateTime.Now;
-                if (dt.Subtract(dtLastInputTime).TotalMilliseconds > 100 && !string.IsNullOrEmpty(txt.Text))
+                var inputTime = DateTime.Now;
+                if (inputTime.Subtract(dtLastInputTime).TotalMilliseconds > 100 && !string.IsNullOrEmpty(txt.Text))
                 {
                     txt.Text = "";
                     //拦截高速的键盘输入，过滤掉不是通过刷卡器的Text内容，并清空输入
@@ -635,7 +634,7 @@ namespace PelvaVia.Catering.UIs.PublicForms
                     e.Handled = true;
                 }
                 //记录当前键盘时间
-                dtLastInputTime = dt;
+                dtLastInputTime = inputTime;
             }
 
         }
