@@ -434,9 +434,9 @@ namespace PelvaVia.Catering.WpfControls
                     IsLine = true,
                     IsBold = true
                 });//消费总计
-                // flag records whether any discount row was added, so that only then does a line
+                // anyDiscountRow records whether any discount row was added, so that only then does a line
                 // close the discount block.
-                Boolean flag = false;
+                Boolean anyDiscountRow = false;
                 if (model.freeamount.ToString("0.00") != "0.00")//赠送金额
                 {
                     info.Add(new FinalStatementModel
@@ -445,7 +445,7 @@ namespace PelvaVia.Catering.WpfControls
                         Text2 = "",
                         Text3 = model.freeamount.ToString("0.00")
                     });
-                    flag = true;
+                    anyDiscountRow = true;
                 }
                 if (model.specialoffer.ToString("0.00") != "0.00")//特价
                 {
@@ -455,7 +455,7 @@ namespace PelvaVia.Catering.WpfControls
                         Text2 = "",
                         Text3 = model.specialoffer.ToString("0.00")
                     });
-                    flag = true;
+                    anyDiscountRow = true;
                 }
                 if (model.discountscheme.ToString("0.00") != "0.00")//单品折扣
                 {
@@ -465,7 +465,7 @@ namespace PelvaVia.Catering.WpfControls
                         Text2 = "",
                         Text3 = model.discountscheme.ToString("0.00")
                     });
-                    flag = true;
+                    anyDiscountRow = true;
                 }
 
                 if (!string.IsNullOrEmpty(model.discountname))//优惠
@@ -476,7 +476,7 @@ namespace PelvaVia.Catering.WpfControls
                         Text2 = "",
                         Text3 = model.discountamount.ToString("0.00")
                     });
-                    flag = true;
+                    anyDiscountRow = true;
                 }
 
                 // The order-discount JSON is read only for background types 1 and 2. Any other
@@ -497,7 +497,7 @@ namespace PelvaVia.Catering.WpfControls
                             if (discountInfo != null && discountInfo.discount_obj_pz != null && discountInfo.discount_obj_pz.discount_amount != 0)
                             {
                                 info.Add(new FinalStatementModel { Text1 = Application.Current.TryFindResource("str_Orderdiscount").ToString(), Text2 = "", Text3 = discountInfo.discount_obj_pz.discount_amount.ToString("0.00") });
-                                flag = true;
+                                anyDiscountRow = true;
                             }
                         }
                         break;
@@ -518,7 +518,7 @@ namespace PelvaVia.Catering.WpfControls
                                 Text3 = item.discountprice.ToString("0.00")
                             });
                         }
-                        flag = true;
+                        anyDiscountRow = true;
                     }
 
                 }
@@ -531,9 +531,9 @@ namespace PelvaVia.Catering.WpfControls
                         Text2 = "",
                         Text3 = (model.changeamount + model.handlechangeamount).ToString("0.00")
                     });
-                    flag = true;
+                    anyDiscountRow = true;
                 }
-                if (flag)
+                if (anyDiscountRow)
                 {
                     info[info.Count - 1].IsLine = true;
                 }
@@ -635,8 +635,8 @@ namespace PelvaVia.Catering.WpfControls
                         yhte = yhte + sts;
                         sts = 0;
                     }
-                    string str = string.Format(Application.Current.TryFindResource("str_NoteYoucannotparticipateinthewordofmouthdiscountcoupondiscountotherdiscountsof0yuantheamountofparticipationcanbe1yuan").ToString(), sts.ToString("0.00"), yhte.ToString("0.00"));
-                    info.Add(new FinalStatementModel { Text1 = str, IsTxtRow = true });
+                    string eligibleNote = string.Format(Application.Current.TryFindResource("str_NoteYoucannotparticipateinthewordofmouthdiscountcoupondiscountotherdiscountsof0yuantheamountofparticipationcanbe1yuan").ToString(), sts.ToString("0.00"), yhte.ToString("0.00"));
+                    info.Add(new FinalStatementModel { Text1 = eligibleNote, IsTxtRow = true });
                 }
 
                 // Rows are built into info first and rendered at the end, so later steps can still
@@ -1101,8 +1101,8 @@ namespace PelvaVia.Catering.WpfControls
             // absent.
             if (getDetails.favorableamount != -1 && getDetails.unfavorableamount != -1)
             {
-                string str = string.Format(Application.Current.TryFindResource("str_NoteYoucannotparticipateinthewordofmouthdiscountcoupondiscountotherdiscountsof0yuantheamountofparticipationcanbe1yuan").ToString(), getDetails.unfavorableamount.ToString("0.00"), getDetails.favorableamount.ToString("0.00"));
-                info.Add(new FinalStatementModel { Text1 = str, IsTxtRow = true });
+                string eligibleNote = string.Format(Application.Current.TryFindResource("str_NoteYoucannotparticipateinthewordofmouthdiscountcoupondiscountotherdiscountsof0yuantheamountofparticipationcanbe1yuan").ToString(), getDetails.unfavorableamount.ToString("0.00"), getDetails.favorableamount.ToString("0.00"));
+                info.Add(new FinalStatementModel { Text1 = eligibleNote, IsTxtRow = true });
             }
 
             this.itemPanel.Margin = new Thickness(0);
