@@ -49,9 +49,9 @@ namespace PelvaVia.Catering.WpfControls
                 // Tag must be set on every key; a missing Tag throws here. Tags other than a
                 // digit, "del" or "." are reported as Num.
                 string key = label.Tag.ToString();
-                int num = 0;
+                int digit = 0;
                 CalculatorKeyType type = CalculatorKeyType.Num;
-                if (int.TryParse(key, out num))
+                if (int.TryParse(key, out digit))
                 {
                     type = CalculatorKeyType.Num;
                 }

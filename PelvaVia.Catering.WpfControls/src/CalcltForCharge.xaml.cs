@@ -49,9 +49,9 @@ namespace PelvaVia.Catering.WpfControls
                 // Every key needs a Tag or this throws. Any Tag that is not a digit, "del" or "."
                 // is still reported as Num.
                 string key = label.Tag.ToString();
-                int num = 0;
+                int digit = 0;
                 CalculatorKeyType type = CalculatorKeyType.Num;
-                if (int.TryParse(key, out num))
+                if (int.TryParse(key, out digit))
                 {
                     type = CalculatorKeyType.Num;
                 }

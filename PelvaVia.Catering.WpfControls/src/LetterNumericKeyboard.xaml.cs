@@ -161,11 +161,11 @@ namespace PelvaVia.Catering.WpfControls
             // OnNumClick.
             SELECTIONSTART = tb.SelectionStart;
 
-            TextChange[] array = new TextChange[e.Changes.Count];
-            e.Changes.CopyTo(array, 0);
+            TextChange[] changes = new TextChange[e.Changes.Count];
+            e.Changes.CopyTo(changes, 0);
 
-            int offset = array[0].Offset;
-            if (array[0].AddedLength > 0)
+            int offset = changes[0].Offset;
+            if (changes[0].AddedLength > 0)
             {
                 //开始新增文字
                 int length = tb.Text.Length;
@@ -196,12 +196,12 @@ namespace PelvaVia.Catering.WpfControls
                     // Every key must carry a Tag, since its text decides the key type and is what
                     // gets inserted.
                     string content = label.Tag.ToString();
-                    int num;
+                    int digit;
 
                     // Any Tag that is not a number, "del" or "." falls through as a number key,
                     // and its text is inserted as typed.
                     CalculatorKeyType keyType = CalculatorKeyType.Num;
-                    if (int.TryParse(content, out num))
+                    if (int.TryParse(content, out digit))
                     {
                         keyType = CalculatorKeyType.Num;
                     }
