@@ -77,11 +77,11 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
             if (tList.Count>0)
             {
                 int tpid = 0;
-                List<Toppings> list = new List<Toppings>();
+                List<Toppings> perDishToppings = new List<Toppings>();
                 foreach (var ToppingsTmp in tList)
                 {
                     // Each tpid is handled once, the first time it appears in tList.
-                    if (ToppingsTmp.tpid!=tpid && !list.Any(t => t.tpid == ToppingsTmp.tpid))
+                    if (ToppingsTmp.tpid!=tpid && !perDishToppings.Any(t => t.tpid == ToppingsTmp.tpid))
                     {
                         // tList is reduced to per-dish quantities. Each tpid's total count is
                         // divided by the dish count using integer division. For example, with
@@ -90,7 +90,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                         int i = tList.Where(t => t.tpid == ToppingsTmp.tpid).ToList().Count / Convert.ToInt32(menucClass.count);
                         for (int j = 0; j < i; j++)
                         {
-                            list.Add(ToppingsTmp);
+                            perDishToppings.Add(ToppingsTmp);
                         }
                         tpid = ToppingsTmp.tpid;
                     }
@@ -98,7 +98,7 @@ namespace PelvaVia.Catering.WpfControls.DishesCon
                 // The collapsed list replaces tList. Every later handler reads and writes the
                 // replacement.
                 tList.Clear();
-                tList=list;
+                tList=perDishToppings;
             }
             // tgroupsList must hold at least one group here, because its first entry is indexed
             // directly. LoadIngredientType has already checked the first group's radio button, and

@@ -94,7 +94,7 @@ namespace PelvaVia.Catering.WpfControls.PackageDishes
                 // the rows does not depend on the practice check below.
                 setPakageOrderCtl(menuClass);
                 #region 做法
-                string str = "";
+                string practiceNames = "";
                 double practicePriceTemp = 0;
                 // Practices are listed when there is exactly one, or when there are several and
                 // IsChoiceDishesPractice is 1. Otherwise the text stays empty, which collapses the
@@ -104,11 +104,11 @@ namespace PelvaVia.Catering.WpfControls.PackageDishes
                 {
                     foreach (var p in menuClass.orderPractices)
                     {
-                        str += p.practicename + "；";
+                        practiceNames += p.practicename + "；";
                         practicePriceTemp += p.practiceamount;
                     }
                 }
-                lblHss.Text = str;
+                lblHss.Text = practiceNames;
                 lblHsPrice.Content = practicePriceTemp.ToString("0.00");
 
                 //根据条件隐藏
