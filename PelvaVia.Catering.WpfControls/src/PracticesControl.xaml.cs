@@ -115,13 +115,13 @@ namespace PelvaVia.Catering.WpfControls
         }
 
 
-        private void LoadPracticeType(List<practiceCategoryClass> list, int page_Index)
+        private void LoadPracticeType(List<practiceCategoryClass> practiceTypes, int page_Index)
         {
             try
             {
-                if (list != null)
+                if (practiceTypes != null)
                 {
-                    int sumpage = list.Count;
+                    int sumpage = practiceTypes.Count;
 
                     //计算总页数
                     pageCountType = sumpage % 6 == 0 ? sumpage / 6 : sumpage / 6 + 1;
@@ -133,8 +133,8 @@ namespace PelvaVia.Catering.WpfControls
                         if (i + page_Index * 6 >= sumpage)
                             break;
                         rad = new RadioButton();
-                        rad.Content = list[i + page_Index * 6].practicetypename;
-                        rad.Tag = list[i + page_Index * 6];
+                        rad.Content = practiceTypes[i + page_Index * 6].practicetypename;
+                        rad.Tag = practiceTypes[i + page_Index * 6];
                         rad.Style = this.FindResource("rad_RemarkType") as Style;
                         rad.Click += RadPracticeType_Checked;
                         rad.TouchDown += RadPracticeType_Checked;

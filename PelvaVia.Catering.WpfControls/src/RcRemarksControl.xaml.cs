@@ -131,13 +131,13 @@ namespace PelvaVia.Catering.WpfControls
         RadioButton rad = null;
         CheckBox Chbox = null;
         #region 备注类型                                                                                                                                   
-        private void LoadRemarkType(List<Remarkgroups> list, int page_Index)
+        private void LoadRemarkType(List<Remarkgroups> remarkGroups, int page_Index)
         {
             try
             {
-                if (list != null)
+                if (remarkGroups != null)
                 {
-                    int remarkTypeCount = list.Count;
+                    int remarkTypeCount = remarkGroups.Count;
                     // Up to four groups fit on one page. Beyond that, groups are paged three at a
                     // time, rounded up, leaving row 3 for the paging button: 9 groups give 3 pages.
                     this.pageCountRemarkType = (remarkTypeCount <= 4 ? 1
@@ -153,8 +153,8 @@ namespace PelvaVia.Catering.WpfControls
                         // from group index 3.
                         if (i + page_Index * 3 >= remarkTypeCount) break;
                         rad = new RadioButton();
-                        rad.Content = list[i + page_Index * 3].remarktypename;
-                        rad.Tag = list[i + page_Index * 3];
+                        rad.Content = remarkGroups[i + page_Index * 3].remarktypename;
+                        rad.Tag = remarkGroups[i + page_Index * 3];
                         rad.Style = this.FindResource("rad_RcRemarkType") as Style;
                         rad.Checked += RadRemarkType_Checked;
                         rad.TouchDown += RadRemarkType_Checked;

@@ -85,13 +85,13 @@ namespace PelvaVia.Catering.WpfControls {
         /// <summary>
         /// 加载备注类型 -页码索引为0
         /// </summary>
-        private void LoadRemarkType(List<dictionaryTypeClass> list, int page_Index) {
+        private void LoadRemarkType(List<dictionaryTypeClass> remarkTypes, int page_Index) {
             // Shows up to 4 types per page below a fixed "All" button in row 0. The next-page
             // image sits in row 5 only when there is more than one page. Example: 9 types give 3
-            // pages, and page 2 shows only list[8].
+            // pages, and page 2 shows only remarkTypes[8].
             try {
-                if (list != null) {
-                    int listType = list.Count;
+                if (remarkTypes != null) {
+                    int listType = remarkTypes.Count;
                     // Ceiling division: 8 types give 2 pages, 9 give 3, 0 give 0.
                     pageCountRemarkType = (listType % 4 == 0) ? listType / 4 : (listType / 4) + 1;
                     this.gdRemarkType.Children.Clear();
@@ -112,14 +112,14 @@ namespace PelvaVia.Catering.WpfControls {
                     Image imgNext = null;
                     //备注类型选项
                     for (int i = 1; i < 5; i++) {
-                        // Maps slot i (1 to 4) on page page_Index to list index i-1+4*page_Index,
+                        // Maps slot i (1 to 4) on page page_Index to remarkTypes index i-1+4*page_Index,
                         // and stops at the end of the list.
                         if (i + page_Index * 4 - 1 >= listType) {
                             break;
                         }
                         rad = new RadioButton();
-                        rad.Content = list[i + page_Index * 4 - 1].remarktypename;
-                        rad.Tag = list[i + page_Index * 4 - 1].remarkid;
+                        rad.Content = remarkTypes[i + page_Index * 4 - 1].remarktypename;
+                        rad.Tag = remarkTypes[i + page_Index * 4 - 1].remarkid;
                         rad.Style = (Style)this.FindResource("rad_RemarkType");
                         rad.Checked += new RoutedEventHandler(RadRemarkType_Checked);
                         rad.TouchDown += new EventHandler<TouchEventArgs>(RadRemarkType_Checked);
