@@ -67,10 +67,10 @@ namespace PelvaVia.Catering.WpfControls
         /// </summary>
         private void NumericKeyboard_Loaded(object sender, RoutedEventArgs e)
         {
-            IInputElement obj = Keyboard.FocusedElement;
-            if (obj != null && obj.GetType() == typeof(TextBox))
+            IInputElement focusedElement = Keyboard.FocusedElement;
+            if (focusedElement != null && focusedElement.GetType() == typeof(TextBox))
             {
-                FocusedTextBox = obj as TextBox;
+                FocusedTextBox = focusedElement as TextBox;
                 if (FocusedTextBox != null && _isValidInputText)
                 {
                     FocusedTextBox.TextChanged += new TextChangedEventHandler(FocusedTextBox_TextChanged);
@@ -82,16 +82,16 @@ namespace PelvaVia.Catering.WpfControls
         /// </summary>
         private void NumericKeyboard_NumClick(object sender, CalculatorArgs e)
         {
-           IInputElement obj = Keyboard.FocusedElement;
-            if (obj == null) 
+           IInputElement focusedElement = Keyboard.FocusedElement;
+            if (focusedElement == null) 
             {
                 return;
             }
             // The exact type is compared, so a class derived from TextBox counts as no target and
             // the press is ignored.
-            if (obj.GetType() == typeof(TextBox))
+            if (focusedElement.GetType() == typeof(TextBox))
             {
-                FocusedTextBox = obj as TextBox;
+                FocusedTextBox = focusedElement as TextBox;
             }
             else 
             {
