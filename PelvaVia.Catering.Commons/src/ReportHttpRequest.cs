@@ -38,8 +38,7 @@ namespace PelvaVia.Catering.Commons
             // Every failure returns this code 44444 JSON. Only a WebException with a config entry
             // replaces the message.
             string resultTimeOut = "{\"code\":\"44444\",\"msg\":\"" + Application.Current.FindResource("str_TheAPIinterfaceisnotrespondingTryingtoreconnect").ToString() + "\"}";
-            HttpWebRequest request = null;
-            request = GetWebRequest(url, "POST");
+            HttpWebRequest request = GetWebRequest(url, "POST");
 
             try
             {

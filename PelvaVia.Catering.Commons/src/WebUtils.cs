@@ -332,8 +332,7 @@ namespace PelvaVia.Catering.Commons
             ApiConfigViewModel model = Public.apiConfig.Find(s => s.name.ToLower() == (string.IsNullOrEmpty(tempMethodName) ? "" : tempMethodName).ToLower());
 
             string resultTimeOut = ReturnResult("44444", Application.Current.FindResource("str_TheAPIinterfaceisnotrespondingTryingtoreconnect").ToString(), "");
-            HttpWebRequest request = null;
-            request = GetWebRequest(url, "GET", "", model);
+            HttpWebRequest request = GetWebRequest(url, "GET", "", model);
             // A GET has no body, but this replaces the form content type set in GetWebRequest and
             // carries the caller's charset.
             request.ContentType = "application/x-www-form-urlencoded;charset=" + charset;

@@ -269,8 +269,7 @@ namespace PelvaVia.Catering.WpfControls
                         {
                             if (i * 3 + j + index * 14 < sumpage)
                             {
-                                CaseRadio csr = null;
-                                csr = new CaseRadio();
+                                CaseRadio csr = new CaseRadio();
                                 // Row 4, column 2 stays empty, so the last page item is at slot
                                 // 13.
                                 if (i == 4 && j == 2)
