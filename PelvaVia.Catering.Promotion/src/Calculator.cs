@@ -234,11 +234,11 @@ namespace PelvaVia.Catering.Promotion
             RuleExecutorResult ruleExecutorResult = null;
 
             // coupon_buy campaigns never yield a result, so they add nothing to the discount.
-            if (type.Equals("coupon_buy"))
+            if (type.Equals(ruleexecutor.RuleExecutorKeys.EXEC_COUPON_BUY))
             {
                 return null;
             }
-            else if (type.Equals("increase_buy"))
+            else if (type.Equals(ruleexecutor.RuleExecutorKeys.EXEC_INCREASE_BUY))
             {
                 // The JObject is round-tripped through JSON so it can be bound to the typed
                 // rule-data bean. increase_buy uses its own rule type, and every other type falls

@@ -131,7 +131,7 @@ namespace PelvaVia.Catering.Promotion
                             //增购活动没有人工选择活动这个操作
                             if (promotion.Property("type") != null && !string.IsNullOrEmpty(promotion["type"].ToString()))
                             {
-                                if (promotion["type"].ToString().Contains("increase_buy"))
+                                if (promotion["type"].ToString().Contains(ruleexecutor.RuleExecutorKeys.EXEC_INCREASE_BUY))
                                 {
                                     continue;
                                 }

@@ -432,7 +432,7 @@ namespace PelvaVia.Catering.Promotion
 			ruleExecutorResult.setPromoDishes(pdishes);
 			ruleExecutorResult.setTakenNum(takenNum);
 			ruleExecutorResult.setDesc(sb.ToString());
-			bool increaseBuy = promotionInfo.getType().ToLower().Equals("increase_buy".ToLower());
+			bool increaseBuy = promotionInfo.getType().ToLower().Equals(ruleexecutor.RuleExecutorKeys.EXEC_INCREASE_BUY.ToLower());
 
 			if (ruleExecutorResult.getTakenNum() > 0)
 			{
