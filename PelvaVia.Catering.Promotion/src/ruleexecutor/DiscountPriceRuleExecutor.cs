@@ -33,9 +33,9 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 			if (ruleData.getType().Equals(EXEC_TYPE_PER))
 			{
 				string dishesno;
-				foreach (Dictionary<string, double> dictionary in matchedInfo.getMatchedItems())
+				foreach (Dictionary<string, double> matchedSet in matchedInfo.getMatchedItems())
 				{
-					foreach (KeyValuePair<string, double> pair in dictionary)
+					foreach (KeyValuePair<string, double> pair in matchedSet)
 					{
 						dishesno = pair.Key;
 						double matchedNum = pair.Value;
@@ -91,9 +91,9 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 			{
 				string dishesno;
 				double orgPrice = 0.0;
-				foreach (Dictionary<string, double> dictionary in matchedInfo.getMatchedItems())
+				foreach (Dictionary<string, double> matchedSet in matchedInfo.getMatchedItems())
 				{
-					foreach (KeyValuePair<string, double> pair in dictionary)
+					foreach (KeyValuePair<string, double> pair in matchedSet)
 					{
 						dishesno = pair.Key;
 						double matchedNum = pair.Value;

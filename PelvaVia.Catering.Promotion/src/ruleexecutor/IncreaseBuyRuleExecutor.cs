@@ -27,9 +27,9 @@ namespace PelvaVia.Catering.Promotion.ruleexecutor
 			double promoTotalPrice = 0.0;
 			double takenNum = 0.0;
 			List<DishesBean> promoDishes = new List<DishesBean>();
-			foreach (Dictionary<string, double> dictionary in matchedInfo.getMatchedItems())
+			foreach (Dictionary<string, double> matchedSet in matchedInfo.getMatchedItems())
 			{
-				foreach (KeyValuePair<string, double> pair in dictionary)
+				foreach (KeyValuePair<string, double> pair in matchedSet)
 				{
 					string dishesno = pair.Key;
 					double matchedNum = pair.Value;
