@@ -215,7 +215,7 @@ namespace CustomizeKeys
             // Failures never throw from here: an empty list comes back and msg carries the service
             // message or the exception text.
             msg = code = "";
-            List<GetUserQuickKeysReturn> list = new List<GetUserQuickKeysReturn>();
+            List<GetUserQuickKeysReturn> quickKeys = new List<GetUserQuickKeysReturn>();
             try
             {
                 GetUserQuickKeysReturnModel res = operateService.GetUserQuickkeys(bizContent, true);
@@ -225,7 +225,7 @@ namespace CustomizeKeys
                     code = res.code;
                     if (res.list != null)
                     {
-                        list = res.list;
+                        quickKeys = res.list;
                     }
                 }
             }
@@ -234,7 +234,7 @@ namespace CustomizeKeys
                 msg = ex.Message;
 
             }
-            return list;
+            return quickKeys;
         }
 
         /// <summary>
