@@ -233,11 +233,11 @@ namespace DayEnd
             win.ShowInTaskbar = false;
             win.Background.Opacity = 0.7;
             // ShowDialog returns bool?; the cast throws if it is null.
-            bool flag = (bool)win.ShowDialog();
+            bool confirmed = (bool)win.ShowDialog();
             // Assigned whatever the result, so OutModel can be filled even when the result is
             // false; callers should check the return value first.
             OutModel = win.AuthorizationRequestsCls; //弹框窗口返回参数
-            return flag;
+            return confirmed;
         }
         #endregion
     }

@@ -247,8 +247,8 @@ namespace DayEnd
                                 win.Owner = this;
                                 win.ShowInTaskbar = false;
                                 win.Background.Opacity = 0.7;
-                                var flag = (bool)win.ShowDialog();
-                                if (flag)
+                                var pullAgain = (bool)win.ShowDialog();
+                                if (pullAgain)
                                 {
                                     //确定重新拉取
                                     EndDayqueding_Click(new Button() { Tag = "1" }, null);

@@ -26,10 +26,10 @@ namespace DayEnd
         /// </summary>
         public Dictionary<string, string> selectValue = new Dictionary<string, string>();
 
-        public WeatherSelectWindow(List<WeatherModel> list)
+        public WeatherSelectWindow(List<WeatherModel> weathers)
         {
             this.InitializeComponent();
-            this.weatherList = list;
+            this.weatherList = weathers;
             ContentRendered += new EventHandler(this.WeatherSelectWindow_ContentRendered);
         }
 
