@@ -142,15 +142,15 @@ namespace DbEngine
         /// <returns>返回查询的结果</returns>
         public int GetCount(string sql)
         {
-            object obj = ExecuteScalar(sql);
-            if (obj == null)
+            object count = ExecuteScalar(sql);
+            if (count == null)
                 return 0;
             try
             {
                 // Going through ToString accepts any numeric type the server returns, e.g. a COUNT
                 // of 12 gives 12. DBNull gives an empty string, which fails to convert and yields
                 // 0, as does a value above Int32.MaxValue.
-                return Convert.ToInt32(obj.ToString());
+                return Convert.ToInt32(count.ToString());
             }
             catch
             {
@@ -164,14 +164,14 @@ namespace DbEngine
         /// <returns>服务器当前时间</returns>
         public DateTime GetServerDateTime()
         {
-            object obj = ExecuteScalar("select now();");
+            object serverNow = ExecuteScalar("select now();");
 
             // If the query fails, the local clock is used instead of the server's.
-            if (obj == null)
+            if (serverNow == null)
                 return DateTime.Now;
             else
             {
-                return DateTime.Parse(obj.ToString());
+                return DateTime.Parse(serverNow.ToString());
             }
         }
 
@@ -271,11 +271,11 @@ namespace DbEngine
             }
             catch (MySqlException error)
             {
-                string str = error.Message;
+                string errorMessage = error.Message;
             }
             catch (Exception error)
             {
-                string str = error.Message;
+                string errorMessage = error.Message;
             }
             finally
             {
