@@ -168,10 +168,10 @@ namespace FingerprintSettingControl
                     var data = FingerprintService.Instance.Merge(dataList[0], dataList[1], dataList[2], ref len);
                     if (data != null)
                     {
-                        var str = FingerprintService.Instance.ByteToBase64(data, len);
-                        if (!string.IsNullOrEmpty(str))
+                        var base64Template = FingerprintService.Instance.ByteToBase64(data, len);
+                        if (!string.IsNullOrEmpty(base64Template))
                         {
-                            this.Data = str;
+                            this.Data = base64Template;
                             DialogResult = true;
                             Close();
                         }
