@@ -169,8 +169,8 @@ namespace HotPot
                                 // pointdigit gives the number of implied decimals in the value
                                 // field. Example: pointdigit 3 gives divisor 1000, so a field
                                 // "01250" becomes 1.25, which is then doubled to 2.5.
-                                int num = GetXiaoShuWei(model.pointdigit);
-                                if (num == 0)
+                                int divisor = GetXiaoShuWei(model.pointdigit);
+                                if (divisor == 0)
                                 {
                                     // A divisor of 0 means no decimals (or a pointdigit outside 1
                                     // to 9), so the raw field is used as it stands; this branch
@@ -179,7 +179,7 @@ namespace HotPot
                                 }
                                 else
                                 {
-                                    weightCount = (Convert.ToDouble(unitno) / (double)num) * 2;
+                                    weightCount = (Convert.ToDouble(unitno) / (double)divisor) * 2;
                                 }
                             }
                             else
@@ -431,7 +431,7 @@ namespace HotPot
         public List<Toppings> setAlreadyListToppings(List<Toppings> ToppingListTmp, double dishesCount, double dianCount)
         {
             int typeid = 0;
-            List<Toppings> list = new List<Toppings>();
+            List<Toppings> expandedToppings = new List<Toppings>();
             foreach (Toppings item in ToppingListTmp)
             {
                 // Only the first item of each run of equal tpid values is expanded; this relies on
@@ -441,17 +441,17 @@ namespace HotPot
                 {
                     // Scales the topping count from the original dish quantity to the new one.
                     // Example: count 4, dishesCount 2, dianCount 3 gives 6 copies. A fractional
-                    // result rounds up, because the loop runs while j < tmp, so 1.5 adds two
+                    // result rounds up, because the loop runs while j < copyCount, so 1.5 adds two
                     // copies.
-                    double tmp = (item.count / dishesCount * dianCount);
-                    for (int j = 0; j < tmp; j++)
+                    double copyCount = (item.count / dishesCount * dianCount);
+                    for (int j = 0; j < copyCount; j++)
                     {
-                        list.Add(item);
+                        expandedToppings.Add(item);
                     }
                     typeid = item.tpid;
                 }
             }
-            return list;
+            return expandedToppings;
         }
 
         public bool CheckEntityToppings(List<Toppings> list1, List<Toppings> list2)
