@@ -275,7 +275,7 @@ namespace MemberServicesContorl
                     int pagecount = 25;
                     if (count > 0)
                     {
-                        int num = 0;
+                        int tagIndex = 0;
                         // Ceiling division by 25, so 26 tags make 2 pages.
                         memberPages = count % pagecount == 0 ? (count / pagecount) : (count / pagecount + 1);
                         for (int j = 0; j < 5; j++)
@@ -284,12 +284,12 @@ namespace MemberServicesContorl
                             {
                                 // Tags are laid out row by row on a 5 x 5 page, 25 per page. On
                                 // page 1, row 2, column 3 the index is 3 + 1*25 + 2*5 = 38.
-                                num = k + memberCurrentPage * pagecount + j * 5;
-                                if (num < count)
+                                tagIndex = k + memberCurrentPage * pagecount + j * 5;
+                                if (tagIndex < count)
                                 {
-                                    Grid.SetRow(memberTagList[num], j);
-                                    Grid.SetColumn(memberTagList[num], k);
-                                    gd_Label.Children.Add(memberTagList[num]);
+                                    Grid.SetRow(memberTagList[tagIndex], j);
+                                    Grid.SetColumn(memberTagList[tagIndex], k);
+                                    gd_Label.Children.Add(memberTagList[tagIndex]);
                                 }
                             }
                         }
