@@ -32,9 +32,9 @@ namespace MobilePayAndMember
             // coupons" and raises no error.
             try
             {
-                // t holds the usable count and is not reset between dish coupons, so a coupon that
-                // fails its amount check keeps the previous coupon's value in MaxCount.
-                int t = 0;
+                // usableCount holds the usable count and is not reset between dish coupons, so a
+                // coupon that fails its amount check keeps the previous coupon's value in MaxCount.
+                int usableCount = 0;
                 CouponForDishesCount = 0;
                 CouponForDjqCount = 0;
                 CouponForDishesNoCount = 0;
@@ -92,11 +92,11 @@ namespace MobilePayAndMember
                             {
                                 if (item.max_use != 0)
                                 {
-                                    t = new int[] { item.max_use, item.coupon_ids.Length, _itlist.Count }.Min();
+                                    usableCount = new int[] { item.max_use, item.coupon_ids.Length, _itlist.Count }.Min();
                                 }
                                 else
                                 {
-                                    t = item.coupon_ids.Length > _itlist.Count ? _itlist.Count : item.coupon_ids.Length;
+                                    usableCount = item.coupon_ids.Length > _itlist.Count ? _itlist.Count : item.coupon_ids.Length;
                                 }
                             }
                             else
@@ -111,30 +111,29 @@ namespace MobilePayAndMember
                             {
                                 if (item.max_use != 0)
                                 {
-                                    t = new int[] { item.max_use, item.coupon_ids.Length, _itlist.Count }.Min();
+                                    usableCount = new int[] { item.max_use, item.coupon_ids.Length, _itlist.Count }.Min();
                                 }
                                 else
                                 {
-                                    t = (_itlist.Count) > item.coupon_ids.Length ? item.coupon_ids.Length : (_itlist.Count);
+                                    usableCount = (_itlist.Count) > item.coupon_ids.Length ? item.coupon_ids.Length : (_itlist.Count);
                                 }
                             }
                             else
                             {
-                                int num = 0;
                                 // For a limit_type other than 0, each full enable_amount of spend
                                 // unlocks one coupon. A total of 250 with a threshold of 100 gives
                                 // 2, capped by the ids held, the matching dish units and max_use
                                 // when it is non-zero.
-                                num = Convert.ToInt32(Math.Floor(_TotalAmount / item.enable_amount));
-                                if (num > 0)
+                                int thresholdsMet = Convert.ToInt32(Math.Floor(_TotalAmount / item.enable_amount));
+                                if (thresholdsMet > 0)
                                 {
                                     if (item.max_use == 0)
                                     {
-                                        t = new int[] { num, item.coupon_ids.Length, _itlist.Count }.Min();
+                                        usableCount = new int[] { thresholdsMet, item.coupon_ids.Length, _itlist.Count }.Min();
                                     }
                                     else
                                     {
-                                        t = new int[] { num, item.coupon_ids.Length, _itlist.Count, item.max_use }.Min();
+                                        usableCount = new int[] { thresholdsMet, item.coupon_ids.Length, _itlist.Count, item.max_use }.Min();
                                     }
                                 }
                                 else
@@ -144,7 +143,7 @@ namespace MobilePayAndMember
                             }
                         }
                         MemberCouponModel model = new MemberCouponModel();
-                        model.MaxCount = t;
+                        model.MaxCount = usableCount;
                         model.IsDiyDeno = item.is_diy_deno;
                         model.EnableAmount = item.enable_amount;
                         if (_itlist.Count > 0)
@@ -207,7 +206,7 @@ namespace MobilePayAndMember
                             CouponsTitle = item.title,
                             FailureTime = item.failure_time,
                             CouponType = item.type,
-                            MaxCount = t,
+                            MaxCount = usableCount,
                             MaxUse = item.max_use,
                             mixUseValue = item.mix_use_value,
                             LimitMixCoupons = item.limit_mix_coupon,
@@ -243,7 +242,7 @@ namespace MobilePayAndMember
                     {
                         item.failure_time = tempDatetime.ToString("yyyy.MM.dd");
                     }
-                    t = 0;
+                    usableCount = 0;
                     int UseableFlag = 0;
                     if (item.limit_type == 0)
                     {
@@ -255,22 +254,22 @@ namespace MobilePayAndMember
                         }
                         else
                         {
-                            t = item.max_use == 0 ? item.coupon_ids.Length : (item.max_use > item.coupon_ids.Length ? item.coupon_ids.Length : item.max_use);
+                            usableCount = item.max_use == 0 ? item.coupon_ids.Length : (item.max_use > item.coupon_ids.Length ? item.coupon_ids.Length : item.max_use);
                         }
                     }
                     else
                     {
-                        int num = 0;
+                        int thresholdsMet = 0;
                         if (item.enable_amount == 0)
                         {
-                            t = item.max_use == 0 ? item.coupon_ids.Length : (item.max_use > item.coupon_ids.Length ? item.coupon_ids.Length : item.max_use);
+                            usableCount = item.max_use == 0 ? item.coupon_ids.Length : (item.max_use > item.coupon_ids.Length ? item.coupon_ids.Length : item.max_use);
                         }
                         else
                         {
                             // This is the same per-threshold count as for dish coupons, using the
                             // member-price total when it applies.
-                            num = Convert.ToInt32(Math.Floor(_TotalAmountTemp / item.enable_amount));
-                            if (num <= 0)
+                            thresholdsMet = Convert.ToInt32(Math.Floor(_TotalAmountTemp / item.enable_amount));
+                            if (thresholdsMet <= 0)
                             {
                                 UseableFlag = 2;
                             }
@@ -278,11 +277,11 @@ namespace MobilePayAndMember
                             {
                                 if (item.max_use == 0)
                                 {
-                                    t = item.coupon_ids.Length > num ? num : item.coupon_ids.Length;
+                                    usableCount = item.coupon_ids.Length > thresholdsMet ? thresholdsMet : item.coupon_ids.Length;
                                 }
                                 else
                                 {
-                                    t = new int[] { item.coupon_ids.Length, num, item.max_use }.Min();
+                                    usableCount = new int[] { item.coupon_ids.Length, thresholdsMet, item.max_use }.Min();
                                 }
                             }
                         }
@@ -299,7 +298,7 @@ namespace MobilePayAndMember
                         AcSale_money_list = item.sale_money_list,
                         FailureTime = item.failure_time,
                         CouponType = item.type,
-                        MaxCount = t,
+                        MaxCount = usableCount,
                         MaxUse = item.max_use,
                         mixUseValue = item.mix_use_value,
                         LimitMixCoupons = item.limit_mix_coupon,
