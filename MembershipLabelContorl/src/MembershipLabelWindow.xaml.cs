@@ -45,7 +45,7 @@ namespace MembershipLabelContorl
         /// All tags of the shown member, filled page by page from the service. Kept sorted by
         /// count, highest first, before being laid out.
         /// </summary>
-        List<MembershipTagReturn> list = new List<MembershipTagReturn>();
+        List<MembershipTagReturn> memberTags = new List<MembershipTagReturn>();
         /// <summary>
         /// Names returned by the add dialog through OnSuccessed. AddCurrentMembershipTag reads them
         /// after the dialog closes.
@@ -163,8 +163,8 @@ namespace MembershipLabelContorl
 
 
             // Tags are fetched synchronously on this thread. Only building the grid is queued, so
-            // the grid is laid out after list is filled.
-            list.Clear();
+            // the grid is laid out after memberTags is filled.
+            memberTags.Clear();
             //会员标签
             GetMembershipTagList(cno);
             LoadLabelInfoAsyncdelegate(cno);
@@ -245,9 +245,9 @@ namespace MembershipLabelContorl
         {
             try
             {
-                // Tags are appended to list, so it must be emptied first, or the previous card's
+                // Tags are appended to memberTags, so it must be emptied first, or the previous card's
                 // tags would stay in the grid.
-                list.Clear();
+                memberTags.Clear();
                 //会员 标签
                 InitMemberIDInfo(userListS[userListIndexTmp]);
                 GetMembershipTagList(cno);
@@ -427,9 +427,9 @@ namespace MembershipLabelContorl
                 gd_Label.Children.Clear();
 
                 // Highest count first. This order decides which tags land on the first page.
-                list = list.OrderByDescending(t => t.count).ToList();
+                memberTags = memberTags.OrderByDescending(t => t.count).ToList();
 
-                InitCheckBoxList(list);
+                InitCheckBoxList(memberTags);
             }));
         }
 
@@ -439,14 +439,14 @@ namespace MembershipLabelContorl
         /// Builds a CheckBox for every tag, but adds only the current page's 12 to gd_Label. Boxes
         /// whose tag_name is in mstrList start checked.
         /// </summary>
-        private void InitCheckBoxList(List<MembershipTagReturn> list)
+        private void InitCheckBoxList(List<MembershipTagReturn> tags)
         {
             //加载checkobox
             List<CheckBox> listcbox = new List<CheckBox>();
-            if (list.Count > 0)
+            if (tags.Count > 0)
             {
                 CheckBox cb;
-                foreach (MembershipTagReturn value in list)
+                foreach (MembershipTagReturn value in tags)
                 {
                     cb = new CheckBox();
                     cb.Width = 127;
@@ -603,9 +603,9 @@ namespace MembershipLabelContorl
         }
 
         /// <summary>
-        /// Fetches one page of category-5 tags for cardNo and appends them to list. The page number
+        /// Fetches one page of category-5 tags for cardNo and appends them to memberTags. The page number
         /// starts at 1. A full page of 50 triggers a fetch of the next page, so a member with 120
-        /// tags takes three calls. A non-"0" code or an exception is only logged, and list keeps
+        /// tags takes three calls. A non-"0" code or an exception is only logged, and memberTags keeps
         /// what was already fetched.
         /// </summary>
         public void GetMembershipTag(int page, string cardNo)
@@ -635,7 +635,7 @@ namespace MembershipLabelContorl
                         {
                             for (int i = 0; i < mtr.list.res.data.Count; i++)
                             {
-                                list.Add(mtr.list.res.data[i]);
+                                memberTags.Add(mtr.list.res.data[i]);
                             }
 
                             if (mtr.list.res.data.Count == 50)
@@ -757,11 +757,11 @@ namespace MembershipLabelContorl
             listTmp.Clear();
             //删除标签成功后会员的所有标签继续显示
             bool cszt = false;
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < memberTags.Count; i++)
             {
                 for (int j = 0; j < mstrList.Count; j++)
                 {
-                    if (list[i].tag_name == mstrList[j].tag_name)
+                    if (memberTags[i].tag_name == mstrList[j].tag_name)
                     {
                         cszt = true;
                         break;
@@ -774,18 +774,18 @@ namespace MembershipLabelContorl
 
                 if (cszt == false)
                 {
-                    listTmp.Add(list[i]);
+                    listTmp.Add(memberTags[i]);
                 }
             }
 
             gd_Label.Children.Clear();
-            list.Clear();
+            memberTags.Clear();
             for (int i = 0; i < listTmp.Count; i++)
             {
-                list.Add(listTmp[i]);
+                memberTags.Add(listTmp[i]);
             }
             consumptionCurrentPage = 0;
-            InitCheckBoxList(list);
+            InitCheckBoxList(memberTags);
         }
 
         #region 删除标签
@@ -836,7 +836,7 @@ namespace MembershipLabelContorl
                             }
 
                             // The grid changes only when the service returns code "0". On failure,
-                            // the list and the selection stay as they were.
+                            // memberTags and the selection stay as they were.
                             if (code == "0")
                             {
                                 DeleteCurrentMembershipTag();
@@ -868,7 +868,7 @@ namespace MembershipLabelContorl
         #endregion
 
         /// <summary>
-        /// Merges the names from the add dialog into list. A name already present has its count
+        /// Merges the names from the add dialog into memberTags. A name already present has its count
         /// raised by 1, and a new name is added with count 1 and category 5. New tags go ahead of
         /// existing ones before the stable sort by count, so among equal counts the new tags show
         /// first.
@@ -882,11 +882,11 @@ namespace MembershipLabelContorl
             {
                 for (int i = 0; i < tagNameList.Count; i++)
                 {
-                    for (int j = 0; j < list.Count; j++)
+                    for (int j = 0; j < memberTags.Count; j++)
                     {
-                        if (tagNameList[i] == list[j].tag_name)
+                        if (tagNameList[i] == memberTags[j].tag_name)
                         {
-                            list[j].count = list[j].count + 1;
+                            memberTags[j].count = memberTags[j].count + 1;
                             cszt = true;
                             break;
                         }
@@ -908,22 +908,22 @@ namespace MembershipLabelContorl
                 }
             }
 
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < memberTags.Count; i++)
             {
-                listTmp.Add(list[i]);
+                listTmp.Add(memberTags[i]);
             }
 
             gd_Label.Children.Clear();
-            list.Clear();
+            memberTags.Clear();
 
             for (int i = 0; i < listTmp.Count; i++)
             {
-                list.Add(listTmp[i]);
+                memberTags.Add(listTmp[i]);
             }
 
-            list = list.OrderByDescending(t => t.count).ToList();
+            memberTags = memberTags.OrderByDescending(t => t.count).ToList();
             consumptionCurrentPage = 0;
-            InitCheckBoxList(list);
+            InitCheckBoxList(memberTags);
         }
 
         #region 添加标签
