@@ -111,15 +111,15 @@ namespace MembershipLabelContorl
         /// <summary>
         /// 加载会员标签类型按钮
         /// </summary>
-        /// <param name="list"></param>
+        /// <param name="categories"></param>
         /// <param name="page_Index"></param>
-        private void LoadMembershipTagType(List<MembershipTagclassify> list, int page_Index)
+        private void LoadMembershipTagType(List<MembershipTagclassify> categories, int page_Index)
         {
             try
             {
-                if (list != null)
+                if (categories != null)
                 {
-                    int count = list.Count;
+                    int count = categories.Count;
                     // This is a ceiling division at 7 categories per page, because row 7 of the
                     // 8-row grid is kept for the "more" button. For example 15 categories give 3
                     // pages, with the last one holding 1.
@@ -129,8 +129,8 @@ namespace MembershipLabelContorl
                     {
                         if (i + (page_Index * 7) >= count) break;
                         rad = new RadioButton();
-                        rad.Content = list[i + (page_Index * 7)].classify;
-                        rad.Tag = list[i + (page_Index * 7)].classifyId;
+                        rad.Content = categories[i + (page_Index * 7)].classify;
+                        rad.Tag = categories[i + (page_Index * 7)].classifyId;
                         rad.Style = (Style)FindResource("rad_RcRemarkType");
                         rad.Checked += new RoutedEventHandler(RadMembershipTagType_Checked);
                         rad.TouchDown += new EventHandler<TouchEventArgs>(RadMembershipTagType_Checked);
