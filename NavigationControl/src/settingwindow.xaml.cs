@@ -84,11 +84,11 @@ namespace NavigationControl
                 int tag = int.Parse(img.Tag.ToString());
                 // The ItemControl is found by walking Image -> StackPanel -> Border ->
                 // ItemControl, so this breaks if the ItemControl.xaml nesting changes.
-                int flag = (((img.Parent as System.Windows.Controls.StackPanel).Parent as System.Windows.Controls.Border).Parent as ItemControl).Flag;
+                int listSide = (((img.Parent as System.Windows.Controls.StackPanel).Parent as System.Windows.Controls.Border).Parent as ItemControl).Flag;
 
-                Order(flag == 0 ? oneList : moreList, tag, 1);
+                Order(listSide == 0 ? oneList : moreList, tag, 1);
 
-                if (flag == 0)
+                if (listSide == 0)
                 {
                     BindOneList();
                 }
@@ -109,11 +109,11 @@ namespace NavigationControl
             {
                 System.Windows.Controls.Image img = sender as System.Windows.Controls.Image;
                 int tag = int.Parse(img.Tag.ToString());
-                int flag = (((img.Parent as System.Windows.Controls.StackPanel).Parent as System.Windows.Controls.Border).Parent as ItemControl).Flag;
+                int listSide = (((img.Parent as System.Windows.Controls.StackPanel).Parent as System.Windows.Controls.Border).Parent as ItemControl).Flag;
 
-                Order(flag == 0 ? oneList : moreList, tag, 0);
+                Order(listSide == 0 ? oneList : moreList, tag, 0);
 
-                if (flag == 0)
+                if (listSide == 0)
                 {
                     BindOneList();
                 }
@@ -132,26 +132,26 @@ namespace NavigationControl
         /// Swaps the tag with its neighbour; upOrDown 0 moves it up, 1 moves it down, and the first
         /// or last entry stays put. For example [3,1,5] with tag 1 up becomes [1,3,5].
         /// </summary>
-        private void Order(List<int> list, int tag, int upOrDown)
+        private void Order(List<int> tagOrder, int tag, int upOrDown)
         {
             // First() throws if the tag is absent; a duplicate tag moves only its first
             // occurrence.
-            int index = list.IndexOf(list.Where(s => s == tag).First());
+            int index = tagOrder.IndexOf(tagOrder.Where(s => s == tag).First());
             if (upOrDown == 0 && index > 0)
             {
-                int tmp = list[index];
+                int tmp = tagOrder[index];
 
-                list[index] = list[(index - 1)];
+                tagOrder[index] = tagOrder[(index - 1)];
 
-                list[(index - 1)] = tmp;
+                tagOrder[(index - 1)] = tmp;
             }
-            if (upOrDown == 1 && index < (list.Count - 1))
+            if (upOrDown == 1 && index < (tagOrder.Count - 1))
             {
-                int tmp = list[index];
+                int tmp = tagOrder[index];
 
-                list[index] = list[(index + 1)];
+                tagOrder[index] = tagOrder[(index + 1)];
 
-                list[(index + 1)] = tmp;
+                tagOrder[(index + 1)] = tmp;
             }
         }
 
