@@ -16,29 +16,29 @@ namespace Pelvavia.Catering.Api.Common
         /// <summary>
         /// 上传日志
         /// </summary>
-        public ApiModel UploadSystemConfig(List<string> list,bool isBlock)
+        public ApiModel UploadSystemConfig(List<string> posInfo,bool isBlock)
         {
             try
             {
                 // The list needs at least 11 entries in this fixed order; a shorter list throws
                 // inside the try, and the method returns null.
-                var obj = new {
-                    strDocument=list[0],
-                    strFile=list[1],
-                    strVersion=list[2],
-                    strSystemModel=list[3],
-                    strSystemVersion=list[4],
-                    strSystemFramework=list[5],
-                    strHardware=list[6],
-                    strLog = list[7],
-                    strExt = list[8],
-                    strRemark = list[9],
-                    username = list[10]
+                var payload = new {
+                    strDocument=posInfo[0],
+                    strFile=posInfo[1],
+                    strVersion=posInfo[2],
+                    strSystemModel=posInfo[3],
+                    strSystemVersion=posInfo[4],
+                    strSystemFramework=posInfo[5],
+                    strHardware=posInfo[6],
+                    strLog = posInfo[7],
+                    strExt = posInfo[8],
+                    strRemark = posInfo[9],
+                    username = posInfo[10]
                 };
 
                 // Uses the cloud server address and a full path appended to the base URL, with an
                 // empty method name, unlike the on-premise calls.
-                return Get<ApiModel>(GetApiUrl (WebApiUrl, Public.YunServerIP) + "/ixletix-web/uploadUserLoginInfo/PCPOSInfo.do", "", obj, "post",isBlock);
+                return Get<ApiModel>(GetApiUrl (WebApiUrl, Public.YunServerIP) + "/ixletix-web/uploadUserLoginInfo/PCPOSInfo.do", "", payload, "post",isBlock);
             }
             catch
             {

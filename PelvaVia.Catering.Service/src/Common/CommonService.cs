@@ -105,7 +105,7 @@ namespace PelvaVia.Catering.Service.Common
         /// </summary>
         /// <param name="isBlock"></param>
         /// <returns></returns>
-        public int UploadSystemConfig(List<string> list, bool isBlock = false)
+        public int UploadSystemConfig(List<string> posInfo, bool isBlock = false)
         {
             try
             {
@@ -114,9 +114,9 @@ namespace PelvaVia.Catering.Service.Common
                 {
                     // Hardware entries are appended to the caller's list, which is mutated. If
                     // collection failed, only the caller's entries are uploaded.
-                    list.AddRange(hardwareList);
+                    posInfo.AddRange(hardwareList);
                 }
-                ApiModel apiModel = commonApi.UploadSystemConfig(list, isBlock);
+                ApiModel apiModel = commonApi.UploadSystemConfig(posInfo, isBlock);
                 // Returns 1 on success, 0 if the backend rejects or returns null, and -1 on an
                 // exception.
                 if (apiModel != null && apiModel.code == "0")
