@@ -30,12 +30,12 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 errmsg = string.IsNullOrEmpty(msg) ? code : msg;
                 return string.Empty;
             }
-            var list = result.OrderBy(o => o.order).ToList();
+            var sortedLocations = result.OrderBy(o => o.order).ToList();
             sb.Append("-1");
             sb.Append(Common.DC_FIELDS_SP);
             sb.Append(Common.StringPadRightChar("全部", 10));
             sb.Append("\r\n");
-            foreach (var p in list)
+            foreach (var p in sortedLocations)
             {
                 if (p.blid.ToString() == "-1")
                 {

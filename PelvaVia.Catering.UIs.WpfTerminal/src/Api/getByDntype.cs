@@ -101,21 +101,21 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
 
             string msg;
             string code;
-            List<getByDntype.ByDntypeListItem> list = null;
-            List<getByDntype.ByDntypeListItem> listgive = null;
+            List<getByDntype.ByDntypeListItem> reasons = null;
+            List<getByDntype.ByDntypeListItem> giveReasons = null;
             // Any dntype other than 3 takes this branch, so callers passing 6 still get return
-            // reasons in list and gift reasons in listgive.
+            // reasons in reasons and gift reasons in giveReasons.
             if (dntype == 3)       //客户要求
             {
-                list = GetCustomersRequirement(out msg, out code); //客户要求
+                reasons = GetCustomersRequirement(out msg, out code); //客户要求
                 maxnolength = 3;
             }
             else
             {
-                list = GetFoodBackReason(out msg, out code); //退菜原因
+                reasons = GetFoodBackReason(out msg, out code); //退菜原因
                 // msg and code from the return-reason call are overwritten here, so only the
                 // gift-reason call's status survives.
-                listgive = GetFoodGiveReason(out msg, out code);//赠菜原因
+                giveReasons = GetFoodGiveReason(out msg, out code);//赠菜原因
                 maxlength = 20;
             }
 
@@ -125,8 +125,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             {
                 if (dntype == 3)       //客户要求
                 {
-                    list = list.OrderBy(o => o.order).ToList();
-                    foreach (var item in list)
+                    reasons = reasons.OrderBy(o => o.order).ToList();
+                    foreach (var item in reasons)
                     {
                         // With auto-correction on, no duplicate or length messages are produced
                         // and codes are silently trimmed or padded below.
@@ -134,7 +134,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         {
                             // Each duplicate pair is reported once from each side, so two items
                             // sharing a code yield four messages.
-                            var chklist = list.Where(a => a.dnno == item.dnno).ToList();
+                            var chklist = reasons.Where(a => a.dnno == item.dnno).ToList();
                             if (chklist.Count() > 1)
                             {
                                 foreach (var check in chklist)
@@ -197,13 +197,13 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 {
                     // Return reasons are tagged "01" and gift reasons "02" so the two lists can
                     // reuse the same codes.
-                    list = list.OrderBy(o => o.order).ToList();
-                    listgive = listgive.OrderBy(o => o.order).ToList();
-                    foreach (var item in list)
+                    reasons = reasons.OrderBy(o => o.order).ToList();
+                    giveReasons = giveReasons.OrderBy(o => o.order).ToList();
+                    foreach (var item in reasons)
                     {
                         if (!Common.CREATE_FILE_IS_AUTO_CORRECTION)
                         {
-                            var chklist = list.Where(a => a.dnno == item.dnno).ToList();
+                            var chklist = reasons.Where(a => a.dnno == item.dnno).ToList();
                             if (chklist.Count() > 1)
                             {
                                 foreach (var check in chklist)
@@ -234,13 +234,13 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         txtContent.Append("\r\n");
                     }
                     //退菜和赠菜分开编号
-                    foreach (var item in listgive)
+                    foreach (var item in giveReasons)
                     {
                         if (!Common.CREATE_FILE_IS_AUTO_CORRECTION)
                         {
-                            // Duplicates are checked only within listgive, because return and gift
+                            // Duplicates are checked only within giveReasons, because return and gift
                             // codes are numbered separately.
-                            var chklist = listgive.Where(a => a.dnno == item.dnno).ToList();
+                            var chklist = giveReasons.Where(a => a.dnno == item.dnno).ToList();
                             if (chklist.Count() > 1)
                             {
                                 foreach (var check in chklist)
@@ -272,14 +272,14 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             }
             else
             {
-                list = list.OrderBy(o => o.order).ToList();
-                foreach (var item in list)
+                reasons = reasons.OrderBy(o => o.order).ToList();
+                foreach (var item in reasons)
                 {
                     if (!Common.CREATE_FILE_IS_AUTO_CORRECTION)
                     {
                         // Codes are compared after left-padding to 4 with zeros, so "5" and "05"
                         // count as the same code.
-                        var chklist = list.Where(a => Common.StringPadLeftChar(a.dnno, 4, '0') == Common.StringPadLeftChar(item.dnno, 4, '0')).ToList();
+                        var chklist = reasons.Where(a => Common.StringPadLeftChar(a.dnno, 4, '0') == Common.StringPadLeftChar(item.dnno, 4, '0')).ToList();
                         if (chklist.Count() > 1)
                         {
                             foreach (var check in chklist)

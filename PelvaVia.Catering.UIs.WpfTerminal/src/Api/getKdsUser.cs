@@ -34,15 +34,15 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             StringBuilder txtContent = new StringBuilder();
             string msg;
             string code;
-            List<UserItem> list = get(out msg, out code);
-            if (list == null || code != "0")
+            List<UserItem> users = get(out msg, out code);
+            if (users == null || code != "0")
             {
                 errmsg = string.IsNullOrEmpty(msg) ? code : msg;
                 return string.Empty;
             }
             // OrderBy is stable, so members with the same usertype keep the order the server
             // returned them in.
-            foreach (var item in list.OrderBy(o => o.usertype).ToList())
+            foreach (var item in users.OrderBy(o => o.usertype).ToList())
             {
                 // Number and name are byte-cut and then padded, so each row's width stays fixed as
                 // long as usertype is a single digit.

@@ -248,16 +248,16 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                     bizContent.pdid = package.dishesid;
                     bizContent.menuid = Common.CURRENT_MENU_ID;
 
-                    var list = this.get(bizContent, out var msg, out var code);
-                    if (list.Count() > 0)
+                    var details = this.get(bizContent, out var msg, out var code);
+                    if (details.Count() > 0)
                     {
-                        if (list.Where(o => o.pdtype == 2).Count() > 0)
+                        if (details.Where(o => o.pdtype == 2).Count() > 0)
                         {
                             continue;
                         }
                         else
                         {
-                            package_info.PackageDetailsList = list.Where(o => o.pdtype != 2).ToList();
+                            package_info.PackageDetailsList = details.Where(o => o.pdtype != 2).ToList();
                         }
                     }
 
@@ -291,15 +291,15 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         bizContent.pdid = package.dishesid;
                         bizContent.menuid = Common.CURRENT_MENU_ID;
 
-                        var list = this.get(bizContent, out var msg, out var code);
-                        if (list.Count() > 0)
+                        var details = this.get(bizContent, out var msg, out var code);
+                        if (details.Count() > 0)
                         {
                             // rpdIdStart and rpdNum track the current run of rpdtype 2 items
                             // sharing one rpdid; the counter restarts whenever rpdid changes, so
                             // each group is expected to arrive consecutively.
                             int rpdIdStart = -1, rpdid = -1;
                             double mandatoryNumTemp = -1, rpdNum = 0;
-                            foreach (var item in list)
+                            foreach (var item in details)
                             {
                                 content.Append(dish_id_2);
                                 // Dish number is padded to 5 with '0', then quantity and price to
@@ -388,14 +388,14 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         bizContent.pdid = package.dishesid;
                         bizContent.menuid = Common.CURRENT_MENU_ID;
 
-                        var list = this.get(bizContent, out var msg, out var code);
-                        if (list.Count() > 0)
+                        var details = this.get(bizContent, out var msg, out var code);
+                        if (details.Count() > 0)
                         {
                             // The sequence restarts at 1 for each set meal and is zero-padded to
                             // two digits: 1 becomes "01", and from 100 on it takes three
                             // characters.
                             int count = 1;
-                            foreach (var item in list)
+                            foreach (var item in details)
                             {
                                 if (item.pdtype != 2)
                                 {

@@ -29,11 +29,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         public List<TableByBlidListItem> getList(out string msg, out string code)
         {
             // Flattens the per-group table lists; groups with a null or empty list are skipped.
-            List<TableBeanListItem> list = getListByV2(out msg, out code);
+            List<TableBeanListItem> groups = getListByV2(out msg, out code);
 
             List<TableByBlidListItem> items = new List<TableByBlidListItem>();
 
-            foreach (var item in list)
+            foreach (var item in groups)
             {
                 if (null != item.list && item.list.Count() > 0)
                 {
@@ -55,23 +55,23 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             StringBuilder sb1 = new StringBuilder();
             var msg = string.Empty;
             var code = string.Empty;
-            List<TableByBlidListItem> list = getList(out msg, out code);
+            List<TableByBlidListItem> tables = getList(out msg, out code);
             if (code != "0")
             {
                 errmsg = string.IsNullOrEmpty(msg) ? code : msg;
                 return string.Empty;
             }
             // 排序
-            list = list.OrderBy(o => o.order).ToList();
+            tables = tables.OrderBy(o => o.order).ToList();
 
-            foreach (var item in list)
+            foreach (var item in tables)
             {
                 // Validation runs only when auto-correction is off. Errors accumulate in errmsg
                 // but the content is still built, with one line per table.
                 if (!Common.CREATE_FILE_IS_AUTO_CORRECTION)
                 {
                     // A repeated number is reported once for every table that carries it.
-                    if (list.Where(a => a.tableno == item.tableno).Count() > 1)
+                    if (tables.Where(a => a.tableno == item.tableno).Count() > 1)
                     {
                         errmsg += string.Format("{1}台号重复【{0}】\r\n", item.tableno, item.tablename);
                     }

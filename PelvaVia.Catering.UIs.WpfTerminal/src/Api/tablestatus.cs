@@ -16,11 +16,11 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         public List<tableStatusRequestClass> get(out string msg, out string code)
         {
             List<tableStatusRequestClass> items = new List<tableStatusRequestClass>();
-            List<tableStatusRequestClass> list = GetApi<tableStatusRequestClass>(out msg, out code);
+            List<tableStatusRequestClass> statuses = GetApi<tableStatusRequestClass>(out msg, out code);
 
-            if (null != list && list.Count() > 0)
+            if (null != statuses && statuses.Count() > 0)
             {
-                items = list;
+                items = statuses;
             }
 
             return items;
