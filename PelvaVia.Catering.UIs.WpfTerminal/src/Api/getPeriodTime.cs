@@ -23,20 +23,20 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         /// <summary>
         /// 获得时段编号
         /// </summary>
-        public int GetPeriodTimeId(DateTime dt)
+        public int GetPeriodTimeId(DateTime moment)
         {
             // This empty list is replaced by the result of get, so a null result from the service
             // is not guarded here.
-            List<getPeriodTimeListItem> list = new List<getPeriodTimeListItem>();
+            List<getPeriodTimeListItem> periodSettings = new List<getPeriodTimeListItem>();
             string msg;
             string code;
-            list = get(out msg, out code);
+            periodSettings = get(out msg, out code);
 
             List<PeriodTimeListItem> times = new List<PeriodTimeListItem>();
 
-            if (list.Count() > 0)
+            if (periodSettings.Count() > 0)
             {
-                var item = list[0];
+                var item = periodSettings[0];
 
 
                 // Today's date without zero padding, e.g. 2024-3-5, so each configured "HH:mm"
@@ -97,12 +97,12 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 // A time before the first period's start is treated as belonging to the previous
                 // business day's tail. For example, 03:00 becomes tomorrow 03:00 so it falls in
                 // the shifted range.
-                if (times[0].ptstarttime > dt)
-                    dt = dt.AddDays(1);
+                if (times[0].ptstarttime > moment)
+                    moment = moment.AddDays(1);
 
                 // Ranges are half-open: start is included and end is excluded, so a time on a
                 // boundary picks the later period.
-                var item = times.Where(o => o.ptstarttime <= dt && o.ptendtime > dt).FirstOrDefault();
+                var item = times.Where(o => o.ptstarttime <= moment && o.ptendtime > moment).FirstOrDefault();
                 if (null != item)
                     return item.ptid;
             }

@@ -19,18 +19,18 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         public List<getSellOffDishesListItem> get(out string msg, out string code)
         {
             var bizContent = new getSellOffDishesBizContent();
-            List<getSellOffDishesListItem> times = new List<getSellOffDishesListItem>();
+            List<getSellOffDishesListItem> soldOutDishes = new List<getSellOffDishesListItem>();
 
             // Only list2 of the first result is returned. It combines the period, day and
             // long-term sold-out entries.
-            List<getSellOffDishesResult> list = GetApi<getSellOffDishesResult>(bizContent, out msg, out code);
-            if (null != list && list.Count() > 0)
+            List<getSellOffDishesResult> results = GetApi<getSellOffDishesResult>(bizContent, out msg, out code);
+            if (null != results && results.Count() > 0)
             {
-                times = list[0].list2;
+                soldOutDishes = results[0].list2;
             }
 
             // Returns an empty list, never null, when the service gives nothing.
-            return times;
+            return soldOutDishes;
         }
 
         /// <summary>

@@ -36,16 +36,16 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             string errmsg = "";
             string code = "";
             // Any error text from the query is ignored; only the returned list decides the reply.
-            List<getSellOffDishes.getSellOffDishesListItem> dt = new getSellOffDishes().get(out errmsg, out code);
+            List<getSellOffDishes.getSellOffDishesListItem> soldOutDishes = new getSellOffDishes().get(out errmsg, out code);
             List<string> messages = new List<string>();
-            if (dt.Count() == 0)
+            if (soldOutDishes.Count() == 0)
             {
                 messages.Add("无沽清菜品");
             }
             else
             {
                 messages.Add("当前已沽清菜品:");
-                foreach (var d in dt)
+                foreach (var d in soldOutDishes)
                 {
                     messages.Add(d.dishesname);
                 }
