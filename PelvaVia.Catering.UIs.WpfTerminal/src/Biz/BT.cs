@@ -37,9 +37,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             };
             int isplot = 1;
             string code = null;
-            bool flag = new mergeTable().post(new mergeTable.mergeTableBizContent { epno = item.userno, tableno = mergeIntoTableNo, mergetablenolist = mergetablenolist, isplot = isplot }, out msg, out code);
+            bool merged = new mergeTable().post(new mergeTable.mergeTableBizContent { epno = item.userno, tableno = mergeIntoTableNo, mergetablenolist = mergetablenolist, isplot = isplot }, out msg, out code);
             msgarr.Add(msg);
-            return flag;
+            return merged;
         }
     }
 }

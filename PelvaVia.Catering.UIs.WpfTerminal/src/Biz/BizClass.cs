@@ -10,14 +10,14 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
         {
             item = null;
             string code;
-            List<getSessionbl.SessionblListItem> list = new getSessionbl().get(new getSessionbl.getSessionblBizContent { deviceno = deviceno }, out msg, out code);
-            if (list.Count <= 0)
+            List<getSessionbl.SessionblListItem> sessions = new getSessionbl().get(new getSessionbl.getSessionblBizContent { deviceno = deviceno }, out msg, out code);
+            if (sessions.Count <= 0)
             {
                 msg = "该工号已在其他设备登录，请重新登录";
             }
             else
             {
-                item = list[0];
+                item = sessions[0];
                 if (item == null)
                 {
                     msg = "该工号已在其他设备登录，请重新登录";

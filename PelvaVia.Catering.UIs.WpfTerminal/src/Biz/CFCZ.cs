@@ -14,16 +14,16 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             double czCount = (strArray[1].Trim() == "") ? 0.0 : double.Parse(strArray[1].Trim());
             string msg = null;
             string code = null;
-            bool flag = new weighingDishes().post(new weighingDishes.weighingDishesRequestsClass { billdetailedId = billdetailedId, czCount = czCount }, out msg, out code);
+            bool weighed = new weighingDishes().post(new weighingDishes.weighingDishesRequestsClass { billdetailedId = billdetailedId, czCount = czCount }, out msg, out code);
             msgarr.Clear();
             msgarr.Add(arr[0]);
-            if (flag)
+            if (weighed)
             {
                 msgarr.Add("Y");
-                return flag;
+                return weighed;
             }
             msgarr.Add("N");
-            return flag;
+            return weighed;
         }
     }
 }

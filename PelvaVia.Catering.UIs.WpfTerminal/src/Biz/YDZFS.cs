@@ -59,7 +59,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 msgarr.Add(Common.DEFAULT_NOT_APPROVED_MSG);
                 return false;
             }
-            bool flag = false;
+            bool succeeded = false;
             Common.WriteLog(sUserResult.userno, "WJZ1", string.Join("\r\n", arr));
             string code;
             string ptname = string.Empty;
@@ -71,9 +71,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             {
                 // useflag 2 locks the table for the first phase. Every exit after a successful
                 // lock posts useflag 0 to release it again.
-                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 2 }, out msg, out code);
+                succeeded = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 2 }, out msg, out code);
                 Common.WriteLog(sUserResult.userno, "YDZFS_桌台占用code" + code + "msg" + msg, "");
-                if (!flag)
+                if (!succeeded)
                 {
                     msgarr.Clear();
                     msgarr.Add(arr[0]);
@@ -84,7 +84,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 Common.WriteLog(sUserResult.userno, "YDZFS_getMenuByTableModelcode" + code + "msg" + msg, "");
                 if (menuList.Count <= 0)
                 {
-                    flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
+                    succeeded = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
                     Common.WriteLog(sUserResult.userno, "YDZFS_CheckTableCoursescode" + code + "msg无账单数据", "");
                     msgarr.Clear();
                     msgarr.Add(arr[0]);
@@ -101,7 +101,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 if (msg != "")
                 {
                     string dishMsg = msg;
-                    flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
+                    succeeded = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
                     Common.WriteLog(sUserResult.userno, "YDZFS_CheckTableCoursescode" + code + "msg" + msg, "");
                     msgarr.Clear();
                     msgarr.Add(arr[0]);
@@ -122,7 +122,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                         out_trade_no = Common.SubstringByte(tradeNo, 0, 0x18),
                         total_fee = (int)Math.Round(menu.totalconsume * 100.0)
                     };
-                    flag = new unifiedorder().post(content, payType, out msg, out code, out ptname);
+                    succeeded = new unifiedorder().post(content, payType, out msg, out code, out ptname);
                     Common.WriteLog(sUserResult.userno, "YDZFS_XJWXZFB1PayBizContentcode" + code + "msg" + msg + ptname, "");
                 }
                 else if (payType == "ZJZ1")
@@ -133,7 +133,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                         out_trade_no = Common.SubstringByte(tradeNo, 0, 0x18),
                         total_fee = menu.totalconsume
                     };
-                    flag = new precreateTrade().post(content2, payType, out msg, out code, out ptname);
+                    succeeded = new precreateTrade().post(content2, payType, out msg, out code, out ptname);
                     Common.WriteLog(sUserResult.userno, "YDZFS_ZFB1PayBizContentcode" + code + "msg" + msg + ptname, "");
                 }
                 // GDR1.txt keeps one line per machine: the 3-char machine number followed by the
@@ -171,7 +171,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 }
                 // The first phase always ends by unlocking the table. The stored trade record is
                 // what the second phase relies on instead of the lock.
-                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = Common.GetIPv4(), useflag = 0 }, out msg, out code);
+                succeeded = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = Common.GetIPv4(), useflag = 0 }, out msg, out code);
                 Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClass解除占用code" + code + "msg" + msg, "");
             }
             else
@@ -248,9 +248,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 }
                 // useflag 3 locks the table for checkout. Later failures after this point return
                 // before the useflag 0 post at the end of this branch.
-                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 3 }, out msg, out code);
+                succeeded = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 3 }, out msg, out code);
                 Common.WriteLog(sUserResult.userno, "YDZFSBillTableUsingRequestsClass结账占用code" + code + "msg" + msg, "");
-                if (!flag)
+                if (!succeeded)
                 {
                     Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClasscode" + code + "msg桌台结账占用失败，请重试！", "");
                     msgarr.Clear();
@@ -260,12 +260,12 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 }
                 if (payType == "ZJZ2")
                 {
-                    flag = new queryTrade().post(new queryTrade.ZFB2PayBizContent { out_trade_no = outTradeNo }, payType, out msg, out code, out tradeStatus);
+                    succeeded = new queryTrade().post(new queryTrade.ZFB2PayBizContent { out_trade_no = outTradeNo }, payType, out msg, out code, out tradeStatus);
                     Common.WriteLog(sUserResult.userno, "YDZFS_ZFB_ZFB2PayBizContentcode" + code + "msg" + msg + tradeStatus, "");
                 }
                 else if (payType == "WJZ2")
                 {
-                    flag = new payOrderquery().post(new payOrderquery.XJWXZFB2PayBizContent { out_trade_no = outTradeNo }, payType, out msg, out code, out tradeStatus);
+                    succeeded = new payOrderquery().post(new payOrderquery.XJWXZFB2PayBizContent { out_trade_no = outTradeNo }, payType, out msg, out code, out tradeStatus);
                     Common.WriteLog(sUserResult.userno, "YDZFS_WX_XJWXZFB2PayBizContentcode" + code + "msg" + msg + tradeStatus, "");
                 }
                 else
@@ -291,7 +291,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                 }
                 // The checkout amount is the current bill total, which the check above has already
                 // matched against the amount stored with the trade.
-                flag = new checkOut().post(new checkOut.checkOutBizContent
+                succeeded = new checkOut().post(new checkOut.checkOutBizContent
                 {
                     amount = menu.totalconsume,
                     computerip = Common.GetIPv4(),
@@ -310,7 +310,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     paymentlist = paymentList
                 }, out msg, out code);
                 Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + code + "msg" + msg, "");
-                if (flag)
+                if (succeeded)
                 {
                     msgarr.Add(tableno + "桌台支付成功。");
                     Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + code + "msg" + tableno + "桌台支付成功。", "");
@@ -320,13 +320,13 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     msgarr.Add(tableno + "桌台结账失败,请重试！");
                     Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + code + "msg" + tableno + "桌台结账失败,请重试！", "");
                 }
-                flag = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
+                succeeded = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
                 Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClass解除占用code" + code + "msg" + tableno + "桌台结账失败,请重试！", "");
-                // The returned flag is the result of the unlock post, not the result of the
+                // succeeded, returned here, is the result of the unlock post, not the result of the
                 // checkout.
-                return flag;
+                return succeeded;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
