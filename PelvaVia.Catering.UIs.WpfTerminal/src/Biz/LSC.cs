@@ -91,7 +91,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             {
                 info.SERIAL_NO = Common.SubstringByte(arr[1], 19, 14).Trim() + Common.SubstringByte(arr[1], 34, 4).Trim() + Common.SubstringByte(arr[1], 39, 4).Trim();
             }
-            List<LSC_ITEM> list = new List<LSC_ITEM>();
+            List<LSC_ITEM> lineItems = new List<LSC_ITEM>();
             if (arr.Length > 1)
             {
                 for (int i = 1; i < arr.Length; i++)
@@ -105,10 +105,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     it.WAIT_FLAG = Common.SubstringByte(arr[i], 44, 1).Trim();
                     it.PRACTICE = Common.SubstringByte(arr[i], 46, 12).Trim();
                     it.SERIAL_NO = Common.SubstringByte(arr[i], 67, 8).Trim();
-                    list.Add(it);
+                    lineItems.Add(it);
                 }
                 //记录log
-                Common.WriteLog(this.sessionblListItem.userno, string.Format("【2】【点菜机{0}数据转换】", this.sessionblListItem.deviceno), Common.ToJson(list));
+                Common.WriteLog(this.sessionblListItem.userno, string.Format("【2】【点菜机{0}数据转换】", this.sessionblListItem.deviceno), Common.ToJson(lineItems));
 
             }
 
@@ -134,7 +134,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
             bodydo.devicetype = 3;
 
             StringBuilder ersb = new StringBuilder();
-            foreach (var item in list)
+            foreach (var item in lineItems)
             {
                 // The dish number is a 5-wide field. It is tried as sent, then with one, two and
                 // three leading zeros removed. For example, "00012" is tried as "00012", "0012",
@@ -373,15 +373,15 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
         /// <summary>
         /// 点菜备注转换
         /// </summary>
-        internal string CreateDishesRemark(string str, List<ByDntypeListItem> noteList, List<practicesItem> practiceList, bool isPracticeInNotes)
+        internal string CreateDishesRemark(string practiceCodes, List<ByDntypeListItem> noteList, List<practicesItem> practiceList, bool isPracticeInNotes)
         {
             // The field is read in 3-character chunks. A non-numeric chunk is copied as free text
             // without a separator. A numeric chunk is looked up as a note number, with both sides
             // padded to 4 characters so that "012" and "12" compare equal. Codes that match
             // nothing are dropped.
-            string[] arr = Common.SplitByLenth(str, 3);
+            string[] chunks = Common.SplitByLenth(practiceCodes, 3);
             StringBuilder sb = new StringBuilder();
-            foreach (string s in arr)
+            foreach (string s in chunks)
             {
                 if (!Common.IsNumber(s, 3))
                 {
@@ -416,13 +416,13 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
         /// <summary>
         /// 获取菜品的做法
         /// </summary>
-        internal practicesItem GetDishesPractice(string dishesno, string str, List<practicesItem> practiceList)
+        internal practicesItem GetDishesPractice(string dishesno, string practiceCodes, List<practicesItem> practiceList)
         {
             // This returns the first chunk that resolves for this dish, or null when none does.
             practicesItem practice = null;
-            string[] arr = Common.SplitByLenth(str, 3);
+            string[] chunks = Common.SplitByLenth(practiceCodes, 3);
             StringBuilder sb = new StringBuilder();
-            foreach (string s in arr)
+            foreach (string s in chunks)
             {
                 if (!Common.IsNumber(s, 3))
                 {
