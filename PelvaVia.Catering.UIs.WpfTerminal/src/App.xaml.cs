@@ -167,15 +167,15 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
             else
             {
                 Common.IS_FROM_MAIN_PROGRAM = false;
-                string str = ConfigurationManager.AppSettings["Server"];
-                if ((str == null) || (str.Length == 0))
+                string serverIp = ConfigurationManager.AppSettings["Server"];
+                if ((serverIp == null) || (serverIp.Length == 0))
                 {
                     MessageBox.Show("请配置服务器IP地址！", "提示", MessageBoxButton.OK, MessageBoxImage.Hand);
                     Application.Current.Shutdown();
                 }
                 else
                 {
-                    PelvaVia.Catering.Commons.Public.ServerIP = str;
+                    PelvaVia.Catering.Commons.Public.ServerIP = serverIp;
                 }
                 Common.ApiURL = string.Format("{0}?", ConfigurationManager.AppSettings["api_url"]);
                 Common.ApiWXURL = string.Format("{0}?", ConfigurationManager.AppSettings["WX_url"]);

@@ -568,17 +568,17 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                 {
                     this.bStart = false;
                     DeviceStart = false;
-                    string ret, retJson, str = "";
+                    string ret, retJson, bodyString = "";
                     List<string> sendList;
                     var dbService = new DbwirelessService();
                     if (dbService.post(new DbwirelessService.DbwirelessServiceBizContent
                     {
                         operationtype = 3, stationno = station.ToString()
-                    }, out retJson, out ret, out str))
+                    }, out retJson, out ret, out bodyString))
                     {
                         // On success the service returns the pending KDS tasks for this station as
                         // JSON under "kdsInfos". Each row is one push task.
-                        var jobject = (JObject)JsonConvert.DeserializeObject(str);
+                        var jobject = (JObject)JsonConvert.DeserializeObject(bodyString);
                         dtPrintInfo = JsonClassloc.JsonToDataTable(jobject["kdsInfos"].ToString());
                     }
                     else
@@ -992,21 +992,21 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
 
                 _timer.Stop();
                 
-                string str, retJson;
+                string code, retJson;
                 var dbService = new DbwirelessService();
                 if (dbService.post(new DbwirelessService.DbwirelessServiceBizContent
                 {
                     operationtype = 1
                     ,
                     id = Convert.ToInt32(fdiid)
-                }, out retJson, out str))
+                }, out retJson, out code))
                 {
                     ret = 1;
                 }
                 else
                 {
                     //请求出错
-                    Common.WriteLog("", "KDS", "operationtype = 1, id = " + fdiid + retJson + str);
+                    Common.WriteLog("", "KDS", "operationtype = 1, id = " + fdiid + retJson + code);
                     ret = 0;
                 }
                 if (!_timer.Enabled)
