@@ -772,10 +772,10 @@ namespace Tiktok
 
         private void imgMinusSourceIsEnabledTrue()
         {
-            var adds = "pack://application:,,,/PelvaVia.Catering.Images;component/Public/minus.png";
-            Uri resourceUri = new Uri(adds, UriKind.Absolute);
-            var obj = new BitmapImage(resourceUri);
-            img_minus.Source = obj;
+            var iconPath = "pack://application:,,,/PelvaVia.Catering.Images;component/Public/minus.png";
+            Uri resourceUri = new Uri(iconPath, UriKind.Absolute);
+            var icon = new BitmapImage(resourceUri);
+            img_minus.Source = icon;
             img_minus.IsEnabled = true;
         }
 
@@ -824,28 +824,28 @@ namespace Tiktok
         }
         private void imgPlusSourceIsEnabledFlase()
         {
-            var adds = "pack://application:,,,/PelvaVia.Catering.Images;component/Public/plus_off.png";
-            Uri resourceUri = new Uri(adds, UriKind.Absolute);
-            var obj = new BitmapImage(resourceUri);
-            img_plus.Source = obj;
+            var iconPath = "pack://application:,,,/PelvaVia.Catering.Images;component/Public/plus_off.png";
+            Uri resourceUri = new Uri(iconPath, UriKind.Absolute);
+            var icon = new BitmapImage(resourceUri);
+            img_plus.Source = icon;
             img_plus.IsEnabled = false;
         }
 
         private void imgPlusSourceIsEnabledTrue()
         {
-            var adds = "pack://application:,,,/PelvaVia.Catering.Images;component/Public/plus.png";
-            Uri resourceUri = new Uri(adds, UriKind.Absolute);
-            var obj = new BitmapImage(resourceUri);
-            img_plus.Source = obj;
+            var iconPath = "pack://application:,,,/PelvaVia.Catering.Images;component/Public/plus.png";
+            Uri resourceUri = new Uri(iconPath, UriKind.Absolute);
+            var icon = new BitmapImage(resourceUri);
+            img_plus.Source = icon;
             img_plus.IsEnabled = true;
         }
 
         private void imgMinusSourceIsEnabledFalse()
         {
-            var adds = "pack://application:,,,/PelvaVia.Catering.Images;component/Public/minus_off.png";
-            Uri resourceUri = new Uri(adds, UriKind.Absolute);
-            var obj = new BitmapImage(resourceUri);
-            img_minus.Source = obj;
+            var iconPath = "pack://application:,,,/PelvaVia.Catering.Images;component/Public/minus_off.png";
+            Uri resourceUri = new Uri(iconPath, UriKind.Absolute);
+            var icon = new BitmapImage(resourceUri);
+            img_minus.Source = icon;
             img_minus.IsEnabled = false;
         }
         #endregion
