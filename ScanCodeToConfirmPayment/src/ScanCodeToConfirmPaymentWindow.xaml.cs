@@ -208,7 +208,7 @@ namespace ScanCodeToConfirmPayment
                 if (this.tableStatusRequestCls.Count > 0)
                 {
                     TableStatusReturnClass cls;//定义桌台类
-                    List<TableStatusReturnClass> list = new List<TableStatusReturnClass>();
+                    List<TableStatusReturnClass> shownTables = new List<TableStatusReturnClass>();
                     foreach (TableStatusReturnClass item in tableStatusRequestCls)
                     {
                         // Tables with status 0 are never listed.
@@ -230,7 +230,7 @@ namespace ScanCodeToConfirmPayment
                                 cls.member = item.member;
                                 cls.blid = item.blid;
                                 cls.printflag = item.printflag;
-                                list.Add(cls);
+                                shownTables.Add(cls);
                             }
                             else
                             {
@@ -246,12 +246,12 @@ namespace ScanCodeToConfirmPayment
                                     cls.member = item.member;
                                     cls.blid = item.blid;
                                     cls.printflag = item.printflag;
-                                    list.Add(cls);
+                                    shownTables.Add(cls);
                                 }
                             }
                         }
                     }
-                    Int32 count = list.Count;
+                    Int32 count = shownTables.Count;
                     int TotalGrdRow = 4;//一页grd_table 的行数
                     int TotalGrdColumn = 7;//一页grd_table 的列数
                     // 28 cells per page (4 rows x 7 columns) minus the one reserved for the
@@ -277,8 +277,8 @@ namespace ScanCodeToConfirmPayment
                                 }
 
                                 this.rad_table = new RadioButton();
-                                this.rad_table.Content = list[i * TotalGrdColumn + j + index * PageTableCount].tableno;
-                                this.rad_table.Tag = list[i * TotalGrdColumn + j + index * PageTableCount];
+                                this.rad_table.Content = shownTables[i * TotalGrdColumn + j + index * PageTableCount].tableno;
+                                this.rad_table.Tag = shownTables[i * TotalGrdColumn + j + index * PageTableCount];
                                 this.rad_table.Uid = (i * TotalGrdColumn + j + index * PageTableCount).ToString();
                                 this.rad_table.Click += new System.Windows.RoutedEventHandler(Rad_table_Click);
                                 this.rad_table.TouchDown += new EventHandler<TouchEventArgs>(Rad_table_Click);
@@ -286,7 +286,7 @@ namespace ScanCodeToConfirmPayment
                                 rad_table.Style = (System.Windows.Style)this.FindResource("rad_tableIco");
 
                                 // Status 2 gets its own background colour.
-                                if (list[i * TotalGrdColumn + j + index * PageTableCount].tablestatus == 2)//正在使用中 接受扫描后付款
+                                if (shownTables[i * TotalGrdColumn + j + index * PageTableCount].tablestatus == 2)//正在使用中 接受扫描后付款
                                 {
                                     var bc = new BrushConverter();
                                     rad_table.Background = (Brush)bc.ConvertFromString("#8D62D8");
@@ -294,18 +294,18 @@ namespace ScanCodeToConfirmPayment
 
                                 // With no table name, the number is shown as the name and the
                                 // secondary number line is blanked.
-                                if (list[i * TotalGrdColumn + j + index * PageTableCount].tablename == "" || list[i * TotalGrdColumn + j + index * PageTableCount].tablename == null)
+                                if (shownTables[i * TotalGrdColumn + j + index * PageTableCount].tablename == "" || shownTables[i * TotalGrdColumn + j + index * PageTableCount].tablename == null)
                                 {
-                                    list[i * TotalGrdColumn + j + index * PageTableCount].tablenames = list[i * TotalGrdColumn + j + index * PageTableCount].tableno;
-                                    list[i * TotalGrdColumn + j + index * PageTableCount].tablenos = "";
+                                    shownTables[i * TotalGrdColumn + j + index * PageTableCount].tablenames = shownTables[i * TotalGrdColumn + j + index * PageTableCount].tableno;
+                                    shownTables[i * TotalGrdColumn + j + index * PageTableCount].tablenos = "";
                                 }
                                 else
                                 {
-                                    list[i * TotalGrdColumn + j + index * PageTableCount].tablenames = list[i * TotalGrdColumn + j + index * PageTableCount].tablename;
-                                    list[i * TotalGrdColumn + j + index * PageTableCount].tablenos = list[i * TotalGrdColumn + j + index * PageTableCount].tableno;
+                                    shownTables[i * TotalGrdColumn + j + index * PageTableCount].tablenames = shownTables[i * TotalGrdColumn + j + index * PageTableCount].tablename;
+                                    shownTables[i * TotalGrdColumn + j + index * PageTableCount].tablenos = shownTables[i * TotalGrdColumn + j + index * PageTableCount].tableno;
                                 }
 
-                                rad_table.DataContext = list[i * TotalGrdColumn + j + index * PageTableCount];
+                                rad_table.DataContext = shownTables[i * TotalGrdColumn + j + index * PageTableCount];
 
                                 this.grd_table.Children.Add(rad_table);
                                 Grid.SetColumn(rad_table, j);
