@@ -1687,8 +1687,8 @@ namespace PelvaVia.Catering.Update
             }
             if (current < 0) current = 0;
 
-            string str = percent.ToString() + "%";
-            txtProcess.Text = str.Replace("\\r\\n", "");
+            string percentText = percent.ToString() + "%";
+            txtProcess.Text = percentText.Replace("\\r\\n", "");
             double current_wid = (((float)current / (float)total) * (bProcess.ActualWidth - 8));
             if (current_wid > bProcess.ActualWidth - 8)
             {
