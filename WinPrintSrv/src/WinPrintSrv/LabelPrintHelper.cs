@@ -910,17 +910,17 @@ namespace WinPrintSrv
         /// <summary>
         /// 时间转换
         /// </summary>
-        /// <param name="str"></param>
+        /// <param name="date"></param>
         /// <returns></returns>
         /// <remarks></remarks>
-        public static string DateToPrintString(object str)
+        public static string DateToPrintString(object date)
         {
             // Formats a date as "MM/dd HH:mm". A null or unparsable value prints the current local
             // time instead.
             DateTime dDate;
             try
             {
-                dDate = Convert.ToDateTime(str.ToString());
+                dDate = Convert.ToDateTime(date.ToString());
                 return dDate.ToString("MM/dd HH:mm");
             }
             catch (Exception)

@@ -151,8 +151,8 @@ namespace WinPrintSrv
                         {
                             // Both GUIDs are quoted straight into the filter expression, so a
                             // value containing a quote breaks Select.
-                            DataRow[] dr = dtPrintInfoType.Select(string.Format("pibguid = '{0}' and pdguid = '{1}'", dt.Rows[i]["pibguid"], dt.Rows[i]["pdguid"]));
-                            if (dr.Length == 0)
+                            DataRow[] existing = dtPrintInfoType.Select(string.Format("pibguid = '{0}' and pdguid = '{1}'", dt.Rows[i]["pibguid"], dt.Rows[i]["pdguid"]));
+                            if (existing.Length == 0)
                             {
                                 dtPrintInfoType.Rows.Add(dt.Rows[i].ItemArray);
                             }
@@ -350,25 +350,25 @@ namespace WinPrintSrv
                         string aheadData = dr["headdata"].ToString();
                         string adishsData = dr["dishesdata"].ToString();
                         int iCutType = int.Parse(dr["cuttype"].ToString());
-                        PrintTask str = null;
+                        PrintTask task = null;
                         // PrintSerialNoEnd and PrinterSerialNoEnd are passed by ref, so each
                         // rendered message advances the counters for the next job. A failed render
                         // leaves them unchanged.
-                        str = CreateTaskData(TaskID, new Guid(pdguid), PrinterPort, PrinterNo, PrinterName,
+                        task = CreateTaskData(TaskID, new Guid(pdguid), PrinterPort, PrinterNo, PrinterName,
                             ref PrintSerialNoEnd, DateTime.Parse(CreateDate), FronCount, pibguid, TranPrinterID,
                             aheadData, adishsData, iCutType, ref PrinterSerialNoEnd, printbrand);
 
                         // CreateTaskData returns the task even when rendering failed. An empty
                         // PrintData is how that failure shows up here, and the job is retried on
                         // the next poll because it was never added.
-                        if (str.PrintData == null || str.PrintData.Count == 0)
+                        if (task.PrintData == null || task.PrintData.Count == 0)
                         {
                             parentWin.AddMessage(string.Format("添加新任务，[{1}],Task【{0}】没有数据", TaskID, PrinterName), true);
                             continue;
                         }
 
 
-                        if (parentWin.tm.AddTask(str))
+                        if (parentWin.tm.AddTask(task))
                         {
                             parentWin.AddMessage(string.Format("打印机【{0}】添加打印任务---Package_ID:{1}", PrinterName, TaskID), true);
                         }
@@ -381,15 +381,15 @@ namespace WinPrintSrv
                         List<int> lstKeys = new List<int>();
                         foreach (int i in ReceiveData.Keys)
                         {
-                            PrintTask str = ReceiveData[i];
+                            PrintTask forwardedTask = ReceiveData[i];
 
                             // -1 tells CreateTaskData to reuse the serial numbers already stored
                             // on the forwarded task instead of taking new ones.
                             int i1 = -1;
                             int i2 = -1;
-                            if (CreateTaskData(str, ref i1, ref i2))
+                            if (CreateTaskData(forwardedTask, ref i1, ref i2))
                             {
-                                parentWin.tm.AddTranTask(str);
+                                parentWin.tm.AddTranTask(forwardedTask);
                                 lstKeys.Add(i);
                             }
                             else
@@ -606,11 +606,11 @@ namespace WinPrintSrv
                 // The template file name comes from the (document type, printer) mapping. A user
                 // template with the same name in usertemplate takes precedence over the one in
                 // template.
-                DataRow[] dr = dtPrintInfoType.Select(string.Format("pibguid = '{0}' and pdguid = '{1}'", aSendDataParm.PrintInfoTypeID, aSendDataParm.PrinterID));
-                if (dr.Length > 0)
+                DataRow[] mappings = dtPrintInfoType.Select(string.Format("pibguid = '{0}' and pdguid = '{1}'", aSendDataParm.PrintInfoTypeID, aSendDataParm.PrinterID));
+                if (mappings.Length > 0)
                 {
-                    if (dr[0]["format"] != null)
-                        tmpTempFile = dr[0]["format"].ToString();
+                    if (mappings[0]["format"] != null)
+                        tmpTempFile = mappings[0]["format"].ToString();
                 }
                 int splitType = 1;
                 splitType = aSendDataParm.iCutType;
@@ -1174,16 +1174,16 @@ namespace WinPrintSrv
         private bool CanPrintMainDish(string aMainDishTmpID, string aDishTypeFilter, string aDishSortField, DataTable aTable)
         {
             bool bRet = false;
-            DataRow[] dr = aTable.Select(string.Format("OrderByValue like '{0}%'", aMainDishTmpID), "OrderByValue");
-            if (dr.Length <= 1) return bRet;
+            DataRow[] mainDishRows = aTable.Select(string.Format("OrderByValue like '{0}%'", aMainDishTmpID), "OrderByValue");
+            if (mainDishRows.Length <= 1) return bRet;
 
             // The first and last matches are not checked. With exactly two matches, the method
             // returns false.
-            for (int i = 1; i < dr.Length - 1; i++)
+            for (int i = 1; i < mainDishRows.Length - 1; i++)
             {
-                if (dr[i]["OrderByValue"].ToString().Length > 0)
+                if (mainDishRows[i]["OrderByValue"].ToString().Length > 0)
                 {
-                    string[] dishNum = dr[i]["OrderByValue"].ToString().Split(new string[] { ";" }, StringSplitOptions.None);
+                    string[] dishNum = mainDishRows[i]["OrderByValue"].ToString().Split(new string[] { ";" }, StringSplitOptions.None);
                     string dishNo = dishNum[1].Trim();
                     bRet = CanPrintData(aDishTypeFilter, dishNo, aDishSortField);
                     if (bRet)
