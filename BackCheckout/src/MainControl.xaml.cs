@@ -683,7 +683,7 @@ namespace BackCheckout
                 Bind();//账单列表
             }));
         }
-        private void Bind(int flag = 0)
+        private void Bind(int loadMode = 0)
         {
             try
             {
@@ -699,9 +699,9 @@ namespace BackCheckout
                     foreach (PelvaVia.Catering.Models.BackCheckOutViewModel p in billList)
                     {
                         BillControl bill = new BillControl(p);
-                        // flag 0 is a fresh load. The first card gets the thick border and becomes
+                        // loadMode 0 is a fresh load. The first card gets the thick border and becomes
                         // the selected bill, with its detail bound.
-                        if (flag == 0 && isFirst)
+                        if (loadMode == 0 && isFirst)
                         {
                             (bill.FindName("bd") as Border).BorderThickness = new Thickness(2);
                             isFirst = false;
@@ -712,7 +712,7 @@ namespace BackCheckout
                         bill.Tag = p;
                         sp_billList.Children.Add(bill);
                     }
-                    if (flag == 0)
+                    if (loadMode == 0)
                     {
                         currentClick = sp_billList.Children[0] as BillControl;
                         // The detail is bound after the cards have been added, queued on the
