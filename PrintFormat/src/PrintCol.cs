@@ -139,8 +139,7 @@ namespace PrintFormat
         /// <returns></returns>
         public bool ReadInputColInfo(System.Xml.XmlDocument xDoc,int row,int colIndex)
         { 
-            string  curValue=string.Empty;
-            curValue=InputColValue(xDoc,row,colIndex ,"ColType");
+            string  curValue=InputColValue(xDoc,row,colIndex ,"ColType");
             switch (curValue)
             { 
                 case"Col_Type_Const":

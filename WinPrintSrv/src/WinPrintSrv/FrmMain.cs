@@ -1692,8 +1692,7 @@ namespace WinPrintSrv
                 // printer-linked address was found.
                 tm.NotifyThreadWillStop();
                 AddMessage("正在准备结束打印服务2", true);
-                int count = 0;
-                count = tm.GetActiveThreadCount();
+                int count = tm.GetActiveThreadCount();
                 if (tm.GetTaskCount() > 0)
                 {
                     FrmStatus frm = new FrmStatus();
@@ -1864,22 +1863,21 @@ namespace WinPrintSrv
                 printData.AddRange(System.Text.Encoding.Default.GetBytes("打印测试页\n\n\n"));//打印文字
                 printData.AddRange(new byte[] { 0x1b, 0x61, 0x30 });
                 printData.AddRange(new byte[] { 0x1d, 0x21, 0x00 });
-                string s = "";
-                s = "打印机状态：正常\n\n";
-                s = s + "打印机名称：";
-                s = s + dgvPrinter.SelectedRows[0].Cells["pdname"].Value.ToString() + "\n\n";
-                s = s + "端口方式：";
+                string testPageText = "打印机状态：正常\n\n";
+                testPageText = testPageText + "打印机名称：";
+                testPageText = testPageText + dgvPrinter.SelectedRows[0].Cells["pdname"].Value.ToString() + "\n\n";
+                testPageText = testPageText + "端口方式：";
                 // FormattedValue gives the port type's display name from the combo list rather
                 // than its number.
-                s = s + dgvPrinter.SelectedRows[0].Cells["porttype"].FormattedValue.ToString() + "\n\n";
-                s = s + "打印机端口号：";
-                s = s + dgvPrinter.SelectedRows[0].Cells["port"].Value.ToString() + "\n\n";
-                s = s + "纸张类型：";
-                s = s + dgvPrinter.SelectedRows[0].Cells["papertype"].Value.ToString() + "\n\n";
-                s = s + "软件供应商：示例科技有限公司\n\n";
-                s = s + "服务电话：400-000-0000\n\n\n";
+                testPageText = testPageText + dgvPrinter.SelectedRows[0].Cells["porttype"].FormattedValue.ToString() + "\n\n";
+                testPageText = testPageText + "打印机端口号：";
+                testPageText = testPageText + dgvPrinter.SelectedRows[0].Cells["port"].Value.ToString() + "\n\n";
+                testPageText = testPageText + "纸张类型：";
+                testPageText = testPageText + dgvPrinter.SelectedRows[0].Cells["papertype"].Value.ToString() + "\n\n";
+                testPageText = testPageText + "软件供应商：示例科技有限公司\n\n";
+                testPageText = testPageText + "服务电话：400-000-0000\n\n\n";
 
-                byte[] data = System.Text.Encoding.Default.GetBytes(s);
+                byte[] data = System.Text.Encoding.Default.GetBytes(testPageText);
                 byte[] cmd = new byte[] { 0x1b, 0x64, 5, 0x1b, 0x69, 10 };//切纸
                 printData.AddRange(data);
                 printData.AddRange(cmd);
