@@ -437,7 +437,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         {
             // The window opens only if at least one of the dish's toppings belongs to a group
             // whose selectflag is not 2; groups with 2 alone do not trigger it.
-            bool flag = false;
+            bool hasSelectableToppingGroup = false;
             dishesPackageDetailToppingbool = false;
             //清空加料
             toppingList.Clear();
@@ -457,15 +457,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         {
                             if (toppingList[i].remarkid == setRequestsClass.toppinggroups[j].groupid && setRequestsClass.toppinggroups[j].selectflag != 2)
                             {
-                                flag = true;
+                                hasSelectableToppingGroup = true;
                                 break;
                             }
                             else
                             {
-                                flag = false;
+                                hasSelectableToppingGroup = false;
                             }
                         }
-                        if (flag)
+                        if (hasSelectableToppingGroup)
                         {
                             break;
                         }
@@ -473,16 +473,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 else
                 {
-                    flag = false;
+                    hasSelectableToppingGroup = false;
                 }
             }
             else
             {
-                flag = false;
+                hasSelectableToppingGroup = false;
             }
             // Fractional quantities, for example weighed amounts, never open the topping window
             // and fall through to the spec or remark handling.
-            if (flag && Patterns.IsInt(DishesCounti.ToString()))
+            if (hasSelectableToppingGroup && Patterns.IsInt(DishesCounti.ToString()))
             {
                 KeyBoards_Close();
                 dishesPackageDetailToppingbool = true;

@@ -729,21 +729,21 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     checkOutPreviewReq = null,
                                 };
 
-                                bool flag = true;
-                                // flag stays true only when every row has a nonzero
+                                bool noAuthorizationNeeded = true;
+                                // noAuthorizationNeeded stays true only when every row has a nonzero
                                 // returnnoauthorize. An empty list also leaves it true.
                                 foreach (MenuClass mc in returngdOrderList(2))
                                 {
                                     if (mc.returnnoauthorize == 0)
                                     {
-                                        flag = false;
+                                        noAuthorizationNeeded = false;
                                         break;
                                     }
                                 }
                                 // Without that, the void needs the ReturnDishesing privilege or a
                                 // successful authorization. In the authorization case, grantUser
                                 // is replaced by the authorizer's number.
-                                if (flag || APICommons.ValidatePrivilege("ReturnDishesing"))
+                                if (noAuthorizationNeeded || APICommons.ValidatePrivilege("ReturnDishesing"))
                                 {
                                     this.PostsetfastFoodFreeOrBackOrOrderClassVoid(freeOrBackOrOrderClass);
                                 }

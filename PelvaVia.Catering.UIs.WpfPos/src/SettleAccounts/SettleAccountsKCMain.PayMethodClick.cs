@@ -625,16 +625,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             if ( lblOutstandinContent.Content.ToString().Trim() == Application.Current.FindResource("str_Outstandingamount").ToString().Trim() ) {
                                 if ( double.Parse(lbSurplus.Content.ToString()) < depositControl.DepositAmount ) {
 
-                                    bool flag = false;
+                                    bool depositCovered = false;
                                     foreach ( var item in GetCheckOutPaymentList() ) {
                                         if ( ( item.pmtype == 1 || item.pmtype == 3 || item.pmtype == 7 || item.pmtype == 12 ) ) {
                                             if ( item.price >= depositControl.DepositAmount ) {
-                                                flag = true;
+                                                depositCovered = true;
                                                 break;
                                             }
                                         }
                                     }
-                                    if ( !flag ) {
+                                    if ( !depositCovered ) {
                                         new SimpleReminder(Application.Current.FindResource("m_202111161111").ToString(), 2).ShowDialog();
                                         return;
                                     }

@@ -734,23 +734,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 return gdOrder.Children.Count;
             }
             int intTmp = 0;
-            bool flag = false;
+            bool inSelectedGroup = false;
             for (int i = 0; i < gdOrder.Children.Count; i++)
             {
                 // A non-short-circuit & is used here; the result is the same as &&.
-                if (gdOrder.Children[i].GetType() == typeof(OrderControl) & flag)
+                if (gdOrder.Children[i].GetType() == typeof(OrderControl) & inSelectedGroup)
                 {
                     intTmp = i;
                 }
                 else if (gdOrder.Children[i].GetType() == typeof(GroupControl))
                 {
-                    if (flag)
+                    if (inSelectedGroup)
                     {
                         break;
                     }
                     else if (((gdOrder.Children[i] as GroupControl).Tag.ToString() == selectGroupIndex))
                     {
-                        flag = true;
+                        inSelectedGroup = true;
                         intTmp = i;
                     }
                 }
