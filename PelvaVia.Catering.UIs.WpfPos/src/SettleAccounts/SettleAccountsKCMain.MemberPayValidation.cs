@@ -36,7 +36,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// </summary>
         private bool CancelCoupon(PayMethodResultPanel pamp)
         {
-            bool flag;
+            bool cancelled;
             try
             {
                 // Passage 3 under background type 0 or 2 is cancelled through the online-pay
@@ -97,15 +97,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     return false;
                 }
                 WriteLog(Application.Current.TryFindResource("str_Cardrevoked").ToString() + pamp.MobilePayTradeNo + msg);
-                flag = true;
+                cancelled = true;
             }
             catch (Exception exception)
             {
                 Toast.makeText(this.mainGrid, Application.Current.TryFindResource("str_TheAPIinterfaceisnotrespondingTryingtoreconnect").ToString()).show();
                 WriteLog(Application.Current.TryFindResource("str_Cardvouchercancellationfailedex").ToString() + exception.Message + exception.StackTrace);
-                flag = false;
+                cancelled = false;
             }
-            return flag;
+            return cancelled;
         }
 
         private void PmrpMobilPay_CloseButtonClick(object sender, EventArgs e)
@@ -308,7 +308,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// </summary>
         private bool CancelAllGz()
         {
-            bool flag = true;
+            bool allCancelled = true;
             try
             {
                 // Panels are only read here, never removed, so iterating Children directly does
@@ -326,7 +326,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                 bool cancelled = Api.GzDealCancel(billnoorTradeNo);
                                 if (!cancelled)
                                 {
-                                    flag = false;
+                                    allCancelled = false;
                                 }
                             }
                         }
@@ -336,9 +336,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             catch (Exception exception)
             {
                 WriteLog("cancelAllGz出错" + exception.Message + exception.StackTrace + exception.InnerException);
-                flag = false;
+                allCancelled = false;
             }
-            return flag;
+            return allCancelled;
         }
 
         /// <summary>
@@ -649,16 +649,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// <returns></returns>
         private bool HasMemberCardPayMethod()
         {
-            bool flag = false;
+            bool found = false;
             foreach (var item in payMethodWrap.Children)
             {
                 if (item is MemberCardPayResultPanel)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         /// <summary>
