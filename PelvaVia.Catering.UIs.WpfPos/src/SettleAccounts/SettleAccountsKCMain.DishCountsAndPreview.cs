@@ -367,7 +367,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     }
                 }
 
-                var list = new List<MenuClass>();
+                var unreturnedOrders = new List<MenuClass>();
                 foreach (var item in allOrders)
                 {
                     // A row is left out when another row's backbilldetailedid points at its
@@ -375,14 +375,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     // stop empty ids from matching each other.
                     if (item.count > 0 && allOrders.Where(s => (string.IsNullOrEmpty(s.backbilldetailedid) ? null : s.backbilldetailedid) == (string.IsNullOrEmpty(item.billdetailedid) ? "" : item.billdetailedid)).Count() == 0)
                     {
-                        list.Add(item);
+                        unreturnedOrders.Add(item);
                     }
                 }
 
                 double myDishesCountVariable = 0;
                 double myDishesTypeCountVariable = 0;
                 var mydishesList = new List<MenuClass>();
-                foreach (var item in list)
+                foreach (var item in unreturnedOrders)
                 {
                     if (item.Spellfood == null)
                     {
@@ -670,19 +670,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 string msg;
                 string code;
-                List<getMenuByTableModel> list;
+                List<getMenuByTableModel> previewMenus;
                 List<getGqlist> GqListOut;
                 // Both arguments are 1: normal checkout mode, with automatic discount matching
                 // turned on.
-                if (PosApicheckOutPreview(1, 1, out msg, out code, out list, out GqListOut))
+                if (PosApicheckOutPreview(1, 1, out msg, out code, out previewMenus, out GqListOut))
                 {
-                    if (code == "0" && list != null && list.Count > 0)
+                    if (code == "0" && previewMenus != null && previewMenus.Count > 0)
                     {
                         SAMMenuModel_Init();
-                        SAM_MenuModel = list[0];
+                        SAM_MenuModel = previewMenus[0];
                         // A discountid of 0 or below means no automatic discount matched. Staff
                         // then get the activity selection, and the activity id is reported as -1.
-                        if (list[0].discountid <= 0)
+                        if (previewMenus[0].discountid <= 0)
                         {
                             NewSelectionActivityInfo();
                             setModulationInterface(false);
@@ -694,12 +694,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                         return new ActivityInfo()
                         {
-                            activityId = list[0].discountid <= 0 ? -1 : list[0].discountid,
-                            activityName = list[0].discountname,
-                            activityType = list[0].dstype,
-                            price = list[0].totalconsume,
-                            fullamount = list[0].discountamount,
-                            mutualpmid = list[0].mutualpmid
+                            activityId = previewMenus[0].discountid <= 0 ? -1 : previewMenus[0].discountid,
+                            activityName = previewMenus[0].discountname,
+                            activityType = previewMenus[0].dstype,
+                            price = previewMenus[0].totalconsume,
+                            fullamount = previewMenus[0].discountamount,
+                            mutualpmid = previewMenus[0].mutualpmid
                         };
                     }
                 }

@@ -38,7 +38,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 else
                 {
-                    int num = 0;
+                    int peopleCount = 0;
                     foreach (var item in gdOrder.Children)
                     {
                         // Set-meal group headers have no MenuCls, so they are skipped. Any other
@@ -48,17 +48,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         MenuClass menuClass = (item as OrderControl).MenuCls;
                         if (setRequestsClass.dihsesListKd.Where(o => o.isstatisticspepoledishes == 1 && o.dishesno == menuClass.dishesNo).Count() <= 0) continue;
                         // The count is truncated to an int, so a count of 1.5 adds 1.
-                        num += (int)menuClass.count;
+                        peopleCount += (int)menuClass.count;
                     }
                     // When no counted dishes exist, the default order headcount is used. For
                     // example, 2 × 10 gives 20.
-                    if (num == 0)
+                    if (peopleCount == 0)
                     {
                         depositControl.SetDepositAmount(Public.KcDefaultOrderNumber * Public.DepositAmount);
                     }
                     else
                     {
-                        depositControl.SetDepositAmount(num * Public.DepositAmount);
+                        depositControl.SetDepositAmount(peopleCount * Public.DepositAmount);
                     }
                 }
             }
