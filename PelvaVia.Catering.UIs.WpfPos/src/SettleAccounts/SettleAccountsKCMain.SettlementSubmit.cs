@@ -46,17 +46,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 			authorizationWindow.Owner = this;
 			authorizationWindow.ShowInTaskbar = false;
 			authorizationWindow.Background.Opacity = 0.7;
-			bool value = authorizationWindow.ShowDialog().Value;
+			bool authorized = authorizationWindow.ShowDialog().Value;
 			AuthorizationReturnsCls = authorizationWindow.AuthorizationRequestsCls;
 			if (AuthorizationReturnsCls != null)
 			{
-				Api.WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(), $"Authorizations-结束 iAccreditbillType:{1},tablenos:{tablenos},ibillbackdetailed:{ibillbackdetailed},privilegeno:{privilegeno},iAccreditbillType:{1};" + $"accreditNo:{AuthorizationReturnsCls.accreditNo},accreditType:{AuthorizationReturnsCls.accreditType},pvno:{AuthorizationReturnsCls.pvno}," + $"tableno:{AuthorizationReturnsCls.tableno},type:{AuthorizationReturnsCls.type},re:{value}");
+				Api.WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(), $"Authorizations-结束 iAccreditbillType:{1},tablenos:{tablenos},ibillbackdetailed:{ibillbackdetailed},privilegeno:{privilegeno},iAccreditbillType:{1};" + $"accreditNo:{AuthorizationReturnsCls.accreditNo},accreditType:{AuthorizationReturnsCls.accreditType},pvno:{AuthorizationReturnsCls.pvno}," + $"tableno:{AuthorizationReturnsCls.tableno},type:{AuthorizationReturnsCls.type},re:{authorized}");
 			}
 			else
 			{
-				Api.WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(), $"Authorizations-结束{value}");
+				Api.WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(), $"Authorizations-结束{authorized}");
 			}
-			return value;
+			return authorized;
 		}
 
 		private bool DoSettleAccounts(checkOutPreviewClass model)
@@ -115,23 +115,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 					}
 					model.billid = this.gzBillId;
 				}
-				string value;
-				string text;
-				List<getMenuByTableModel> list;
-				List<getGqlist> list2;
-				if (KCFunctionApiClass.ApicheckOutPreview(model, out value, out text, out list, out list2, true))
+				string msg;
+				string code;
+				List<getMenuByTableModel> previewMenus;
+				List<getGqlist> gqList;
+				if (KCFunctionApiClass.ApicheckOutPreview(model, out msg, out code, out previewMenus, out gqList, true))
 				{
 					result = true;
 					this.OnSettleAccountsSuccessed(1);
 				}
-				else if (text == "0010")
+				else if (code == "0010")
 				{
 					result = true;
 					this.ShowMessageWindow(Application.Current.TryFindResource("str_Checkedoutonotherdevices").ToString(), true);
 					SettleAccountsKCMain.WriteLog(Application.Current.TryFindResource("str_Checkedoutatotherequipment").ToString());
 					this.OnSettleAccountsSuccessed(1);
 				}
-				else if (text == "2000")
+				else if (code == "2000")
 				{
 					SettleAccountsKCMain.WriteLog("打开ReCheckoutMsg窗口");
 					ReCheckoutMsg reCheckoutMsg = new ReCheckoutMsg(this.retryCount);
@@ -139,18 +139,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 					reCheckoutMsg.ShowInTaskbar = false;
 					if (reCheckoutMsg.ShowDialog().Value)
 					{
-						SettleAccountsKCMain.WriteLog(Application.Current.TryFindResource("str_Checkoutfailed").ToString() + value);
+						SettleAccountsKCMain.WriteLog(Application.Current.TryFindResource("str_Checkoutfailed").ToString() + msg);
 						IS_SETTLE_INGfalse();
 						this.retryCount++;
 						this.PayMethodCellClickBtnOk("");
 					}
 					else
 					{
-						SettleAccountsKCMain.WriteLog(Application.Current.TryFindResource("str_Checkoutfailedturnofftheretryinterface").ToString() + value);
+						SettleAccountsKCMain.WriteLog(Application.Current.TryFindResource("str_Checkoutfailedturnofftheretryinterface").ToString() + msg);
 						IS_SETTLE_INGfalse();
 					}
 				}
-				else if (text == "4013")
+				else if (code == "4013")
 				{
 					SettleAccountsKCMain.WriteLog("打开CheckOutError窗口");
 					CheckOutError checkOutError = new CheckOutError();
@@ -165,7 +165,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 						IS_SETTLE_INGfalse();
 					}
 				}
-				else if (text == "44444")
+				else if (code == "44444")
 				{
 					CheckOutReminder checkOutReminder = new CheckOutReminder();
 					checkOutReminder.Owner = this;
@@ -177,8 +177,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 				}
 				else
 				{
-					this.ShowMessageWindow(value);
-					SettleAccountsKCMain.WriteLog(Application.Current.TryFindResource("str_Checkoutfailed").ToString() + value);
+					this.ShowMessageWindow(msg);
+					SettleAccountsKCMain.WriteLog(Application.Current.TryFindResource("str_Checkoutfailed").ToString() + msg);
 					IS_SETTLE_INGfalse();
 				}
 			}
