@@ -168,23 +168,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 		/// the retry sends flag 5 with the wanted flag in useFlagNew.
 		/// </summary>
 		private bool CheckOutUsing(int useflag, out string msg) {
-			var aClass = new BillTableUsingRequestsClass();
-			aClass.tableno = TableNo;
-			aClass.group = "";
-			aClass.useepno = Public.LoginNo;
-			aClass.computername = "";
-			aClass.useflag = useflag;
-			aClass.computerip = Public.LocalIpV4HostIP;
-			var apiModel = new TableService().SetUseTable(aClass, true);
+			var usingRequest = new BillTableUsingRequestsClass();
+			usingRequest.tableno = TableNo;
+			usingRequest.group = "";
+			usingRequest.useepno = Public.LoginNo;
+			usingRequest.computername = "";
+			usingRequest.useflag = useflag;
+			usingRequest.computerip = Public.LocalIpV4HostIP;
+			var apiModel = new TableService().SetUseTable(usingRequest, true);
 			msg = apiModel?.msg;
 			if (apiModel is null || apiModel.code != "0") {
 				var occupancyReminder = new MessageReminder.DishesWindow.OccupancyReminder(apiModel?.msg);
 				occupancyReminder.Topmost = true;
 				occupancyReminder.ShowInTaskbar = false;
 				if (occupancyReminder.ShowDialog()==true) {
-					aClass.useflag = 5;
-					aClass.useFlagNew = useflag;
-					apiModel = new TableService().SetUseTable(aClass, true);
+					usingRequest.useflag = 5;
+					usingRequest.useFlagNew = useflag;
+					apiModel = new TableService().SetUseTable(usingRequest, true);
 					if (apiModel is null || apiModel.code != "0") {
 						new MessageReminder.MessageReminder(apiModel?.msg).ShowDialog();
 						return false;
@@ -203,21 +203,21 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 			authorizationWindow.Owner = this;
 			authorizationWindow.ShowInTaskbar = false;
 			authorizationWindow.Background.Opacity = 0.7;
-			var flag = authorizationWindow.ShowDialog();
+			var authorized = authorizationWindow.ShowDialog();
 			AuthorizationReturnsCls = authorizationWindow.AuthorizationRequestsCls;
 			if (AuthorizationReturnsCls != null) {
 				Api.WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(),
-				string.Format("Authorizations-结束 iAccreditbillType:{0},tablenos:{1},ibillbackdetailed:{2},privilegeno:{3},iAccreditbillType:{4};accreditNo:{5},accreditType:{6},pvno:{7},tableno:{8},type:{9},re:{10}", 1, tablenos, ibillbackdetailed, privilegeno, 1, AuthorizationReturnsCls.accreditNo, AuthorizationReturnsCls.accreditType, AuthorizationReturnsCls.pvno, AuthorizationReturnsCls.tableno, AuthorizationReturnsCls.type, flag.ToString()));
+				string.Format("Authorizations-结束 iAccreditbillType:{0},tablenos:{1},ibillbackdetailed:{2},privilegeno:{3},iAccreditbillType:{4};accreditNo:{5},accreditType:{6},pvno:{7},tableno:{8},type:{9},re:{10}", 1, tablenos, ibillbackdetailed, privilegeno, 1, AuthorizationReturnsCls.accreditNo, AuthorizationReturnsCls.accreditType, AuthorizationReturnsCls.pvno, AuthorizationReturnsCls.tableno, AuthorizationReturnsCls.type, authorized.ToString()));
 			} else {
-				Api.WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(), string.Format("Authorizations-结束{0}", flag));
+				Api.WriteLog(Application.Current.TryFindResource("str_Checkoutzeroingauthorization").ToString(), string.Format("Authorizations-结束{0}", authorized));
 			}
 			// Throws if the dialog closes without a result, because Value is read on a null bool.
-			return flag.Value;
+			return authorized.Value;
 		}
 
 		private int DoSettleAccounts(CheckOutRequest model) {
 			// 0 means the bill is settled (here or on another device); 1 means it is not.
-			var value = 1;
+			var result = 1;
 			try {
 				IS_SETTLE_ING = true;
 				if (FirstCardCouponExp != null) {
@@ -240,22 +240,22 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 				// before posting.
 				if (model.memberlist != null && model.memberlist.Count() > 0 ||
 				model.paymentlist.Where(m => m.pmtype == PublicClass.MEMBERE_TYPE_ID && m.price > 0 && !string.IsNullOrEmpty(m.memberno)).Count() > 0) {
-					var num = 0D;
+					var memberConsumeTotal = 0D;
 					if (model.memberlist != null && model.memberlist.Count() > 0) {
 						foreach (var memberItem in model.memberlist) {
-							num += memberItem.cashConsume + memberItem.coinConsume + memberItem.storeConsume + memberItem.couponconsume;
+							memberConsumeTotal += memberItem.cashConsume + memberItem.coinConsume + memberItem.storeConsume + memberItem.couponconsume;
 						}
 					}
 					if (model.paymentlist != null && model.paymentlist.Count() > 0) {
 						foreach (var item in model.paymentlist) {
 							if (item.pmtype == PublicClass.MEMBERE_TYPE_ID) {
-								num += item.price;
+								memberConsumeTotal += item.price;
 							}
 						}
 					}
 					// A positive member total without a committed deduction ends checkout with 1,
 					// so the bill is never posted while the member side was not charged.
-					if (num > 0 && !IsMemberPayDealCommitSuccess) {
+					if (memberConsumeTotal > 0 && !IsMemberPayDealCommitSuccess) {
 						IS_SETTLE_ING = false;
 						this.WriteLog(Application.Current.TryFindResource("str_ThememberamountwasusedbutwasnotdeductedfromtheCRMinterfaceandthecheckoutwasterminated").ToString());
 						return 1;
@@ -267,19 +267,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 				model.invoiceflag = chk_invoice.Visibility == Visibility.Visible && chk_invoice.IsChecked.Value ? 1 : 0;
 				model.discountInfos = SAM_MenuModel.discountInfos;
 				string msg;
-				string text;
+				string code;
 				// On success the table is released with use flag 0 and the close-down runs; the
 				// release result is ignored.
-				if (Api.PostCheckOut(model, out msg, out text)) {
+				if (Api.PostCheckOut(model, out msg, out code)) {
 					CheckOutUsing(0, out _);
-					value = 0;
+					result = 0;
 					OnSettleAccountsSuccessed(model);
-				} else if (text == "0010") {
-					value = 0;
+				} else if (code == "0010") {
+					result = 0;
 					ShowMessageWindow(Application.Current.TryFindResource("str_Checkedoutonotherdevices").ToString(), true);
 					this.WriteLog(Application.Current.TryFindResource("str_Checkedoutatotherequipment").ToString());
 					OnSettleAccountsSuccessed(model);
-				} else if (text == "2000") {
+				} else if (code == "2000") {
 					var reCheckoutMsg = new ReCheckoutMsg(retryCount);
 					reCheckoutMsg.Owner = this;
 					reCheckoutMsg.ShowInTaskbar = false;
@@ -292,7 +292,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 						this.WriteLog(Application.Current.TryFindResource("str_Checkoutfailedturnofftheretryinterface").ToString() + msg);
 						IS_SETTLE_ING = false;
 					}
-				} else if (text == "4013") {
+				} else if (code == "4013") {
 					var checkOutError = new CheckOutError();
 					checkOutError.Owner = this;
 					checkOutError.ShowInTaskbar = false;
@@ -319,7 +319,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 				this.WriteLog("doSettleAccounts出错" + ex.Message + ex.StackTrace + ex.InnerException);
 				IS_SETTLE_ING = false;
 			}
-			return value;
+			return result;
 		}
 
 		private void OnSettleAccountsSuccessed(CheckOutRequest model) {
@@ -374,24 +374,24 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 		/// blank.
 		/// </summary>
 		private bool HasEmptyPayMethod() {
-			var flag = false;
+			var hasEmpty = false;
 			try {
 				foreach (var child in payMethodWrap.Children) {
 					if (child is PayMethodResultPanel) {
 						var payMethodResultPanel = child as PayMethodResultPanel;
 						if (payMethodResultPanel != null && payMethodResultPanel.PayMethodModel != null) {
-							var obj = payMethodResultPanel.FindName("txtCASH") as TextBox;
-							if (obj != null && obj.Text.Trim().Length == 0) {
-								flag = true;
+							var amountBox = payMethodResultPanel.FindName("txtCASH") as TextBox;
+							if (amountBox != null && amountBox.Text.Trim().Length == 0) {
+								hasEmpty = true;
 							}
 						}
 					}
 				}
 			} catch (Exception ex) {
 				this.WriteLog("hasEmptyPayMethod出错" + ex.Message + ex.StackTrace + ex.InnerException);
-				flag = false;
+				hasEmpty = false;
 			}
-			return flag;
+			return hasEmpty;
 		}
 
 		/// <summary>
@@ -423,7 +423,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 
 		private void InitHotKeys() {
 			try {
-				var text = "";
+				var keyModifiers = "";
 				CommandBindings.Clear();
 				if (Public.isFullKeyboard) {
 					btnBack.IsCancel = true;
@@ -431,9 +431,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 				menuItemVip = new MenuItem();
 				menuItemVip.Header = Application.Current.TryFindResource("str_Membercardusing").ToString();
 				menuItemVip.Name = "Usemembercard";
-				var userQuickKeyByPvno = APICommons.GetUserQuickKeyByPvno("4001", menuItemVip.Header.ToString(), out text);
+				var userQuickKeyByPvno = APICommons.GetUserQuickKeyByPvno("4001", menuItemVip.Header.ToString(), out keyModifiers);
 				// Control is added only when the shortcut lookup returns text.
-				var modifier = string.IsNullOrEmpty(text) ? ModifierKeys.None : ModifierKeys.Control;
+				var modifier = string.IsNullOrEmpty(keyModifiers) ? ModifierKeys.None : ModifierKeys.Control;
 				var pelvaViaAppCommands = new PelvaViaAppCommands(userQuickKeyByPvno, modifier, menuItemVip.Header.ToString());
 				menuItemVip.Command = pelvaViaAppCommands.MyCommand;
 				var commandBinding = new CommandBinding();
@@ -469,7 +469,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 
 		private bool RemoveAllSelectedPaythod() {
 			try {
-				var flag = false;
+				var memberCardUnlocked = false;
 				// The external undo steps run first and in this order; the first that fails
 				// returns false before any panel is removed or the bill is reloaded.
 				if (!CancelAllMobilePay()) {
@@ -533,7 +533,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 							new PelvaVia.Catering.UIs.PublicForms.MessageReminder.SimpleReminder(gatewayModel.msg, 2).ShowDialog();
 							return false;
 						}
-						flag = true;
+						memberCardUnlocked = true;
 						RemoveMemberInfo();
 						if (memberCardPayResultPanel != null) {
 							listMemCard.Remove(memberCardPayResultPanel.PaySuccessfulResultInfo.CardNumber);
@@ -545,7 +545,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts {
 				}
 				// Only after a member card was unlocked is the bill reloaded with member grade,
 				// discount and expand coupon cleared, so the prices no longer carry member terms.
-				if (flag) {
+				if (memberCardUnlocked) {
 					var request = new AlreadyOrderRequestClass();
 					request.membergrade = "";
 					request.memberno = "";
