@@ -526,7 +526,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             try
             {
                 //是否已退回会员卡
-                bool flag = false;
+                bool cardReturned = false;
                 // Walks from the clicked Border up through its Grid to the panel. This relies on
                 // that exact visual nesting; any other layout gives null and the catch logs it.
                 MemberCardPayResultPanel mcprp = (((System.Windows.Controls.Border)sender).Parent as System.Windows.Controls.Grid).Parent as MemberCardPayResultPanel;
@@ -562,7 +562,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     if ((bool)mdcw.ShowDialog())
                     {
                         PmrpCRMCloseClick(mcprp);
-                        flag = !this.payMethodWrap.Children.Contains(mcprp);
+                        cardReturned = !this.payMethodWrap.Children.Contains(mcprp);
                     }
                     else
                     {
@@ -572,7 +572,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 else
                 {
                     PmrpCRMCloseClick(mcprp);
-                    flag = !this.payMethodWrap.Children.Contains(mcprp);
+                    cardReturned = !this.payMethodWrap.Children.Contains(mcprp);
                 }
                 // When no member panel is left, the member info is cleared and the bill is shown
                 // at non-member prices.
@@ -595,7 +595,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 Change(true);
                 // Payments are cancelled only after the card was really returned. A refused dialog
                 // leaves them in place.
-                if (flag)
+                if (cardReturned)
                 {
                     CannelPayment(memberPmidList);
                 }

@@ -457,9 +457,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
 		private bool CancelAllXmdCoupon()
 		{
-			// flag is overwritten for each panel, so it reflects the last coupon processed.
+			// lastCancelled is overwritten for each panel, so it reflects the last coupon processed.
 			// allCancelled records a failure on any coupon, so the result is false if any failed.
-			bool flag = true;
+			bool lastCancelled = true;
 			bool allCancelled = true;
 			try
 			{
@@ -490,12 +490,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 									}, false);
 									if (refundResult != null && refundResult.code == "0")
 									{
-										flag = true;
+										lastCancelled = true;
 									}
 									else
 									{
 										Toast.makeText(mainGrid, refundResult?.msg).show();
-										flag = false;
+										lastCancelled = false;
 										allCancelled = false;
 									}
 									continue;
@@ -524,35 +524,35 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 								{
 									if (cr.result == 0)
 									{
-										flag = true;
+										lastCancelled = true;
 									}
 									else
 									{
 										Toast.makeText(mainGrid, message).show();
-										flag = true;
+										lastCancelled = true;
 									}
 								}
 								else
 								{
 									Toast.makeText(mainGrid, message).show();
-									flag = true;
+									lastCancelled = true;
 								}
 							}
 							else if (code == "44444" || cancelResult == null)
 							{
 								Toast.makeText(mainGrid, message).show();
-								flag = false;
+								lastCancelled = false;
 								allCancelled = false;
 							}
 							else
 							{
 								Toast.makeText(mainGrid, message).show();
-								flag = true;
+								lastCancelled = true;
 							}
 						}
 					}
 				}
-				return flag && allCancelled;
+				return lastCancelled && allCancelled;
 			}
 			catch (Exception ex)
 			{
