@@ -203,9 +203,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 			{
 				if (PaySuccessInt == 0)
 				{
-					bool flag = false;
+					bool panelRemoved = false;
 					PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.PayMethodResultPanel payMethodResultPanel = (PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.PayMethodResultPanel)ObjectPayMethodResult;
-					System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>
+					System.Collections.Generic.List<int> pmidList = new System.Collections.Generic.List<int>
 					{
 						payMethodResultPanel.PayMethodModel.pmid
 					};
@@ -235,7 +235,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 						if (payMethodResultPanel.PayAmount == 0.0)
 						{
 							this.payMethodWrapChildrenRemoveVoid(payMethodResultPanel);
-							flag = true;
+							panelRemoved = true;
 						}
 						else
 						{
@@ -248,14 +248,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 					else
 					{
 						this.payMethodWrapChildrenRemoveVoid(payMethodResultPanel);
-						flag = true;
+						panelRemoved = true;
 					}
 					this.WriteLog(string.Format(System.Windows.Application.Current.TryFindResource("str_0removedICBCEpayment1").ToString(), PelvaVia.Catering.Commons.Public.LoginNo, payMethodResultPanel.MobilePayTradeNo));
 					this.Change(false);
 					this.SavePayment();
-					if (flag)
+					if (panelRemoved)
 					{
-						this.CannelPayment(list);
+						this.CannelPayment(pmidList);
 					}
 				}
 			}
