@@ -616,34 +616,34 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             // Finds the position of the closed entry before it is removed, so focus can move to
             // whatever takes its place.
-            int num = 0;
+            int focusIndex = 0;
             foreach (UIElement child in payMethodWrap.Children)
             {
                 if (child == pmrp)
                 {
                     break;
                 }
-                num++;
+                focusIndex++;
             }
             payMethodWrapChildrenRemoveVoid(pmrp);
             Change(false);
             // After the removal, if the removed entry sat at Children.Count - 4, the focus target
             // steps back one place. Otherwise the index would land on one of the trailing elements
             // of the wrap panel instead of a payment entry.
-            if (payMethodWrap.Children.Count - 4 == num)
+            if (payMethodWrap.Children.Count - 4 == focusIndex)
             {
-                num--;
+                focusIndex--;
             }
             // Keeps the index at zero or above when the first entry was removed and the step back
             // made it negative.
-            if (num < 0)
+            if (focusIndex < 0)
             {
-                num = 0;
+                focusIndex = 0;
             }
             // The element at this position may not be a PayMethodResultPanel. In that case nxtPmrp
             // is null and focus goes to the receipts box instead, unless the element is a member
             // card panel.
-            PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.PayMethodResultPanel nxtPmrp = payMethodWrap.Children[num] as PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.PayMethodResultPanel;
+            PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.PayMethodResultPanel nxtPmrp = payMethodWrap.Children[focusIndex] as PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.PayMethodResultPanel;
             if (nxtPmrp != null)
             {
                 if (nxtPmrp.PayMethodModel != null && nxtPmrp.PayMethodModel.pmtype == PelvaVia.Catering.UIs.PublicForms.PublicClass.CASH_PAYMENT_TYPE_ID)
@@ -671,7 +671,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 bool isMemberCardPanel = false;
                 // When a member card panel takes the position, focus and the payment alert are
                 // left as they are.
-                if (payMethodWrap.Children[num] is PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel)
+                if (payMethodWrap.Children[focusIndex] is PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.MemberCardPayResultPanel)
                 {
                     isMemberCardPanel = true;
                 }

@@ -188,13 +188,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             PreOpreateObj.OnSuccessed += new PreOpreateWindow.OnSuccessHandler(OpreateWindow_OnSuccessed);
             PreOpreateObj.ShowDialog();
         }
-        private void OpreateWindow_OnSuccessed(int num, string useepno)
+        private void OpreateWindow_OnSuccessed(int guestCount, string useepno)
         {
 
             UpdateTableBillRequest req = new UpdateTableBillRequest();
             req.useEpNo = useepno;
             req.epno = Public.LoginNo;
-            req.member = num;
+            req.member = guestCount;
             req.tableNo = TableNo;
             req.checkflag = 1; //打印账单标志
             //选人数后修改服务员工类型
