@@ -18,7 +18,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         public static double MaxChange(MaxChangeRequest bizContent, out string msg, out string code)
         {
             msg = code = "";
-            List<double> list = null;
+            List<double> maxChanges = null;
             try
             {
                 var res = tableService.GetMaxChange(bizContent, true);
@@ -28,7 +28,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     code = res.code;
                     if (res.list != null)
                     {
-                        list = res.list;
+                        maxChanges = res.list;
                     }
                 }
             }
@@ -36,9 +36,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 msg = err.Message;
             }
-            if (list != null && list.Count() > 0)
+            if (maxChanges != null && maxChanges.Count() > 0)
             {
-                return list[0];
+                return maxChanges[0];
             }
             else
             {

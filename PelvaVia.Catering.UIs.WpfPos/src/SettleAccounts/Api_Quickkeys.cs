@@ -16,7 +16,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         public static List<GetUserQuickKeysReturn> GetUserQuickkeys(GetUserQuickKeysResquest bizContent, out string msg, out string code, bool isBlock = true)
         {
             msg = code = "";
-            List<GetUserQuickKeysReturn> list = new List<GetUserQuickKeysReturn>();
+            List<GetUserQuickKeysReturn> quickKeys = new List<GetUserQuickKeysReturn>();
             try
             {
                 // The isBlock argument is not used; the service is always called with true.
@@ -27,7 +27,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     code = res.code;
                     if (res.list != null)
                     {
-                        list = res.list;
+                        quickKeys = res.list;
                     }
                 }
             }
@@ -36,7 +36,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 msg = err.Message;
             }
             // Never null; on failure the list is empty.
-            return list;
+            return quickKeys;
         }
 
         public static List<GetUserQuickKeysReturn> GetUserQuickkeys(bool isBlock = true)

@@ -21,16 +21,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         public static List<dictionary> GetByDntype(out string msg, out string code)
         {
             msg = code = string.Empty;
-            List<dictionary> list = null;
+            List<dictionary> remarks = null;
             try
             {
-                list = BasicsStaticInformationClass.MianDanRemarkList;
+                remarks = BasicsStaticInformationClass.MianDanRemarkList;
             }
             catch (Exception err)
             {
                 msg = err.Message;
             }
-            return list;
+            return remarks;
         }
         #endregion
     }
