@@ -117,8 +117,8 @@ namespace BackCheckout
                     // Sorting by serialno puts member payments that share one serialno next to
                     // each other. The member branch depends on that to cancel each member deal
                     // only once.
-                    List<PaymentListItem> list = Enumerable.ToList(Enumerable.OrderBy(JsonConvert.DeserializeObject<List<PaymentListItem>>(paymentListJson, jsonSerializerSettings), (PaymentListItem o) => o.serialno));
-                    foreach (PaymentListItem item in list)
+                    List<PaymentListItem> sortedPayments = Enumerable.ToList(Enumerable.OrderBy(JsonConvert.DeserializeObject<List<PaymentListItem>>(paymentListJson, jsonSerializerSettings), (PaymentListItem o) => o.serialno));
+                    foreach (PaymentListItem item in sortedPayments)
                     {
                        
 
@@ -175,7 +175,7 @@ namespace BackCheckout
                             // Phone and amount are collected across all rows that carry this
                             // serialno, so the cancel covers the whole member deal and not a
                             // single row.
-                            WindowCommon.GetMemberphoneAndamount(list, item.serialno, out gatewayPhone, out gatewayAmount);
+                            WindowCommon.GetMemberphoneAndamount(sortedPayments, item.serialno, out gatewayPhone, out gatewayAmount);
                             DealCancel(new DealCancelRequest
                             {
                                 isstorecard = ((item.pmid == 27) ? 1 : 0),
@@ -197,7 +197,7 @@ namespace BackCheckout
                             // Builds one refund record for every positive-priced row of this
                             // member deal, so that a split member payment is logged in full. Rows
                             // with a price of zero or less are left out.
-                            foreach (PaymentListItem dealRow in list.Where((PaymentListItem o) => o.pmtype == PublicClass.MEMBERE_TYPE_ID && !string.IsNullOrEmpty(item.memberno) && o.serialno == serialnoStrOld && o.price > 0.0).ToList())
+                            foreach (PaymentListItem dealRow in sortedPayments.Where((PaymentListItem o) => o.pmtype == PublicClass.MEMBERE_TYPE_ID && !string.IsNullOrEmpty(item.memberno) && o.serialno == serialnoStrOld && o.price > 0.0).ToList())
                             {
                                 refundRecords.Add(new insertRefundRecorditem
                                 {
@@ -291,10 +291,10 @@ namespace BackCheckout
                                     // deposit, while refund_fee is only the price. For example, a
                                     // price of 12.5 with a deposit of 5 gives refund_fee 1250 and
                                     // total_fee 1750, both in cents.
-                                    double num = item.price;
+                                    double totalFee = item.price;
                                     if (item.deposit_amount != 0.0)
                                     {
-                                        num += item.deposit_amount;
+                                        totalFee += item.deposit_amount;
                                     }
 
                                     refunded = WeixinPayRefund(new WeixinPayRefundRequest
@@ -304,7 +304,7 @@ namespace BackCheckout
                                         out_trade_no = item.serialno,
                                         out_refund_no = item.serialno,
                                         refund_fee = Convert.ToInt32(item.price * 100.0),
-                                        total_fee = Convert.ToInt32(num * 100.0)
+                                        total_fee = Convert.ToInt32(totalFee * 100.0)
                                     }, out msg4, out code4, out resultCode4, out recallCode, out receiptAmount);
                                     WriteLog(string.Format(Application.Current.TryFindResource("str_WeChatpaymenttransactioncanceled01").ToString(), refunded ? Application.Current.TryFindResource("str_Succeeded") : Application.Current.TryFindResource("str_Failed"), msg4));
                                 }
@@ -752,7 +752,7 @@ namespace BackCheckout
         /// </summary>
         public List<getMenuByTableModel> ApifastFoodCounterCheckout(string billno, string grantepno, string BackSettleAccountRemark, string kcType, int appPayInAdvanceOrder, out string code, out string msg, out List<couponsusedClass> couponList)
         {
-            List<couponsusedClass> list = new List<couponsusedClass>();
+            List<couponsusedClass> usedCoupons = new List<couponsusedClass>();
             List<getMenuByTableModel> foodlist = new List<getMenuByTableModel>();
             // Public.Shift and kcType must be numeric strings, or int.Parse throws before any
             // request is sent.
@@ -813,7 +813,7 @@ namespace BackCheckout
                                 }.ShowDialog();
                             }
 
-                            couponList = list;
+                            couponList = usedCoupons;
                             return foodlist;
                         }
 
@@ -821,7 +821,7 @@ namespace BackCheckout
                         msgBox.Topmost = true;
                         msgBox.ShowInTaskbar = false;
                         msgBox.ShowDialog();
-                        couponList = list;
+                        couponList = usedCoupons;
                         return foodlist;
                     }
 
@@ -851,10 +851,10 @@ namespace BackCheckout
 
                     if (fastFoodCounterCheckoutV.couponsused != null)
                     {
-                        list = fastFoodCounterCheckoutV.couponsused;
+                        usedCoupons = fastFoodCounterCheckoutV.couponsused;
                     }
 
-                    couponList = list;
+                    couponList = usedCoupons;
                     return foodlist;
                 }
 
@@ -874,12 +874,12 @@ namespace BackCheckout
                 }
 
                 foodlist = new List<getMenuByTableModel>();
-                couponList = list;
+                couponList = usedCoupons;
                 return foodlist;
             }
 
             foodlist = new List<getMenuByTableModel>();
-            couponList = list;
+            couponList = usedCoupons;
             return foodlist;
         }
 
@@ -1074,9 +1074,9 @@ namespace BackCheckout
                 insertRefundRecordClass insertRefundRecordClass = new insertRefundRecordClass();
                 insertRefundRecordClass.list = new List<insertRefundRecorditem>();
                 insertRefundRecordClass.list = Enumerable.ToList(Enumerable.Where(RefundRecorditemlist, (insertRefundRecorditem o) => o.pmtype == PublicClass.MEMBERE_TYPE_ID || o.pmtype == PublicClass.MOBILE_TYPE_ID || o.pmtype == PublicClass.QITAQUAN_TYPE_ID || o.pmtype == PublicClass.GZXF_TYPE_ID || o.pmtype == PublicClass.BANK_TYPE_ID || o.pmtype == PublicClass.KUAICHONG_TYPE_ID));
-                for (int num = insertRefundRecordClass.list.Count - 1; num >= 0; num--)
+                for (int index = insertRefundRecordClass.list.Count - 1; index >= 0; index--)
                 {
-                    insertRefundRecorditem insertRefundRecorditem = insertRefundRecordClass.list[num];
+                    insertRefundRecorditem insertRefundRecorditem = insertRefundRecordClass.list[index];
                     // Bill number 1-666666 is recorded with an empty bill number.
                     insertRefundRecorditem.billno = ((billno == "1-666666") ? "" : billno);
                     insertRefundRecorditem.refundtype = refundtype;
