@@ -149,9 +149,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             // and leaves the list unchanged.
             if (code == "0")
             {
-                string list = jsonObject["list"].ToString();
+                string listJson = jsonObject["list"].ToString();
                 List<PelvaVia.Catering.Models.ZtBill> backSettleAccountMainList = Classloc
-                    .DeserializeJsonToList<PelvaVia.Catering.Models.ZtBill>(list);
+                    .DeserializeJsonToList<PelvaVia.Catering.Models.ZtBill>(listJson);
                 if (backSettleAccountMainList != null && backSettleAccountMainList.Count > 0)
                 {
                     // Only the first ZtBill's billlist is used. If it is empty, listBill is
@@ -176,9 +176,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
         }
 
-        private void LoadBills(List<bill> list, int pageIndex)
+        private void LoadBills(List<bill> bills, int pageIndex)
         {
-            int listCount = list.Count;
+            int listCount = bills.Count;
             // The page count rounds up at three bills per page. For example, 7 bills give 3 pages
             // and the last page shows 1; 0 bills give 0 pages.
             pageCount = listCount % 3 == 0 ? listCount / 3 : listCount / 3 + 1;
@@ -194,9 +194,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 rad = new System.Windows.Controls.RadioButton();
                 // The button shows the bill number without its first four characters. A billno
                 // shorter than 4 characters makes Remove throw.
-                rad.Content = list[j + pageIndex * 3].billno.Remove(0, 4);
+                rad.Content = bills[j + pageIndex * 3].billno.Remove(0, 4);
                 // The bill object rides in Tag so Rad_Checked can recover it.
-                rad.Tag = list[j + pageIndex * 3];
+                rad.Tag = bills[j + pageIndex * 3];
                 rad.Style = this.FindResource("rad_bill") as Style;
                 // In full-keyboard mode, focusing a bill selects it, and the arrow keys at the
                 // page edges turn the page.
@@ -208,10 +208,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
                 rad.Checked += Rad_Checked;
                 bsbBinding = new BackSettleBillBinding();
-                bsbBinding.billno = list[j + pageIndex * 3].billno;
+                bsbBinding.billno = bills[j + pageIndex * 3].billno;
                 // The total is shown with two decimals, for example 12.5 as "12.50".
-                bsbBinding.totalconsume = ((double)list[j + pageIndex * 3].totalconsume).ToString("0.00");
-                bsbBinding.paytime = list[j + pageIndex * 3].paytime.ToString("HH:mm:ss");
+                bsbBinding.totalconsume = bills[j + pageIndex * 3].totalconsume.ToString("0.00");
+                bsbBinding.paytime = bills[j + pageIndex * 3].paytime.ToString("HH:mm:ss");
                 rad.DataContext = bsbBinding;
                 spBillList.Children.Add(rad);
             }
