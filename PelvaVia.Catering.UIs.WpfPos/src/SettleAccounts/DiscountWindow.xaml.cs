@@ -18,23 +18,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         public delegate void OnSuccessHandler(string discountValue, string accreditNo, string selectReason, bool ToppingDiscountBool);
         public event OnSuccessHandler OnSuccessed;
 
-        private readonly int flag;
+        private readonly int discountMode;
         private string accreditNos;
 
-        /// <param name="flag">0 半价 (rate 50), 1 折扣 (rate typed)</param>
+        /// <param name="discountMode">0 半价 (rate 50), 1 折扣 (rate typed)</param>
         /// <param name="isRequiredReason">true shows the discount reasons</param>
         /// <param name="dishesName">the dish (or topping) names shown in the dialog</param>
         /// <param name="accreditNos">the authoriser already obtained; handed back unless another is asked</param>
         /// <param name="isVisbleCheck">true offers the "discount the toppings too" choice</param>
-        public DiscountWindow(int flag, bool isRequiredReason, string dishesName, string accreditNos, bool isVisbleCheck)
+        public DiscountWindow(int discountMode, bool isRequiredReason, string dishesName, string accreditNos, bool isVisbleCheck)
         {
             InitializeComponent();
-            this.flag = flag;
+            this.discountMode = discountMode;
             this.accreditNos = accreditNos;
             lbDishesName.Content = dishesName;
             chkToppings.Visibility = isVisbleCheck ? Visibility.Visible : Visibility.Collapsed;
             chkToppings.IsChecked = isVisbleCheck;
-            if (flag == 0)
+            if (discountMode == 0)
             {
                 txtDiscount.Text = "50";
                 txtDiscount.Visibility = Visibility.Collapsed;
@@ -60,10 +60,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
-            double value;
-            string text = txtDiscount.Text.Trim();
+            double rate;
+            string rateText = txtDiscount.Text.Trim();
             // A rate must lie in 0-100.
-            if (!double.TryParse(text, out value) || value < 0 || value > 100)
+            if (!double.TryParse(rateText, out rate) || rate < 0 || rate > 100)
             {
                 txtbMsg.Text = Application.Current.TryFindResource("str_Pleaseenterthecorrectdiscount")?.ToString() ?? "";
                 txtDiscount.Focus();
@@ -71,11 +71,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             // The caller checked only 100 for a typed rate: below the authoriser's floor (or the
             // cashier's maximum when none was asked) a supervisor authorises it.
-            if (flag == 1 && value < (string.IsNullOrEmpty(accreditNos) ? Public.maxdiscount : Public.AuthorizationMaxdiscount) && !CheckAuthorizationMaxdiscount(value))
+            if (discountMode == 1 && rate < (string.IsNullOrEmpty(accreditNos) ? Public.maxdiscount : Public.AuthorizationMaxdiscount) && !CheckAuthorizationMaxdiscount(rate))
             {
                 return;
             }
-            OnSuccessed?.Invoke(text, accreditNos, txtReason.Text.Trim(), chkToppings.IsChecked == true);
+            OnSuccessed?.Invoke(rateText, accreditNos, txtReason.Text.Trim(), chkToppings.IsChecked == true);
             DialogResult = true;
         }
 
