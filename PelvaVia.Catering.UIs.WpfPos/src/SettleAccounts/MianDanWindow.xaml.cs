@@ -21,10 +21,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
     public partial class MianDanWindow : Window
     {
         /// <summary>
-        /// flag 1 selects rounding reasons and their title and prompt; 0 selects free-order
+        /// reasonType 1 selects rounding reasons and their title and prompt; 0 selects free-order
         /// reasons.
         /// </summary>
-        private int flag = 0;
+        private int reasonType = 0;
         /// <summary>
         /// Holds the chosen reason; typed text in txtOrther overrides the tapped one when OK is
         /// pressed.
@@ -41,12 +41,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         public event MianDanWindow.OnCancelHandler OnCanceled;
 
         /// <summary>
-        /// OrtherBool shows the typed-reason box, but the flag checks below override it for flag 0
+        /// OrtherBool shows the typed-reason box, but the reasonType checks below override it for reasonType 0
         /// and 1.
         /// </summary>
-        public MianDanWindow(bool OrtherBool, bool paymentCheck, int flag = 0)
+        public MianDanWindow(bool OrtherBool, bool paymentCheck, int reasonType = 0)
         {
-            this.flag = flag;
+            this.reasonType = reasonType;
             this.InitializeComponent();
             this.ResizeMode = ResizeMode.NoResize;
             this.Width = SystemParameters.PrimaryScreenWidth;
@@ -95,12 +95,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             this.PreviewKeyDown += new System.Windows.Input.KeyEventHandler(this.MianDanWindow_PreviewKeyDown);
             this.btnOk.GotFocus += new System.Windows.RoutedEventHandler(this.btnOk_GotFocus);
 
-            if (flag == 1)
+            if (reasonType == 1)
             {
                 this.spOrther.Visibility = System.Windows.Visibility.Collapsed;
                 titleLabel.Content = Application.Current.TryFindResource("str_MoLingLiYou").ToString();
             }
-            else if (flag == 0)
+            else if (reasonType == 0)
             {
                 // For free orders, an entry with Item1 == 1 and Item2 == 0 hides the typed-reason
                 // box; with no entry the box shows.
@@ -225,7 +225,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 this.mdly = this.txtOrther.Text.Trim();
             }
 
-            // With no reason, OK keeps the window open and shows a prompt that matches flag.
+            // With no reason, OK keeps the window open and shows a prompt that matches reasonType.
             if (this.mdly != null && this.mdly != "")
             {
                 if (OnSuccessed != null)
@@ -238,7 +238,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             else
             {
-                if (flag == 1)
+                if (reasonType == 1)
                 {
                     Toast.makeText(this.mainWrap, Application.Current.TryFindResource("str_MoLingLiYou").ToString()).show();
                 }
@@ -263,10 +263,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             }
             // Loads reasons from static lists; null or empty leaves the panel blank, so only typed
             // text can satisfy OK.
-            List<dictionary> list = (flag == 1) ? BasicsStaticInformationClass.MoLingRemarkList : BasicsStaticInformationClass.MianDanRemarkList;
-            if (list != null && list.Count() > 0)
+            List<dictionary> reasons = (reasonType == 1) ? BasicsStaticInformationClass.MoLingRemarkList : BasicsStaticInformationClass.MianDanRemarkList;
+            if (reasons != null && reasons.Count() > 0)
             {
-                foreach (dictionary item in list)
+                foreach (dictionary item in reasons)
                 {
                     ContentViewControl contentViewControl = new ContentViewControl(190.0, 50.0, item.dnname, 18.0, "#333333");
                     contentViewControl.Margin = new System.Windows.Thickness(0.0, 0.0, 12.0, 12.0);
