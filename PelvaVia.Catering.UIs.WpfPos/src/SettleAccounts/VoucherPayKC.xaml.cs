@@ -116,9 +116,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     }
                 }
             }
-            var num = Convert.ToInt32(txtbEcou.Text.Trim());
+            var count = Convert.ToInt32(txtbEcou.Text.Trim());
 
-            if (!CheckShangqianmoney(num))
+            if (!CheckShangqianmoney(count))
             {
                 return;
             }
@@ -128,7 +128,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             // rejected, while 3 (60) pass.
             if (yajing > 0)
             {
-                if (quanmoney * num > shangqianmoney - yajing)
+                if (quanmoney * count > shangqianmoney - yajing)
                 {
                     txtbEcou.Focus();
                     txtbEcou.SelectAll();
@@ -142,7 +142,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 
             // The count has passed the empty, number, integer and at-least-one checks, the limit
             // and amount check, and the deposit check.
-            OnSuccessed(num);
+            OnSuccessed(count);
             this.DialogResult = true;
             this.Close();
         }
@@ -173,16 +173,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 // Rejects a count when one voucher fewer would already cover the amount, so only
                 // the last voucher may be partly used. For example, with 25 to pay and vouchers
                 // worth 10, 3 vouchers pass (2 × 10 = 20 < 25) and 4 are rejected (30 >= 25).
-                if ((Convert.ToInt32(count) - 1) * quanmoney >= shangqianmoney)
+                if ((count - 1) * quanmoney >= shangqianmoney)
                 {
                     txtbEcou.Focus();
                     txtbEcou.Select(txtbEcou.Text.Length, 0);
 
                     // The smallest count that covers the amount, offered in the message:
                     // Ceiling(25 / 10) = 3.
-                    var num = Convert.ToInt32(Math.Ceiling(shangqianmoney / quanmoney));
+                    var coveringCount = Convert.ToInt32(Math.Ceiling(shangqianmoney / quanmoney));
 
-                    Toast.makeText(gdVoucherPayKC, string.Format(App.Current.TryFindResource("str_UseToCompleteThePayment").ToString(), num)).show();
+                    Toast.makeText(gdVoucherPayKC, string.Format(App.Current.TryFindResource("str_UseToCompleteThePayment").ToString(), coveringCount)).show();
                     return false;
                 }
             }
@@ -197,34 +197,34 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 e.Handled = true;
             }
 
-            var num = 0;
+            var count = 0;
 
             if (string.IsNullOrEmpty(txtbEcou.Text.Trim()))
             {
-                num = 1;
+                count = 1;
             }
             else
             {
                 if (!Patterns.IsNumber(txtbEcou.Text.ToString().Trim()))
                 {
-                    num = 1;
+                    count = 1;
                 }
                 else
                 {
-                    num = Convert.ToInt32(txtbEcou.Text.Trim());
-                    num++;
+                    count = Convert.ToInt32(txtbEcou.Text.Trim());
+                    count++;
                 }
             }
 
             // The field only changes when the raised count passes, so plus stops at the limit or
             // the covering count.
-            if (!CheckShangqianmoney(num))
+            if (!CheckShangqianmoney(count))
             {
                 return;
             }
 
             // Setting Text raises txtbEcou_TextChanged, which checks the value again.
-            txtbEcou.Text = num.ToString();
+            txtbEcou.Text = count.ToString();
         }
 
         private void jian_MouseLeftButtonDown(object sender, RoutedEventArgs e)
@@ -234,35 +234,35 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 e.Handled = true;
             }
 
-            var num = 0;
+            var count = 0;
 
             if (string.IsNullOrEmpty(txtbEcou.Text.Trim()))
             {
-                num = 1;
+                count = 1;
             }
             else
             {
                 if (!Patterns.IsNumber(txtbEcou.Text.ToString().Trim()))
                 {
-                    num = 1;
+                    count = 1;
                 }
                 else
                 {
-                    num = Convert.ToInt32(txtbEcou.Text.Trim());
+                    count = Convert.ToInt32(txtbEcou.Text.Trim());
                     // Minus never goes below 1 and skips CheckShangqianmoney, since lowering the
                     // count cannot break the limit or the amount rule.
-                    if (num > 1)
+                    if (count > 1)
                     {
-                        num--;
+                        count--;
                     }
                     else
                     {
-                        num = 1;
+                        count = 1;
                     }
                 }
             }
 
-            txtbEcou.Text = num.ToString();
+            txtbEcou.Text = count.ToString();
         }
 
         #region 数字键盘
@@ -517,10 +517,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             return;
                         }
 
-                        var num = Convert.ToInt32(txt);
+                        var count = Convert.ToInt32(txt);
                         // Returns without changing the text, so a count over the limit or the
                         // covering count stays in the box until OK rejects it again.
-                        if (!CheckShangqianmoney(num))
+                        if (!CheckShangqianmoney(count))
                         {
                             return;
                         }
