@@ -191,23 +191,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 else
                 {
-                    string str = "";
+                    string notes = "";
                     if (!string.IsNullOrEmpty(txtbQtBz1.Text.Trim()))
                     {
-                        str = this.txtMsg1.Text + this.txtbQtBz1.Text;
+                        notes = this.txtMsg1.Text + this.txtbQtBz1.Text;
                     }
                     if (!string.IsNullOrEmpty(txtbQtBz2.Text.Trim()))
                     {
-                        if (string.IsNullOrEmpty(str))
+                        if (string.IsNullOrEmpty(notes))
                         {
-                            str = this.txtMsg2.Text + this.txtbQtBz2.Text;
+                            notes = this.txtMsg2.Text + this.txtbQtBz2.Text;
                         }
                         else
                         {
-                            str = str + "#" + this.txtMsg2.Text + this.txtbQtBz2.Text;
+                            notes = notes + "#" + this.txtMsg2.Text + this.txtbQtBz2.Text;
                         }
                     }
-                    OnSuccessed.Invoke(str, count);
+                    OnSuccessed.Invoke(notes, count);
                 }
 
             }
@@ -219,8 +219,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 else
                 {
-                    string str = this.txtMsg1.Text + this.txtbQtBz1.Text;
-                    OnSuccessed.Invoke(str, count);
+                    OnSuccessed.Invoke(this.txtMsg1.Text + this.txtbQtBz1.Text, count);
                 }
             }
             #endregion
