@@ -868,7 +868,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         /// <param name="tradeNo">The trade no.</param>
         private void Pay(string payCode, double payMoney, double billtotal, string tradeNo, List<GoodInfo> goods, string goods_tag)
         {
-            bool flag = false;
+            bool paid = false;
             string msg = string.Empty;
             string code = string.Empty;
             string outBillNo = "";
@@ -927,7 +927,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     switch (nRet)
                     {
                         case 0:
-                            flag = true;
+                            paid = true;
                             break;
                         case 1:
                             msg = Application.Current.TryFindResource("str_Paymentprocessingpleasetryagainlater").ToString();//支付处理中，请稍后重试
@@ -966,9 +966,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
             else
             {
-                flag = true;
+                paid = true;
             }
-            if (flag)
+            if (paid)
             {
                 this.PaySuccess(payMoney);
             }
