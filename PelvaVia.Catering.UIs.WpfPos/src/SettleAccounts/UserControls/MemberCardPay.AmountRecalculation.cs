@@ -756,14 +756,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 						}
 						foreach (var p in ActivityList)
 						{
-							bool flag = true;
+							bool isLive = true;
 							var livetimes = p.live_time;
 							// An activity with no live_time is always active. Otherwise today's
 							// date must fall within one "start-end" window, for example
 							// "11:00-14:00".
 							if (livetimes != null && livetimes.Length > 0)
 							{
-								flag = false;
+								isLive = false;
 								foreach (var livetime in livetimes)
 								{
 									if (!string.IsNullOrEmpty(livetime) && livetime.Contains("-"))
@@ -774,7 +774,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 											{
 												if (DateTime.Now >= dateStart && DateTime.Now <= dateEnd)
 												{
-													flag = true;
+													isLive = true;
 													break;
 												}
 											}
@@ -785,7 +785,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 							// amount is in cents, so 500 means the bill must be at least 5.00.
 							// Shown activities start ticked, but ticking in code may not add their
 							// ids, because ActivitySelectedIds was just cleared.
-							if (price >= (double)(p.amount / 100.0) & flag)
+							if (price >= (p.amount / 100.0) & isLive)
 							{
 								var model = new ActivityPanel(p);
 								model.ActivitySelcteChanged += Member_ActivitySelcteChanged;
