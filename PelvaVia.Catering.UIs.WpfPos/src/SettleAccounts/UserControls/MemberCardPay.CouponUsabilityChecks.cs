@@ -141,10 +141,10 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
             checkOutPreviewClass.membername = member.MemberName;
             checkOutPreviewClass.checkoutreq.membergrade = checkOutPreviewClass.membergrade;
             checkOutPreviewClass.checkoutreq.automatchdiscount = 1;
-            string text = "";
+            string msg = "";
             // The class field list is overwritten as an out argument. An empty non-null list would
             // throw on list[0] and fall into the catch, giving null.
-            if (KCFunctionApiClass.ApicheckOutPreview(checkOutPreviewClass, out text, out var wceresult, out list, out GqListOut) && wceresult == "0" && list != null)
+            if (KCFunctionApiClass.ApicheckOutPreview(checkOutPreviewClass, out msg, out var wceresult, out list, out GqListOut) && wceresult == "0" && list != null)
             {
                 return new ActivityInfo
                 {
@@ -280,12 +280,12 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
     /// </summary>
     private List<CheckCouponCanuseProductsModel> CheckCouponCanuseProductsList(List<getMenuByTableMenuListItem> dishesListTmp)
     {
-        List<CheckCouponCanuseProductsModel> list = new List<CheckCouponCanuseProductsModel>();
+        List<CheckCouponCanuseProductsModel> canuseProducts = new List<CheckCouponCanuseProductsModel>();
         try
         {
             if (dishesListTmp == null || dishesListTmp.Count <= 0)
             {
-                return list;
+                return canuseProducts;
             }
 
             foreach (getMenuByTableMenuListItem item in (from o in dishesListTmp
@@ -367,16 +367,16 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                 checkCouponCanuseProductsModel.num = (int)dishess.count;
                 if (checkCouponCanuseProductsModel.num > 0)
                 {
-                    list.Add(checkCouponCanuseProductsModel);
+                    canuseProducts.Add(checkCouponCanuseProductsModel);
                 }
             }
 
-            return list;
+            return canuseProducts;
         }
         catch (Exception ex)
         {
             WriteLog("企脉菜品信息CheckCouponCanuseProductsList出错:" + ex.Source + ex.InnerException?.ToString() + ex.Message + ex.StackTrace);
-            return list;
+            return canuseProducts;
         }
     }
 
@@ -388,7 +388,7 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
     {
         try
         {
-            string text = "";
+            string marketingName = "";
             if (DishesInfoTmp != null && DishesInfoTmp.getMenuByTableMenuItemOriginal != null)
             {
                 // A dish counts as promoted if any of these hold: single-dish discount, a discount
@@ -396,10 +396,10 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                 // to the list price while pricea differs from it.
                 if (DishesInfoTmp.getMenuByTableMenuItemOriginal.dandiscountflag != 0 || DishesInfoTmp.getMenuByTableMenuItemOriginal.discount != 100.0 || DishesInfoTmp.getMenuByTableMenuItemOriginal.buyagainflag != 0 || DishesInfoTmp.getMenuByTableMenuItemOriginal.specialOffer != 0 || ((DishesInfoTmp.getMenuByTableMenuItemOriginal.price == DishesInfoTmp.getMenuByTableMenuItemOriginal.memberprice && DishesInfoTmp.getMenuByTableMenuItemOriginal.pricea != DishesInfoTmp.getMenuByTableMenuItemOriginal.memberprice) || DishesInfoTmp.getMenuByTableMenuItemOriginal.fullcutflag != 0))
                 {
-                    text = Application.Current.TryFindResource("str_PreferentialActivities").ToString();
+                    marketingName = Application.Current.TryFindResource("str_PreferentialActivities").ToString();
                 }
 
-                if (!string.IsNullOrEmpty(text) && !OpenMemberCardPayCheckMutualpmidWindow(text, "", 0.0, "0", 1))
+                if (!string.IsNullOrEmpty(marketingName) && !OpenMemberCardPayCheckMutualpmidWindow(marketingName, "", 0.0, "0", 1))
                 {
                     return false;
                 }
@@ -448,7 +448,7 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
     {
         try
         {
-            List<int> list = new List<int>();
+            List<int> pmids = new List<int>();
             foreach (object paymethodWrapChild in paymethodWrapChildren)
             {
                 if (paymethodWrapChild is MemberCardPayResultPanel)
@@ -456,7 +456,7 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                     MemberCardPayResultPanel memberCardPayResultPanel = paymethodWrapChild as MemberCardPayResultPanel;
                     if (memberCardPayResultPanel != null)
                     {
-                        list.AddRange(memberCardPayResultPanel.PaySuccessfulResultInfo.memberPmidList);
+                        pmids.AddRange(memberCardPayResultPanel.PaySuccessfulResultInfo.memberPmidList);
                     }
                 }
             }
@@ -467,28 +467,28 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                      where s.CouponType == 1
                      select s).Count() > 0)
                 {
-                    list.Add(1002);
+                    pmids.Add(1002);
                 }
 
                 if ((from s in UsedCouponList
                      where s.CouponType == 2
                      select s).Count() > 0)
                 {
-                    list.Add(802);
+                    pmids.Add(802);
                 }
 
                 if (cb_isUse.IsChecked.Value)
                 {
-                    list.Add(1001);
+                    pmids.Add(1001);
                 }
 
                 if (cb_isUseBalance.IsChecked.Value)
                 {
-                    list.Add(1003);
+                    pmids.Add(1003);
                 }
             }
 
-            return list.Distinct().ToList();
+            return pmids.Distinct().ToList();
         }
         catch
         {
@@ -503,11 +503,11 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
     {
         try
         {
-            List<int> list = new List<int>();
-            list.AddRange(GetMemberPmidList(flag));
+            List<int> inUsePmids = new List<int>();
+            inUsePmids.AddRange(GetMemberPmidList(flag));
             foreach (int pmid in pmids)
             {
-                foreach (int item in list)
+                foreach (int item in inUsePmids)
                 {
                     if (pmid == item)
                     {
@@ -576,7 +576,7 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                 return true;
             }
 
-            List<couponsusedClass> list = new List<couponsusedClass>();
+            List<couponsusedClass> couponsUsed = new List<couponsusedClass>();
             foreach (MemberCouponModel item in couponList)
             {
                 // CouponType 1 coupons are not sent per item; they travel only as payment method
@@ -609,7 +609,7 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                         couponsusedClass.templateid = item.TemplateId;
                     }
 
-                    list.Add(couponsusedClass);
+                    couponsUsed.Add(couponsusedClass);
                 }
             }
 
@@ -640,7 +640,7 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
             }
 
             // _olist[0] must exist; an empty order list throws and returns false.
-            ApiModel<string> apiModel = new MemberService().ValidateCouponused(_olist[0].billid, list, usedPmids, true);
+            ApiModel<string> apiModel = new MemberService().ValidateCouponused(_olist[0].billid, couponsUsed, usedPmids, true);
             if (apiModel != null && apiModel.code == "0")
             {
                 return true;
@@ -648,7 +648,7 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
 
             if (apiModel != null)
             {
-                string text = apiModel?.msg;
+                string message = apiModel?.msg;
                 if (apiModel.list != null && apiModel.list.Count > 0)
                 {
                     // Conflicting ids that belong to the coupon just selected are dropped, so the
@@ -662,12 +662,12 @@ public partial class MemberCardPay : UserControl, INotifyPropertyChanged, IPlugi
                                                                select s).FirstOrDefault();
                         if (memberCouponModel != null)
                         {
-                            text = string.Format(Application.Current.FindResource("m_202206291031").ToString(), memberCouponModel.CouponsTitle);
+                            message = string.Format(Application.Current.FindResource("m_202206291031").ToString(), memberCouponModel.CouponsTitle);
                         }
                     }
                 }
 
-                MessageReminder.MessageReminder messageReminder = new MessageReminder.MessageReminder(text)
+                MessageReminder.MessageReminder messageReminder = new MessageReminder.MessageReminder(message)
                 {
                     Topmost = true
                 };
