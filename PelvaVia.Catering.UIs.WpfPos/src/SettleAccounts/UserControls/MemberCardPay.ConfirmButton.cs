@@ -161,15 +161,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     PelvaVia.Catering.Models.Returns.ActivityInfo activityInfo = new PelvaVia.Catering.Models.Returns.ActivityInfo();
                     if (this.wp_discount.Children.Count > 0)
                     {
-                        foreach (object current2 in this.wp_discount.Children)
+                        foreach (object child in this.wp_discount.Children)
                         {
                             // The first checked discount radio button supplies the activity. If
                             // none is checked, activityInfo keeps its fresh empty instance. If the
                             // panel has no discount buttons at all, the preloaded activity is
                             // used.
-                            if ((current2 as System.Windows.Controls.RadioButton).IsChecked == true)
+                            if ((child as System.Windows.Controls.RadioButton).IsChecked == true)
                             {
-                                activityInfo = ((current2 as System.Windows.Controls.RadioButton).Tag as PelvaVia.Catering.Models.Returns.ActivityInfo);
+                                activityInfo = ((child as System.Windows.Controls.RadioButton).Tag as PelvaVia.Catering.Models.Returns.ActivityInfo);
                                 break;
                             }
                         }
@@ -188,16 +188,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     // second time. The second total then reflects that request.
                     if (this.TableNo == FastFoodClass.KCtableNo && ((this.cpqLit != null) ? this.cpqLit.Count : 0) + ((this.UsedCpqLsit != null) ? this.UsedCpqLsit.Count : 0) > 0)
                     {
-                        List<MenuClass> list = new List<MenuClass>();
-                        foreach (PelvaVia.Catering.Models.Returns.getMenuByTableMenuListItem current3 in this._olist[0].list)
+                        List<MenuClass> previewDishes = new List<MenuClass>();
+                        foreach (PelvaVia.Catering.Models.Returns.getMenuByTableMenuListItem menuItem in this._olist[0].list)
                         {
-                            list.Add(dishes.dishesApiClass.getMenuByTableMenuListItemToMenuClass(current3));
+                            previewDishes.Add(dishes.dishesApiClass.getMenuByTableMenuListItemToMenuClass(menuItem));
                         }
                         if (dishes.dishesApiClass.StaticcheckOutPreviewCls.orderdishesreq == null)
                         {
                             dishes.dishesApiClass.StaticcheckOutPreviewCls.orderdishesreq = new PelvaVia.Catering.Models.Requests.disheslistClass();
                         }
-                        dishes.dishesApiClass.StaticcheckOutPreviewCls.orderdishesreq.dishesList = list;
+                        dishes.dishesApiClass.StaticcheckOutPreviewCls.orderdishesreq.dishesList = previewDishes;
                         refreshedTotal = this.RefreshMenu(activityInfo, this.memberpricetype, out this._olist, true);
                     }
                     this.TotalConsume = refreshedTotal;
@@ -217,13 +217,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     }
                     // Each voucher control's Tag stores the count confirmed here. A later change
                     // can be compared against this confirmed state.
-                    foreach (object current4 in this.wp_couponForCash.Children)
+                    foreach (object child in this.wp_couponForCash.Children)
                     {
-                        (current4 as MemberCouponControl).Tag = (current4 as MemberCouponControl).txt_count.Text.ToString();
+                        (child as MemberCouponControl).Tag = (child as MemberCouponControl).txt_count.Text.ToString();
                     }
-                    foreach (object current5 in this.wp_couponForDishes.Children)
+                    foreach (object child in this.wp_couponForDishes.Children)
                     {
-                        (current5 as MemberCouponControl).Tag = (current5 as MemberCouponControl).txt_count.Text.ToString();
+                        (child as MemberCouponControl).Tag = (child as MemberCouponControl).txt_count.Text.ToString();
                     }
                     if (count > 0)
                     {
@@ -355,11 +355,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             if (this.isSelectedDiscountNeedAuth)
             {
                 System.Windows.Controls.RadioButton radioButton = null;
-                foreach (object current2 in this.wp_discount.Children)
+                foreach (object child in this.wp_discount.Children)
                 {
-                    if (current2 is System.Windows.Controls.RadioButton)
+                    if (child is System.Windows.Controls.RadioButton)
                     {
-                        radioButton = (current2 as System.Windows.Controls.RadioButton);
+                        radioButton = (child as System.Windows.Controls.RadioButton);
                         flag = radioButton.IsChecked;
                         if (flag.Value)
                         {
@@ -557,9 +557,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     (((base.Parent as System.Windows.Controls.Grid).Parent as System.Windows.Window) as System.Windows.Window).Close();
                     // IsSelectAc is 1 when any discount button is checked, and 0 otherwise.
                     paySuccessfulResultInfo.IsSelectAc = 0;
-                    foreach (object current2 in this.wp_discount.Children)
+                    foreach (object child in this.wp_discount.Children)
                     {
-                        flag = (current2 as System.Windows.Controls.RadioButton).IsChecked;
+                        flag = (child as System.Windows.Controls.RadioButton).IsChecked;
                         if (flag.Value)
                         {
                             paySuccessfulResultInfo.IsSelectAc = 1;
@@ -580,7 +580,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         {
             try
             {
-                List<PelvaVia.Catering.Models.Payment.WeiShengHuo.UseCouponModel_LimitMixCoupon> list = new List<PelvaVia.Catering.Models.Payment.WeiShengHuo.UseCouponModel_LimitMixCoupon>();
+                List<PelvaVia.Catering.Models.Payment.WeiShengHuo.UseCouponModel_LimitMixCoupon> mixCouponLimits = new List<PelvaVia.Catering.Models.Payment.WeiShengHuo.UseCouponModel_LimitMixCoupon>();
                 PelvaVia.Catering.Models.Payment.WeiShengHuo.UseCouponModel result = new PelvaVia.Catering.Models.Payment.WeiShengHuo.UseCouponModel();
                 if (CouponClsTmp.LimitMixCoupons.Length != 0)
                 {
@@ -588,7 +588,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     for (int i = 0; i < limitMixCoupons.Length; i++)
                     {
                         string mixCoupon = limitMixCoupons[i];
-                        list.Add(new PelvaVia.Catering.Models.Payment.WeiShengHuo.UseCouponModel_LimitMixCoupon
+                        mixCouponLimits.Add(new PelvaVia.Catering.Models.Payment.WeiShengHuo.UseCouponModel_LimitMixCoupon
                         {
                             couponId = mixCoupon,
                             name = CouponClsTmp.CouponsTitle
@@ -601,7 +601,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 result.coupon_type = CouponClsTmp.CouponType;
                 result.mix_use = CouponClsTmp.mixUseValue;
                 result.is_diy_deno = CouponClsTmp.IsDiyDeno;
-                result.limit_mix_coupon = list;
+                result.limit_mix_coupon = mixCouponLimits;
                 result.discountRate = CouponClsTmp.discountRate;
                 result.coupon_amount = CouponClsTmp.AcDenomination;
                 return result;
