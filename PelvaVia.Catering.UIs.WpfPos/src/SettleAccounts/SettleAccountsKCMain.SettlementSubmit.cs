@@ -724,16 +724,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 			{
 				this.rad = new RadioButton();
 				this.rad = (sender as RadioButton);
-				string[] array = this.rad.Tag.ToString().Split(new char[]
+				string[] tagParts = this.rad.Tag.ToString().Split(new char[]
 				{
 					','
 				});
 				// Tag is "rcid,classType". Blank cells carry -100 and are ignored. int.Parse
 				// throws on a non-numeric tag, and the empty catch below swallows that.
-				if (int.Parse(array[0]) >= 0)
+				if (int.Parse(tagParts[0]) >= 0)
 				{
-					this.currentReportCategory = int.Parse(array[0]);
-					this.classType = ((array.Length > 1) ? array[1] : "0");
+					this.currentReportCategory = int.Parse(tagParts[0]);
+					this.classType = ((tagParts.Length > 1) ? tagParts[1] : "0");
 					if (Public.IsViewAllDishesCategory)
 					{
 						// Category 0 shows every second-level category. Any other value shows only
