@@ -306,14 +306,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             // voucher id, each with a count of "1". Ids with no matching selected
                             // voucher, or with no dish info, are dropped. The price is the
                             // voucher's deduction in cents, not the dish price.
-                            string[] array = getMenuByTableMenuListItem.couponid.Split(new char[]
+                            string[] couponIds = getMenuByTableMenuListItem.couponid.Split(new char[]
                             {
                                 ','
                             });
                             int j = 0;
-                            while (j < array.Length)
+                            while (j < couponIds.Length)
                             {
-                                string couponid = array[j];
+                                string couponid = couponIds[j];
                                 PelvaVia.Catering.Models.Member.MemberCouponModel memberCouponModel = System.Linq.Enumerable.FirstOrDefault(from s in this.UsedCouponList
                                                                                                                                            where s.CouponId == couponid
                                                                                                                                            select s);
