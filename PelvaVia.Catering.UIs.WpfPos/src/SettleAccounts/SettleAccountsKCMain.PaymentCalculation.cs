@@ -891,7 +891,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 // resets the selection.
                 int index = currentTxt.SelectionStart;
                 string selectedStr = currentTxt.SelectedText;
-                var str = currentTxt.Text;
+                var editedText = currentTxt.Text;
                 switch (e.KeyType)
                 {
                     case CalculatorKeyType.Num:
@@ -900,39 +900,39 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             // Replacing a selection is done by inserting the digit at the
                             // selection start and then removing the selected characters that now
                             // sit after it.
-                            str = str.Insert(currentTxt.SelectionStart, e.Num);
-                            str = str.Remove(currentTxt.SelectionStart + e.Num.Length, currentTxt.SelectionLength);
+                            editedText = editedText.Insert(currentTxt.SelectionStart, e.Num);
+                            editedText = editedText.Remove(currentTxt.SelectionStart + e.Num.Length, currentTxt.SelectionLength);
                         }
                         else
                         {
-                            str = str.Insert(currentTxt.SelectionStart, e.Num);
+                            editedText = editedText.Insert(currentTxt.SelectionStart, e.Num);
                         }
 
                         break;
                     case CalculatorKeyType.Delete:
-                        if (str.Length > 0)
+                        if (editedText.Length > 0)
                         {
                             if (selectedStr.Length > 0)//选中
                             {
-                                str = str.Remove(currentTxt.SelectionStart, currentTxt.SelectionLength);
+                                editedText = editedText.Remove(currentTxt.SelectionStart, currentTxt.SelectionLength);
                             }
                             else if (index > 0)
                             {
-                                str = str.Remove(index - 1, 1);
+                                editedText = editedText.Remove(index - 1, 1);
                             }
                         }
                         break;
                     case CalculatorKeyType.Point:
                         // The point is always added at the end, wherever the caret is, and no
                         // check stops a second point.
-                        str += ".";
+                        editedText += ".";
                         break;
                     default:
                         break;
                 }
 
-                currentTxt.Text = str;
-                if (e.KeyType == CalculatorKeyType.Delete && str.Length > 0)
+                currentTxt.Text = editedText;
+                if (e.KeyType == CalculatorKeyType.Delete && editedText.Length > 0)
                 {
                     if (selectedStr.Length > 0)
                     {
@@ -947,7 +947,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 else if (e.KeyType == CalculatorKeyType.Point)
                 {
-                    currentTxt.SelectionStart = str.Length;
+                    currentTxt.SelectionStart = editedText.Length;
                 }
                 else
                 {

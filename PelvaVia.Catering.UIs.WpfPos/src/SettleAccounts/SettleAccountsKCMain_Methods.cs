@@ -55,7 +55,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             var RBtn = new RadioButton();
             // 获取支付方式列表
             string code, msg;
-            var list = Api.GetPaymentList(out code, out msg, true);
+            var payments = Api.GetPaymentList(out code, out msg, true);
 
             var paymentList = new List<payment>();
             switch (dataStr)
@@ -77,12 +77,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     // Each quick key picks the lowest-order payment of its pmtype. Code 504 builds
                     // a payment locally with pmtype -2. With no match, Tag stays null and nothing
                     // is clicked.
-                    paymentList = list.Where(o => o.pmtype == 1).OrderBy(t => t.order).ToList();
+                    paymentList = payments.Where(o => o.pmtype == 1).OrderBy(t => t.order).ToList();
                     if (paymentList != null && paymentList.Count > 0)
                         RBtn.Tag = paymentList[0];
                     break;
                 case "502":
-                    paymentList = list.Where(o => o.pmtype == 3).OrderBy(t => t.order).ToList();
+                    paymentList = payments.Where(o => o.pmtype == 3).OrderBy(t => t.order).ToList();
                     if (paymentList != null && paymentList.Count > 0)
                     {
                         // This renames the shared payment object returned by the list, not a copy.
@@ -92,7 +92,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     }
                     break;
                 case "503":
-                    paymentList = list.Where(o => o.pmtype == 4).OrderBy(t => t.order).ToList();
+                    paymentList = payments.Where(o => o.pmtype == 4).OrderBy(t => t.order).ToList();
                     if (paymentList != null && paymentList.Count > 0)
                         RBtn.Tag = paymentList[0];
                     break;
