@@ -313,10 +313,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 return true;
             }
             bool hasmember = false;
-            var list = GetCheckOutPaymentList(false);
-            if (list != null && list.Count > 0)
+            var checkoutPayments = GetCheckOutPaymentList(false);
+            if (checkoutPayments != null && checkoutPayments.Count > 0)
             {
-                foreach (var item in list)
+                foreach (var item in checkoutPayments)
                 {
                     // Only member payment lines with fanjieflag 0 require locking or clearing.
                     if (!string.IsNullOrEmpty(item.memberno) && item.fanjieflag == 0)

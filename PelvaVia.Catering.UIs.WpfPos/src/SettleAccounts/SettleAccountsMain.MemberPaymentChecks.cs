@@ -297,12 +297,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             // 30, 80, 100 flags only the 80 line.
             if (getMenuByTableModelTmp.paylines == 0)
             {
-                var list = GetCheckOutPaymentList(false, false);
+                var checkoutPayments = GetCheckOutPaymentList(false, false);
                 bool bPayHaveDeposit = false;
                 //检查支付方式是否可承担押金
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < checkoutPayments.Count; i++)
                 {
-                    var paymentListItem = list[i];
+                    var paymentListItem = checkoutPayments[i];
                     if (paymentListItem.pmtype == 1 || paymentListItem.pmtype == 3 || paymentListItem.pmtype == 7 || paymentListItem.pmtype == 12)
                     {
                         paymentListItem.pay_deposit = 0;
