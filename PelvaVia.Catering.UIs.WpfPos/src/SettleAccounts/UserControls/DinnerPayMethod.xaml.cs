@@ -369,12 +369,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         {
             if(Public.PaymentOrderOnOffBool)
             {
-                List<PaymentModel> list = new PaymentService().GetPaymentList(true, true);
-                if (list != null)
+                List<PaymentModel> paymentTypes = new PaymentService().GetPaymentList(true, true);
+                if (paymentTypes != null)
                 {
                     // Type 2 at the top level is dropped from the type list entirely.
-                    list.RemoveAll(s => s.PaymentTypeId == 2 && s.PaymentParentTypeId == 0);
-                    var pm = list.Where(s => s.PaymentTypeId == 3 && s.PaymentParentTypeId == 0).FirstOrDefault();
+                    paymentTypes.RemoveAll(s => s.PaymentTypeId == 2 && s.PaymentParentTypeId == 0);
+                    var pm = paymentTypes.Where(s => s.PaymentTypeId == 3 && s.PaymentParentTypeId == 0).FirstOrDefault();
                     if (pm != null)
                         pm.PaymentList = PaymentHelper.ChecklistPay(pm.PaymentList, true);
 
@@ -383,7 +383,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     // Types with no payments are collected first and removed after the loop,
                     // because removing inside the foreach would throw. Single-payment types take
                     // that payment's name, except top-level type 3.
-                    foreach (var item in list)
+                    foreach (var item in paymentTypes)
                     {
                         if (item.PaymentList.Count == 0)
                         {
@@ -396,7 +396,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
                     foreach (var item in newList)
                     {
-                        list.Remove(item);
+                        paymentTypes.Remove(item);
                     }
 
                     //根据排序
@@ -409,17 +409,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         PaymentModel model = null;
                         string[] tempbuff = item.Split('-');
                         if (tempbuff.Length == 1)
-                            model = list.Where(s => s.PaymentTypeId == int.Parse(item) && s.PaymentParentTypeId == 0).FirstOrDefault();
+                            model = paymentTypes.Where(s => s.PaymentTypeId == int.Parse(item) && s.PaymentParentTypeId == 0).FirstOrDefault();
                         else if (tempbuff.Length == 2)
-                            model = list.Where(s => s.PaymentTypeId == int.Parse(tempbuff[0]) && s.PaymentParentTypeId == int.Parse(tempbuff[1])).FirstOrDefault();
+                            model = paymentTypes.Where(s => s.PaymentTypeId == int.Parse(tempbuff[0]) && s.PaymentParentTypeId == int.Parse(tempbuff[1])).FirstOrDefault();
 
                         if (model != null)
                         {
-                            list.Remove(model);
-                            list.Insert(idx++, model);
+                            paymentTypes.Remove(model);
+                            paymentTypes.Insert(idx++, model);
                         }
                     }
-                    paymentList.AddRange(list);
+                    paymentList.AddRange(paymentTypes);
                     this.BindPaymentType(pageIndex);
                 }
             }

@@ -173,9 +173,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 request1.expandid = null;
                 request1.membergrade = uc.grade;
                 request1.memberno = Api.getMemberno(uc);
-                List<getMenuByTableModel> list = Api.GetMenuByTable(request1, out token, out code, true);
-                if (list != null && list.Count > 0) {
-                    result = list[0];
+                List<getMenuByTableModel> repricedBills = Api.GetMenuByTable(request1, out token, out code, true);
+                if (repricedBills != null && repricedBills.Count > 0) {
+                    result = repricedBills[0];
                     // The repriced bill replaces BillInfo so the later conflict check and checkout
                     // use the same figures.
                     mcsp.BillInfo = result;

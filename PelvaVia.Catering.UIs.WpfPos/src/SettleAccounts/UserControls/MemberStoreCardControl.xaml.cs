@@ -564,7 +564,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
 
                 #region 上传给服务端的参数
-                List<ProductsInfo> list = new List<ProductsInfo>();
+                List<ProductsInfo> products = new List<ProductsInfo>();
                 if (mcsp.BillInfo.list != null && mcsp.BillInfo.list.Count > 0)
                 {
                     for (int i = 0; i < mcsp.BillInfo.list.Count; i++)
@@ -583,7 +583,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             model.tags = item.remark.Split('；', '/', ';');
                             // Unit price in cents, rounded.
                             model.price = Convert.ToInt32(item.pricea * 100);
-                            list.Add(model);
+                            products.Add(model);
                         }
                     }
                 }
@@ -598,7 +598,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 // Amount in cents. Convert.ToInt32 rounds half to even, so 1234.5 becomes 1234.
                 dpr.sub_balance = Convert.ToInt32(m1Value * 100);
                 dpr.sub_credit = 0;
-                dpr.products = list;
+                dpr.products = products;
                 if (!string.IsNullOrEmpty(mcsp.TableName))
                 {
                     // Table is sent as "name/number" when a name exists, otherwise as the number

@@ -210,18 +210,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
         void LoadPayment()
         {
-            var list = paylist = new List<PelvaVia.Catering.Models.payment>();
+            var payments = paylist = new List<PelvaVia.Catering.Models.payment>();
             string code, message;
-            list.AddRange(Api.GetPaymentList(out code, out message));
+            payments.AddRange(Api.GetPaymentList(out code, out message));
 
             // If both pmid 1 and pmid 2 exist, pmid 2 is dropped and pmid 1 is renamed. If only
             // one exists, it is renamed. Either way at most one mobile-payment entry remains.
-            var wx = list.Where(o => o.pmid == 1).FirstOrDefault();
-            var ali = list.Where(o => o.pmid == 2).FirstOrDefault();
+            var wx = payments.Where(o => o.pmid == 1).FirstOrDefault();
+            var ali = payments.Where(o => o.pmid == 2).FirstOrDefault();
             if (wx != null && ali != null)
             {
                 //微信和支付宝都开通
-                list.Remove(ali);
+                payments.Remove(ali);
                 wx.pmname = Application.Current.TryFindResource("str_Mobilepayment").ToString();//"移动支付";
                 wx.pmnamesp = "YDZF";
             }
@@ -239,7 +239,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             }
 
             // pmtype 2 entries never reach Bind.
-            list.RemoveAll(p => p.pmtype == 2); //移除混合支付
+            payments.RemoveAll(p => p.pmtype == 2); //移除混合支付
             // Invoke blocks until Bind returns, so onLoadedPayment sees the filled grid and
             // DefaultPayment.
             Dispatcher.Invoke(new Action(() =>
