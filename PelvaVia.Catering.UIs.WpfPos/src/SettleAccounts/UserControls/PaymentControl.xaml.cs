@@ -25,10 +25,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         {
             InitializeComponent();
         }
-        public PaymentControl(List<payment> list)
+        public PaymentControl(List<payment> payments)
             : this()
         {
-            paymentList = list;
+            paymentList = payments;
             BindPaymentList(1);
         }
 
@@ -45,9 +45,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 
                 int count = 0;
 
-                List<payment> list;
                 // Page numbers start at 1, so page 2 takes items 13 to 25.
-                list = paymentList.Skip(13 * (pageIndex - 1)).Take(13).ToList();
+                List<payment> pagePayments = paymentList.Skip(13 * (pageIndex - 1)).Take(13).ToList();
 
                 //清空空间
                 grid1.Children.Clear();
@@ -91,7 +90,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             Grid.SetRow(btn2, 2);
                             break;
                         }
-                        else if (count >= list.Count)
+                        else if (count >= pagePayments.Count)
                         {
                             RadioButton rb = new RadioButton();
                             rb.Content = "";
@@ -120,8 +119,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         else
                         {
                             RadioButton rb = new RadioButton();
-                            rb.Tag = list[count];
-                            rb.Content = list[count].pmname;
+                            rb.Tag = pagePayments[count];
+                            rb.Content = pagePayments[count].pmname;
                             rb.Style = (Style)FindResource("DinnerPaymentStyle");
 
                             if (ii == 2)
