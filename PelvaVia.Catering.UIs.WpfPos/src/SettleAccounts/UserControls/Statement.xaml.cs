@@ -216,10 +216,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         }
                     }
                 }));
-                List<FinalStatementModel> list = new List<FinalStatementModel>();
+                List<FinalStatementModel> statementRows = new List<FinalStatementModel>();
                 if (datasource != 4)
                 {
-                    list.Add(new FinalStatementModel()
+                    statementRows.Add(new FinalStatementModel()
                     {
                         Text1 = Application.Current.TryFindResource("str_Tableattendant").ToString() + menu.useepname,
                         Text2 = "",
@@ -243,72 +243,72 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                 {
                                     if (item.orderPractices.Count != 0)
                                     {
-                                        list.Add(new FinalStatementModel()
+                                        statementRows.Add(new FinalStatementModel()
                                         {
                                             Text1 = string.Format("    --{0}", setdishesname(item)),
                                             Text2 = string.Format("x{0}", item.count),
                                             Text3 = item.rpjiajiaamount.ToString("0.00"),
                                             IsLine = false
                                         });
-                                        orderToppingsInfoAdd(menu, list, i_item, item);
-                                        orderPracticesInfoAdd(menu, list, i_item, item);
+                                        orderToppingsInfoAdd(menu, statementRows, i_item, item);
+                                        orderPracticesInfoAdd(menu, statementRows, i_item, item);
                                     }
                                     else
                                     {
-                                        list.Add(new FinalStatementModel()
+                                        statementRows.Add(new FinalStatementModel()
                                         {
                                             Text1 = string.Format("    --{0}", setdishesname(item)),
                                             Text2 = string.Format("x{0}", item.count),
                                             Text3 = item.rpjiajiaamount.ToString("0.00"),
                                             IsLine = item.toppings.Count == 0 && i_item == menu.list.Count - 1
                                         });
-                                        orderToppingsInfoAdd(menu, list, i_item, item);
+                                        orderToppingsInfoAdd(menu, statementRows, i_item, item);
                                     }
                                 }
                                 else if (item.orderPractices.Count != 0)
                                 {
-                                    list.Add(new FinalStatementModel()
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = string.Format("    --{0}", setdishesname(item)),
                                         Text2 = string.Format("x{0}", item.count),
                                         IsLine = false
                                     });
-                                    orderToppingsInfoAdd(menu, list, i_item, item);
-                                    orderPracticesInfoAdd(menu, list, i_item, item);
+                                    orderToppingsInfoAdd(menu, statementRows, i_item, item);
+                                    orderPracticesInfoAdd(menu, statementRows, i_item, item);
                                 }
                                 else
                                 {
-                                    list.Add(new FinalStatementModel()
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = string.Format("    --{0}", setdishesname(item)),
                                         Text2 = string.Format("x{0}", item.count),
                                         IsLine = item.toppings.Count == 0 && i_item == menu.list.Count - 1
                                     });
-                                    orderToppingsInfoAdd(menu, list, i_item, item);
+                                    orderToppingsInfoAdd(menu, statementRows, i_item, item);
                                 }
                             }
                             else// 属于特殊拼菜
                             {
                                 if (item.orderPractices.Count != 0)
                                 {
-                                    list.Add(new FinalStatementModel()
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = string.Format("    --{0}", setdishesname(item)),
                                         Text2 = string.Format("x{0}", item.count),
                                         IsLine = false
                                     });
-                                    orderToppingsInfoAdd(menu, list, i_item, item);
-                                    orderPracticesInfoAdd(menu, list, i_item, item);
+                                    orderToppingsInfoAdd(menu, statementRows, i_item, item);
+                                    orderPracticesInfoAdd(menu, statementRows, i_item, item);
                                 }
                                 else
                                 {
-                                    list.Add(new FinalStatementModel()
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = string.Format("    --{0}", setdishesname(item)),
                                         Text2 = string.Format("x{0}", item.count),
                                         IsLine = item.toppings.Count == 0 && i_item == menu.list.Count - 1
                                     });
-                                    orderToppingsInfoAdd(menu, list, i_item, item);
+                                    orderToppingsInfoAdd(menu, statementRows, i_item, item);
                                 }
                             }
                         }
@@ -322,14 +322,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                 if (item.orderPractices.Count == 0)
                                 {
 
-                                    list.Add(new FinalStatementModel()
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = string.Format("{0}({1}{2})", setdishesname(item), item.count, item.dnname),
                                         Text2 = string.Format("x{0}", item.czcount),
                                         Text3 = (item.pricea * item.czcount).ToString("0.00"),
                                         IsLine = item.toppings.Count == 0 && i_item == menu.list.Count - 1
                                     });
-                                    orderToppingsInfoAdd(menu, list, i_item, item);
+                                    orderToppingsInfoAdd(menu, statementRows, i_item, item);
                                 }
                                 else
                                 {
@@ -342,14 +342,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                     string practiceTmpName = "";
                                     practiceAmount = GetorderPracticesPracticeAmount(item, ref jiajia, ref practiceTmpName);
 
-                                    list.Add(new FinalStatementModel()
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = string.Format("{0}({1})", setdishesname(item), item.count + item.dnname),
                                         Text2 = string.Format("x{0}", item.czcount),
                                         Text3 = (item.pricea * item.czcount).ToString("0.00")
                                     });
-                                    orderToppingsInfoAdd(menu, list, i_item, item);
-                                    list.Add(new FinalStatementModel()
+                                    orderToppingsInfoAdd(menu, statementRows, i_item, item);
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = practiceTmpName,
                                         Text2 = string.Format("x{0}", practiceAmount),
@@ -363,14 +363,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             {
                                 if (item.orderPractices.Count == 0)
                                 {
-                                    list.Add(new FinalStatementModel()
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = setdishesname(item),
                                         Text2 = string.Format("x{0}", item.count),
                                         Text3 = (item.pricea * item.count).ToString("0.00"),
                                         IsLine = item.toppings.Count == 0 && i_item == menu.list.Count - 1
                                     });
-                                    orderToppingsInfoAdd(menu, list, i_item, item);
+                                    orderToppingsInfoAdd(menu, statementRows, i_item, item);
                                 }
                                 else
                                 {
@@ -402,14 +402,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                             jiajia += orderPracticeitem.practiceamount * item.czcount;
                                         }
                                     }
-                                    list.Add(new FinalStatementModel()
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = string.Format("{0}({1})", setdishesname(item), item.count + item.dnname),
                                         Text2 = string.Format("x{0}", item.count),
                                         Text3 = (item.pricea * item.count).ToString("0.00")
                                     });
-                                    orderToppingsInfoAdd(menu, list, i_item, item);
-                                    list.Add(new FinalStatementModel()
+                                    orderToppingsInfoAdd(menu, statementRows, i_item, item);
+                                    statementRows.Add(new FinalStatementModel()
                                     {
                                         Text1 = practiceTmpName,
                                         Text2 = string.Format("x{0}", practiceAmount),
@@ -425,15 +425,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 // The last dish, topping or practice row always gets a separator, whatever the
                 // per-item IsLine flags set. This is the line that closes the dish section.
-                if (list.Count() > 0)
+                if (statementRows.Count() > 0)
                 {
-                    list[list.Count - 1].IsLine = true;
+                    statementRows[statementRows.Count - 1].IsLine = true;
                 }
                 // Amounts are compared through their two-decimal text, so values that round to
                 // 0.00, including -0.004, count as zero and produce no row.
                 if (menu.ticktimeoutprice.ToString("0.00") != "0.00")
                 {
-                    list.Add(new FinalStatementModel()
+                    statementRows.Add(new FinalStatementModel()
                     {
                         Text1 = string.Format(Application.Current.TryFindResource("str_TimeOutPrice").ToString(), menu.tickdelay),
                         Text2 = "",
@@ -444,7 +444,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 {
                     if (menu.packing.ToString("0.00") != "0.00")
                     {
-                        list.Add(new FinalStatementModel()
+                        statementRows.Add(new FinalStatementModel()
                         {
                             Text1 = Application.Current.TryFindResource("str_Lunchboxfee").ToString(),
                             Text2 = "",
@@ -454,7 +454,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 if (menu.teaamount.ToString("0.00") != "0.00")
                 {
-                    list.Add(new FinalStatementModel()
+                    statementRows.Add(new FinalStatementModel()
                     {
                         Text1 = menu.teaname,
                         Text2 = "",
@@ -463,7 +463,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 if (menu.serviceamount.ToString("0.00") != "0.00")
                 {
-                    list.Add(new FinalStatementModel()
+                    statementRows.Add(new FinalStatementModel()
                     {
                         Text1 = menu.servicename,
                         Text2 = "",
@@ -511,7 +511,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     }
                     if (deposit_amount.ToString("0.00") != "0.00")
                     {
-                        list.Add(new FinalStatementModel()
+                        statementRows.Add(new FinalStatementModel()
                         {
                             Text1 = Application.Current.FindResource("m_202201110945").ToString(),
                             Text2 = "",
@@ -522,7 +522,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 }
                 if (menu.gratuity.ToString("0.00") != "0.00")
                 {
-                    list.Add(new FinalStatementModel()
+                    statementRows.Add(new FinalStatementModel()
                     {
                         Text1 = Application.Current.TryFindResource("str_Tip").ToString(),
                         Text2 = "",
@@ -533,7 +533,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 // matches the deposit row above.
                 if ((menu.consume + deposit_amount).ToString("0.00") != "0.00")
                 {
-                    list.Add(new FinalStatementModel()
+                    statementRows.Add(new FinalStatementModel()
                     {
                         Text1 = Application.Current.TryFindResource("str_Totalconsumption").ToString(),
                         Text2 = "",
@@ -547,7 +547,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 {
                     if (menu.freeamount.ToString("0.00") != "0.00")
                     {
-                        list.Add(new FinalStatementModel()
+                        statementRows.Add(new FinalStatementModel()
                         {
                             Text1 = Application.Current.TryFindResource("str_Gift").ToString(),
                             Text2 = "",
@@ -556,7 +556,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     }
                     if (menu.specialoffer.ToString("0.00") != "0.00")
                     {
-                        list.Add(new FinalStatementModel()
+                        statementRows.Add(new FinalStatementModel()
                         {
                             Text1 = Application.Current.TryFindResource("str_Specialoffer").ToString(),
                             Text2 = "",
@@ -566,7 +566,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     }
                     if (menu.discountscheme.ToString("0.00") != "0.00")
                     {
-                        list.Add(new FinalStatementModel()
+                        statementRows.Add(new FinalStatementModel()
                         {
                             Text1 = Application.Current.TryFindResource("str_Singleproductdiscount").ToString(),
                             Text2 = "",
@@ -578,7 +578,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     // in Text1 never applies here.
                     if (!string.IsNullOrEmpty(menu.discountname) && menu.discountamount != 0)
                     {
-                        list.Add(new FinalStatementModel()
+                        statementRows.Add(new FinalStatementModel()
                         {
                             Text1 = string.IsNullOrEmpty(menu.discountname) ? Application.Current.TryFindResource("str_Discount").ToString() : menu.discountname,
                             Text2 = "",
@@ -597,7 +597,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             discountInfosClass discountInfos = Newtonsoft.Json.JsonConvert.DeserializeObject<discountInfosClass>(menu.discountInfos.ToString(), setting);
                             if (discountInfos != null && discountInfos.discount_obj_pz != null && discountInfos.discount_obj_pz.discount_amount != 0)
                             {
-                                list.Add(new FinalStatementModel()
+                                statementRows.Add(new FinalStatementModel()
                                 {
                                     Text1 = Application.Current.TryFindResource("str_Orderdiscount").ToString(),
                                     Text2 = "",
@@ -614,7 +614,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         {
                             foreach (var item in menu.benefitList.Where(s => s.programtype == 2).ToList())
                             {
-                                list.Add(new FinalStatementModel()
+                                statementRows.Add(new FinalStatementModel()
                                 {
                                     Text1 = item.programname,
                                     Text2 = "",
@@ -627,7 +627,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     // Automatic and manual rounding are shown as one combined row.
                     if ((menu.changeamount + menu.handlechangeamount).ToString("0.00") != "0.00")
                     {
-                        list.Add(new FinalStatementModel()
+                        statementRows.Add(new FinalStatementModel()
                         {
                             Text1 = Application.Current.TryFindResource("str_Zeroing").ToString(),
                             Text2 = "",
@@ -641,7 +641,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 double realMoney = menu.totalconsume + (isCollectDeposit == 1 ? deposit_amount : 0);
                 if (realMoney.ToString("0.00") != "0.00")
                 {
-                    list.Add(new FinalStatementModel()
+                    statementRows.Add(new FinalStatementModel()
                     {
                         Text1 = Application.Current.TryFindResource("str_Receivableamount").ToString(),
                         Text2 = "",
@@ -700,7 +700,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         // The bill panel is rebuilt from scratch on every load, so repeated calls
                         // replace rows instead of appending to them.
                         spBillInfo.Children.Clear();
-                        foreach (var item in list)
+                        foreach (var item in statementRows)
                         {
                             AddItem(item);
                         }
@@ -751,9 +751,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                                 txt = txt + data;
                                 data = 0;
                             }
-                            string str = string.Format(Application.Current.TryFindResource("str_NoteYoucannotparticipateinthewordofmouthdiscountcoupondiscountotherdiscountsof0yuantheamountofparticipationcanbe1yuan").ToString(), data.ToString("0.00"), txt.ToString("0.00"));
+                            string couponNote = string.Format(Application.Current.TryFindResource("str_NoteYoucannotparticipateinthewordofmouthdiscountcoupondiscountotherdiscountsof0yuantheamountofparticipationcanbe1yuan").ToString(), data.ToString("0.00"), txt.ToString("0.00"));
                             txbEnableCouponInfo.Visibility = Visibility.Visible;
-                            txbEnableCouponInfo.Text = str;
+                            txbEnableCouponInfo.Text = couponNote;
                             // The separator above the note is drawn only when payment rows exist,
                             // and removed otherwise, so it never sits directly under the bill with
                             // nothing between them.
@@ -838,12 +838,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         /// while the surcharge covers all practices that GetorderPracticesPracticeAmount counts. It
         /// carries the separator when the dish is the last in menu.list.
         /// </summary>
-        private static void orderPracticesInfoAdd(getMenuByTableModel menu, List<FinalStatementModel> list, int i_item, getMenuByTableMenuListItem item)
+        private static void orderPracticesInfoAdd(getMenuByTableModel menu, List<FinalStatementModel> statementRows, int i_item, getMenuByTableMenuListItem item)
         {
             double jiajia = 0;
             string practiceTmpName = "";
             GetorderPracticesPracticeAmount(item, ref jiajia, ref practiceTmpName);
-            list.Add(new FinalStatementModel()
+            statementRows.Add(new FinalStatementModel()
             {
                 Text1 = (item.packagezfflag != 0 ? "    " : "") + item.orderPractices[0].practicename,
                 Text2 = string.Format("x{0}", item.count),
@@ -1003,13 +1003,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         /// Adds one grey row per topping, indented when the dish is part of a combined dish. A zero
         /// receivable amount leaves the price column empty instead of showing 0.00.
         /// </summary>
-        private static void orderToppingsInfoAdd(getMenuByTableModel menu, List<FinalStatementModel> list, int i_item, getMenuByTableMenuListItem item)
+        private static void orderToppingsInfoAdd(getMenuByTableModel menu, List<FinalStatementModel> statementRows, int i_item, getMenuByTableMenuListItem item)
         {
             if (item.toppings.Count != 0)
             {
                 for (int i = 0; i < item.toppings.Count; i++)
                 {
-                    list.Add(new FinalStatementModel()
+                    statementRows.Add(new FinalStatementModel()
                     {
                         Text1 = (item.packagezfflag != 0 ? "    " : "") + item.toppings[i].tpname,
                         Text2 = string.Format("x{0}", item.toppings[i].count),
