@@ -793,10 +793,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
         private void Txt_count_TextChanged(object sender, TextChangedEventArgs e)
         {
             int count = 0;
-            string str = txt_count.Text.ToString();
-            if (ValidateUtil.IsNumber(str))
+            string countText = txt_count.Text.ToString();
+            if (ValidateUtil.IsNumber(countText))
             {
-                count = int.Parse(str);
+                count = int.Parse(countText);
                 if (count <= 0)
                 {
                     txt_count.Text = "1";
@@ -1084,11 +1084,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 return;
             }
 
-            string str = TxtCouponCode.Text.Trim();
+            string couponCode = TxtCouponCode.Text.Trim();
 
             if (SpRebookInfo.Visibility != Visibility.Visible)
             {
-                getPrePayInfoClass response = new PrePayInfoService().getPrePayInfo(str, string.IsNullOrEmpty(Source.BillId) ? "" : Source.BillId, true);
+                getPrePayInfoClass response = new PrePayInfoService().getPrePayInfo(couponCode, string.IsNullOrEmpty(Source.BillId) ? "" : Source.BillId, true);
                 if (response != null && response.code == "0" && response.list != null && response.list.Count > 0)
                 {
                     tempMoney = response.list[0].amount;
@@ -1107,7 +1107,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             else
             {
                 SpRebookInfo.Visibility = Visibility.Collapsed;
-                BeginRebook(tempMoney, str);
+                BeginRebook(tempMoney, couponCode);
             }
         }
         #endregion
