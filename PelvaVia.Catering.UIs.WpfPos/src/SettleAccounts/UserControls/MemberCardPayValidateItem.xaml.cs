@@ -277,25 +277,25 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                     this.SpCredit.Children.Add(lbBalanceValue);
                 }
             }
-            var str = "";
+            var rewardText = "";
 
             // Each reward fragment comes from a resource format and is concatenated without a
             // separator of its own. The code relies on every fragment ending with a one-character
             // separator.
             if (Parms.DealPreviewResult.receive_credit > 0)
             {
-                str += string.Format(Application.Current.TryFindResource("str_Reward0points").ToString(), Parms.DealPreviewResult.receive_credit.ToString());
+                rewardText += string.Format(Application.Current.TryFindResource("str_Reward0points").ToString(), Parms.DealPreviewResult.receive_credit.ToString());
             }
             if (coupons != null && coupons.Count > 0)
             {
                 foreach (var c in coupons)
                 {
-                    str += string.Format(Application.Current.TryFindResource("str_0piece1").ToString(), c.num, c.name);
+                    rewardText += string.Format(Application.Current.TryFindResource("str_0piece1").ToString(), c.num, c.name);
                 }
             }
             // Hidden rather than Collapsed keeps the title's space reserved, so the row layout
             // does not shift.
-            if (str == "")
+            if (rewardText == "")
             {
                 this.LblAwardsTitel.Visibility = Visibility.Hidden;
             }
@@ -304,7 +304,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 this.LblAwardsTitel.Visibility = Visibility.Visible;
                 // Drop the trailing separator left by the last fragment. For example, "10 points,"
                 // plus "2 pieces X," becomes "10 points,2 pieces X".
-                this.TxbAwards.Text = str.Remove(str.Length - 1, 1);
+                this.TxbAwards.Text = rewardText.Remove(rewardText.Length - 1, 1);
             }
         }
 

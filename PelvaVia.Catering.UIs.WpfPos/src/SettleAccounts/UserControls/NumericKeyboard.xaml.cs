@@ -165,10 +165,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                 item.Background =
                     new SolidColorBrush((Color)System.Windows.Media.ColorConverter.ConvertFromString("#dddddd"));
                 string key = item.Tag.ToString();
-                int num;
+                int digit;
                 CalculatorKeyType keyType = CalculatorKeyType.Num;
                 // A key that is not a digit, "del" or "." still falls through as Num.
-                if (int.TryParse(key, out num))
+                if (int.TryParse(key, out digit))
                 {
                     keyType = CalculatorKeyType.Num;
                 }
