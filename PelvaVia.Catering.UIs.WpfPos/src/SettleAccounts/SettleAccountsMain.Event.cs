@@ -488,7 +488,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                             // cents, is at least the amount received and payMethodWrap holds more
                             // than four children. If the received text does not parse, it counts
                             // as 0.
-                            if (Math.Round((double)dFuKuanJE, 2, MidpointRounding.AwayFromZero) >= doReceipts && payMethodWrap.Children.Count > 4)
+                            if (Math.Round(dFuKuanJE, 2, MidpointRounding.AwayFromZero) >= doReceipts && payMethodWrap.Children.Count > 4)
                             {
                                 BtnOkPayMethodCellClick();
                                 e.Handled = true;
@@ -985,7 +985,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             mcpsp.ListMemCard = this.listMemCard;
             mcpsp.hasMember = HasMemberCardPayMethod();
             mcpsp.SSMoney = doReceipts;
-            mcpsp.ChangeAmount = (double)SAM_MenuModel.handlechangeamount;
+            mcpsp.ChangeAmount = SAM_MenuModel.handlechangeamount;
             // Without a member on the bill, the card used when opening the table is sent instead.
             mcpsp.OpenTableCno = string.IsNullOrEmpty(SAM_MenuModel.memberno) ? OPEN_TABLE_CNO : SAM_MenuModel.memberno;
             // -1 on both coupon prices means no coupon or points were used, so the used coupon
