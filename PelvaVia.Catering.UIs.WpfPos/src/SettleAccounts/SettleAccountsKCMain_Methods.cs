@@ -452,7 +452,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     // Free portions the remaining history earns after this return:
                     // floor((HistoryCount - TuiCount) / benefit count). Example: history 7,
                     // returning 1, one free per 3 bought gives floor(6 / 3) = 2.
-                    double ZengCountTmp = Math.Floor((HistoryCount - TuiCount) / (double)(benefitListTmp.count));
+                    double ZengCountTmp = Math.Floor((HistoryCount - TuiCount) / benefitListTmp.count);
                     // DingCount is how many free portions in this order are no longer earned.
                     // Example: 3 free portions in this order with 2 earned gives 1 to handle. Zero
                     // or less means the offer still covers every free portion, so nothing more is
