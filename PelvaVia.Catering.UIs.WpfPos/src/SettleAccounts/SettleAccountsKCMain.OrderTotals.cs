@@ -575,8 +575,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                                     {
                                         if (ToppingsTmp.pricea > 0)
                                         {
-                                            double tpAmount = 0;
-                                            tpAmount = Math.Round(ToppingsTmp.pricea * ToppingsTmp.count, 2, MidpointRounding.AwayFromZero);
+                                            double tpAmount = Math.Round(ToppingsTmp.pricea * ToppingsTmp.count, 2, MidpointRounding.AwayFromZero);
                                             // The cap and the receivable override apply only when
                                             // maxaddprice is not -1. This differs from the totals
                                             // loop, where the override applies regardless.
