@@ -355,8 +355,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                             {
                                 if (item.enable_amount != 0)
                                 {
-                                    int number = 0;
-                                    number = Convert.ToInt32(Math.Floor(sumPrice / item.enable_amount));
+                                    int number = Convert.ToInt32(Math.Floor(sumPrice / item.enable_amount));
                                     benumber = Convert.ToInt32(Math.Floor(sumPrice / item.enable_amount)) > 0 ? 3 : 2;
                                 }
                             }
