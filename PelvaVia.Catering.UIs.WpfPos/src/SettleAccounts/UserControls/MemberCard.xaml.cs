@@ -1028,7 +1028,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 				if (code != "0" && choice != 2)
 				{
 					// 如果会员信息读取失败 去通过优惠券读取失败的情况 
-					// 优惠券有一定概率优惠券查不到会员信息 bug#5775
+					// 优惠券有一定概率优惠券查不到会员信息
 					if (!success)
 					{
 						GetUserInfoByCoupon(cno, text, MsgPanel, isBlock);
