@@ -55,15 +55,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     Toast.makeText(this.mainGrid, model?.msg).show();
                     return false;
                 }
-                CouponCancelRequest request2 = new CouponCancelRequest();
-                request2.couponcode = pamp.MobilePayTradeNo;
-                request2.out_bill_no = this.KCBillno;
-                request2.deal_price = pamp.PayAmount;
-                request2.type = 1;
-                request2.ename = Public.OgnNo;
+                CouponCancelRequest cancelRequest = new CouponCancelRequest();
+                cancelRequest.couponcode = pamp.MobilePayTradeNo;
+                cancelRequest.out_bill_no = this.KCBillno;
+                cancelRequest.deal_price = pamp.PayAmount;
+                cancelRequest.type = 1;
+                cancelRequest.ename = Public.OgnNo;
                 string code = "";
                 string msg = "";
-                CancelResultModel cancel = this.tradeService.GetCancel(request2, true);
+                CancelResultModel cancel = this.tradeService.GetCancel(cancelRequest, true);
                 if (cancel != null)
                 {
                     code = cancel.code;
