@@ -1400,12 +1400,12 @@ namespace BackCheckout
 
                 if (code == "0")
                 {
-                    CancelResult info2 = cancel.info;
-                    if (info2 != null)
+                    CancelResult cancelResult = cancel.info;
+                    if (cancelResult != null)
                     {
-                        if (info2.result != 0)
+                        if (cancelResult.result != 0)
                         {
-                            Window window = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), info2.message, MsgBoxButton.OK, 0)
+                            Window window = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), cancelResult.message, MsgBoxButton.OK, 0)
                             {
                                 Topmost = true,
                                 ShowInTaskbar = false
