@@ -320,7 +320,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         PayMethodResultPanel pmrp = item as PayMethodResultPanel;
                         if (pmrp != null && pmrp.MobilePayTradeNo != null)
                         {
-                            if (pmrp.PayMethodModel.pmtype == 6)
+                            if (pmrp.PayMethodModel.pmtype == PublicClass.GZXF_TYPE_ID)
                             {
                                 string billnoorTradeNo = SAM_MenuModel.paylines >= 1 ? SAM_MenuModel.billno : pmrp.MobilePayTradeNo;
                                 bool cancelled = Api.GzDealCancel(billnoorTradeNo);

@@ -82,7 +82,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         RBtn.Tag = paymentList[0];
                     break;
                 case "502":
-                    paymentList = payments.Where(o => o.pmtype == 3).OrderBy(t => t.order).ToList();
+                    paymentList = payments.Where(o => o.pmtype == PublicClass.MOBILE_TYPE_ID).OrderBy(t => t.order).ToList();
                     if (paymentList != null && paymentList.Count > 0)
                     {
                         // This renames the shared payment object returned by the list, not a copy.

@@ -471,7 +471,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
 						PayMethodResultPanel payMethodResultPanel = child as PayMethodResultPanel;
 						// Coupon panels are those with a trade number, pmtype 4 and a pmid other
 						// than PublicClass.Pmid21.
-						if (payMethodResultPanel != null && (payMethodResultPanel.MobilePayTradeNo != null && payMethodResultPanel.MobilePayTradeNo.Length > 0 && payMethodResultPanel.PayMethodModel.pmtype == 4 && payMethodResultPanel.PayMethodModel.pmid != PublicClass.Pmid21))
+						if (payMethodResultPanel != null && (payMethodResultPanel.MobilePayTradeNo != null && payMethodResultPanel.MobilePayTradeNo.Length > 0 && payMethodResultPanel.PayMethodModel.pmtype == PublicClass.QITAQUAN_TYPE_ID && payMethodResultPanel.PayMethodModel.pmid != PublicClass.Pmid21))
 						{
 							// passages 3 under backgroundType 0 or 2 goes through the refund call
 							// and skips the cancel request. Under any other backgroundType it
