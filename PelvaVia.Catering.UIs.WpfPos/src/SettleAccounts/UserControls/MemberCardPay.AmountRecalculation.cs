@@ -43,7 +43,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 				//实际的消费金额
 				var dTotalMoney = Math.Round(TotalConsume - ChangeAmount + (Source.IsCollectDeposit == 0 ? Source.depositMoney : 0), 2, MidpointRounding.AwayFromZero);
 
-				double tmp2;
+				double panelAmount;
 				double UsedAlipayprice = 0;
 				double UsedCouponsprice = 0;
 				//会员券
@@ -67,11 +67,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 					{
 						var pr = obj as PayMethodResultPanel;
 						SelectedPaymentAddVoid(pr.PayMethodModel.pmid.ToString());
-						if (Double.TryParse(pr.txtCASH.Text.Trim(), out tmp2))
+						if (Double.TryParse(pr.txtCASH.Text.Trim(), out panelAmount))
 						{
-							// If the text does not parse, tmp2 is 0 and this panel adds nothing.
+							// If the text does not parse, panelAmount is 0 and this panel adds nothing.
 							// The type checks below still see that 0.
-							dFuKuanJE += tmp2;
+							dFuKuanJE += panelAmount;
 						}
 						if (pr.PayMethodModel.pmtype == PublicClass.MEMBERE_TYPE_ID)
 						{
@@ -80,7 +80,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 							{
 								// The coupon amount counts towards the cap total even when the cap
 								// is already used up.
-								dCouponJe += tmp2;
+								dCouponJe += panelAmount;
 								// j is the sum of all capped amounts already used across every
 								// discount type, so all the caps share one running total. A later
 								// discount only gets the room left under its own cap after earlier
@@ -92,13 +92,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 									// This branch checks against membercouponsprice, but it limits
 									// the amount by enableCouponPrice and adds it to the
 									// paper-coupon total.
-									if (tmp2 > enableCouponPrice - j)
+									if (panelAmount > enableCouponPrice - j)
 									{
 										UsedPapercouponsprice += enableCouponPrice - j;
 									}
 									else
 									{
-										UsedPapercouponsprice += tmp2;
+										UsedPapercouponsprice += panelAmount;
 									}
 								}
 							}
@@ -110,7 +110,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 								var j = Math.Round(UsedAlipayprice + UsedCouponsprice + UsedMembercouponsprice + UsedMemberintegralprice + UsedPapercouponsprice + UsedTiktokcouponsprice, 2, MidpointRounding.AwayFromZero);
 								if (j < papercouponsprice)
 								{
-									// This compares PayAmount, but tmp2 (the parsed text) is what
+									// This compares PayAmount, but panelAmount (the parsed text) is what
 									// gets added to dCouponJe. The two can differ when the text
 									// box and PayAmount disagree.
 									if (pr.PayAmount > papercouponsprice - j)
@@ -126,13 +126,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 								}
 								else
 								{
-									OldFuKuan += tmp2;
+									OldFuKuan += panelAmount;
 								}
-								dCouponJe += tmp2;
+								dCouponJe += panelAmount;
 							}
 							else
 							{
-								OldFuKuan += tmp2;
+								OldFuKuan += panelAmount;
 							}
 						}
 						else if (pr.PayMethodModel.pmtype == 4)
@@ -140,7 +140,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 							// Vouchers (Pmid7) and Tiktok coupons (Pmid26) are capped in
 							// getInitUse4. The ref arguments carry its updates back into this
 							// loop.
-							getInitUse4(tmp2, UsedAlipayprice, ref UsedCouponsprice, UsedMembercouponsprice, UsedMemberintegralprice, UsedPapercouponsprice, ref UsedTiktokcouponsprice, ref dCouponJe, pr.PayMethodModel.pmid, pr.PayAmount);
+							getInitUse4(panelAmount, UsedAlipayprice, ref UsedCouponsprice, UsedMembercouponsprice, UsedMemberintegralprice, UsedPapercouponsprice, ref UsedTiktokcouponsprice, ref dCouponJe, pr.PayMethodModel.pmid, pr.PayAmount);
 						}
 						else if (pr.PayMethodModel.pmtype == 3)
 						{
@@ -161,12 +161,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
 							}
 							else
 							{
-								OldFuKuan += tmp2;
+								OldFuKuan += panelAmount;
 							}
 						}
 						else
 						{
-							OldFuKuan += tmp2;
+							OldFuKuan += panelAmount;
 						}
 					}
 
