@@ -349,8 +349,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 {
                     // This is the number of boxes needed, rounded up. For example, count 5 with 2
                     // per box gives 3 boxes, and count 4 gives 2.
-                    double ss = item.count % item.number == 0 ? item.count / item.number : (int)(item.count / item.number) + 1;
-                    packpric += item.money * ss;
+                    double boxCount = item.count % item.number == 0 ? item.count / item.number : (int)(item.count / item.number) + 1;
+                    packpric += item.money * boxCount;
                 }
                 // Package dishes and Spellfood type 1 lines are charged packing times count. This
                 // loop reads dishlelist1, so refunded lines are still left out.
