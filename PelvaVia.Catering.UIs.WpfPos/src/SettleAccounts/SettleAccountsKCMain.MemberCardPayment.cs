@@ -601,7 +601,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             double.TryParse(Txtbtotalconsume.Text.ToString(), out dTotalConsume);
             // Paid amount is the total minus any deposit, rounded to 2 places away from zero. For
             // example, 30.00 - 5.00 gives 25.00.
-            double ss = Math.Round((dTotalConsume - (depositControl != null ? depositControl.DepositAmount : 0d)), 2, MidpointRounding.AwayFromZero);
+            double paidAmount = Math.Round((dTotalConsume - (depositControl != null ? depositControl.DepositAmount : 0d)), 2, MidpointRounding.AwayFromZero);
             if (SetInvoice.Visibility == Visibility.Visible && SetInvoice.Tag.ToString() == "1")//开启发票功能
             {
                 MPayModel.InvoiceFlag = (int)YesOrNoEnum.Yes;
@@ -611,7 +611,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 MPayModel.InvoiceFlag = (int)YesOrNoEnum.No;
             }
             MPayModel.ListMemCard = listMemCard;
-            MPayModel.SSMoney = ss;
+            MPayModel.SSMoney = paidAmount;
             MPayModel.ChangeAmount = double.Parse("0");
             MPayModel.OpenTableCno = "";
             // -1 means the amount does not apply. The used coupon total is sent only if member

@@ -734,10 +734,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     if (txtCASH != null)//付款方式有现金
                     {
                         // The cash TextBlock is expected to sit directly in a Grid inside a
-                        // PayMethodResultPanel; any other layout makes ddd null and the code below
+                        // PayMethodResultPanel; any other layout makes cashPanel null and the code below
                         // throws.
-                        var dd = txtCASH.Parent as System.Windows.Controls.Grid;
-                        var ddd = dd.Parent as PayMethodResultPanel;
+                        var cashGrid = txtCASH.Parent as System.Windows.Controls.Grid;
+                        var cashPanel = cashGrid.Parent as PayMethodResultPanel;
 
                         if (txtCASH.Text.Trim().Length > 0)//如果现金金额大于0
                         {
@@ -780,25 +780,25 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                         {
                             lbZHAOLING.Content = "0.00";
                         }
-                        if (ddd.PayMethodModel.pmtype == 1)
+                        if (cashPanel.PayMethodModel.pmtype == 1)
                         {
                             // For pmtype 1, StoredPay is the net amount times the percentage,
                             // stored in cents. For example, with (100 - 10) and 95% it is 85.50,
                             // stored as 8550.
-                            ddd.StoredPay = Convert.ToInt32(System.Math.Round((ddd.PayAmount - dZhaoLing) * System.Math.Round(ddd.PayMethodModel.shishoupercent / 100.00, 4, MidpointRounding.AwayFromZero), 2, MidpointRounding.AwayFromZero) * 100);
+                            cashPanel.StoredPay = Convert.ToInt32(System.Math.Round((cashPanel.PayAmount - dZhaoLing) * System.Math.Round(cashPanel.PayMethodModel.shishoupercent / 100.00, 4, MidpointRounding.AwayFromZero), 2, MidpointRounding.AwayFromZero) * 100);
                         }
                         else
                         {
-                            if (ddd.PayMethodModel.shishoutype == 1)
+                            if (cashPanel.PayMethodModel.shishoutype == 1)
                             {
                                 // shishoutype 1 treats shishoupercent as a fixed amount, not a
                                 // percentage, stored in cents.
-                                ddd.StoredPay = Convert.ToInt32(System.Math.Round(System.Math.Round(ddd.PayMethodModel.shishoupercent, 2, MidpointRounding.AwayFromZero), 2, MidpointRounding.AwayFromZero) * 100);
+                                cashPanel.StoredPay = Convert.ToInt32(System.Math.Round(System.Math.Round(cashPanel.PayMethodModel.shishoupercent, 2, MidpointRounding.AwayFromZero), 2, MidpointRounding.AwayFromZero) * 100);
                             }
                             else
                             {
                                 //折算金额=交易金额*多倍积分规则折算百分比
-                                ddd.StoredPay = Convert.ToInt32(System.Math.Round(ddd.PayAmount * System.Math.Round(ddd.PayMethodModel.shishoupercent / 100.00, 4, MidpointRounding.AwayFromZero), 2, MidpointRounding.AwayFromZero) * 100);
+                                cashPanel.StoredPay = Convert.ToInt32(System.Math.Round(cashPanel.PayAmount * System.Math.Round(cashPanel.PayMethodModel.shishoupercent / 100.00, 4, MidpointRounding.AwayFromZero), 2, MidpointRounding.AwayFromZero) * 100);
                             }
                         }
                     }

@@ -862,11 +862,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                 }
                 string code = "";
                 string msg = "";
-                ApiModel ds = fastFoodService.GetDeletedishes(deletedish, true);
-                if (ds != null)
+                ApiModel deleteResult = fastFoodService.GetDeletedishes(deletedish, true);
+                if (deleteResult != null)
                 {
-                    code = ds.code;
-                    msg = ds.msg;
+                    code = deleteResult.code;
+                    msg = deleteResult.msg;
                 }
                 // Local state is cleared only after the server returns code "0"; a null response
                 // leaves code empty and shows msg.
