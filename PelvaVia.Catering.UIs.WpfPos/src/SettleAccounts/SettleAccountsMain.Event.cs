@@ -124,10 +124,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 gratuity = tip;
             };
-            var ss = tw.ShowDialog();
+            var confirmed = tw.ShowDialog();
             // The gratuity is saved only when the dialog returns true. Cancelling keeps the old
             // tip.
-            if ((bool)ss)
+            if ((bool)confirmed)
             {
                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
