@@ -442,29 +442,29 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         {
             // The default quantity is 1. It is also used while the on-screen keyboard popup is
             // open, because the box may then hold an unfinished value.
-            double tmp = 1;
+            double quantity = 1;
             try
             {
                 if (string.IsNullOrEmpty(txtQuantitynoAmountOrderno.Text.Trim()))
                 {
-                    tmp = 1;
+                    quantity = 1;
                 }
                 else if (popupKeyboards.IsOpen)
                 {
-                    tmp = 1;
+                    quantity = 1;
                 }
                 else
                 {
                     // A value that is not numeric makes double.Parse throw. The catch only logs,
                     // and 1 is returned.
-                    tmp = double.Parse(txtQuantitynoAmountOrderno.Text.Trim());
+                    quantity = double.Parse(txtQuantitynoAmountOrderno.Text.Trim());
                 }
             }
             catch (Exception)
             {
                 WriteLog("getDoubleQuantitynoAmountOrderno出错:" + txtQuantitynoAmountOrderno.Text);
             }
-            return tmp;
+            return quantity;
         }
 
         /// <summary>
@@ -473,7 +473,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         /// <returns></returns>
         private double getDoubleQuantitynoAmountOrderno(object sender)
         {
-            double tmp = 1;
+            double quantity = 1;
             try
             {
                 if (string.IsNullOrEmpty(txtQuantitynoAmountOrderno.Text.Trim()))
@@ -481,22 +481,22 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     // An empty box or an open keyboard gives the default of 1, and that default is
                     // passed through the start-number/sum-number plugin for the tapped dish. A
                     // typed value skips the plugin.
-                    tmp = getStartnumOrSumnum(1, sender);
+                    quantity = getStartnumOrSumnum(1, sender);
                 }
                 else if (popupKeyboards.IsOpen)
                 {
-                    tmp = getStartnumOrSumnum(1, sender);
+                    quantity = getStartnumOrSumnum(1, sender);
                 }
                 else
                 {
-                    tmp = double.Parse(txtQuantitynoAmountOrderno.Text.Trim());
+                    quantity = double.Parse(txtQuantitynoAmountOrderno.Text.Trim());
                 }
             }
             catch (Exception)
             {
                 WriteLog("getDoubleQuantitynoAmountOrderno出错:" + txtQuantitynoAmountOrderno.Text);
             }
-            return tmp;
+            return quantity;
         }
 
         /// <summary>
