@@ -34,57 +34,57 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             try
             {
 
-                var ret = sender as MemberCardPayResultPanel;
+                var removedPanel = sender as MemberCardPayResultPanel;
 
                 // Refund rows are written only when the payment being removed is flagged
                 // fanjieflag == 1; other removals skip straight to the UI and bill cleanup below.
-                if (ret.PaySuccessfulResultInfo.fanjieflag == 1)
+                if (removedPanel.PaySuccessfulResultInfo.fanjieflag == 1)
                 {
                     List<insertRefundRecorditem> insertRefundRecordList = new List<insertRefundRecorditem>();
 
                     // The test is >= 0, so a zero amount still adds a refund row; each of the four
                     // amounts maps to its own payment id, all with pmtype 2.
-                    if (ret.PaySuccessfulResultInfo.CashForCredit >= 0)
+                    if (removedPanel.PaySuccessfulResultInfo.CashForCredit >= 0)
                     {
                         insertRefundRecordList.Add(new insertRefundRecorditem
                         {
 
-                            passages = ret.PaySuccessfulResultInfo.passages,
-                            amount = ret.PaySuccessfulResultInfo.CashForCredit,
+                            passages = removedPanel.PaySuccessfulResultInfo.passages,
+                            amount = removedPanel.PaySuccessfulResultInfo.CashForCredit,
                             pmid = PublicClass.Pmid1001,
                             pmtype = 2
                         });
 
                     }
-                    if (ret.PaySuccessfulResultInfo.CashForCoupons >= 0)
+                    if (removedPanel.PaySuccessfulResultInfo.CashForCoupons >= 0)
                     {
                         insertRefundRecordList.Add(new insertRefundRecorditem
                         {
-                            passages = ret.PaySuccessfulResultInfo.passages,
-                            amount = ret.PaySuccessfulResultInfo.CashForCoupons,
+                            passages = removedPanel.PaySuccessfulResultInfo.passages,
+                            amount = removedPanel.PaySuccessfulResultInfo.CashForCoupons,
                             pmid = PublicClass.Pmid1002,
                             pmtype = 2
                         });
 
                     }
 
-                    if (ret.PaySuccessfulResultInfo.CashForBalance >= 0)
+                    if (removedPanel.PaySuccessfulResultInfo.CashForBalance >= 0)
                     {
                         insertRefundRecordList.Add(new insertRefundRecorditem
                         {
-                            passages = ret.PaySuccessfulResultInfo.passages,
-                            amount = ret.PaySuccessfulResultInfo.CashForBalance,
+                            passages = removedPanel.PaySuccessfulResultInfo.passages,
+                            amount = removedPanel.PaySuccessfulResultInfo.CashForBalance,
                             pmid = PublicClass.Pmid1003,
                             pmtype = 2
                         });
 
                     }
-                    if (ret.PaySuccessfulResultInfo.CashForDishesCoupons >= 0)
+                    if (removedPanel.PaySuccessfulResultInfo.CashForDishesCoupons >= 0)
                     {
                         insertRefundRecordList.Add(new insertRefundRecorditem
                         {
-                            passages = ret.PaySuccessfulResultInfo.passages,
-                            amount = ret.PaySuccessfulResultInfo.CashForDishesCoupons,
+                            passages = removedPanel.PaySuccessfulResultInfo.passages,
+                            amount = removedPanel.PaySuccessfulResultInfo.CashForDishesCoupons,
                             pmid = PublicClass.Pmid802,
                             pmtype = 2
                         });
@@ -95,39 +95,39 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     // member's name, card, phone, grade and the preview biz_id.
                     if (insertRefundRecordList.Count > 0)
                     {
-                        BasicsStaticInformationClass.PostinsertRefundRecord(insertRefundRecordList, SAM_MenuModel.billno, 2, "", "", "", ret.PaySuccessfulResultInfo.MemberName,
-                            ret.PaySuccessfulResultInfo.CardNumber, ret.PaySuccessfulResultInfo.MemberPhone, ret.PaySuccessfulResultInfo.MemberGradeName, ret.PaySuccessfulResultInfo.DealPreviewBizContent.biz_id, "");
+                        BasicsStaticInformationClass.PostinsertRefundRecord(insertRefundRecordList, SAM_MenuModel.billno, 2, "", "", "", removedPanel.PaySuccessfulResultInfo.MemberName,
+                            removedPanel.PaySuccessfulResultInfo.CardNumber, removedPanel.PaySuccessfulResultInfo.MemberPhone, removedPanel.PaySuccessfulResultInfo.MemberGradeName, removedPanel.PaySuccessfulResultInfo.DealPreviewBizContent.biz_id, "");
 
                     }
                 }
 
-                // ret.PaySuccessfulResultInfo is dereferenced both above and below this check, so
+                // removedPanel.PaySuccessfulResultInfo is dereferenced both above and below this check, so
                 // a null there already lands in the catch block.
-                if (ret.PaySuccessfulResultInfo != null)
+                if (removedPanel.PaySuccessfulResultInfo != null)
                 {
-                    getfromWindowFlagClass.RemovestaticDictionaryCnoCoupon(Public.backgroundType, ret.PaySuccessfulResultInfo.CardNumber);
+                    getfromWindowFlagClass.RemovestaticDictionaryCnoCoupon(Public.backgroundType, removedPanel.PaySuccessfulResultInfo.CardNumber);
                 }
 
                 // Compared with the bill's member number: only removing the card that identified
                 // the member clears the table's member type and, below, the first-card pricing
                 // state.
-                if (ret.PaySuccessfulResultInfo.CardNumber == SAM_MenuModel.memberno)
+                if (removedPanel.PaySuccessfulResultInfo.CardNumber == SAM_MenuModel.memberno)
                 {
                     setRequestsClass.tableInfoList[0].membertype = "";
                 }
 
                 // The panel leaves the payment list before the bill is previewed again, so
                 // HasMemberCardPayMethod below no longer counts this card.
-                payMethodWrap.Children.Remove(ret);
+                payMethodWrap.Children.Remove(removedPanel);
 
                 // Coupons that this payment used are returned to UsedCqpList, so a later payment
                 // can select them again.
-                foreach (var item in ret.PaySuccessfulResultInfo.cpqList)
+                foreach (var item in removedPanel.PaySuccessfulResultInfo.cpqList)
                 {
                     UsedCqpList.Remove(item);
                 }
 
-                if (ret.PaySuccessfulResultInfo.CardNumber == SAM_MenuModel.memberno)
+                if (removedPanel.PaySuccessfulResultInfo.CardNumber == SAM_MenuModel.memberno)
                 {
                     // The first-card number, its price type and coupon expiry are cleared before
                     // the preview call, so the repriced bill no longer carries member prices.
