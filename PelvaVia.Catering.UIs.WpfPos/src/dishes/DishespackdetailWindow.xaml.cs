@@ -37,7 +37,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
     private int gdOrderFlag;
 
     /// <summary>
-    /// flag comes back 1 when the package detail loaded. It comes back 0 when the request failed,
+    /// packageLoaded comes back 1 when the package detail loaded. It comes back 0 when the request failed,
     /// and then the window has already been closed. isAdd 1 uses empty grids, so no existing order
     /// or sent rows are matched.
     /// </summary>
@@ -48,7 +48,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       Grid gdAlreadyOrder,
       Grid gdOrders,
       int gdOrderFlag,
-      out int flag,
+      out int packageLoaded,
       double tcCount,
       int isAdd,
       int sellflag,
@@ -113,11 +113,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       if (loadOk == 1)
       {
         this.packDetailLoad(dishesClass.packageitemid, dishesClass.packagedetailedid, dishesClass.sendtime, tcCount);
-        flag = 1;
+        packageLoaded = 1;
       }
       else
       {
-        flag = 0;
+        packageLoaded = 0;
         this.WPPackDetailZhuDishes.Children.Clear();
         this.SPanelDetail.Items.Clear();
         this.Close();
@@ -230,16 +230,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       {
         if (this.PackDetailList[index3].pdtype != 1)
         {
-          bool flag = true;
+          bool isFirstOfGroup = true;
           for (int index4 = 0; index4 < index3; ++index4)
           {
             if (this.PackDetailList[index3].rpdid == this.PackDetailList[index4].rpdid)
             {
-              flag = false;
+              isFirstOfGroup = false;
               break;
             }
           }
-          if (flag)
+          if (isFirstOfGroup)
           {
             // groupRpdid holds the group being built. The first new group sets it while nextRpdid is still 0,
             // and each later new group is copied in through nextRpdid. Either way a tab is built for
@@ -476,7 +476,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         firstHeaderBorder.Background = (Brush) brushConverter.ConvertFromString("#ffffff");
       firstHeaderBorder.BorderThickness = new Thickness(1.0, 1.0, 1.0, 0.0);
       // This selects the first tab, because its header's Tag is 0 and currentPage is still 1.
-      this.txt_MouseDown(firstHeaderBorder, (MouseButtonEventArgs) null);
+      this.txt_MouseDown(firstHeaderBorder, null);
       // The number of header pages is the tab count divided by 5 and rounded up. For example, 7
       // tabs give 2 pages, with 2 headers on the last.
       int pageCount = this.SPanelDetail.Items.Count % 5 == 0 ? this.SPanelDetail.Items.Count / 5 : this.SPanelDetail.Items.Count / 5 + 1;
@@ -533,8 +533,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       bool anyDishChosen = false;
       bool hasFixedItems = false;
       bool hasCountedSideItems = false;
-      double num1 = 0.0;
-      double num2 = 0.0;
+      double sentCountTotal = 0.0;
+      double uncountedCountTotal = 0.0;
       getDishesPackReturnsList.getDishesPackReturnList = new List<MenuClass>();
       MenuClass menuClass1 = new MenuClass();
       // A fixed price comes from dishesdns[0].price. Otherwise the typed price is parsed; text
@@ -555,11 +555,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         if (this.WPPackDetailZhuDishes.Children[index1] is PackDetailControl child)
         {
           MenuClass itemMenu = child.menuclass;
-          // In return mode, fixed counts go into num1 and hasFixedItems marks that fixed items exist.
+          // In return mode, fixed counts go into sentCountTotal and hasFixedItems marks that fixed items exist.
           if (this.dishesClass.sendtime != "")
           {
             hasFixedItems = true;
-            num1 += child.menuclass.count;
+            sentCountTotal += child.menuclass.count;
           }
           getDishesPackReturnsList.getDishesPackReturnList.Add(itemMenu);
           if (!anyDishChosen)
@@ -589,13 +589,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
               }
               if (this.dishesClass.sendtime != "")
               {
-                // In return mode num1 adds each side item's stashed sent count from Uid, or -1
-                // when Uid was never set. It is then compared with num2, the counts of the
+                // In return mode sentCountTotal adds each side item's stashed sent count from Uid, or -1
+                // when Uid was never set. It is then compared with uncountedCountTotal, the counts of the
                 // TabIndex 1 items.
                 if (child.Uid.ToString() == "")
-                  num1 += -1.0;
+                  sentCountTotal += -1.0;
                 else
-                  num1 += double.Parse(child.Uid.ToString());
+                  sentCountTotal += double.Parse(child.Uid.ToString());
               }
             }
           }
@@ -613,9 +613,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             if (name.Children[index2] is PackDetailControl child)
             {
               MenuClass itemMenu = child.menuclass;
-              // In return mode num2 totals the counts of TabIndex 1 items.
+              // In return mode uncountedCountTotal totals the counts of TabIndex 1 items.
               if (this.dishesClass.sendtime != "" && child.TabIndex == 1)
-                num2 += child.menuclass.count;
+                uncountedCountTotal += child.menuclass.count;
               getDishesPackReturnsList.getDishesPackReturnList.Add(itemMenu);
               if (!anyDishChosen && itemMenu.count > 0.0)
                 anyDishChosen = true;
@@ -625,7 +625,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       }
       if (!anyDishChosen)
         Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Pleasechooseadish").ToString()).show();
-      else if (this.dishesClass.sendtime != "" && !hasFixedItems && (!hasCountedSideItems && num1 == num2))
+      else if (this.dishesClass.sendtime != "" && !hasFixedItems && (!hasCountedSideItems && sentCountTotal == uncountedCountTotal))
         Toast.makeText(this.gdDishespackdetail, Application.Current.TryFindResource("str_Youcantreturnwholedisheswhenyouwithdrawpartofsetmenu").ToString()).show();
       else
       {
@@ -652,7 +652,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
     private void deleteBtn_Click(object sender, RoutedEventArgs e)
     {
       dishespackdetailfromcls.statusflag = 1;
-      this.quxiao_Click((object) null, (RoutedEventArgs) null);
+      this.quxiao_Click(null, null);
     }
 
     private void txtbJian_MouseDown(object sender, MouseButtonEventArgs e)
@@ -672,8 +672,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
     private void txtbJia_MouseDown(object sender, MouseButtonEventArgs e)
     {
-      string str = this.txtbEcou.Text.ToString();
-      this.txtbEcou.Text = (double.Parse(str) + 1.0).ToString();
+      this.txtbEcou.Text = (double.Parse(this.txtbEcou.Text.ToString()) + 1.0).ToString();
       foreach (TabItem spanelDetailItem in this.SPanelDetail.Items)
       {
         if (spanelDetailItem.Content is DishespackdetailFuControl content && content.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
@@ -681,7 +680,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       }
     }
 
-    private void Webpost(object objecttype, string methodtype, out int flag)
+    private void Webpost(object objecttype, string methodtype, out int loadOk)
     {
       this.paramsMap = new Dictionary<string, string>();
       this.paramsMap = APICommons.CreateParamsMap(methodtype, JsonConvert.SerializeObject(objecttype, new JsonSerializerSettings()));
@@ -690,7 +689,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       JObject jobject = (JObject) JsonConvert.DeserializeObject(response);
       string msg = jobject["msg"].ToString();
       string code = jobject["code"].ToString();
-      // Only code "0" counts as success. Any other code shows the server message and returns flag
+      // Only code "0" counts as success. Any other code shows the server message and returns loadOk
       // 0 with PackDetailList unchanged.
       if (code == "0")
       {
@@ -707,17 +706,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             p.fatherid = reportcategoryErJiLists.FirstOrDefault<reportcategory>(w => w.rcid.Equals(getDishesPackReturnsClsTmp.rcId)).fatherid;
           }
         }
-        flag = 1;
+        loadOk = 1;
         Api.WriteLog("dishespackdetailwindowCount:", this.PackDetailList.Count.ToString());
       }
       else
       {
         new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK)
         {
-          Owner = (this.IsLoaded ? (Window) this : (Window) null),
+          Owner = (this.IsLoaded ? this : null),
           ShowInTaskbar = false
         }.ShowDialog();
-        flag = 0;
+        loadOk = 0;
       }
     }
 
@@ -727,9 +726,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       this.se = sender as TextBox;
       // The select-all is deferred so it runs after the mouse click has finished placing the
       // caret, which would otherwise clear the selection.
-      this.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Delegate) new Action(() =>
+      this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
       {
-        System.Windows.Input.Keyboard.Focus((IInputElement) this.se);
+        System.Windows.Input.Keyboard.Focus(this.se);
         this.se.SelectAll();
       }));
       if (Public.isFullKeyboard)
