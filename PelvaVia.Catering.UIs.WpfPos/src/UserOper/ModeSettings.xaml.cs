@@ -927,7 +927,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                 }
                 else
                 {
-                    bool flag = false;
+                    bool matched = false;
                     foreach (var item in selectLoc)
                     {
                         // Ids are compared case-insensitively here, while LoadLoc compares them
@@ -935,10 +935,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                         if (item.ToLower() == ctr.Tag.ToString().ToLower())
                         {
                             ctr.IsChecked = true;
-                            flag = true;
+                            matched = true;
                         }
                     }
-                    if (!flag)
+                    if (!matched)
                     {
                         ctr.IsChecked = false;
                     }
@@ -979,12 +979,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                 e.Handled = true;
             try
             {
-                var list = BasicsStaticInformationClass.GetLanguageList();
+                var languages = BasicsStaticInformationClass.GetLanguageList();
                 // An empty language list means nothing has been synchronized yet, so staff are
                 // asked to sync instead of being shown an empty picker.
-                if (list.Count > 0)
+                if (languages.Count > 0)
                 {
-                    setLanguageWindow(1, list);
+                    setLanguageWindow(1, languages);
                 }
                 else
                 {
@@ -1225,7 +1225,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                 e.Handled = true;
             try
             {
-                List<GetLanguageInfo> list = new List<GetLanguageInfo>();
+                List<GetLanguageInfo> serviceModes = new List<GetLanguageInfo>();
                 GetLanguageInfo item = new GetLanguageInfo();
                 // Builds the fixed two-entry list that setLanguageWindow shows with type 0. The
                 // count check below can never be zero here.
@@ -1242,12 +1242,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                         item.langname = Application.Current.TryFindResource("str_Fastfoodformats").ToString();
                         item.languageid = 1;
                     }
-                    list.Add(item);
+                    serviceModes.Add(item);
                 }
 
-                if (list.Count > 0)
+                if (serviceModes.Count > 0)
                 {
-                    setLanguageWindow(0, list);
+                    setLanguageWindow(0, serviceModes);
                 }
                 else
                 {
@@ -1570,7 +1570,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
         {
             if (e != null)
                 e.Handled = true;
-            bool flag = true;
+            bool allChecked = true;
             string key = "";
             if (AllcheckBox.IsChecked == false)
             {
@@ -1588,7 +1588,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                             }
                             else
                             {
-                                flag = false;
+                                allChecked = false;
                             }
                         }
                         else
@@ -1599,7 +1599,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                             }
                             else
                             {
-                                flag = false;
+                                allChecked = false;
                             }
                         }
                     }
@@ -1615,9 +1615,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
                     return;
                 }
             }
-            // flag stays true only when every box is checked, or when "all" is checked and the
+            // allChecked stays true only when every box is checked, or when "all" is checked and the
             // loop is skipped. Both are stored as an empty value, which means all areas.
-            if (flag)
+            if (allChecked)
             {
                 key = "";
             }
