@@ -177,15 +177,15 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
             get
             {
-                List<dictionary> list = new List<dictionary>();
+                List<dictionary> remarks = new List<dictionary>();
                 dictionary d = new dictionary();
                 d.dnid = 9999;
                 d.dnname = Application.Current.TryFindResource("str_Hold").ToString();/*Hold*/
                 d.order = 0;
                 d.remarkid = -1;
-                list.Add(d);
-                list.AddRange(DictionaryList.Where(s => s.dntype == 3).ToList());
-                return list;
+                remarks.Add(d);
+                remarks.AddRange(DictionaryList.Where(s => s.dntype == 3).ToList());
+                return remarks;
             }
         }
         public static List<dictionaryTypeClass> RemarkTypeList
@@ -2382,18 +2382,18 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
             try
             {
-                bool flag = false;
+                bool alreadyListed = false;
                 if (popupWindowList.Count > 0)
                 {
                     for (int i = 0; i < popupWindowList.Count; i++)
                     {
                         if (model.Tag.ToString() == popupWindowList[i].Tag.ToString())
                         {
-                            flag = true;
+                            alreadyListed = true;
                             break;
                         }
                     }
-                    if (!flag)
+                    if (!alreadyListed)
                     {
                         popupWindowList.Add(model);
                     }

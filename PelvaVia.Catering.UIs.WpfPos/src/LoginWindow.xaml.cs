@@ -1099,19 +1099,19 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
             try
             {
-                bool flag = false;
+                bool listsMissing = false;
                 if (BasicsStaticInformationClass.reportcategoryYiJiLists == null || BasicsStaticInformationClass.reportcategoryYiJiLists.Count == 0)
                 {
-                    flag = true;
+                    listsMissing = true;
                 }
                 if (Public.OgnMudule.Contains("1"))
                 {
                     if (BasicsStaticInformationClass.businesslocList == null || BasicsStaticInformationClass.businesslocList.Count == 0)
                     {
-                        flag = true;
+                        listsMissing = true;
                     }
                 }
-                return flag;
+                return listsMissing;
 
             }
             catch (Exception)

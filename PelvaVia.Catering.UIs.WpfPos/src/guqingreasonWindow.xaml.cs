@@ -784,7 +784,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// </summary>
         void CheckUnitAllChoice()
         {
-            bool flag = true;
+            bool allSelected = true;
             // Reset before IsChecked changes, so that the Unchecked handler this may raise leaves
             // the selections alone.
             this.cancelChioce = 0;
@@ -795,12 +795,12 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 {
                     if (DishesUnit.DishesUnits.guqingflag == -1)
                     {
-                        flag = false;
+                        allSelected = false;
                         break;
                     }
                 }
             }
-            if (flag)
+            if (allSelected)
             {
                 this.chk_All.IsChecked = true;
             }

@@ -646,7 +646,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                     {
                         string OutDishesi = dishesOutRequestsCls.transferdishes[i].billdetailedid;
                         int dishesid = AlreadyOrdersListTmp.Where(w => w.billdetailedid == OutDishesi).FirstOrDefault().dishesid;
-                        bool flag = false;
+                        bool handledEarlier = false;
                         double sum = 0;
                         string maizengDishesNameStr = string.Empty;
                         int maiZengDishesToppingsCount=0; 
@@ -663,11 +663,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                                 int targer = AlreadyOrdersListTmp.Where(w => w.billdetailedid == dishesOutRequestsCls.transferdishes[ii].billdetailedid).FirstOrDefault().dishesid;
                                 if (dishesid == targer)
                                 {
-                                    flag = true;
+                                    handledEarlier = true;
                                     break;
                                 }
                             }
-                            if (!flag)
+                            if (!handledEarlier)
                             {
                                 // Adds up every count of this dish being moved, so the promotion
                                 // is checked once per dish.

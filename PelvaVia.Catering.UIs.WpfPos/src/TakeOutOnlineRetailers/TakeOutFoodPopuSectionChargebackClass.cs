@@ -215,7 +215,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
         /// </summary>
         public static bool ChargebackNewMethod(int orderstatus, string orderids, string outorderids, String refundId)
         {
-            bool flag = false;
+            bool succeeded = false;
             string msg = "";
             string code = "";
             TakeOutFoodSectionBackClass reqModel = new TakeOutFoodSectionBackClass();
@@ -236,14 +236,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
                 MsgBox box = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK);
                 box.Topmost = true;
                 box.ShowDialog();
-                flag = false;
+                succeeded = false;
             }
             else
             {
 
-                flag = true;
+                succeeded = true;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
