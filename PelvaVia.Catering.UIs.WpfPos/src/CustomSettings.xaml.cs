@@ -860,28 +860,28 @@ namespace PelvaVia.Catering.UIs.WpfPos
             if (otherLanguageSettingWindow.ShowDialog() == true)
             {
                 FunctionControlDemo.SetViewName(otherLanguageSettingWindow.zh_cn.Text.Trim(), otherLanguageSettingWindow.zh_tw.Text.Trim(), otherLanguageSettingWindow.en.Text.Trim(), otherLanguageSettingWindow.other.Text.Trim());
-                string str = "";
+                string joinedNames = "";
 
                 // Non-empty names are joined with "|" in zh_cn, zh_tw, en, other order, so "A",
                 // "", "B", "" gives "A|B". The trailing "|" is cut when the last name is empty.
                 if (otherLanguageSettingWindow.zh_cn.Text.Trim() != "")
                 {
-                    str = otherLanguageSettingWindow.zh_cn.Text.Trim() + "|";
+                    joinedNames = otherLanguageSettingWindow.zh_cn.Text.Trim() + "|";
                 }
                 if (otherLanguageSettingWindow.zh_tw.Text.Trim() != "")
                 {
-                    str += otherLanguageSettingWindow.zh_tw.Text.Trim() + "|";
+                    joinedNames += otherLanguageSettingWindow.zh_tw.Text.Trim() + "|";
                 }
                 if (otherLanguageSettingWindow.en.Text.Trim() != "")
                 {
-                    str += otherLanguageSettingWindow.en.Text.Trim() + "|";
+                    joinedNames += otherLanguageSettingWindow.en.Text.Trim() + "|";
                 }
                 if (otherLanguageSettingWindow.other.Text.Trim() != "")
                 {
-                    str += otherLanguageSettingWindow.other.Text.Trim();
+                    joinedNames += otherLanguageSettingWindow.other.Text.Trim();
                 }
 
-                otherName.Text = str.TrimEnd('|');
+                otherName.Text = joinedNames.TrimEnd('|');
             }
         }
 
@@ -890,24 +890,24 @@ namespace PelvaVia.Catering.UIs.WpfPos
             // The key position is zero-based in the data and shown one-based.
             this.m3_selectFunction.Text = string.Format("【{0}x{1}】", (data.row + 1), (data.col + 1));
             keyName.Text = data.viewName;
-            string str = "";
+            string joinedNames = "";
             if (!string.IsNullOrEmpty(data.viewName_zh))
             {
-                str = data.viewName_zh + "|";
+                joinedNames = data.viewName_zh + "|";
             }
             if (!string.IsNullOrEmpty(data.viewName_cht))
             {
-                str += data.viewName_cht + "|";
+                joinedNames += data.viewName_cht + "|";
             }
             if (!string.IsNullOrEmpty(data.viewName_en))
             {
-                str += data.viewName_en + "|";
+                joinedNames += data.viewName_en + "|";
             }
             if (!string.IsNullOrEmpty(data.viewName_other))
             {
-                str += data.viewName_other;
+                joinedNames += data.viewName_other;
             }
-            otherName.Text = str.TrimEnd('|');
+            otherName.Text = joinedNames.TrimEnd('|');
             // An empty data string means no function is bound: the normal list is shown and
             // anything can be bound.
             if (data.data == "")

@@ -282,16 +282,16 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// <returns></returns>
         public static string ToJson<T>(T t)
         {
-            string str = string.Empty;
+            string json = string.Empty;
             try
             {
-                str = JsonConvert.SerializeObject(t);
+                json = JsonConvert.SerializeObject(t);
             }
             catch
             {
-                str = t.GetType().ToString() + "转换json失败。";
+                json = t.GetType().ToString() + "转换json失败。";
             }
-            return str;
+            return json;
         }
 
 

@@ -175,7 +175,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             ApiModel resultAPI = printService.GetReprinting(requestModel, true);
             if (resultAPI != null)
             {
-                string str = resultAPI.msg;
+                string resultMsg = resultAPI.msg;
                 if (resultAPI.code == "0")
                 {
                     ExceptionalPrinterType typeCls = new ExceptionalPrinterType();
@@ -201,7 +201,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 else
                 {
                     new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(),
-                        str,
+                        resultMsg,
                         mbb: MsgBoxButton.OK, icon: MsgBoxImage.Error)
                              {
                                  Owner = this,
@@ -487,8 +487,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         ApiModel getExceptionalPrintersClassModel = new PrintService().DeleteExceptionalPrinters(printerinfoids, true);
                         if (getExceptionalPrintersClassModel != null && getExceptionalPrintersClassModel.code == "0")
                         {
-                            string str = Application.Current.FindResource("str_Operatedsuccessfully").ToString();
-                            SimpleReminder s = new SimpleReminder(str, 2);
+                            string successText = Application.Current.FindResource("str_Operatedsuccessfully").ToString();
+                            SimpleReminder s = new SimpleReminder(successText, 2);
                             s.ShowDialog();
                             ExceptionalPrinterType typeCls = new ExceptionalPrinterType();
                             typeCls.datatype = 0;

@@ -856,15 +856,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             // The decision uses the type name of the clicked element. Clicks on a ListBox or
             // TextBox keep the dish lists open, and clicks on a Calendar keep the date pickers
             // open.
-            string str = e.Source.GetType().FullName;
-            if (!str.Contains("ListBox") && !str.Contains("TextBox"))
+            string sourceTypeName = e.Source.GetType().FullName;
+            if (!sourceTypeName.Contains("ListBox") && !sourceTypeName.Contains("TextBox"))
             {
                 lst_cpxsDishes.Visibility = Visibility.Hidden;
                 lst_tcmxDishes.Visibility = Visibility.Hidden;
                 lst_zcmxDishes.Visibility = Visibility.Hidden;
             }
 
-            if (!str.Contains("Calendar"))
+            if (!sourceTypeName.Contains("Calendar"))
             {
                 if (cld_timeStart != null)
                 {

@@ -132,34 +132,34 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             // "00" to "59".
             List<string> listHours = new List<string>();
             List<string> listMinute = new List<string>();
-            string str = "";
+            string paddedNumber = "";
             for (int i = 0; i < 24; i++)
             {
                 if (i < 10)
                 {
                     // Numbers below 10 get a leading zero, e.g. 7 becomes "07", so every entry is
                     // exactly two characters.
-                    str = "0" + i;
-                    listHours.Add(str);
+                    paddedNumber = "0" + i;
+                    listHours.Add(paddedNumber);
                 }
                 else
                 {
                     listHours.Add(i.ToString());
                 }
-                str = "";
+                paddedNumber = "";
             }
             for (int i = 0; i <= 59; i++)
             {
                 if (i < 10)
                 {
-                    str = "0" + i;
-                    listMinute.Add(str);
+                    paddedNumber = "0" + i;
+                    listMinute.Add(paddedNumber);
                 }
                 else
                 {
                     listMinute.Add(i.ToString());
                 }
-                str = "";
+                paddedNumber = "";
             }
             // The start and end pickers share one list instance for hours and one for minutes.
             cmb_dyrzStartHour.ItemsSource = listHours;

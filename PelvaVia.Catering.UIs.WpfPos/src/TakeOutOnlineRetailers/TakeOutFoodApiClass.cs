@@ -175,7 +175,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
             if (operation == "19")
             {
                 string Msg = "";
-                string str = "";
+                string dishesExists = "";
                 ReceiveEcoOrderRequestModel receiveEco = new ReceiveEcoOrderRequestModel();
                 receiveEco.outorderid = setwaimaiorderReturnsCls.outorderid;
                 receiveEco.isforce = isForce;
@@ -238,8 +238,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
                                 if (receiveEcoUdpate.code != "0")
                                 {
                                     string[] MsgArray = Msg.Split(';');
-                                    str = receiveEcoUdpate.dishesExists.ToString();
-                                    OpenTakeOutFoodAcceptbtnMsgWindow(MsgArray[0] + "外卖#" + MsgArray[1], MsgArray[2], setwaimaiorderReturnsCls.orderid, str, setwaimaiorderReturnsCls.outorderid);
+                                    dishesExists = receiveEcoUdpate.dishesExists.ToString();
+                                    OpenTakeOutFoodAcceptbtnMsgWindow(MsgArray[0] + "外卖#" + MsgArray[1], MsgArray[2], setwaimaiorderReturnsCls.orderid, dishesExists, setwaimaiorderReturnsCls.outorderid);
                                     return false;
                                 }
                             }
@@ -258,8 +258,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
                     else if (receiveEcoModel.code == "888")
                     {
                         string[] MsgArray = Msg.Split(';');
-                        str = receiveEcoModel.dishesExists.ToString();
-                        OpenTakeOutFoodAcceptbtnMsgWindow(MsgArray[0] + "外卖#" + MsgArray[1], MsgArray[2], setwaimaiorderReturnsCls.orderid, str, setwaimaiorderReturnsCls.outorderid, receiveEcoModel.topExists);
+                        dishesExists = receiveEcoModel.dishesExists.ToString();
+                        OpenTakeOutFoodAcceptbtnMsgWindow(MsgArray[0] + "外卖#" + MsgArray[1], MsgArray[2], setwaimaiorderReturnsCls.orderid, dishesExists, setwaimaiorderReturnsCls.outorderid, receiveEcoModel.topExists);
                         return false;
                     }
                     else if (receiveEcoModel.code == "777")

@@ -235,12 +235,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // after trimming keeps the default count of 1.
                 if (!string.IsNullOrEmpty(item) && item.Trim().Length > 22)
                 {
-                    string str = item.bSubstring(22, 2).Trim();
+                    string countField = item.bSubstring(22, 2).Trim();
                     // A blank or non-numeric count field also leaves the count at 1; parse
                     // failures are swallowed for the same result.
-                    if (!string.IsNullOrEmpty(str) && str.IsNumber())
+                    if (!string.IsNullOrEmpty(countField) && countField.IsNumber())
                     {
-                        count = double.Parse(str);
+                        count = double.Parse(countField);
                     }
                 }
             }

@@ -628,9 +628,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 }
                 else if (txt.Text.Length > 50)
                 {
-                    string str = txt.Text;
+                    string tooLongText = txt.Text;
                     Toast.makeText(GrdCardInput, Application.Current.TryFindResource("str_EnterUpToFifty").ToString()).show();
-                    txt.Text = str.Remove(str.Length - 1);
+                    txt.Text = tooLongText.Remove(tooLongText.Length - 1);
                     txt.Select(txt.Text.Length, 0);
                 }
                 TextChange[] change = new TextChange[e.Changes.Count];
