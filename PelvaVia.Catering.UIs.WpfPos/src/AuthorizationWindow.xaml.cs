@@ -449,8 +449,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
             user = new UserValidateReturn();
             if (returnJson.Property("list") != null && returnJson["list"].ToArray().Count() > 0)
             {
-                string list = returnJson["list"].ToString();
-                user = list.DeserializeJsonToList<UserValidateReturn>()[0];
+                string listJson = returnJson["list"].ToString();
+                user = listJson.DeserializeJsonToList<UserValidateReturn>()[0];
             }
             else
                 user = null;

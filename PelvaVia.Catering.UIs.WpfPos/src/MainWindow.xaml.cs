@@ -294,10 +294,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
             // Scanner input lands in the hidden box. Its text is copied into the search box and
             // handed to the same key handler as typed input, so scans and typed numbers take one
             // path.
-            var text = sender as TextBox;
-            if (text != null)
+            var textBox = sender as TextBox;
+            if (textBox != null)
             {
-                var tableno = text.Text;
+                var tableno = textBox.Text;
                 TableNoToSearch.Text = tableno;
 
                 TableNoToSearch_KeyDown(null, e);

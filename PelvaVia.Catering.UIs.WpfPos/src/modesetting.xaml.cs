@@ -731,8 +731,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 string code = jo["code"].ToString();
                 if (code == "0")
                 {
-                    string list = jo["list"].ToString();
-                    JsonModellist = Classloc.DeserializeJsonToList<GetLanguageInfo>(list);
+                    string listJson = jo["list"].ToString();
+                    JsonModellist = Classloc.DeserializeJsonToList<GetLanguageInfo>(listJson);
                 }
                 else
                 {
@@ -753,16 +753,16 @@ namespace PelvaVia.Catering.UIs.WpfPos
         }
         private void LanguageCtl_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            var obj = sender as LanguageControl;
+            var languageControl = sender as LanguageControl;
             string msg = "";
             string code = "";
             string languagename = "";
             string txtblding = "";
-            if (obj != null)
+            if (languageControl != null)
             { try
                 {
                     // The Tag holds the GetLanguageInfo set when the language list was built.
-                    GetLanguageInfo getLanguageInfo = obj.Tag as GetLanguageInfo;
+                    GetLanguageInfo getLanguageInfo = languageControl.Tag as GetLanguageInfo;
                     zhezhao.Visibility = Visibility.Collapsed;
                     gdLanguage.Visibility = Visibility.Collapsed;
                     Task<string> t2 = new Task<string>(() =>
@@ -958,12 +958,12 @@ namespace PelvaVia.Catering.UIs.WpfPos
         }
         private void LanguageCtlFullKeyBoard_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            LanguageControl obj = sender as LanguageControl;
-            if (obj != null)
+            LanguageControl languageControl = sender as LanguageControl;
+            if (languageControl != null)
             {
                 // The Tag holds the mode as a bool: true is keyboard mode and false is touchscreen
                 // mode, as set when the two options are built.
-                if ((bool)obj.Tag)
+                if ((bool)languageControl.Tag)
                 {
                     FullKeyBoardBool = true;
                 }
@@ -972,7 +972,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     FullKeyBoardBool = false;
                 }
 
-                var textBlock = obj.FindName("LanguagesName") as TextBlock;
+                var textBlock = languageControl.FindName("LanguagesName") as TextBlock;
                 if (textBlock != null)
                 {
                     txtblding1.Text = textBlock.Text.ToString();

@@ -281,10 +281,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.FastFood
             WPgdZs.Children.Clear();
             RemarkControl tableEmptyControl = null;
             RemarkClass tableclasss = null;
-            int ds = JsonModellist.Count;
-            if (ds > 0)
+            int remarkCount = JsonModellist.Count;
+            if (remarkCount > 0)
             {
-                for (int i = 1; i <= ds; i++)
+                for (int i = 1; i <= remarkCount; i++)
                 {
                     tableclasss = new RemarkClass();
                     tableclasss.remarkid = JsonModellist[i - 1].dnid; ;

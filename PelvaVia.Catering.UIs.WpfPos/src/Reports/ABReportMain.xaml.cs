@@ -687,12 +687,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             dg_zdcx.Height = bd_zdcx.ActualHeight;
             pagesize_zdcx = Convert.ToInt32(Math.Floor(pageLineHeight));   //当前分辨率下一页最多能容纳的数据条数
             // An empty list shows "0/0" instead of "1/0".
-            int num = count_zdcx == 0 ? 0 : pageindex_zdcx + 1;
+            int shownPageNumber = count_zdcx == 0 ? 0 : pageindex_zdcx + 1;
             // This rounds up. For example, 23 rows with 10 per page gives 23 % 10 = 3, so 23 / 10
             // + 1 = 3 pages.
             pagecount_zdcx = count_zdcx % pagesize_zdcx == 0 ? count_zdcx / pagesize_zdcx : (count_zdcx / pagesize_zdcx + 1);
-            lbl_pageShow.Content = string.Format("{0}/{1}", num, pagecount_zdcx);
-            lbl_pageShow_zdcx = string.Format("{0}/{1}", num, pagecount_zdcx);
+            lbl_pageShow.Content = string.Format("{0}/{1}", shownPageNumber, pagecount_zdcx);
+            lbl_pageShow_zdcx = string.Format("{0}/{1}", shownPageNumber, pagecount_zdcx);
             // The first page is bound. The arrows later use Skip(page * size) on the same list.
             dg_zdcx.DataContext = list_zdcx.Take(pagesize_zdcx);
         }
@@ -830,11 +830,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             double pageLineHeight = (bd_yyrb.ActualHeight) / 60;  //计算当前分辨率一页能放多少行数据
             dg_yyrb.Height = bd_yyrb.ActualHeight;
             pagesize_yyrb = Convert.ToInt32(Math.Floor(pageLineHeight));   //当前分辨率下一页最多能容纳的数据条数
-            int num = count_yyrb == 0 ? 0 : pageindex_yyrb + 1;
+            int shownPageNumber = count_yyrb == 0 ? 0 : pageindex_yyrb + 1;
             // Rounds up. For example, 7 rows with 5 per page gives 2 pages.
             pagecount_yyrb = count_yyrb % pagesize_yyrb == 0 ? count_yyrb / pagesize_yyrb : (count_yyrb / pagesize_yyrb + 1);
-            lbl_pageShow.Content = string.Format("{0}/{1}", num, pagecount_yyrb);
-            lbl_pageShow_yyrb = string.Format("{0}/{1}", num, pagecount_yyrb);
+            lbl_pageShow.Content = string.Format("{0}/{1}", shownPageNumber, pagecount_yyrb);
+            lbl_pageShow_yyrb = string.Format("{0}/{1}", shownPageNumber, pagecount_yyrb);
             dg_yyrb.DataContext = listBusiness.Take(pagesize_yyrb);
         }
 

@@ -1413,8 +1413,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 freeCount = freeCount - Math.Round(double.Parse(this.txtbTcCou.Text), 4);
                                 // Divides by mz.count. A rule count of 0 would give infinity here
                                 // rather than an exception.
-                                double num = Math.Floor(freeCount / mz.count);
-                                if (num < czFreeCount)
+                                double earnedFreeCount = Math.Floor(freeCount / mz.count);
+                                if (earnedFreeCount < czFreeCount)
                                 {
 
                                     // Asks how to handle the surplus free dishes. dishhandletype 0
@@ -1430,20 +1430,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                     dishhandleClass reqcls = new dishhandleClass();
                                     reqcls.freeDishesReqList = new List<GiveRemarkRequestsClass>();
                                     double yituicount = 0;
-                                    // The surplus, czFreeCount - num, is taken from the newest
+                                    // The surplus, czFreeCount - earnedFreeCount, is taken from the newest
                                     // free lines first. yituicount adds up the lines used so far.
                                     // The line that covers the rest sends the request and ends the
                                     // loop.
                                     foreach (var item in freeDishesCls)
                                     {
-                                        if (item.count >= czFreeCount - num - yituicount)
+                                        if (item.count >= czFreeCount - earnedFreeCount - yituicount)
                                         {
                                             if (dishhandletypeClass.dishhandletype == 1)
                                             {
                                                 //退菜
                                                 packBackDishesCls = new backDishes();
                                                 packBackDishesCls.billdetailedid = item.billdetailedid;
-                                                packBackDishesCls.count = czFreeCount - num - yituicount;
+                                                packBackDishesCls.count = czFreeCount - earnedFreeCount - yituicount;
                                                 packBackDishesCls.dishesNo = item.dishesno;
                                                 packBackDishesCls.packageitemid = "";//套餐使用
                                                 packBackDishesCls.remark = Application.Current.TryFindResource("str_Cancelthepurchasepromotionplan").ToString();//退菜原因
@@ -1462,7 +1462,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                     giveRemarkModel.grantUser = Public.LoginNo;//授权工号
                                                 }
                                                 giveRemarkModel.freeFlag = 0;//赠菜标志
-                                                giveRemarkModel.count = czFreeCount - num - yituicount;
+                                                giveRemarkModel.count = czFreeCount - earnedFreeCount - yituicount;
                                                 giveRemarkModel.isAll = 0;//是否是整单赠
                                                 giveRemarkModel.freetype = 0;//增送类型-0：赠送；1：取消，送菜 2：取消赠菜
                                                 // freetype 0 with freeFlag 0 means only the free
@@ -1493,7 +1493,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                     DishesOperationRemarkFromcls.DishesOperationremarkgrantUser = Public.LoginNo;//授权工号
                                                 }
                                                 giveRemarkModel.freeFlag = 0;//赠菜标志
-                                                giveRemarkModel.count = czFreeCount - num - yituicount;
+                                                giveRemarkModel.count = czFreeCount - earnedFreeCount - yituicount;
                                                 giveRemarkModel.isAll = 0;//是否是整单赠
                                                 giveRemarkModel.freetype = 2;//增送类型-0：赠送；1：取消，送菜 2：取消赠菜
                                                 //拼菜一起操作

@@ -747,14 +747,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 }
 
 
-                TextChange[] text = new TextChange[e.Changes.Count];
-                e.Changes.CopyTo(text, 0);
-                int intiExaltation = text[0].Offset;
+                TextChange[] changes = new TextChange[e.Changes.Count];
+                e.Changes.CopyTo(changes, 0);
+                int intiExaltation = changes[0].Offset;
 
                 // Reverts only an insertion that leaves text failing IsVipNO. At offset 0 only one
                 // character is removed. Elsewhere the whole inserted run is removed and the caret
                 // goes back to where it started.
-                if (text[0].AddedLength > 0 && tb.Text.Length > 0)
+                if (changes[0].AddedLength > 0 && tb.Text.Length > 0)
                 {
                     if (!PelvaVia.Catering.Commons.ValidateUtil.IsVipNO(tb.Text))
                     {
@@ -764,7 +764,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                         }
                         else
                         {
-                            tb.Text = tb.Text.Remove(intiExaltation, text[0].AddedLength);
+                            tb.Text = tb.Text.Remove(intiExaltation, changes[0].AddedLength);
                             tb.Select(intiExaltation, 0);
                         }
                     }
