@@ -373,9 +373,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
                 LblConsum.Content = (bill.totalconsume + (bill.isNeedDeposit == 1 ? deposit_amount : 0)).ToString("F2");
                 WpBillInfo.Children.Clear();
-                BillList list = new BillList(bill);
-                list.LoadBillByModel(bill);
-                WpBillInfo.Children.Add(list);
+                BillList billList = new BillList(bill);
+                billList.LoadBillByModel(bill);
+                WpBillInfo.Children.Add(billList);
                 if (!string.IsNullOrEmpty(bill.tablename)) { tableName = bill.tablename; }
                 useepno = bill.useepno;
                 MemberNum = bill.member;
@@ -558,12 +558,12 @@ namespace PelvaVia.Catering.UIs.WpfPos
             LblMemGrade.Content = user.grade_name;
             LoadMemberCoupon(userInfo.coupons, shopid);
 
-            List<ActivityInfo> list = GetDiscount(3, getMeminfoMembergradeidInt());
+            List<ActivityInfo> activities = GetDiscount(3, getMeminfoMembergradeidInt());
             List<ActivityInfo> list_Mem = new List<ActivityInfo>();
-            if (list != null && list.Count > 0)
+            if (activities != null && activities.Count > 0)
             {
                 // Only member plans of type 3 decide whether the member tab is offered.
-                list_Mem = list.FindAll(a => a.activityType == 3).ToList();
+                list_Mem = activities.FindAll(a => a.activityType == 3).ToList();
             }
 
             //操作优惠券二维码缓存数据
@@ -846,11 +846,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     }
                     // The member plan list is fetched again on every switch, so a changed grade or
                     // table is reflected.
-                    List<ActivityInfo> list = GetDiscount(3, getMeminfoMembergradeidInt());
+                    List<ActivityInfo> activities = GetDiscount(3, getMeminfoMembergradeidInt());
                     List<ActivityInfo> list_Mem = new List<ActivityInfo>();
-                    if (list != null && list.Count > 0)
+                    if (activities != null && activities.Count > 0)
                     {
-                        list_Mem = list.FindAll(a => a.activityType == 3).ToList();
+                        list_Mem = activities.FindAll(a => a.activityType == 3).ToList();
                     }
 
                     if (list_Mem != null && list_Mem.Count > 0)
@@ -924,18 +924,18 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 }
                 else if (rad.Name == "RadDiscount")
                 {
-                    List<ActivityInfo> list;
+                    List<ActivityInfo> activities;
 
                     // With a card attached, discount and full-minus lists are requested for the
                     // member's grade (guestflag 3). Otherwise the non-member list is requested
                     // (guestflag 2).
                     if (SpMemInfo.Visibility == Visibility.Visible)
                     {
-                        list = GetDiscount(3, getMeminfoMembergradeidInt());
+                        activities = GetDiscount(3, getMeminfoMembergradeidInt());
                     }
                     else
                     {
-                        list = GetDiscount(2, 0);
+                        activities = GetDiscount(2, 0);
                     }
 
                     SpMemberDiscounts.Visibility = Visibility.Hidden;
@@ -961,9 +961,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     cvc_rad.TouchDown += RadDis_Checked;
                     cvc_rad.GotFocus += RadDis_Checked;
                     WpDiscountInfo.Children.Add(cvc_rad);
-                    if (list != null && list.Count > 0)
+                    if (activities != null && activities.Count > 0)
                     {
-                        foreach (ActivityInfo activityInfo in list)
+                        foreach (ActivityInfo activityInfo in activities)
                         {
                             // Only type 1 entries appear as discounts. The same scheme request
                             // feeds the full-minus tab, which keeps only type 2.
@@ -984,7 +984,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                             }
                         }
                         //如果查找到则选中
-                        if (!list.Exists(a => a.activityId == OldActivity.activityId && a.activityType == OldActivity.activityType) && OldActivity.activityId > 0)
+                        if (!activities.Exists(a => a.activityId == OldActivity.activityId && a.activityType == OldActivity.activityType) && OldActivity.activityId > 0)
                         {
                             huixianflag = 0;
                             RadDis_Checked(WpDiscountInfo.Children[0] as RadioButton, null);
@@ -1042,15 +1042,15 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     WpDiscountInfo.Visibility = Visibility.Hidden;
                     SpMemberDiscounts.Visibility = Visibility.Hidden;
 
-                    List<ActivityInfo> list;
+                    List<ActivityInfo> activities;
 
                     if (SpMemInfo.Visibility == Visibility.Visible)
                     {
-                        list = GetDiscount(3, getMeminfoMembergradeidInt());
+                        activities = GetDiscount(3, getMeminfoMembergradeidInt());
                     }
                     else
                     {
-                        list = GetDiscount(2, 0);
+                        activities = GetDiscount(2, 0);
                     }
 
                     act1 = new ActivityInfo()
@@ -1069,9 +1069,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     cvc_rad.TouchDown += RadDis_Checked;
                     cvc_rad.GotFocus += RadDis_Checked;
                     WpFullMinus.Children.Add(cvc_rad);
-                    if (list != null && list.Count > 0)
+                    if (activities != null && activities.Count > 0)
                     {
-                        foreach (ActivityInfo activityInfo in list)
+                        foreach (ActivityInfo activityInfo in activities)
                         {
                             if (activityInfo.activityType == 2)
                             {
@@ -1091,7 +1091,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         }
 
                         //如果查找到则选中
-                        if (!list.Exists(a => a.activityId == OldActivity.activityId && a.activityType == OldActivity.activityType) && OldActivity.activityId > 0)
+                        if (!activities.Exists(a => a.activityId == OldActivity.activityId && a.activityType == OldActivity.activityType) && OldActivity.activityId > 0)
                         {
                             huixianflag = 0;
                             RadDis_Checked(WpFullMinus.Children[0] as RadioButton, null);
