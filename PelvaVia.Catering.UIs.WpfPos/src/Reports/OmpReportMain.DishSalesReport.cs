@@ -104,9 +104,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             string code = model?.code;
             if (model != null && code == "0")
             {
-                // If list is not a List<getReports>, the cast gives null and list.Count throws.
-                List<getReports> list = model.list as List<getReports>;
-                if (list.Count > 0)
+                // If model.list is not a List<getReports>, the cast gives null and reportRows.Count throws.
+                List<getReports> reportRows = model.list as List<getReports>;
+                if (reportRows.Count > 0)
                 {
                     // Print data is stored only for past bills. The slot numbers (6, 8, 10) depend
                     // on committype, and the detail queries use 9 and 11.
@@ -114,7 +114,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     {
                         if (req.billtype == 1)
                             addPrintData(6, model.jsonData);
-                        LoadSaleReport(list, req);
+                        LoadSaleReport(reportRows, req);
                     }
                     else
                     {
@@ -122,7 +122,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                             addPrintData(8, model.jsonData);
                         if (req.billtype == 1 && req.committype == 3)
                             addPrintData(10, model.jsonData);
-                        LoadBackAndGive(list, req.committype);
+                        LoadBackAndGive(reportRows, req.committype);
                     }
                 }
                 else

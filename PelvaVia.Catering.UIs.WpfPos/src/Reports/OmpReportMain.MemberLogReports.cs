@@ -80,12 +80,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			{
 				var startdate = model.startdate;
 				var enddate = model.enddate;
-				var list = model.list;
+				var reportRows = model.list;
 				// The list is assumed non-null when code is "0". An empty list shows a toast
 				// instead of clearing the grid, so the previous report stays visible.
-				if (list.Count > 0)
+				if (reportRows.Count > 0)
 				{
-					LoadHyczReport(list, startdate, enddate);
+					LoadHyczReport(reportRows, startdate, enddate);
 				}
 				else
 				{
@@ -356,10 +356,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 			{
 				var startdate = model.startdate;
 				var enddate = model.enddate;
-				var list = model.list;
-				if (list.Count > 0)
+				var reportRows = model.list;
+				if (reportRows.Count > 0)
 				{
-					LoadDjbgReport(list, startdate, enddate);
+					LoadDjbgReport(reportRows, startdate, enddate);
 				}
 				else
 				{

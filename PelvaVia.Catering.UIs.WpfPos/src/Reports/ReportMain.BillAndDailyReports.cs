@@ -690,18 +690,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 				// list.
 				if (model != null && code == "0")
 				{
-					List<getReports> list = model.list;
-					if (list.Count > 0)
+					List<getReports> reportRows = model.list;
+					if (reportRows.Count > 0)
 					{
 						// committype 1 shows the sales report. Every other value shows the
 						// returned-and-given dish view.
 						if (req.committype == 1)
 						{
-							this.LoadSaleReport(list, req);
+							this.LoadSaleReport(reportRows, req);
 						}
 						else
 						{
-							this.LoadBackAndGive(list, req.committype);
+							this.LoadBackAndGive(reportRows, req.committype);
 						}
 					}
 					else

@@ -425,12 +425,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {                   
                     string startDate = model.startdate;
                     string endDate = model.enddate;
-                    List<ReportMemberCityPaymentReturns> list = model.list;
+                    List<ReportMemberCityPaymentReturns> reportRows = model.list;
                     // A success code with an empty list gives a toast, and the report view is left
                     // untouched.
-                    if (list.Count > 0)
+                    if (reportRows.Count > 0)
                     { 
-                        LoadHyczReport(list, startDate, endDate); 
+                        LoadHyczReport(reportRows, startDate, endDate); 
                     }
                     else
                     {

@@ -840,11 +840,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 // then be null or hold the server's message.
                 if (data != null && retcode == "0")
                 {
-                    List<PelvaVia.Catering.Models.Returns.getBillReports> list = data.list;
-                    if (list.Count > 0)
+                    List<PelvaVia.Catering.Models.Returns.getBillReports> reportRows = data.list;
+                    if (reportRows.Count > 0)
                     {
-                        index = list.Count;
-                        LoadBillReport(list, billReports);
+                        index = reportRows.Count;
+                        LoadBillReport(reportRows, billReports);
                     }
                     else
                     {

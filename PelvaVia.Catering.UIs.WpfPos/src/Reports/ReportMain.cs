@@ -621,7 +621,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
                 // An empty list means no split; it is replaced only when the split window returns
                 // at least two amounts.
-                List<double> list = new List<double>();
+                List<double> splitAmounts = new List<double>();
 
                 #region 发票拆分
                 int yjflag = 0; //云监控上传标识：先暂时默认0
@@ -655,7 +655,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                             }
                             if (sw.list != null && sw.list.Count > 1)
                             {
-                                list = sw.list;
+                                splitAmounts = sw.list;
                             }
                         }
                     }
@@ -701,7 +701,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                                 }
                                 if (sw.list != null && sw.list.Count > 1)
                                 {
-                                    list = sw.list;
+                                    splitAmounts = sw.list;
                                 }
                             }
                         }
@@ -713,7 +713,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
                 // The second argument 2 is used for bill invoices; the recharge reissue below
                 // passes 1 with the business number instead of billnos.
-                invoiceMsg invoice = new invoiceMsg(yjflag, 2, billnos, languageID, "", list);
+                invoiceMsg invoice = new invoiceMsg(yjflag, 2, billnos, languageID, "", splitAmounts);
                 invoice.Owner = this;
                 // 遮罩层
                 invoice.Background.Opacity = 0.7;
@@ -751,7 +751,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             try
             {
                 int yjflag = 0; //云监控上传标识：先暂时默认0
-                List<double> list = new List<double>();
+                List<double> splitAmounts = new List<double>();
                 // The label Tag is "businessno,flag"; flag "0" means no invoice yet. A Tag without
                 // a comma makes [1] throw, which is only logged.
                 if (((sender as Label).Tag.ToString().Trim().Split(','))[1] == "0")
@@ -789,7 +789,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                                 }
                                 if (sw.list != null && sw.list.Count > 1)
                                 {
-                                    list = sw.list;
+                                    splitAmounts = sw.list;
                                 }
                             }
                         }
@@ -838,7 +838,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                                     }
                                     if (sw.list != null && sw.list.Count > 1)
                                     {
-                                        list = sw.list;
+                                        splitAmounts = sw.list;
                                     }
                                 }
                             }
@@ -846,7 +846,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     }
                 }
 
-                invoiceMsg invoice = new invoiceMsg(yjflag, 1, (sender as Label).Tag.ToString().Trim().Split(',')[0], 0, "", list);
+                invoiceMsg invoice = new invoiceMsg(yjflag, 1, (sender as Label).Tag.ToString().Trim().Split(',')[0], 0, "", splitAmounts);
                 invoice.Owner = this;
                 // 遮罩层
                 invoice.Background.Opacity = 0.7;
