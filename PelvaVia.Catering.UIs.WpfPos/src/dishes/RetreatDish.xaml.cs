@@ -1127,31 +1127,31 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 GetOmpDishes(tableNo, tableName, resvOrder);
             }
 
-            List<getMenuByTableMenuListItem> list = new List<getMenuByTableMenuListItem>();
+            List<getMenuByTableMenuListItem> orderedRows = new List<getMenuByTableMenuListItem>();
             switch (Public.choosedishesflag)
             {
                 case 0://本地点菜模式
                     // Every mode keeps only rows with no back-reference (not themselves a return
                     // line), not given free, and not a child of a package or shared dish; the
                     // three filters are repeated per mode and must stay in step.
-                    list = setRequestsClass.tableInfoList[0].orderDishesList.Where(w => Commons.WindowCommon.CheckEqualSignZeroStringValue(w.backbilldetailedid, true) && w.freeflag != 1 && Commons.WindowCommon.GetCheckEqualSignZeroStringValueVoid(w.packageitemid, w.spellfooddetailedid)).ToList<getMenuByTableMenuListItem>();
+                    orderedRows = setRequestsClass.tableInfoList[0].orderDishesList.Where(w => Commons.WindowCommon.CheckEqualSignZeroStringValue(w.backbilldetailedid, true) && w.freeflag != 1 && Commons.WindowCommon.GetCheckEqualSignZeroStringValueVoid(w.packageitemid, w.spellfooddetailedid)).ToList<getMenuByTableMenuListItem>();
                     break;
                 case 1://接口模式,厨打小票未厨打
                 case 2://服务器模式，服务器厨打之后就会传回结账标志（接口服务获取结账标志之后将厨打标志也获取）
                     if (setRequestsClass.tableInfoList[0].status == 1)//厨打前就显示小票（预结账之后）
                     {
-                        list = setRequestsClass.tableInfoList[0].orderDishesList.Where(w => Commons.WindowCommon.CheckEqualSignZeroStringValue(w.backbilldetailedid, true) && w.freeflag != 1 && Commons.WindowCommon.GetCheckEqualSignZeroStringValueVoid(w.packageitemid, w.spellfooddetailedid)).ToList<getMenuByTableMenuListItem>();
+                        orderedRows = setRequestsClass.tableInfoList[0].orderDishesList.Where(w => Commons.WindowCommon.CheckEqualSignZeroStringValue(w.backbilldetailedid, true) && w.freeflag != 1 && Commons.WindowCommon.GetCheckEqualSignZeroStringValueVoid(w.packageitemid, w.spellfooddetailedid)).ToList<getMenuByTableMenuListItem>();
                     }
                     else if (setRequestsClass.tableInfoList[0].status == 2)//厨打之后
                     {
                         // The && chain binds tighter than ||, so any row with ismealmark == 2 is
                         // kept even when it is a return line, a free dish or a child row; changing
                         // the grouping changes which dishes appear.
-                        list = setRequestsClass.tableInfoList[0].orderDishesList.Where(w => Commons.WindowCommon.CheckEqualSignZeroStringValue(w.backbilldetailedid, true) && w.freeflag != 1 && Commons.WindowCommon.GetCheckEqualSignZeroStringValueVoid(w.packageitemid, w.spellfooddetailedid) && w.ismealmark == 0 || w.ismealmark == 2).ToList<getMenuByTableMenuListItem>();
+                        orderedRows = setRequestsClass.tableInfoList[0].orderDishesList.Where(w => Commons.WindowCommon.CheckEqualSignZeroStringValue(w.backbilldetailedid, true) && w.freeflag != 1 && Commons.WindowCommon.GetCheckEqualSignZeroStringValueVoid(w.packageitemid, w.spellfooddetailedid) && w.ismealmark == 0 || w.ismealmark == 2).ToList<getMenuByTableMenuListItem>();
                     }
                     break;
             }
-            foreach (var item in list)
+            foreach (var item in orderedRows)
             {
                 // A field-by-field copy is made so that the netting above changes this screen's
                 // list and not the shared order list; toppings are never null afterwards.
@@ -1195,7 +1195,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 cg.spellfooddetailedid = item.spellfooddetailedid;
                 cousreList.Add(cg);
             }
-            list = null;
+            orderedRows = null;
             // Return lines carry a negative count and point back to their original row through
             // backbilldetailedid. Adding them to the copy leaves the quantity still returnable:
             // ordered 5, returned 2, gives 3.

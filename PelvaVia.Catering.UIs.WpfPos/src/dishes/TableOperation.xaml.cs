@@ -130,29 +130,29 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             }.ShowDialog();
                             return;
                         }
-                        List<getTableOpeationReturnsClass> list = responseService.list;
-                        txtTagName.Content = list[0].orderTag;
-                        txtMember.Text = list[0].member + "";
-                        TxtTableNum.Text = list[0].tables + "";
-                        txtOpenTime.Text = list[0].datetime;
-                        txtTable.Text = list[0].group2;
-                        txtMessage.Text = list[0].message;
+                        List<getTableOpeationReturnsClass> operationInfos = responseService.list;
+                        txtTagName.Content = operationInfos[0].orderTag;
+                        txtMember.Text = operationInfos[0].member + "";
+                        TxtTableNum.Text = operationInfos[0].tables + "";
+                        txtOpenTime.Text = operationInfos[0].datetime;
+                        txtTable.Text = operationInfos[0].group2;
+                        txtMessage.Text = operationInfos[0].message;
 
                         // For a split table (number contains '-') with choosepayment 1, a guest or
                         // table count of 0 is locked so that it cannot be set on the sub-table.
                         if (Commons.Public.choosepayment == 1 && tableno.Contains('-'))
                         {
-                            if (list[0].member == 0)
+                            if (operationInfos[0].member == 0)
                             {
                                 txtMember.IsReadOnly = true;
                             }
-                            if (list[0].tables == 0)
+                            if (operationInfos[0].tables == 0)
                             {
                                 TxtTableNum.IsReadOnly = true;
                             }
                         }
 
-                        if (list[0].value3 == 0)
+                        if (operationInfos[0].value3 == 0)
                         {
                             editServiceFlag = 0;
                             grd_service.Visibility = Visibility.Collapsed;
@@ -163,25 +163,25 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             editServiceFlag = 1;
                             grd_service.Visibility = Visibility.Visible;
                             IsServiceShow = true;
-                            tb_service.Text = list[0].serviceName + ":";
-                            txt_service.Tag = list[0].value3;
+                            tb_service.Text = operationInfos[0].serviceName + ":";
+                            txt_service.Tag = operationInfos[0].value3;
                             // value3 2 is a fixed fee in yuan, and any other non-zero value is a
                             // percentage; Txt_Service_GotFocus reads the same unit back from
                             // lbl_service.
-                            if (list[0].value3 == 2)
+                            if (operationInfos[0].value3 == 2)
                             {
-                                txt_service.Text = list[0].service.ToString("F2");
+                                txt_service.Text = operationInfos[0].service.ToString("F2");
                                 txt_service.GotFocus += Txt_Service_GotFocus;
                                 lbl_service.Content = Application.Current.TryFindResource("str_Yuan").ToString();
                             }
                             else
                             {
-                                txt_service.Text = list[0].service.ToString("F2");
+                                txt_service.Text = operationInfos[0].service.ToString("F2");
                                 txt_service.GotFocus += Txt_Service_GotFocus;
                                 lbl_service.Content = "%";
                             }
                         }
-                        if (list[0].value1 == 0)
+                        if (operationInfos[0].value1 == 0)
                         {
                             editTeaFlag = 0;
                             grd_tea.Visibility = Visibility.Collapsed;
@@ -192,8 +192,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             editTeaFlag = 1;
                             grd_tea.Visibility = Visibility.Visible;
                             IsTeaShow = true;
-                            tb_tea.Text = list[0].teaName + ":";
-                            txt_tea.Text = list[0].tea.ToString("F2");
+                            tb_tea.Text = operationInfos[0].teaName + ":";
+                            txt_tea.Text = operationInfos[0].tea.ToString("F2");
                             txt_tea.GotFocus += txt_tea_GotFocus;
                             lbl_tea.Content = Application.Current.TryFindResource("str_Yuanper").ToString();
                         }
@@ -218,7 +218,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             grd_tea.Margin = margin;
                         }
 
-                        useepid = list[0].useepid;
+                        useepid = operationInfos[0].useepid;
                         SearchEmpById(useepid);
 
                         txtOpenTimeRQ.Visibility = Visibility.Hidden;

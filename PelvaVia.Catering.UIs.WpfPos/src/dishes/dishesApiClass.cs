@@ -130,23 +130,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         }
 
         // 获取 套餐明细
-        public static List<getDishesPackReturnsClass> getDishesPackReturns(dishesPackRequestsClass objecttype, out int flag, out string msg)
+        public static List<getDishesPackReturnsClass> getDishesPackReturns(dishesPackRequestsClass objecttype, out int loadOk, out string msg)
         {
-            var list = new List<getDishesPackReturnsClass>();
+            var packItems = new List<getDishesPackReturnsClass>();
             var response = new DishesQueryService().GetPackageDetail(objecttype, true);
             msg = response?.msg;
             if (response == null || response.code != "0")
             {
-                // flag 0 means failure. The list returned is empty.
-                flag = 0;
-                return list;
+                // loadOk 0 means failure. The list returned is empty.
+                loadOk = 0;
+                return packItems;
             }
 
             // A success reply with no list is treated as an empty set menu.
-            list = response.list ?? new List<getDishesPackReturnsClass>();
-            if (list != null)
+            packItems = response.list ?? new List<getDishesPackReturnsClass>();
+            if (packItems != null)
             {
-                foreach (var getDishesPackReturnsClsTmp in list)
+                foreach (var getDishesPackReturnsClsTmp in packItems)
                 {
                     // Each item gets its parent category from the level-two category list. A
                     // missing category is only logged, and fatherid keeps its earlier value.
@@ -167,17 +167,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
 
 
             //最低消费修改 pc端套餐子项为最低消费菜品时需要点餐 所以去掉此判断
-            if ((list.Where(w => true)).Count() == 0)
+            if ((packItems.Where(w => true)).Count() == 0)
             {
-                flag = 0;
+                loadOk = 0;
                 msg = Application.Current.TryFindResource("str_ThissetmenuhasnodishesdetailpleasechecktheBackEndsettings").ToString();
             }
             else
             {
-                flag = 1;
+                loadOk = 1;
             }
-            Api.WriteLog("disheswindowCount:", list.Count.ToString());
-            return list;
+            Api.WriteLog("disheswindowCount:", packItems.Count.ToString());
+            return packItems;
         }
 
         //转化成套餐主菜类
