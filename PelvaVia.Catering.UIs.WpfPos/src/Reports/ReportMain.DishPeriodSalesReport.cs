@@ -57,8 +57,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 // Tags are "id-type". Only the receipt types in this list need the "reprintBill"
                 // privilege. A user without it must pass an authorization prompt, and if the
                 // prompt is refused nothing is reprinted.
-                List<int> list = new List<int> { 103, 23, 4, 44, 502, 63, 702, 802, 84 };
-                if (list.Contains(type))
+                List<int> reprintPrivilegeTypes = new List<int> { 103, 23, 4, 44, 502, 63, 702, 802, 84 };
+                if (reprintPrivilegeTypes.Contains(type))
                 {
                     if (Public.PrivilegeList.Count(o => o.pvno == "reprintBill") <= 0)
                     {
@@ -596,29 +596,29 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     {
                         if (topTypeList.Count > 0)
                         {
-                            List<int> list = new List<int>();
+                            List<int> rcids = new List<int>();
                             foreach (var item in cpsdxs_secondType.Children)
                             {
                                 var cb = item as CheckBox;
                                 if (cb.Tag.ToString() != "" && cb.Tag.ToString() != "0")
                                 {
-                                    list.Add(int.Parse(cb.Tag.ToString()));
+                                    rcids.Add(int.Parse(cb.Tag.ToString()));
                                 }
 
-                                requestModel.rcids = list;
+                                requestModel.rcids = rcids;
                             }
                         }
                     }
                 }
                 else if (secondTypeList.Count > 0)
                 {
-                    List<int> list = new List<int>();
+                    List<int> rcids = new List<int>();
                     foreach (var item in secondTypeList)
                     {
-                        list.Add(item.Item1);
+                        rcids.Add(item.Item1);
                     }
 
-                    requestModel.rcids = list;
+                    requestModel.rcids = rcids;
                 }
 
                 // A lone shop entry with Tag 0 is the "all shops" option, and it leaves
@@ -628,13 +628,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 {
                     if (shopShowList.Count > 0)
                     {
-                        List<int> list = new List<int>();
+                        List<int> storeCategoryIds = new List<int>();
                         foreach (var item in shopShowList)
                         {
-                            list.Add(item.Item1);
+                            storeCategoryIds.Add(item.Item1);
                         }
 
-                        requestModel.storecategoryids = list;
+                        requestModel.storecategoryids = storeCategoryIds;
                     }
                 }
 
