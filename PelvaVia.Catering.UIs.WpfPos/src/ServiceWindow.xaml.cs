@@ -1558,15 +1558,14 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         {
                             if (jo.Property("list") != null && jo["list"].ToString() != null)
                             {
-                                List<getTableCallClass> list = new List<getTableCallClass>();
-                                list = Classloc.DeserializeJsonToList<getTableCallClass>(jo["list"].ToString());
-                                if (list != null && list.Count > 0 && list[0].cid != null && list[0].cid.Length > 0)
+                                List<getTableCallClass> tableCalls = Classloc.DeserializeJsonToList<getTableCallClass>(jo["list"].ToString());
+                                if (tableCalls != null && tableCalls.Count > 0 && tableCalls[0].cid != null && tableCalls[0].cid.Length > 0)
                                 {
                                     if (BasicsStaticInformationClass.getCallingDeviceCls.Count > 0)
                                     {
                                         string errMsg = "";
                                         String sqlStr = "";
-                                        CallingDeviceCls.CallingTableNo(BasicsStaticInformationClass.getCallingDeviceCls[0], list[0].tableno, ref errMsg);
+                                        CallingDeviceCls.CallingTableNo(BasicsStaticInformationClass.getCallingDeviceCls[0], tableCalls[0].tableno, ref errMsg);
                                         if (!String.IsNullOrEmpty(errMsg))
                                         {
                                             this.Dispatcher.BeginInvoke(new Action(() =>
@@ -1579,7 +1578,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                                         {
                                             PelvaVia.Catering.Models.Common.ApiModel model = new PelvaVia.Catering.Models.Common.ApiModel();
                                             UpgradeAndSearchService upgradeAndSearchService = new UpgradeAndSearchService();
-                                            model = upgradeAndSearchService.GetTablecallUpdate(list[0]);
+                                            model = upgradeAndSearchService.GetTablecallUpdate(tableCalls[0]);
                                             if (model != null)
                                             {
                                                 errMsg = model.msg;

@@ -301,10 +301,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
             // appears and the filter stays at -1.
             if (pmodel != null && pmodel.code == "0")
             {
-                List<Models.Returns.GetPeriodTimeReturn> list = pmodel.list;
-                if (list != null && list.Count() > 0)
+                List<Models.Returns.GetPeriodTimeReturn> periodTimes = pmodel.list;
+                if (periodTimes != null && periodTimes.Count() > 0)
                 {
-                    Models.Returns.GetPeriodTimeReturn periodModel = list[0];
+                    Models.Returns.GetPeriodTimeReturn periodModel = periodTimes[0];
                     if (periodModel.isnoenable == 1)
                     {
                         periods.Add(new Models.Returns.PeriodTimeListItem

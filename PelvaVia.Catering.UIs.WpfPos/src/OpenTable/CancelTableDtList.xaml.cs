@@ -264,8 +264,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 {
                     tableno = tableno.Remove(index);
                 }
-                var list = BasicsStaticInformationClass.tableList[0].list;
-                foreach (var item in list)
+                var allTables = BasicsStaticInformationClass.tableList[0].list;
+                foreach (var item in allTables)
                 {
                     if (item.tableno == tableno)
                     {

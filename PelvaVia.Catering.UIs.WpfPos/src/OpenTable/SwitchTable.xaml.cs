@@ -228,9 +228,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 shareTableStatusRequestCls.computerip = Commons.Public.LocalIpV4HostIP;
                 shareTableStatusRequestCls.type = "HT";
 
-                List<TableStatusReturnClass> list = new TableService().GetTableStatus<TableStatusReturnClass>(shareTableStatusRequestCls, true);
-
-                return list;
+                return new TableService().GetTableStatus<TableStatusReturnClass>(shareTableStatusRequestCls, true);
             }
             catch
             {
@@ -256,7 +254,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             }
             if (tableStatusRequestCls != null && tableStatusRequestCls.Count > 0)
             {
-                List<TableStatusReturnClass> list = new List<TableStatusReturnClass>();
+                List<TableStatusReturnClass> shownTables = new List<TableStatusReturnClass>();
                 foreach (var item in tableStatusRequestCls)
                 {
                     // Status 0 tables are left out, since only occupied tables can be moved.
@@ -276,7 +274,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                             table.member = item.member;
                             table.blid = item.blid;
                             table.printflag = item.printflag;
-                            list.Add(table);
+                            shownTables.Add(table);
                         }
                         else
                         {
@@ -290,14 +288,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                                 table.member = item.member;
                                 table.blid = item.blid;
                                 table.printflag = item.printflag;
-                                list.Add(table);
+                                shownTables.Add(table);
                             }
                         }
 
                     }
                 }
 
-                int DtCount = list.Count;
+                int DtCount = shownTables.Count;
                 int pageCount = DtCount % 34 == 0 ? DtCount / 34 : DtCount / 34 + 1;
                 this.tablePage_count = pageCount;
                 for (int m = 0; m < 5; m++)
@@ -313,8 +311,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                             if (m == 4 && n == 6)
                                 break;
                             rad_table = new RadioButton();
-                            rad_table.Content = list[m * 7 + n + index * 34].tableno;
-                            rad_table.Tag = list[m * 7 + n + index * 34].tableid;
+                            rad_table.Content = shownTables[m * 7 + n + index * 34].tableno;
+                            rad_table.Tag = shownTables[m * 7 + n + index * 34].tableid;
                             // Uid holds the position in the filtered list. The click handler
                             // matches by table number instead.
                             rad_table.Uid = (m * 7 + n + index * 34).ToString();
@@ -323,29 +321,29 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                             rad_table.Style = (Style)this.FindResource("rad_table");
                             // Status 2 and status 4 get their own background colours; every other
                             // status keeps the style's default.
-                            if (list[m * 7 + n + index * 34].tablestatus == 2)
+                            if (shownTables[m * 7 + n + index * 34].tablestatus == 2)
                             {
                                 BrushConverter bc = new BrushConverter();
                                 rad_table.Background = (Brush)bc.ConvertFromString("#8D62D8");
                             }
-                            if (list[m * 7 + n + index * 34].tablestatus == 4)
+                            if (shownTables[m * 7 + n + index * 34].tablestatus == 4)
                             {
                                 BrushConverter bc = new BrushConverter();
                                 rad_table.Background = (Brush)bc.ConvertFromString("#888888");
                             }
                             // With no table name, the number is shown as the name and the number
                             // line is left blank.
-                            if (list[m * 7 + n + index * 34].tablename == "" || list[m * 7 + n + index * 34].tablename == null)
+                            if (shownTables[m * 7 + n + index * 34].tablename == "" || shownTables[m * 7 + n + index * 34].tablename == null)
                             {
-                                list[m * 7 + n + index * 34].tablenames = list[m * 7 + n + index * 34].tableno;
-                                list[m * 7 + n + index * 34].tablenos = "";
+                                shownTables[m * 7 + n + index * 34].tablenames = shownTables[m * 7 + n + index * 34].tableno;
+                                shownTables[m * 7 + n + index * 34].tablenos = "";
                             }
                             else
                             {
-                                list[m * 7 + n + index * 34].tablenames = list[m * 7 + n + index * 34].tablename;
-                                list[m * 7 + n + index * 34].tablenos = list[m * 7 + n + index * 34].tableno;
+                                shownTables[m * 7 + n + index * 34].tablenames = shownTables[m * 7 + n + index * 34].tablename;
+                                shownTables[m * 7 + n + index * 34].tablenos = shownTables[m * 7 + n + index * 34].tableno;
                             }
-                            rad_table.DataContext = list[m * 7 + n + index * 34];
+                            rad_table.DataContext = shownTables[m * 7 + n + index * 34];
 
                             grd_table.Children.Add(rad_table);
                             Grid.SetColumn(rad_table, n);

@@ -780,16 +780,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                         }
                         if (!isExist)
                         {
-                            List<Tables> list = new List<Tables>();
-                            list.Add(new Tables
+                            List<Tables> groupTables = new List<Tables>();
+                            groupTables.Add(new Tables
                             {
                                 tableid = item.tableid,
                                 tableno = item.tableno,
                                 tablename = item.tablename,
                                 blid = item.blid
                             });
-                            List<Tables> listt = new List<Tables>();
-                            listt.Add(new Tables
+                            List<Tables> editTables = new List<Tables>();
+                            editTables.Add(new Tables
                             {
                                 tableid = item.tableid,
                                 tableno = item.tableno,
@@ -798,7 +798,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                             });
                             // Groups built here do not set GroupType, so on OK they are sent with
                             // type 1 rather than as new groups.
-                            listTableGroup.Add(new TableGroup { GroupId = item.groupno, TablesList = list, EditTablesList = listt, Count = listt.Count });
+                            listTableGroup.Add(new TableGroup { GroupId = item.groupno, TablesList = groupTables, EditTablesList = editTables, Count = editTables.Count });
                         }
                     }
                 }
