@@ -43,7 +43,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
         /// This is 1 only while an Enter search is running, and 0 otherwise. BindData reads it to
         /// decide whether to ignore the filters and paging.
         /// </summary>
-        private int flag = 0;
+        private int unfilteredQuery = 0;
         /// <summary>
         /// This is the 1-based page index. Paging clamps it between 1 and pageCount.
         /// </summary>
@@ -139,9 +139,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                     // The keyboard is closed before the query, so the popup does not cover the
                     // results or a dialog that opens next.
                     CloseKeyboards();
-                    flag = 1;
+                    unfilteredQuery = 1;
                     BindData();
-                    flag = 0;
+                    unfilteredQuery = 0;
                     // The Enter key acts on its own only when the unfiltered search returns
                     // exactly one record. It then starts a refund or a forfeit, depending on which
                     // of rb_tyj or rb_fyj is checked. With zero results or several results, only
@@ -183,7 +183,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                 CloseKeyboards();
                 // A button search goes back to filtered, paged mode after any earlier Enter
                 // search.
-                flag = 0;
+                unfilteredQuery = 0;
                 BindData();
             }
             catch (Exception ex)
@@ -553,19 +553,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
         {
             try
             {
-                // The flag switches the query mode. When flag is 1, set by pressing Enter in the
+                // unfilteredQuery switches the query mode. When it is 1, set by pressing Enter in the
                 // search box, the query ignores the date range, status and meal period. It uses
                 // the fixed range 2000-01-01 to 2100-01-01, status -1, ptid -1 and page 1, so a
                 // deposit or table number is found no matter which filters are currently selected.
                 DepositRecordModel model = new OperateService().GetCafeteriaDeposit(new DepositRecordRequest
                 {
                     tableno = search.Text.Trim(),
-                    startdate = flag == 1 ? "2000-01-01" : startTime.Content.ToString(),
-                    enddate = flag == 1 ? "2100-01-01" : endTime.Content.ToString(),
-                    status = flag == 1 ? -1 : depositCheckedValue,
-                    ptid = flag == 1 ? -1 : periodCheckValue,
+                    startdate = unfilteredQuery == 1 ? "2000-01-01" : startTime.Content.ToString(),
+                    enddate = unfilteredQuery == 1 ? "2100-01-01" : endTime.Content.ToString(),
+                    status = unfilteredQuery == 1 ? -1 : depositCheckedValue,
+                    ptid = unfilteredQuery == 1 ? -1 : periodCheckValue,
                     depositno = search.Text.Trim(),
-                    page = (flag == 1) ? 1 : pageIndex,
+                    page = (unfilteredQuery == 1) ? 1 : pageIndex,
                     limit = (int)(((grid.ActualHeight - 180 - 40) / 55)),
                 }, true);
 
@@ -841,14 +841,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                     {
                         new SimpleReminder(Application.Current.FindResource("m_202203080958").ToString(), 2).ShowDialog();
                         search.Text = "";
-                        flag = 0;
+                        unfilteredQuery = 0;
                         return;
                     }
                     if (model.list[0].status == 3)
                     {
                         new SimpleReminder(Application.Current.FindResource("m_202203080959").ToString(), 2).ShowDialog();
                         search.Text = "";
-                        flag = 0;
+                        unfilteredQuery = 0;
                         return;
                     }
                     // When isCheckout is 0, extra checks run first: the checkout privilege,
@@ -860,14 +860,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                         {
                             new SimpleReminder(Application.Current.TryFindResource("str_Youdonothavecheckoutauthority").ToString(), 2).ShowDialog();
                             search.Text = "";
-                            flag = 0;
+                            unfilteredQuery = 0;
                             return;
                         }
                         if (SettleAccounts.Api.CarryoversFlag() == 1)
                         {
                             new SimpleReminder(Application.Current.TryFindResource("str_Thecarrieddowntimehaspassedpleaseclosetheshiftandstartthenewone").ToString(), 2).ShowDialog();
                             search.Text = "";
-                            flag = 0;
+                            unfilteredQuery = 0;
                             return;
                         }
                         ApiModel canhandle = new OperateService().CanHandleDeposit(0, depositModel.depositno, true);
@@ -881,7 +881,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                                 ShowInTaskbar = false
                             }.ShowDialog();
                             search.Text = "";
-                            flag = 0;
+                            unfilteredQuery = 0;
                             return;
                         }
                     }
@@ -969,7 +969,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                                 if (window.ShowDialog().Value)
                                 {
                                     search.Text = "";
-                                    flag = 0;
+                                    unfilteredQuery = 0;
                                     BindData();
                                     new SimpleReminder(apiModel?.msg, 2).ShowDialog();
                                 }
@@ -986,7 +986,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                             else
                             {
                                 search.Text = "";
-                                flag = 0;
+                                unfilteredQuery = 0;
                                 BindData();
                                 new SimpleReminder(apiModel?.msg, 2).ShowDialog();
                             }
@@ -1031,14 +1031,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                     {
                         new SimpleReminder(Application.Current.FindResource("m_202203080958").ToString(), 2).ShowDialog();
                         search.Text = "";
-                        flag = 0;
+                        unfilteredQuery = 0;
                         return;
                     }
                     if (model.list[0].status == 3)
                     {
                         new SimpleReminder(Application.Current.FindResource("m_202203080959").ToString(), 2).ShowDialog();
                         search.Text = "";
-                        flag = 0;
+                        unfilteredQuery = 0;
                         return;
                     }
                     if (model.list[0].isCheckout == 0)
@@ -1047,14 +1047,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                         {
                             new SimpleReminder(Application.Current.TryFindResource("str_Youdonothavecheckoutauthority").ToString(), 2).ShowDialog();
                             search.Text = "";
-                            flag = 0;
+                            unfilteredQuery = 0;
                             return;
                         }
                         if (SettleAccounts.Api.CarryoversFlag() == 1)
                         {
                             new SimpleReminder(Application.Current.TryFindResource("str_Thecarrieddowntimehaspassedpleaseclosetheshiftandstartthenewone").ToString(), 2).ShowDialog();
                             search.Text = "";
-                            flag = 0;
+                            unfilteredQuery = 0;
                             return;
                         }
                         ApiModel canhandle = new OperateService().CanHandleDeposit(1, depositModel.depositno, true);
@@ -1066,7 +1066,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                                 ShowInTaskbar = false
                             }.ShowDialog();
                             search.Text = "";
-                            flag = 0;
+                            unfilteredQuery = 0;
                             return;
                         }
                     }
@@ -1146,7 +1146,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                                 if (window.ShowDialog().Value)
                                 {
                                     search.Text = "";
-                                    flag = 0;
+                                    unfilteredQuery = 0;
                                     BindData();
                                     new SimpleReminder(apiModel?.msg, 2).ShowDialog();
                                 }
@@ -1159,7 +1159,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Deposit
                             else
                             {
                                 search.Text = "";
-                                flag = 0;
+                                unfilteredQuery = 0;
                                 BindData();
                                 new SimpleReminder(apiModel?.msg, 2).ShowDialog();
                             }
