@@ -2064,13 +2064,13 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// 估清菜品
         /// </summary>
         /// <param name="disid"></param>
-        /// <param name="flag"></param>
+        /// <param name="guqingflag"></param>
         /// <param name="dnid"></param>
         /// <param name="value"></param>
         /// <param name="value2"></param>
         /// <param name="dishesno"></param>
         /// <param name="guqingtype"></param>
-        private void ApiSetSaleOff(int disid, int flag, List<int> dnid, string value, string value2, string dishesno, int guqingtype)
+        private void ApiSetSaleOff(int disid, int guqingflag, List<int> dnid, string value, string value2, string dishesno, int guqingtype)
         {
             try
             {
@@ -2078,31 +2078,31 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 request.epno = Public.LoginNo;
                 request.value = value;
                 request.dishesid = disid;
-                request.guqingflag = flag;
+                request.guqingflag = guqingflag;
                 request.dnids = dnid;
                 request.guqingtype = guqingtype;
                 request.value2 = value2;
                 request.guqingMsg = Returns.GuQingReasonFromcls.GuQingReason;
-                string ReturnString = "", ZeroString = "";
+                string resultMsg = "", resultCode = "";
                 var responseApiModel = new OperateService().GetSetSellOfService(request, true);
                 if (responseApiModel != null)
                 {
-                    ReturnString = responseApiModel.msg;
-                    ZeroString = responseApiModel.code;
+                    resultMsg = responseApiModel.msg;
+                    resultCode = responseApiModel.code;
                 }
 
                 // The 44444 code and all other failures show the service message in the same way.
-                if (ZeroString == "0")
+                if (resultCode == "0")
                 {
                     Toast.makeText(grdDishes, System.Windows.Application.Current.TryFindResource("str_Operatedsuccessfully").ToString()).show();
                 }
-                else if (ZeroString == "44444")
+                else if (resultCode == "44444")
                 {
-                    Toast.makeText(grdDishes, ReturnString).show();
+                    Toast.makeText(grdDishes, resultMsg).show();
                 }
                 else
                 {
-                    Toast.makeText(grdDishes, ReturnString).show();
+                    Toast.makeText(grdDishes, resultMsg).show();
                 }
             }
             catch (Exception ex)
