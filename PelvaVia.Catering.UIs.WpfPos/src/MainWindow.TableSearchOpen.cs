@@ -86,7 +86,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 			return result;
 		}
 
-		private bool OpenDishiesOrder(DeskClass CtrDeskCls, int flag = 0)
+		private bool OpenDishiesOrder(DeskClass CtrDeskCls, int source = 0)
 		{
 			bool result;
 			try
@@ -127,7 +127,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 						// not claim again.
 						setRequestsClass.ShareTableFlag = false;
 					}
-					this.disheswindow = new UIs.WpfPos.dishes.DishesWindow(CtrDeskCls, out nn, flag);
+					this.disheswindow = new UIs.WpfPos.dishes.DishesWindow(CtrDeskCls, out nn, source);
 					this.disheswindow.IsEnabled = false;
 					this.disheswindow.Owner = this;
 					this.disheswindow.Loaded += new RoutedEventHandler(autoTableStatusStarOrStop_Loaded);

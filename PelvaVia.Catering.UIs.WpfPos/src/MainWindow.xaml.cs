@@ -760,11 +760,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// <summary>
         /// 餐盘点菜，失败时删除餐盘的点菜数据
         /// </summary>
-        private void CanPanOpenDishiesOrder(string ipStr, DeskClass dskcls, int flag = 0)
+        private void CanPanOpenDishiesOrder(string ipStr, DeskClass dskcls, int source = 0)
         {
             // Tray data is deleted only when the order screen fails to open and a terminal IP is
             // known.
-            if (!OpenDishiesOrder(dskcls, flag) && !string.IsNullOrEmpty(ipStr))
+            if (!OpenDishiesOrder(dskcls, source) && !string.IsNullOrEmpty(ipStr))
             {
                 deleteCanPanOrderDishesVoid(ipStr);
             }
