@@ -238,12 +238,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// </summary>
         /// <param name="mc"></param>
         /// <returns></returns>
-        private bool gdorderEdit(MenuClass mc, List<MenuClass> gdOrderlist, string flag = "0", int taoCanLinShiCai = 0, MenuClass mmc = null)
+        private bool gdorderEdit(MenuClass mc, List<MenuClass> gdOrderlist, string editMode = "0", int taoCanLinShiCai = 0, MenuClass mmc = null)
         {
             try
             {
                 CloseKeyboards();//关闭键盘
-                DishesEditor editor = new DishesEditor(lblFtNo.Tag.ToString(), mc, gdOrderlist, dishesClass, flag, taoCanLinShiCai);//flag代表点的增加按钮，taoCanLinShiCai=1代表套餐里面的临时菜
+                DishesEditor editor = new DishesEditor(lblFtNo.Tag.ToString(), mc, gdOrderlist, dishesClass, editMode, taoCanLinShiCai);//editMode代表点的增加按钮，taoCanLinShiCai=1代表套餐里面的临时菜
                 editor.Owner = this;
                 editor.ShowInTaskbar = false;
                 editor.Background.Opacity = 0.7;

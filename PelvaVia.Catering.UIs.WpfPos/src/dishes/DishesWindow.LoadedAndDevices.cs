@@ -616,19 +616,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// 互斥提醒
         /// </summary>
         /// <returns></returns>
-        private int MutexReminder(int dishesId, string dishesName, int dishesDnId, int flag)
+        private int MutexReminder(int dishesId, string dishesName, int dishesDnId, int programType)
         {
             try
             {
                 List<Unbenefit> unbenefitlistTmp = new List<Unbenefit>();
-                if (flag == 1)
+                if (programType == 1)
                 {
-                    // Flag 1 matches promotion exclusions by dish and dish size with program type
-                    // 1; flag 3 matches by dish only with program type 3; any other flag finds
+                    // programType 1 matches promotion exclusions by dish and dish size with program type
+                    // 1; programType 3 matches by dish only with program type 3; any other value finds
                     // none.
                     unbenefitlistTmp = setRequestsClass.unbenefitlist.Where(s => s.dishesid == dishesId && s.dnid == dishesDnId && s.programtype == 1).ToList();
                 }
-                else if (flag == 3)
+                else if (programType == 3)
                 {
                     unbenefitlistTmp = setRequestsClass.unbenefitlist.Where(s => s.dishesid == dishesId && s.programtype == 3).ToList();
                 }

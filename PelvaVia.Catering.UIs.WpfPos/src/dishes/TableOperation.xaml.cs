@@ -1344,15 +1344,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
         }
         /// <summary>
-        /// flag is true when any crowd count fell below its loaded value; the caller uses it to
+        /// anyCountReduced is true when any crowd count fell below its loaded value; the caller uses it to
         /// demand a reason.
         /// </summary>
-        private int CheckCanBiaoRenQun(out bool flag)
+        private int CheckCanBiaoRenQun(out bool anyCountReduced)
         {
             try
             {
                 int renshu = 0;
-                flag = false;
+                anyCountReduced = false;
                 foreach (CrowdEditControl buffetrenqun in WpRenqun.Children)
                 {
                     if (buffetrenqun != null)
@@ -1370,9 +1370,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         // total rose.
                         if ((int.Parse(txtbCout.Text.ToString()) - buffetrenqun.buffetpeoplesCls.peoplenum) < 0)
                         {
-                            if (!flag)
+                            if (!anyCountReduced)
                             {
-                                flag = true;
+                                anyCountReduced = true;
                             }
                         }
                     }
@@ -1393,7 +1393,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             catch (Exception ex)
             {
                 WriteLog("CheckCanBiaoRenQun出错:" + ex.Source + ex.InnerException + ex.Message + ex.StackTrace);
-                flag = false;
+                anyCountReduced = false;
                 return 0;
             }
         }

@@ -106,7 +106,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
         /// <summary>
         /// 标识（0：编辑菜品明细菜品 1：添加订单菜品）
         /// </summary>
-        string _flag = "0";
+        string _editMode = "0";
 
         /// <summary>
         /// 桌台号
@@ -163,10 +163,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
         /// <param name="orderEditMenuCls">操作菜品餐牌</param>
         /// <param name="getgdOrderTmplist">整个订单菜品</param>
         /// <param name="dishesClass">门店菜品</param>
-        /// <param name="flag">标识（0：编辑菜品明细菜品 1：添加订单菜品）</param>
-        public DishesEditor(string tableno, MenuClass orderEditMenuCls, List<MenuClass> getgdOrderTmplist, DishesClass dishesClass, string flag = "0", int taoCanLinShiCai = 0) {
+        /// <param name="editMode">标识（0：编辑菜品明细菜品 1：添加订单菜品）</param>
+        public DishesEditor(string tableno, MenuClass orderEditMenuCls, List<MenuClass> getgdOrderTmplist, DishesClass dishesClass, string editMode = "0", int taoCanLinShiCai = 0) {
             this.tableno = tableno;
-            _flag = flag;
+            _editMode = editMode;
             InitializeComponent();
             this.ResizeMode = ResizeMode.NoResize;
             // The window spans the full screen width so that its translucent background covers the
@@ -1473,7 +1473,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                 TextBox_PreviewMouseUp(txtbCuknames, null);
             } else {
                 //添加订单菜品时，称重菜聚焦重量框
-                if (_flag == "1") {
+                if (_editMode == "1") {
                     if (menuclass.isNoWeighing == 1) {
                         txtbCzCou.Focus();
                         txtbCzCou.SelectAll();
