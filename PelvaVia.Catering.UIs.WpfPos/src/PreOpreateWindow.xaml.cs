@@ -17,7 +17,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// <summary>
         /// Raised with the guest count and the chosen staff number when the count is confirmed.
         /// </summary>
-        public delegate void OnSuccessHandler(int num,string useepno);
+        public delegate void OnSuccessHandler(int memberNum,string useepno);
 
         public event OnSuccessHandler OnSuccessed;
 
@@ -38,7 +38,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
         private string useepno="";
 
-        int num=0;
+        int memberNum=0;
         public PreOpreateWindow()
         {
             InitializeComponent();     
@@ -47,16 +47,16 @@ namespace PelvaVia.Catering.UIs.WpfPos
             
         }
 
-        public PreOpreateWindow(string tableNo, string tableName, int num ,string epno)
+        public PreOpreateWindow(string tableNo, string tableName, int memberNum ,string epno)
         {
             InitializeComponent();
             ResizeMode = System.Windows.ResizeMode.NoResize;
             this.Width = System.Windows.SystemParameters.PrimaryScreenWidth;
             this.tableno = tableNo;
             this.tablename = tableName;
-            this.num = num;
+            this.memberNum = memberNum;
           
-            this.TxtMemberNum.Text = num.ToString();
+            this.TxtMemberNum.Text = memberNum.ToString();
             this.Background.Opacity = 0.7d;
             useepno=epno;
             //写这个是因为要区分AB账单
@@ -64,7 +64,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             {
                 TxtMemberNum.IsReadOnly = true;
                 TxtMemberNum.Focusable = false;
-            }else if (Public.choosepayment == 1 && tableno.Contains('-') && num == 0)//先结吧就餐人数置灶
+            }else if (Public.choosepayment == 1 && tableno.Contains('-') && memberNum == 0)//先结吧就餐人数置灶
             {
                 TxtMemberNum.IsReadOnly = true;
                 TxtMemberNum.Focusable = false;
