@@ -534,12 +534,12 @@ namespace PelvaVia.Catering.WpfControls.Infrastructure
         /// <summary>
         /// 设置图标可见性
         /// </summary>
-        /// <param name="flag"></param>
+        /// <param name="menuWindow"></param>
         /// <param name="IsVisible"></param>
-        public void SetIconVisible(int flag, bool IsVisible)
+        public void SetIconVisible(int menuWindow, bool IsVisible)
         {
-            // Only flag 1, the staff meal item, is handled. Other flags are ignored.
-            if (flag == 1)
+            // Only the staff meal item is handled. Other values are ignored.
+            if (menuWindow == (int)Public.MenuWindow.StaffMeal)
             {
                 var navStaffMeal = navList.Where(s => s.Tag.ToString() == "10").FirstOrDefault();
                 if (navStaffMeal != null)
