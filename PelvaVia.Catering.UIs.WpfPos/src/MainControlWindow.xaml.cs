@@ -40,16 +40,16 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
         private bool IsExitBool = false;
         #region 构造方法
-        public MainControlWindow(string controlName, int flag = -1, params object[] obj)
+        public MainControlWindow(string controlName, int shortcutMenuWindow = -1, params object[] pluginArgs)
         {
             // Records which shortcut-menu window is current before any controls are built.
-            ShortcutMenu.CurrentShortcutMenuWindow = flag;
+            ShortcutMenu.CurrentShortcutMenuWindow = shortcutMenuWindow;
             this.controlName = controlName;
             InitializeComponent();
             ResizeMode = ResizeMode.NoResize;
             Width = SystemParameters.PrimaryScreenWidth;
             Height = SystemParameters.PrimaryScreenHeight;
-            this.objTemp = obj;
+            this.objTemp = pluginArgs;
             this.ContentRendered += new EventHandler(MainControlWindow_ContentRendered);
             menuControl.ChangeMenu += MenuControlChangeMenuEvent;
             Unloaded += MainControlWindow_Unloaded;
