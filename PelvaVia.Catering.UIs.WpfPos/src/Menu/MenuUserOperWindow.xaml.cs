@@ -40,7 +40,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Menu
         /// <summary>
         /// 会员等级信息
         /// </summary>
-        private List<MemberLevel> list = new List<MemberLevel>();
+        private List<MemberLevel> memberLevels = new List<MemberLevel>();
 
         /// <summary>
         /// 会员操作业务
@@ -185,17 +185,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.Menu
                 // construction.
                 if (code == "0")
                 {
-                    list = model.list;
+                    memberLevels = model.list;
                 }
                 // A null or empty list shows a count of 0. The str_MemberServices resource is
                 // expected to hold a {0} placeholder for the count.
-                if (list == null || list.Count == 0)
+                if (memberLevels == null || memberLevels.Count == 0)
                 {
                     lblTableMemberServices.Content = string.Format(Application.Current.TryFindResource("str_MemberServices").ToString(), 0);
                 }
                 else
                 {
-                    lblTableMemberServices.Content = string.Format(Application.Current.TryFindResource("str_MemberServices").ToString(), list.Count);
+                    lblTableMemberServices.Content = string.Format(Application.Current.TryFindResource("str_MemberServices").ToString(), memberLevels.Count);
                 }
             }
             catch (Exception ex)
@@ -780,7 +780,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Menu
             this.Close();
 
             //会员服务界面窗口打开               
-            MainControlWindow win = new MainControlWindow("MemberServicesContorl", -1, new object[] { list });
+            MainControlWindow win = new MainControlWindow("MemberServicesContorl", -1, new object[] { memberLevels });
             win.Loaded += autoTableStatusStarOrStop_Loaded;
             win.Unloaded += autoTableStatusStarOrStop_Unloaded;
             win.Topmost = true;
