@@ -41,7 +41,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// Payment-method rows from the book-amount request; the row order fixes both page
         /// placement and the "stackpanelN" names.
         /// </summary>
-        List<HandoverModel> list = new List<HandoverModel>();
+        List<HandoverModel> bookAmounts = new List<HandoverModel>();
         int currentpage = 1;
         /// <summary>
         /// Total pages of three rows each, filled in by LoadBookAmount.
@@ -80,7 +80,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             BookAmountModel bookAmountModel = new ShiftService().GetBookAmount(getBookAmountRequst, true);
             if (bookAmountModel != null && bookAmountModel.code == "0")
             {
-                list = bookAmountModel.list;
+                bookAmounts = bookAmountModel.list;
                 LoadBookAmount();
                 btnOK.Visibility = Visibility.Visible;
             }
@@ -98,12 +98,12 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
             // Ceiling of Count / 3, e.g. 7 rows give 3 pages and 6 rows give 2. An empty list
             // gives 0 pages and leaves the page label blank.
-            zongpage = list.Count % 3 == 0 ? list.Count / 3 : list.Count / 3 + 1;
+            zongpage = bookAmounts.Count % 3 == 0 ? bookAmounts.Count / 3 : bookAmounts.Count / 3 + 1;
             if (zongpage > 0)
             {
                 txt_page.Text = "1/" + zongpage;
             }
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < bookAmounts.Count; i++)
             {
                 StackPanel stackPanel = new StackPanel();
                 // Row i is registered as "stackpanel" + i so the paging handlers can look it up by
@@ -112,12 +112,12 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 stackPanel.Visibility = Visibility.Collapsed;
                 Grid grid = new Grid();
                 TextBlock textBlock1 = new TextBlock();
-                textBlock1.Text = list[i].pmname;
+                textBlock1.Text = bookAmounts[i].pmname;
                 textBlock1.FontSize = 18;
                 textBlock1.HorizontalAlignment = HorizontalAlignment.Left;
                 grid.Children.Add(textBlock1);
                 TextBlock textBlock2 = new TextBlock();
-                textBlock2.Text = list[i].amount.ToString();
+                textBlock2.Text = bookAmounts[i].amount.ToString();
                 textBlock2.FontSize = 18;
                 textBlock2.HorizontalAlignment = HorizontalAlignment.Right;
                 grid.Children.Add(textBlock2);
@@ -131,7 +131,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 TextBox textBox = new TextBox();
                 // Each counted amount starts out equal to the book amount, so staff only need to
                 // edit the ones that differ.
-                textBox.Text = list[i].amount.ToString();
+                textBox.Text = bookAmounts[i].amount.ToString();
                 textBox.BorderThickness = new Thickness(0, 0, 0, 1);
                 textBox.FontSize = 18;
                 textBox.HorizontalAlignment = HorizontalAlignment.Right;
@@ -139,9 +139,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 // Only the first box for a given pmid is registered. If pmid repeats, later boxes
                 // are shown but never read on submit, and the first box's value is sent for every
                 // duplicate row.
-                if (this.g_bookAmount.FindName("pmid" + list[i].pmid) == null)
+                if (this.g_bookAmount.FindName("pmid" + bookAmounts[i].pmid) == null)
                 {
-                    this.g_bookAmount.RegisterName("pmid" + list[i].pmid, textBox);
+                    this.g_bookAmount.RegisterName("pmid" + bookAmounts[i].pmid, textBox);
                 }
                 grid1.Children.Add(textBox);
                 stackPanel.Children.Add(grid);
@@ -290,7 +290,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             List<PaymentDetailsListItem> paymentDetails = new List<PaymentDetailsListItem>();
             // Checks every row before anything is sent. One empty or non-numeric amount aborts the
             // whole submit and shows a toast.
-            foreach (HandoverModel model in list)
+            foreach (HandoverModel model in bookAmounts)
             {
                 double tmp = 0;
                 PaymentDetailsListItem paymentDetailsList = new PaymentDetailsListItem();
@@ -350,11 +350,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
             {
                 e.Handled = true;
             }
-            if (list.Count > 0)
+            if (bookAmounts.Count > 0)
             {
                 // All rows are hidden first, then only the rows belonging to the new page are
                 // shown again.
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < bookAmounts.Count; i++)
                 {
                     (g_bookAmount.FindName("stackpanel" + i) as StackPanel).Visibility = Visibility.Collapsed;
                 }
@@ -367,7 +367,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 txt_page.Text = currentpage + "/" + zongpage;
                 // Number of rows on the last page, e.g. 7 rows give 1 and 6 rows give 3. Only the
                 // last page can be partly filled.
-                int mod = list.Count % 3 == 0 ? 3 : list.Count % 3;
+                int mod = bookAmounts.Count % 3 == 0 ? 3 : bookAmounts.Count % 3;
                 if (currentpage == zongpage)
                 {
                     for (int i = 0; i < mod; i++)
@@ -393,9 +393,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
             {
                 e.Handled = true;
             }
-            if (list.Count > 0)
+            if (bookAmounts.Count > 0)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < bookAmounts.Count; i++)
                 {
                     (g_bookAmount.FindName("stackpanel" + i) as StackPanel).Visibility = Visibility.Collapsed;
                 }
@@ -405,7 +405,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     currentpage--;
                 }
                 txt_page.Text = currentpage + "/" + zongpage;
-                int mod = list.Count % 3 == 0 ? 3 : list.Count % 3;
+                int mod = bookAmounts.Count % 3 == 0 ? 3 : bookAmounts.Count % 3;
                 if (currentpage == zongpage)
                 {
                     for (int i = 0; i < mod; i++)
@@ -446,7 +446,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 img_down = null;
                 img_up = null;
                 Cal = null;
-                list = null;
+                bookAmounts = null;
                 managerInspet = null;
                 s_bookAmount1.Children.Clear();
                 s_bookAmount2.Children.Clear();

@@ -46,7 +46,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 
 		private List<PaymentDetailsListItem> pl;
 
-		private List<HandoverModel> list;
+		private List<HandoverModel> bookAmounts;
 
 		private List<paymentdetailsListItemForShiftPrint> plist;
 
@@ -472,7 +472,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 		public void GetData()
 		{
 			int rowNumber = 0;
-			this.list = new List<HandoverModel>();
+			this.bookAmounts = new List<HandoverModel>();
 			this.HandoverModelList = new ObservableCollection<HandoverModel>();
 			BookAmountModel bookAmount = new ShiftService().GetBookAmount(new GetBookAmountRequst
 			{
@@ -482,8 +482,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 			if (bookAmount != null && bookAmount.code == "0" && bookAmount.list != null)
 			{
 				this.nobillcount = bookAmount.nobillcount;
-				this.list = bookAmount.list;
-				foreach (HandoverModel handoverModel in this.list)
+				this.bookAmounts = bookAmount.list;
+				foreach (HandoverModel handoverModel in this.bookAmounts)
 				{
 					if (APICommons.ValidatePrivilege("BlindAccountability"))
 					{
@@ -768,7 +768,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Handover
 			try
 			{
 				this.pl = null;
-				this.list = null;
+				this.bookAmounts = null;
 				this.plist = null;
 				this.HandoverModelList = null;
 				this.rootGrid = null;
