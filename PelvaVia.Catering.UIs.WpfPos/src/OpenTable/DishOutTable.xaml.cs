@@ -31,7 +31,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         /// Dishes picked on the source table to move; spell-food rows are expanded to their whole
         /// group when the request is built.
         /// </summary>
-        List<transferDishes> list;
+        List<transferDishes> dishesToMove;
 
         private int tablePage_index = 0;
         private int tablePage_count = 0;
@@ -75,17 +75,17 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         string targetcode = "";
         MsgBox msgBox;
 
-        public DishOutTable(string code, List<transferDishes> liist, List<getMenuByTableMenuListItem> JsonModellist)
+        public DishOutTable(string code, List<transferDishes> movingDishes, List<getMenuByTableMenuListItem> JsonModellist)
         {
             InitializeComponent();
             this.ResizeMode = System.Windows.ResizeMode.NoResize;
             this.Width = System.Windows.SystemParameters.PrimaryScreenWidth;
             beforecode = code;
             // Builds the area buttons, which fill the table grid through the "All" button's
-            // Checked handler. That handler runs before list and AlreadyOrdersListTmp are set on
+            // Checked handler. That handler runs before dishesToMove and AlreadyOrdersListTmp are set on
             // the next lines.
             GetBusinessLoc();
-            list = liist;
+            dishesToMove = movingDishes;
             AlreadyOrdersListTmp = JsonModellist;
         }
 
@@ -591,7 +591,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 dishesOutRequestsCls.epNo = Public.LoginNo;
 
                 List<transferDishes> transferDishesList = new List<transferDishes>();
-                foreach (var item in list)
+                foreach (var item in dishesToMove)
                 {
                     // A spell-food row cannot move alone. Every non-package row sharing its
                     // spellfooddetailedid is sent with its full count and czcount 0.
@@ -617,7 +617,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 dishesOutRequestsCls.transferdishes = transferDishesList;
 
                 // Checked only after the target table has been reserved.
-                if (list.Count <= 0)
+                if (dishesToMove.Count <= 0)
                 {
                     Toast.makeText(gdDishOutTable, Application.Current.TryFindResource("str_Pleaseselectthedishesyouwanttotransfer").ToString()).show();
                     BillTableUsing(targetcode, "", Public.LoginNo, "", 0);
@@ -841,7 +841,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                         // well.
                         this.DialogResult = true;
                         dishhandleCls = null;
-                        list = null;
+                        dishesToMove = null;
                         AlreadyOrdersListTmp = null;
                         Owner.Close();
                     }
