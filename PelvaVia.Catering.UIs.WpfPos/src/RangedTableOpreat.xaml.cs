@@ -53,8 +53,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
             }
             // Bills are fetched once, when the window is built; paging later reuses this list and
             // does not query again.
-            list = new DishesQueryViewService().GetDishes(tableno);
-            LoadDishes(list, 0);
+            tableBills = new DishesQueryViewService().GetDishes(tableno);
+            LoadDishes(tableBills, 0);
             this.PreviewKeyDown += new KeyEventHandler(RangedTableOpreat_PreviewKeyDown);
         }
 
@@ -82,7 +82,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             if (page_CurrentIndex + 1 < page_count)
                 page_CurrentIndex++;
 
-            LoadDishes(list, page_CurrentIndex);
+            LoadDishes(tableBills, page_CurrentIndex);
         }
 
         private void img_left_MouseDown(object sender, RoutedEventArgs e)
@@ -95,7 +95,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 page_CurrentIndex--;
             else
                 page_CurrentIndex = 0;
-            LoadDishes(list, page_CurrentIndex);
+            LoadDishes(tableBills, page_CurrentIndex);
         }
 
         private void ImgClose_MouseDown(object sender, RoutedEventArgs e)
@@ -152,9 +152,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
             }
         }
 
-        private List<Dishess> list = new List<Dishess>();
+        private List<Dishess> tableBills = new List<Dishess>();
 
-        public void LoadDishes(List<Dishess> list, int page_index)
+        public void LoadDishes(List<Dishess> bills, int page_index)
         {
             try
             {
@@ -162,9 +162,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 // controls in the same grid column.
                 this.grd_controls.Children.Clear();
                 List<Dishess> list_orderOne = new List<Dishess>();
-                if (list != null && list.Count > 0)
+                if (bills != null && bills.Count > 0)
                 {
-                    foreach (var item in list)
+                    foreach (var item in bills)
                     {
                         // Only entries with a bill number are paged, so the count and the page
                         // index both refer to this filtered list, not to the list passed in.

@@ -28,7 +28,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         string tableno;
         Tables tables = new Tables();
         DeskClass descClass;
-        private List<Dishess> list = new List<Dishess>();
+        private List<Dishess> tableBills = new List<Dishess>();
         private static List<TableStatusReturnClass> tableList = new List<TableStatusReturnClass>();
         public CancelTableDtList(string tableNo)
         {
@@ -38,8 +38,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             this.tableno = tableNo;
             DishesQueryViewService dishesQueryView = new DishesQueryViewService();
             // The bills are fetched once per dialog. The paging handlers reuse this list.
-            list = dishesQueryView.GetDishes(tableno);
-            LoadDishes(list, 0);
+            tableBills = dishesQueryView.GetDishes(tableno);
+            LoadDishes(tableBills, 0);
 
             this.PreviewKeyDown += RangedTableOpreat_PreviewKeyDown;
         }
@@ -104,7 +104,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 page_CurrentIndex = page_CurrentIndex + 1;
             }
-            LoadDishes(list, page_CurrentIndex);
+            LoadDishes(tableBills, page_CurrentIndex);
         }
 
         private void img_left_MouseDown(object sender, RoutedEventArgs e)
@@ -123,7 +123,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 page_CurrentIndex = 0;
             }
-            LoadDishes(list, page_CurrentIndex);
+            LoadDishes(tableBills, page_CurrentIndex);
         }
         #endregion
 
@@ -157,20 +157,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         RangeTableControls RangeTableCtr;
 
         /// <summary>
-        /// Shows up to 3 bills from list starting at page_index * 3. Bills with an empty or null
+        /// Shows up to 3 bills from bills starting at page_index * 3. Bills with an empty or null
         /// billno are dropped before paging, so page_count is based only on real bills. For
         /// example, 7 bills give 3 pages.
         /// </summary>
-        public void LoadDishes(List<Dishess> list, int page_index)
+        public void LoadDishes(List<Dishess> bills, int page_index)
         {
             try
             {
                 this.grd_controls.Children.Clear();
 
                 List<Dishess> listInfo = new List<Dishess>();
-                if (list != null && list.Count > 0)
+                if (bills != null && bills.Count > 0)
                 {
-                    foreach (Dishess item in list)
+                    foreach (Dishess item in bills)
                     {
                         if (item.billno != null && item.billno != "")
                         {

@@ -33,7 +33,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         private RangeTableControls RangeTableCtr;
         private int page_count;
         private int page_CurrentIndex;
-        private List<Dishess> list = new List<Dishess>();
+        private List<Dishess> tableBills = new List<Dishess>();
         private Tables tables = new Tables();
         private Window _win = new Window();
 
@@ -50,8 +50,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             _win = win;
             // The dishes query runs in the constructor, so the window opens with its first page
             // already loaded.
-            list = new DishesQueryViewService().GetDishes(tableno);//加载餐台菜品
-            LoadDishes(list, 0);
+            tableBills = new DishesQueryViewService().GetDishes(tableno);//加载餐台菜品
+            LoadDishes(tableBills, 0);
             this.PreviewKeyDown += RangedTableOpreat_PreviewKeyDown;
         }
         /// <summary>
@@ -122,7 +122,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 page_CurrentIndex++;
             }
 
-            LoadDishes(list, page_CurrentIndex);
+            LoadDishes(tableBills, page_CurrentIndex);
 
         }
         /// <summary>
@@ -143,24 +143,24 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 page_CurrentIndex = 0;
             }
-            LoadDishes(list, page_CurrentIndex);
+            LoadDishes(tableBills, page_CurrentIndex);
         }
 
         #region 加载菜品
         /// <summary>
         /// 加载菜品
         /// </summary>
-        /// <param name="list">菜品数据</param>
+        /// <param name="bills">菜品数据</param>
         /// <param name="page_index">页面索引</param>
-        public void LoadDishes(List<Dishess> list, int page_index)
+        public void LoadDishes(List<Dishess> bills, int page_index)
         {
             try
             {
                 grd_controls.Children.Clear();
                 List<Dishess> dishes = new List<Dishess>();
-                if (list != null && list.Count > 0)
+                if (bills != null && bills.Count > 0)
                 {
-                    foreach (var item in list)
+                    foreach (var item in bills)
                     {
                         if (item.billno != null && item.billno != "")
                         {
