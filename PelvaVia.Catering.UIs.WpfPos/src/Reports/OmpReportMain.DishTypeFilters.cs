@@ -509,10 +509,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// One list object is the ItemsSource of all three dish views, so they share items and any
         /// change to an item shows in all three.
         /// </summary>
-        private void LoadDishes(List<DishesForReport> list)
+        private void LoadDishes(List<DishesForReport> reportDishes)
         {
             #region 换用listView
-            foreach (var item in list)
+            foreach (var item in reportDishes)
             {
                 // Status 2 items get the "deleted" suffix written into the item's own name. It is
                 // changed in place, not only for display.
@@ -521,9 +521,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     item.dishesname = item.dishesname + Application.Current.TryFindResource("str_deleted").ToString();
                 }
             }
-            lst_cpxsDishes.ItemsSource = list;
-            lst_tcmxDishes.ItemsSource = list;
-            lst_zcmxDishes.ItemsSource = list;
+            lst_cpxsDishes.ItemsSource = reportDishes;
+            lst_tcmxDishes.ItemsSource = reportDishes;
+            lst_zcmxDishes.ItemsSource = reportDishes;
             // SelectedValue of each view is the dish number, while the shown text is the possibly
             // suffixed name.
             lst_cpxsDishes.DisplayMemberPath = "dishesname";

@@ -88,7 +88,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports {
                 this.b = null;
                 this.listBl = null;
                 this.listPe = null;
-                this.list = null;
+                this.periodTimeReturns = null;
                 this.periodTimes = null;
                 this.em = null;
                 this.listZCLY = null;

@@ -388,11 +388,11 @@ public partial class OmpReportMain : Window
 
 	private void LoadPeriodTime()
 	{
-		list = ApigetPeriodTime();
+		periodTimeReturns = ApigetPeriodTime();
 		periodTimes = new List<PeriodTimeListItem>();
-		if (list != null && list.Count() > 0)
+		if (periodTimeReturns != null && periodTimeReturns.Count() > 0)
 		{
-			GetPeriodTimeReturn getPeriodTimeReturn = list[0];
+			GetPeriodTimeReturn getPeriodTimeReturn = periodTimeReturns[0];
 			periodTimes.Add(new PeriodTimeListItem
 			{
 				ptid = getPeriodTimeReturn.ptid,

@@ -704,8 +704,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// <summary>
         /// 加载 服务员
         /// </summary>
-        /// <param name="list"></param>
-        private void LoadEp(List<employees> list)
+        /// <param name="staff"></param>
+        private void LoadEp(List<employees> staff)
         {
             // "All" is inserted at index 0 of the caller's list, changing that list. Its empty
             // epno becomes the "no filter" value. After the insert the count is at least 1, so the
@@ -715,10 +715,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 epno = "",
                 epname = Application.Current.TryFindResource("str_All").ToString()
             };
-            list.Insert(0, em);
-            if (list.Count() > 0)
+            staff.Insert(0, em);
+            if (staff.Count() > 0)
             {
-                foreach (var em in list)
+                foreach (var em in staff)
                 {
                     // Each employee gets four radio buttons, one per report. The two reports that
                     // can switch to history mode store the whole employee object as the tag,

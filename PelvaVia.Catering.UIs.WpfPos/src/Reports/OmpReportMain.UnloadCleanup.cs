@@ -57,7 +57,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 b = null;
                 listBl = null;              //记录餐厅
                 listPe = null;             //记录时段
-                list = null;         //用于时段查询条件填充
+                periodTimeReturns = null;         //用于时段查询条件填充
                 periodTimes = null;
                 listPrinterInfo = null;    //打印机列表
                 listDTA = null;                //单据类型

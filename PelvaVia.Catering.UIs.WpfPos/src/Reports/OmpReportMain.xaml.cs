@@ -50,7 +50,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         businessloc b = new businessloc();
         List<businessloc> listBl = new List<businessloc>();
         List<GetPeriodTimeReturn> listPe = new List<GetPeriodTimeReturn>();
-        List<GetPeriodTimeReturn> list = new List<GetPeriodTimeReturn>();
+        List<GetPeriodTimeReturn> periodTimeReturns = new List<GetPeriodTimeReturn>();
         List<PeriodTimeListItem> periodTimes = new List<PeriodTimeListItem>();
         List<PrinterInfo> listPrinterInfo = new List<PrinterInfo>();
         /// <summary>

@@ -419,9 +419,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
         }
 
-        private void LoadDishes(List<DishesForReport> list)
+        private void LoadDishes(List<DishesForReport> reportDishes)
         {
-            foreach (var item in list)
+            foreach (var item in reportDishes)
             {
                 // Dishes with status 2 get the "deleted" suffix added to their name. The change
                 // sits on the shared objects, so a second call adds it again.
@@ -431,9 +431,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             }
             // All three dish lists share one source, show dishesname and use dishesno as their
             // value.
-            lst_cpxsDishes.ItemsSource = list;
-            lst_tcmxDishes.ItemsSource = list;
-            this.lst_zcmxDishes.ItemsSource = list;
+            lst_cpxsDishes.ItemsSource = reportDishes;
+            lst_tcmxDishes.ItemsSource = reportDishes;
+            this.lst_zcmxDishes.ItemsSource = reportDishes;
             lst_cpxsDishes.DisplayMemberPath = "dishesname";
             lst_cpxsDishes.SelectedValuePath = "dishesno";
             lst_tcmxDishes.DisplayMemberPath = "dishesname";

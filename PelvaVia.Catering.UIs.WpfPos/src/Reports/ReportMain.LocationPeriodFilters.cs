@@ -555,16 +555,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// </summary>
         void LoadPeriodTime()
         {
-            list = ApigetPeriodTime();
+            periodTimeReturns = ApigetPeriodTime();
             // periodTimes is never null after this line, so the block below always runs. The "All" box
             // is added to each period panel even when the period fetch fails.
             this.periodTimes = new List<PeriodTimeListItem>();
-            if (list != null && list.Count() > 0)
+            if (periodTimeReturns != null && periodTimeReturns.Count() > 0)
             {
                 // Only the first record is read. Its five fixed slots, ptid to ptid5 with their
                 // names, each become one item, whether or not a slot is filled. Each panel then
                 // shows "All" plus five boxes.
-                GetPeriodTimeReturn pt = list[0];
+                GetPeriodTimeReturn pt = periodTimeReturns[0];
                  this.periodTimes.Add(new PeriodTimeListItem() { ptid = pt.ptid, ptname = pt.ptname });
                  this.periodTimes.Add(new PeriodTimeListItem() { ptid = pt.ptid2, ptname = pt.ptname2 });
                  this.periodTimes.Add(new PeriodTimeListItem() { ptid = pt.ptid3, ptname = pt.ptname3 });

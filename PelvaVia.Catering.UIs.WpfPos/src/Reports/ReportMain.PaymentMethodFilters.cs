@@ -119,7 +119,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 b = null;
                 listBl = null;
                 listPe = null;
-                list = null;
+                periodTimeReturns = null;
                 periodTimes = null;
                 em = null;
                 listZCLY = null;

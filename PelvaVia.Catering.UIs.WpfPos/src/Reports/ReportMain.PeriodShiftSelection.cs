@@ -718,8 +718,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// <summary>
         /// 服务员
         /// </summary>
-        /// <param name="list"></param>
-        private void LoadEp(List<employees> list)
+        /// <param name="staff"></param>
+        private void LoadEp(List<employees> staff)
         {
             // A placeholder employee with an empty epno stands for "All". It is inserted at index
             // 0 of the list that was passed in, so the caller's list changes too. After the insert
@@ -727,10 +727,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             em = new employees();
             em.epno = "";
             em.epname = Application.Current.TryFindResource("str_All").ToString();
-            list.Insert(0, em);
-            if (list.Count() > 0)
+            staff.Insert(0, em);
+            if (staff.Count() > 0)
             {
-                foreach (var item in list)
+                foreach (var item in staff)
                 {
                     // Each employee gets one radio button in each of four panels. Each panel keeps
                     // its own selection fields.

@@ -14,7 +14,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 {
     public partial class ReportMain : Window
     {
-        List<GetPeriodTimeReturn> list = new List<GetPeriodTimeReturn>();
+        List<GetPeriodTimeReturn> periodTimeReturns = new List<GetPeriodTimeReturn>();
         List<BillReportsDetailsListItem> listItems=new List<BillReportsDetailsListItem>();
         #region 账单详细
 

@@ -51,7 +51,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports {
                 b = null;
                 listBl = null;//门店
                 listPe = null;
-                list = null;
+                periodTimeReturns = null;
                 periodTimes = null;
                 listPrinterInfo = null;
                 listDTA = null;
