@@ -303,14 +303,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// <summary>
         /// 类别
         /// </summary>
-        /// <param name="list">添加类别的集合</param>
+        /// <param name="categories">添加类别的集合</param>
         /// <param name="OrderReportcategoryI">已点菜的类型的</param>
         /// <param name="ii"></param>
-        static void OrderReportcategoryListAdd(List<OrderReportcategoryClassList> list, OrderReportcategoryClassList OrderReportcategoryI, int ii)
+        static void OrderReportcategoryListAdd(List<OrderReportcategoryClassList> categories, OrderReportcategoryClassList OrderReportcategoryI, int ii)
         {
             // Departments are de-duplicated by fatherid: one entry per parent department, using
             // the first child category met.
-            if (list.Count == 0)//如果OrderReportcategoryList集合无数量
+            if (categories.Count == 0)//如果OrderReportcategoryList集合无数量
             {
                 OrderReportcategoryI.autooutlibrary = BasicsStaticInformationClass.reportcategoryLists[ii].autooutlibrary;
                 OrderReportcategoryI.brandid = BasicsStaticInformationClass.reportcategoryLists[ii].brandid;
@@ -323,14 +323,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 OrderReportcategoryI.packflag = BasicsStaticInformationClass.reportcategoryLists[ii].packflag;
                 OrderReportcategoryI.rcid = BasicsStaticInformationClass.reportcategoryLists[ii].rcid;
                 OrderReportcategoryI.rcname = BasicsStaticInformationClass.reportcategoryLists[ii].rcname;
-                list.Add(OrderReportcategoryI);
+                categories.Add(OrderReportcategoryI);
             }
             else
             {
                 int fatherAlreadyListed = 0;
-                for (int z = 1; z <= list.Count; z++) //循环OrderReportcategoryList集合
+                for (int z = 1; z <= categories.Count; z++) //循环OrderReportcategoryList集合
                 {
-                    if (BasicsStaticInformationClass.reportcategoryLists[ii].fatherid == list[z - 1].fatherid)//判断点菜对应的fatherid是否相同 相同则不再添加
+                    if (BasicsStaticInformationClass.reportcategoryLists[ii].fatherid == categories[z - 1].fatherid)//判断点菜对应的fatherid是否相同 相同则不再添加
                     {
                         fatherAlreadyListed = 1;
                         break;
@@ -350,7 +350,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     OrderReportcategoryI.packflag = BasicsStaticInformationClass.reportcategoryLists[ii].packflag;
                     OrderReportcategoryI.rcid = BasicsStaticInformationClass.reportcategoryLists[ii].rcid;
                     OrderReportcategoryI.rcname = BasicsStaticInformationClass.reportcategoryLists[ii].rcname;
-                    list.Add(OrderReportcategoryI);
+                    categories.Add(OrderReportcategoryI);
                 }
             }
         }

@@ -238,18 +238,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     }
                     if (placeOrderDishesListTmp.Count > 0 || dishesDicTmp.Count > 0)
                     {
-                        list = new List<Models.Requests.placeOrderClassList>();
+                        placeOrderDishes = new List<Models.Requests.placeOrderClassList>();
                         // Count increases found above are placed as extra lines for the same dish,
                         // with the difference as the count.
                         foreach (var dishesItem in dishesDicTmp)
                         {
                             placeOrderDishesListTmp.Add(dishesApiClass.setPkMenuByTableMenuListItemToMenuClass(dishesItem.Key, dishesItem.Value));
                         }
-                        placeOrderDishesList(placeOrderDishesListTmp, list, new List<Models.DishesModel.mkGroupsClass>(), false);
+                        placeOrderDishesList(placeOrderDishesListTmp, placeOrderDishes, new List<Models.DishesModel.mkGroupsClass>(), false);
                         placeOrderCls.tableNo = lblFtNo.Tag.ToString();
                         placeOrderCls.infokey = "pos";
                         placeOrderCls.computerip = Commons.Public.LocalIpV4HostIP;
-                        placeOrderCls.dishesList = list;
+                        placeOrderCls.dishesList = placeOrderDishes;
                         placeOrderCls.ptid = "0";
                         placeOrderCls.devicetype = 1;
                         placeOrderCls.usingtype = 1;

@@ -267,15 +267,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 placeOrderCls.wholenote = GetbatchremarkZhengAndTemp();
                 //批量备注正店（默认清空）
                 ClsBatchremarkZheng();
-                list = new List<placeOrderClassList>();
+                placeOrderDishes = new List<placeOrderClassList>();
                 List<mkGroupsClass> mkDishMaxCountVals = new List<mkGroupsClass>();
-                placeOrderDishesList(MenuClsListTmp, list, mkDishMaxCountVals);
+                placeOrderDishesList(MenuClsListTmp, placeOrderDishes, mkDishMaxCountVals);
 
                 placeOrderCls.tableNo = lblFtNo.Tag.ToString();
                 placeOrderCls.ptid = "0";
                 placeOrderCls.computerip = Public.LocalIpV4HostIP;
                 placeOrderCls.infokey = "pos";
-                placeOrderCls.dishesList = list;
+                placeOrderCls.dishesList = placeOrderDishes;
                 placeOrderCls.devicetype = 1;
                 placeOrderCls.usingtype = 1;
                 placeOrderCls.spellfooddetailedList = spellfooddetailedList;
@@ -372,7 +372,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             return wholenote;
         }
 
-        private void placeOrderDishesList(List<MenuClass> MenuClassListTmp, List<placeOrderClassList> list, List<mkGroupsClass> mkDishMaxCountVal, bool RemarkZhengBool = false)
+        private void placeOrderDishesList(List<MenuClass> MenuClassListTmp, List<placeOrderClassList> requestDishes, List<mkGroupsClass> mkDishMaxCountVal, bool RemarkZhengBool = false)
         {
             dishescClassI = null;
             for (int i = 0; i < MenuClassListTmp.Count; i++)
@@ -586,7 +586,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 dishescClassI.weighdnid = DishesTmp.weighdnid;
                 dishescClassI.weighdnname = DishesTmp.weighdnname;
                 dishescClassI.freememo = DishesTmp.freememo;
-                list.Add(dishescClassI);
+                requestDishes.Add(dishescClassI);
             }
         }
 

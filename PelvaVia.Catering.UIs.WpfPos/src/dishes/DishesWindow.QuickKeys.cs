@@ -715,7 +715,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             DishesCon = null;
             packageDetailDishesCls = null;
             placeOrderCls = null;
-            list = null;
+            placeOrderDishes = null;
             dishescClassI = null;
             popupKeyboards = null;
             focusedTextBox = null;

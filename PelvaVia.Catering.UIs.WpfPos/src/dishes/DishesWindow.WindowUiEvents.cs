@@ -148,7 +148,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     // The shared field list is rebuilt here and set to null once the request has
                     // been sent, so code that reads it later in the window must not expect it to
                     // still hold the preview items.
-                    list = new List<placeOrderClassList>();
+                    placeOrderDishes = new List<placeOrderClassList>();
                     List<MenuClass> dishesLists = new List<MenuClass>();
                     for (int i = 0; i < gdOrder.Children.Count; i++)
                     {
@@ -160,12 +160,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     }
 
                     // The true flag and the empty group list are passed as this call expects for a
-                    // preview. placeOrderDishesList fills list in place, which is then attached to
+                    // preview. placeOrderDishesList fills placeOrderDishes in place, which is then attached to
                     // the request.
-                    placeOrderDishesList(dishesLists, list, new List<mkGroupsClass>(), true);
+                    placeOrderDishesList(dishesLists, placeOrderDishes, new List<mkGroupsClass>(), true);
                     Pl.computerip = Public.LocalIpV4HostIP;
                     Pl.deviceno = "";
-                    Pl.dishesList = list;
+                    Pl.dishesList = placeOrderDishes;
                     // When no waiter has been picked, the logged-in operator's number is sent as
                     // the employee number.
                     if (WaiterName.Tag == null)
@@ -201,7 +201,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     PelvaVia.Catering.Models.Common.ApiModel ret = operateService.GetPreviewlistPrintService(Pl, true);
 
                     Pl = null;
-                    list = null;
+                    placeOrderDishes = null;
 
                     if (ret != null)
                     {

@@ -126,7 +126,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         PelvaVia.Catering.Models.Requests.placeOrderClass placeOrderCls;
         //套餐的点餐唯一标识
         string packagedetailed = Guid.NewGuid().ToString("N");
-        List<PelvaVia.Catering.Models.Requests.placeOrderClassList> list;
+        List<PelvaVia.Catering.Models.Requests.placeOrderClassList> placeOrderDishes;
         PelvaVia.Catering.Models.Requests.placeOrderClassList dishescClassI;
 
         List<PelvaVia.Catering.Models.Dishes> searchDishesInfoList = new List<Models.Dishes>();
