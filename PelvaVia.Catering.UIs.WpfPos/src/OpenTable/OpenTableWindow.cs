@@ -72,7 +72,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 
 		public delegate void delegateOpenTableWindow(List<employees> lstep);
 
-		private delegate void delegateLoadBuffetstandard(List<GetBuffetstandardClass> list, int pageIndex);
+		private delegate void delegateLoadBuffetstandard(List<GetBuffetstandardClass> standards, int pageIndex);
 		private delegate void delegateLoadRenqun(List<PelvaVia.Catering.Models.Returns.crowd> crowdTmp);
 
 		public OpenTableWindow(DeskClass deskClass, int usingType)
@@ -311,13 +311,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 		}
 
 		//加载餐标
-		private void LoadBuffetstandard(List<GetBuffetstandardClass> list, int pageIndex)
+		private void LoadBuffetstandard(List<GetBuffetstandardClass> standards, int pageIndex)
 		{
 			try
 			{
 				WpCanbiao.Children.Clear();
 				WpRenqun.Children.Clear();
-				int count = list.Count;
+				int count = standards.Count;
 				if (count > 3)
 				{
 					imgcanbiao.Visibility = System.Windows.Visibility.Visible;
@@ -337,7 +337,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 						break;
 					}
 					rad = new RadioButton();
-					rad.Tag = list[i + pageIndex * 3];
+					rad.Tag = standards[i + pageIndex * 3];
 					Style defaultStyleKey = (this.FindResource("rad_BuffetstandardIco")) as Style;
 					rad.Style = defaultStyleKey;
 					// Only the first button gets a left border, so that neighbouring buttons do
@@ -357,7 +357,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 					rad.Checked += new RoutedEventHandler(Rad_Checked);
 					rad.TouchDown += new EventHandler<System.Windows.Input.TouchEventArgs>(Rad_Checked);
 					GetBuffetstandardCls = new GetBuffetstandardClass();
-					GetBuffetstandardCls = list[i + pageIndex * 3];
+					GetBuffetstandardCls = standards[i + pageIndex * 3];
 					rad.DataContext = GetBuffetstandardCls;
 					WpCanbiao.Children.Add(rad);
 				}
@@ -432,12 +432,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 		}
 
 		//加载人群
-		private void LoadRenQun(List<PelvaVia.Catering.Models.Returns.crowd> list)
+		private void LoadRenQun(List<PelvaVia.Catering.Models.Returns.crowd> crowds)
 		{
 			try
 			{
 				WpRenqun.Children.Clear();
-				int count = list.Count;
+				int count = crowds.Count;
 				if (count > 3)
 				{
 					imgRenqun.Visibility = System.Windows.Visibility.Visible;
@@ -453,7 +453,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 				WpRenqun.Height = RQpageCount * 150;
 				for (int i = 0; i < count; i++)
 				{
-					CrowdCtl = new CrowdControl(list[i]);
+					CrowdCtl = new CrowdControl(crowds[i]);
 					Border bder = CrowdCtl.FindName("bder") as Border;
 					if (bder != null)
 					{

@@ -64,7 +64,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 BindData(apiReply.list);
             }
         }
-        private void BindData(List<OrderTagResponseModel> list)
+        private void BindData(List<OrderTagResponseModel> tags)
         {
             try
             {
@@ -72,23 +72,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 // Twenty grid cells (5 rows by 4 columns) hold only 19 tags, because the last cell
                 // is kept for the next-page image. For example, 45 tags give 45 / 19 = 2 with a
                 // remainder of 7, so there are 3 pages, and page 3 skips 38 tags and shows 7.
-                pageCount = list.Count % 19 == 0 ? list.Count / 19 : list.Count / 19 + 1;
-                list = list.Skip((pageIndex - 1) * 19).Take(19).ToList();
+                pageCount = tags.Count % 19 == 0 ? tags.Count / 19 : tags.Count / 19 + 1;
+                tags = tags.Skip((pageIndex - 1) * 19).Take(19).ToList();
                 for (int i = 0; i < 5; i++)
                 {
                     for (int k = 0; k < 4; k++)
                     {
                         // On the last page the list runs out partway through. Breaking leaves the
                         // rest of that row empty, and every later row breaks at once.
-                        if (i * 4 + k >= list.Count)
+                        if (i * 4 + k >= tags.Count)
                         {
                             break;
                         }
-                        var ControlButton = new ContentViewControl(133, 50, list[i * 4 + k].basesetting + "-" + list[i * 4 + k].explain, 18,"#333333");
+                        var ControlButton = new ContentViewControl(133, 50, tags[i * 4 + k].basesetting + "-" + tags[i * 4 + k].explain, 18,"#333333");
                         // The selection is matched by basesetting and explain rather than by
                         // reference, so a marked tag stays highlighted when it is drawn again
                         // after paging or searching.
-                        if (SelectValue != null && SelectValue.basesetting == list[i * 4 + k].basesetting && SelectValue.explain == list[i * 4 + k].explain)
+                        if (SelectValue != null && SelectValue.basesetting == tags[i * 4 + k].basesetting && SelectValue.explain == tags[i * 4 + k].explain)
                         {
                             _AppCode.Control.ContentViewControlService.CheckGreen(ControlButton);
                         }
@@ -96,7 +96,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                         {
                             _AppCode.Control.ContentViewControlService.UnCheck(ControlButton);
                         }
-                        ControlButton.Tag = list[i * 4 + k];
+                        ControlButton.Tag = tags[i * 4 + k];
                         ControlButton.MouseLeftButtonDown += Control_Click;
                         ControlButton.TouchDown += Control_Click;
                         ControlButton.Margin = new Thickness(10, 0, 0, 0);

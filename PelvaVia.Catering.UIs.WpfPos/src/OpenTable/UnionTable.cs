@@ -51,11 +51,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
         /// <summary>
         /// 加载营业场地
         /// </summary>
-        /// <param name="list">营业场地列表 businessloc</param>
+        /// <param name="locations">营业场地列表 businessloc</param>
         /// <param name="page_Index"> 页码</param>
-        private void LoadLoc(List<businessloc> list, int page_Index)
+        private void LoadLoc(List<businessloc> locations, int page_Index)
         {
-            int count = list.Count;
+            int count = locations.Count;
             // Four areas fit on a page. For example, 9 areas give 3 pages, and page index 2 shows
             // only list item 8.
             pageCountLoc = count % 4 == 0 ? count / 4 : count / 4 + 1;
@@ -103,8 +103,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                     break;
                 }
                 rad = new RadioButton();
-                rad.Content = list[i + page_Index * 4 - 1].blname;
-                rad.Tag = list[i + page_Index * 4 - 1].blid;
+                rad.Content = locations[i + page_Index * 4 - 1].blname;
+                rad.Tag = locations[i + page_Index * 4 - 1].blid;
                 rad.Style = (Style)this.FindResource("rad_unionLoc");
                 rad.Checked += this.RadLoc_Checked;
                 rad.TouchDown += this.RadLoc_Checked;

@@ -348,12 +348,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
         }
         private delegate void delegateLoadRenqun(List<buffetpeoplesqueryClass> buffetpeoplesCls);
-        private void LoadRenQun(List<buffetpeoplesqueryClass> list)
+        private void LoadRenQun(List<buffetpeoplesqueryClass> crowds)
         {
             try
             {
                 WpRenqun.Children.Clear();
-                int count = list.Count;
+                int count = crowds.Count;
                 if (count > 3)
                 {
                     imgRenqun.Visibility = Visibility.Visible;
@@ -369,7 +369,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 WpRenqun.Height = RQpageCount * 150;
                 for (int i = 0; i < count; i++)
                 {
-                    CrowdEditCtl = new CrowdEditControl(list[i]);
+                    CrowdEditCtl = new CrowdEditControl(crowds[i]);
                     Border grd1 = CrowdEditCtl.FindName("bder") as Border;
                     if (grd1 != null)
                     {
@@ -2190,15 +2190,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             imgcanbiao.Source = new BitmapImage(urieBack);
         }
 
-        private delegate void delegateLoadBuffetstandard(List<GetBuffetstandardClass> list, int pageIndex);
-        private void LoadBuffetstandard(List<GetBuffetstandardClass> list, int pageIndex)
+        private delegate void delegateLoadBuffetstandard(List<GetBuffetstandardClass> standards, int pageIndex);
+        private void LoadBuffetstandard(List<GetBuffetstandardClass> standards, int pageIndex)
         {
             try
             {
                 bool currentPackageShown = false;
                 WpCanbiao.Children.Clear();
                 WpRenqun.Children.Clear();
-                int count = list.Count;
+                int count = standards.Count;
                 if (count > 3)
                 {
                     imgcanbiao.Visibility = Visibility.Visible;
@@ -2217,7 +2217,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         break;
                     }
                     rad = new RadioButton();
-                    rad.Tag = list[i + pageIndex * 3];
+                    rad.Tag = standards[i + pageIndex * 3];
                     rad.Style = (Style)FindResource("rad_BuffetstandardIco");
                     if (i == 0)
                     {
@@ -2235,7 +2235,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     rad.Checked += new RoutedEventHandler(Rad_Checked);
                     rad.TouchDown += new EventHandler<TouchEventArgs>(Rad_Checked);
                     GetBuffetstandardClass getBuffetstandardCls = new GetBuffetstandardClass();
-                    getBuffetstandardCls = list[i + pageIndex * 3];
+                    getBuffetstandardCls = standards[i + pageIndex * 3];
                     rad.DataContext = getBuffetstandardCls;
                     // The table's current package is preselected and becomes GetBuffetstandardCls,
                     // which queding_Click compares with mealmarkid.
