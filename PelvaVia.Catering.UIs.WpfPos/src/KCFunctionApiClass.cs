@@ -24,11 +24,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
          /// <param name="checkOutPreviewCls"></param>
          /// <param name="msg"></param>
          /// <param name="code"></param>
-         /// <param name="list"></param>
+         /// <param name="tableMenus"></param>
          /// <returns></returns>
-        public static bool ApicheckOutPreview(checkOutPreviewClass checkOutPreviewCls, out string msg, out string code, out List<getMenuByTableModel> list, out List<getGqlist> GqListOut, bool isBlock = true)
+        public static bool ApicheckOutPreview(checkOutPreviewClass checkOutPreviewCls, out string msg, out string code, out List<getMenuByTableModel> tableMenus, out List<getGqlist> GqListOut, bool isBlock = true)
         {
-            list = new List<getMenuByTableModel>();
+            tableMenus = new List<getMenuByTableModel>();
             msg = "";
             code = "";
             GqListOut = new List<getGqlist>();
@@ -43,7 +43,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             {
                 msg = modelReturn.msg;
                 code = modelReturn.code;
-                list = modelReturn.list;
+                tableMenus = modelReturn.list;
                 GqListOut = modelReturn.gqlist;
             }
             if (code == "0")

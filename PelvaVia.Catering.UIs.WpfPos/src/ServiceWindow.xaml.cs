@@ -1895,8 +1895,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// <summary>
         /// 发送已读打印任期到服务器
         /// </summary>
-        /// <param name="list"></param>
-        private void SendPrinterID(List<getExceptionalPrintersClass> list, bool isBlock = true)
+        /// <param name="printers"></param>
+        private void SendPrinterID(List<getExceptionalPrintersClass> printers, bool isBlock = true)
         {
             string msg = "";
             string code = "";
@@ -1905,10 +1905,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
             try
             {
 
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < printers.Count; i++)
                 {
-                    sb.Append(list[i].printerinfoid);
-                    if (i + 1 < list.Count)
+                    sb.Append(printers[i].printerinfoid);
+                    if (i + 1 < printers.Count)
                     {
                         sb.Append(",");
                     }

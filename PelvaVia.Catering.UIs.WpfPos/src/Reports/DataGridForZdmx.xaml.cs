@@ -40,23 +40,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// <summary>
         /// 构造函数，初始化控件数据实体
         /// </summary>
-        /// <param name="list">账单明细集合</param>
-        public DataGridForZdmx(List<BillReportsDetailsListItem> list)
+        /// <param name="details">账单明细集合</param>
+        public DataGridForZdmx(List<BillReportsDetailsListItem> details)
         {
             InitializeComponent();
             // This copy of the list is not read again here; LoadData works on the argument.
-            items = list;
-            LoadData(list);
+            items = details;
+            LoadData(details);
         }
 
-        public void LoadData(List<BillReportsDetailsListItem> list)
+        public void LoadData(List<BillReportsDetailsListItem> details)
         {
             SpZdmx.Children.Clear();
             // count advances once per list entry, including entries that draw no row of their own.
             // Colours alternate by list position, not by visible row. The first entry is white
             // (#ffffff), the second #f8f8f8.
             int count = 1;
-            foreach (var item in list)
+            foreach (var item in details)
             {
                 if (count % 2 == 0)
                 {
@@ -300,7 +300,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         SpZdmx.Children.Add(z);
 
                         //遍历item 被套餐引用的项 增加到 LIST
-                        foreach (var singleModel in list.FindAll(o => o.packagezfflag != 0 && o.packageitemid == item.billdetailedid).ToList())
+                        foreach (var singleModel in details.FindAll(o => o.packagezfflag != 0 && o.packageitemid == item.billdetailedid).ToList())
                         {
                             //套餐标识1-主项,2-子项;	
                             ///添加         

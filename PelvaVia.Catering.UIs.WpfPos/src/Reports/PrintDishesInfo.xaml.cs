@@ -27,13 +27,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// <summary>
         /// 初始化
         /// </summary>
-        /// <param name="list">菜品集合</param>
+        /// <param name="dishesData">菜品集合</param>
         /// <param name="tableno">桌号</param>
-        public PrintDishesInfo(reprintingClass model, List<DishesData> list,string tableno,string documentType)
+        public PrintDishesInfo(reprintingClass model, List<DishesData> dishesData,string tableno,string documentType)
         {
             InitializeComponent();
             this.reprintingclass = model;
-            dlist = list;
+            dlist = dishesData;
             LoadVegetable(dlist, tableno, documentType);
         }
         

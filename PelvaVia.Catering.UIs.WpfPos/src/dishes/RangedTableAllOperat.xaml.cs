@@ -62,7 +62,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// </summary>
         private string tableno;
 
-        public RangedTableAllOperat(List<getMenuByTableMenuListItem> list, string tableno)
+        public RangedTableAllOperat(List<getMenuByTableMenuListItem> orders, string tableno)
         {
             InitializeComponent();
             // The window has no frame and cannot be resized. It spans the full primary screen
@@ -77,18 +77,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             // The input order is kept in all three lists. The return offsetting in
             // gdAlreadyOrderCount only looks backwards, so a return must come after the line it
             // cancels.
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < orders.Count; i++)
             {
                 // isCheckout 0 means unsettled; any other value is treated as settled.
-                if (list[i].isCheckout == 0)
+                if (orders[i].isCheckout == 0)
                 {
-                    listWjOrders.Add(list[i]);
+                    listWjOrders.Add(orders[i]);
                 }
                 else
                 {
-                    listYjOrders.Add(list[i]);
+                    listYjOrders.Add(orders[i]);
                 }
-                listAllOrders.Add(list[i]);
+                listAllOrders.Add(orders[i]);
             }
             // The bottom label always shows the total over every line, while lblYOrWj shows only
             // the group currently listed.

@@ -153,18 +153,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
         /// Builds one numbered panel per top-up. With 3 records the numbers are "01", "02", "03".
         /// Every panel except the last gets a bottom divider line.
         /// </summary>
-        private void LoadChargeList(List<MemChargeReturns> list)
+        private void LoadChargeList(List<MemChargeReturns> charges)
         {
             try
             {
                 sp_chargeList.Children.Clear();
                 sp_chargeList.VerticalAlignment = System.Windows.VerticalAlignment.Top;
                 sp_chargeList.Margin = new Thickness(0, 25, 0, 0);
-                int count = list.Count;
+                int count = charges.Count;
                 for (int i = 0; i < count; i++) 
                 {
                     string s = (i + 1).ToString().PadLeft(2, '0');
-                    mcp = new MemChargePannel(s, list[i]);
+                    mcp = new MemChargePannel(s, charges[i]);
                     mcp.CancelClick += mcp_CancelClick;
                     if (i + 1 < count)
                     {

@@ -278,7 +278,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
         /// <param name="msg">返回消息<param>
         /// <param name="code">返回码<param>
         /// <returns> <returns>
-        public static void EmployeeList(out List<EmployeeListReturns> list, out string code, out string msg,int isstorecard=0)
+        public static void EmployeeList(out List<EmployeeListReturns> employees, out string code, out string msg,int isstorecard=0)
         {
             try
             {
@@ -289,23 +289,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 {
                     if (listModel.code == "0")
                     {
-                        list = listModel.list.res;
+                        employees = listModel.list.res;
                     }
                     else
                     {
-                        list = null;
+                        employees = null;
                     }
                 }
                 else
                 {
-                    list = null;
+                    employees = null;
                 }
             }
             catch (Exception)
             {
                 msg = Application.Current.TryFindResource("str_CRMInterfaceIsNotResponding").ToString();
                 code = "44444";
-                list = null;
+                employees = null;
             }
         }
     }
