@@ -742,11 +742,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 }
                 // Sub-categories are added grouped by checked top box, in panel order, then in
                 // category-list order. A top with no children adds nothing.
-                foreach (int dt in rc)//dt是dishestypeno
+                foreach (int dishesTypeNo in rc)
                 {
                     foreach (reportcategory item in listCaiLei)
                     {
-                        if (item.fatherid == dt)//20151211 原来是item1.fatherno==dt
+                        if (item.fatherid == dishesTypeNo)//20151211 原来是item1.fatherno==dishesTypeNo
                         {
                             CheckBox cb = new CheckBox();
                             cb.Content = item.rcname;
@@ -871,11 +871,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         }
                     }
                 }
-                foreach (int dt in rc)//dt是dishestypeno
+                foreach (int dishesTypeNo in rc)
                 {
                     foreach (reportcategory item in listCaiLei)
                     {
-                        if (item.fatherid == dt)//20151211 原来是item1.fatherno==dt
+                        if (item.fatherid == dishesTypeNo)//20151211 原来是item1.fatherno==dishesTypeNo
                         {
                             CheckBox cb = new CheckBox();
                             cb.Content = item.rcname;
