@@ -1004,13 +1004,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
         /// LanguageType 0 builds the default service-mode picker and 1 builds the language picker.
         /// The picker shows three entries per 180-unit page.
         /// </summary>
-        private void setLanguageWindow(int LanguageType, List<GetLanguageInfo> list)
+        private void setLanguageWindow(int LanguageType, List<GetLanguageInfo> choices)
         {
             gdLanguageOrFullKey();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < choices.Count; i++)
             {
-                LanguageControl ctl = new LanguageControl(list[i].langname, true, false);
-                ctl.Tag = list[i];
+                LanguageControl ctl = new LanguageControl(choices[i].langname, true, false);
+                ctl.Tag = choices[i];
                 if (LanguageType == 0)
                 {
                     ctl.MouseLeftButtonDown += new MouseButtonEventHandler(this.Defaultformat_MouseLeftButtonUp);
