@@ -792,7 +792,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         else
                         {
                             MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK);
-                            msgBox.Owner = (Window)this;
+                            msgBox.Owner = this;
                             msgBox.ShowInTaskbar = false;
                             msgBox.ShowDialog();
                             return "";

@@ -225,7 +225,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
             {
                 ShareTableStatusRequest stsRequest = new ShareTableStatusRequest();
                 stsRequest.computerip = Public.LocalIpV4HostIP;
-                stsRequest.type = (string)"BT";
+                stsRequest.type = "BT";
                 // The request asks for type "BT" tables at this machine's IP. On any exception the
                 // method returns null, and LoadTables then leaves the table grid empty.
                 return new TableService().GetTableStatus<TableStatusReturnClass>(stsRequest,true);

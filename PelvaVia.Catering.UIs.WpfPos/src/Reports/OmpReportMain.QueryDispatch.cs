@@ -31,7 +31,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             {
                 if (rb_alreadyBill_zdcx.IsChecked == false && rb_history_zdcx.IsChecked == false && rb_notBill_zdcx.IsChecked == false)
                 {
-                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthebilltypetobequeried").ToString())).show();
+                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthebilltypetobequeried").ToString()).show();
                     if (e != null) e.Handled = true;
                     return;
                 }
@@ -139,7 +139,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             {
                 if (rb_todayYyrb.IsChecked == false && rb_historyYyrb.IsChecked == false)
                 {
-                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
+                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
                     if (e != null) e.Handled = true;
                     return;
                 }
@@ -220,7 +220,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
                 if (rb_Yj.IsChecked == false && rb_Wj.IsChecked == false)
                 {
-                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetypetobequeried").ToString())).show();
+                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetypetobequeried").ToString()).show();
                     if (e != null) e.Handled = true;
                     return;
                 }
@@ -414,7 +414,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
                 if (rb_todayTcmx.IsChecked == false && rb_historyTcmx.IsChecked == false)
                 {
-                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
+                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
                     if (e != null) e.Handled = true;
                     return;
                 }
@@ -475,7 +475,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
                 if (rb_todayZcmx.IsChecked == false && rb_historyZcmx.IsChecked == false)
                 {
-                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
+                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
                     if (e != null) e.Handled = true;
                     return;
                 }
@@ -522,7 +522,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             {
                 if (rb_todayRecord.IsChecked == false && rb_AllRecord.IsChecked == false)
                 {
-                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
+                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
                     if (e != null) e.Handled = true;
                     return;
                 }
@@ -568,7 +568,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             {
                 if (rb_todayChange.IsChecked == false && rb_AllChange.IsChecked == false)
                 {
-                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString())).show();
+                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, Application.Current.TryFindResource("str_Pleaseselectthetimetobequeried").ToString()).show();
                     if (e != null) e.Handled = true;
                     return;
                 }
@@ -647,7 +647,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 // without prompting for authorization.
                 if (GetSearchTime(rplr) == false)
                 {
-                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, (string)(Application.Current.TryFindResource("str_SearchTime").ToString())).show();
+                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(gd_desc, Application.Current.TryFindResource("str_SearchTime").ToString()).show();
                     return;
                 }
 

@@ -291,7 +291,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 {
                     string msgcaption = Application.Current.TryFindResource("str_Systemnote").ToString();
                     MsgBox msgbox = new MsgBox(msgcaption, msg, MsgBoxButton.OK, MsgBoxImage.Error);
-                    msgbox.Owner = (Window)this;
+                    msgbox.Owner = this;
                     msgbox.ShowInTaskbar = false;
                     msgbox.ShowDialog();                
                     return false;

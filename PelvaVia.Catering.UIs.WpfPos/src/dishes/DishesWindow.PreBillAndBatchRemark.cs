@@ -257,7 +257,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             }
                         }
                     }
-                    if ((bool)new UnionTabelMsg(1, tablenames) { Owner = (Window)this, ShowInTaskbar = false }.ShowDialog())
+                    if ((bool)new UnionTabelMsg(1, tablenames) { Owner = this, ShowInTaskbar = false }.ShowDialog())
                     {
                         // When GetWinType fails or is cancelled, the service-type flags it set are
                         // cleared here. Those fields are only ever set to true inside GetWinType,
@@ -296,7 +296,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         {
                             MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK, MsgBoxImage.None)
                             {
-                                Owner = (Window)this,
+                                Owner = this,
                                 ShowInTaskbar = false
                             };
                             msgBox.ShowDialog();
@@ -363,7 +363,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         {
                             MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), Application.Current.TryFindResource("str_Somedishesarenotweighed").ToString(), MsgBoxButton.OK, MsgBoxImage.None)
                             {
-                                Owner = (Window)this,
+                                Owner = this,
                                 ShowInTaskbar = false
                             };
                             // When the message box is confirmed, the unweighed dish is opened
@@ -402,7 +402,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             {
                                 MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), string.Format(Application.Current.TryFindResource("str_0Thepriceofthedishis0yuanPleaseconfirmprecheckout").ToString(), me.dishesname), MsgBoxButton.OkAndCancel, MsgBoxImage.None)
                                 {
-                                    Owner = (Window)this,
+                                    Owner = this,
                                     ShowInTaskbar = false
                                 };
                                 msgBox.ShowDialog();
@@ -427,7 +427,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     {
                         MsgBox msgBox = new MsgBox(Application.Current.TryFindResource("str_Deskmessage").ToString(), tableMessage, MsgBoxButton.OK, MsgBoxImage.None)
                         {
-                            Owner = (Window)this,
+                            Owner = this,
                             ShowInTaskbar = false
                         };
                         msgBox.ShowDialog();
@@ -769,7 +769,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     }
                 }
 
-                BatchRemark batchRemark = new BatchRemark(odk, true, true) { Owner = (Window)this, ShowInTaskbar = false, Background = { Opacity = 0.7 } };
+                BatchRemark batchRemark = new BatchRemark(odk, true, true) { Owner = this, ShowInTaskbar = false, Background = { Opacity = 0.7 } };
                 return (bool)batchRemark.ShowDialog();
             }
             catch (Exception ex)
@@ -864,7 +864,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 int returnCode = 0;
                 TableOperation operation = new TableOperation(tableno, tablename, deskclass, checkCount, isOpenDeposit, depositType, depositAmount, depositStatus, deposit_amount, out returnCode)
                 {
-                    Owner = (Window)this,
+                    Owner = this,
                     ShowInTaskbar = false,
                     Background = { Opacity = 0.7 }
                 };
