@@ -63,8 +63,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     WPUnits.Children.Clear();
                     for (int i = 0; i < DishesCls.dishesdns.Count; i++)
                     {
-                        CaseRadio DishesUnit = null;
-                        DishesUnit = new CaseRadio();
+                        CaseRadio DishesUnit = new CaseRadio();
                         DishesUnit.LoadCase4(DishesCls.dishesdns[i].dnname, DishesCls.dishesdns[i].price.ToString("F2"), DishesCls.dishesdns[i].guqingflag);
                         DishesUnit.MouseLeftButtonDown += new MouseButtonEventHandler(this.caseRadio_MouseDown);
                         DishesUnit.TouchDown += new EventHandler<TouchEventArgs>(this.caseRadio_MouseDown);
@@ -325,9 +324,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
                 // The result is true only when the lift is confirmed. Any exception counts as not
                 // confirmed.
-                bool result = GuQingRelieveWin.ShowDialog().Value;
-
-                return result;
+                return GuQingRelieveWin.ShowDialog().Value;
             }
             catch (Exception)
             {

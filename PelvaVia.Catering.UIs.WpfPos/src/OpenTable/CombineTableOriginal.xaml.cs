@@ -244,9 +244,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 tableRequest.computerip = Public.LocalIpV4HostIP;
                 tableRequest.type = "BT";
                 TableService tableService = new TableService();
-                var model = tableService.GetTableStatus<TableStatusReturnClass>(tableRequest, true);
-
-                return model;
+                return tableService.GetTableStatus<TableStatusReturnClass>(tableRequest, true);
             }
             catch
             {
