@@ -1518,8 +1518,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 								{
 									break;
 								}
-								CaseRadio ButtonPlate = null;
-								ButtonPlate = new CaseRadio();
+								CaseRadio ButtonPlate = new CaseRadio();
 								ButtonPlate.LoadCase2(userinfos[i * 4 + j + pageIndexUser * 19].epno, bSubstringClass.bSubstring(userinfos[i * 4 + j + pageIndexUser * 19].epname, 0, 8));
 								raddn = new RadioButton();
 								raddn.Content = ButtonPlate;

@@ -79,8 +79,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 lblUnit.Visibility = Visibility.Visible;
                 for (int i = 0; i < dishesClass.dishesdns.Count; i++)
                 {
-                    CaseRadio dishesUnitCs = null;
-                    dishesUnitCs = new CaseRadio();
+                    CaseRadio dishesUnitCs = new CaseRadio();
                     if (ChineseOrFastFood == 0)
                     {
                         // Mode 0 shows price and mode 1 shows pricea, both with two decimals (12.5

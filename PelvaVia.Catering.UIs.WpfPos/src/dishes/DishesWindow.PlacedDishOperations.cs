@@ -219,8 +219,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 // matched, dishesclass is left as it was before.
                                 if (OpenDishesPackageDetail(DishesCon.dishesclass, 0, 0, 0d, 1, 0))
                                 {
-                                    double PackPrice = 0;
-                                    PackPrice = DishesCon.dishesclass.dishesdns[0].price;
+                                    double PackPrice = DishesCon.dishesclass.dishesdns[0].price;
                                     PackDishesAddDetail(PackPrice, 1, false, null);
                                     if (!refreshDishesWindow(0))
                                     {
@@ -405,8 +404,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 int packageFuCanC = setRequestsClass.tableInfoList[0].orderDishesList.Where(o => o.packageitemid == alreadyOrderCon.menuclass.billdetailedid && o.packagezfflag == 2).Count();//组合套餐下的组合子菜数量
                 if (alreadyOrderCon.menuclass.packageFlag == 1 && packageFuCanC == 0)
                 {
-                    List<getMenuByTableMenuListItem> packageFuCan = new List<getMenuByTableMenuListItem>();
-                    packageFuCan = setRequestsClass.tableInfoList[0].orderDishesList.Where(o => o.packageitemid == alreadyOrderCon.menuclass.billdetailedid && o.packagezfflag == 1).ToList();
+                    List<getMenuByTableMenuListItem> packageFuCan = setRequestsClass.tableInfoList[0].orderDishesList.Where(o => o.packageitemid == alreadyOrderCon.menuclass.billdetailedid && o.packagezfflag == 1).ToList();
                     getDishesPackReturnsList.getDishesPackReturnList = new List<MenuClass>();
                     getDishesPackReturnsList.packageCount = DishesOperationRemarkFromcls.DishesOperationremarkbackAllCountFlag;
                     for (int j = 0; j < packageFuCan.Count; j++)
@@ -492,8 +490,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 backDishes.count = DishesOperationRemarkFromcls.DishesOperationremarkbackAllCountFlag;
                 backDishes.remark = DishesOperationRemarkFromcls.DishesOperationremarkback;
                 backDishes.billdetailedid = DishesCon.dishesclass.packageitemid;
-                double PackPrice = 0;
-                PackPrice = DishesCon.dishesclass.dishesdns[0].price;
+                double PackPrice = DishesCon.dishesclass.dishesdns[0].price;
                 PackDishesAddDetail(PackPrice, 1, true, backDishes);
             }
             catch (Exception ex)

@@ -2234,8 +2234,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     }
                     rad.Checked += new RoutedEventHandler(Rad_Checked);
                     rad.TouchDown += new EventHandler<TouchEventArgs>(Rad_Checked);
-                    GetBuffetstandardClass getBuffetstandardCls = new GetBuffetstandardClass();
-                    getBuffetstandardCls = standards[i + pageIndex * 3];
+                    GetBuffetstandardClass getBuffetstandardCls = standards[i + pageIndex * 3];
                     rad.DataContext = getBuffetstandardCls;
                     // The table's current package is preselected and becomes GetBuffetstandardCls,
                     // which queding_Click compares with mealmarkid.
