@@ -1416,8 +1416,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 			else
 			{
 				//检查快速点单的检查出纳预览信息
-				checkOutPreviewClass StaticcheckOutPreviewClsTmp = new checkOutPreviewClass();
-				StaticcheckOutPreviewClsTmp = dishesApiClass.StaticcheckOutPreviewCls;
+				checkOutPreviewClass StaticcheckOutPreviewClsTmp = dishesApiClass.StaticcheckOutPreviewCls;
 				StaticcheckOutPreviewClsTmp.couponsused = cpqno;
 				StaticcheckOutPreviewClsTmp.memberpricetype = memberpricetype;
 				StaticcheckOutPreviewClsTmp.reservebalance = mcsp.FirstCardUserBalance;

@@ -915,8 +915,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             bool check = false;//是否不允许充值
             bool isNoChargeGrade = false;
             string msg, msgUser, code, codeUser;
-            string txtmemCode = "";
-            txtmemCode = TxtCardNo.Text.ToString();
+            string txtmemCode = TxtCardNo.Text.ToString();
             if (ValidateUtil.IsVipNO(txtmemCode))
             {
                 listMemberGrade = MemberCommon.GradeRule(out msg, out code, out isNoChargeGrade, true, Public.OpenSshStoreCard);

@@ -390,8 +390,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             memgradelist = MemberCommon.GradeRule(out msg, out code, out gradeV, true);  //gradeV为false时 为禁用会员等级功能
             if (gradeV == true)
             {
-                string no = "";
-                no = txtMemberNo.Text.ToString().Trim();
+                string no = txtMemberNo.Text.ToString().Trim();
                 userList = MemberCommon.UserAccount(no, out msg, out code, true);
                 if (code.Equals("0"))
                 {
@@ -885,8 +884,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             {
                 userEdit.birth = birth;
             }
-            WeiLiveModel weiLiveModel = null;
-            weiLiveModel = employeeService.GetUserEdit(userEdit);
+            WeiLiveModel weiLiveModel = employeeService.GetUserEdit(userEdit);
 
             msg = "";
             code = "";
