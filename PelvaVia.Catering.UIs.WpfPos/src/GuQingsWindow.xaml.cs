@@ -587,8 +587,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 grdDishesDp.Children.Clear();
                 
                 DishesDpControl ctrDishesDp = null;
-                int iCount = 0;
-                iCount = JsonModellist.Count;
+                int iCount = JsonModellist.Count;
 
                 if (iCount > 0)
                 {
@@ -737,8 +736,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 grdDishesTp.Children.Clear();
                 
                 DishesDpControl ctrDishesTp = null;
-                int iCount = 0;
-                iCount = JsonModellist.Count;
+                int iCount = JsonModellist.Count;
 
                 if (iCount > 0)
                 {

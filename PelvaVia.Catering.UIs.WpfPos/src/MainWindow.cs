@@ -401,8 +401,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     for (int i = 0; i < locs.Length; i++)
                     {
                         string lociStr = locs[i];
-                        businessloc loci = new businessloc();
-                        loci = BasicsStaticInformationClass.businesslocList.Where(o => o.blid == int.Parse(lociStr)).FirstOrDefault();
+                        businessloc loci = BasicsStaticInformationClass.businesslocList.Where(o => o.blid == int.Parse(lociStr)).FirstOrDefault();
                         if (loci != null)
                         {
                             GetLocSelectList.Add(loci);

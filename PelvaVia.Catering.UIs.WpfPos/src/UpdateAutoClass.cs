@@ -125,8 +125,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
             if (model.upgradeInfo != null)
             {
-                AppUpdateInfo info = new AppUpdateInfo();
-                info = (AppUpdateInfo)model.upgradeInfo.Clone();
+                AppUpdateInfo info = (AppUpdateInfo)model.upgradeInfo.Clone();
                 string path = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\');
                 if (path.LastIndexOf('\\') > -1)
                 {
@@ -218,8 +217,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// <param name="IsUpgradeApi"></param>
        private static void PosOrPrintsOrTerminalUpdateExe(AppUpdateInfo info,int apiflag,int IsUpgradeApi)
         {
-            string updateMsg = "";
-            updateMsg = ToJson(info);
+            string updateMsg = ToJson(info);
             string path = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\');
             if (path.LastIndexOf('\\') > -1)
             {

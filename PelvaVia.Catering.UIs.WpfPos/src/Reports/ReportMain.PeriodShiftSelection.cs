@@ -370,8 +370,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 cb.TouchDown += cb_cpxsPractice_TouchDown;
                 this.wp_Practice.Children.Add(cb); ;
 
-                List<DishPractice> practices = new List<DishPractice>();
-                practices = BasicsStaticInformationClass.GetPracticeForPosReport();
+                List<DishPractice> practices = BasicsStaticInformationClass.GetPracticeForPosReport();
                 if (practices != null && practices.Count > 0)
                 {
                     for (int i = 0; i < practices.Count; i++)

@@ -315,8 +315,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 				dishesListYRow = 0;
 				for (int i = 0; i < count; i++)
 				{
-					setwaimaiorderReturnsClass setwaimaiorderReturnsClass = new setwaimaiorderReturnsClass();
-					setwaimaiorderReturnsClass = JsonModellist[i];
+					setwaimaiorderReturnsClass setwaimaiorderReturnsClass = JsonModellist[i];
 					NewTakeOutFoodList.RowDefinitions.Add(new RowDefinition());
 					NewTakeOutFoodlistCtl = new NewTakeOutFoodlistControl(setwaimaiorderReturnsClass);
 					NewTakeOutFoodlistCtl.MouseLeftButtonDown += NewTakeOutFoodlistCtl_MouseDown;
@@ -825,8 +824,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 			List<setwaimaiorderitemsReturnsClass> sortedItems = OrderByDishList(newTakeOutFoodlistControl.setwaimaiorderReturnsCls.items.OrderBy((setwaimaiorderitemsReturnsClass t) => t.packid).ToList());
 			for (int i = 0; i < sortedItems.Count; i++)
 			{
-				setwaimaiorderitemsReturnsClass setwaimaiorderitemsReturnsClass = new setwaimaiorderitemsReturnsClass();
-				setwaimaiorderitemsReturnsClass = sortedItems[i];
+				setwaimaiorderitemsReturnsClass setwaimaiorderitemsReturnsClass = sortedItems[i];
 				// Fee lines are set aside and appended after all dishes, so they always render
 				// last.
 				if (setwaimaiorderitemsReturnsClass.itemname.Equals("外送费") || setwaimaiorderitemsReturnsClass.itemname.Equals("配送费") || setwaimaiorderitemsReturnsClass.itemname.Equals("餐盒费") || setwaimaiorderitemsReturnsClass.itemname.Equals("胶袋费") || setwaimaiorderitemsReturnsClass.itemname.Equals("节日服务费"))
@@ -913,8 +911,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 				txtBSumAmount.Text = totalAmount.ToString("F2");
 				foreach (setwaimaiorderReturnsClass item in pageOrders)
 				{
-					setwaimaiorderReturnsClass setwaimaiorderReturnsClass = new setwaimaiorderReturnsClass();
-					setwaimaiorderReturnsClass = item;
+					setwaimaiorderReturnsClass setwaimaiorderReturnsClass = item;
 					TakeOutFoodlistRecordCtl = new TakeOutFoodlistRecordCtl(setwaimaiorderReturnsClass);
 					// Each record control fills the list area's current height, because it is the
 					// only item on the page.
@@ -1070,10 +1067,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
 					getfromWindowFlagClass.ECOErrNum = 0;
 					if (takeoutfoodbillModel.list != null && takeoutfoodbillModel.list.Count > 0)
 					{
-						string riderName = "";
-						riderName = takeoutfoodbillModel.list[0].riderinformationname;
-						string riderTel = "";
-						riderTel = takeoutfoodbillModel.list[0].riderinformationtel;
+						string riderName = takeoutfoodbillModel.list[0].riderinformationname;
+						string riderTel = takeoutfoodbillModel.list[0].riderinformationtel;
 						Label label = takeOutFoodlistRecordCtl.FindName("LblriderInformation") as Label;
 						TextBlock textBlock = takeOutFoodlistRecordCtl.FindName("riderinformationname") as TextBlock;
 						if (textBlock != null)

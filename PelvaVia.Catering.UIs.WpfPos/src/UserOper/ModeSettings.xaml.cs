@@ -1576,8 +1576,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
             {
                 for (int i = 0; i < WPLoc.Children.Count; i++)
                 {
-                    CheckBox choosebox = new CheckBox();
-                    choosebox = WPLoc.Children[i] as CheckBox;
+                    CheckBox choosebox = WPLoc.Children[i] as CheckBox;
                     if (choosebox != null)
                     {
                         if (i == 0)
@@ -1655,8 +1654,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.UserOper
         {
             for (int i = 0; i < WPLoc.Children.Count; i++)
             {
-                CheckBox ctr = new CheckBox();
-                ctr = WPLoc.Children[i] as CheckBox;
+                CheckBox ctr = WPLoc.Children[i] as CheckBox;
                 if (ctr != null)
                 {
                     ctr.IsChecked = boolflag;
