@@ -576,8 +576,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 }
             }
 
-            var list2 = new List<BusinessIncomeBean1>();
-            list2 = listBusiness[0].list2;//折扣优惠汇总
+            var list2 = listBusiness[0].list2;//折扣优惠汇总
             if (list2 != null && list2.Count > 0)
             {
                 double d1 = 0;
@@ -608,8 +607,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 }
             }
 
-            var list3 = new List<BusinessIncomeBean1>();
-            list3 = listBusiness[0].list3;//实收账款汇总
+            var list3 = listBusiness[0].list3;//实收账款汇总
             if (list3 != null && list3.Count > 0)
             {
                 double d1 = 0;
@@ -716,8 +714,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     }
                 }
             }            
-            var list4 = new List<BusinessIncomeBean2>();
-            list4 = listBusiness[0].list4;//店铺运营指标
+            var list4 = listBusiness[0].list4;//店铺运营指标
             if (list4 != null && list4.Count > 0)
             {
                 foreach (var item in list4)
