@@ -564,9 +564,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 // row becomes 33.34. With a single row nothing is adjusted.
                 if (list1b.Count > 1)
                 {
-                    var b = 100 - d2;
-                    var a = list1b[list1b.Count - 1].percent;
-                    list1b[list1b.Count - 1].percent = Convert.ToDouble((b + a).ToString("f2"));
+                    var shortfall = 100 - d2;
+                    var lastPercent = list1b[list1b.Count - 1].percent;
+                    list1b[list1b.Count - 1].percent = Convert.ToDouble((shortfall + lastPercent).ToString("f2"));
                 }
                 // The summary row is added only when the shares sum to more than 0. Its percentage
                 // is fixed at 100, whatever the rows actually sum to.
@@ -597,9 +597,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 d2 = Convert.ToDouble(d2.ToString("f2"));
                 if (list2b.Count > 1)
                 {
-                    var b = 100 - d2;
-                    var a = list2b[list2b.Count - 1].percent;
-                    list2b[list2b.Count - 1].percent = Convert.ToDouble((b + a).ToString("f2"));
+                    var shortfall = 100 - d2;
+                    var lastPercent = list2b[list2b.Count - 1].percent;
+                    list2b[list2b.Count - 1].percent = Convert.ToDouble((shortfall + lastPercent).ToString("f2"));
                 }
                 if (d2 > 0)
                 {
@@ -628,11 +628,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 d2 = Convert.ToDouble(d2.ToString("f2"));
                 if (list3b.Count > 1)
                 {
-                    var b = 100 - d2;
-                    var a = list3b[list3b.Count - 1].percent;
+                    var shortfall = 100 - d2;
+                    var lastPercent = list3b[list3b.Count - 1].percent;
                     // Unlike the two sections above, this last row is rounded to three decimals,
                     // not two.
-                    list3b[list3b.Count - 1].percent = Convert.ToDouble((b + a).ToString("f3"));
+                    list3b[list3b.Count - 1].percent = Convert.ToDouble((shortfall + lastPercent).ToString("f3"));
                 }
                 if (d2 > 0)
                 {

@@ -511,9 +511,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 count_tctj = listTcNew.Count;
                 // Same paging as the sales grid: floor(height / 60) rows per page, and a page size
                 // of 0 throws at the modulo.
-                double b = bd_tctj.Height / 60;
+                double rowsPerPage = bd_tctj.Height / 60;
                 dg_tctj.Height = bd_tctj.Height;
-                pagesize_tctj = Convert.ToInt32(Math.Floor(b));
+                pagesize_tctj = Convert.ToInt32(Math.Floor(rowsPerPage));
                 int jsc1 = count_tctj == 0 ? 0 : pageindex_tctj + 1;
                 pagecount_tctj = count_tctj % pagesize_tctj == 0 ? count_tctj / pagesize_tctj : count_tctj / pagesize_tctj + 1;
                 lbl_pageShow.Content = string.Format("{0}/{1}", jsc1, pagecount_tctj);

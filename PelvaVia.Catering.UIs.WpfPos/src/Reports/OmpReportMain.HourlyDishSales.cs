@@ -752,8 +752,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                         // Each page holds as many 60-unit rows as fit in the bordered area. For
                         // example, a height of 950 gives 950 / 60 = 15.8, which is floored to 15
                         // rows per page.
-                        double tmp = bd_cpsdxs.Height / 60.0;
-                        pagesize_yyrb = Convert.ToInt32(Math.Floor(tmp));
+                        double rowsPerPage = bd_cpsdxs.Height / 60.0;
+                        pagesize_yyrb = Convert.ToInt32(Math.Floor(rowsPerPage));
                         //显示的时候统一按+1的方式
                         int pIndex = count_yyrb == 0 ? 0 : pageindex_yyrb + 1;
                         // Page count is a ceiling division. For example, 31 rows at 15 per page
