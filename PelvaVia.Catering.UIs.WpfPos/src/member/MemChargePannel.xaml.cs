@@ -46,8 +46,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             // list.
             lbl_time.Content = memChargeReturn.payTime.ToString("HH:mm:ss");
             lbl_jlje.Content = (Convert.ToDouble(memChargeReturn.awardFee) / a).ToString("F2");
-            double b = Convert.ToDouble(memChargeReturn.totalFee);
-            lbl_czje.Content = string.Format(Application.Current.TryFindResource("str_Rechargeamount0").ToString(), (b / a).ToString("F2"));
+            double totalFee = Convert.ToDouble(memChargeReturn.totalFee);
+            lbl_czje.Content = string.Format(Application.Current.TryFindResource("str_Rechargeamount0").ToString(), (totalFee / a).ToString("F2"));
 
             int tempPayType = payType;
             if (tempPayType == 1)

@@ -1135,9 +1135,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             authorizationWindow.Background.Opacity = 0.7;
             // .Value throws if ShowDialog returns null. The authorization details are copied out
             // of the window for later use.
-            bool b = authorizationWindow.ShowDialog().Value;
+            bool authorized = authorizationWindow.ShowDialog().Value;
             AuthorizationReturnsCls = authorizationWindow.AuthorizationRequestsCls;
-            return b;
+            return authorized;
         }
 
         #endregion
@@ -1346,8 +1346,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             {
                 // Without the privilege, a one-off operation authorization for MemberResetpassword
                 // is requested, and the reset runs only when it is granted.
-                bool b = Authorize(1, "", "", "MemberResetpassword", 0);
-                if (b == true)
+                bool authorized = Authorize(1, "", "", "MemberResetpassword", 0);
+                if (authorized == true)
                 {
                     bool success = UserResetTransSecret(out msg, out code);
                     if (success)
