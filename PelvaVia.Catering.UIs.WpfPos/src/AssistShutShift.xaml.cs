@@ -292,7 +292,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             // whole submit and shows a toast.
             foreach (HandoverModel model in bookAmounts)
             {
-                double tmp = 0;
+                double parsedAmount = 0;
                 PaymentDetailsListItem paymentDetailsList = new PaymentDetailsListItem();
                 paymentDetailsList.pmid = model.pmid;
                 paymentDetailsList.pmname = model.pmname;
@@ -302,7 +302,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     Toast.makeText(gdAssist, Application.Current.TryFindResource("str_Paymentamountcannotbeempty").ToString()).show();
                     return;
                 }
-                if (!double.TryParse(txt.Text, out tmp))
+                if (!double.TryParse(txt.Text, out parsedAmount))
                 {
                     Toast.makeText(gdAssist, Application.Current.TryFindResource("str_Pleaseenterthecorrectamountofthebilltransaction").ToString()).show();
                     txt.Focus();

@@ -1399,9 +1399,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 				}
 				else if (realmem.Text.Length > 50)		//当输入会员卡创建时错误进行限制 当长度超过时事件
 				{
-					string tmp = realmem.Text;
+					string tooLongText = realmem.Text;
 					Toast.makeText(gdMemCardNo, Application.Current.TryFindResource("str_EnterUpToFifty").ToString()).show();
-					realmem.Text = tmp.Remove(tmp.Length - 1); //繁体：上限输入五十个字！
+					realmem.Text = tooLongText.Remove(tooLongText.Length - 1); //繁体：上限输入五十个字！
 					realmem.Select(realmem.Text.Length, 0);
 				}
 				// Only the first change is checked. Any insertion that makes the text fail IsVipNO

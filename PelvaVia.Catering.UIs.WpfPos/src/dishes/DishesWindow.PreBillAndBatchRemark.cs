@@ -740,16 +740,16 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             }
                             else
                             {
-                                int temp = 0;
+                                int fatherAlreadyListed = 0;
                                 for (int k = 0; k < odk.Count; k++)
                                 {
                                     if (BasicsStaticInformationClass.reportcategoryLists[j].fatherid == odk[k].fatherid)
                                     {
-                                        temp = 1;
+                                        fatherAlreadyListed = 1;
                                         break;
                                     }
                                 }
-                                if (temp == 0)
+                                if (fatherAlreadyListed == 0)
                                 {
                                     ordOdk.autooutlibrary = BasicsStaticInformationClass.reportcategoryLists[j].autooutlibrary;
                                     ordOdk.brandid = BasicsStaticInformationClass.reportcategoryLists[j].brandid;
