@@ -213,8 +213,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         if (this.PackDetailList[index1].pdtype == 1)
         {
           ++fixedItemCount;
-          if (this.PackDetailCtl.FindName("SPcount") is StackPanel name)
-            name.Visibility = Visibility.Collapsed;
+          if (this.PackDetailCtl.FindName("SPcount") is StackPanel countStack)
+            countStack.Visibility = Visibility.Collapsed;
           this.WPPackDetailZhuDishes.Children.Add(this.PackDetailCtl);
         }
       }
@@ -380,8 +380,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         if (tcCount != 0.0)
                         {
                           ++matchedItemCount;
-                          if (fuControl.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
-                            name.Text = string.Format(Application.Current.TryFindResource("str_Withdrawrulesmandatory0kindschoose1").ToString(), matchedItemCount, fuControl.rpdcount * tcCount);
+                          if (fuControl.FindName("txtBkFuType") is TextBlock sentRuleText && !string.IsNullOrEmpty(sentRuleText.Tag.ToString()) && sentRuleText.Tag.ToString() == "2")
+                            sentRuleText.Text = string.Format(Application.Current.TryFindResource("str_Withdrawrulesmandatory0kindschoose1").ToString(), matchedItemCount, fuControl.rpdcount * tcCount);
                         }
                         double sentSurcharge = 0.0;
                         if (fuControl.FindName("txtBkFu") is StackPanel sentFuStack && sentFuStack.FindName("WPPackDetailFuDishes") is WrapPanel sentFuDishesWrap)
@@ -494,11 +494,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
           // FindName searches the window's name scope, so border1 can look up any of the five
           // header borders by name.
-          Border name = this.border1.FindName("border" + index.ToString()) as Border;
+          Border headerBorder = this.border1.FindName("border" + index.ToString()) as Border;
           TabItem tabItem = (TabItem) this.SPanelDetail.Items[index - 1];
-          if (name.Child is TextBlock headerText)
+          if (headerBorder.Child is TextBlock headerText)
             headerText.Text = tabItem.Header.ToString();
-          name.Visibility = Visibility.Visible;
+          headerBorder.Visibility = Visibility.Visible;
           if (index == 5)
             return;
         }
@@ -507,11 +507,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       {
         for (int index = 1; index <= lastPageTabCount; ++index)
         {
-          Border name = this.border1.FindName("border" + index.ToString()) as Border;
+          Border headerBorder = this.border1.FindName("border" + index.ToString()) as Border;
           TabItem tabItem = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
-          if (name.Child is TextBlock headerText)
+          if (headerBorder.Child is TextBlock headerText)
             headerText.Text = tabItem.Header.ToString();
-          name.Visibility = Visibility.Visible;
+          headerBorder.Visibility = Visibility.Visible;
         }
       }
     }
@@ -568,14 +568,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       }
       for (int index1 = 0; index1 < this.SPanelDetail.Items.Count; ++index1)
       {
-        if (this.SPanelDetail.Items[index1] is TabItem tabItem && tabItem.Content is DishespackdetailFuControl content && content.FindName("WPPackDetailFuDishes") is WrapPanel name)
+        if (this.SPanelDetail.Items[index1] is TabItem tabItem && tabItem.Content is DishespackdetailFuControl content && content.FindName("WPPackDetailFuDishes") is WrapPanel itemsWrap)
         {
           double chosenCount = 0.0;
           double requiredCount = 0.0;
           int itemTabIndex = 0;
-          for (int index2 = 0; index2 < name.Children.Count; ++index2)
+          for (int index2 = 0; index2 < itemsWrap.Children.Count; ++index2)
           {
-            if (name.Children[index2] is PackDetailControl child)
+            if (itemsWrap.Children[index2] is PackDetailControl child)
             {
               // The required count is the item's Tag times the package count, and the last item's
               // Tag sets it. For example, Tag 2 with 3 packages requires 6. Items whose TabIndex
@@ -608,9 +608,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           }
           if (requiredCount == chosenCount && requiredCount > 0.0 && !anyDishChosen)
             anyDishChosen = true;
-          for (int index2 = 0; index2 < name.Children.Count; ++index2)
+          for (int index2 = 0; index2 < itemsWrap.Children.Count; ++index2)
           {
-            if (name.Children[index2] is PackDetailControl child)
+            if (itemsWrap.Children[index2] is PackDetailControl child)
             {
               MenuClass itemMenu = child.menuclass;
               // In return mode uncountedCountTotal totals the counts of TabIndex 1 items.
@@ -665,8 +665,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       // Mandatory-rule texts are refreshed with rpdcount times the new package count.
       foreach (TabItem spanelDetailItem in this.SPanelDetail.Items)
       {
-        if (spanelDetailItem.Content is DishespackdetailFuControl content && content.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
-          name.Text = string.Format(Application.Current.TryFindResource("str_Clickrulemandatory0kindofselection1").ToString(), content.rpdtypecount.ToString(), (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
+        if (spanelDetailItem.Content is DishespackdetailFuControl content && content.FindName("txtBkFuType") is TextBlock ruleText && !string.IsNullOrEmpty(ruleText.Tag.ToString()) && ruleText.Tag.ToString() == "2")
+          ruleText.Text = string.Format(Application.Current.TryFindResource("str_Clickrulemandatory0kindofselection1").ToString(), content.rpdtypecount.ToString(), (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
       }
     }
 
@@ -675,8 +675,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       this.txtbEcou.Text = (double.Parse(this.txtbEcou.Text.ToString()) + 1.0).ToString();
       foreach (TabItem spanelDetailItem in this.SPanelDetail.Items)
       {
-        if (spanelDetailItem.Content is DishespackdetailFuControl content && content.FindName("txtBkFuType") is TextBlock name && !string.IsNullOrEmpty(name.Tag.ToString()) && name.Tag.ToString() == "2")
-          name.Text = string.Format(Application.Current.TryFindResource("str_Clickrulemandatory0kindofselection1").ToString(), content.rpdtypecount.ToString(), (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
+        if (spanelDetailItem.Content is DishespackdetailFuControl content && content.FindName("txtBkFuType") is TextBlock ruleText && !string.IsNullOrEmpty(ruleText.Tag.ToString()) && ruleText.Tag.ToString() == "2")
+          ruleText.Text = string.Format(Application.Current.TryFindResource("str_Clickrulemandatory0kindofselection1").ToString(), content.rpdtypecount.ToString(), (content.rpdcount * int.Parse(this.txtbEcou.Text)).ToString());
       }
     }
 
@@ -859,10 +859,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       // again.
       for (int index = 1; index < 6; ++index)
       {
-        if (this.txt01.FindName("txt0" + index.ToString()) is TextBlock name)
+        if (this.txt01.FindName("txt0" + index.ToString()) is TextBlock tabText)
         {
-          name.Foreground = (Brush) brushConverter.ConvertFromString("#999999");
-          if (name.Parent is Border headerBorder)
+          tabText.Foreground = (Brush) brushConverter.ConvertFromString("#999999");
+          if (tabText.Parent is Border headerBorder)
           {
             headerBorder.Background = (Brush) brushConverter.ConvertFromString("#f7f7f7");
             headerBorder.BorderThickness = new Thickness(1.0, 1.0, 1.0, 1.0);
@@ -893,8 +893,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         this.currentPage = 1;
       for (int index = 1; index <= 5; ++index)
       {
-        Border name = this.border1.FindName("border" + index.ToString()) as Border;
-        name.Visibility = Visibility.Hidden;
+        Border headerBorder = this.border1.FindName("border" + index.ToString()) as Border;
+        headerBorder.Visibility = Visibility.Hidden;
       }
       this.SPanelDetail.SelectedIndex = (this.currentPage - 1) * 5;
       // The last page shows the remainder of tabs over 5, or all five when the count divides
@@ -906,29 +906,29 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
           itemCount = 5;
         for (int index = 1; index <= itemCount; ++index)
         {
-          Border name = this.border1.FindName("border" + index.ToString()) as Border;
+          Border headerBorder = this.border1.FindName("border" + index.ToString()) as Border;
           TabItem tabItem = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
-          TextBlock child = name.Child as TextBlock;
+          TextBlock child = headerBorder.Child as TextBlock;
           child.Text = tabItem.Header.ToString();
-          name.Visibility = Visibility.Visible;
+          headerBorder.Visibility = Visibility.Visible;
         }
       }
       else
       {
         for (int index = 1; index <= 5; ++index)
         {
-          Border name = this.border1.FindName("border" + index.ToString()) as Border;
+          Border headerBorder = this.border1.FindName("border" + index.ToString()) as Border;
           TabItem tabItem = (TabItem) this.SPanelDetail.Items[index + (this.currentPage - 1) * 5 - 1];
-          TextBlock headerText = name.Child as TextBlock;
+          TextBlock headerText = headerBorder.Child as TextBlock;
           headerText.Text = tabItem.Header.ToString();
-          name.Visibility = Visibility.Visible;
+          headerBorder.Visibility = Visibility.Visible;
         }
       }
       BrushConverter brushConverter = new BrushConverter();
       for (int index = 1; index < 6; ++index)
       {
-        if (this.txt01.FindName("txt0" + index.ToString()) is TextBlock name)
-          name.Foreground = (Brush) brushConverter.ConvertFromString("#999999");
+        if (this.txt01.FindName("txt0" + index.ToString()) is TextBlock tabText)
+          tabText.Foreground = (Brush) brushConverter.ConvertFromString("#999999");
       }
       this.txt01.Foreground = (Brush) brushConverter.ConvertFromString("#20ae92");
       if (!(this.txt01.Parent is Border firstHeaderBorder))
