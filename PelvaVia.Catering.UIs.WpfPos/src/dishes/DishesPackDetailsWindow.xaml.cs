@@ -71,7 +71,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         private Popup popupKeyboards;
         private TextBox focusedTextBox;
         private int currentPage = 1;
-        public DishesPackDetailsWindow(PelvaVia.Catering.Models.DishesClass dishesClass, string tableNo, int BzFlag, Grid gdAlreadyOrder, Grid gdOrders, int gdOrderFlag, out int flag, double tcCountTmp, int isAdd, int sellflag, bool RemarkBool, int dningtype = 1, int editName = 0)
+        public DishesPackDetailsWindow(PelvaVia.Catering.Models.DishesClass dishesClass, string tableNo, int BzFlag, Grid gdAlreadyOrder, Grid gdOrders, int gdOrderFlag, out int packageLoaded, double tcCountTmp, int isAdd, int sellflag, bool RemarkBool, int dningtype = 1, int editName = 0)
         {
             InitializeComponent();
             this.ResizeMode = System.Windows.ResizeMode.NoResize;
@@ -207,7 +207,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             reqClass.dningtype = dningtype;
             ApiModel<getDishesPackReturnsClass> clsApimodelFuCai = new DishesQueryService().GetPackageDetail(reqClass, true);
             // A null response or any code other than "0" shows the service message and closes the
-            // window with flag 0. The `?.` lets the box open even when there is no response.
+            // window with packageLoaded 0. The `?.` lets the box open even when there is no response.
             if (clsApimodelFuCai == null || clsApimodelFuCai.code != "0")//未查询到菜品
             {
                 new MsgBox(System.Windows.Application.Current.TryFindResource("str_Systemnote").ToString(), clsApimodelFuCai?.msg,
@@ -215,7 +215,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 {
                     ShowInTaskbar = false
                 }.ShowDialog();
-                flag = 0;
+                packageLoaded = 0;
                 WindowShowDialog.Children.Clear();
                 Close();
             }
@@ -246,9 +246,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 // dish.
                 PackDetailIDTmpList = PackDetailList.Where(o => o.pdtype != 1).Select(oo => oo.rpdid).ToList().Distinct().ToList();
                 packDetailLoad(dishesClass.packageitemid, dishesClass.packagedetailedid, dishesClass.sendtime, tcCountTmp);
-                // flag 1 tells the caller the set details loaded. 0 means the window already
+                // packageLoaded 1 tells the caller the set details loaded. 0 means the window already
                 // closed itself.
-                flag = 1;
+                packageLoaded = 1;
             }
             #endregion
         }
