@@ -595,10 +595,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                 {
                     // A spell-food row cannot move alone. Every non-package row sharing its
                     // spellfooddetailedid is sent with its full count and czcount 0.
-                    var temp = AlreadyOrdersListTmp.Where(s => s.billdetailedid == item.billdetailedid).FirstOrDefault();
-                    if (BasicsStaticInformationClass.CheckSpellfood(temp) == 1)
+                    var orderedRow = AlreadyOrdersListTmp.Where(s => s.billdetailedid == item.billdetailedid).FirstOrDefault();
+                    if (BasicsStaticInformationClass.CheckSpellfood(orderedRow) == 1)
                     {
-                        foreach (var bm in AlreadyOrdersListTmp.Where(s => s.spellfooddetailedid == temp.spellfooddetailedid && s.packageflag == 0).ToList())
+                        foreach (var bm in AlreadyOrdersListTmp.Where(s => s.spellfooddetailedid == orderedRow.spellfooddetailedid && s.packageflag == 0).ToList())
                         {
                             transferDishesList.Add(new transferDishes
                             {

@@ -178,13 +178,13 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             // dishesid, using DishesType 0 entries.
                             if (!string.IsNullOrEmpty(getMenuByTableMenuItemTmp.spellfooddetailedid))
                             {
-                                var temp = dishesCountList.Where(s => s.DishesType == 1 && s.DishesId == getMenuByTableMenuItemTmp.spellfooddetailed.spellfoodid).FirstOrDefault();
-                                if (temp != null)
+                                var dishCount = dishesCountList.Where(s => s.DishesType == 1 && s.DishesId == getMenuByTableMenuItemTmp.spellfooddetailed.spellfoodid).FirstOrDefault();
+                                if (dishCount != null)
                                 {
                                     // Negative counts are added as they are, so a return line
                                     // lowers the badges.
-                                    temp.Count += getMenuByTableMenuItemTmp.count;
-                                    var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == temp.RcId).FirstOrDefault();
+                                    dishCount.Count += getMenuByTableMenuItemTmp.count;
+                                    var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == dishCount.RcId).FirstOrDefault();
                                     if (twoLevelCount != null)
                                     {
                                         twoLevelCount.Count += getMenuByTableMenuItemTmp.count;
@@ -202,36 +202,36 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             }
                             else
                             {
-                                var temp = dishesCountList.Where(s => s.DishesType == 0 && s.DishesId == getMenuByTableMenuItemTmp.dishesid).FirstOrDefault();
-                                if (temp != null)
+                                var dishCount = dishesCountList.Where(s => s.DishesType == 0 && s.DishesId == getMenuByTableMenuItemTmp.dishesid).FirstOrDefault();
+                                if (dishCount != null)
                                 {
-                                    temp.Count += getMenuByTableMenuItemTmp.count;
-                                    var tempRcId = temp.RcId;
+                                    dishCount.Count += getMenuByTableMenuItemTmp.count;
+                                    var badgeRcId = dishCount.RcId;
                                     // The category used for the badge can differ from the one
                                     // stored with the dish count. When not all categories are
                                     // shown, a non-zero storecategoryid takes precedence over
                                     // rcid. If the dish is not in dihsesListKd, the stored RcId is
                                     // kept.
-                                    var tempDishes = setRequestsClass.dihsesListKd.Where(o => o.dishesid == getMenuByTableMenuItemTmp.dishesid).FirstOrDefault();
-                                    if (tempDishes != null)
+                                    var listedDish = setRequestsClass.dihsesListKd.Where(o => o.dishesid == getMenuByTableMenuItemTmp.dishesid).FirstOrDefault();
+                                    if (listedDish != null)
                                     {
                                         if (Public.IsViewAllDishesCategory)
                                         {
-                                            tempRcId = tempDishes.rcid;
+                                            badgeRcId = listedDish.rcid;
                                         }
                                         else
                                         {
-                                            if (tempDishes.storecategoryid != 0)
+                                            if (listedDish.storecategoryid != 0)
                                             {
-                                                tempRcId = tempDishes.storecategoryid;
+                                                badgeRcId = listedDish.storecategoryid;
                                             }
                                             else
                                             {
-                                                tempRcId = tempDishes.rcid;
+                                                badgeRcId = listedDish.rcid;
                                             }
                                         }
                                     }
-                                    var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == tempRcId).FirstOrDefault();
+                                    var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == badgeRcId).FirstOrDefault();
                                     if (twoLevelCount != null)
                                     {
                                         twoLevelCount.Count += getMenuByTableMenuItemTmp.count;
@@ -258,31 +258,31 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         // Plain pending dishes use the same category rule as the sent lines above.
                         if (OrderEditTmp.menuclass.Spellfood == null && OrderEditTmp.menuclass.packageZfFlag == 0)
                         {
-                            var temp = dishesCountList.Where(s => s.DishesId == OrderEditTmp.menuclass.dishesId && s.DishesType == 0).FirstOrDefault();
-                            if (temp != null)
+                            var dishCount = dishesCountList.Where(s => s.DishesId == OrderEditTmp.menuclass.dishesId && s.DishesType == 0).FirstOrDefault();
+                            if (dishCount != null)
                             {
-                                temp.Count += OrderEditTmp.menuclass.count;
-                                var tempRcId = temp.RcId;
-                                var tempDishes = setRequestsClass.dihsesListKd.Where(o => o.dishesid == OrderEditTmp.menuclass.dishesId).FirstOrDefault();
-                                if (tempDishes != null)
+                                dishCount.Count += OrderEditTmp.menuclass.count;
+                                var badgeRcId = dishCount.RcId;
+                                var listedDish = setRequestsClass.dihsesListKd.Where(o => o.dishesid == OrderEditTmp.menuclass.dishesId).FirstOrDefault();
+                                if (listedDish != null)
                                 {
                                     if (Public.IsViewAllDishesCategory)
                                     {
-                                        tempRcId = tempDishes.rcid;
+                                        badgeRcId = listedDish.rcid;
                                     }
                                     else
                                     {
-                                        if (tempDishes.storecategoryid != 0)
+                                        if (listedDish.storecategoryid != 0)
                                         {
-                                            tempRcId = tempDishes.storecategoryid;
+                                            badgeRcId = listedDish.storecategoryid;
                                         }
                                         else
                                         {
-                                            tempRcId = tempDishes.rcid;
+                                            badgeRcId = listedDish.rcid;
                                         }
                                     }
                                 }
-                                var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == tempRcId).FirstOrDefault();
+                                var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == badgeRcId).FirstOrDefault();
                                 if (twoLevelCount != null)
                                 {
                                     twoLevelCount.Count += OrderEditTmp.menuclass.count;
@@ -300,11 +300,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             // Other types leave the badges unchanged.
                             if (OrderEditTmp.menuclass.SpellfoodType == 0)
                             {
-                                var temp = dishesCountList.Where(s => s.DishesId == OrderEditTmp.menuclass.dishesId && s.DishesType == 1).FirstOrDefault();
-                                if (temp != null)
+                                var dishCount = dishesCountList.Where(s => s.DishesId == OrderEditTmp.menuclass.dishesId && s.DishesType == 1).FirstOrDefault();
+                                if (dishCount != null)
                                 {
-                                    temp.Count += OrderEditTmp.menuclass.count;
-                                    var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == temp.RcId).FirstOrDefault();
+                                    dishCount.Count += OrderEditTmp.menuclass.count;
+                                    var twoLevelCount = dishesTwoLevelCategoryCountList.Where(s => s.RcId == dishCount.RcId).FirstOrDefault();
                                     if (twoLevelCount != null)
                                     {
                                         twoLevelCount.Count += OrderEditTmp.menuclass.count;
