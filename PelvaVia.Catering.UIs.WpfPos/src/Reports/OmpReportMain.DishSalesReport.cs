@@ -400,9 +400,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             // Page size is the number of 60-pixel rows that fit. For example, a height of 770
             // gives floor(12.83) = 12 rows per page, and 25 rows make 3 pages. A height under 60
             // gives a page size of 0, and the modulo then throws DivideByZeroException.
-            double a = bd_cpxs.Height / 60;
+            double rowsPerPage = bd_cpxs.Height / 60;
             dg_cpxs.Height = bd_cpxs.Height;
-            pagesize_cpxs = Convert.ToInt32(Math.Floor(a));
+            pagesize_cpxs = Convert.ToInt32(Math.Floor(rowsPerPage));
             // The page label shows 0 only when there are no rows; otherwise it shows page 1.
             int jsc = count_cpxs == 0 ? 0 : pageindex_cpxs + 1;
             pagecount_cpxs = count_cpxs % pagesize_cpxs == 0 ? count_cpxs / pagesize_cpxs : count_cpxs / pagesize_cpxs + 1;
@@ -546,9 +546,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 #region 加载表格并显示第一页
                 pageindex_zctj = 0;
                 count_zctj = listTcNew.Count;
-                double c = bd_zctj.Height / 60;
+                double rowsPerPage = bd_zctj.Height / 60;
                 dg_zctj.Height = bd_zctj.Height;
-                pagesize_zctj = Convert.ToInt32(Math.Floor(c));
+                pagesize_zctj = Convert.ToInt32(Math.Floor(rowsPerPage));
                 int jsc2 = count_zctj == 0 ? 0 : pageindex_zctj + 1;
                 pagecount_zctj = count_zctj % pagesize_zctj == 0 ? count_zctj / pagesize_zctj : count_zctj / pagesize_zctj + 1;
                 lbl_pageShow.Content = string.Format("{0}/{1}", jsc2, pagecount_zctj);

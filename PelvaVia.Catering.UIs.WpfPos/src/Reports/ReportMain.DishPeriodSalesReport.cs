@@ -95,18 +95,18 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 #region 补打
 
                 var label = "";
-                var a = "";
+                var resultCode = "";
                 var apimodel = printService.GetReprintinginfo(rpr, true);
                 if (apimodel != null)
                 {
                     label = apimodel.msg;
-                    a = apimodel.code;
+                    resultCode = apimodel.code;
                 }
 
                 Toast.makeText(bd_dyrz, label).show();
                 // Only a "0" code reloads the print log. Every other outcome, including a null
                 // response, just shows the toast, whose text is empty when the response is null.
-                if (a == "0")
+                if (resultCode == "0")
                 {
                     dg_dyrz.DataContext = null;
                     GetPrintLogReport(rplr, pname, dtname);

@@ -174,11 +174,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             pagesize_djbg = Convert.ToInt32(Math.Floor(ths));
             // The page label reads "0/0" when there are no rows, otherwise "1/n", because paging
             // always restarts at the first page.
-            int c = count_djbg == 0 ? 0 : pageindex_djbg + 1;
+            int shownPageNumber = count_djbg == 0 ? 0 : pageindex_djbg + 1;
             // Ceiling division: 31 rows with a page size of 15 give 3 pages. If the page size is 0
             // (a height below 60), this divides by zero.
             pagecount_djbg = (this.count_djbg % pagesize_djbg == 0 ? this.count_djbg / pagesize_djbg : this.count_djbg / pagesize_djbg + 1);
-            lbl_pageShow.Content = string.Format("{0}/{1}", c, pagecount_djbg);
+            lbl_pageShow.Content = string.Format("{0}/{1}", shownPageNumber, pagecount_djbg);
             // Only the first page is bound here; the other pages are taken from list_djbg and the
             // paging fields.
             dg_djbg.DataContext = list_djbg.Take(pagesize_djbg);
@@ -378,9 +378,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
             // and page count by ceiling division.
             double ths = bd_dyrz.Height / 60;
             pagesize_dyrz = Convert.ToInt32(Math.Floor(ths));
-            int c = count_dyrz == 0 ? 0 : pageindex_dyrz + 1;
+            int shownPageNumber = count_dyrz == 0 ? 0 : pageindex_dyrz + 1;
             pagecount_dyrz = (this.count_dyrz % pagesize_dyrz == 0 ? this.count_dyrz / pagesize_dyrz : this.count_dyrz / pagesize_dyrz + 1);
-            lbl_pageShow.Content = string.Format("{0}/{1}", c, pagecount_dyrz);
+            lbl_pageShow.Content = string.Format("{0}/{1}", shownPageNumber, pagecount_dyrz);
             dg_dyrz.DataContext = list_rplr.Take(pagesize_dyrz);
 
         }
