@@ -711,10 +711,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                                     // 2 moved and benefit.count 2 give Math.Floor(3 / 2) = 1. If 2
                                     // free items were given, 2 - 1 = 1 is now in excess.
                                     db_sum = db_sum - sum;
-                                    double s = Math.Floor(db_sum / benefit.count);
+                                    double earnedFreeCount = Math.Floor(db_sum / benefit.count);
                                     // Only asks the user when more free items exist than the
                                     // remaining paid portions earn.
-                                    if (s < mzglsl)
+                                    if (earnedFreeCount < mzglsl)
                                     {
                                         openMaiZengFreeHandle(maizengDishesNameStr, maiZengDishesToppingsCount);
                                         // Type 0 cancels the whole transfer at this point.
@@ -725,11 +725,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                                         }
                                         double ssg = 0;
                                         // Uses up the excess row by row. A row that can absorb the
-                                        // rest, mzglsl - s - ssg, takes only that much and ends
+                                        // rest, mzglsl - earnedFreeCount - ssg, takes only that much and ends
                                         // the loop. A smaller row is taken whole and added to ssg.
                                         foreach (var o in orderdishesList)
                                         {
-                                            if (o.count >= mzglsl - s - ssg)
+                                            if (o.count >= mzglsl - earnedFreeCount - ssg)
                                             {
                                                 // Type 1 returns the excess free items and also
                                                 // removes their free flag.
@@ -737,7 +737,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                                                 {
                                                     backDishesIi = new backDishes();
                                                     backDishesIi.billdetailedid = o.billdetailedid;
-                                                    backDishesIi.count = mzglsl - s - ssg;
+                                                    backDishesIi.count = mzglsl - earnedFreeCount - ssg;
                                                     backDishesIi.dishesNo = o.dishesno;
                                                     backDishesIi.packageitemid = "";
                                                     backDishesIi.remark = Application.Current.TryFindResource("str_Cancelthepurchasepromotionplan").ToString();
@@ -747,7 +747,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                                                     giveRemarkRequestsCla.freeUser = Public.LoginNo;
                                                     giveRemarkRequestsCla.grantUser = Public.LoginNo;
                                                     giveRemarkRequestsCla.freeFlag = 0;
-                                                    giveRemarkRequestsCla.count = mzglsl - s - ssg;
+                                                    giveRemarkRequestsCla.count = mzglsl - earnedFreeCount - ssg;
                                                     giveRemarkRequestsCla.isAll = 0;
                                                     dishhandleCls.freeDishesReqList.Add(giveRemarkRequestsCla);
                                                     break;
@@ -759,7 +759,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
                                                     giveRemarkRequestsCla.freeUser = Public.LoginNo;
                                                     giveRemarkRequestsCla.grantUser = Public.LoginNo;
                                                     giveRemarkRequestsCla.freeFlag = 0;
-                                                    giveRemarkRequestsCla.count = mzglsl - s - ssg;
+                                                    giveRemarkRequestsCla.count = mzglsl - earnedFreeCount - ssg;
                                                     giveRemarkRequestsCla.isAll = 0;
                                                     giveRemarkRequestsCla.freetype = 2;
                                                     dishhandleCls.freeDishesReqList.Add(giveRemarkRequestsCla);

@@ -630,8 +630,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
             }
             else
             {
-                string a = getTxtEcou(txtbEcou);
-                txtbEcou.Text = (double.Parse(a) + 1).ToString();
+                string packageCountText = getTxtEcou(txtbEcou);
+                txtbEcou.Text = (double.Parse(packageCountText) + 1).ToString();
                 setgrdOrderZhuCaiVoid();
             }
         }

@@ -40,14 +40,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
             businessno = memChargeReturn.chargeId;
             payType = memChargeReturn.payType;
             lbl_index.Content = index;
-            double a = 100;
-            lbl_ssje.Content = (Convert.ToDouble(memChargeReturn.fee) / a).ToString("F2");
+            double fenPerYuan = 100;
+            lbl_ssje.Content = (Convert.ToDouble(memChargeReturn.fee) / fenPerYuan).ToString("F2");
             // Only the time of day is shown, so top-ups from different days look alike in this
             // list.
             lbl_time.Content = memChargeReturn.payTime.ToString("HH:mm:ss");
-            lbl_jlje.Content = (Convert.ToDouble(memChargeReturn.awardFee) / a).ToString("F2");
+            lbl_jlje.Content = (Convert.ToDouble(memChargeReturn.awardFee) / fenPerYuan).ToString("F2");
             double totalFee = Convert.ToDouble(memChargeReturn.totalFee);
-            lbl_czje.Content = string.Format(Application.Current.TryFindResource("str_Rechargeamount0").ToString(), (totalFee / a).ToString("F2"));
+            lbl_czje.Content = string.Format(Application.Current.TryFindResource("str_Rechargeamount0").ToString(), (totalFee / fenPerYuan).ToString("F2"));
 
             int tempPayType = payType;
             if (tempPayType == 1)
