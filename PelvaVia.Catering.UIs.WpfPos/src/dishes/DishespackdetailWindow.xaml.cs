@@ -693,17 +693,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       // 0 with PackDetailList unchanged.
       if (code == "0")
       {
-        string v = jobject["list"].ToString();
-        this.PackDetailList = Classloc.DeserializeJsonToList<getDishesPackReturnsClass>(v);
+        string listJson = jobject["list"].ToString();
+        this.PackDetailList = Classloc.DeserializeJsonToList<getDishesPackReturnsClass>(listJson);
         if (this.PackDetailList != null)
         {
           foreach (getDishesPackReturnsClass getDishesPackReturnsClsTmp in this.PackDetailList)
           {
-            getDishesPackReturnsClass p = getDishesPackReturnsClsTmp;
-            List<reportcategory> reportcategoryErJiLists = BasicsStaticInformationClass.reportcategoryErJiLists;
             // Each row's rcId must be present in the second-level report category list, and that
             // entry's fatherid is copied onto the row.
-            p.fatherid = reportcategoryErJiLists.FirstOrDefault<reportcategory>(w => w.rcid.Equals(getDishesPackReturnsClsTmp.rcId)).fatherid;
+            getDishesPackReturnsClsTmp.fatherid = BasicsStaticInformationClass.reportcategoryErJiLists.FirstOrDefault<reportcategory>(w => w.rcid.Equals(getDishesPackReturnsClsTmp.rcId)).fatherid;
           }
         }
         loadOk = 1;
