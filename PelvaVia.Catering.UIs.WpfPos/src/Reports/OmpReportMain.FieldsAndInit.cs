@@ -448,7 +448,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         {
             // This tells the shortcut menu which window is active. Both constructors set the same
             // value, 9, for reports.
-            ShortcutMenu.CurrentShortcutMenuWindow = 9;    //快捷菜单的展示窗口_报表
+            ShortcutMenu.CurrentShortcutMenuWindow = (int)ShortcutMenu.WindowName.ReportsWin;    //快捷菜单的展示窗口_报表
             ComboboxInit();
             InitializeComponent();
             AttachEvents();
@@ -526,7 +526,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// <param name="authorizationRequestsClass"></param>
         public OmpReportMain(AuthorizationRequestsClass authorizationRequestsClass)
         {
-            ShortcutMenu.CurrentShortcutMenuWindow = 9;    //快捷菜单的展示窗口_报表
+            ShortcutMenu.CurrentShortcutMenuWindow = (int)ShortcutMenu.WindowName.ReportsWin;    //快捷菜单的展示窗口_报表
             ComboboxInit();
             InitializeComponent();
             AttachEvents();

@@ -74,7 +74,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
         /// </summary>
         public ReportMain(AuthorizationRequestsClass authorizationRequestsClass)
         {
-            ShortcutMenu.CurrentShortcutMenuWindow = 9;
+            ShortcutMenu.CurrentShortcutMenuWindow = (int)ShortcutMenu.WindowName.ReportsWin;
             InitializeComponent();
             this.ResizeMode = System.Windows.ResizeMode.NoResize;
             this.Width = SystemParameters.PrimaryScreenWidth;
