@@ -98,7 +98,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
                     // accept or reject orders.
                     if (orderStatuss == 0 && (APICommons.ValidatePrivilege("Single") || APICommons.ValidatePrivilege("Reject")) && Public.isTakeOutFoodVoice)
                     {
-                        PublicClass.SoundPlayer(0);
+                        PublicClass.SoundPlayer(AlertSound.newEcoOrder);
                     }
                     return setwaimaiorderReturnslist;
                 }
