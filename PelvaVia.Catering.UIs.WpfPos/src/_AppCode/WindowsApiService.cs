@@ -14,14 +14,14 @@ namespace PelvaVia.Catering.UIs.WpfPos._AppCode
                 // The terminal service is messaged only when its handle is known and positive.
                 if (Global.ServiceWindow != null && Global.ServiceWindow.Pos_Handle > 0)
                 {
-                    WindowsApi.SendMessage(Global.ServiceWindow.Pos_Handle, 1282, 1000, 101);
-                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api.WriteLog("WindowsMessage-SendTerminal:", 1282.ToString());
+                    WindowsApi.SendMessage(Global.ServiceWindow.Pos_Handle, WindowsApi.WinMsg, 1000, 101);
+                    PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api.WriteLog("WindowsMessage-SendTerminal:", WindowsApi.WinMsg.ToString());
                 }
 
                 // The print service is found by its window title on every call; if no window has
                 // that title, the message goes to whatever handle FindWindow returned.
-                WindowsApi.SendMessage(WindowsApi.FindWindow(null, "品智打印服务"), 1282, 1000, 101);
-                PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api.WriteLog("WindowsMessage-SendPrint:", 1282.ToString());
+                WindowsApi.SendMessage(WindowsApi.FindWindow(null, "品智打印服务"), WindowsApi.WinMsg, 1000, 101);
+                PelvaVia.Catering.UIs.WpfPos.SettleAccounts.Api.WriteLog("WindowsMessage-SendPrint:", WindowsApi.WinMsg.ToString());
             }
             catch (Exception ex)
             {
