@@ -1179,10 +1179,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
         private bool ValidateLoginNull()
         {
-            var ret = false;
+            var filledIn = false;
             if (!String.IsNullOrWhiteSpace(txt_no.Text.Trim().ToString()) && !String.IsNullOrWhiteSpace(pb_pwd.Password.Trim().ToString()))
             {
-                ret = true;
+                filledIn = true;
             }
             else
             {
@@ -1190,18 +1190,18 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 {
                     SettleAccounts.UserControls.Toast.makeText(bdMain, TryFindResource("str_PleaseenterEmployeeNO").ToString()).show();
                     txt_no.Focus();
-                    ret = false;
-                    return ret;
+                    filledIn = false;
+                    return filledIn;
                 }
                 if (String.IsNullOrWhiteSpace(pb_pwd.Password.Trim().ToString()))
                 {
                     SettleAccounts.UserControls.Toast.makeText(bdMain, TryFindResource("str_Pleaseenterpassword").ToString()).show();
                     pb_pwd.Focus();
-                    ret = false;
+                    filledIn = false;
                 }
             }
             usetype = "0";
-            return ret;
+            return filledIn;
         }
         #endregion
 

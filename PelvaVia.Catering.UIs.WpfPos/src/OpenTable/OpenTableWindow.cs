@@ -1448,9 +1448,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.OpenTable
 				authorize.Owner = this;
 				authorize.ShowInTaskbar = false;
 				authorize.Background.Opacity = 0.7;
-				bool ret = authorize.ShowDialog().Value;
+				bool authorized = authorize.ShowDialog().Value;
 				AuthorizationRequestsClass = authorize.AuthorizationRequestsCls;
-				return ret;
+				return authorized;
 			}
 			catch (Exception ex)
 			{

@@ -298,23 +298,23 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
         /// <param name="code"></param>
         /// <param name="result_code"></param>
         /// <param name="recall"></param>
-        /// <param name="b"></param>
+        /// <param name="refunded"></param>
         /// <param name="receipt_amount"></param>
         /// <returns></returns>
-        private bool PayCenterPayRefund(double refundAmount, PaymentType currentPaymentType, out string msg, out string code, out string result_code, out string recall, bool b, out double receipt_amount)
+        private bool PayCenterPayRefund(double refundAmount, PaymentType currentPaymentType, out string msg, out string code, out string result_code, out string recall, bool refunded, out double receipt_amount)
         {
             // If the refund call reports failure, the refund is queried before failure is
-            // returned, since it may have gone through anyway; b is passed by ref so the query
+            // returned, since it may have gone through anyway; refunded is passed by ref so the query
             // result can turn it true.
             if (new PayCenter().PayRefund(biz_id, refundAmount, Refundrequestno, refundAmount, request.memberno, 2, currentPaymentType, out msg, out code, out result_code, out recall, out receipt_amount, true))
             {
-                b = true;
+                refunded = true;
             }
             else
             {
-                Api.CenterPayRefundQueryVoid(biz_id, Refundrequestno, refundAmount, 2, currentPaymentType, ref b, ref msg, ref code, ref result_code, ref recall, ref receipt_amount, true);
+                Api.CenterPayRefundQueryVoid(biz_id, Refundrequestno, refundAmount, 2, currentPaymentType, ref refunded, ref msg, ref code, ref result_code, ref recall, ref receipt_amount, true);
             }
-            return b;
+            return refunded;
         }
         /// <summary>
         /// All entries go under one log category for member stored-value revocation.
