@@ -56,8 +56,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.CustomizeKeys
                 wind.Owner = this;
                 wind.Background.Opacity = 0.7;
                 wind.ShowInTaskbar = false;
-                bool res = (bool)wind.ShowDialog();
-                if (res)
+                bool saved = (bool)wind.ShowDialog();
+                if (saved)
                 {
                     Toast.makeText(this.stackPanel1, Application.Current.TryFindResource("str_Successfullymodified").ToString()).show();
                     wind = null;

@@ -23,10 +23,10 @@ namespace PelvaVia.Catering.UIs.WpfPos._AppCode.Print
                 // The uid is recorded globally before the windows are updated, so it is set even
                 // if a window update then throws.
                 getfromWindowFlagClass.imgdayin = uid;
-                var ret = GetAllOpenWindowContainWindowTitleControl();//获取所有的显示的窗体
-                if (ret != null)
+                var openWindows = GetAllOpenWindowContainWindowTitleControl();//获取所有的显示的窗体
+                if (openWindows != null)
                 {
-                    foreach (var w in ret)
+                    foreach (var w in openWindows)
                     {
                         // Every listed window contains windowTitleControl1; the named children
                         // below must exist in it, or the cast yields null and the exception is
@@ -63,10 +63,10 @@ namespace PelvaVia.Catering.UIs.WpfPos._AppCode.Print
         {
             try
             {
-                var ret = GetAllOpenWindowContainWindowTitleControl();//获取所有的显示的窗体
-                if (ret != null)
+                var openWindows = GetAllOpenWindowContainWindowTitleControl();//获取所有的显示的窗体
+                if (openWindows != null)
                 {
-                    foreach (var w in ret)
+                    foreach (var w in openWindows)
                     {
                         var con = (w.FindName("windowTitleControl1") as PelvaVia.Catering.UIs.WpfPos.WindowTitleControl);
                         (con.FindName("Operation") as TextBlock).Text = value;
