@@ -3005,16 +3005,16 @@ namespace PelvaVia.Catering.UIs.WpfPos
                         int idx = 0;
                         List<Tuple<int, int>> idList = new List<Tuple<int, int>>();
                         ElectronicEquipment.Fingerprint.FingerprintService.Instance.Clear();
-                        foreach (var lists in PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists)
+                        foreach (var employeePrints in PublicClass.fingerprintListResponseModel.list[0].fingerPrintLists)
                         {
-                            if (lists.fingerPrintCount != 0)
+                            if (employeePrints.fingerPrintCount != 0)
                             {
-                                foreach (var obj in lists.fingerPrints)
+                                foreach (var fingerPrint in employeePrints.fingerPrints)
                                 {
 
                                     idx += 1;
-                                    idList.Add(new Tuple<int, int>(idx, obj.epid));
-                                    ElectronicEquipment.Fingerprint.FingerprintService.Instance.Add(ElectronicEquipment.Fingerprint.FingerprintService.Instance.Base64ToByte(obj.fingerprint), idx);
+                                    idList.Add(new Tuple<int, int>(idx, fingerPrint.epid));
+                                    ElectronicEquipment.Fingerprint.FingerprintService.Instance.Add(ElectronicEquipment.Fingerprint.FingerprintService.Instance.Base64ToByte(fingerPrint.fingerprint), idx);
                                 }
                             }
                         }
