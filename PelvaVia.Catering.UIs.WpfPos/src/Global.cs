@@ -144,8 +144,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// 返回到登录窗口
         /// </summary>
         /// <param name="isShowWelcome"></param>
-        /// <param name="flag">1:返回登录界面,-1:回到登录界面,功能在登录窗口控制</param>
-        public static void BackToLogin(bool isShowWelcome = false, int flag = -1)
+        /// <param name="clearDataPrompt">1:返回登录界面,-1:回到登录界面,功能在登录窗口控制</param>
+        public static void BackToLogin(bool isShowWelcome = false, int clearDataPrompt = -1)
         {
             foreach (Window oWindow in Application.Current.Windows)
             {
@@ -158,7 +158,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             }
 
             // A new login window is created on every call, whatever windows were open before.
-            LoginWindow oLoginWindow = new LoginWindow(isShowWelcome, flag);
+            LoginWindow oLoginWindow = new LoginWindow(isShowWelcome, clearDataPrompt);
             oLoginWindow.Show();
         }
         /// <summary>

@@ -78,13 +78,13 @@ namespace PelvaVia.Catering.UIs.WpfPos
         /// <summary>
         /// 是否显示系统登录窗口
         /// isShowWelcome : 是否显示系统欢迎窗口
-        /// flag（0：清除历史数据，从5改1无提示，1：清除历史数据，从5改1有提示）
+        /// clearDataPrompt（0：清除历史数据，从5改1无提示，1：清除历史数据，从5改1有提示）
         /// </summary>
-        public LoginWindow(bool isShowWelcome = false, int flag = -1)
+        public LoginWindow(bool isShowWelcome = false, int clearDataPrompt = -1)
         {
             try
             {
-                _Flag = flag;
+                _clearDataPrompt = clearDataPrompt;
                 InitializeComponent();
                 this.ResizeMode = ResizeMode.NoResize;
                 this.Width = SystemParameters.PrimaryScreenWidth;
@@ -418,7 +418,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(WindowLoadSleep5sAutoUpdate), null);
             }
             SystemVersion.Content = "V" + Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            if (_Flag == 1)
+            if (_clearDataPrompt == 1)
                 ClearDataTips();
         }
 
@@ -2888,7 +2888,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
         }
         #endregion
 
-        private int _Flag = -1;
+        private int _clearDataPrompt = -1;
 
         private void Txt_no_TouchDown(object sender, TouchEventArgs e)
         {
