@@ -536,7 +536,6 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
       double sentCountTotal = 0.0;
       double uncountedCountTotal = 0.0;
       getDishesPackReturnsList.getDishesPackReturnList = new List<MenuClass>();
-      MenuClass menuClass1 = new MenuClass();
       // A fixed price comes from dishesdns[0].price. Otherwise the typed price is parsed; text
       // that is not a number stops the confirm.
       double changPriceTmp;
