@@ -672,60 +672,60 @@ namespace PelvaVia.Catering.UIs.WpfPos
             if (e != null) { e.Handled = true; }
             // Page, row and column are each kept between 1 and 9; the text is always set from an
             // int here, so Parse gets digits.
-            int p = int.Parse(page.Text);
-            if (p > 1)
+            int pages = int.Parse(page.Text);
+            if (pages > 1)
             {
-                this.page.Text = (--p).ToString();
+                this.page.Text = (--pages).ToString();
             }
         }
 
         private void PageDown_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
             if (e != null) { e.Handled = true; }
-            int p = int.Parse(page.Text);
-            if (p < 9)
+            int pages = int.Parse(page.Text);
+            if (pages < 9)
             {
-                this.page.Text = (++p).ToString();
+                this.page.Text = (++pages).ToString();
             }
         }
 
         private void ColUp_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
             if (e != null) { e.Handled = true; }
-            int p = int.Parse(col.Text);
-            if (p > 1)
+            int cols = int.Parse(col.Text);
+            if (cols > 1)
             {
-                this.col.Text = (--p).ToString();
+                this.col.Text = (--cols).ToString();
             }
         }
 
         private void ColDown_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
             if (e != null) { e.Handled = true; }
-            int p = int.Parse(col.Text);
-            if (p < 9)
+            int cols = int.Parse(col.Text);
+            if (cols < 9)
             {
-                this.col.Text = (++p).ToString();
+                this.col.Text = (++cols).ToString();
             }
         }
 
         private void RowUp_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
             if (e != null) { e.Handled = true; }
-            int p = int.Parse(row.Text);
-            if (p > 1)
+            int rows = int.Parse(row.Text);
+            if (rows > 1)
             {
-                this.row.Text = (--p).ToString();
+                this.row.Text = (--rows).ToString();
             }
         }
 
         private void RowDown_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
             if (e != null) { e.Handled = true; }
-            int p = int.Parse(row.Text);
-            if (p < 9)
+            int rows = int.Parse(row.Text);
+            if (rows < 9)
             {
-                this.row.Text = (++p).ToString();
+                this.row.Text = (++rows).ToString();
             }
         }
 
@@ -740,19 +740,19 @@ namespace PelvaVia.Catering.UIs.WpfPos
         private void Label_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
             if (e != null) { e.Handled = true; }
-            var s = sender as Label;
+            var label = sender as Label;
             // Brush.ToString gives the colour in #AARRGGBB form, for example #FF1FAE92.
-            FunctionControlDemo.SetBackground(s.Background.ToString());
+            FunctionControlDemo.SetBackground(label.Background.ToString());
             ClearM2();
         }
 
         private void FontSize20_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
             if (e != null) { e.Handled = true; }
-            var s = sender as Label;
+            var label = sender as Label;
             // The three size buttons share this handler; the size applied is the FontSize of the
             // label that was tapped.
-            FunctionControlDemo.SetFontSize((int)s.FontSize);
+            FunctionControlDemo.SetFontSize((int)label.FontSize);
             ClearM2();
         }
 
@@ -980,23 +980,23 @@ namespace PelvaVia.Catering.UIs.WpfPos
             if (e != null) { e.Handled = true; }
             if (this.selectFunctionData == null)
                 return;
-            var s = sender as Label;
+            var label = sender as Label;
             // Only a red button reacts; greyed rows keep the F5EFEE background and are skipped.
             // The check needs the upper-case #AARRGGBB form.
-            if (s.Background.ToString().ToUpper() == "#FFDD4F43")
+            if (label.Background.ToString().ToUpper() == "#FFDD4F43")
             {
-                if (s.Content.ToString() == "绑定")
+                if (label.Content.ToString() == "绑定")
                 {
                     // Label, then its Border, then the row Grid, then the row Border that carries
                     // the function Tag.
-                    Border border = (((s.Parent as Border).Parent as Grid).Parent as Border);
+                    Border border = (((label.Parent as Border).Parent as Grid).Parent as Border);
                     FunctionControlDemo.BindFunction(border.Tag.ToString());
                     InitFunctionControlList();
                     // Selecting again redraws the list so that the newly bound row moves to the
                     // top.
                     SelectFunction(selectFunctionData);
                 }
-                else if (s.Content.ToString() == "解绑")
+                else if (label.Content.ToString() == "解绑")
                 {
                     FunctionControlDemo.UnBindFunction();
                     keyName.Text = "";
