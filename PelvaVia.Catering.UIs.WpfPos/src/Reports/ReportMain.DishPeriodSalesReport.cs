@@ -493,10 +493,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 List<Tuple<int, string>> typeList = new List<Tuple<int, string>>();
                 foreach (var item in cpsdxs_ywlx.Children)
                 {
-                    var c = item as RadioButton;
-                    if (c.IsChecked == true)
+                    var radio = item as RadioButton;
+                    if (radio.IsChecked == true)
                     {
-                        typeList.Add(new Tuple<int, string>(int.Parse(c.Tag.ToString()), c.Content.ToString()));
+                        typeList.Add(new Tuple<int, string>(int.Parse(radio.Tag.ToString()), radio.Content.ToString()));
                         break;
                     }
                 }
@@ -504,28 +504,28 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 List<Tuple<int, string>> topTypeList = new List<Tuple<int, string>>();
                 foreach (var item in cpsdxs_topType.Children)
                 {
-                    var c = item as CheckBox;
-                    if (c.IsChecked == true)
+                    var checkBox = item as CheckBox;
+                    if (checkBox.IsChecked == true)
                     {
-                        topTypeList.Add(new Tuple<int, string>(int.Parse(c.Tag.ToString()), c.Content.ToString()));
+                        topTypeList.Add(new Tuple<int, string>(int.Parse(checkBox.Tag.ToString()), checkBox.Content.ToString()));
                     }
                 }
 
                 List<Tuple<int, string>> secondTypeList = new List<Tuple<int, string>>();
                 foreach (var item in cpsdxs_secondType.Children)
                 {
-                    var c = item as CheckBox;
-                    if (c.IsChecked == true)
+                    var checkBox = item as CheckBox;
+                    if (checkBox.IsChecked == true)
                     {
                         // The second-level "All" box carries an empty Tag when the top-level "All"
                         // is active. It is rewritten to "0" so int.Parse succeeds and the check at
                         // the id-0 test below recognises it.
-                        if (c.Tag.ToString() == "")
+                        if (checkBox.Tag.ToString() == "")
                         {
-                            c.Tag = "0";
+                            checkBox.Tag = "0";
                         }
 
-                        secondTypeList.Add(new Tuple<int, string>(int.Parse(c.Tag.ToString()), c.Content.ToString()));
+                        secondTypeList.Add(new Tuple<int, string>(int.Parse(checkBox.Tag.ToString()), checkBox.Content.ToString()));
                     }
                 }
 
@@ -533,20 +533,20 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 List<Tuple<int, string>> shopShowList = new List<Tuple<int, string>>();
                 foreach (var item in cpsdxs_ShopShow.Children)
                 {
-                    var c = item as CheckBox;
-                    if (c.IsChecked == true)
+                    var checkBox = item as CheckBox;
+                    if (checkBox.IsChecked == true)
                     {
-                        shopShowList.Add(new Tuple<int, string>(int.Parse(c.Tag.ToString()), c.Content.ToString()));
+                        shopShowList.Add(new Tuple<int, string>(int.Parse(checkBox.Tag.ToString()), checkBox.Content.ToString()));
                     }
                 }
 
                 List<Tuple<int, string>> orderList = new List<Tuple<int, string>>();
                 foreach (var item in cpsdxs_3.Children)
                 {
-                    var c = item as RadioButton;
-                    if (c.IsChecked == true)
+                    var radio = item as RadioButton;
+                    if (radio.IsChecked == true)
                     {
-                        orderList.Add(new Tuple<int, string>(int.Parse(c.Tag.ToString()), c.Content.ToString()));
+                        orderList.Add(new Tuple<int, string>(int.Parse(radio.Tag.ToString()), radio.Content.ToString()));
                         break;
                     }
                 }
@@ -554,10 +554,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 List<Tuple<int, string>> choiceList = new List<Tuple<int, string>>();
                 foreach (var item in cpsdxs_4.Children)
                 {
-                    var c = item as RadioButton;
-                    if (c.IsChecked == true)
+                    var radio = item as RadioButton;
+                    if (radio.IsChecked == true)
                     {
-                        choiceList.Add(new Tuple<int, string>(int.Parse(c.Tag.ToString()), c.Content.ToString()));
+                        choiceList.Add(new Tuple<int, string>(int.Parse(radio.Tag.ToString()), radio.Content.ToString()));
                         break;
                     }
                 }
