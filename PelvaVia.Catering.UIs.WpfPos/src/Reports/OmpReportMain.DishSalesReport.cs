@@ -141,8 +141,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     mgb.ShowInTaskbar = false;
                     mgb.SetCancelContent(Application.Current.FindResource("str_Giveup").ToString());
                     mgb.SetOkContent(Application.Current.FindResource("str_btn_retry").ToString());
-                    var r = mgb.ShowDialog();
-                    if (r == true)
+                    var retry = mgb.ShowDialog();
+                    if (retry == true)
                     {
                         // The return after the recursive call keeps the generic error box below
                         // from also showing.
@@ -159,7 +159,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK);
                 mb.Owner = this;
                 mb.ShowInTaskbar = false;
-                var k = mb.ShowDialog();
+                mb.ShowDialog();
             }
         }
 
@@ -362,14 +362,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
 
             }
             //处理最后一个大类的小计
-            int x = listrepots.Count - 1; reLast = new getReports();
+            int lastIndex = listrepots.Count - 1; reLast = new getReports();
             reLast.counta = shul;
             reLast.price = je;
             // Unlike the in-loop subtotals, this division is not guarded: a zero quantity gives
             // NaN, or Infinity when je is non-zero.
             reLast.avgprice = je / shul;
-            reLast.fatherrcname = listrepots[x].fatherrcname + Application.Current.TryFindResource("str_Subtotal").ToString();
-            reLast.fatherrcno = listrepots[x].fatherrcno;
+            reLast.fatherrcname = listrepots[lastIndex].fatherrcname + Application.Current.TryFindResource("str_Subtotal").ToString();
+            reLast.fatherrcno = listrepots[lastIndex].fatherrcno;
             reLast.checkXiaoJi = 1;
             listCpxsNew.Add(reLast);
 
@@ -470,8 +470,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 jetz = jetz + listreports[i].price;
             }
             //处理最后一个厨房的小计
-            int x = listreports.Count - 1; re = new getReports();
-            re.fatherrcname = listreports[x].fatherrcname + Application.Current.TryFindResource("str_Subtotal").ToString();
+            int lastIndex = listreports.Count - 1; re = new getReports();
+            re.fatherrcname = listreports[lastIndex].fatherrcname + Application.Current.TryFindResource("str_Subtotal").ToString();
             re.price = je;
             re.counta = shul;
             listTcNew.Add(re);
@@ -656,7 +656,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                 MsgBox mb = new MsgBox(Application.Current.TryFindResource("str_Systemnote").ToString(), msg, MsgBoxButton.OK);
                 mb.Owner = this;
                 mb.ShowInTaskbar = false;
-                var k = mb.ShowDialog();
+                mb.ShowDialog();
                 return null;
             }
         }

@@ -339,8 +339,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                     if (cb.IsChecked.Value)
                     {
                         // Names are joined with a trailing comma, for example "Cash,Card,".
-                        int p = int.Parse(cb.Tag.ToString());
-                        zdcx_pmids.Add(p);
+                        int pmid = int.Parse(cb.Tag.ToString());
+                        zdcx_pmids.Add(pmid);
                         zdcx_pmnames += cb.Content.ToString() + ",";
                     }
                 }
@@ -421,8 +421,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.Reports
                             }
                             else
                             {
-                                int p = int.Parse(cb.Tag.ToString());
-                                zdcx_pmids.Add(p);
+                                int pmid = int.Parse(cb.Tag.ToString());
+                                zdcx_pmids.Add(pmid);
                                 zdcx_pmnames += cb.Content.ToString() + ",";
                             }
                         }
