@@ -1685,25 +1685,25 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
 
         private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var t = sender as TextBox;
-            var s = t.Text.ToString().Trim();
+            var textBox = sender as TextBox;
+            var input = textBox.Text.ToString().Trim();
 
             // Input that no longer matches the money format loses its last character. The
             // TextChanged this raises runs the check again on the shorter text.
-            if (!ValidateUtil.IsMoney2(s) && s.Length >= 1)
+            if (!ValidateUtil.IsMoney2(input) && input.Length >= 1)
             {
-                t.Text = s.Remove((s.Length) - 1);
-                t.Select(s.Length, 0);
+                textBox.Text = input.Remove((input.Length) - 1);
+                textBox.Select(input.Length, 0);
                 return;
             }
 
-            if (!string.IsNullOrEmpty(s))
+            if (!string.IsNullOrEmpty(input))
             {
                 // 999999.99 yuan is the largest amount accepted.
-                if (Convert.ToDouble(s) > 999999.99)
+                if (Convert.ToDouble(input) > 999999.99)
                 {
                     Toast.makeText(GrdMain, Application.Current.TryFindResource("str_CannotBeMoreThan").ToString()).show();
-                    t.Text = s.Remove((s.Length) - 1);
+                    textBox.Text = input.Remove((input.Length) - 1);
                     return;
                 }
             }

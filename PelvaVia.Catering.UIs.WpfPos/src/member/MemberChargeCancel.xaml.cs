@@ -163,8 +163,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.member
                 int count = charges.Count;
                 for (int i = 0; i < count; i++) 
                 {
-                    string s = (i + 1).ToString().PadLeft(2, '0');
-                    mcp = new MemChargePannel(s, charges[i]);
+                    string rowNumber = (i + 1).ToString().PadLeft(2, '0');
+                    mcp = new MemChargePannel(rowNumber, charges[i]);
                     mcp.CancelClick += mcp_CancelClick;
                     if (i + 1 < count)
                     {
