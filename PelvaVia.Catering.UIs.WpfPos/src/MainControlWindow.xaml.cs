@@ -219,9 +219,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 }
                 // Setting Topmost before Show and clearing it afterwards brings the new window to
                 // the front without leaving it pinned on top. This window then closes.
-                var t = new SettleAccountsKCMain(menuModel, couponList, staffmealflag) { Topmost = true };
-                t.Show();
-                t.Topmost = false;
+                var settleWindow = new SettleAccountsKCMain(menuModel, couponList, staffmealflag) { Topmost = true };
+                settleWindow.Show();
+                settleWindow.Topmost = false;
                 Close();
             }
             catch

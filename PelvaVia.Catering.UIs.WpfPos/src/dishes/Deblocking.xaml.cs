@@ -251,26 +251,26 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         private void txtBorderBackground(object sender)
         {
             BrushConverter brush = new BrushConverter();               
-            Border p = sender as Border;
-            if (p != null)
+            Border chosenTab = sender as Border;
+            if (chosenTab != null)
             {
                 // The chosen tab gets a white background and no bottom border, so it joins the
                 // panel below. Every other visible Border sibling is reset to grey with a full
                 // border.
-                p.Background = (Brush)brush.ConvertFromString("White");
-                p.BorderThickness = new Thickness(1, 1, 1, 0);
+                chosenTab.Background = (Brush)brush.ConvertFromString("White");
+                chosenTab.BorderThickness = new Thickness(1, 1, 1, 0);
                 // Assumes the tab Border sits directly inside a StackPanel. Hidden tabs keep their
                 // current look.
-                var b = p.Parent as StackPanel;
-                for (int i = 0; i < b.Children.Count; i++)
+                var tabPanel = chosenTab.Parent as StackPanel;
+                for (int i = 0; i < tabPanel.Children.Count; i++)
                 {
-                    var x = b.Children[i] as Border;
-                    if (x!=null&&x.Visibility==Visibility.Visible)
+                    var tab = tabPanel.Children[i] as Border;
+                    if (tab!=null&&tab.Visibility==Visibility.Visible)
                     {
-                        if (x != p)
+                        if (tab != chosenTab)
                         {
-                            x.Background = (Brush)brush.ConvertFromString("#f2f2f2");
-                            x.BorderThickness = new Thickness(1, 1, 1, 1);  
+                            tab.Background = (Brush)brush.ConvertFromString("#f2f2f2");
+                            tab.BorderThickness = new Thickness(1, 1, 1, 1);  
                         }
                     }
                 }

@@ -696,14 +696,14 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         // 不变换这个数量的加料（不动加料的数量） 不一定就只有精确 1 位小数的加料
         public static List<Toppings> setAlreadyListToppings(List<Toppings> ToppingListTmp, double dishesCount, double dianCount)
         {
-            // A tpid of 0 matches the start value of t, so it is never expanded.
-            int t = 0;
+            // A tpid of 0 matches the start value of previousTpid, so it is never expanded.
+            int previousTpid = 0;
             List<Toppings> ToppingsListCls = new List<Toppings>();
             foreach (Toppings toppinglist1 in ToppingListTmp)
             {
                 // Only a topping whose tpid differs from the previous one is expanded. Repeats in
                 // a row are skipped, so the input is expected to hold one entry per topping.
-                if (toppinglist1.tpid != t)
+                if (toppinglist1.tpid != previousTpid)
                 {
                     // 兼容小数加料
                     double topCount = toppinglist1.count / dishesCount * dianCount;
@@ -713,7 +713,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         // The same object is added repeatedly, so every copy shares one instance.
                         ToppingsListCls.Add(toppinglist1);
                     }
-                    t = toppinglist1.tpid;
+                    previousTpid = toppinglist1.tpid;
                 }
             }
             return ToppingsListCls;
