@@ -42,8 +42,8 @@ namespace PelvaVia.Catering.UIs.WpfPos
         BitmapImage BImg2 = new BitmapImage();
         BitmapImage BImg3 = new BitmapImage();
         BitmapImage BImg4 = new BitmapImage();
-        double b;
-        double g;
+        double billScrollableHeight;
+        double scrollOffset;
 
         public FuPingWindow()
         {
@@ -128,19 +128,19 @@ namespace PelvaVia.Catering.UIs.WpfPos
             else
             {
                 speedInt = speedInt + 1;
-                g = statement_scrollviewer.VerticalOffset;
+                scrollOffset = statement_scrollviewer.VerticalOffset;
                 // The bill scrolls one page every third tick (speedInt 1, 4, 7, and so on) rather
                 // than every second.
                 if (speedInt % 3 == 1)
                 {
-                    // b holds the ScrollableHeight captured after the last bill refresh. An offset
+                    // billScrollableHeight holds the ScrollableHeight captured after the last bill refresh. An offset
                     // equal to it means the bottom was reached, so the view jumps home. The next
                     // scroll step at offset 0 switches the direction back to "down".
-                    if (g == 0)
+                    if (scrollOffset == 0)
                     {
                         statement_scrollviewer.Tag = "down";
                     }
-                    else if (g == b)
+                    else if (scrollOffset == billScrollableHeight)
                     {
                         statement_scrollviewer.Tag = "up";
                         statement_scrollviewer.ScrollToHome();
@@ -195,10 +195,10 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     }
 
                     // This is queued after the bill reload so that ScrollableHeight reflects the
-                    // newly laid-out list when b is read.
+                    // newly laid-out list when billScrollableHeight is read.
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        b = statement_scrollviewer.ScrollableHeight;
+                        billScrollableHeight = statement_scrollviewer.ScrollableHeight;
 
 
                     }));
