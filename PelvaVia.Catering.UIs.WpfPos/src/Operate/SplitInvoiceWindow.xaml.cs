@@ -320,9 +320,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.Operate
             {
                 // The tag was set when ConstructData last ran. The rebuild after each removal
                 // renumbers the tags, so indices stay valid.
-                int k = int.Parse(((Image)sender).Tag.ToString()) - 1;
-                double current = list[k];
-                list.RemoveAt(k);
+                int rowIndex = int.Parse(((Image)sender).Tag.ToString()) - 1;
+                double current = list[rowIndex];
+                list.RemoveAt(rowIndex);
 
                 // The removed amount goes back into the remainder, rounded to cents. The full
                 // amount is restored once every row is removed.

@@ -418,15 +418,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
             if (Public.isFullKeyboard == false) {
                 Point p5 = new Point(0, 0);
                 Point p6 = txt_Input.TranslatePoint(p5, DishesWindowShow);
-                double h = txt_Input.ActualHeight;
+                double inputHeight = txt_Input.ActualHeight;
                 // Places the 285-pixel keypad below the text box. If it would run past the bottom
                 // of the work area, it is moved above the box instead.
-                if ((p6.Y + h + 285 + 5) > SystemParameters.WorkArea.Height) {
-                    p6.Y -= 285 + h;
+                if ((p6.Y + inputHeight + 285 + 5) > SystemParameters.WorkArea.Height) {
+                    p6.Y -= 285 + inputHeight;
                 } else {
                     p6.Y += 5;
                 }
-                cal_tableOpr.Margin = new Thickness(20, p6.Y + h, 0, 0);
+                cal_tableOpr.Margin = new Thickness(20, p6.Y + inputHeight, 0, 0);
                 cal_tableOpr.Visibility = Visibility.Visible;
             }
         }

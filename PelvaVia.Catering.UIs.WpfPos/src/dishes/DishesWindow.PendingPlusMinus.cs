@@ -280,8 +280,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                 // and 4 are shown.
                                 int XSToppingCount = toppingCount / Convert.ToInt32(txtbEcou.Text);
                                 toppingCount = toppingCount - XSToppingCount;
-                                var a = new ToppingDetailControl(0, ToppingsTmp, menuclass, toppingCount);
-                                spTopping.Children.Add(a);
+                                var toppingControl = new ToppingDetailControl(0, ToppingsTmp, menuclass, toppingCount);
+                                spTopping.Children.Add(toppingControl);
 
                                 for (int i = 0; i < XSToppingCount; i++)
                                 {
@@ -408,8 +408,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 if (ToppingsTmp.tpid != toppingToppingCount)
                 {
                     int toppingCount = MZOrderEdit.menuclass.toppingsList.Where(t => t.tpid == ToppingsTmp.tpid).ToList().Count;
-                    var a = new ToppingDetailControl(0, ToppingsTmp, MZOrderEdit.menuclass, toppingCount);
-                    spToppingTopping.Children.Add(a);
+                    var toppingControl = new ToppingDetailControl(0, ToppingsTmp, MZOrderEdit.menuclass, toppingCount);
+                    spToppingTopping.Children.Add(toppingControl);
                     toppingToppingCount = ToppingsTmp.tpid;
                 }
             }

@@ -1149,7 +1149,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                 }
 
                 //当前输入框光标位置
-                int s;
+                int caretIndex;
 
                 string strNum = e.Num;
                 if (string.IsNullOrEmpty(strNum)) {
@@ -1160,11 +1160,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                 switch (keyType) {
                     case CalculatorKeyType.Num:
                     case CalculatorKeyType.Point:
-                        s = se.SelectionStart;
+                        caretIndex = se.SelectionStart;
                         if (se.SelectedText.Length > 0) {
                             // With text selected, the key replaces the selection and the caret is
                             // moved to the end of the text afterwards.
-                            se.Text = se.Text.Substring(0, s) + strNum + se.Text.Substring(s + se.SelectedText.Length);
+                            se.Text = se.Text.Substring(0, caretIndex) + strNum + se.Text.Substring(caretIndex + se.SelectedText.Length);
 
                             this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => {
                                 System.Windows.Input.Keyboard.Focus(se);
@@ -1172,28 +1172,28 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes {
                                 se.Select(se.Text.Length, 0);
                             }));
                         } else {
-                            se.Text = se.Text.Substring(0, s) + strNum + se.Text.Substring(s);
+                            se.Text = se.Text.Substring(0, caretIndex) + strNum + se.Text.Substring(caretIndex);
                             if (strNum.Equals("00")) {
                                 // The "00" key inserts two characters, so the caret moves forward
                                 // two places. Other keys move it one.
-                                s = s + strNum.Length;
+                                caretIndex = caretIndex + strNum.Length;
                             } else {
-                                s++;
+                                caretIndex++;
                             }
                         }
 
                         se.Focus();
-                        se.Select(s, 0);
+                        se.Select(caretIndex, 0);
                         break;
                     case CalculatorKeyType.Delete:
-                        s = se.SelectionStart;
+                        caretIndex = se.SelectionStart;
                         // With a selection, backspace removes the selection. Otherwise it removes
                         // the one character before the caret. At caret 0 with nothing selected it
                         // does nothing.
-                        var selectedTextLength = se.SelectedText.Length > 0 ? s : s - 1;
+                        var selectedTextLength = se.SelectedText.Length > 0 ? caretIndex : caretIndex - 1;
 
-                        if (s != 0 || se.SelectedText.Length > 0) {
-                            se.Text = se.Text.Substring(0, selectedTextLength) + se.Text.Substring(s + se.SelectedText.Length);
+                        if (caretIndex != 0 || se.SelectedText.Length > 0) {
+                            se.Text = se.Text.Substring(0, selectedTextLength) + se.Text.Substring(caretIndex + se.SelectedText.Length);
 
                             se.Focus();
                             se.Select(selectedTextLength, 0);
