@@ -95,8 +95,7 @@ namespace HotPot
                 this.lblUnit.Visibility = Visibility.Visible;
                 for (int i = 0; i < dishesClass.dishesdns.Count; i++)
                 {
-                    CaseRadio CaseShow = null;
-                    CaseShow = new CaseRadio();
+                    CaseRadio CaseShow = new CaseRadio();
                     // Chinese-style orders show price, fast-food orders show pricea. Both are
                     // formatted to two decimals, so 12.5 is shown as "12.50".
                     if (ChineseOrFastFood == 0)

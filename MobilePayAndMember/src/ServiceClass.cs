@@ -22,8 +22,7 @@ namespace MobilePayAndMember
         {
             try
             {
-                PayCenterClassModel result = new PayCenterClassModel();
-                result = ApiCls.GetPayCenterAuthcodetoopenid(RequestCls, isBlock);
+                PayCenterClassModel result = ApiCls.GetPayCenterAuthcodetoopenid(RequestCls, isBlock);
                 return result;
             }
             catch
@@ -40,8 +39,7 @@ namespace MobilePayAndMember
         {
             try
             {
-                WXClassModel result = new WXClassModel();
-                result = ApiCls.GetWXAuthcodetoopenid(RequestCls, isBlock);
+                WXClassModel result = ApiCls.GetWXAuthcodetoopenid(RequestCls, isBlock);
                 return result;
             }
             catch

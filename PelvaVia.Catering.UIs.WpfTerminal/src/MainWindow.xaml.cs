@@ -262,8 +262,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
 
         private void ExecYSC(string[] str, int iIndex)
         {
-            string[] res = null;
-            res = str;
+            string[] res = str;
             SetFeedback(res, iIndex);
         }
 

@@ -865,8 +865,7 @@ namespace PrintFormat
                 }
                 else
                 {
-                    int ColPrintableStrLen = 0;
-                    ColPrintableStrLen = GetPrintableStringLength(aPrintCol.MaxSize, aPrintCol); //填充的值是1个字节。当填充为汉字时，这个值需要调整，减1
+                    int ColPrintableStrLen = GetPrintableStringLength(aPrintCol.MaxSize, aPrintCol); //填充的值是1个字节。当填充为汉字时，这个值需要调整，减1
 
 
                     //偶数字符偏移补齐

@@ -177,8 +177,7 @@ namespace getStartnumOrSumnum
                     }
                     if (menuClsList != null && menuClsList.Count > 0)
                     {
-                        List<MenuClass> TmpmenuCls = new List<MenuClass>();
-                        TmpmenuCls = menuClsList.Where(o => o.dishesId == menuClass.dishesId).ToList();
+                        List<MenuClass> TmpmenuCls = menuClsList.Where(o => o.dishesId == menuClass.dishesId).ToList();
                         // If the dish is already on the order, the step amount is used. Otherwise
                         // the starting quantity is used. For example, with start 3 and step 1, the
                         // first add gives 3 and later adds give 1.

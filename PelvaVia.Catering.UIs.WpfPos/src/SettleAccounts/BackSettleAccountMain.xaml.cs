@@ -204,8 +204,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
         {
             grd_table.Children.Clear();
             Tables tables;
-            List<Tables> listTables = new List<Tables>();
-            listTables = _tableList;
+            List<Tables> listTables = _tableList;
             if (listTables.Count > 0)
             {
                 List<Tables> lt = new List<Tables>();

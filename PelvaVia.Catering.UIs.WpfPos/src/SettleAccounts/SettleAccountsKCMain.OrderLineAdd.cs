@@ -104,8 +104,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
             {
                 return;
             }
-            var gdOrderList = new List<MenuClass>();
-            gdOrderList = returngdOrderList(0);
+            var gdOrderList = returngdOrderList(0);
             BeneFitClass benefitListTmp = new BeneFitClass();
             Dishes dihsesListKdTmp = new Dishes();
             double MaiZhengCount = 0;

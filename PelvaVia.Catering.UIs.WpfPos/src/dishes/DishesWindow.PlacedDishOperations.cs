@@ -484,8 +484,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         {
             try
             {
-                backDishes backDishes = null;
-                backDishes = new backDishes();
+                backDishes backDishes = new backDishes();
                 backDishes.dishesNo = DishesCon.dishesclass.dishesNo;
                 backDishes.count = DishesOperationRemarkFromcls.DishesOperationremarkbackAllCountFlag;
                 backDishes.remark = DishesOperationRemarkFromcls.DishesOperationremarkback;
