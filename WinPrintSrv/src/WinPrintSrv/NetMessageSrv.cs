@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using PrintHelper;
 using Common.Utils;
@@ -162,7 +164,7 @@ namespace WinPrintSrv
                         {
                             databuf[i] = msgBuff[i + 6];
                         }
-                        PrintTask msg = (PrintTask)Common.Utils.RegisterSeriale.FromBin(databuf);
+                        PrintTask msg = (PrintTask)new BinaryFormatter { Binder = new PrintTaskBinder() }.Deserialize(new MemoryStream(databuf));
                         if (msg != null)
                         {
                             clntSock.Send(Encoding.Default.GetBytes("OK"));
@@ -273,6 +275,26 @@ namespace WinPrintSrv
                 }
             }
             return rtn;
+        }
+    }
+
+    /// <summary>
+    /// 转发任务只还原 NetMsgClient 发送的打印任务所含的类型，其它类型一律拒绝
+    /// </summary>
+    class PrintTaskBinder : SerializationBinder
+    {
+        private static readonly Type[] taskTypes = { typeof(PrintTask), typeof(PrintStatus), typeof(Guid), typeof(List<byte[]>), typeof(byte[][]), typeof(byte[]) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            foreach (Type type in taskTypes)
+            {
+                if (type.FullName == typeName && type.Assembly.GetName().Name == new System.Reflection.AssemblyName(assemblyName).Name)
+                {
+                    return type;
+                }
+            }
+            throw new SerializationException(typeName);
         }
     }
 }

@@ -282,6 +282,73 @@ namespace PelvaVia.Catering.Tests.PrintService
             }
         }
 
+        /// <summary>An object of a type that is no print task; counts how often one is built from a frame.</summary>
+        [Serializable]
+        public class NotAPrintTask
+        {
+            public static int Built;
+
+            [OnDeserialized]
+            private void Done(StreamingContext context)
+            {
+                Built++;
+            }
+        }
+
+        [Fact]
+        public void ForwardingListenerBuildsNothingButTheForwardedTask()
+        {
+            FrmMain frm = (FrmMain)FormatterServices.GetUninitializedObject(typeof(FrmMain));
+            frm.pt = new PrintThread(Station, frm);
+            NetMessageSrv srv = (NetMessageSrv)FormatterServices.GetUninitializedObject(typeof(NetMessageSrv));
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            foreach (var f in new Dictionary<string, object> { { "_parentWin", frm }, { "listerPort", port }, { "msgBuff", new byte[990240] },
+                { "m_LogSW", StreamWriter.Null }, { "WatcherThread", new Thread(() => { }) } })
+                typeof(NetMessageSrv).GetField(f.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(srv, f.Value);
+            srv.NetWatcher();
+            try
+            {
+                // A task as NetMsgClient.ConnectToSrv sends it: a clone of the printed task, its print data cleared.
+                PrintTask printed = new PrintTask(4712, Guid.NewGuid(), "127.0.0.1", 1, DateTime.Now, 1, "1", 1, "{\"tablename\":\"A8\"}", "[{\"dishesname\":\"红烧肉\"}]", 1, "厨房", "", 1, 5);
+                printed.PrintData = new List<byte[]> { new byte[] { 0x1b, 0x40 }, Encoding.Default.GetBytes("红烧肉") };
+                printed.TargetPrinterID = Guid.NewGuid();
+                printed.isFinished = PrintStatus.已转发;
+                PrintTask sent = printed.Clone();
+                sent.PrintData.Clear();
+                // Then a frame that holds an object of another type.
+                foreach (object o in new object[] { sent, new NotAPrintTask() })
+                {
+                    byte[] data = RegisterSeriale.ToBin(o);
+                    byte[] frame = Encoding.Default.GetBytes(data.Length.ToString("000000")).Concat(data).ToArray();
+                    using (TcpClient client = new TcpClient("127.0.0.1", port))
+                    {
+                        client.ReceiveTimeout = 2000;
+                        client.GetStream().Write(frame, 0, frame.Length);
+                        // The answer, up to the close (or, where none comes, the timeout).
+                        byte[] answer = new byte[10];
+                        int n = 0, k;
+                        try
+                        {
+                            while ((k = client.GetStream().Read(answer, n, answer.Length - n)) > 0) n += k;
+                        }
+                        catch (IOException)
+                        {
+                        }
+                        Assert.Equal(o == sent ? "OK" : "", Encoding.Default.GetString(answer, 0, n));
+                    }
+                }
+                Assert.False(frm.pt.AddReceiveTask(sent));
+                Assert.Equal(0, NotAPrintTask.Built);
+            }
+            finally
+            {
+                srv.StopWatcher();
+            }
+        }
+
         [Fact]
         public void PrinterPortThatRefusesTheConnectionIsNotReachable()
         {
