@@ -361,9 +361,9 @@ namespace WinPrintSrv
                     return;
                 }
                 GetPrinterSetting();
+                _netMessage = new NetMessageSrv(this);
                 GetAppSettings();
 
-                _netMessage = new NetMessageSrv(this);
                 try
                 {
                     _netMessage.StartWatcher();
