@@ -25,10 +25,10 @@ namespace PelvaVia.Catering.Service.Dishes
         {
             try
             {
-                // The backend result is discarded. The method returns 1 when no exception occurs
-                // and -1 otherwise, whatever the backend answered.
-                plateDishesApi.DeletePlateOrderDishes(computerIp, isBlock);
-                return 1;
+                // Returns 1 only when the backend answers code "0"; an error answer, no answer or
+                // an exception gives -1.
+                ApiModel result = plateDishesApi.DeletePlateOrderDishes(computerIp, isBlock);
+                return result != null && result.code == "0" ? 1 : -1;
             }
             catch
             {

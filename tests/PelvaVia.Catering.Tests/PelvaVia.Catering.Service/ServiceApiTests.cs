@@ -122,6 +122,24 @@ namespace PelvaVia.Catering.Tests.Service
         }
 
         [Fact]
+        public void PlateDishesDeleteAnsweredWithAnErrorIsNoSuccess()
+        {
+            var service = new PlateDishesService();
+
+            Assert.Equal(1, service.DeletePlateOrderDishes("127.0.0.1", false));
+            Public.IsConnectedApi = false;
+            try
+            {
+                // The offline answer (code 44444): nothing was deleted.
+                Assert.Equal(-1, service.DeletePlateOrderDishes("127.0.0.1", false));
+            }
+            finally
+            {
+                Public.IsConnectedApi = true;
+            }
+        }
+
+        [Fact]
         public void OfflineApiAnswers44444WithoutCalling()
         {
             int calls = api.Server.Calls.Count;
