@@ -12,44 +12,44 @@ namespace PelvaVia.Catering.Models
     }
 
     /// <summary>
-    /// Every property here is private, so code outside this class cannot read or set them.
+    /// One printer device of the reply.
     /// </summary>
     public class printerdevice
     {
-        private string pdguid { get; set; }
+        public string pdguid { get; set; }
 
-        private int ognid { get; set; }
+        public int ognid { get; set; }
 
-        private string ognname { get; set; }
+        public string ognname { get; set; }
 
-        private string pdno { get; set; }
+        public string pdno { get; set; }
 
-        private string pdname { get; set; }
+        public string pdname { get; set; }
 
-        private int printbrand { get; set; }
+        public int printbrand { get; set; }
 
-        private string printbrandname { get; set; }
+        public string printbrandname { get; set; }
 
-        private int porttype { get; set; }
+        public int porttype { get; set; }
 
-        private string porttypename { get; set; }
+        public string porttypename { get; set; }
 
-        private string port { get; set; }
+        public string port { get; set; }
 
-        private int papertype { get; set; }
+        public int papertype { get; set; }
 
-        private int notice { get; set; }
+        public int notice { get; set; }
 
-        private string bypdid { get; set; }
+        public string bypdid { get; set; }
 
-        private string bypdname { get; set; }
+        public string bypdname { get; set; }
 
-        private int status { get; set; }
+        public int status { get; set; }
 
-        private int order { get; set; }
-        private int isdownload { get; set; }
-        private string computerip { get; set; }
-        private int isnostatus { get; set; }
-        private string md5 { get; set; }
+        public int order { get; set; }
+        public int isdownload { get; set; }
+        public string computerip { get; set; }
+        public int isnostatus { get; set; }
+        public string md5 { get; set; }
     }
 }

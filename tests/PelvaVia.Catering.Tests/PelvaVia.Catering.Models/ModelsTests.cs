@@ -71,6 +71,22 @@ namespace PelvaVia.Catering.Tests.Models
         }
 
         [Fact]
+        public void PrinterReply_EntriesHoldTheDeviceData()
+        {
+            // The getPrinter reply, read as BaseApi.Get reads it.
+            string json = "{\"code\":\"0\",\"msg\":\"\",\"list\":[{\"pdguid\":\"6f1c\",\"ognid\":1,\"pdno\":\"1\",\"pdname\":\"厨房\",\"printbrand\":5," +
+                "\"porttype\":2,\"port\":\"192.168.1.222:9100\",\"status\":0,\"computerip\":\"192.168.1.20\",\"isnostatus\":1}]}";
+
+            var reply = Newtonsoft.Json.JsonConvert.DeserializeObject<PrinterdeviceModel>(json, new Newtonsoft.Json.JsonSerializerSettings { NullValueHandling = Newtonsoft.Json.NullValueHandling.Include });
+
+            Assert.Equal("厨房", reply.list[0].pdname);
+            Assert.Equal("192.168.1.222:9100", reply.list[0].port);
+            Assert.Equal(2, reply.list[0].porttype);
+            Assert.Equal("192.168.1.20", reply.list[0].computerip);
+            Assert.Equal(1, reply.list[0].isnostatus);
+        }
+
+        [Fact]
         public void StartUpdate_WithoutUpdateInfo_Throws()
         {
             var ex = Assert.Throws<Exception>(() => ExcuteUpdate.StartUpdate(null, new OgnInfo(), "{}"));
