@@ -776,14 +776,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                         // file must be complete before the message goes out.
                         KDSSetFeedback(sendList.ToArray());
                         SendMessage(this.Wx_Handle, WM_H, 0, 13);
-                    }
-
-                    Common.WriteLog("", "KDS", "DataStar:5");
-                    // After the last row has been pushed, waits for the KDS acknowledgement
-                    // (lParam 13 in WndProc), which clears bStart. If bStart has not cleared
-                    // within the shared 30-second window, the send counts as a retry.
-                    if (DeviceStart)
-                    {
+                        // Waits for this row's KDS acknowledgement (lParam 13 in WndProc), which
+                        // marks task fdiid done and clears bStart, before the next row overwrites
+                        // fdiid. If bStart has not cleared within the shared 30-second window, the
+                        // send counts as a retry.
                         bool sendFinished = false;
                         while (true)
                         {
@@ -808,6 +804,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                             CountDeviceRetry(",向kds发送数据");
                         }
                     }
+
+                    Common.WriteLog("", "KDS", "DataStar:5");
                 }
                 Common.WriteLog("", "KDS", "DataStar:6");
                 // Restarts the timer only if a nested SQL* helper has not already restarted it.
