@@ -421,7 +421,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
         {
             string[] res = str;
             List<string> response;
-            if (new HT().Exec(str, out response))
+            if (new BT().Exec(str, out response))
                 res = new string[] { str[0], Cut(Line(str, 1), 0, 4).Trim() + "+" + Cut(Line(str, 1), 8, 4).Trim() + " 并台成功" };
             else
                 res = new string[] { str[0], Cut(Line(str, 1), 0, 4).Trim() + "+" + Cut(Line(str, 1), 8, 4).Trim() + " 并台失败", response[0] };
