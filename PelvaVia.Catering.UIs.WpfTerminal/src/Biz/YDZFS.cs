@@ -320,10 +320,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     msgarr.Add(tableno + "桌台结账失败,请重试！");
                     Common.WriteLog(sUserResult.userno, "YDZFS_checkOutBizContentcode" + code + "msg" + tableno + "桌台结账失败,请重试！", "");
                 }
-                succeeded = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
+                new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = "", useflag = 0 }, out msg, out code);
                 Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClass解除占用code" + code + "msg" + tableno + "桌台结账失败,请重试！", "");
-                // succeeded, returned here, is the result of the unlock post, not the result of the
-                // checkout.
+                // succeeded, returned here, is the result of the checkout; the unlock's is only
+                // logged.
                 return succeeded;
             }
             return succeeded;
