@@ -170,8 +170,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Biz
                     msgarr.Add("N" + Common.StringPadRightChar(Common.SubstringByte(tableno, 0, 7), 7) + Common.StringPadRightChar(Common.SubstringByte(menu.totalconsume.ToString(), 0, 8), 8) + msg);
                 }
                 // The first phase always ends by unlocking the table. The stored trade record is
-                // what the second phase relies on instead of the lock.
-                succeeded = new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = Common.GetIPv4(), useflag = 0 }, out msg, out code);
+                // what the second phase relies on instead of the lock. succeeded keeps the trade
+                // request's result (XJZ1, which makes none: the lock's); the unlock's is only logged.
+                new useTable().post(new useTable.BillTableUsingRequestsClass { tableno = tableno, group = "", useepno = sUserResult.userno, computername = Common.GetIPv4(), useflag = 0 }, out msg, out code);
                 Common.WriteLog(sUserResult.userno, "YDZFS_BillTableUsingRequestsClass解除占用code" + code + "msg" + msg, "");
             }
             else

@@ -13,7 +13,7 @@ namespace PelvaVia.Catering.Tests.Terminal
     /// <summary>
     /// A handset's WeChat payment of a table (YDZFS: WJZ1 creates the pay order and shows its QR
     /// code, WJZ2 queries it and checks the table out), and the POS's refund of such a payment, against
-    /// the API stand-in; the guest's phone pays through the stand-in. Table 321, operator 321, device 321.
+    /// the API stand-in; the guest's phone pays through the stand-in. Tables 321 and 322, operator 321, device 321.
     /// </summary>
     [Collection("Api")]
     public class MobilePayTests
@@ -61,6 +61,20 @@ namespace PelvaVia.Catering.Tests.Terminal
 
             Assert.Equal("321桌台支付成功。", Pay("WJZ2")[1]);
             Assert.Contains(new KeyValuePair<string, double>(billId, 43), api.Server.PaidBills);
+        }
+
+        // A pay order the server refuses (a bill of 0 leaves nothing to pay) is answered "N", and the command fails
+        // although the table is unlocked after it.
+        [Fact]
+        public void RefusedWeChatPayOrderFailsTheCommand()
+        {
+            api.Server.AddDish("MP0", "Water", 0, "MobilePay");
+            OpenTable(api, "322", 2, "321");
+            Order("322", Line("MP0", 1));
+
+            List<string> reply;
+            Assert.False(new YDZFS().Exec(new[] { "WJZ1 321", "322".PadRight(35) }, out reply));
+            Assert.StartsWith("N322    0       ", reply[1]);
         }
 
         // The POS refunds a paid WeChat order as mobilpayrefundwindow does (Api.WeixinPayRefund, isBlock false).
