@@ -777,9 +777,9 @@ namespace PelvaVia.Catering.UIs.WpfTerminal
                         KDSSetFeedback(sendList.ToArray());
                         SendMessage(this.Wx_Handle, WM_H, 0, 13);
                         // Waits for this row's KDS acknowledgement (lParam 13 in WndProc), which
-                        // marks task fdiid done and clears bStart, before the next row overwrites
-                        // fdiid. If bStart has not cleared within the shared 30-second window, the
-                        // send counts as a retry.
+                        // clears bStart and, when positive, marks task fdiid done, before the next
+                        // row overwrites fdiid. If bStart has not cleared within the shared 30-second
+                        // window, the send counts as a retry.
                         bool sendFinished = false;
                         while (true)
                         {
