@@ -995,11 +995,11 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 {
                     if (JsonModellist[i].fatherid != 0)
                     {
-                        reportcategoryYiJiLists_V2.Add(JsonModellist[i]);
+                        reportcategoryErJiLists_V2.Add(JsonModellist[i]);
                     }
                     else
                     {
-                        reportcategoryErJiLists_V2.Add(JsonModellist[i]);
+                        reportcategoryYiJiLists_V2.Add(JsonModellist[i]);
                     }
                 }
             }

@@ -52,5 +52,19 @@ namespace PelvaVia.Catering.Tests.Pos.Start
 
             CheckOut("SY1", "1001", 6, new PaymentListItem { pmid = cash.pmid, pmtype = cash.pmtype, pmname = cash.pmname, price = 6, originalamount = 6 });
         }
+
+        [Fact]
+        public void SyncSortsV2CategoriesTopLevelFirstThenChildren()
+        {
+            api.Server.AddDish("SYD2", "Noodles", 4, "Sync V2");
+
+            // The last category list read is kept as a hash, and an unchanged list is not sorted again.
+            BasicsStaticInformationClass.reportcategoryListsMd5Old = null;
+            BasicsStaticInformationClass.reportcategory_Load_V2();
+
+            Assert.Contains(BasicsStaticInformationClass.reportcategoryErJiLists_V2, c => c.rcname == "Sync V2");
+            Assert.NotEmpty(BasicsStaticInformationClass.reportcategoryYiJiLists_V2);
+            Assert.All(BasicsStaticInformationClass.reportcategoryYiJiLists_V2, c => Assert.Equal(0, c.fatherid));
+        }
     }
 }
