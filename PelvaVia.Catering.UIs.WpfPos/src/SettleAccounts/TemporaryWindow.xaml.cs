@@ -110,7 +110,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     Toast.makeText((FrameworkElement)gdTemporary, Application.Current.TryFindResource("str_Thepricecannotbeempty").ToString()).show();
                     this.txtTemporaryPrice.Focus();
                 }
-                else if (100000 <= Convert.ToDecimal(temporaryPrice))
+                else if (Patterns.IsFloat(temporaryPrice) && 100000 <= Convert.ToDecimal(temporaryPrice))
                 {
                     Toast.makeText((FrameworkElement)gdTemporary, Application.Current.TryFindResource("str_Thepricecantbemorethan100000").ToString()).show();
                     this.txtTemporaryPrice.Focus();
