@@ -606,6 +606,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         Toast.makeText(gdDishesOperation, Application.Current.TryFindResource("str_Thenumberofgiftsis0pleasereenter").ToString()).show();
                         return;
                     }
+                    else if (!Patterns.IsInt(this.txtbZSCount.Text.Trim()))
+                    {
+                        Toast.makeText(gdDishesOperation, Application.Current.TryFindResource("str_Thenumbermustbeaninteger").ToString()).show();
+                        return;
+                    }
                     else
                     {
                         // The cancel-gift view shows only on a free line. It sends operationstatus
