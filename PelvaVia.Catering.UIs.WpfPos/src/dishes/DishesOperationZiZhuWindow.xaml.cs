@@ -684,9 +684,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 #region 折扣
                 else if (this.gdZk.Visibility == Visibility.Visible)//折扣
                 {
-                    // The discount checks run in this order: count not empty, count not zero, rate
-                    // not empty, rate numeric, rate within 0–100. The first failure shows a toast
-                    // and keeps the dialog open.
+                    // The discount checks run in this order: count not empty, count not zero, count
+                    // whole, rate not empty, rate numeric, rate within 0–100. The first failure
+                    // shows a toast and keeps the dialog open.
                     if (this.txtbZkCount.Text.Trim().Length == 0)
                     {
                         Toast.makeText(gdDishesOperation, Application.Current.TryFindResource("str_Pleaseenterthenumberofdiscounts").ToString()).show();
@@ -695,6 +695,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     else if (double.Parse(this.txtbZkCount.Text) == 0)
                     {
                         Toast.makeText(gdDishesOperation, Application.Current.TryFindResource("str_Thenumberofdiscountsis0pleasereenter").ToString()).show();
+                        return;
+                    }
+                    else if (!Patterns.IsInt(this.txtbZkCount.Text.Trim()))
+                    {
+                        Toast.makeText(gdDishesOperation, Application.Current.TryFindResource("str_Thenumbermustbeaninteger").ToString()).show();
                         return;
                     }
                     else if (string.IsNullOrEmpty(this.txtbTckCou.Text.ToString().Trim()))
