@@ -767,7 +767,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
                     gdLanguage.Visibility = Visibility.Collapsed;
                     Task<string> t2 = new Task<string>(() =>
                     {
-                        var result = dishesApiClass.SendLanguage(Public.LoginNo, Public.usermode, int.Parse(Public.LanguageId));
+                        var result = dishesApiClass.SendLanguage(Public.LoginNo, Public.usermode, getLanguageInfo.languageid);
                         msg = result.msg;
                         code = result.code;
                         if (code == "0")
