@@ -275,10 +275,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             if (ToppingsTmp.tpid != toppingCount1)
                             {
                                 int toppingCount = menuclass.toppingsList.Where(t => t.tpid == ToppingsTmp.tpid).ToList().Count;
-                                // Integer division gives the toppings per unit to drop. For
-                                // example, 6 of one topping at a count of 3 means 2 are removed
-                                // and 4 are shown.
-                                int XSToppingCount = toppingCount / Convert.ToInt32(txtbEcou.Text);
+                                // The toppings per unit, rounded down, are the ones to drop; the
+                                // count may be fractional. For example, 6 of one topping at a
+                                // count of 3 means 2 are removed and 4 are shown.
+                                int XSToppingCount = (int)(toppingCount / double.Parse(txtbEcou.Text));
                                 toppingCount = toppingCount - XSToppingCount;
                                 var toppingControl = new ToppingDetailControl(0, ToppingsTmp, menuclass, toppingCount);
                                 spTopping.Children.Add(toppingControl);
@@ -327,8 +327,8 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                 if (ToppingsTmp.tpid != toppingCount1zhen)
                                                 {
                                                     double toppingCountzhen = packageEditt.menuclass.toppingsList.Where(t => t.tpid == ToppingsTmp.tpid).ToList().Count;
-                                                    // This is a double division, unlike the integer
-                                                    // division used for plain rows. The per-unit share
+                                                    // The share is kept unrounded, unlike the rounded-down
+                                                    // share used for plain rows. The per-unit share
                                                     // can be fractional, and the removal loop runs up to
                                                     // its ceiling.
                                                     double XS1ToppingCount = toppingCountzhen / double.Parse(txtbjiazhen.Text);
