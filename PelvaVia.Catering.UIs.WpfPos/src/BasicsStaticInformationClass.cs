@@ -146,6 +146,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
 
         public static string tableListMd5Old;
         public static string reportcategoryListsMd5Old;
+        public static string reportcategoryListsMd5Old_V2;
         public static string PracticeCategoryListMd5Old;
         public static string userInfoListMd5Old;
         public static string OrderOperationUserInfoListMd5Old;
@@ -842,13 +843,13 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 }
                 //2020-07-14
                 string reportcategoryListsMd5Now = EncodeHelper.MD5EncryptHashHex(Newtonsoft.Json.JsonConvert.SerializeObject(rclist.list));
-                if (reportcategoryListsMd5Now != reportcategoryListsMd5Old)
+                if (reportcategoryListsMd5Now != reportcategoryListsMd5Old_V2)
                 {
                     reportcategoryLists_V2 = new List<reportcategory>();
                     reportcategoryLists_V2 = rclist.list;
                     LoadgradeReportCategory_V2(reportcategoryLists_V2);
                 }
-                reportcategoryListsMd5Old = reportcategoryListsMd5Now;
+                reportcategoryListsMd5Old_V2 = reportcategoryListsMd5Now;
             }
             catch (Exception e)
             {

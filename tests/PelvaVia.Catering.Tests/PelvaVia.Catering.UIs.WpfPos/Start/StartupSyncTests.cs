@@ -57,14 +57,25 @@ namespace PelvaVia.Catering.Tests.Pos.Start
         public void SyncSortsV2CategoriesTopLevelFirstThenChildren()
         {
             api.Server.AddDish("SYD2", "Noodles", 4, "Sync V2");
-
-            // The last category list read is kept as a hash, and an unchanged list is not sorted again.
-            BasicsStaticInformationClass.reportcategoryListsMd5Old = null;
             BasicsStaticInformationClass.reportcategory_Load_V2();
 
             Assert.Contains(BasicsStaticInformationClass.reportcategoryErJiLists_V2, c => c.rcname == "Sync V2");
             Assert.NotEmpty(BasicsStaticInformationClass.reportcategoryYiJiLists_V2);
             Assert.All(BasicsStaticInformationClass.reportcategoryYiJiLists_V2, c => Assert.Equal(0, c.fatherid));
+        }
+
+        [Fact]
+        public void SyncLoadsV2CategoriesAfterTheSameListFromTheOlderCall()
+        {
+            api.Server.AddDish("SYD3", "Dumplings", 5, "Sync Both");
+
+            // The sync's order: the older category call, then the V2 one (the stand-in answers both alike).
+            BasicsStaticInformationClass.reportcategory_Load(false);
+            BasicsStaticInformationClass.reportcategory_Load_V2();
+
+            Assert.Contains(BasicsStaticInformationClass.reportcategoryErJiLists, c => c.rcname == "Sync Both");
+            Assert.Contains(BasicsStaticInformationClass.reportcategoryLists_V2, c => c.rcname == "Sync Both");
+            Assert.Contains(BasicsStaticInformationClass.reportcategoryErJiLists_V2, c => c.rcname == "Sync Both");
         }
     }
 }
