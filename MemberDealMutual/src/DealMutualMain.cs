@@ -203,7 +203,7 @@ namespace MemberDealMutual
             }
             catch (Exception)
             {
-                dealMutual.passBool = true;
+                dealMutual.passBool = false;
             }
         }
 

@@ -64,6 +64,33 @@ namespace PelvaVia.Catering.Tests.MemberDealMutual
             Assert.Equal("CouponsCannotBeUsedWithPointsOrPreDeposit", Check(4, 2, 802, false, true, false).DealMutualMsg);
         }
 
+        // A host that can't show the refusal (no UserControl to find the toast's grid in) makes
+        // the toast step throw after the rule refused: the refusal stands.
+        private class PlainHost : PelvaVia.Catering.Plugger.IPluginHost
+        {
+        }
+
+        [Fact]
+        public void RefusalStandsWhenItCannotBeShown()
+        {
+            int saved = Public.yzorwsh;
+            try
+            {
+                Public.yzorwsh = 1;
+                var plugin = new DealMutualMain();
+                plugin.Register(new PlainHost());
+                var result = new setDealMutual { DealMutualType = 2 };
+                plugin.Register(result, 1002, true, false, false);
+                plugin.Execute("checkDealMutual");
+
+                Assert.False(result.passBool);
+            }
+            finally
+            {
+                Public.yzorwsh = saved;
+            }
+        }
+
         [Fact]
         public void OnlyMemberSystems145AreChecked()
         {
