@@ -497,7 +497,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             catch (Exception ex)
             {
                 WriteLog("MemberCardPayCheckMutualpmidWindowOpenVoid出错" + ex.Message + ex.Source + ex.StackTrace);
-                return true;
+                return false;
             }
         }
 

@@ -346,9 +346,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
             catch (Exception ex)
             {
                 Api.WriteLog("会员储值卡", "MemberCardPayCheckMutualpmidWindowOpenVoid出错" + ex.Message + ex.Source + ex.StackTrace);
-                // An error during the check is only logged and returns true, so payment is allowed
-                // to go on.
-                return true;
+                // An error during the check is logged and returns false, as when the API is
+                // offline, so the panel cancels instead of paying.
+                return false;
             }
         }
 
