@@ -202,7 +202,7 @@ namespace CheckTheAmountOfGive
             }
             catch (Exception)
             {
-
+                OrderDishesListCls.GiveBool = true;
             }
 
         }
