@@ -218,7 +218,7 @@ namespace CheckTheAmountOfGive
             {
                 MenuClsjia = (MenuClass)MenuClsjiaTmp.Clone();
                 MenuClsjia.freeflag = 1;
-                foreach (Toppings item in MenuClsjia.toppingsList)
+                foreach (Toppings item in MenuClsjia.toppingsList ?? new List<Toppings>())
                 {
                     item.isfree = OrderDishesListCls.freetype == 0 ? 0 : 1;
                 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using CheckTheAmountOfGive;
 using PelvaVia.Catering.Models;
+using PelvaVia.Catering.Models.Requests;
 using Xunit;
 
 namespace PelvaVia.Catering.Tests.CheckTheAmountOfGive
@@ -52,6 +53,19 @@ namespace PelvaVia.Catering.Tests.CheckTheAmountOfGive
             // Source type 1 (fast food) counts a topping by its add price.
             plugin.Register(1, null);
             Assert.Equal(103, GiveAmount(plugin, dishes));
+        }
+
+        // A set meal given whole: the check clones each dish taken with it as free (setMenuClsClone)
+        // and counts it; a dish with no toppings (toppingsList null, as the bill sends it) too.
+        [Fact]
+        public void SetMealDishWithoutToppingsIsCounted()
+        {
+            var plugin = new CheckTheAmountOfGiveMain();
+            plugin.Register(0, null);
+            MethodInfo clone = typeof(CheckTheAmountOfGiveMain).GetMethod("setMenuClsClone", BindingFlags.Instance | BindingFlags.NonPublic);
+            var part = (MenuClass)clone.Invoke(plugin, new object[] { new OrderDishesListClasss(), new MenuClass { packageZfFlag = 1, rpjiajiaAmount = 5, count = 1 } });
+
+            Assert.Equal(5, GiveAmount(plugin, new List<MenuClass> { part }));
         }
     }
 }
