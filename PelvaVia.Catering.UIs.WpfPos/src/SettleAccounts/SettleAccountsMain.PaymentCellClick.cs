@@ -324,7 +324,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts
                     }
 
                     //检查现金金额
-                    if (checkOutRequest.paymentlist.LastOrDefault().istipping == 0 && EXISTS_XINJIN && dZhaoLing >= 100 && PublicClass.CheckCash(checkOutRequest.paymentlist))
+                    if (checkOutRequest.paymentlist.LastOrDefault()?.istipping == 0 && EXISTS_XINJIN && dZhaoLing >= 100 && PublicClass.CheckCash(checkOutRequest.paymentlist))
                     {
                         Toast.makeText(mainGrid, Application.Current.TryFindResource("str_Thecashamountwasenteredincorrectlypleasereenter").ToString()).show();
                         isJieZhangClick = false;
