@@ -85,6 +85,10 @@ namespace PelvaVia.Catering.FastFood
         /// </summary>
         private List<Remarks> remaksChoiceList = new List<Remarks>();
         /// <summary>
+        /// The chosen remarks' names joined by '；', written to the selected dish's remark.
+        /// </summary>
+        private string remarkChoice = "";
+        /// <summary>
         /// 加料的components
         /// </summary>
         private List<Toppings> toppingsChoiceList = new List<Toppings>();
@@ -189,8 +193,8 @@ namespace PelvaVia.Catering.FastFood
 
         /// <summary>
         /// Opens the topping picker for a dish that was just selected. If the picker is confirmed,
-        /// or the dish has no topping group, the toppings collected in toppingsChoiceList are
-        /// copied onto the dish.
+        /// or the dish has no topping group, the toppings collected in toppingsChoiceList and the
+        /// remarks joined in remarkChoice are copied onto the dish.
         /// </summary>
         private void setToppingVoid(FastFoodControl.buyPreferencesControl o)
         {
@@ -199,6 +203,7 @@ namespace PelvaVia.Catering.FastFood
             {
                 o.BuyAgainDishesCls.dishe.dishesPackageDetailToppingbool = dishesPackageDetailToppingbool;
                 o.BuyAgainDishesCls.dishe.toppingsList = DishesMethodClass.setToppingListTmp(toppingsChoiceList);
+                o.BuyAgainDishesCls.dishe.remark = remarkChoice;
                 // When isingredientsgive is 1, the toppings take the promotion's buyAgainValue as
                 // their discount. They are also marked as buy-again items and not
                 // single-discounted.
@@ -406,6 +411,7 @@ namespace PelvaVia.Catering.FastFood
         {
             unitChoiceList = new List<MenuDishesPrice>();
             remaksChoiceList = new List<Remarks>();
+            remarkChoice = "";
             toppingsChoiceList = new List<Toppings>();
             DengJiaoFlag = 0;
         }
@@ -493,13 +499,13 @@ namespace PelvaVia.Catering.FastFood
             {
                 for (int i = 0; i < remaksChoiceList.Count; i++)
                 {
-                    if (Returns.dishesEditorFromcls.remark == "")
+                    if (remarkChoice == "")
                     {
-                        Returns.dishesEditorFromcls.remark += remaksChoiceList[i].dnname;
+                        remarkChoice += remaksChoiceList[i].dnname;
                     }
                     else
                     {
-                        Returns.dishesEditorFromcls.remark = Returns.dishesEditorFromcls.remark + "；" + remaksChoiceList[i].dnname;
+                        remarkChoice = remarkChoice + "；" + remaksChoiceList[i].dnname;
                     }
                 }
             }
