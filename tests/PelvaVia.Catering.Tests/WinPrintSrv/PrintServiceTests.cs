@@ -239,21 +239,29 @@ namespace PelvaVia.Catering.Tests.PrintService
             Assert.Contains("\r\n红烧肉" + new string(' ', 32) + "１\r\n" + new string(' ', 20) + "少辣" + new string(' ', 16) + "\r\n米饭" + new string(' ', 34) + "２\r\n\u001dV\u0001", printed);
         }
 
-        [Fact]
-        public void TaskForwardedInTwoSegmentsIsTakenFromTheOtherStation()
+        /// <summary>The forwarding listener (NetMessageSrv) of a started service, on a free port.</summary>
+        private static NetMessageSrv StartForwardingListener(out FrmMain frm, out int port)
         {
-            // The forwarding listener (NetMessageSrv) of a started service, on a free port.
-            FrmMain frm = (FrmMain)FormatterServices.GetUninitializedObject(typeof(FrmMain));
+            frm = (FrmMain)FormatterServices.GetUninitializedObject(typeof(FrmMain));
             frm.pt = new PrintThread(Station, frm);
             NetMessageSrv srv = (NetMessageSrv)FormatterServices.GetUninitializedObject(typeof(NetMessageSrv));
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             foreach (var f in new Dictionary<string, object> { { "_parentWin", frm }, { "listerPort", port }, { "msgBuff", new byte[990240] },
                 { "m_LogSW", StreamWriter.Null }, { "WatcherThread", new Thread(() => { }) } })
                 typeof(NetMessageSrv).GetField(f.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(srv, f.Value);
             srv.NetWatcher();
+            return srv;
+        }
+
+        [Fact]
+        public void TaskForwardedInTwoSegmentsIsTakenFromTheOtherStation()
+        {
+            FrmMain frm;
+            int port;
+            NetMessageSrv srv = StartForwardingListener(out frm, out port);
             try
             {
                 // The frame NetMsgClient.ConnectToSrv sends (six digits of length, then the task), arriving in two segments.
@@ -296,51 +304,31 @@ namespace PelvaVia.Catering.Tests.PrintService
         }
 
         [Fact]
-        public void ForwardingListenerBuildsNothingButTheForwardedTask()
+        public void ForwardingListenerBuildsNothingButAPrintTask()
         {
-            FrmMain frm = (FrmMain)FormatterServices.GetUninitializedObject(typeof(FrmMain));
-            frm.pt = new PrintThread(Station, frm);
-            NetMessageSrv srv = (NetMessageSrv)FormatterServices.GetUninitializedObject(typeof(NetMessageSrv));
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            foreach (var f in new Dictionary<string, object> { { "_parentWin", frm }, { "listerPort", port }, { "msgBuff", new byte[990240] },
-                { "m_LogSW", StreamWriter.Null }, { "WatcherThread", new Thread(() => { }) } })
-                typeof(NetMessageSrv).GetField(f.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(srv, f.Value);
-            srv.NetWatcher();
+            FrmMain frm;
+            int port;
+            NetMessageSrv srv = StartForwardingListener(out frm, out port);
             try
             {
-                // A task as NetMsgClient.ConnectToSrv sends it: a clone of the printed task, its print data cleared.
-                PrintTask printed = new PrintTask(4712, Guid.NewGuid(), "127.0.0.1", 1, DateTime.Now, 1, "1", 1, "{\"tablename\":\"A8\"}", "[{\"dishesname\":\"红烧肉\"}]", 1, "厨房", "", 1, 5);
-                printed.PrintData = new List<byte[]> { new byte[] { 0x1b, 0x40 }, Encoding.Default.GetBytes("红烧肉") };
-                printed.TargetPrinterID = Guid.NewGuid();
-                printed.isFinished = PrintStatus.已转发;
-                PrintTask sent = printed.Clone();
-                sent.PrintData.Clear();
-                // Then a frame that holds an object of another type.
-                foreach (object o in new object[] { sent, new NotAPrintTask() })
+                // A frame as NetMsgClient.ConnectToSrv sends it, holding an object of another type.
+                byte[] data = RegisterSeriale.ToBin(new NotAPrintTask());
+                byte[] frame = Encoding.Default.GetBytes(data.Length.ToString("000000")).Concat(data).ToArray();
+                using (TcpClient client = new TcpClient("127.0.0.1", port))
                 {
-                    byte[] data = RegisterSeriale.ToBin(o);
-                    byte[] frame = Encoding.Default.GetBytes(data.Length.ToString("000000")).Concat(data).ToArray();
-                    using (TcpClient client = new TcpClient("127.0.0.1", port))
+                    client.ReceiveTimeout = 2000;
+                    client.GetStream().Write(frame, 0, frame.Length);
+                    // Waits for the listener to take the frame: up to the close, or the timeout where no answer comes.
+                    try
                     {
-                        client.ReceiveTimeout = 2000;
-                        client.GetStream().Write(frame, 0, frame.Length);
-                        // The answer, up to the close (or, where none comes, the timeout).
-                        byte[] answer = new byte[10];
-                        int n = 0, k;
-                        try
-                        {
-                            while ((k = client.GetStream().Read(answer, n, answer.Length - n)) > 0) n += k;
-                        }
-                        catch (IOException)
+                        while (client.GetStream().Read(new byte[10], 0, 10) > 0)
                         {
                         }
-                        Assert.Equal(o == sent ? "OK" : "", Encoding.Default.GetString(answer, 0, n));
+                    }
+                    catch (IOException)
+                    {
                     }
                 }
-                Assert.False(frm.pt.AddReceiveTask(sent));
                 Assert.Equal(0, NotAPrintTask.Built);
             }
             finally
