@@ -307,7 +307,7 @@ namespace PelvaVia.Catering.Commons
             //菜品加价
             menu.rpjiajiaAmount = 0;
             // 外卖提成价
-            menu.takeawayPrice = DishesCls.dishesdns[0].takeawaycommission;
+            menu.takeawayPrice = (DishesCls.dishesdns.FirstOrDefault(s => s.dnid == menu.dnId) ?? DishesCls.dishesdns[0]).takeawaycommission;
             // 称重状态
             menu.isNoWeighing = DishesCls.dishesWeighing;
             // The weight is stored only for weighed dishes; all other dishes get 0 whatever

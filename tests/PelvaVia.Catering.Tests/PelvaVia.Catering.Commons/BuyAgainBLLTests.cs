@@ -2,6 +2,7 @@ using PelvaVia.Catering.Commons;
 using PelvaVia.Catering.Models;
 using PelvaVia.Catering.Models.BuyAgainModel;
 using PelvaVia.Catering.Models.Requests;
+using PelvaVia.Catering.Models.Returns;
 using System.Collections.Generic;
 using Xunit;
 
@@ -46,6 +47,28 @@ namespace PelvaVia.Catering.Tests.Commons
             MenuClass gift = order.Find(m => m.dishesNo == "G2");
             Assert.Equal(2, gift.buyagainflag);
             Assert.Equal(50.0, gift.buyagaindiscount);
+        }
+
+        [Fact]
+        public void DishesClassToMenuClass_TakeawayCommissionIsTheChosenUnits()
+        {
+            // A coffee sold as a cup (commission 1) or a jug (commission 3); the unit dialog picks the jug.
+            var coffee = new DishesClass
+            {
+                dishesId = 7, dishesNo = "C7", dishesName = "Coffee", dishesDps = new List<disheprice>(),
+                dishesdns = new List<MenuDishesPrice>
+                {
+                    new MenuDishesPrice { dnid = 1, dnname = "cup", price = 5, takeawaycommission = 1 },
+                    new MenuDishesPrice { dnid = 2, dnname = "jug", price = 15, takeawaycommission = 3 },
+                },
+            };
+            getFormReturnsCls.raddnTabIndex = 2;
+            getFormReturnsCls.raddnname = "jug";
+
+            MenuClass row = DishesMethodClass.DishesClassToMenuClass(coffee, "", 0, 100, "", false, false, new List<disheprice>(), new List<Toppings>());
+
+            Assert.Equal(2, row.dnId);
+            Assert.Equal(3.0, row.takeawayPrice);
         }
     }
 }
