@@ -15,9 +15,10 @@ namespace PelvaVia.Catering.Commons
         /// </summary>
         public static string BuildRandomStr(int length)
         {
-            // A new Random is built on every call and Next() returns 0 to int.MaxValue - 1, so
-            // there are at most 10 digits; longer lengths come from padding.
-            Random random = new Random();
+            // A new Random is built on every call, seeded from a new Guid so that calls in the same
+            // millisecond differ. Next() returns 0 to int.MaxValue - 1, so there are at most 10
+            // digits; longer lengths come from padding with random digits.
+            Random random = new Random(Guid.NewGuid().GetHashCode());
 
             //生成一个随机数   
             int randomNumber = random.Next();
@@ -25,7 +26,7 @@ namespace PelvaVia.Catering.Commons
             //把随机数转换为字符串   
             string randomStr = randomNumber.ToString();
 
-            //如果生成的随机数长度小于要求的长度，那么就在随机数的前面补0，补足长度  
+            //如果生成的随机数长度小于要求的长度，那么就在随机数的前面补随机数字，补足长度  
             if (randomStr.Length > length)
             {
                 // Keeps the leading digits: length 6 with randomNumber 1234567890 gives "123456".
@@ -33,11 +34,11 @@ namespace PelvaVia.Catering.Commons
             }
             else if (randomStr.Length < length)
             {
-                // Adds one "0" in front per missing character: length 6 with randomNumber 123 gives
-                // "000123".
+                // Adds one random digit in front per missing character: length 6 with randomNumber
+                // 123 gives three random digits and "123", e.g. "584123".
                 for (int i = length - randomStr.Length; i > 0; i--)
                 {
-                    randomStr = randomStr.Insert(0, "0");
+                    randomStr = randomStr.Insert(0, random.Next(10).ToString());
                 }
             }
             return randomStr;

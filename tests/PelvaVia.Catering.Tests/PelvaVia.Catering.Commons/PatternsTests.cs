@@ -1,4 +1,5 @@
 using PelvaVia.Catering.Commons;
+using System.Linq;
 using Xunit;
 
 namespace PelvaVia.Catering.Tests.Commons
@@ -30,6 +31,16 @@ namespace PelvaVia.Catering.Tests.Commons
         {
             Assert.Equal(42, Patterns.ReInt("42", 7));
             Assert.Equal(7, Patterns.ReInt("99999999999", 7));
+        }
+
+        [Fact]
+        public void BuildRandomStr_CodesMadeInALoopDifferAndAreNotZeroPadded()
+        {
+            var codes = Enumerable.Range(0, 20).Select(i => Patterns.BuildRandomStr(16)).ToList();
+
+            Assert.All(codes, c => Assert.Matches("^[0-9]{16}$", c));
+            Assert.Equal(20, codes.Distinct().Count());
+            Assert.Contains(codes, c => !c.StartsWith("000000"));
         }
     }
 }
