@@ -101,16 +101,16 @@ namespace intelligenceTypeLibrary
                         if (Public.intelligencetypeInit == 0)
                         {
                             int opType = 0;
-                            if (getIntelligenceTypeCls.porttype == 0) {  //com
+                            if (getIntelligenceTypeCls.porttype != 0) {  //com
                                 opType = 1;  //串口
                             }
                             else {  //usb
                                 opType = 2;
                             }
 
-                            // The IP and port bytes are passed for both port types. The COM name
-                            // is built from porttype, and only porttype 0 selects serial, so a
-                            // serial open always gets "com0". The frame format "8E1" is fixed.
+                            // The IP and port bytes are passed for both port types. porttype 0 is
+                            // USB and 1-9 select serial, whose COM name is built from porttype
+                            // (porttype 3 gives "com3"). The frame format "8E1" is fixed.
                             statusInt = IntelligenceDiskDllImport.InitRFIDConn(opType, System.Text.Encoding.Default.GetBytes("192.168.0.222"), System.Text.Encoding.Default.GetBytes("9909"), System.Text.Encoding.Default.GetBytes("com" + getIntelligenceTypeCls.porttype.ToString()), System.Text.Encoding.Default.GetBytes(getIntelligenceTypeCls.portbaudrate.ToString()), System.Text.Encoding.Default.GetBytes("8E1"));
                             if (statusInt == 0)
                             {
