@@ -292,6 +292,7 @@ namespace PelvaVia.Catering.UIs.WpfPos
             set;
         }
 
+        private static readonly object syncLoadLock = new object();
         /// <summary>
         /// 同步线程后台最多只允许运行一个线程
         /// 同步内容
@@ -301,10 +302,16 @@ namespace PelvaVia.Catering.UIs.WpfPos
         {
             try
             {
-                if (getfromWindowFlagClass.SystemBaseDataDetialInitLoadBool)
+                // The busy flag is tested and set in one step, before the online check, so a
+                // request arriving while a sync starts is turned away.
+                lock (syncLoadLock)
                 {
-                    WriteLog("同步进行中，又接到同步指令放弃");
-                    return;
+                    if (getfromWindowFlagClass.SystemBaseDataDetialInitLoadBool)
+                    {
+                        WriteLog("同步进行中，又接到同步指令放弃");
+                        return;
+                    }
+                    getfromWindowFlagClass.SystemBaseDataDetialInitLoadBool = true;
                 }
 
                 bool IsLink = false;
@@ -312,7 +319,6 @@ namespace PelvaVia.Catering.UIs.WpfPos
                 Task.Factory.StartNew(() => { IsLink = Global.IsOnLine(); }).ContinueWith(t =>
                 {
                     WriteLog("同步开始");
-                    getfromWindowFlagClass.SystemBaseDataDetialInitLoadBool = true;
 
                     if (IsLink)
                     {
@@ -401,6 +407,9 @@ namespace PelvaVia.Catering.UIs.WpfPos
                             }, true);
                         }
                     }
+                }).ContinueWith(t =>
+                {
+                    // A separate continuation, so the flag is cleared also when a load above throws.
                     getfromWindowFlagClass.SystemBaseDataDetialInitLoadBool = false;
                     WriteLog("同步结束");
                 });

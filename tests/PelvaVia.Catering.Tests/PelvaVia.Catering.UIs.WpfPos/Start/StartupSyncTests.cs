@@ -1,5 +1,7 @@
 using System.Linq;
+using System.Threading;
 using PelvaVia.Catering.Commons;
+using PelvaVia.Catering.Models.Returns;
 using PelvaVia.Catering.Models.SettleAccounts;
 using PelvaVia.Catering.Service.BasicData;
 using PelvaVia.Catering.UIs.WpfPos;
@@ -51,6 +53,17 @@ namespace PelvaVia.Catering.Tests.Pos.Start
             Order("SY1", Line("SYD1", 2));
 
             CheckOut("SY1", "1001", 6, new PaymentListItem { pmid = cash.pmid, pmtype = cash.pmtype, pmname = cash.pmname, price = 6, originalamount = 6 });
+        }
+
+        [Fact]
+        public void SyncIsBusyFromItsRequestAndIdleAgainWhenItEnds()
+        {
+            BasicsStaticInformationClass.SystemBaseDataDetialInitLoad(null);
+
+            // Busy from the request on, so a second request meanwhile is turned away; idle again once
+            // the sync has ended, whatever its loads met on the way.
+            Assert.True(getfromWindowFlagClass.SystemBaseDataDetialInitLoadBool);
+            Assert.True(SpinWait.SpinUntil(() => !getfromWindowFlagClass.SystemBaseDataDetialInitLoadBool, 60000));
         }
 
         [Fact]
