@@ -99,9 +99,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
             if (e != null) e.Handled = true;
             if (TakeOutFoodBackMsgWindowOpen(2, 2))
             {
-                TakeOutFoodPopuSectionChargebackClass.ChargebackNewMethod((Int32)EnumManager.backConfirmStates.拒绝, getWaiMaiSectionBackCls.orderid, getWaiMaiSectionBackCls.outorderid, getWaiMaiSectionBackCls.refundId);//拒绝
-                // The reply from the service is not checked here, so the window closes even when
-                // the service reports a failure.
+                // A failed reply has been shown by ChargebackNewMethod; the window stays open so the
+                // refund can be answered again.
+                if (!TakeOutFoodPopuSectionChargebackClass.ChargebackNewMethod((Int32)EnumManager.backConfirmStates.拒绝, getWaiMaiSectionBackCls.orderid, getWaiMaiSectionBackCls.outorderid, getWaiMaiSectionBackCls.refundId)) return;//拒绝
                 ClearCtr();
                 DialogResult = false;
                 this.Close();
@@ -134,7 +134,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.TakeOutOnlineRetailers
             if (e != null) e.Handled = true;
             if (TakeOutFoodBackMsgWindowOpen(2, 1))
             {
-                TakeOutFoodPopuSectionChargebackClass.ChargebackNewMethod((Int32)EnumManager.backConfirmStates.同意, getWaiMaiSectionBackCls.orderid, getWaiMaiSectionBackCls.outorderid, getWaiMaiSectionBackCls.refundId);
+                if (!TakeOutFoodPopuSectionChargebackClass.ChargebackNewMethod((Int32)EnumManager.backConfirmStates.同意, getWaiMaiSectionBackCls.orderid, getWaiMaiSectionBackCls.outorderid, getWaiMaiSectionBackCls.refundId)) return;
 
                 ClearCtr();
                 DialogResult = true;
