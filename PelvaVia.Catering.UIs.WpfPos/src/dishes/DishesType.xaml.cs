@@ -63,7 +63,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
         /// <summary>
         /// Selected dish tiles, held as billdetailedid strings. The release and hurry sides share
         /// this one list, and it survives paging, so tiles on a reloaded page show as selected
-        /// again.
+        /// again. Confirming takes from it only the dishes of the visible side.
         /// </summary>
         private List<string> billDetailedIDList = new List<string>();
         /// <summary>
@@ -866,7 +866,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                 {
                     for (int i = 0; i < billDetailedIDList.Count; i++)
                     {
-                        ccDishesList.Add(billDetailedIDList[i]);
+                        // The shared list also holds dishes picked on the release tab; only hurry-side
+                        // dishes (detailstatus not 1) are sent.
+                        if (jsonModellistDishes.Any(t => t.billdetailedid == billDetailedIDList[i] && t.detailstatus != 1))
+                            ccDishesList.Add(billDetailedIDList[i]);
                     }
                     // Request type 4 means the list holds billdetailedid values; type 1 (below)
                     // means it holds rcid values. An empty choice shows a toast and leaves the
@@ -943,7 +946,9 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     DishesTypeQiCai.TypeFlag = 3;
                     for (int i = 0; i < billDetailedIDList.Count; i++)
                     {
-                        DishesTypeQiCai.list.Add(billDetailedIDList[i]);
+                        // Only release-side dishes (detailstatus 1), not those picked on the hurry tab.
+                        if (jsonModellistDishes.Any(t => t.billdetailedid == billDetailedIDList[i] && t.detailstatus == 1))
+                            DishesTypeQiCai.list.Add(billDetailedIDList[i]);
                     }
                     if (DishesTypeQiCai.list.Count == 0)
                     {
