@@ -275,10 +275,11 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                             if (ToppingsTmp.tpid != toppingCount1)
                             {
                                 int toppingCount = menuclass.toppingsList.Where(t => t.tpid == ToppingsTmp.tpid).ToList().Count;
-                                // The toppings per unit, rounded down, are the ones to drop; the
-                                // count may be fractional. For example, 6 of one topping at a
-                                // count of 3 means 2 are removed and 4 are shown.
-                                int XSToppingCount = (int)(toppingCount / double.Parse(txtbEcou.Text));
+                                // The toppings per unit times the step, rounded down, are the ones
+                                // to drop; the count may be fractional. For example, 6 of one
+                                // topping at a count of 3 and a step of 1 means 2 are removed and 4
+                                // are shown.
+                                int XSToppingCount = (int)(toppingCount / double.Parse(txtbEcou.Text) * StartnumOrSumnumClassReduText);
                                 toppingCount = toppingCount - XSToppingCount;
                                 var toppingControl = new ToppingDetailControl(0, ToppingsTmp, menuclass, toppingCount);
                                 spTopping.Children.Add(toppingControl);
@@ -328,10 +329,10 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                                 {
                                                     double toppingCountzhen = packageEditt.menuclass.toppingsList.Where(t => t.tpid == ToppingsTmp.tpid).ToList().Count;
                                                     // The share is kept unrounded, unlike the rounded-down
-                                                    // share used for plain rows. The per-unit share
-                                                    // can be fractional, and the removal loop runs up to
-                                                    // its ceiling.
-                                                    double XS1ToppingCount = toppingCountzhen / double.Parse(txtbjiazhen.Text);
+                                                    // share used for plain rows. The per-unit share times
+                                                    // the step can be fractional, and the removal loop
+                                                    // runs up to its ceiling.
+                                                    double XS1ToppingCount = toppingCountzhen / double.Parse(txtbjiazhen.Text) * StartnumOrSumnumClassReduText;
                                                     toppingCountzhen = toppingCountzhen - XS1ToppingCount;
                                                     var azhen = new ToppingDetailControl(0, ToppingsTmp, packageEditt.menuclass, toppingCountzhen);
                                                     spToppingzhen.Children.Add(azhen);
@@ -347,12 +348,12 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                                             packageEditt.menuclass.toppingsList = ToppingSListzhenTmp;
                                             packageEditt.menuclass.toppingsList = packageEditt.menuclass.toppingsList.OrderBy(t => t.order).ThenBy(t => t.tpno).ToList();
 
-                                            // The component shrinks by one package's share, taken
-                                            // from the header count before that count changes. For
-                                            // example, a component at 4 with the package at 2
-                                            // becomes 4 - 4/2 = 2. A header count of zero here
-                                            // would give NaN or Infinity.
-                                            txtbjiazhen.Text = (double.Parse(txtbjiazhen.Text) - double.Parse(txtbjiazhen.Text) / menuclass.count).ToString();
+                                            // The component shrinks by one package's share per step,
+                                            // taken from the header count before that count changes.
+                                            // For example, a component at 4 with the package at 2 and
+                                            // a step of 1 becomes 4 - 4/2*1 = 2. A header count of
+                                            // zero here would give NaN or Infinity.
+                                            txtbjiazhen.Text = (double.Parse(txtbjiazhen.Text) - double.Parse(txtbjiazhen.Text) / menuclass.count * StartnumOrSumnumClassReduText).ToString();
                                             packageEditt.menuclass.count = double.Parse(txtbjiazhen.Text);
                                             if (packageEditt.menuclass.isNoWeighing == 1)
                                             {
