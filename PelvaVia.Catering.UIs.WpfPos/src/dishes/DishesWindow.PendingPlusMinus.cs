@@ -517,6 +517,19 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                     {
                         return;
                     }
+                    // Meal-mark checking applies only when choosedishesflag is 1 or 2. If the
+                    // meal-combo rule rejects the new quantity, a toast explains why and the
+                    // handler returns before any topping, package component or count is changed.
+                    if (menuclass.specialOffer == 0 && (PelvaVia.Catering.Commons.Public.choosedishesflag == 1 || PelvaVia.Catering.Commons.Public.choosedishesflag == 2)
+                        && menuclass.mealmarkflag == 1 && menuclass.mkGroups != null)
+                    {
+                        var returnStr = "";
+                        if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuclass, StartnumOrSumnumClassaddText, out returnStr))
+                        {
+                            PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(grdDishes, returnStr).show();
+                            return;
+                        }
+                    }
                     #region 加菜代码
                     if (menuclass.packageFlag == 1 && !menuclass.dishesPackageOnlyZhuCaiBool)
                     {
@@ -603,27 +616,15 @@ namespace PelvaVia.Catering.UIs.WpfPos.dishes
                         #region 加菜代码
                         //设置做法应用组
                         SetspToppings(menuclass, txtbEcou, spTopping, StartnumOrSumnumClassaddText);
-                        // Meal-mark checking applies only when choosedishesflag is 1 or 2. Any
-                        // value other than 0, 1 or 2 leaves the quantity unchanged.
+                        // Meal-mark rows, already checked above, are raised here only when
+                        // choosedishesflag is 1 or 2. Any value other than 0, 1 or 2 leaves the
+                        // quantity unchanged.
                         switch (PelvaVia.Catering.Commons.Public.choosedishesflag)
                         {
                             case 1:
                             case 2:
                                 if (menuclass.mealmarkflag == 1)
                                 {
-                                    if (menuclass.mkGroups != null)
-                                    {
-                                        var returnStr = "";
-                                        // If the meal-combo rule rejects the new quantity, a toast
-                                        // explains why and the handler returns before totals are
-                                        // refreshed. The toppings set just above have already been
-                                        // changed at that point.
-                                        if (!DishesMethodClass.checkMealmarkDetail(getGdOrderChildren(), menuclass, StartnumOrSumnumClassaddText, out returnStr))
-                                        {
-                                            PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls.Toast.makeText(grdDishes, returnStr).show();
-                                            return;
-                                        }
-                                    }
                                     txtbEcou.Text = (double.Parse(txtbEcou.Text) + StartnumOrSumnumClassaddText).ToString();
                                     menuclass.count = menuclass.count + StartnumOrSumnumClassaddText;
                                     break;
