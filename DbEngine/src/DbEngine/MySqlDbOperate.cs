@@ -271,17 +271,18 @@ namespace DbEngine
             }
             catch (MySqlException error)
             {
-                string errorMessage = error.Message;
+                throw;
             }
             catch (Exception error)
             {
-                string errorMessage = error.Message;
+                throw;
             }
             finally
             {
             }
 
-            // On failure an empty table is returned, never null.
+            // A failed query throws to the caller, as in FillDataTable, so an empty table means the
+            // query found no rows.
             return dt;
         }
 

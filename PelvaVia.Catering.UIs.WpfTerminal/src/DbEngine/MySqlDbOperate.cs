@@ -187,13 +187,14 @@ namespace DbEngine
             }
             catch (MySqlException ex1)
             {
-                string str = ex1.Message;
+                throw;
             }
             catch (Exception ex2)
             {
-                string str = ex2.Message;
+                throw;
             }
-            // A table is returned, never null, even when the query fails.
+            // A failed query throws to the caller, as in FillDataTable, so an empty table means the
+            // query found no rows.
             return dt;
         }
 
