@@ -117,7 +117,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         public string CreateDishesCategoryFileContent(out string errmsg) // DISHESCATEGORY.TXT
         {
             errmsg = string.Empty;
-            getMenuCategoryList();
+            getMenuCategoryList(out errmsg);
             StringBuilder sb = new StringBuilder();
             if (listsErJi.Count > 0)
             {
@@ -168,12 +168,19 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         /// <summary>
         /// Splits the categories into top level (fatherid 0) and child (fatherid greater than 0).
         /// Set-meal categories (packflag 1) and number "000" are dropped from both, and each list
-        /// is sorted by order. The error message and code from the service are discarded here.
+        /// is sorted by order. When the service call fails, both lists are empty and errmsg holds
+        /// the service's message, or its code when there is no message.
         /// </summary>
-        void getMenuCategoryList()
+        void getMenuCategoryList(out string errmsg)
         {
-            string errmsg, code;
-            List<MenuCategoryListItem> lst = get(out errmsg, out code);
+            string msg, code;
+            List<MenuCategoryListItem> lst = get(out msg, out code);
+            errmsg = string.Empty;
+            if (lst == null || code != "0")
+            {
+                errmsg = string.IsNullOrEmpty(msg) ? code : msg;
+                lst = new List<MenuCategoryListItem>();
+            }
             listsErJi = lst.Where(o => o.fatherid > 0 && o.packflag != 1 && o.rcno != "000").OrderBy(o => o.order).ToList();
             listsYiJi = lst.Where(o => o.fatherid == 0 && o.packflag != 1 && o.rcno != "000").OrderBy(o => o.order).ToList();
         }
@@ -184,7 +191,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         public string CreateDishesFatherCategoryFileContent(out string errmsg) // DISHESFATHERCATEGORY.TXT
         {
             errmsg = string.Empty;
-            this.getMenuCategoryList();
+            this.getMenuCategoryList(out errmsg);
             StringBuilder sb = new StringBuilder();
             if (listsYiJi.Count > 0)
             {
@@ -226,7 +233,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         public string CreateDishesFatherAndsecondCategoryFileContent(out string errmsg) //DISHESFATHERANDSECONDCATEGORY.TXT
         {
             errmsg = string.Empty;
-            getMenuCategoryList();
+            getMenuCategoryList(out errmsg);
             StringBuilder sb = new StringBuilder();
             foreach (MenuCategoryListItem item_first in listsYiJi)
             {

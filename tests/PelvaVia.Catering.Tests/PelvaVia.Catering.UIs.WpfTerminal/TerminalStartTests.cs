@@ -11,8 +11,9 @@ namespace PelvaVia.Catering.Tests.Terminal
     /// The terminal service's start (031 StartWindow): the base stations of this computer's addresses
     /// written to TXT\基站.txt and TXT\点菜机.txt by getBaseStation.CreateBasestationsFileContent,
     /// and the kitchen display's operators made by getKdsUser.CreateKdsUserFileContent (StartWindow's
-    /// CreateYGB writes that content to 员工表.txt through its WPF window). Stations 37 and 38, handsets
-    /// 3701 and 3801, and operator 3790 are this file's.
+    /// CreateYGB writes that content to 员工表.txt through its WPF window), and the handsets' data files
+    /// (getMenuCategory, getByDntype). Stations 37 and 38, handsets 3701 and 3801, and operator 3790
+    /// are this file's.
     /// </summary>
     [Collection("Api")]
     public class TerminalStartTests
@@ -59,6 +60,23 @@ namespace PelvaVia.Catering.Tests.Terminal
             {
                 Assert.Equal("1", new getBaseStation().CreateBasestationsFileContent(stations, out msg));
                 new getKdsUser().CreateKdsUserFileContent(out msg);
+                Assert.NotEqual("", msg);
+            }
+            finally
+            {
+                TerminalCommon.ApiURL = api.Server.Url + "?";
+            }
+        }
+
+        [Fact]
+        public void CategoryFileReportsTheServerNotAnswering()
+        {
+            // Nothing listens on port 1: StartWindow writes 菜品类别表.txt only when msg is empty.
+            TerminalCommon.ApiURL = "http://127.0.0.1:1/?";
+            try
+            {
+                string msg;
+                Assert.Equal("", new getMenuCategory().CreateDishesCategoryFileContent(out msg));
                 Assert.NotEqual("", msg);
             }
             finally
