@@ -36,6 +36,12 @@ namespace PelvaVia.Catering.Stubs
         /// <summary>infokey → the reply and request a handset's order stored ("setInfoKey").</summary>
         public Dictionary<string, string> InfoKeys { get; } = new Dictionary<string, string>();
 
+        /// <summary>
+        /// Reasons and requests ("getByDntype") the shop holds beside the return reason 01: dntype (7
+        /// returning a dish, 6 giving one, 3 customers' requests), dnno, dnname.
+        /// </summary>
+        public List<Tuple<int, string, string>> Reasons { get; } = new List<Tuple<int, string, string>>();
+
         /// <summary>Gives an operator the rights (pvno codes) "login" and "getRoles" answer.</summary>
         public void SetRights(string loginNo, params string[] pvno)
         {
@@ -161,10 +167,11 @@ namespace PelvaVia.Catering.Stubs
                 }
             }));
 
-            // dntype 7: reasons for returning a dish; 3 and 6: customers' requests (none held).
-            Handle("getByDntype", biz => TerminalList((int?)biz["dntype"] == 7
+            // dntype 7: reasons for returning a dish; 6: for giving one; 3: customers' requests.
+            Handle("getByDntype", biz => TerminalList(((int?)biz["dntype"] == 7
                 ? new object[] { new { dnid = 1, dnno = "01", dnname = "wrong dish", dntype = 7 } }
-                : new object[0]));
+                : new object[0]).Concat(Reasons.Where(r => r.Item1 == (int?)biz["dntype"])
+                    .Select((r, i) => (object)new { dnid = 100 + i, dnno = r.Item2, dnname = r.Item3, order = i + 1, dntype = r.Item1 })).ToList()));
 
             Handle("getMenuPractice", biz => TerminalList(new object[0]));
 

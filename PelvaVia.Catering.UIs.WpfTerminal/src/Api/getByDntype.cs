@@ -90,7 +90,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         /// Builds the fixed-width reason/request file. dntype 3 gives customer requests with
         /// 3-character codes and 16-byte names; any other value gives return reasons with
         /// 2-character codes and 20-byte names, plus gift reasons in the version-specific branch.
-        /// Validation messages pile up in errmsg and never stop the output.
+        /// Validation messages pile up in errmsg and never stop the output; a row whose code is null
+        /// is left out.
         /// </summary>
         private string GetFileContent(List<getMenuPractice.getMenuPracticeListItem> plist, int dntype, out string errmsg)
         {
@@ -149,6 +150,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             }
                         }
 
+                        if (item.dnno == null)
+                        {
+                            continue;
+                        }
                         // Codes longer than the width keep their rightmost characters, e.g. "1234"
                         // at width 3 becomes "234"; shorter ones are zero-padded, e.g. "7" becomes
                         // "007".
@@ -218,6 +223,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             }
                         }
 
+                        if (item.dnno == null)
+                        {
+                            continue;
+                        }
                         if (item.dnno.Length > maxnolength)
                         {
                             txtContent.Append(item.dnno.Substring(item.dnno.Length - maxnolength));
@@ -255,6 +264,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             }
                         }
 
+                        if (item.dnno == null)
+                        {
+                            continue;
+                        }
                         if (item.dnno.Length > maxnolength)
                         {
                             txtContent.Append(item.dnno.Substring(item.dnno.Length - maxnolength));
@@ -307,8 +320,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         {
                             errmsg += string.Format("{1}编号错误【{0}】，不能超过{2}位。\r\n", item.dnno, item.dnname, maxnolength);
                         }
-
-                        if (maxnolength == 2 && item.dnno.Length > maxnolength)
+                        else if (maxnolength == 2 && item.dnno.Length > maxnolength)
                         {
                             errmsg += string.Format("{1}编号错误【{0}】，不能超过{2}位。\r\n", item.dnno, item.dnname, maxnolength);
                         }
@@ -320,6 +332,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                         }
                     }
 
+                    if (item.dnno == null)
+                    {
+                        continue;
+                    }
                     if (item.dnno.Length > maxnolength)
                     {
                         txtContent.Append(item.dnno.Substring(item.dnno.Length - maxnolength));

@@ -69,6 +69,25 @@ namespace PelvaVia.Catering.Tests.Terminal
         }
 
         [Fact]
+        public void ReturnReasonWithoutCodeIsReportedAndLeftOut()
+        {
+            var reason = Tuple.Create(7, (string)null, "no code");
+            api.Server.Reasons.Add(reason);
+            try
+            {
+                string msg;
+                string content = new getByDntype().GetFoodBackReasonFileContent(out msg);
+                Assert.Contains("no code", msg);
+                Assert.StartsWith("01", content);
+                Assert.DoesNotContain("no code", content);
+            }
+            finally
+            {
+                api.Server.Reasons.Remove(reason);
+            }
+        }
+
+        [Fact]
         public void CategoryFileReportsTheServerNotAnswering()
         {
             // Nothing listens on port 1: StartWindow writes 菜品类别表.txt only when msg is empty.
