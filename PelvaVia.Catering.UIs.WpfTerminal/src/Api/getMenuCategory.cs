@@ -186,7 +186,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         }
 
         /// <summary>
-        /// Same layout as the child-category file, built from the top-level categories.
+        /// Same layout as the child-category file, built from the top-level categories; as there, an
+        /// item whose number is null is reported and skipped.
         /// </summary>
         public string CreateDishesFatherCategoryFileContent(out string errmsg) // DISHESFATHERCATEGORY.TXT
         {
@@ -209,6 +210,10 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                             errmsg += string.Format("{1}编号错误【{0}】。\r\n", item.rcno, item.rcname);
                         }
                     }
+                    if (item.rcno == null)
+                    {
+                        continue;
+                    }
                     if (item.rcno.Length > 2)
                     {
                         sb.Append(item.rcno.Substring(item.rcno.Length - 2));
@@ -228,7 +233,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         /// <summary>
         /// Writes one line for each parent and child pair: the parent's two-character number, the
         /// separator, then the child's two-character number. A parent with no children, or a
-        /// child whose number is null, writes no line.
+        /// parent or child whose number is null, writes no line.
         /// </summary>
         public string CreateDishesFatherAndsecondCategoryFileContent(out string errmsg) //DISHESFATHERANDSECONDCATEGORY.TXT
         {
@@ -241,7 +246,7 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
                 // pairing still holds when the truncated numbers collide.
                 foreach (MenuCategoryListItem item_second in listsErJi.Where(o => o.fatherid == item_first.rcid && o.packflag != 1).OrderBy(o => o.order).ToList())
                 {
-                    if (item_second.rcno == null)
+                    if (item_first.rcno == null || item_second.rcno == null)
                     {
                         continue;
                     }
