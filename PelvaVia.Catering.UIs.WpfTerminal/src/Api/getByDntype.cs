@@ -91,7 +91,8 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
         /// 3-character codes and 16-byte names; any other value gives return reasons with
         /// 2-character codes and 20-byte names, plus gift reasons in the version-specific branch.
         /// Validation messages pile up in errmsg and never stop the output; a row whose code is null
-        /// is left out.
+        /// is left out. A failed service call gives empty content, with its message (or code) in
+        /// errmsg.
         /// </summary>
         private string GetFileContent(List<getMenuPractice.getMenuPracticeListItem> plist, int dntype, out string errmsg)
         {
@@ -114,10 +115,18 @@ namespace PelvaVia.Catering.UIs.WpfTerminal.Api
             else
             {
                 reasons = GetFoodBackReason(out msg, out code); //退菜原因
-                // msg and code from the return-reason call are overwritten here, so only the
-                // gift-reason call's status survives.
-                giveReasons = GetFoodGiveReason(out msg, out code);//赠菜原因
+                // The gift reasons are asked for only when the return reasons came, so msg and code
+                // below are those of the first call that failed.
+                if (reasons != null && code == "0")
+                {
+                    giveReasons = GetFoodGiveReason(out msg, out code);//赠菜原因
+                }
                 maxlength = 20;
+            }
+            if (reasons == null || code != "0")
+            {
+                errmsg = string.IsNullOrEmpty(msg) ? code : msg;
+                return string.Empty;
             }
 
             // Only this exact version string gets the extended row layout; all other versions use

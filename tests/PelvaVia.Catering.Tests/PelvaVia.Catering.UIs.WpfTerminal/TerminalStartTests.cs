@@ -88,14 +88,17 @@ namespace PelvaVia.Catering.Tests.Terminal
         }
 
         [Fact]
-        public void CategoryFileReportsTheServerNotAnswering()
+        public void DataFilesReportTheServerNotAnswering()
         {
-            // Nothing listens on port 1: StartWindow writes 菜品类别表.txt only when msg is empty.
+            // Nothing listens on port 1: StartWindow writes 菜品类别表.txt and 退菜理由表.txt only
+            // when msg is empty.
             TerminalCommon.ApiURL = "http://127.0.0.1:1/?";
             try
             {
                 string msg;
                 Assert.Equal("", new getMenuCategory().CreateDishesCategoryFileContent(out msg));
+                Assert.NotEqual("", msg);
+                Assert.Equal("", new getByDntype().GetFoodBackReasonFileContent(out msg));
                 Assert.NotEqual("", msg);
             }
             finally
