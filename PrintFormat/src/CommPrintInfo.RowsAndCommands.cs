@@ -1011,10 +1011,10 @@ namespace PrintFormat
 
                 mm.Position = 0;
                 Image backImg = Image.FromStream(mm);
-                // The stream can be closed here because the Bitmap built from the image is used
-                // from this point on.
-                mm.Close();
                 btmp = new Bitmap(backImg);
+                // The stream can be closed only now: the image may read it until the Bitmap copy
+                // is built, and the copy is used from this point on.
+                mm.Close();
 
             }
             catch (Exception ex)
@@ -1114,8 +1114,8 @@ namespace PrintFormat
 
                 mm.Position = 0;
                 Image backImg = Image.FromStream(mm);
-                mm.Close();
                 btmp = new Bitmap(backImg);
+                mm.Close();
 
             }
             catch (Exception ex)
