@@ -38,6 +38,7 @@ namespace PelvaVia.Catering.UIs.WpfPos.SettleAccounts.UserControls
                         // when the card is unknown.
                         if (cardInfo == null)
                         {
+                            loading.hide();
                             Toast.makeText(mainWrap, Application.Current.TryFindResource("str_Thecardnumberyouentereddoesnotexistpleasereenter").ToString()).show();
                             return;
                         }
